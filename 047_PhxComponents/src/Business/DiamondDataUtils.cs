@@ -58,286 +58,286 @@ namespace Phx.Components.Business {
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 74,
-									ColorDiamondCenter = 79,
-									ColorDiamondRightLower = 83,
+									ColorDiamondLeftLower = (Key16)74,
+									ColorDiamondCenter = (Key16)79,
+									ColorDiamondRightLower = (Key16)83,
 
-									ColorFancyLeftLowerFirst = 86,
-									ColorFancyRightLowerFirst = 91
+									ColorFancyLeftLowerFirst = (Key16)86,
+									ColorFancyRightLowerFirst = (Key16)91
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 74,
-									ColorDiamondCenter = 78,
-									ColorDiamondRightLower = 83,
+									ColorDiamondLeftLower = (Key16)74,
+									ColorDiamondCenter = (Key16)78,
+									ColorDiamondRightLower = (Key16)83,
 
-									ColorFancyLeftLowerFirst = 86,
-									ColorFancyRightLowerFirst = 90
+									ColorFancyLeftLowerFirst = (Key16)86,
+									ColorFancyRightLowerFirst = (Key16)90
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 83,
-									ColorDiamondCenter = 75,
-									ColorDiamondRightLower = 79,
+									ColorDiamondLeftLower = (Key16)83,
+									ColorDiamondCenter = (Key16)75,
+									ColorDiamondRightLower = (Key16)79,
 
-									ColorFancyLeftLowerFirst = 87,
-									ColorFancyRightLowerFirst = 91
+									ColorFancyLeftLowerFirst = (Key16)87,
+									ColorFancyRightLowerFirst = (Key16)91
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 74,
-									ColorDiamondCenter = 78,
-									ColorDiamondRightLower = 82,
+									ColorDiamondLeftLower = (Key16)74,
+									ColorDiamondCenter = (Key16)78,
+									ColorDiamondRightLower = (Key16)82,
 
-									ColorFancyLeftLowerFirst = 85,
-									ColorFancyRightLowerFirst = 90
+									ColorFancyLeftLowerFirst = (Key16)85,
+									ColorFancyRightLowerFirst = (Key16)90
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 82,
-									ColorDiamondCenter = 75,
-									ColorDiamondRightLower = 79,
+									ColorDiamondLeftLower = (Key16)82,
+									ColorDiamondCenter = (Key16)75,
+									ColorDiamondRightLower = (Key16)79,
 
-									ColorFancyLeftLowerFirst = 86,
-									ColorFancyRightLowerFirst = 91
+									ColorFancyLeftLowerFirst = (Key16)86,
+									ColorFancyRightLowerFirst = (Key16)91
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 79,
-									ColorDiamondCenter = 83,
-									ColorDiamondRightLower = 76,
+									ColorDiamondLeftLower = (Key16)79,
+									ColorDiamondCenter = (Key16)83,
+									ColorDiamondRightLower = (Key16)76,
 
-									ColorFancyLeftLowerFirst = 87,
-									ColorFancyRightLowerFirst = 92
+									ColorFancyLeftLowerFirst = (Key16)87,
+									ColorFancyRightLowerFirst = (Key16)92
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 73,
-									ColorDiamondCenter = 78,
-									ColorDiamondRightLower = 82,
+									ColorDiamondLeftLower = (Key16)73,
+									ColorDiamondCenter = (Key16)78,
+									ColorDiamondRightLower = (Key16)82,
 
-									ColorFancyLeftLowerFirst = 85,
-									ColorFancyRightLowerFirst = 90
+									ColorFancyLeftLowerFirst = (Key16)85,
+									ColorFancyRightLowerFirst = (Key16)90
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 82,
-									ColorDiamondCenter = 74,
-									ColorDiamondRightLower = 79,
+									ColorDiamondLeftLower = (Key16)82,
+									ColorDiamondCenter = (Key16)74,
+									ColorDiamondRightLower = (Key16)79,
 
-									ColorFancyLeftLowerFirst = 94,
-									ColorFancyRightLowerFirst = 86
+									ColorFancyLeftLowerFirst = (Key16)94,
+									ColorFancyRightLowerFirst = (Key16)86
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 79,
-									ColorDiamondCenter = 83,
-									ColorDiamondRightLower = 75,
+									ColorDiamondLeftLower = (Key16)79,
+									ColorDiamondCenter = (Key16)83,
+									ColorDiamondRightLower = (Key16)75,
 
-									ColorFancyLeftLowerFirst = 91,
-									ColorFancyRightLowerFirst = 95
+									ColorFancyLeftLowerFirst = (Key16)91,
+									ColorFancyRightLowerFirst = (Key16)95
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 75,
-									ColorDiamondCenter = 80,
-									ColorDiamondRightLower = 84,
+									ColorDiamondLeftLower = (Key16)75,
+									ColorDiamondCenter = (Key16)80,
+									ColorDiamondRightLower = (Key16)84,
 
-									ColorFancyLeftLowerFirst = 87,
-									ColorFancyRightLowerFirst = 92
+									ColorFancyLeftLowerFirst = (Key16)87,
+									ColorFancyRightLowerFirst = (Key16)92
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 73,
-									ColorDiamondCenter = 77,
-									ColorDiamondRightLower = 82,
+									ColorDiamondLeftLower = (Key16)73,
+									ColorDiamondCenter = (Key16)77,
+									ColorDiamondRightLower = (Key16)82,
 
-									ColorFancyLeftLowerFirst = 85,
-									ColorFancyRightLowerFirst = 89
+									ColorFancyLeftLowerFirst = (Key16)85,
+									ColorFancyRightLowerFirst = (Key16)89
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 82,
-									ColorDiamondCenter = 74,
-									ColorDiamondRightLower = 78,
+									ColorDiamondLeftLower = (Key16)82,
+									ColorDiamondCenter = (Key16)74,
+									ColorDiamondRightLower = (Key16)78,
 
-									ColorFancyLeftLowerFirst = 94,
-									ColorFancyRightLowerFirst = 86
+									ColorFancyLeftLowerFirst = (Key16)94,
+									ColorFancyRightLowerFirst = (Key16)86
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 78,
-									ColorDiamondCenter = 83,
-									ColorDiamondRightLower = 75,
+									ColorDiamondLeftLower = (Key16)78,
+									ColorDiamondCenter = (Key16)83,
+									ColorDiamondRightLower = (Key16)75,
 
-									ColorFancyLeftLowerFirst = 90,
-									ColorFancyRightLowerFirst = 96
+									ColorFancyLeftLowerFirst = (Key16)90,
+									ColorFancyRightLowerFirst = (Key16)96
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 75,
-									ColorDiamondCenter = 79,
-									ColorDiamondRightLower = 84,
+									ColorDiamondLeftLower = (Key16)75,
+									ColorDiamondCenter = (Key16)79,
+									ColorDiamondRightLower = (Key16)84,
 
-									ColorFancyLeftLowerFirst = 87,
-									ColorFancyRightLowerFirst = 91
+									ColorFancyLeftLowerFirst = (Key16)87,
+									ColorFancyRightLowerFirst = (Key16)91
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 84,
-									ColorDiamondCenter = 76,
-									ColorDiamondRightLower = 80,
+									ColorDiamondLeftLower = (Key16)84,
+									ColorDiamondCenter = (Key16)76,
+									ColorDiamondRightLower = (Key16)80,
 
-									ColorFancyLeftLowerFirst = 96,
-									ColorFancyRightLowerFirst = 88
+									ColorFancyLeftLowerFirst = (Key16)96,
+									ColorFancyRightLowerFirst = (Key16)88
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 65,
-									ColorDiamondCenter = 69,
-									ColorDiamondRightLower = 73,
+									ColorDiamondLeftLower = (Key16)65,
+									ColorDiamondCenter = (Key16)69,
+									ColorDiamondRightLower = (Key16)73,
 
-									ColorFancyLeftLowerFirst = 77,
-									ColorFancyRightLowerFirst = 81
+									ColorFancyLeftLowerFirst = (Key16)77,
+									ColorFancyRightLowerFirst = (Key16)81
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 73,
-									ColorDiamondCenter = 66,
-									ColorDiamondRightLower = 70,
+									ColorDiamondLeftLower = (Key16)73,
+									ColorDiamondCenter = (Key16)66,
+									ColorDiamondRightLower = (Key16)70,
 
-									ColorFancyLeftLowerFirst = 85,
-									ColorFancyRightLowerFirst = 89
+									ColorFancyLeftLowerFirst = (Key16)85,
+									ColorFancyRightLowerFirst = (Key16)89
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 70,
-									ColorDiamondCenter = 74,
-									ColorDiamondRightLower = 67,
+									ColorDiamondLeftLower = (Key16)70,
+									ColorDiamondCenter = (Key16)74,
+									ColorDiamondRightLower = (Key16)67,
 
-									ColorFancyLeftLowerFirst = 93,
-									ColorFancyRightLowerFirst = 78
+									ColorFancyLeftLowerFirst = (Key16)93,
+									ColorFancyRightLowerFirst = (Key16)78
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 67,
-									ColorDiamondCenter = 71,
-									ColorDiamondRightLower = 75,
+									ColorDiamondLeftLower = (Key16)67,
+									ColorDiamondCenter = (Key16)71,
+									ColorDiamondRightLower = (Key16)75,
 
-									ColorFancyLeftLowerFirst = 82,
-									ColorFancyRightLowerFirst = 86
+									ColorFancyLeftLowerFirst = (Key16)82,
+									ColorFancyRightLowerFirst = (Key16)86
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 75,
-									ColorDiamondCenter = 68,
-									ColorDiamondRightLower = 72,
+									ColorDiamondLeftLower = (Key16)75,
+									ColorDiamondCenter = (Key16)68,
+									ColorDiamondRightLower = (Key16)72,
 
-									ColorFancyLeftLowerFirst = 90,
-									ColorFancyRightLowerFirst = 94
+									ColorFancyLeftLowerFirst = (Key16)90,
+									ColorFancyRightLowerFirst = (Key16)94
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 72,
-									ColorDiamondCenter = 79,
-									ColorDiamondRightLower = 76,
+									ColorDiamondLeftLower = (Key16)72,
+									ColorDiamondCenter = (Key16)79,
+									ColorDiamondRightLower = (Key16)76,
 
-									ColorFancyLeftLowerFirst = 83,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)83,
+									ColorFancyRightLowerFirst = (Key16)87
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 65,
-									ColorDiamondCenter = 69,
-									ColorDiamondRightLower = 73,
+									ColorDiamondLeftLower = (Key16)65,
+									ColorDiamondCenter = (Key16)69,
+									ColorDiamondRightLower = (Key16)73,
 
-									ColorFancyLeftLowerFirst = 77,
-									ColorFancyRightLowerFirst = 81
+									ColorFancyLeftLowerFirst = (Key16)77,
+									ColorFancyRightLowerFirst = (Key16)81
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 73,
-									ColorDiamondCenter = 66,
-									ColorDiamondRightLower = 70,
+									ColorDiamondLeftLower = (Key16)73,
+									ColorDiamondCenter = (Key16)66,
+									ColorDiamondRightLower = (Key16)70,
 
-									ColorFancyLeftLowerFirst = 85,
-									ColorFancyRightLowerFirst = 69
+									ColorFancyLeftLowerFirst = (Key16)85,
+									ColorFancyRightLowerFirst = (Key16)69
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 70,
-									ColorDiamondCenter = 74,
-									ColorDiamondRightLower = 67,
+									ColorDiamondLeftLower = (Key16)70,
+									ColorDiamondCenter = (Key16)74,
+									ColorDiamondRightLower = (Key16)67,
 
-									ColorFancyLeftLowerFirst = 89,
-									ColorFancyRightLowerFirst = 93
+									ColorFancyLeftLowerFirst = (Key16)89,
+									ColorFancyRightLowerFirst = (Key16)93
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 67,
-									ColorDiamondCenter = 71,
-									ColorDiamondRightLower = 79,
+									ColorDiamondLeftLower = (Key16)67,
+									ColorDiamondCenter = (Key16)71,
+									ColorDiamondRightLower = (Key16)79,
 
-									ColorFancyLeftLowerFirst = 82,
-									ColorFancyRightLowerFirst = 86
+									ColorFancyLeftLowerFirst = (Key16)82,
+									ColorFancyRightLowerFirst = (Key16)86
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 79,
-									ColorDiamondCenter = 75,
-									ColorDiamondRightLower = 68,
+									ColorDiamondLeftLower = (Key16)79,
+									ColorDiamondCenter = (Key16)75,
+									ColorDiamondRightLower = (Key16)68,
 
-									ColorFancyLeftLowerFirst = 90,
-									ColorFancyRightLowerFirst = 94
+									ColorFancyLeftLowerFirst = (Key16)90,
+									ColorFancyRightLowerFirst = (Key16)94
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 68,
-									ColorDiamondCenter = 80,
-									ColorDiamondRightLower = 76,
+									ColorDiamondLeftLower = (Key16)68,
+									ColorDiamondCenter = (Key16)80,
+									ColorDiamondRightLower = (Key16)76,
 
-									ColorFancyLeftLowerFirst = 83,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)83,
+									ColorFancyRightLowerFirst = (Key16)87
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 76,
-									ColorDiamondCenter = 72,
-									ColorDiamondRightLower = 84,
+									ColorDiamondLeftLower = (Key16)76,
+									ColorDiamondCenter = (Key16)72,
+									ColorDiamondRightLower = (Key16)84,
 
-									ColorFancyLeftLowerFirst = 91,
-									ColorFancyRightLowerFirst = 88
+									ColorFancyLeftLowerFirst = (Key16)91,
+									ColorFancyRightLowerFirst = (Key16)88
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 67,
-									ColorDiamondCenter = 67,
-									ColorDiamondRightLower = 67,
+									ColorDiamondLeftLower = (Key16)67,
+									ColorDiamondCenter = (Key16)67,
+									ColorDiamondRightLower = (Key16)67,
 
 
-									ColorFancyLeftLowerFirst = 87,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)87,
+									ColorFancyRightLowerFirst = (Key16)87
 								}
 						}
 				};
@@ -352,286 +352,286 @@ namespace Phx.Components.Business {
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 74,
-									ColorDiamondCenter = 79,
-									ColorDiamondRightLower = 83,
+									ColorDiamondLeftLower = (Key16)74,
+									ColorDiamondCenter = (Key16)79,
+									ColorDiamondRightLower = (Key16)83,
 
-									ColorFancyLeftLowerFirst = 90,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)90,
+									ColorFancyRightLowerFirst = (Key16)87
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 78,
-									ColorDiamondCenter = 74,
-									ColorDiamondRightLower = 67,
+									ColorDiamondLeftLower = (Key16)78,
+									ColorDiamondCenter = (Key16)74,
+									ColorDiamondRightLower = (Key16)67,
 
-									ColorFancyLeftLowerFirst = 90,
-									ColorFancyRightLowerFirst = 94
+									ColorFancyLeftLowerFirst = (Key16)90,
+									ColorFancyRightLowerFirst = (Key16)94
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 67,
-									ColorDiamondCenter = 71,
-									ColorDiamondRightLower = 79,
+									ColorDiamondLeftLower = (Key16)67,
+									ColorDiamondCenter = (Key16)71,
+									ColorDiamondRightLower = (Key16)79,
 
-									ColorFancyLeftLowerFirst = 83,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)83,
+									ColorFancyRightLowerFirst = (Key16)87
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 66,
-									ColorDiamondCenter = 70,
-									ColorDiamondRightLower = 78,
+									ColorDiamondLeftLower = (Key16)66,
+									ColorDiamondCenter = (Key16)70,
+									ColorDiamondRightLower = (Key16)78,
 
-									ColorFancyLeftLowerFirst = 82,
-									ColorFancyRightLowerFirst = 86
+									ColorFancyLeftLowerFirst = (Key16)82,
+									ColorFancyRightLowerFirst = (Key16)86
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 78,
-									ColorDiamondCenter = 74,
-									ColorDiamondRightLower = 67,
+									ColorDiamondLeftLower = (Key16)78,
+									ColorDiamondCenter = (Key16)74,
+									ColorDiamondRightLower = (Key16)67,
 
-									ColorFancyLeftLowerFirst = 90,
-									ColorFancyRightLowerFirst = 94
+									ColorFancyLeftLowerFirst = (Key16)90,
+									ColorFancyRightLowerFirst = (Key16)94
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 67,
-									ColorDiamondCenter = 71,
-									ColorDiamondRightLower = 79,
+									ColorDiamondLeftLower = (Key16)67,
+									ColorDiamondCenter = (Key16)71,
+									ColorDiamondRightLower = (Key16)79,
 
-									ColorFancyLeftLowerFirst = 83,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)83,
+									ColorFancyRightLowerFirst = (Key16)87
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 66,
-									ColorDiamondCenter = 70,
-									ColorDiamondRightLower = 78,
+									ColorDiamondLeftLower = (Key16)66,
+									ColorDiamondCenter = (Key16)70,
+									ColorDiamondRightLower = (Key16)78,
 
-									ColorFancyLeftLowerFirst = 82,
-									ColorFancyRightLowerFirst = 86
+									ColorFancyLeftLowerFirst = (Key16)82,
+									ColorFancyRightLowerFirst = (Key16)86
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 78,
-									ColorDiamondCenter = 74,
-									ColorDiamondRightLower = 67,
+									ColorDiamondLeftLower = (Key16)78,
+									ColorDiamondCenter = (Key16)74,
+									ColorDiamondRightLower = (Key16)67,
 
-									ColorFancyLeftLowerFirst = 90,
-									ColorFancyRightLowerFirst = 94
+									ColorFancyLeftLowerFirst = (Key16)90,
+									ColorFancyRightLowerFirst = (Key16)94
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 67,
-									ColorDiamondCenter = 71,
-									ColorDiamondRightLower = 79,
+									ColorDiamondLeftLower = (Key16)67,
+									ColorDiamondCenter = (Key16)71,
+									ColorDiamondRightLower = (Key16)79,
 
-									ColorFancyLeftLowerFirst = 83,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)83,
+									ColorFancyRightLowerFirst = (Key16)87
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 79,
-									ColorDiamondCenter = 75,
-									ColorDiamondRightLower = 68,
+									ColorDiamondLeftLower = (Key16)79,
+									ColorDiamondCenter = (Key16)75,
+									ColorDiamondRightLower = (Key16)68,
 
-									ColorFancyLeftLowerFirst = 91,
-									ColorFancyRightLowerFirst = 95
+									ColorFancyLeftLowerFirst = (Key16)91,
+									ColorFancyRightLowerFirst = (Key16)95
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 77,
-									ColorDiamondCenter = 73,
-									ColorDiamondRightLower = 66,
+									ColorDiamondLeftLower = (Key16)77,
+									ColorDiamondCenter = (Key16)73,
+									ColorDiamondRightLower = (Key16)66,
 
-									ColorFancyLeftLowerFirst = 89,
-									ColorFancyRightLowerFirst = 93
+									ColorFancyLeftLowerFirst = (Key16)89,
+									ColorFancyRightLowerFirst = (Key16)93
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 66,
-									ColorDiamondCenter = 70,
-									ColorDiamondRightLower = 78,
+									ColorDiamondLeftLower = (Key16)66,
+									ColorDiamondCenter = (Key16)70,
+									ColorDiamondRightLower = (Key16)78,
 
-									ColorFancyLeftLowerFirst = 82,
-									ColorFancyRightLowerFirst = 86
+									ColorFancyLeftLowerFirst = (Key16)82,
+									ColorFancyRightLowerFirst = (Key16)86
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 78,
-									ColorDiamondCenter = 74,
-									ColorDiamondRightLower = 67,
+									ColorDiamondLeftLower = (Key16)78,
+									ColorDiamondCenter = (Key16)74,
+									ColorDiamondRightLower = (Key16)67,
 
-									ColorFancyLeftLowerFirst = 90,
-									ColorFancyRightLowerFirst = 94
+									ColorFancyLeftLowerFirst = (Key16)90,
+									ColorFancyRightLowerFirst = (Key16)94
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 67,
-									ColorDiamondCenter = 71,
-									ColorDiamondRightLower = 79,
+									ColorDiamondLeftLower = (Key16)67,
+									ColorDiamondCenter = (Key16)71,
+									ColorDiamondRightLower = (Key16)79,
 
-									ColorFancyLeftLowerFirst = 83,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)83,
+									ColorFancyRightLowerFirst = (Key16)87
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 79,
-									ColorDiamondCenter = 75,
-									ColorDiamondRightLower = 68,
+									ColorDiamondLeftLower = (Key16)79,
+									ColorDiamondCenter = (Key16)75,
+									ColorDiamondRightLower = (Key16)68,
 
-									ColorFancyLeftLowerFirst = 91,
-									ColorFancyRightLowerFirst = 95
+									ColorFancyLeftLowerFirst = (Key16)91,
+									ColorFancyRightLowerFirst = (Key16)95
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 77,
-									ColorDiamondCenter = 73,
-									ColorDiamondRightLower = 66,
+									ColorDiamondLeftLower = (Key16)77,
+									ColorDiamondCenter = (Key16)73,
+									ColorDiamondRightLower = (Key16)66,
 
-									ColorFancyLeftLowerFirst = 89,
-									ColorFancyRightLowerFirst = 93
+									ColorFancyLeftLowerFirst = (Key16)89,
+									ColorFancyRightLowerFirst = (Key16)93
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 66,
-									ColorDiamondCenter = 70,
-									ColorDiamondRightLower = 78,
+									ColorDiamondLeftLower = (Key16)66,
+									ColorDiamondCenter = (Key16)70,
+									ColorDiamondRightLower = (Key16)78,
 
-									ColorFancyLeftLowerFirst = 82,
-									ColorFancyRightLowerFirst = 86
+									ColorFancyLeftLowerFirst = (Key16)82,
+									ColorFancyRightLowerFirst = (Key16)86
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 78,
-									ColorDiamondCenter = 74,
-									ColorDiamondRightLower = 67,
+									ColorDiamondLeftLower = (Key16)78,
+									ColorDiamondCenter = (Key16)74,
+									ColorDiamondRightLower = (Key16)67,
 
-									ColorFancyLeftLowerFirst = 90,
-									ColorFancyRightLowerFirst = 94
+									ColorFancyLeftLowerFirst = (Key16)90,
+									ColorFancyRightLowerFirst = (Key16)94
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 67,
-									ColorDiamondCenter = 71,
-									ColorDiamondRightLower = 79,
+									ColorDiamondLeftLower = (Key16)67,
+									ColorDiamondCenter = (Key16)71,
+									ColorDiamondRightLower = (Key16)79,
 
-									ColorFancyLeftLowerFirst = 83,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)83,
+									ColorFancyRightLowerFirst = (Key16)87
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 79,
-									ColorDiamondCenter = 75,
-									ColorDiamondRightLower = 68,
+									ColorDiamondLeftLower = (Key16)79,
+									ColorDiamondCenter = (Key16)75,
+									ColorDiamondRightLower = (Key16)68,
 
-									ColorFancyLeftLowerFirst = 91,
-									ColorFancyRightLowerFirst = 95
+									ColorFancyLeftLowerFirst = (Key16)91,
+									ColorFancyRightLowerFirst = (Key16)95
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 68,
-									ColorDiamondCenter = 72,
-									ColorDiamondRightLower = 80,
+									ColorDiamondLeftLower = (Key16)68,
+									ColorDiamondCenter = (Key16)72,
+									ColorDiamondRightLower = (Key16)80,
 
-									ColorFancyLeftLowerFirst = 84,
-									ColorFancyRightLowerFirst = 88
+									ColorFancyLeftLowerFirst = (Key16)84,
+									ColorFancyRightLowerFirst = (Key16)88
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 65,
-									ColorDiamondCenter = 69,
-									ColorDiamondRightLower = 77,
+									ColorDiamondLeftLower = (Key16)65,
+									ColorDiamondCenter = (Key16)69,
+									ColorDiamondRightLower = (Key16)77,
 
-									ColorFancyLeftLowerFirst = 81,
-									ColorFancyRightLowerFirst = 85
+									ColorFancyLeftLowerFirst = (Key16)81,
+									ColorFancyRightLowerFirst = (Key16)85
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 77,
-									ColorDiamondCenter = 73,
-									ColorDiamondRightLower = 66,
+									ColorDiamondLeftLower = (Key16)77,
+									ColorDiamondCenter = (Key16)73,
+									ColorDiamondRightLower = (Key16)66,
 
-									ColorFancyLeftLowerFirst = 89,
-									ColorFancyRightLowerFirst = 93
+									ColorFancyLeftLowerFirst = (Key16)89,
+									ColorFancyRightLowerFirst = (Key16)93
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 66,
-									ColorDiamondCenter = 70,
-									ColorDiamondRightLower = 78,
+									ColorDiamondLeftLower = (Key16)66,
+									ColorDiamondCenter = (Key16)70,
+									ColorDiamondRightLower = (Key16)78,
 
-									ColorFancyLeftLowerFirst = 82,
-									ColorFancyRightLowerFirst = 86
+									ColorFancyLeftLowerFirst = (Key16)82,
+									ColorFancyRightLowerFirst = (Key16)86
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 78,
-									ColorDiamondCenter = 74,
-									ColorDiamondRightLower = 67,
+									ColorDiamondLeftLower = (Key16)78,
+									ColorDiamondCenter = (Key16)74,
+									ColorDiamondRightLower = (Key16)67,
 
-									ColorFancyLeftLowerFirst = 90,
-									ColorFancyRightLowerFirst = 94
+									ColorFancyLeftLowerFirst = (Key16)90,
+									ColorFancyRightLowerFirst = (Key16)94
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 67,
-									ColorDiamondCenter = 71,
-									ColorDiamondRightLower = 79,
+									ColorDiamondLeftLower = (Key16)67,
+									ColorDiamondCenter = (Key16)71,
+									ColorDiamondRightLower = (Key16)79,
 
-									ColorFancyLeftLowerFirst = 83,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)83,
+									ColorFancyRightLowerFirst = (Key16)87
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 79,
-									ColorDiamondCenter = 75,
-									ColorDiamondRightLower = 68,
+									ColorDiamondLeftLower = (Key16)79,
+									ColorDiamondCenter = (Key16)75,
+									ColorDiamondRightLower = (Key16)68,
 
-									ColorFancyLeftLowerFirst = 91,
-									ColorFancyRightLowerFirst = 95
+									ColorFancyLeftLowerFirst = (Key16)91,
+									ColorFancyRightLowerFirst = (Key16)95
 								},
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 68,
-									ColorDiamondCenter = 72,
-									ColorDiamondRightLower = 80,
+									ColorDiamondLeftLower = (Key16)68,
+									ColorDiamondCenter = (Key16)72,
+									ColorDiamondRightLower = (Key16)80,
 
-									ColorFancyLeftLowerFirst = 84,
-									ColorFancyRightLowerFirst = 88
+									ColorFancyLeftLowerFirst = (Key16)84,
+									ColorFancyRightLowerFirst = (Key16)88
 								}
 						},
 					new List<ColorStruct>
 						{
 							new ColorStruct
 								{
-									ColorDiamondLeftLower = 67,
-									ColorDiamondCenter = 67,
-									ColorDiamondRightLower = 67,
+									ColorDiamondLeftLower = (Key16)67,
+									ColorDiamondCenter = (Key16)67,
+									ColorDiamondRightLower = (Key16)67,
 
 
-									ColorFancyLeftLowerFirst = 87,
-									ColorFancyRightLowerFirst = 87
+									ColorFancyLeftLowerFirst = (Key16)87,
+									ColorFancyRightLowerFirst = (Key16)87
 								}
 						}
 				};
@@ -645,572 +645,572 @@ namespace Phx.Components.Business {
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 83,
-																									ColorDiamondRightLower = 91,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)83,
+																									ColorDiamondRightLower = (Key16)91,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 82,
-																									ColorDiamondRightLower = 91,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)82,
+																									ColorDiamondRightLower = (Key16)91,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 91,
-																									ColorDiamondCenter = 79,
-																									ColorDiamondRightLower = 87,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)91,
+																									ColorDiamondCenter = (Key16)79,
+																									ColorDiamondRightLower = (Key16)87,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 82,
-																									ColorDiamondRightLower = 90,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)82,
+																									ColorDiamondRightLower = (Key16)90,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 90,
-																									ColorDiamondCenter = 79,
-																									ColorDiamondRightLower = 87,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)90,
+																									ColorDiamondCenter = (Key16)79,
+																									ColorDiamondRightLower = (Key16)87,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 87,
-																									ColorDiamondCenter = 95,
-																									ColorDiamondRightLower = 75,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)87,
+																									ColorDiamondCenter = (Key16)95,
+																									ColorDiamondRightLower = (Key16)75,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 82,
-																									ColorDiamondRightLower = 90,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)82,
+																									ColorDiamondRightLower = (Key16)90,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 90,
-																									ColorDiamondCenter = 78,
-																									ColorDiamondRightLower = 87,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)90,
+																									ColorDiamondCenter = (Key16)78,
+																									ColorDiamondRightLower = (Key16)87,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 87,
-																									ColorDiamondCenter = 95,
-																									ColorDiamondRightLower = 75,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)87,
+																									ColorDiamondCenter = (Key16)95,
+																									ColorDiamondRightLower = (Key16)75,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 75,
-																									ColorDiamondCenter = 83,
-																									ColorDiamondRightLower = 91,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)75,
+																									ColorDiamondCenter = (Key16)83,
+																									ColorDiamondRightLower = (Key16)91,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 82,
-																									ColorDiamondRightLower = 90,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)82,
+																									ColorDiamondRightLower = (Key16)90,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 90,
-																									ColorDiamondCenter = 78,
-																									ColorDiamondRightLower = 86,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)90,
+																									ColorDiamondCenter = (Key16)78,
+																									ColorDiamondRightLower = (Key16)86,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 86,
-																									ColorDiamondCenter = 95,
-																									ColorDiamondRightLower = 75,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)86,
+																									ColorDiamondCenter = (Key16)95,
+																									ColorDiamondRightLower = (Key16)75,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 75,
-																									ColorDiamondCenter = 83,
-																									ColorDiamondRightLower = 91,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)75,
+																									ColorDiamondCenter = (Key16)83,
+																									ColorDiamondRightLower = (Key16)91,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 91,
-																									ColorDiamondCenter = 79,
-																									ColorDiamondRightLower = 87,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)91,
+																									ColorDiamondCenter = (Key16)79,
+																									ColorDiamondRightLower = (Key16)87,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 82,
-																									ColorDiamondRightLower = 90,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)82,
+																									ColorDiamondRightLower = (Key16)90,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 90,
-																									ColorDiamondCenter = 78,
-																									ColorDiamondRightLower = 86,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)90,
+																									ColorDiamondCenter = (Key16)78,
+																									ColorDiamondRightLower = (Key16)86,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 86,
-																									ColorDiamondCenter = 94,
-																									ColorDiamondRightLower = 75,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)86,
+																									ColorDiamondCenter = (Key16)94,
+																									ColorDiamondRightLower = (Key16)75,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 75,
-																									ColorDiamondCenter = 83,
-																									ColorDiamondRightLower = 91,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)75,
+																									ColorDiamondCenter = (Key16)83,
+																									ColorDiamondRightLower = (Key16)91,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 91,
-																									ColorDiamondCenter = 79,
-																									ColorDiamondRightLower = 87,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)91,
+																									ColorDiamondCenter = (Key16)79,
+																									ColorDiamondRightLower = (Key16)87,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 87,
-																									ColorDiamondCenter = 95,
-																									ColorDiamondRightLower = 76,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)87,
+																									ColorDiamondCenter = (Key16)95,
+																									ColorDiamondRightLower = (Key16)76,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 82,
-																									ColorDiamondRightLower = 90,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)82,
+																									ColorDiamondRightLower = (Key16)90,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 90,
-																									ColorDiamondCenter = 78,
-																									ColorDiamondRightLower = 86,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)90,
+																									ColorDiamondCenter = (Key16)78,
+																									ColorDiamondRightLower = (Key16)86,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 86,
-																									ColorDiamondCenter = 94,
-																									ColorDiamondRightLower = 75,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)86,
+																									ColorDiamondCenter = (Key16)94,
+																									ColorDiamondRightLower = (Key16)75,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 75,
-																									ColorDiamondCenter = 83,
-																									ColorDiamondRightLower = 91,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)75,
+																									ColorDiamondCenter = (Key16)83,
+																									ColorDiamondRightLower = (Key16)91,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 91,
-																									ColorDiamondCenter = 79,
-																									ColorDiamondRightLower = 87,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)91,
+																									ColorDiamondCenter = (Key16)79,
+																									ColorDiamondRightLower = (Key16)87,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 87,
-																									ColorDiamondCenter = 95,
-																									ColorDiamondRightLower = 76,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)87,
+																									ColorDiamondCenter = (Key16)95,
+																									ColorDiamondRightLower = (Key16)76,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 76,
-																									ColorDiamondCenter = 84,
-																									ColorDiamondRightLower = 92,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)76,
+																									ColorDiamondCenter = (Key16)84,
+																									ColorDiamondRightLower = (Key16)92,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 73,
-																									ColorDiamondCenter = 81,
-																									ColorDiamondRightLower = 90,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)73,
+																									ColorDiamondCenter = (Key16)81,
+																									ColorDiamondRightLower = (Key16)90,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 90,
-																									ColorDiamondCenter = 78,
-																									ColorDiamondRightLower = 86,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)90,
+																									ColorDiamondCenter = (Key16)78,
+																									ColorDiamondRightLower = (Key16)86,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 86,
-																									ColorDiamondCenter = 94,
-																									ColorDiamondRightLower = 74,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)86,
+																									ColorDiamondCenter = (Key16)94,
+																									ColorDiamondRightLower = (Key16)74,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 82,
-																									ColorDiamondRightLower = 91,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)82,
+																									ColorDiamondRightLower = (Key16)91,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 91,
-																									ColorDiamondCenter = 79,
-																									ColorDiamondRightLower = 87,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)91,
+																									ColorDiamondCenter = (Key16)79,
+																									ColorDiamondRightLower = (Key16)87,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 87,
-																									ColorDiamondCenter = 95,
-																									ColorDiamondRightLower = 75,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)87,
+																									ColorDiamondCenter = (Key16)95,
+																									ColorDiamondRightLower = (Key16)75,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 75,
-																									ColorDiamondCenter = 84,
-																									ColorDiamondRightLower = 92,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)75,
+																									ColorDiamondCenter = (Key16)84,
+																									ColorDiamondRightLower = (Key16)92,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 92,
-																									ColorDiamondCenter = 80,
-																									ColorDiamondRightLower = 88,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)92,
+																									ColorDiamondCenter = (Key16)80,
+																									ColorDiamondRightLower = (Key16)88,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 73,
-																									ColorDiamondCenter = 81,
-																									ColorDiamondRightLower = 89,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)73,
+																									ColorDiamondCenter = (Key16)81,
+																									ColorDiamondRightLower = (Key16)89,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 89,
-																									ColorDiamondCenter = 78,
-																									ColorDiamondRightLower = 86,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)89,
+																									ColorDiamondCenter = (Key16)78,
+																									ColorDiamondRightLower = (Key16)86,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 86,
-																									ColorDiamondCenter = 94,
-																									ColorDiamondRightLower = 74,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)86,
+																									ColorDiamondCenter = (Key16)94,
+																									ColorDiamondRightLower = (Key16)74,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 82,
-																									ColorDiamondRightLower = 90,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)82,
+																									ColorDiamondRightLower = (Key16)90,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 90,
-																									ColorDiamondCenter = 79,
-																									ColorDiamondRightLower = 87,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)90,
+																									ColorDiamondCenter = (Key16)79,
+																									ColorDiamondRightLower = (Key16)87,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 87,
-																									ColorDiamondCenter = 95,
-																									ColorDiamondRightLower = 75,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)87,
+																									ColorDiamondCenter = (Key16)95,
+																									ColorDiamondRightLower = (Key16)75,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 75,
-																									ColorDiamondCenter = 84,
-																									ColorDiamondRightLower = 91,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)75,
+																									ColorDiamondCenter = (Key16)84,
+																									ColorDiamondRightLower = (Key16)91,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 91,
-																									ColorDiamondCenter = 80,
-																									ColorDiamondRightLower = 88,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)91,
+																									ColorDiamondCenter = (Key16)80,
+																									ColorDiamondRightLower = (Key16)88,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 88,
-																									ColorDiamondCenter = 96,
-																									ColorDiamondRightLower = 76,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)88,
+																									ColorDiamondCenter = (Key16)96,
+																									ColorDiamondRightLower = (Key16)76,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 73,
-																									ColorDiamondCenter = 81,
-																									ColorDiamondRightLower = 89,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)73,
+																									ColorDiamondCenter = (Key16)81,
+																									ColorDiamondRightLower = (Key16)89,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 89,
-																									ColorDiamondCenter = 78,
-																									ColorDiamondRightLower = 86,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)89,
+																									ColorDiamondCenter = (Key16)78,
+																									ColorDiamondRightLower = (Key16)86,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 86,
-																									ColorDiamondCenter = 94,
-																									ColorDiamondRightLower = 74,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)86,
+																									ColorDiamondCenter = (Key16)94,
+																									ColorDiamondRightLower = (Key16)74,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 82,
-																									ColorDiamondRightLower = 90,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)82,
+																									ColorDiamondRightLower = (Key16)90,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 90,
-																									ColorDiamondCenter = 79,
-																									ColorDiamondRightLower = 87,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)90,
+																									ColorDiamondCenter = (Key16)79,
+																									ColorDiamondRightLower = (Key16)87,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 87,
-																									ColorDiamondCenter = 95,
-																									ColorDiamondRightLower = 75,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)87,
+																									ColorDiamondCenter = (Key16)95,
+																									ColorDiamondRightLower = (Key16)75,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 75,
-																									ColorDiamondCenter = 84,
-																									ColorDiamondRightLower = 91,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)75,
+																									ColorDiamondCenter = (Key16)84,
+																									ColorDiamondRightLower = (Key16)91,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 91,
-																									ColorDiamondCenter = 80,
-																									ColorDiamondRightLower = 88,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)91,
+																									ColorDiamondCenter = (Key16)80,
+																									ColorDiamondRightLower = (Key16)88,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 88,
-																									ColorDiamondCenter = 96,
-																									ColorDiamondRightLower = 76,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)88,
+																									ColorDiamondCenter = (Key16)96,
+																									ColorDiamondRightLower = (Key16)76,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 76,
-																									ColorDiamondCenter = 83,
-																									ColorDiamondRightLower = 92,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)76,
+																									ColorDiamondCenter = (Key16)83,
+																									ColorDiamondRightLower = (Key16)92,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 73,
-																									ColorDiamondCenter = 81,
-																									ColorDiamondRightLower = 89,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)73,
+																									ColorDiamondCenter = (Key16)81,
+																									ColorDiamondRightLower = (Key16)89,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 89,
-																									ColorDiamondCenter = 77,
-																									ColorDiamondRightLower = 85,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)89,
+																									ColorDiamondCenter = (Key16)77,
+																									ColorDiamondRightLower = (Key16)85,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 85,
-																									ColorDiamondCenter = 94,
-																									ColorDiamondRightLower = 74,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)85,
+																									ColorDiamondCenter = (Key16)94,
+																									ColorDiamondRightLower = (Key16)74,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 74,
-																									ColorDiamondCenter = 82,
-																									ColorDiamondRightLower = 90,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)74,
+																									ColorDiamondCenter = (Key16)82,
+																									ColorDiamondRightLower = (Key16)90,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 90,
-																									ColorDiamondCenter = 78,
-																									ColorDiamondRightLower = 86,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)90,
+																									ColorDiamondCenter = (Key16)78,
+																									ColorDiamondRightLower = (Key16)86,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 86,
-																									ColorDiamondCenter = 95,
-																									ColorDiamondRightLower = 75,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)86,
+																									ColorDiamondCenter = (Key16)95,
+																									ColorDiamondRightLower = (Key16)75,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 75,
-																									ColorDiamondCenter = 84,
-																									ColorDiamondRightLower = 91,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)75,
+																									ColorDiamondCenter = (Key16)84,
+																									ColorDiamondRightLower = (Key16)91,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 91,
-																									ColorDiamondCenter = 79,
-																									ColorDiamondRightLower = 87,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)91,
+																									ColorDiamondCenter = (Key16)79,
+																									ColorDiamondRightLower = (Key16)87,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 87,
-																									ColorDiamondCenter = 96,
-																									ColorDiamondRightLower = 76,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)87,
+																									ColorDiamondCenter = (Key16)96,
+																									ColorDiamondRightLower = (Key16)76,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 76,
-																									ColorDiamondCenter = 83,
-																									ColorDiamondRightLower = 92,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)76,
+																									ColorDiamondCenter = (Key16)83,
+																									ColorDiamondRightLower = (Key16)92,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								},
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 92,
-																									ColorDiamondCenter = 80,
-																									ColorDiamondRightLower = 88,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)92,
+																									ColorDiamondCenter = (Key16)80,
+																									ColorDiamondRightLower = (Key16)88,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						},
 																					new List<ColorStruct>
 																						{
 																							new ColorStruct
 																								{
-																									ColorDiamondLeftLower = 67,
-																									ColorDiamondCenter = 67,
-																									ColorDiamondRightLower = 67,
-																									ColorFancyLeftLowerFirst = 0,
-																									ColorFancyRightLowerFirst = 0
+																									ColorDiamondLeftLower = (Key16)67,
+																									ColorDiamondCenter = (Key16)67,
+																									ColorDiamondRightLower = (Key16)67,
+																									ColorFancyLeftLowerFirst = (Key16)0,
+																									ColorFancyRightLowerFirst = (Key16)0
 																								}
 																						}
 																				};
@@ -1256,7 +1256,7 @@ namespace Phx.Components.Business {
 			var lstLocal = new List<ColorStruct>();
 			ColorStruct lastElement = null;
 			int anz = diamondData.UseFancyStitch ? this.maxIndexFancy : this.maxIndexNoFancy;
-			if (DiamondColorKind.BasicColor == diamondData.DiamondColorValue) {
+			if (DiamondColorKind.SameColors == diamondData.DiamondColorValue) {
 				anz = this.maxIndexSameColor;
 			}
 			for (int i = 0; i < anz; i++) {
@@ -1276,7 +1276,7 @@ namespace Phx.Components.Business {
 					// For basic colour, the last entry also takes the first entry's centre and all
 					// fancy keys. With 2 entries, both diamonds then show the user's own colours;
 					// only the right-upper key differs, and it comes from the new entry.
-					if (DiamondColorKind.BasicColor == diamondData.DiamondColorValue) {
+					if (DiamondColorKind.SameColors == diamondData.DiamondColorValue) {
 						colStructtInst.ColorDiamondCenter = colStructInst1.ColorDiamondCenter;
 						colStructtInst.ColorFancyLeftLowerFirst = colStructInst1.ColorFancyLeftLowerFirst;
 						colStructtInst.ColorFancyLeftLowerSecond = colStructInst1.ColorFancyLeftLowerSecond;
@@ -1390,7 +1390,7 @@ namespace Phx.Components.Business {
 							jacColArr.MetaData.Name = colArrPhx.MetaData.Name + "-" + colArrCount;
 							// The fabric type follows the element's state: Knit when IsStateKw is
 							// true, Stitch otherwise.
-							jacColArr.MetaData.FabricType = diamondPatternElement.StateData.IsStateKw ? FabricType.Knit : FabricType.Stitch;
+							jacColArr.MetaData.FabricType = diamondPatternElement.StateData.IsStateKw ? FabricType.Kw : FabricType.FullyFashion;
 
 							ICACheck cAChecker = DependencyInjectionFactory.GetInstance<ICACheck>();
 							// The check runs only when a checker is registered. Without one, the
@@ -1424,7 +1424,7 @@ namespace Phx.Components.Business {
 			DiamondColorKind dckCa = diamondData.DiamondColorValue;
 
 			if (fancyStitch) {
-				if (DiamondColorKind.BasicColor == dckCa) {
+				if (DiamondColorKind.SameColors == dckCa) {
 					// The basic-colour list is built once and reused for every later call. It has
 					// maxIndexSameColor entries, so diamonds alternate between them.
 					if (null == this.sameColorList) {
@@ -1507,7 +1507,7 @@ namespace Phx.Components.Business {
 				}
 			}
 			else {
-				if (DiamondColorKind.BasicColor == dckCa) {
+				if (DiamondColorKind.SameColors == dckCa) {
 					if (null == this.sameColorListNoFancyStitch) {
 						this.sameColorListNoFancyStitch = this.CreateTheFancyList(diamondData);
 					}
@@ -1574,10 +1574,10 @@ namespace Phx.Components.Business {
 				}
 
 				if (this.arrayUsedColors[i] == false) {
-					return i;
+					return (Key16)i;
 				}
 			}
-			return 0;
+			return (Key16)0;
 		}
 
 		/// <summary>
