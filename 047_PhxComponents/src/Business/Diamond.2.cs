@@ -25,12 +25,12 @@ namespace Phx.Components.Business
             // Without diamond data or a row, a result of (-1, -1, Diamond) is returned. Callers
             // treat this as "no diamond here".
             if (this.DiamondPatternElement?.DiamondData == null || row == null)
-                return new(-1, -1, DiamondDataArray.Diamond);
+                return new(-1, -1, DiamondDataArray.Undefined /* other version: DiamondDataArray.Diamond */);
 
             // The row must be below the row count and the needle must be in the range 0 to needle
             // count - 1. Otherwise the same "no diamond" result is returned.
             if (row.RowIndex >= this.DiamondPatternElement.StateData.NrOfRows || needleIndex < 0 || needleIndex >= this.DiamondPatternElement.StateData.NrOfNeedles)
-                return new(-1, -1, DiamondDataArray.Diamond);
+                return new(-1, -1, DiamondDataArray.Undefined /* other version: DiamondDataArray.Diamond */);
 
             // The changed-colour list is sized to match before any lookup, so the indices found
             // below are valid in it.
@@ -39,7 +39,7 @@ namespace Phx.Components.Business
             DiamondDataArray fancyStitchNumber;
             // If the needle maps to no diamond cell, the same sentinel is returned.
             if (!IdentifyDiamondData(this.DiamondPatternElement, row, needleIndex, out diamondXPos, out diamondYPos, out fancyStitchNumber))
-                return new(-1, -1, DiamondDataArray.Diamond);
+                return new(-1, -1, DiamondDataArray.Undefined /* other version: DiamondDataArray.Diamond */);
 
             return new(diamondXPos, diamondYPos, fancyStitchNumber);
         }

@@ -212,7 +212,7 @@ namespace Phx.Components.Business
 				// Column mode uses the colour shown at the clicked needle in this row. Only parts
 				// of the column that currently have that same key are recoloured, so other colours
 				// in the column are kept.
-				var rowNeedles = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndex);
+				var rowNeedles = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
 				rowNeedles.TryGetInternalBuffer(out Key16[] colorIndexArray);
 
 				// needleIndex was range-checked above, so this index is within the row's needles.
@@ -535,7 +535,7 @@ namespace Phx.Components.Business
 			if (neededNeedlesCount > currentNrOfNeedles)
 			{
 				var delta = neededNeedlesCount - currentNrOfNeedles;
-				diamondPatternElement.StateData.InsertNeedles(currentNrOfNeedles - 1, delta, true);
+				diamondPatternElement.StateData.InsertNeedles(currentNrOfNeedles - 1, delta, true, false);
 			}
 
 			if (neededRowsCount > currentNrOfRows)

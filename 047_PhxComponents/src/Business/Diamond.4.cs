@@ -112,9 +112,9 @@ namespace Phx.Components.Business
                     }
                     // Keep leaves the current needle action, letting front and rear actions be
                     // changed independently.
-                    if (NeedleActionId.Keep != needleActionFront)
+                    if (true /* other version: NeedleActionId.Keep != needleActionFront */)
                         needleActionsFront[i] = needleActionFront;
-                    if (NeedleActionId.Keep != needleActionRear)
+                    if (true /* other version: NeedleActionId.Keep != needleActionRear */)
                         needleActionsRear[i] = needleActionRear;
                 }
 

@@ -96,8 +96,8 @@ namespace Phx.Components.Business
             var edgeCorrectionOne = 0;
             // For half-rhomb contours with a two-row step, the lower half ends one row earlier and
             // the upper half and centre start one row earlier.
-            if ((DiamondContourKind.HalfRhombPattern == patternElement.DiamondData.DiamondContourValue ||
-                DiamondContourKind.HalfRhombPatternA == patternElement.DiamondData.DiamondContourValue) &&
+            if (false /* other version: (DiamondContourKind.HalfRhombPattern == patternElement.DiamondData.DiamondContourValue ||
+                DiamondContourKind.HalfRhombPatternA == patternElement.DiamondData.DiamondContourValue) */ &&
                 2 == stepHeight)
             {
                 edgeCorrectionOne = 1;
@@ -522,12 +522,12 @@ namespace Phx.Components.Business
                             {
                                 // The flanking break stitch carries no colour and VOID needle
                                 // actions. Only the FBrk module and the first-row flag are set.
-                                CopyData(rowData, currentColumn - 1, 1, Key16.Empty, NeedleActionId.VOID, NeedleActionId.VOID, keDataFBrk, true, DiamondDataArray.Undefined);
+                                CopyData(rowData, currentColumn - 1, 1, Key16.Empty, NeedleActionId.Undefined, NeedleActionId.Undefined, keDataFBrk, true, DiamondDataArray.Undefined);
                             }
 
                             if (isColorNeedToSetForFirstRight && (currentColumn + 1) < lastColumn)
                             {
-                                CopyData(rowData, currentColumn + 1, 1, Key16.Empty, NeedleActionId.VOID, NeedleActionId.VOID, keDataFBrk, true, DiamondDataArray.Undefined);
+                                CopyData(rowData, currentColumn + 1, 1, Key16.Empty, NeedleActionId.Undefined, NeedleActionId.Undefined, keDataFBrk, true, DiamondDataArray.Undefined);
                             }
                         }
                     }
@@ -545,12 +545,12 @@ namespace Phx.Components.Business
 
                     if (isColorNeedToSetForFirstLeft && (currentColumn - 1) < lastColumn)
                     {
-                        CopyData(actualRowData, currentColumn - 1, 1, Key16.Empty, NeedleActionId.VOID, NeedleActionId.VOID, keDataFBrk, true, DiamondDataArray.Undefined);
+                        CopyData(actualRowData, currentColumn - 1, 1, Key16.Empty, NeedleActionId.Undefined, NeedleActionId.Undefined, keDataFBrk, true, DiamondDataArray.Undefined);
                     }
 
                     if (isColorNeedToSetForFirstRight && (currentColumn + 1) < lastColumn)
                     {
-                        CopyData(actualRowData, currentColumn + 1, 1, Key16.Empty, NeedleActionId.VOID, NeedleActionId.VOID, keDataFBrk, true, DiamondDataArray.Undefined);
+                        CopyData(actualRowData, currentColumn + 1, 1, Key16.Empty, NeedleActionId.Undefined, NeedleActionId.Undefined, keDataFBrk, true, DiamondDataArray.Undefined);
                     }
 
                     currentRowIndex++;
@@ -578,12 +578,12 @@ namespace Phx.Components.Business
 
                             if (isColorNeedToSetForSecondLeft && (currentColumn - 1) < lastColumn)
                             {
-                                CopyData(rowData, currentColumn - 1, 1, Key16.Empty, NeedleActionId.VOID, NeedleActionId.VOID, keDataFBrk, false, DiamondDataArray.Undefined);
+                                CopyData(rowData, currentColumn - 1, 1, Key16.Empty, NeedleActionId.Undefined, NeedleActionId.Undefined, keDataFBrk, false, DiamondDataArray.Undefined);
                             }
 
                             if (isColorNeedToSetForSecondRight && (currentColumn + 1) < lastColumn)
                             {
-                                CopyData(rowData, currentColumn + 1, 1, Key16.Empty, NeedleActionId.VOID, NeedleActionId.VOID, keDataFBrk, false, DiamondDataArray.Undefined);
+                                CopyData(rowData, currentColumn + 1, 1, Key16.Empty, NeedleActionId.Undefined, NeedleActionId.Undefined, keDataFBrk, false, DiamondDataArray.Undefined);
                             }
                         }
                     }
@@ -599,12 +599,12 @@ namespace Phx.Components.Business
 
                     if (isColorNeedToSetForSecondLeft && (currentColumn - 1) < lastColumn)
                     {
-                        CopyData(actualRowData, currentColumn - 1, 1, Key16.Empty, NeedleActionId.VOID, NeedleActionId.VOID, keDataFBrk, false, DiamondDataArray.Undefined);
+                        CopyData(actualRowData, currentColumn - 1, 1, Key16.Empty, NeedleActionId.Undefined, NeedleActionId.Undefined, keDataFBrk, false, DiamondDataArray.Undefined);
                     }
 
                     if (isColorNeedToSetForSecondRight && (currentColumn + 1) < lastColumn)
                     {
-                        CopyData(actualRowData, currentColumn + 1, 1, Key16.Empty, NeedleActionId.VOID, NeedleActionId.VOID, keDataFBrk, false, DiamondDataArray.Undefined);
+                        CopyData(actualRowData, currentColumn + 1, 1, Key16.Empty, NeedleActionId.Undefined, NeedleActionId.Undefined, keDataFBrk, false, DiamondDataArray.Undefined);
                     }
                 }
             }

@@ -243,7 +243,7 @@ namespace Phx.Components.Business
       var columnOffsetRight = column + numBreakStartElement + numBreakStartElement;
       // CW and CCW contours run the loop twice, once from the first rows of the repeat and once
       // from its last rows; other contours run it once.
-      var doubleHeightForcorrectOffset = ((Data.PatternData.Diamond.DiamondContourKind.CW == diamondContourValue) || (Data.PatternData.Diamond.DiamondContourKind.CCW == diamondContourValue)) ? 2 : 1;
+      var doubleHeightForcorrectOffset = false /* other version: (Data.PatternData.Diamond.DiamondContourKind.CW == diamondContourValue) || (Data.PatternData.Diamond.DiamondContourKind.CCW == diamondContourValue) */ ? 2 : 1;
       var rowIndexForPatternData = 0;
 
       for (; 0 < doubleHeightForcorrectOffset; doubleHeightForcorrectOffset--)
@@ -345,7 +345,7 @@ namespace Phx.Components.Business
         rowIndexForPatternData = 0;
       } // for
 
-      if ((Data.PatternData.Diamond.DiamondContourKind.CW == diamondContourValue) || (Data.PatternData.Diamond.DiamondContourKind.CCW == diamondContourValue))
+      if (false /* other version: (Data.PatternData.Diamond.DiamondContourKind.CW == diamondContourValue) || (Data.PatternData.Diamond.DiamondContourKind.CCW == diamondContourValue) */)
       {
         doubleHeightForcorrectOffset = 2;
       } // if
@@ -384,8 +384,8 @@ namespace Phx.Components.Business
                 colOffset + column_offset_one,
                 column_offset_one,
                 Data.Key16.Empty,
-                Data.PatternData.State.NeedleActionId.Empty,
-                Data.PatternData.State.NeedleActionId.Empty,
+                Data.PatternData.State.NeedleActionId.Undefined,
+                Data.PatternData.State.NeedleActionId.Undefined,
                 tempFancyModuleBreak, true,
                 Data.PatternData.Diamond.DiamondDataArray.Undefined);
             }
@@ -395,8 +395,8 @@ namespace Phx.Components.Business
                 columnOffsetRight - column_offset_one,
                 column_offset_one,
                 Data.Key16.Empty,
-                Data.PatternData.State.NeedleActionId.Empty,
-                Data.PatternData.State.NeedleActionId.Empty,
+                Data.PatternData.State.NeedleActionId.Undefined,
+                Data.PatternData.State.NeedleActionId.Undefined,
                 tempFancyModuleBreak, true,
                 Data.PatternData.Diamond.DiamondDataArray.Undefined);
             }
@@ -411,8 +411,8 @@ namespace Phx.Components.Business
               colOffset + column_offset_one,
               column_offset_one,
               Data.Key16.Empty,
-              Data.PatternData.State.NeedleActionId.Empty,
-              Data.PatternData.State.NeedleActionId.Empty,
+              Data.PatternData.State.NeedleActionId.Undefined,
+              Data.PatternData.State.NeedleActionId.Undefined,
               tempFancyModuleBreak, true,
               Data.PatternData.Diamond.DiamondDataArray.Undefined);
           }
@@ -422,8 +422,8 @@ namespace Phx.Components.Business
               columnOffsetRight - column_offset_one,
               column_offset_one,
               Data.Key16.Empty,
-              Data.PatternData.State.NeedleActionId.Empty,
-              Data.PatternData.State.NeedleActionId.Empty,
+              Data.PatternData.State.NeedleActionId.Undefined,
+              Data.PatternData.State.NeedleActionId.Undefined,
               tempFancyModuleBreak, true,
               Data.PatternData.Diamond.DiamondDataArray.Undefined);
           }
@@ -446,8 +446,8 @@ namespace Phx.Components.Business
                   colOffset + column_offset_one,
                   column_offset_one,
                   Data.Key16.Empty,
-                  Data.PatternData.State.NeedleActionId.Empty,
-                  Data.PatternData.State.NeedleActionId.Empty,
+                  Data.PatternData.State.NeedleActionId.Undefined,
+                  Data.PatternData.State.NeedleActionId.Undefined,
                   tempFancyModuleBreak, true,
                   Data.PatternData.Diamond.DiamondDataArray.Undefined);
               }
@@ -457,8 +457,8 @@ namespace Phx.Components.Business
                   columnOffsetRight - column_offset_one,
                   column_offset_one,
                   Data.Key16.Empty,
-                  Data.PatternData.State.NeedleActionId.Empty,
-                  Data.PatternData.State.NeedleActionId.Empty,
+                  Data.PatternData.State.NeedleActionId.Undefined,
+                  Data.PatternData.State.NeedleActionId.Undefined,
                   tempFancyModuleBreak, true,
                   Data.PatternData.Diamond.DiamondDataArray.Undefined);
               }
@@ -473,8 +473,8 @@ namespace Phx.Components.Business
                 colOffset + column_offset_one,
                 column_offset_one,
                 Data.Key16.Empty,
-                Data.PatternData.State.NeedleActionId.Empty,
-                Data.PatternData.State.NeedleActionId.Empty,
+                Data.PatternData.State.NeedleActionId.Undefined,
+                Data.PatternData.State.NeedleActionId.Undefined,
                 tempFancyModuleBreak, true,
                 Data.PatternData.Diamond.DiamondDataArray.Undefined);
             }
@@ -484,8 +484,8 @@ namespace Phx.Components.Business
                 columnOffsetRight - column_offset_one,
                 column_offset_one,
                 Data.Key16.Empty,
-                Data.PatternData.State.NeedleActionId.Empty,
-                Data.PatternData.State.NeedleActionId.Empty,
+                Data.PatternData.State.NeedleActionId.Undefined,
+                Data.PatternData.State.NeedleActionId.Undefined,
                 tempFancyModuleBreak, true,
                 Data.PatternData.Diamond.DiamondDataArray.Undefined);
             }
@@ -523,8 +523,8 @@ namespace Phx.Components.Business
             colOffset + 1,
             1,
             Data.Key16.Empty,
-            Data.PatternData.State.NeedleActionId.Empty,
-            Data.PatternData.State.NeedleActionId.Empty,
+            Data.PatternData.State.NeedleActionId.Undefined,
+            Data.PatternData.State.NeedleActionId.Undefined,
             tempFancyModuleBreak, true,
             Data.PatternData.Diamond.DiamondDataArray.Undefined);
         }
@@ -534,8 +534,8 @@ namespace Phx.Components.Business
             columnOffsetRight - 1,
             1,
             Data.Key16.Empty,
-            Data.PatternData.State.NeedleActionId.Empty,
-            Data.PatternData.State.NeedleActionId.Empty,
+            Data.PatternData.State.NeedleActionId.Undefined,
+            Data.PatternData.State.NeedleActionId.Undefined,
             tempFancyModuleBreak, true,
             Data.PatternData.Diamond.DiamondDataArray.Undefined);
         }
@@ -565,8 +565,8 @@ namespace Phx.Components.Business
               colOffset + 1,
               1,
               Data.Key16.Empty,
-              Data.PatternData.State.NeedleActionId.Empty,
-              Data.PatternData.State.NeedleActionId.Empty,
+              Data.PatternData.State.NeedleActionId.Undefined,
+              Data.PatternData.State.NeedleActionId.Undefined,
               tempFancyModuleBreak, true,
               Data.PatternData.Diamond.DiamondDataArray.Undefined);
           }
@@ -576,8 +576,8 @@ namespace Phx.Components.Business
               columnOffsetRight - 1,
               1,
               Data.Key16.Empty,
-              Data.PatternData.State.NeedleActionId.Empty,
-              Data.PatternData.State.NeedleActionId.Empty,
+              Data.PatternData.State.NeedleActionId.Undefined,
+              Data.PatternData.State.NeedleActionId.Undefined,
               tempFancyModuleBreak, true,
               Data.PatternData.Diamond.DiamondDataArray.Undefined);
           }
@@ -598,7 +598,7 @@ namespace Phx.Components.Business
       if (keKeyOrId.IsEmpty) return null;
       Data.PatternData.KnittingElements.IRegionizedModuleData? regionizedModule = null;
 
-      Data.KeKey16 keKey16 = keKeyOrId.GetKeKey();
+      Data.KeKey16 keKey16 = keKeyOrId.GetKeKey(patternElement.MetaData.KnittingTechnology, Data.PatternData.MirrorKind.NotMirrored);
       var guid1 = keKeyOrId.Id;
       var isKeyFoundInRegionizedProperty = true;
 
@@ -659,13 +659,13 @@ namespace Phx.Components.Business
       }
       // The first row-overwrite row is the design row for the first step row; the second is
       // searched after it and is -1 when missing.
-      var index1 = Array.FindIndex(array, i => ((Data.PatternData.State.SymbolId?)i.SymbolId).IsExecuteRowOverwriteOrRowOverwriteRef());
+      var index1 = Array.FindIndex(array, i => i.SymbolId.IsExecuteRowOverwriteOrRowOverwriteRef());
 
       if (-1 == index1)
         return null;
 
       var index2 = Array.FindIndex(array, index1 + 1, (
-         i => ((Data.PatternData.State.SymbolId?)i.SymbolId).IsExecuteRowOverwriteOrRowOverwriteRef()));
+         i => i.SymbolId.IsExecuteRowOverwriteOrRowOverwriteRef()));
 
       var fancyModule = new FancyModule
       {

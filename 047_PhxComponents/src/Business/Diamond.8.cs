@@ -55,38 +55,38 @@ namespace Phx.Components.Business
 				IRowData fsRow = patternElementAdditional.StateData.GetRowByIndex(fsRowIndex);
 
 				// Midifying - Begin
-				var needleDataColorIndexFrontRw = ramRow.GetOrDefault(NeedleDataKind.ColorIndexFront).GetWriteable();
+				var needleDataColorIndexFrontRw = ramRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).GetWriteable();
 				var ramFront = needleDataColorIndexFrontRw.OpenDirectData();
 
-				var needleDataColorIndexRearRw = ramRow.GetOrDefault(NeedleDataKind.ColorIndexRear).GetWriteable();
+				var needleDataColorIndexRearRw = ramRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
 				var ramRear = needleDataColorIndexRearRw.OpenDirectData();
 
-				var needleDataNeedleActionFrontRw = ramRow.GetOrDefault(NeedleDataKind.NeedleActionFront).GetWriteable();
+				var needleDataNeedleActionFrontRw = ramRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
 				var ramNeedleActionFront = needleDataNeedleActionFrontRw.OpenDirectData();
-				var needleDataNeedleActionRearRw = ramRow.GetOrDefault(NeedleDataKind.NeedleActionRear).GetWriteable();
+				var needleDataNeedleActionRearRw = ramRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 				var ramNeedleActionRear = needleDataNeedleActionRearRw.OpenDirectData();
 
-				var needleDataSymbolIdRw = ramRow.GetOrDefault(NeedleDataKind.SymbolId).GetWriteable();
+				var needleDataSymbolIdRw = ramRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
 				var ramSymbolId = needleDataSymbolIdRw.OpenDirectData();
 
-				var needleDataKeKeyRw = ramRow.GetOrDefault(NeedleDataKind.KeKey).GetWriteable();
+				var needleDataKeKeyRw = ramRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 				var ramKeKey = needleDataKeKeyRw.OpenDirectData();
 
-				var needleDataKeOffsetXRw = ramRow.GetOrDefault(NeedleDataKind.KeOffsetX).GetWriteable();
+				var needleDataKeOffsetXRw = ramRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
 				var ramKeOffsetX = needleDataKeOffsetXRw.OpenDirectData();
 
-				var needleDataKeOffsetYRw = ramRow.GetOrDefault(NeedleDataKind.KeOffsetY).GetWriteable();
+				var needleDataKeOffsetYRw = ramRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).GetWriteable();
 				var ramKeOffsetY = needleDataKeOffsetYRw.OpenDirectData();
 
 				// Modify - End
-				fsRow.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] fsFront);
-				fsRow.GetOrDefault(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] fsRear);
-				fsRow.GetOrDefault(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] fsNeedleActionFront);
-				fsRow.GetOrDefault(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] fsNeedleActionRear);
-				fsRow.GetOrDefault(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] fsSymbolId);
-				fsRow.GetOrDefault(NeedleDataKind.KeKey).TryGetInternalBuffer(out KeKey16[] fsKeKey);
-				fsRow.GetOrDefault(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out ushort[] fsKeOffsetX);
-				fsRow.GetOrDefault(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out ushort[] fsKeOffsetY);
+				fsRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] fsFront);
+				fsRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] fsRear);
+				fsRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).TryGetInternalBuffer(out NeedleActionId[] fsNeedleActionFront);
+				fsRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).TryGetInternalBuffer(out NeedleActionId[] fsNeedleActionRear);
+				fsRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] fsSymbolId);
+				fsRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out KeKey16[] fsKeKey);
+				fsRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).TryGetInternalBuffer(out ushort[] fsKeOffsetX);
+				fsRow.GetOrDefault<INeedleDataKeOffsetY>(NeedleDataKind.KeOffsetY).TryGetInternalBuffer(out ushort[] fsKeOffsetY);
 
 				// Only needles inside the requested column range and inside this element's needle
 				// count are copied; the source buffers must be at least that wide.
@@ -179,7 +179,7 @@ namespace Phx.Components.Business
 					return;
 				}
 
-				var carriageDirection = rowDT.GetOrDefault(ControlDataKind.CarriageDirection).GetWriteable();
+				var carriageDirection = rowDT.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).GetWriteable();
 				carriageDirection.SetCarriageDirectionInstruction(CarriageDirection.LeftToRight);
 				rowDT.Set(ControlDataKind.CarriageDirection, carriageDirection);
 			}
@@ -192,8 +192,8 @@ namespace Phx.Components.Business
 			foreach (var row in diamondPatternElement.StateData.Rows)
 			{
 				// collect all needles with keKeys needing a jacquard
-				row.GetOrDefault(NeedleDataKind.KeKey).TryGetInternalBuffer(out KeKey16[] keKeys);
-				row.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] frontColorKeys);
+				row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out KeKey16[] keKeys);
+				row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] frontColorKeys);
 				for (int i = 0; i < diamondPatternElement.StateData.NrOfNeedles;i++)
 				{
 					var keKey = keKeys[i];
@@ -205,7 +205,7 @@ namespace Phx.Components.Business
 							// KeKeys with no regionized module, or with a module that is not a
 							// parameterized fancy stitch, are skipped and never added to the set.
 							// They are therefore looked up again each time they are met.
-							if (regionizedModule == null || regionizedModule.StateData.Module.ModuleType != ModuleTypes.ParameterizedFancyStitch)
+							if (regionizedModule == null || true /* other version: regionizedModule.StateData.Module.ModuleType != ModuleTypes.ParameterizedFancyStitch */)
 							{
 								continue;
 							}
@@ -235,13 +235,13 @@ namespace Phx.Components.Business
 
 								if (colorCheckRowNext != null)
 								{
-									colorCheckRowNext.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorCheckNextFront);
+									colorCheckRowNext.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorCheckNextFront);
 									color2 = colorCheckNextFront[i];
 								}
 
 								if (color1.Key == color2.Key && colorCheckRowPrevious != null)
 								{
-									colorCheckRowPrevious.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorCheckPreviousFront);
+									colorCheckRowPrevious.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorCheckPreviousFront);
 									color2 = colorCheckPreviousFront[i];
 								}
 
@@ -251,7 +251,7 @@ namespace Phx.Components.Business
 									colorCheckRowNext = diamondPatternElement.StateData.GetNextRow(colorCheckRowNext);
 									if (colorCheckRowNext != null)
 									{
-										colorCheckRowNext.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorCheckNextFront);
+										colorCheckRowNext.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorCheckNextFront);
 										color2 = colorCheckNextFront[i];
 									}
 								}
@@ -262,7 +262,7 @@ namespace Phx.Components.Business
 									colorCheckRowPrevious = diamondPatternElement.StateData.GetPreviousRow(colorCheckRowPrevious);
 									if (colorCheckRowPrevious != null)
 									{
-										colorCheckRowPrevious.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorCheckPreviousFront);
+										colorCheckRowPrevious.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] colorCheckPreviousFront);
 										color2 = colorCheckPreviousFront[i];
 									}
 								}
@@ -391,12 +391,12 @@ namespace Phx.Components.Business
 
 						foreach (var pattenElementRow in diamondPatternElement.StateData.Rows)
 						{
-							pattenElementRow.GetOrDefault(NeedleDataKind.KeKey).TryGetInternalBuffer(out var keKeys);
-							pattenElementRow.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var colorsFront);
+							pattenElementRow.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var keKeys);
+							pattenElementRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out var colorsFront);
 
-							var jacquardKeyRausch = pattenElementRow.GetOrDefault(NeedleDataKind.JacquardKey).GetWriteable();
-							var frontNeedleAction = pattenElementRow.GetOrDefault(NeedleDataKind.NeedleActionFront).GetWriteable();
-							var rearNeedleAction = pattenElementRow.GetOrDefault(NeedleDataKind.NeedleActionRear).GetWriteable();
+							var jacquardKeyRausch = pattenElementRow.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).GetWriteable();
+							var frontNeedleAction = pattenElementRow.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+							var rearNeedleAction = pattenElementRow.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
 
 							for (int i = 0; i < diamondPatternElement.StateData.NrOfNeedles; i++)
 							{
@@ -420,13 +420,13 @@ namespace Phx.Components.Business
 
 											if (rowNext != null)
 											{
-												rowNext.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] rowNextFront);
+												rowNext.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] rowNextFront);
 												color2 = rowNextFront[i];
 											}
 
 											if (color.Key == color2.Key && rowPrevious != null)
 											{
-												rowPrevious.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] rowPreviousFront);
+												rowPrevious.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] rowPreviousFront);
 												color2 = rowPreviousFront[i];
 											}
 
@@ -436,7 +436,7 @@ namespace Phx.Components.Business
 												rowNext = diamondPatternElement.StateData.GetNextRow(rowNext);
 												if (rowNext != null)
 												{
-													rowNext.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] rowNextFront);
+													rowNext.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] rowNextFront);
 													color2 = rowNextFront[i];
 												}
 											}
@@ -447,7 +447,7 @@ namespace Phx.Components.Business
 												rowPrevious = diamondPatternElement.StateData.GetPreviousRow(rowPrevious);
 												if (rowPrevious != null)
 												{
-													rowPrevious.GetOrDefault(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] rowPreviousFront);
+													rowPrevious.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] rowPreviousFront);
 													color2 = rowPreviousFront[i];
 												}
 											}
@@ -467,8 +467,8 @@ namespace Phx.Components.Business
 										jacquardAvailable[pattenElementRow.RowIndex][i] = true;
 
 										jacquardKeyRausch[i] = colorIndex.jacKey;
-										frontNeedleAction[i] = NeedleActionId.B;
-										rearNeedleAction[i] = NeedleActionId.B;
+										// other version: frontNeedleAction[i] = NeedleActionId.B;
+										// other version: rearNeedleAction[i] = NeedleActionId.B;
 									}
 								}
 							}
@@ -492,7 +492,7 @@ namespace Phx.Components.Business
 				{
 					// jacColor is set only for keys found in the jacquard table; a pair whose key
 					// is missing keeps its previous jacColor.
-					if (diamondPatternElement.PatternProject.TableJacquard.TryGetValue(colorIndex.jacKey.Key, out ITableItemRefJacquard jac))
+					if (diamondPatternElement.PatternProject.TableJacquard.TryGetValue(new Key16(colorIndex.jacKey.Key), out ITableItemRefJacquard jac))
 					{
 						colorIndex.jacColor = jac.ColorTableColorKey;
 					}

@@ -301,7 +301,7 @@ namespace Phx.Components.Business
             // count from the fancy-stitch offsets, all others from the plain start.
             eDiamondData = diamondArray[row.RowIndex][needleIndex];
 
-            var bDataValid = eDiamondData == DiamondDataArray.RegionMarker ||
+            var bDataValid = false; /* other version: eDiamondData == DiamondDataArray.RegionMarker ||
                 eDiamondData == DiamondDataArray.ModuleWaiting ||
                 eDiamondData == DiamondDataArray.ColorInFirstModuleAndWaitingForRegion ||
                 eDiamondData == DiamondDataArray.KeXInFirstModuleAndWaitingForRegion ||
@@ -313,7 +313,7 @@ namespace Phx.Components.Business
                 eDiamondData == DiamondDataArray.KeXInSecondModuleAndFinishedInNextRepeat ||
                 eDiamondData == DiamondDataArray.ColorInSecondModuleAndWaitingForColor ||
                 eDiamondData == DiamondDataArray.KeXInFirstModuleAndColorInSecondModuleAndKeX ||
-                eDiamondData == DiamondDataArray.ColorInFirstModuleAndKeXInSecondModuleAndColor;
+                eDiamondData == DiamondDataArray.ColorInFirstModuleAndKeXInSecondModuleAndColor; */
 
             if (!GetNeededWidthAndHeight(patternElement.DiamondData, out ushort horizontalOffsetAbs,
                 out var repeatPosHorizontal, out var repeatPosVertical))
@@ -406,15 +406,15 @@ namespace Phx.Components.Business
             if (firstModuleOrNoMirrorRepeatCount >= patternElement.DiamondData.RepeatCountVertical)
                 --firstModuleOrNoMirrorRepeatCount;
 
-            switch (eDiamondData)
-            {
+            // other version: switch (eDiamondData)
+            // other version: {
                 // A first-module cell waiting for a colour belongs to the repeat before the one
                 // counted, unless it was already moved back at the right edge.
-                case DiamondDataArray.ColorInFirstModuleAndWaitingForColor or
-                DiamondDataArray.KeXInFirstModuleAndWaitingForColor when !finishedInNextRepeat:
-                    --lastModuleRepeatCount;
-                    break;
-            }
+                // other version: case DiamondDataArray.ColorInFirstModuleAndWaitingForColor or
+                // other version: DiamondDataArray.KeXInFirstModuleAndWaitingForColor when !finishedInNextRepeat:
+                    // other version: --lastModuleRepeatCount;
+                    // other version: break;
+            // other version: }
 
             if (-1 == firstModuleOrNoMirrorRepeatCount || -1 == lastModuleRepeatCount)
                 return false;

@@ -16,9 +16,9 @@ namespace Phx.Components.Business
 {
   internal partial class Diamond : IDiamond
   {
-    private readonly IKEInsert ik;
-    private readonly ILocalizer localizer;
-    private readonly IProcessUnitSharedMethods sharedMethods;
+    private readonly IKEInsert ik = DependencyInjectionFactory.GetInstance<IKEInsert>();
+    private readonly ILocalizer localizer = DependencyInjectionFactory.GetInstance<ILocalizer>();
+    private readonly IProcessUnitSharedMethods sharedMethods = DependencyInjectionFactory.GetInstance<IProcessUnitSharedMethods>();
 
     /// <summary>
     /// drawDiamond is set before the data is validated, so the HasIgnoreUpDate setter can still
@@ -236,16 +236,21 @@ namespace Phx.Components.Business
     /// </summary>
     public const NeedleDataKind KEDesignInsertDataKinds = (NeedleDataKind)3135;
 
-    private readonly Dictionary<Guid, FancyModule> dictGuidModuleDatas;
+    private readonly Dictionary<Guid, FancyModule> dictGuidModuleDatas = new();
 
-    private readonly HashSet<KeKey16> hashSetKeModule;
-    private readonly Dictionary<KeKey16, List<ColorStruct>> dictKeColorList;
-    private readonly Dictionary<KeKey16, Guid> dictKe;
+    private readonly HashSet<KeKey16> hashSetKeModule = new();
+    private readonly Dictionary<KeKey16, List<ColorStruct>> dictKeColorList = new();
+    private readonly Dictionary<KeKey16, Guid> dictKe = new();
     private DiamondDataUtils diamondDataUtils;
     private bool drawDiamond;
     private int theStepWidth;
     private int theStepHeight;
-    private readonly NeedleDataKind[] NeedleDatasToCopy;
+    // The eight kinds of KEDesignInsertDataKinds (3135), the kinds the additional range copies.
+    private readonly NeedleDataKind[] NeedleDatasToCopy =
+    {
+      NeedleDataKind.SymbolId, NeedleDataKind.ColorIndexFront, NeedleDataKind.ColorIndexRear, NeedleDataKind.NeedleActionFront,
+      NeedleDataKind.NeedleActionRear, NeedleDataKind.KeKey, NeedleDataKind.KeOffsetX, NeedleDataKind.KeOffsetY
+    };
     private IPatternElementData patternElementAdditional;
     private ISingleDiamondData prevBaseColors;
     private IPatternElementData prevPatternElementDiamondData;

@@ -47,12 +47,12 @@ namespace Phx.Components.Business
             // recalculation.
             switch (diamondData)
             {
-                case DiamondDataArray.Center:
-                case DiamondDataArray.CenterSecond:
-                case DiamondDataArray.CenterRight:
-                case DiamondDataArray.CenterRightSecond:
-                case DiamondDataArray.CenterLeft:
-                case DiamondDataArray.CenterLeftSecond:
+                case DiamondDataArray.FancyCenterFirst:
+                case DiamondDataArray.FancyCenterSecond:
+                case DiamondDataArray.FancyCenterRightFirst:
+                case DiamondDataArray.FancyCenterRightSecond:
+                case DiamondDataArray.FancyCenterLeftFirst:
+                case DiamondDataArray.FancyCenterLeftSecond:
                     break;
 
                 default:
@@ -75,7 +75,7 @@ namespace Phx.Components.Business
                 ISingleDiamondData currentChangedColorSingleDiamond = changedColorSingleDiamondDataList.GetSingleDiamond(widthIndex, heightIndex);
 
                 // (1 _ 1)
-                if (diamondData == DiamondDataArray.Center || diamondData == DiamondDataArray.CenterSecond)
+                if (diamondData == DiamondDataArray.FancyCenterFirst || diamondData == DiamondDataArray.FancyCenterSecond)
                 {
                     // (_ 3 _)
                     if ((currentSingleDiamond.ColorCenterFirst.Key == currentSingleDiamond.ColorLeftLowerFirst.Key) ||
@@ -87,13 +87,13 @@ namespace Phx.Components.Business
                         // neither qualifies, the centre keeps its changed colour.
                         if (currentSingleDiamond.ColorRightLowerFirst.Key != 0 && currentSingleDiamond.ColorRightLowerSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorRightLowerFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorRightLowerSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorRightLowerFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorRightLowerSecond);
                         }
                         else if (currentSingleDiamond.ColorRightUpperFirst.Key != 0 && currentSingleDiamond.ColorRightUpperSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorRightUpperFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorRightUpperSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorRightUpperFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorRightUpperSecond);
                         }
                     }
                     // (3 _ _)
@@ -102,13 +102,13 @@ namespace Phx.Components.Business
                     {
                         if (currentSingleDiamond.ColorRightUpperFirst.Key != 0 && currentSingleDiamond.ColorRightUpperSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorRightUpperFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorRightUpperSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorRightUpperFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorRightUpperSecond);
                         }
                         else if (currentSingleDiamond.ColorRightLowerFirst.Key != 0 && currentSingleDiamond.ColorRightLowerSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorRightLowerFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorRightLowerSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorRightLowerFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorRightLowerSecond);
                         }
                     }
                     // _ 3
@@ -117,13 +117,13 @@ namespace Phx.Components.Business
                     {
                         if (currentSingleDiamond.ColorLeftLowerFirst.Key != 0 && currentSingleDiamond.ColorLeftLowerSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorLeftLowerFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorLeftLowerSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorLeftLowerFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorLeftLowerSecond);
                         }
                         else if (currentSingleDiamond.ColorLeftUpperFirst.Key != 0 && currentSingleDiamond.ColorLeftUpperSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorLeftUpperFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorLeftUpperSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorLeftUpperFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorLeftUpperSecond);
                         }
                     }
                     // 3 _
@@ -132,13 +132,13 @@ namespace Phx.Components.Business
                     {
                         if (currentSingleDiamond.ColorLeftUpperFirst.Key != 0 && currentSingleDiamond.ColorLeftUpperSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorLeftUpperFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorLeftUpperSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorLeftUpperFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorLeftUpperSecond);
                         }
                         else if (currentSingleDiamond.ColorLeftLowerFirst.Key != 0 && currentSingleDiamond.ColorLeftLowerSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorLeftLowerFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorLeftLowerSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorLeftLowerFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorLeftLowerSecond);
                         }
                     }
                     // _
@@ -151,13 +151,13 @@ namespace Phx.Components.Business
                         // are the only candidates.
                         if (currentSingleDiamond.ColorLeftLowerFirst.Key != 0 && currentSingleDiamond.ColorLeftLowerSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorLeftLowerFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorLeftLowerSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorLeftLowerFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorLeftLowerSecond);
                         }
                         else if (currentSingleDiamond.ColorLeftUpperFirst.Key != 0 && currentSingleDiamond.ColorLeftUpperSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorLeftUpperFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorLeftUpperSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorLeftUpperFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorLeftUpperSecond);
                         }
                     }
                     // _ _
@@ -169,13 +169,13 @@ namespace Phx.Components.Business
                         // only the right neighbours are tried.
                         if (currentSingleDiamond.ColorRightLowerFirst.Key != 0 && currentSingleDiamond.ColorRightLowerSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorRightLowerFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorRightLowerSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorRightLowerFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorRightLowerSecond);
                         }
                         else if (currentSingleDiamond.ColorRightUpperFirst.Key != 0 && currentSingleDiamond.ColorRightUpperSecond.Key != 0)
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.Center, currentSingleDiamond.ColorRightUpperFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterSecond, currentSingleDiamond.ColorRightUpperSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterFirst, currentSingleDiamond.ColorRightUpperFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterSecond, currentSingleDiamond.ColorRightUpperSecond);
                         }
                     }
                 }
@@ -184,7 +184,7 @@ namespace Phx.Components.Business
                 // (widthIndex - 1), and also touches the row below (heightIndex - 1). At the left
                 // or top edge, some of these lookups can return null, which is why most reads
                 // below are null-conditional.
-                if (diamondData == DiamondDataArray.CenterLeft || diamondData == DiamondDataArray.CenterLeftSecond)
+                if (diamondData == DiamondDataArray.FancyCenterLeftFirst || diamondData == DiamondDataArray.FancyCenterLeftSecond)
                 {
                     ISingleDiamondData leftNextSingleDiamond = singleDiamondDataList.GetSingleDiamond(widthIndex - 1, heightIndex);
                     ISingleDiamondData leftNextNextSingleDiamond = singleDiamondDataList.GetSingleDiamond(widthIndex - 1, heightIndex - 1);
@@ -209,13 +209,13 @@ namespace Phx.Components.Business
                         // below, or else to its left-lower colour.
                         if ((currentSingleDiamond3 != null) && (currentSingleDiamond3.ColorLeftUpperFirst.Key != 0) && (currentSingleDiamond3.ColorLeftUpperSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, currentSingleDiamond3.ColorLeftUpperFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, currentSingleDiamond3.ColorLeftUpperSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, currentSingleDiamond3.ColorLeftUpperFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, currentSingleDiamond3.ColorLeftUpperSecond);
                         }
                         else if ((currentSingleDiamond2 != null) && (currentSingleDiamond2.ColorLeftLowerFirst.Key != 0) && (currentSingleDiamond2.ColorLeftLowerSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, currentSingleDiamond2.ColorLeftLowerFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, currentSingleDiamond2.ColorLeftLowerSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, currentSingleDiamond2.ColorLeftLowerFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, currentSingleDiamond2.ColorLeftLowerSecond);
                         }
                     }
                     // (2 _ _)
@@ -226,13 +226,13 @@ namespace Phx.Components.Business
                     {
                         if ((currentSingleDiamond2 != null) && (currentSingleDiamond2.ColorLeftLowerFirst.Key != 0) && (currentSingleDiamond2.ColorLeftLowerSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, currentSingleDiamond2.ColorLeftLowerFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, currentSingleDiamond2.ColorLeftLowerSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, currentSingleDiamond2.ColorLeftLowerFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, currentSingleDiamond2.ColorLeftLowerSecond);
                         }
                         else if ((currentSingleDiamond3 != null) && (currentSingleDiamond3.ColorLeftUpperFirst.Key != 0) && (currentSingleDiamond3.ColorLeftUpperSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, currentSingleDiamond3.ColorLeftUpperFirst);
-                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, currentSingleDiamond3.ColorLeftUpperSecond);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, currentSingleDiamond3.ColorLeftUpperFirst);
+                            currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, currentSingleDiamond3.ColorLeftUpperSecond);
                         }
                     }
                     // (3 _ _)
@@ -247,17 +247,17 @@ namespace Phx.Components.Business
                             // CenterLeft is cleared to Key16.Empty, and the neighbour's
                             // CenterRight takes the neighbour colour, so the module is drawn from
                             // the left cell afterwards.
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterLeft, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterLeftSecond, Key16.Empty);
-                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRight, leftNextNextSingleDiamond.ColorRightUpperFirst);
-                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRightSecond, leftNextNextSingleDiamond.ColorRightUpperSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterLeftFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterLeftSecond, Key16.Empty);
+                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightFirst, leftNextNextSingleDiamond.ColorRightUpperFirst);
+                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightSecond, leftNextNextSingleDiamond.ColorRightUpperSecond);
                         }
                         else if ((leftNextSingleDiamond != null) && (leftNextSingleDiamond.ColorRightLowerFirst.Key != 0) && (leftNextSingleDiamond.ColorRightLowerSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterLeft, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterLeftSecond, Key16.Empty);
-                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRight, leftNextSingleDiamond.ColorRightLowerFirst);
-                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRightSecond, leftNextSingleDiamond.ColorRightLowerSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterLeftFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterLeftSecond, Key16.Empty);
+                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightFirst, leftNextSingleDiamond.ColorRightLowerFirst);
+                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightSecond, leftNextSingleDiamond.ColorRightLowerSecond);
                         }
                     }
                     //	 2 _ _
@@ -268,17 +268,17 @@ namespace Phx.Components.Business
                     {
                         if ((leftNextSingleDiamond != null) && (leftNextSingleDiamond.ColorRightLowerFirst.Key != 0) && (leftNextSingleDiamond.ColorRightLowerSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterLeft, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterLeftSecond, Key16.Empty);
-                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRight, leftNextSingleDiamond.ColorRightLowerFirst);
-                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRightSecond, leftNextSingleDiamond.ColorRightLowerSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterLeftFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterLeftSecond, Key16.Empty);
+                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightFirst, leftNextSingleDiamond.ColorRightLowerFirst);
+                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightSecond, leftNextSingleDiamond.ColorRightLowerSecond);
                         }
                         else if ((leftNextNextSingleDiamond != null) && (leftNextNextSingleDiamond.ColorRightUpperFirst.Key != 0) && (leftNextNextSingleDiamond.ColorRightUpperSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterLeft, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterLeftSecond, Key16.Empty);
-                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRight, leftNextNextSingleDiamond.ColorRightUpperFirst);
-                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRightSecond, leftNextNextSingleDiamond.ColorRightUpperSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterLeftFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterLeftSecond, Key16.Empty);
+                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightFirst, leftNextNextSingleDiamond.ColorRightUpperFirst);
+                            leftNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightSecond, leftNextNextSingleDiamond.ColorRightUpperSecond);
                         }
                     }
                     else
@@ -293,13 +293,13 @@ namespace Phx.Components.Business
                         {
                             if ((leftNextNextSingleDiamond != null) && (leftNextNextSingleDiamond.ColorRightUpperFirst.Key != 0) && (leftNextNextSingleDiamond.ColorRightUpperSecond.Key != 0))
                             {
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, leftNextNextSingleDiamond.ColorRightUpperFirst);
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, leftNextNextSingleDiamond.ColorRightUpperSecond);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, leftNextNextSingleDiamond.ColorRightUpperFirst);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, leftNextNextSingleDiamond.ColorRightUpperSecond);
                             }
                             else if ((leftNextSingleDiamond != null) && (leftNextSingleDiamond.ColorRightLowerFirst.Key != 0) && (leftNextSingleDiamond.ColorRightLowerSecond.Key != 0))
                             {
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, leftNextSingleDiamond.ColorRightLowerFirst);
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, leftNextSingleDiamond.ColorRightLowerSecond);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, leftNextSingleDiamond.ColorRightLowerFirst);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, leftNextSingleDiamond.ColorRightLowerSecond);
                             }
                         }
 
@@ -308,20 +308,20 @@ namespace Phx.Components.Business
                         {
                             if ((currentSingleDiamond3 != null) && (currentSingleDiamond3.ColorLeftUpperFirst.Key != 0) && (currentSingleDiamond3.ColorLeftUpperSecond.Key != 0))
                             {
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, currentSingleDiamond3.ColorLeftUpperFirst);
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, currentSingleDiamond3.ColorLeftUpperSecond);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, currentSingleDiamond3.ColorLeftUpperFirst);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, currentSingleDiamond3.ColorLeftUpperSecond);
                             }
                             else if ((currentSingleDiamond2.ColorLeftLowerFirst.Key != 0) && (currentSingleDiamond2.ColorLeftLowerSecond.Key != 0))
                             {
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, currentSingleDiamond2.ColorLeftLowerFirst);
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, currentSingleDiamond2.ColorLeftLowerSecond);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, currentSingleDiamond2.ColorLeftLowerFirst);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, currentSingleDiamond2.ColorLeftLowerSecond);
                             }
                         }
                     }
                 }
 
                 // Rechter Fancy Block
-                if (diamondData == DiamondDataArray.CenterRight || diamondData == DiamondDataArray.CenterRightSecond)
+                if (diamondData == DiamondDataArray.FancyCenterRightFirst || diamondData == DiamondDataArray.FancyCenterRightSecond)
                 {
                     // The right fancy module mirrors the left one. It pairs the current cell with
                     // widthIndex + 1 and the row below.
@@ -348,18 +348,18 @@ namespace Phx.Components.Business
                             // The module moves to the right neighbour. This cell's CenterRight is
                             // cleared, and the neighbour's CenterLeft gets the colour. The early
                             // return keeps the fallback below from also writing.
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, Key16.Empty);
-                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, rightNextNextSingleDiamond.ColorLeftUpperFirst);
-                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, rightNextNextSingleDiamond.ColorLeftUpperSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, Key16.Empty);
+                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, rightNextNextSingleDiamond.ColorLeftUpperFirst);
+                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, rightNextNextSingleDiamond.ColorLeftUpperSecond);
                             return;
                         }
                         if ((rightNextSingleDiamond != null) && (rightNextSingleDiamond.ColorLeftLowerFirst.Key != 0) && (rightNextSingleDiamond.ColorLeftLowerSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, Key16.Empty);
-                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, rightNextSingleDiamond.ColorLeftLowerFirst);
-                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, rightNextSingleDiamond.ColorLeftLowerSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, Key16.Empty);
+                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, rightNextSingleDiamond.ColorLeftLowerFirst);
+                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, rightNextSingleDiamond.ColorLeftLowerSecond);
                             return;
                         }
                     }
@@ -371,18 +371,18 @@ namespace Phx.Components.Business
                     {
                         if ((rightNextSingleDiamond != null) && (rightNextSingleDiamond.ColorLeftLowerFirst.Key != 0) && (rightNextSingleDiamond.ColorLeftLowerSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, Key16.Empty);
-                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, rightNextSingleDiamond.ColorLeftLowerFirst);
-                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, rightNextSingleDiamond.ColorLeftLowerSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, Key16.Empty);
+                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, rightNextSingleDiamond.ColorLeftLowerFirst);
+                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, rightNextSingleDiamond.ColorLeftLowerSecond);
                             return;
                         }
                         if ((rightNextNextSingleDiamond != null) && (rightNextNextSingleDiamond.ColorLeftUpperFirst.Key != 0) && (rightNextNextSingleDiamond.ColorLeftUpperSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, Key16.Empty);
-                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeft, rightNextNextSingleDiamond.ColorLeftUpperFirst);
-                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterLeftSecond, rightNextNextSingleDiamond.ColorLeftUpperSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, Key16.Empty);
+                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftFirst, rightNextNextSingleDiamond.ColorLeftUpperFirst);
+                            rightNextChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterLeftSecond, rightNextNextSingleDiamond.ColorLeftUpperSecond);
                             return;
                         }
                     }
@@ -394,18 +394,18 @@ namespace Phx.Components.Business
                             // Clearing to Key16.Empty first and then setting the colour leaves
                             // only the second value. The net effect is that CenterRight gets the
                             // neighbour colour in this cell.
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, currentSingleDiamond3.ColorRightUpperFirst);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, currentSingleDiamond3.ColorRightUpperSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, currentSingleDiamond3.ColorRightUpperFirst);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, currentSingleDiamond3.ColorRightUpperSecond);
                             return;
                         }
                         if ((currentSingleDiamond2 != null) && (currentSingleDiamond2.ColorRightLowerFirst.Key != 0) && (currentSingleDiamond2.ColorRightLowerSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, currentSingleDiamond2.ColorRightLowerFirst);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, currentSingleDiamond2.ColorRightLowerSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, currentSingleDiamond2.ColorRightLowerFirst);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, currentSingleDiamond2.ColorRightLowerSecond);
                             return;
                         }
                     }
@@ -417,18 +417,18 @@ namespace Phx.Components.Business
                     {
                         if ((currentSingleDiamond2 != null) && (currentSingleDiamond2.ColorRightLowerFirst.Key != 0) && (currentSingleDiamond2.ColorRightLowerSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, currentSingleDiamond2.ColorRightLowerFirst);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, currentSingleDiamond2.ColorRightLowerSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, currentSingleDiamond2.ColorRightLowerFirst);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, currentSingleDiamond2.ColorRightLowerSecond);
                             return;
                         }
                         if ((currentSingleDiamond3 != null) && (currentSingleDiamond3.ColorRightUpperFirst.Key != 0) && (currentSingleDiamond3.ColorRightUpperSecond.Key != 0))
                         {
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, Key16.Empty);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRight, currentSingleDiamond3.ColorRightUpperFirst);
-                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.CenterRightSecond, currentSingleDiamond3.ColorRightUpperSecond);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, Key16.Empty);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightFirst, currentSingleDiamond3.ColorRightUpperFirst);
+                            currentChangedColorSingleDiamond2.SetColor(DiamondDataArray.FancyCenterRightSecond, currentSingleDiamond3.ColorRightUpperSecond);
                             return;
                         }
                     }
@@ -443,14 +443,14 @@ namespace Phx.Components.Business
                         {
                             if ((currentSingleDiamond3 != null) && (currentSingleDiamond3.ColorRightUpperFirst.Key != 0) && (currentSingleDiamond3.ColorRightUpperSecond.Key != 0))
                             {
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRight, currentSingleDiamond3.ColorRightUpperFirst);
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRightSecond, currentSingleDiamond3.ColorRightUpperSecond);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightFirst, currentSingleDiamond3.ColorRightUpperFirst);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightSecond, currentSingleDiamond3.ColorRightUpperSecond);
                                 return;
                             }
                             else if ((currentSingleDiamond2 != null) && (currentSingleDiamond2.ColorRightLowerFirst.Key != 0) && (currentSingleDiamond2.ColorRightLowerSecond.Key != 0))
                             {
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRight, currentSingleDiamond2.ColorRightLowerFirst);
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRightSecond, currentSingleDiamond2.ColorRightLowerSecond);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightFirst, currentSingleDiamond2.ColorRightLowerFirst);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightSecond, currentSingleDiamond2.ColorRightLowerSecond);
                                 return;
                             }
                         }
@@ -459,14 +459,14 @@ namespace Phx.Components.Business
                         {
                             if ((rightNextNextSingleDiamond != null) && (rightNextNextSingleDiamond.ColorLeftUpperFirst.Key != 0) && (rightNextNextSingleDiamond.ColorLeftUpperSecond.Key != 0))
                             {
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRight, rightNextNextSingleDiamond.ColorLeftUpperFirst);
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRightSecond, rightNextNextSingleDiamond.ColorLeftUpperSecond);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightFirst, rightNextNextSingleDiamond.ColorLeftUpperFirst);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightSecond, rightNextNextSingleDiamond.ColorLeftUpperSecond);
                                 return;
                             }
                             else if ((rightNextSingleDiamond != null) && (rightNextSingleDiamond.ColorLeftLowerFirst.Key != 0) && (rightNextSingleDiamond.ColorLeftLowerSecond.Key != 0))
                             {
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRight, rightNextSingleDiamond.ColorLeftLowerFirst);
-                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.CenterRightSecond, rightNextSingleDiamond.ColorLeftLowerSecond);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightFirst, rightNextSingleDiamond.ColorLeftLowerFirst);
+                                currentChangedColorSingleDiamond.SetColor(DiamondDataArray.FancyCenterRightSecond, rightNextSingleDiamond.ColorLeftLowerSecond);
                                 return;
                             }
                         }
@@ -511,7 +511,7 @@ namespace Phx.Components.Business
 
             // The swapped colours take effect only after this recalculation. It runs after every
             // call that gets past the part-type filter, even when no colour was actually changed.
-            CalculateDiamond(DiamondPatternElement, full: false);
+            CalculateDiamond(DiamondPatternElement, false);
         }
     }
 }
