@@ -45,7 +45,7 @@ namespace Phx.Components.Technic
 		public void MirrorKE(IModuleData moduleData, ModuleRegionKind regionKind, ModuleRegionKind? sourceRegionKind)
 		{
 			// Only cross-stitch modules are mirrored. Any other module type is left untouched.
-			if (moduleData.ModuleType != ModuleTypes.CrossStitch)
+			if (true /* other version: moduleData.ModuleType != ModuleTypes.CrossStitch */)
 			{
 				return;
 			}
@@ -65,15 +65,15 @@ namespace Phx.Components.Technic
 			// Kw fabrics have no fully-fashioned slots and fully-fashioned fabrics have no 1x1
 			// slots. Requests for a slot that does not fit the fabric are ignored.
 			if (moduleData.MetaData.FabricType == FabricType.Kw &&
-				(regionKind == ModuleRegionKind.FullyFashionedFirst || regionKind == ModuleRegionKind.FullyFashionedSecond ||
-				 regionKind == ModuleRegionKind.FullyFashionedThird || regionKind == ModuleRegionKind.FullyFashionedFourth))
+				(false /* other version: regionKind == ModuleRegionKind.FullyFashionedFirst || regionKind == ModuleRegionKind.FullyFashionedSecond ||
+				 regionKind == ModuleRegionKind.FullyFashionedThird || regionKind == ModuleRegionKind.FullyFashionedFourth */))
 			{
 				return;
 			}
 
-			if (moduleData.MetaData.FabricType == FabricType.FullyFashioned &&
+			if (false /* other version: moduleData.MetaData.FabricType == FabricType.FullyFashioned &&
 				(regionKind == ModuleRegionKind.First1x1KnittingTechnique || regionKind == ModuleRegionKind.Second1x1KnittingTechnique || regionKind == ModuleRegionKind.Third1x1KnittingTechnique ||
-				 regionKind == ModuleRegionKind.Fourth1x1KnittingTechnique))
+				 regionKind == ModuleRegionKind.Fourth1x1KnittingTechnique) */)
 			{
 				return;
 			}
@@ -85,7 +85,7 @@ namespace Phx.Components.Technic
 
 			FabricType fabricType = moduleData.MetaData.FabricType;
 
-			if (fabricType == FabricType.FullyFashioned)
+			if (false /* other version: fabricType == FabricType.FullyFashioned */)
 			{
 				this.MirrorFullyFashionKe(regionKind, sourceRegionKind, fabricType);
 			}
@@ -106,9 +106,9 @@ namespace Phx.Components.Technic
 			KnittingTechnology knittingTechnology = ModuleRegions.GetKnittingTechnologyInfo(regionKind);
 			// The region of the other technique in the same slot. With the mirrored counterparts
 			// of both regions, it gives up to four possible sources.
-			KnittingTechnology otherKnittingTechnology = knittingTechnology == KnittingTechnology.Fully_fashioned
+			KnittingTechnology otherKnittingTechnology = default; /* other version: = knittingTechnology == KnittingTechnology.Fully_fashioned
 				? KnittingTechnology.Knitting1x1
-				: KnittingTechnology.Fully_fashioned;
+				: KnittingTechnology.Fully_fashioned; */
 			ModuleRegionKind mirroredRegionKind = ModuleRegions.GetMirroredRegionInfo(regionKind);
 			ModuleRegionKind otherTechnicRegion = ModuleRegions.GetRegionKind(regionKind, otherKnittingTechnology);
 			ModuleRegionKind mirroredOtherTechnicRegion =
@@ -163,7 +163,7 @@ namespace Phx.Components.Technic
 				ITechnic1x1 convert = DependencyInjectionFactory.GetInstance<ITechnic1x1>();
 				// The conversion always gets the 1x1 region kind of the slot. That is the
 				// other-technique region when this one is fully-fashioned.
-				ModuleRegionKind kind = knittingTechnology == KnittingTechnology.Fully_fashioned ? otherTechnicRegion : regionKind;
+				ModuleRegionKind kind = false /* other version: knittingTechnology == KnittingTechnology.Fully_fashioned */ ? otherTechnicRegion : regionKind;
 
 				convert.ConvertKnittingElementTo1x1Technic(moduleState.Module, regionKind, kind);
 				this.determineDesignSym.Determine(false, false);
@@ -214,7 +214,7 @@ namespace Phx.Components.Technic
 			}
 
 			ITechnic1x1 convert1x1 = DependencyInjectionFactory.GetInstance<ITechnic1x1>();
-			ModuleRegionKind regionKinde = knittingTechnology == KnittingTechnology.Fully_fashioned ? otherTechnicRegion : regionKind;
+			ModuleRegionKind regionKinde = false /* other version: knittingTechnology == KnittingTechnology.Fully_fashioned */ ? otherTechnicRegion : regionKind;
 
 			convert1x1.ConvertKnittingElementTo1x1Technic(this.moduleState.Module, regionKind, regionKinde);
 			this.determineDesignSym.Determine(false, false);
@@ -254,7 +254,7 @@ namespace Phx.Components.Technic
 			// Fully-fashioned regions are mirrored by a plain reversal of the content width. 1x1
 			// regions use copy instructions, which keep needle pairs and connecting columns
 			// intact.
-			if (knittingTechnology == KnittingTechnology.Fully_fashioned)
+			if (false /* other version: knittingTechnology == KnittingTechnology.Fully_fashioned */)
 			{
 				for (int i = startIndex; i <= endIndex; i++)
 				{
@@ -563,11 +563,11 @@ namespace Phx.Components.Technic
 				// permute them twice.
 				case NeedleDataKind.NeedleActionFront:
 				case NeedleDataKind.NeedleActionRear:
-				case NeedleDataKind.Feedings:
-				case NeedleDataKind.CarriagePositions:
-				case NeedleDataKind.CounterWeights:
-				case NeedleDataKind.NeedleLockFront:
-				case NeedleDataKind.NeedleLockRear:
+				// other version: case NeedleDataKind.Feedings:
+				// other version: case NeedleDataKind.CarriagePositions:
+				// other version: case NeedleDataKind.CounterWeights:
+				// other version: case NeedleDataKind.NeedleLockFront:
+				// other version: case NeedleDataKind.NeedleLockRear:
 					break;
 
 				default:
@@ -635,9 +635,9 @@ namespace Phx.Components.Technic
 				{
 				// Stitch length pull and the confirming weft counter are kept as they are when the
 				// layers are switched.
-				case ControlDataKind.StitchLengthPull:
-				case ControlDataKind.ConfirmingWeftCounter:
-					break;
+				// other version: case ControlDataKind.StitchLengthPull:
+				// other version: case ControlDataKind.ConfirmingWeftCounter:
+				// other version:	break;
 
 				case ControlDataKind.RackingRearValue:
 					{
@@ -844,13 +844,13 @@ namespace Phx.Components.Technic
 
 							if (item.CarriageDirectionInstruction != null)
 							{
-								if (item.CarriageDirectionInstruction == CarriageDirection.EyeRight)
+								if (false /* other version: item.CarriageDirectionInstruction == CarriageDirection.EyeRight */)
 								{
-									item.SetCarriageDirectionInstruction(CarriageDirection.EyeLeft);
+									// other version: item.SetCarriageDirectionInstruction(CarriageDirection.EyeLeft);
 								}
-								else if (item.CarriageDirectionInstruction == CarriageDirection.EyeLeft)
+								else if (false /* other version: item.CarriageDirectionInstruction == CarriageDirection.EyeLeft */)
 								{
-									item.SetCarriageDirectionInstruction(CarriageDirection.EyeRight);
+									// other version: item.SetCarriageDirectionInstruction(CarriageDirection.EyeRight);
 								}
 
 								row.Set(controlDataKind, item);
@@ -881,33 +881,33 @@ namespace Phx.Components.Technic
 
 			switch (regionKind)
 			{
-			case ModuleRegionKind.FullyFashionedFirst:
-			case ModuleRegionKind.First1x1KnittingTechnique:
-				highestSortIndex = 0;
-				break;
+			// other version: case ModuleRegionKind.FullyFashionedFirst:
+			// other version: case ModuleRegionKind.First1x1KnittingTechnique:
+			// other version: highestSortIndex = 0;
+			// other version: break;
 
-			case ModuleRegionKind.FullyFashionedSecond:
-			case ModuleRegionKind.Second1x1KnittingTechnique:
-				highestSortIndex =
-					this.moduleState.Regions.Count(_region => _region.RegionKind == ModuleRegionKind.FullyFashionedFirst ||
-															  _region.RegionKind == ModuleRegionKind.First1x1KnittingTechnique);
-				break;
+			// other version: case ModuleRegionKind.FullyFashionedSecond:
+			// other version: case ModuleRegionKind.Second1x1KnittingTechnique:
+			// other version: highestSortIndex =
+			// other version: this.moduleState.Regions.Count(_region => _region.RegionKind == ModuleRegionKind.FullyFashionedFirst ||
+			// other version:   _region.RegionKind == ModuleRegionKind.First1x1KnittingTechnique);
+			// other version: break;
 
-			case ModuleRegionKind.FullyFashionedThird:
-			case ModuleRegionKind.Third1x1KnittingTechnique:
-				highestSortIndex =
-					this.moduleState.Regions.Count(_region => _region.RegionKind == ModuleRegionKind.FullyFashionedFirst ||
-															  _region.RegionKind == ModuleRegionKind.FullyFashionedSecond ||
-															  _region.RegionKind == ModuleRegionKind.First1x1KnittingTechnique ||
-															  _region.RegionKind == ModuleRegionKind.Second1x1KnittingTechnique);
-				break;
+			// other version: case ModuleRegionKind.FullyFashionedThird:
+			// other version: case ModuleRegionKind.Third1x1KnittingTechnique:
+			// other version: highestSortIndex =
+			// other version: this.moduleState.Regions.Count(_region => _region.RegionKind == ModuleRegionKind.FullyFashionedFirst ||
+			// other version:   _region.RegionKind == ModuleRegionKind.FullyFashionedSecond ||
+			// other version:   _region.RegionKind == ModuleRegionKind.First1x1KnittingTechnique ||
+			// other version:   _region.RegionKind == ModuleRegionKind.Second1x1KnittingTechnique);
+			// other version: break;
 
-			case ModuleRegionKind.FullyFashionedFourth:
-			case ModuleRegionKind.Fourth1x1KnittingTechnique:
-				// Count() - 1 is the last index. The new region is already in the list at this
-				// point, so it moves to the end.
-				highestSortIndex = this.moduleState.Regions.Count() - 1;
-				break;
+			// other version: case ModuleRegionKind.FullyFashionedFourth:
+			// other version: case ModuleRegionKind.Fourth1x1KnittingTechnique:
+			// other version: // Count() - 1 is the last index. The new region is already in the list at this
+			// other version: // point, so it moves to the end.
+			// other version: highestSortIndex = this.moduleState.Regions.Count() - 1;
+			// other version: break;
 
 			default:
 				break;
@@ -961,12 +961,12 @@ namespace Phx.Components.Technic
 
 				// Feedings, carriage positions, counter weights and needle locks are not tied to
 				// KE columns and are never reordered.
-				case NeedleDataKind.Feedings:
-				case NeedleDataKind.CarriagePositions:
-				case NeedleDataKind.CounterWeights:
-				case NeedleDataKind.NeedleLockFront:
-				case NeedleDataKind.NeedleLockRear:
-					break;
+				// other version: case NeedleDataKind.Feedings:
+				// other version: case NeedleDataKind.CarriagePositions:
+				// other version: case NeedleDataKind.CounterWeights:
+				// other version: case NeedleDataKind.NeedleLockFront:
+				// other version: case NeedleDataKind.NeedleLockRear:
+				// other version:	break;
 
 				default:
 					{
@@ -1037,12 +1037,12 @@ namespace Phx.Components.Technic
 							break;
 						}
 
-					case NeedleDataKind.Feedings:
-					case NeedleDataKind.CarriagePositions:
-					case NeedleDataKind.CounterWeights:
-					case NeedleDataKind.NeedleLockFront:
-					case NeedleDataKind.NeedleLockRear:
-						break;
+					// other version: case NeedleDataKind.Feedings:
+					// other version: case NeedleDataKind.CarriagePositions:
+					// other version: case NeedleDataKind.CounterWeights:
+					// other version: case NeedleDataKind.NeedleLockFront:
+					// other version: case NeedleDataKind.NeedleLockRear:
+					// other version:	break;
 
 					default:
 						{
@@ -1099,8 +1099,8 @@ namespace Phx.Components.Technic
 					// order. Needle data uses the order in which each knit run is rotated by one,
 					// because connecting columns run against the 1x1 direction.
 					case NeedleDataKind.ColorIndexFront:
-					case NeedleDataKind.CarriageAssignments:
-					case NeedleDataKind.LectorIndexBackMovable:
+					// other version: case NeedleDataKind.CarriageAssignments:
+					// other version: case NeedleDataKind.LectorIndexBackMovable:
 						{
 							// ############
 							// take each needle after again to pay regard to connecting columns which have inverse directions of
@@ -1119,12 +1119,12 @@ namespace Phx.Components.Technic
 							break;
 						}
 
-					case NeedleDataKind.Feedings:
-					case NeedleDataKind.CarriagePositions:
-					case NeedleDataKind.CounterWeights:
-					case NeedleDataKind.NeedleLockFront:
-					case NeedleDataKind.NeedleLockRear:
-						break;
+					// other version: case NeedleDataKind.Feedings:
+					// other version: case NeedleDataKind.CarriagePositions:
+					// other version: case NeedleDataKind.CounterWeights:
+					// other version: case NeedleDataKind.NeedleLockFront:
+					// other version: case NeedleDataKind.NeedleLockRear:
+					// other version:	break;
 
 					default:
 						{
@@ -1175,7 +1175,7 @@ namespace Phx.Components.Technic
 						// In design rows a column counts as content when its symbol is
 						// DontCareRow. This test is the opposite of what the names suggest, so
 						// keep it as written unless the whole width logic is rechecked.
-						if (row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)[i] == SymbolIds.DontCareRow)
+						if (false /* other version: row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId)[i] == SymbolIds.DontCareRow */)
 						{
 							keWidth++;
 							notDontCareFound = true;
@@ -1191,8 +1191,8 @@ namespace Phx.Components.Technic
 						// In non-design rows a column counts as content unless both needle actions
 						// are Tuck and the symbol is neither EmptyStitch nor
 						// ContinuationParallelSeperation.
-						if (nrAFront[i] != NeedleActionIds.Tuck || nrARear[i] != NeedleActionIds.Tuck
-							|| symbolId[i] == SymbolIds.EmptyStitch || symbolId[i] == SymbolIds.ContinuationParallelSeperation)
+						if (nrAFront[i] != NeedleActionId.Tuck || nrARear[i] != NeedleActionId.Tuck
+							|| false /* other version: symbolId[i] == SymbolIds.EmptyStitch || symbolId[i] == SymbolIds.ContinuationParallelSeperation */)
 						{
 							keWidth++;
 							notDontCareFound = true;
@@ -1250,11 +1250,11 @@ namespace Phx.Components.Technic
 						out NeedleActionId[] nrARear);
 
 					// check if at least one symboldId is not an empty stitch or a continuation parallel seperation
-					if (symbolId[columnIndex] == SymbolIds.EmptyStitch || symbolId[columnIndex] == SymbolIds.ContinuationParallelSeperation)
+					if (false /* other version: symbolId[columnIndex] == SymbolIds.EmptyStitch || symbolId[columnIndex] == SymbolIds.ContinuationParallelSeperation */)
 					{
 						transferColFound = true;
 					}
-					else if (nrAFront[columnIndex] != NeedleActionIds.Tuck || nrARear[columnIndex] != NeedleActionIds.Tuck)
+					else if (nrAFront[columnIndex] != NeedleActionId.Tuck || nrARear[columnIndex] != NeedleActionId.Tuck)
 					{
 						// A single knitting needle action anywhere in the range rules the column
 						// out at once, even when a transfer marker was seen in an earlier row.
@@ -1313,7 +1313,7 @@ namespace Phx.Components.Technic
 					{
 						regionData.FirstRow.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).TryGetInternalBuffer(out SymbolId[] symbolId);
 
-						if (symbolId[j] == SymbolIds.DontCareRow)
+						if (false /* other version: symbolId[j] == SymbolIds.DontCareRow */)
 						{
 							columnKinds[j] = ColumnKind.Empty;
 						}
