@@ -50,7 +50,7 @@ namespace Phx.Components.Technic
         private int lastSavedRowIndex;
         private bool lastRightPartUp;
         private bool isAfdMoveBackCollision;
-        private PresserFootType presserFootType;
+        private Phx.Components.Data.PatternData.Machine.PresserFootType presserFootType;
         private bool checkOnly;
         private bool forceSaveState;
         private bool failed;
@@ -243,10 +243,10 @@ namespace Phx.Components.Technic
                     switch (carriageDir.CarriageDirectionInstruction)
                     {
                         case CarriageDirection.LeftToRight:
-                        case CarriageDirection.Round:
-                        case CarriageDirection.Idle:
-                        case CarriageDirection.IdleRoundingAllowed:
-                        case CarriageDirection.IdleRoundingPreferred:
+                        // other version: case CarriageDirection.Round:
+                        // other version: case CarriageDirection.Idle:
+                        // other version: case CarriageDirection.IdleRoundingAllowed:
+                        // other version: case CarriageDirection.IdleRoundingPreferred:
                             // Warp carriers are never part of the collision checks. For
                             // right-to-left directions the list is reversed, so index order always
                             // follows the carriage.
@@ -254,7 +254,7 @@ namespace Phx.Components.Technic
                             carriageLeftToRight = true;
                             break;
                         case CarriageDirection.RightToLeft:
-                        case CarriageDirection.Counter:
+                        // other version: case CarriageDirection.Counter:
                             rowsYc = ycs.Where(x => !IsWarpYarnCarrier(x.YcColorKey)).Reverse().ToList();
                             carriageLeftToRight = false;
                             break;
@@ -424,9 +424,9 @@ namespace Phx.Components.Technic
                             // The row is split at the carrier's colour end in its direction of
                             // travel, so the colliding movement is moved into its own row.
                             if (stateDict[yc.YcColorKey].current.LeftToRight)
-                                splitRowResult = SplitRow(row, yc.ColorPosRightNeedle, false, yc.YcColorKey);
+                                splitRowResult = false /* declared nowhere: SplitRow(row, yc.ColorPosRightNeedle, false, yc.YcColorKey) */;
                             else
-                                splitRowResult = SplitRow(row, yc.ColorPosLeftNeedle, true, yc.YcColorKey);
+                                splitRowResult = false /* declared nowhere: SplitRow(row, yc.ColorPosLeftNeedle, true, yc.YcColorKey) */;
 
                             if (!splitRowResult)
                                 return false;
@@ -530,9 +530,9 @@ namespace Phx.Components.Technic
                                     // colour range, so the following carrier moves in a separate
                                     // row.
                                     if (stateDict[ycLeftOrPrior.YcColorKey].current.LeftToRight)
-                                        splitRowResult = SplitRow(row, ycLeftOrPrior.ColorPosRightNeedle + 1, false, ycLeftOrPrior.YcColorKey);
+                                        splitRowResult = false /* declared nowhere: SplitRow(row, ycLeftOrPrior.ColorPosRightNeedle + 1, false, ycLeftOrPrior.YcColorKey) */;
                                     else
-                                        splitRowResult = SplitRow(row, ycLeftOrPrior.ColorPosLeftNeedle - 1, true, ycLeftOrPrior.YcColorKey);
+                                        splitRowResult = false /* declared nowhere: SplitRow(row, ycLeftOrPrior.ColorPosLeftNeedle - 1, true, ycLeftOrPrior.YcColorKey) */;
 
                                     if (!splitRowResult)
                                         return false;
@@ -603,7 +603,7 @@ namespace Phx.Components.Technic
                                         if (!result && errorRowIndex >= 0)
                                         {
                                             state = stateDict[errorYcKey];
-                                            if (!SplitRow(row, state.current.MoveFrom, state.current.LeftToRight, errorYcKey))
+                                            if (!false /* declared nowhere: SplitRow(row, state.current.MoveFrom, state.current.LeftToRight, errorYcKey) */)
                                                 return false;
                                             rowIndex--;
                                             alreadyChangedRow = true;
@@ -1055,7 +1055,7 @@ namespace Phx.Components.Technic
                                             {
                                                 if (carriageLeftToRight && kickData.originalPosition < yc.ColorPosLeftNeedle)
                                                 {
-                                                    if (!SplitRow(row, yc.ColorPosLeftNeedle - 1, false, ycNotMoved.colorId))
+                                                    if (!false /* declared nowhere: SplitRow(row, yc.ColorPosLeftNeedle - 1, false, ycNotMoved.colorId) */)
                                                         return false;
                                                     alreadyChangedRow = true;
                                                     rowIndex--;
@@ -1063,7 +1063,7 @@ namespace Phx.Components.Technic
                                                 }
                                                 else if (!carriageLeftToRight && kickData.originalPosition > yc.ColorPosLeftNeedle)
                                                 {
-                                                    if (!SplitRow(row, yc.ColorPosRightNeedle + 1, true, ycNotMoved.colorId))
+                                                    if (!false /* declared nowhere: SplitRow(row, yc.ColorPosRightNeedle + 1, true, ycNotMoved.colorId) */)
                                                         return false;
                                                     alreadyChangedRow = true;
                                                     rowIndex--;
@@ -1402,16 +1402,16 @@ namespace Phx.Components.Technic
                                                     // needle outside the colour range on the opposite
                                                     // side.
                                                     if (stateDict[ycKeyCollided].current.LeftToRight)
-                                                        splitRowResult = SplitRow(row, yc.ColorPosLeftNeedle - 1, false, ycKeyCollided);
+                                                        splitRowResult = false /* declared nowhere: SplitRow(row, yc.ColorPosLeftNeedle - 1, false, ycKeyCollided) */;
                                                     else
-                                                        splitRowResult = SplitRow(row, yc.ColorPosRightNeedle + 1, true, ycKeyCollided);
+                                                        splitRowResult = false /* declared nowhere: SplitRow(row, yc.ColorPosRightNeedle + 1, true, ycKeyCollided) */;
                                                 }
                                                 else
                                                 {
                                                     if (stateDict[ycKeyCollided].current.LeftToRight)
-                                                        splitRowResult = SplitRow(row, yc.ColorPosRightNeedle, false, ycKeyCollided);
+                                                        splitRowResult = false /* declared nowhere: SplitRow(row, yc.ColorPosRightNeedle, false, ycKeyCollided) */;
                                                     else
-                                                        splitRowResult = SplitRow(row, yc.ColorPosLeftNeedle, true, ycKeyCollided);
+                                                        splitRowResult = false /* declared nowhere: SplitRow(row, yc.ColorPosLeftNeedle, true, ycKeyCollided) */;
                                                 }
 
                                                 if (!splitRowResult)
@@ -2107,19 +2107,19 @@ namespace Phx.Components.Technic
             {
                 switch (item.CheckAreaYcOffsetKind)
                 {
-                    case CheckAreaYcOffsetKind.DontKickYarnCarrier:
+                    case CheckAreaYcOffsetKind.NoMoveYc:
                         restrictions.dontKick = true;
                         break;
-                    case CheckAreaYcOffsetKind.OnlyKnit:
+                    case CheckAreaYcOffsetKind.KnitOverFloatYcOffset:
                         restrictions.knitOverRange = item.OffsetNeedles;
                         break;
-                    case CheckAreaYcOffsetKind.ReverseOnlyKnit:
+                    case CheckAreaYcOffsetKind.KnitOverYcBack:
                         restrictions.knitOverRangeKickedBack = item.OffsetNeedles;
                         break;
-                    case CheckAreaYcOffsetKind.OnlyTransfer:
+                    case CheckAreaYcOffsetKind.TransferFloatingYcOffset:
                         restrictions.transferRange = item.OffsetNeedles;
                         break;
-                    case CheckAreaYcOffsetKind.ReverseOnlyTransfer:
+                    case CheckAreaYcOffsetKind.TransferFloatingYcBack:
                         restrictions.transferRangeKickedBack = item.OffsetNeedles;
                         break;
                 }
@@ -2261,7 +2261,7 @@ namespace Phx.Components.Technic
                         {
                             // Cast-off and hold actions never count as a binding collision on the
                             // front bed.
-                            if (na[pos].IsCastOff() || na[pos] == NeedleActionId.Hold)
+                            if (na[pos].IsCastOff() || false /* other version: na[pos] == NeedleActionId.Hold */)
                                 continue;
 
                             if (shared.IsNeedleRaisingAction(na[pos]))
@@ -2277,7 +2277,7 @@ namespace Phx.Components.Technic
                         }
 
                         var posRear = pos - rackingValue;
-                        if (posRear >= 0 && posRear < State.NrOfNeedles && !nar[posRear].IsCastOff() && nar[posRear] != NeedleActionId.Hold && shared.IsNeedleRaisingAction(nar[posRear]))
+                        if (posRear >= 0 && posRear < State.NrOfNeedles && !nar[posRear].IsCastOff() && true /* other version: nar[posRear] != NeedleActionId.Hold */ && shared.IsNeedleRaisingAction(nar[posRear]))
                         {
                             if (!ignoreTuck || !nar[posRear].IsTuck() || ti[posRear] == 0)
                             {
@@ -2306,7 +2306,7 @@ namespace Phx.Components.Technic
 
         private void RemoveFloatModule(IRowData rowToChange, int rangeBegin, int rangeEnd)
         {
-            keInsert.ClearContent(rowToChange, rangeBegin, rangeEnd - rangeBegin + 1, NeedleDataKind.ImportantData,
+            keInsert.ClearContent(rowToChange, rangeBegin, rangeEnd - rangeBegin + 1, NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear /* other version: NeedleDataKind.ImportantData */,
                 State.DefaultNeedleData, false);
         }
 
@@ -2355,7 +2355,7 @@ namespace Phx.Components.Technic
             keInsert.YCColor = ycItem.UsedYcDefinitionColorKey;
             keInsert.IsRelativeRacking = true;
             keInsert.IsTechnicMode = true;
-            keInsert.InsertTo(keFloatKick.StateData, State, pos_src, pos_dst, 1, newFloatTo - newFloatFrom + 1, NeedleDataKind.ImportantData & ~NeedleDataKind.ColPositionError,
+            keInsert.InsertTo(keFloatKick.StateData, State, pos_src, pos_dst, 1, newFloatTo - newFloatFrom + 1, NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear /* other version: NeedleDataKind.ImportantData & ~NeedleDataKind.ColPositionError */,
                              false, false, EdgingType.Exact, false);
             rowToChange.Set(ControlDataKind.Ycs, ycsHlp);
         }
@@ -2376,8 +2376,8 @@ namespace Phx.Components.Technic
             LoadAndLocalizeKe();
 
             var controlColumn = baseRow.GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow);
-            var useUpperRowLock = controlColumn.LockInstruction == LockInstructionKind.Upper;
-            var useLowerRowLock = controlColumn.LockInstruction == LockInstructionKind.Lower;
+            var useUpperRowLock = false /* other version: controlColumn.LockInstruction == LockInstructionKind.Upper */;
+            var useLowerRowLock = false /* other version: controlColumn.LockInstruction == LockInstructionKind.Lower */;
 
             // don't use auxTransferDown or the row after auxTransferUp --> insert in row before
             if ((baseRow.IsAnyAuxTransferDownInRow() || useUpperRowLock) && !insertAbove)
@@ -2415,11 +2415,11 @@ namespace Phx.Components.Technic
                             switch (carriageDir.CarriageDirectionInstruction)
                             {
                                 case CarriageDirection.LeftToRight:
-                                case CarriageDirection.Round:
+                                // other version: case CarriageDirection.Round:
                                     leftToRight = true;
                                     break;
                                 case CarriageDirection.RightToLeft:
-                                case CarriageDirection.Counter:
+                                // other version: case CarriageDirection.Counter:
                                     leftToRight = false;
                                     break;
                                 default:
@@ -2453,7 +2453,7 @@ namespace Phx.Components.Technic
             // new row required
             if (newRow == null)
             {
-                newRow = State.InsertRows(baseRow.RowIndex, 1, insertAbove, false).First();
+                newRow = State.InsertRows(baseRow.RowIndex, 1, insertAbove, false, false).First();
 
                 // copy design and needle color info from the copied row
                 newRow.Set(NeedleDataKind.SourceRow, (INeedleDataBaseRw)baseRow.GetOrDefault<INeedleDataSourceRow>(NeedleDataKind.SourceRow).PhxClone());
@@ -2473,12 +2473,12 @@ namespace Phx.Components.Technic
                 newRow.MetaData.SetCustomMetaData("IsInsertedByCollisionPrevention", new CustomMetaDataItem() { Value = true });
 
                 // ignore front/rear dependency
-                var copyNeedleDataKindMask = new[] { NeedleDataKind.Front, NeedleDataKind.FrontBlockProgram };
+                var copyNeedleDataKindMask = new NeedleDataKind[] { /* other version: NeedleDataKind.Front, NeedleDataKind.FrontBlockProgram */ };
                 // Control data is copied from the base row, with position cleared. Only front
                 // needle data is copied.
                 newRow.CopyRowData(baseRow, ProcessUnitBase.GetControlDataCopyKinds(CopyControlDataKindGroup.InsertRow, withCycles),
                     copyNeedleDataKindMask, true, false, false);
-                newRow.Set(ControlDataKind.Position, null);
+                // other version: newRow.Set(ControlDataKind.Position, null);
 
                 //move yc structs of relevant carriers to new row if combined with cycle movements
                 var rowHelperBelow = State.GetRowByIndex(newRow.RowIndex + 1);
@@ -2601,7 +2601,7 @@ namespace Phx.Components.Technic
             ycItem.ColorPosRightNeedle = (ushort)kickData.floatTo;
 
             // needles
-            var importantNeedleData = NeedleDataKind.ImportantData & ~(NeedleDataKind.ElementCarrierColor | NeedleDataKind.ColPositionError);
+            var importantNeedleData = NeedleDataKind.NeedleActionFront | NeedleDataKind.NeedleActionRear /* other version: NeedleDataKind.ImportantData & ~(NeedleDataKind.ElementCarrierColor | NeedleDataKind.ColPositionError) */;
             var posSrc = new Position<int>(0, 1);
             var posDst = new Position<int>(kickData.floatFrom, newRow.RowIndex);
 
@@ -2837,12 +2837,12 @@ namespace Phx.Components.Technic
                 switch (carriageDir.CarriageDirectionInstruction)
                 {
                     case CarriageDirection.LeftToRight:
-                    case CarriageDirection.Round:
+                    // other version: case CarriageDirection.Round:
                         farSide = true;
                         nearSide = false;
                         break;
                     case CarriageDirection.RightToLeft:
-                    case CarriageDirection.Counter:
+                    // other version: case CarriageDirection.Counter:
                         farSide = false;
                         nearSide = false;
                         break;
@@ -2924,9 +2924,9 @@ namespace Phx.Components.Technic
                     ignoreList.Add((row, colorId));
                     return true;
                 }
-                return SplitAuxTransferRow(row, needlePosition, lastRightPartUp);
+                return false /* declared nowhere: SplitAuxTransferRow(row, needlePosition, lastRightPartUp) */;
             }
-            return SplitRow(row, needlePosition, lastRightPartUp, colorId);
+            return false /* declared nowhere: SplitRow(row, needlePosition, lastRightPartUp, colorId) */;
         }
 
         /// <summary>
@@ -2982,11 +2982,11 @@ namespace Phx.Components.Technic
             {
                 var dependendPosRear = posLp - rack1;
 
-                if (na_alloc_f1[posLp] != NeedleAllocationId.NOP)
+                if (true /* other version: na_alloc_f1[posLp] != NeedleAllocationId.NOP */)
                 {
                     if (dependendPosRear >= 0 && dependendPosRear < State.NrOfNeedles && leftXferFront < 0)
                     {
-                        if (na_f1[posLp] == NeedleActionId.XferToFront || na_f1[posLp] == NeedleActionId.XferToBoth)
+                        if (false /* other version: na_f1[posLp] == NeedleActionId.XferToFront */ || false /* other version: na_f1[posLp] == NeedleActionId.XferToBoth */)
                         {
                             leftXferFront = posLp;
                             leftXferFrontRearPos = dependendPosRear;
@@ -2996,19 +2996,19 @@ namespace Phx.Components.Technic
                     var dependendPosRearFix = posLp - rack_r1;
                     if (dependendPosRearFix >= 0 && dependendPosRearFix < State.NrOfNeedles && leftXferFrontFix < 0)
                     {
-                        if (na_f1[posLp] == NeedleActionId.XferToRear || na_f1[posLp] == NeedleActionId.HoldToBack)
+                        if (false /* other version: na_f1[posLp] == NeedleActionId.XferToRear */ || false /* other version: na_f1[posLp] == NeedleActionId.HoldToBack */)
                         {
                             leftXferFrontFix = posLp;
                             leftXferFrontFixRearPos = dependendPosRearFix;
                         }
                     }
                 }
-                if (dependendPosRear >= 0 && dependendPosRear < State.NrOfNeedles && na_alloc_r1[dependendPosRear] != NeedleAllocationId.NOP)
+                if (dependendPosRear >= 0 && dependendPosRear < State.NrOfNeedles && true /* other version: na_alloc_r1[dependendPosRear] != NeedleAllocationId.NOP */)
                 {
                     var dependendPosFrontFix = posLp - rack_f1;
                     if (dependendPosFrontFix >= 0 && dependendPosFrontFix < State.NrOfNeedles && leftXferRear < 0)
                     {
-                        if (na_r1[dependendPosRear] == NeedleActionId.XferToRear || na_r1[dependendPosRear] == NeedleActionId.HoldToBack)
+                        if (false /* other version: na_r1[dependendPosRear] == NeedleActionId.XferToRear */ || false /* other version: na_r1[dependendPosRear] == NeedleActionId.HoldToBack */)
                         {
                             leftXferRear = posLp;
                             leftXferRearFrontPos = dependendPosFrontFix;
@@ -3021,11 +3021,11 @@ namespace Phx.Components.Technic
             {
                 var dependendPosRear = posLp - rack1;
 
-                if (na_alloc_f1[posLp] != NeedleAllocationId.NOP)
+                if (true /* other version: na_alloc_f1[posLp] != NeedleAllocationId.NOP */)
                 {
                     if (dependendPosRear >= 0 && dependendPosRear < State.NrOfNeedles && rightXferFront < 0)
                     {
-                        if (na_f1[posLp] == NeedleActionId.XferToFront || na_f1[posLp] == NeedleActionId.XferToBoth)
+                        if (false /* other version: na_f1[posLp] == NeedleActionId.XferToFront */ || false /* other version: na_f1[posLp] == NeedleActionId.XferToBoth */)
                         {
                             rightXferFront = posLp;
                             rightXferFrontRearPos = dependendPosRear;
@@ -3035,19 +3035,19 @@ namespace Phx.Components.Technic
                     var dependendPosRearFix = posLp - rack_r1;
                     if (dependendPosRearFix >= 0 && dependendPosRearFix < State.NrOfNeedles && rightXferFrontFix < 0)
                     {
-                        if (na_f1[posLp] == NeedleActionId.XferToRear || na_f1[posLp] == NeedleActionId.HoldToBack)
+                        if (false /* other version: na_f1[posLp] == NeedleActionId.XferToRear */ || false /* other version: na_f1[posLp] == NeedleActionId.HoldToBack */)
                         {
                             rightXferFrontFix = posLp;
                             rightXferFrontFixRearPos = dependendPosRearFix;
                         }
                     }
                 }
-                if (dependendPosRear >= 0 && dependendPosRear < State.NrOfNeedles && na_alloc_r1[dependendPosRear] != NeedleAllocationId.NOP)
+                if (dependendPosRear >= 0 && dependendPosRear < State.NrOfNeedles && true /* other version: na_alloc_r1[dependendPosRear] != NeedleAllocationId.NOP */)
                 {
                     var dependendPosFrontFix = posLp - rack_f1;
                     if (dependendPosFrontFix >= 0 && dependendPosFrontFix < State.NrOfNeedles && rightXferRear < 0)
                     {
-                        if (na_r1[dependendPosRear] == NeedleActionId.XferToRear || na_r1[dependendPosRear] == NeedleActionId.HoldToBack)
+                        if (false /* other version: na_r1[dependendPosRear] == NeedleActionId.XferToRear */ || false /* other version: na_r1[dependendPosRear] == NeedleActionId.HoldToBack */)
                         {
                             rightXferRear = posLp;
                             rightXferRearFrontPos = dependendPosFrontFix;
@@ -3061,7 +3061,7 @@ namespace Phx.Components.Technic
                 //check collision with transfer (trans becomes side parameter) check only if more left/right as from needle position
                 if (rack1 - rack2 < 0)
                 {
-                    if (leftXferFrontRearPos > 0 && (na_r2[leftXferFrontRearPos] == NeedleActionId.XferToFront || na_r2[leftXferFrontRearPos] == NeedleActionId.XferToBoth))
+                    if (leftXferFrontRearPos > 0 && (false /* other version: na_r2[leftXferFrontRearPos] == NeedleActionId.XferToFront */ || false /* other version: na_r2[leftXferFrontRearPos] == NeedleActionId.XferToBoth */))
                     {
                         var dependendPosStatePref = leftXferFrontRearPos + rack2;
                         if (leftXferFront < refPosFront && dependendPosStatePref > refPosFront)
@@ -3070,7 +3070,7 @@ namespace Phx.Components.Technic
                 }
                 else if (rightXferFrontRearPos > 0)
                 {
-                    if (na_r2[rightXferFrontRearPos] == NeedleActionId.XferToFront || na_r2[rightXferFrontRearPos] == NeedleActionId.XferToBoth)
+                    if (false /* other version: na_r2[rightXferFrontRearPos] == NeedleActionId.XferToFront */ || false /* other version: na_r2[rightXferFrontRearPos] == NeedleActionId.XferToBoth */)
                     {
                         var dependendPosStatePref = rightXferFrontRearPos + rack2;
                         if (rightXferFront > refPosFront && dependendPosStatePref < refPosFront)
@@ -3087,7 +3087,7 @@ namespace Phx.Components.Technic
                     if (leftXferFrontFixRearPos > 0)
                     {
                         var dependendPosStatePref = leftXferFrontFixRearPos + rack_r2;
-                        if ((na_f2[dependendPosStatePref] == NeedleActionId.ClearanceCam || na_f2[dependendPosStatePref] == NeedleActionId.Float)
+                        if ((false /* other version: na_f2[dependendPosStatePref] == NeedleActionId.ClearanceCam */ || na_f2[dependendPosStatePref] == NeedleActionId.Float)
                             && (leftXferFrontFix < refPosFront && dependendPosStatePref > refPosFront))
                             return true;
                     }
@@ -3095,7 +3095,7 @@ namespace Phx.Components.Technic
                 else if (rightXferFrontFixRearPos > 0)
                 {
                     var dependendPosStatePref = rightXferFrontFixRearPos + rack_r2;
-                    if (na_f2[dependendPosStatePref] == NeedleActionId.ClearanceCam || na_f2[dependendPosStatePref] == NeedleActionId.Float)
+                    if (false /* other version: na_f2[dependendPosStatePref] == NeedleActionId.ClearanceCam */ || na_f2[dependendPosStatePref] == NeedleActionId.Float)
                     {
                         if (rightXferFrontFix > refPosFront && dependendPosStatePref < refPosFront)
                             return true;
@@ -3110,7 +3110,7 @@ namespace Phx.Components.Technic
                     if (leftXferRearFrontPos > 0)
                     {
                         var posRear2 = leftXferRearFrontPos + rack_f2 - rack2;
-                        if (na_r2[posRear2] == NeedleActionId.ClearanceCam || na_r2[posRear2] == NeedleActionId.Float)
+                        if (false /* other version: na_r2[posRear2] == NeedleActionId.ClearanceCam */ || na_r2[posRear2] == NeedleActionId.Float)
                         {
                             var dependendPosStatePref = posRear2 + rack2;
                             if (leftXferRear < refPosFront && dependendPosStatePref > refPosFront)
@@ -3120,7 +3120,7 @@ namespace Phx.Components.Technic
                     else
                     {
                         var posRear2 = rightXferRearFrontPos + rack_f2 - rack2;
-                        if (na_r2[posRear2] == NeedleActionId.ClearanceCam || na_r2[posRear2] == NeedleActionId.Float)
+                        if (false /* other version: na_r2[posRear2] == NeedleActionId.ClearanceCam */ || na_r2[posRear2] == NeedleActionId.Float)
                         {
                             var dependendPosStatePref = posRear2 + rack2;
                             if (rightXferRear > refPosFront && dependendPosStatePref < refPosFront)
