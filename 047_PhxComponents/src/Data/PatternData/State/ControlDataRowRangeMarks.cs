@@ -9,7 +9,7 @@ namespace Phx.Components.Data.PatternData.State;
 /// <summary>
 /// Row state holding a set of 16-bit keys with no duplicates, kept sorted ascending by Add.
 /// </summary>
-internal class ControlDataRowRangeMarks : ControlDataBase, IControlDataRowRangeMarksRw {
+internal class ControlDataRowRangeMarks : ControlDataBase, IControlDataRowRangeMarks, IControlDataRowRangeMarksRw {
     public ControlDataRowRangeMarks() {
         // default c'tor for PhxClone
     }
