@@ -78,6 +78,19 @@ namespace Phx.Components.Business {
 			return Execute();
 		}
 
+		/// <summary>
+		/// The real cut-out (as CutOut) run on a copy held in a pattern element state, for the state
+		/// layer merger; the ignore flags are those of the two emulation variants.
+		/// </summary>
+		internal bool CutOutCopy(ISinglePatternData singlePatternData, IPatternElementStateData patternElementState, bool ignoringFinishingState, bool ignoringPendingForm) {
+			this.singlePattern = singlePatternData;
+			InitState(patternElementState);
+			this.isRealCutOut = true;
+			this.isIgnoringFinshingState = ignoringFinishingState;
+			this.isIgnoringPendingForm = ignoringPendingForm;
+			return this.Execute();
+		}
+
 		private void InitState(IStateDataBase valueState) {
 			this.stateData = valueState;
 		}
