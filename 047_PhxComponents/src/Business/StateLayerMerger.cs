@@ -53,8 +53,9 @@ internal class StateLayerMerger : IStateLayerMerger
     /// A new pattern element of the design state's size gets the design state's content when the
     /// base layer is asked for (else it starts empty); the pending forms and the finishing layer are
     /// then burned in by BurnInShape: emulated, or for real when IsRealCutOut is set (the real
-    /// cut-out may remove rows and insert gap needles in the copy). showFormSymbols has no effect
-    /// on the merged data: the renderer draws form symbols under its own option.
+    /// cut-out empties the needles outside the form and may remove rows of the copy).
+    /// showFormSymbols has no effect on the merged data: the renderer draws form symbols under its
+    /// own option.
     /// </summary>
     public IPatternElementStateData CreateMergedState(ISinglePatternData singlePatternData, bool withBaseLayer = true, bool withPendingForm = true, bool withFinishingLayer = true, bool showFormSymbols = true)
     {
