@@ -15,11 +15,13 @@ namespace Phx.Components.Business
             switch (value)
             {
                 case RasterImageDesignViewMode.DesignStateOnly:
+                case RasterImageDesignViewMode.BaseLayer:
                 {
                     displayOptions |= DisplayOptions.DesignLayer;
                     break;
                 }
                 case RasterImageDesignViewMode.DesignStateWithForm:
+                case RasterImageDesignViewMode.BaseAndControlLayer:
                 {
                     displayOptions |= DisplayOptions.DesignLayer;
                     displayOptions |= DisplayOptions.FormLayer;
@@ -28,12 +30,14 @@ namespace Phx.Components.Business
                 // Despite the name, this mode sets only the design and finishing layers; the form
                 // layer is not included.
                 case RasterImageDesignViewMode.DesignStateWithTransparentFormAndOverlay:
+                case RasterImageDesignViewMode.BaseAndFinishingLayer:
                 {
                     displayOptions |= DisplayOptions.DesignLayer;
                     displayOptions |= DisplayOptions.FinishingLayer;
                     break;
                 }
                 case RasterImageDesignViewMode.DesignStateWithFormAndOverlay:
+                case RasterImageDesignViewMode.BaseAndControlAndFinishingLayer:
                 {
                     displayOptions |= DisplayOptions.DesignLayer;
                     displayOptions |= DisplayOptions.FormLayer;
@@ -41,16 +45,19 @@ namespace Phx.Components.Business
                     break;
                 }
                 case RasterImageDesignViewMode.OnlyForms:
+                case RasterImageDesignViewMode.ControlLayer:
                 {
                     displayOptions |= DisplayOptions.FormLayer;
                     break;
                 }
                 case RasterImageDesignViewMode.OnlyOverlay:
+                case RasterImageDesignViewMode.FinishingLayer:
                 {
                     displayOptions |= DisplayOptions.FinishingLayer;
                     break;
                 }
                 case RasterImageDesignViewMode.OnlyFormsAndOverlay:
+                case RasterImageDesignViewMode.ControlAndFinishingLayer:
                 {
                     displayOptions |= DisplayOptions.FormLayer;
                     displayOptions |= DisplayOptions.FinishingLayer;
