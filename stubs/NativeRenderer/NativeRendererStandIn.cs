@@ -35,7 +35,7 @@ namespace Phx.Components.Native
     }
 
     /// <summary>
-    /// Yarn thumbnails: none (null, which every caller takes as "no new bitmap"); no edit session.
+    /// Yarn thumbnails: none (null, which every caller takes as "no new bitmap"); StartEdit gives no edit token.
     /// </summary>
     internal class YarnThumbnailGenerator2StandIn : IYarnThumbnailGenerator2
     {

@@ -257,7 +257,7 @@ namespace Phx.Components.Business
 						keOffsetYFromViewModel[needle] = (ushort)(tileRow.VisualRowNumber - 1);
 						jacquardKeyFromViewModel[needle] = new JKey16(jacTableKey.Key, false);
 						// Another version's ProcessGeneral: left Undefined for the technic to fill in
-						// from the element (lead ruling s16).
+						// from the element.
 						needleActionFrontFromViewModel[needle] = NeedleActionId.Undefined;
 						needleActionRearFromViewModel[needle] = NeedleActionId.Undefined;
 

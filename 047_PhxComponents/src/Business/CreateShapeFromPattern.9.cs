@@ -15,7 +15,7 @@ namespace Phx.Components.Business
     internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
     {
         // The "no layer" of another version (KwLayer.NotExisting): a fabric piece stepping outside
-        // the Kw layers (s13 KwLayer sentinel ruling).
+        // the Kw layers (the per-file "no layer" mark).
         private const KwLayer NoLayer = (KwLayer)0xFE;
 
         private const byte NotPatternSide = 255;

@@ -25,7 +25,7 @@ namespace Phx.Components.Business
 {
     internal class OrderManagement : IOrderManagement
     {
-        // The "no layer" of another version (KwLayer.Undefined), as the s13 ruling.
+        // The "no layer" of another version (KwLayer.Undefined): the per-file "no layer" mark.
         private const KwLayer NoLayer = (KwLayer)0xFE;
 
         // Another version's insert masks, each by the kinds its name names: needle actions

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic
     // needle data kinds copied by CreateKnittingElement (the kinds of DataKindsMask).
     public partial class FairIsleDoubling
     {
-        // KwLayer.Undefined of another version: the per-file "no layer" mark (s13 ruling).
+        // KwLayer.Undefined of another version: the per-file "no layer" mark.
         private const KwLayer NoLayer = (KwLayer)0xFE;
 
         // NeedleDataKind.All of another version: every needle data kind (a mask, never stored).
@@ -25,7 +25,7 @@ namespace Phx.Components.Technic
         // InsertDoublingDj TM_SELVEDGE/TM_SELVEDGE_NEAR/TM_PATTERNAREA/TM_OUTSIDEFORMSRC, InsertDoubling
         // LeftOuter/LeftInner/RightInner/RightOuter - and InsertDataDj compares them with each other,
         // so one label per place: the first and last as the first loop writes them (StartRange,
-        // EndRange), the two middle ones per-file marks (lead ruling s16).
+        // EndRange), the two middle ones per-file marks.
         private const NeedleRangeMark FirstBorderMark = NeedleRangeMark.StartRange;
         private const NeedleRangeMark SecondBorderMark = (NeedleRangeMark)0xF0;
         private const NeedleRangeMark InnerBorderMark = (NeedleRangeMark)0xF1;

@@ -13,7 +13,7 @@ namespace Phx.Components.Technic
     public partial class KACreateUtil : IKACreateUtil
     {
         // Another version's "no layer" KwLayer values (None/Undefined/Undefiniert/Default) and its free
-        // space layer, as in-memory sentinels (s13/s14 rulings); never written out.
+        // space layer, as in-memory per-file marks; never written out.
         private const KwLayer NoLayer = (KwLayer)0xFE;
         private const KwLayer FreeSpaceLayer = (KwLayer)0xFD;
 

@@ -22,7 +22,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
     {
         // These are the needle data kinds InsertTo copies. Stitch length indexes are left out
         // because they are carried over separately through SetStitchLength on the local arrays.
-        // Each part named by what its name names (s15 mask ruling): colour, carrier colour and
+        // Each part named by what its name names: colour, carrier colour and
         // the stitch type / transfer actions of each bed; the rest is another version's.
         const NeedleDataKind needleDataKind = NeedleDataKind.ColorIndexFront | NeedleDataKind.ColorIndexRear
             | NeedleDataKind.YcDefinitionColorKeyFront | NeedleDataKind.YcDefinitionColorKeyRear

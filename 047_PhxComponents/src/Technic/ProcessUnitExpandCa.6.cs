@@ -12,7 +12,7 @@ namespace Phx.Components.Technic
   public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnitExpandCa, IProcessUnitExpandBase, IProcessUnitBase
   {
     // The other version's "no layer" (KwLayer.Unknown): an in-memory mark, replaced by the
-    // neighbour's layer before the row is written (s13 sentinel ruling).
+    // neighbour's layer before the row is written.
     private const KwLayer NoLayer = (KwLayer)0xFE;
 
     /// <summary>

@@ -18,7 +18,7 @@ namespace Phx.Components.Technic
 {
     public class ProcessUnitExpandKa : ProcessUnitExpandedBase, IProcessUnitExpandKa
     {
-        // The "no layer" of another version (KwLayer.Undefined), as the per-file sentinel of the s13 ruling.
+        // The "no layer" of another version (KwLayer.Undefined): the per-file "no layer" mark.
         private const KwLayer NoLayer = (KwLayer)0xFE;
 
         public class TKA

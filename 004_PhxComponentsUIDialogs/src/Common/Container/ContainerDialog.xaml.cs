@@ -4,7 +4,7 @@ using Phx.Components.UI.BasicControls.BaseClasses;
 namespace Phx.Components.UI.Dialogs.Common.Container
 {
     /// <summary>
-    /// The generic container window (declared nowhere; written from its contract, lead ruling s15):
+    /// The generic container window (declared nowhere; written from its contract):
     /// it hosts the element handed to <see cref="Init"/> with <see cref="ContentMargin"/> around it;
     /// sizing and minimum size are the window's own.
     /// </summary>

@@ -25,7 +25,7 @@ namespace Phx.Components.Business.Drawing
     /// </remarks>
     internal partial class DrawingAttributesValidator : IDrawingAttributesValidator
     {
-        // The "no layer" of another version (KwLayer.NotSet), as the s13 ruling.
+        // The "no layer" of another version (KwLayer.NotSet): the per-file "no layer" mark.
         private const KwLayer NoLayer = (KwLayer)0xFE;
 
         /// <summary>

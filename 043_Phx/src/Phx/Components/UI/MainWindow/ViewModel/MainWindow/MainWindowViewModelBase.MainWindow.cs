@@ -72,7 +72,7 @@ public abstract partial class MainWindowViewModelBase
 
     /// <summary>
     /// Written with the serializer that loaded the layout, so the data of tool windows that were
-    /// not opened in this session is written back out too.
+    /// not opened in this run of the program is written back out too.
     /// </summary>
     private XElement GetLayout(DockSiteSerializationBehavior serializationBehavior)
     {
