@@ -28,7 +28,7 @@ namespace Phx.Components.UI.Theme
             ThemeCatalogRegistrarBase<SystemThemeCatalog>.Register();
             ThemeCatalogRegistrarBase<ThemesAeroThemeCatalog>.Register();
 
-            SharedResourceDictionary resource = new SharedResourceDictionary("pack://application:,,,/Dalranix.Cps.Theme;Component/Output.xaml");
+            SharedResourceDictionary resource = new SharedResourceDictionary("pack://application:,,,/Dalranix.Cps.Vision;Component/Output.xaml");
             Application.Current.Resources.MergedDictionaries.Add(resource);
 
             // Reached only while the flag is false, so this always sets it to true.
@@ -47,7 +47,7 @@ namespace Phx.Components.UI.Theme
             RibbonMeasurements.BackstageTabWidth = 180;
             ScreenTipService.AllowScreenTipsOnContextMenus = true;
             
-            SharedResourceDictionary resource = new SharedResourceDictionary("pack://application:,,,/Dalranix.Cps.Theme;Component/Output.xaml");
+            SharedResourceDictionary resource = new SharedResourceDictionary("pack://application:,,,/Dalranix.Cps.Vision;Component/Output.xaml");
             Application.Current.Resources.MergedDictionaries.Add(resource);
 
             isLoaded = !isLoaded;

@@ -39,16 +39,16 @@ namespace Phx.Components.DxfImport
         {
             // Referenced assemblies are loaded up front; the Actipro, Eyeshot and NCalc files are
             // loaded by path from the application directory.
-            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.ImageLibrary"));
-            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.TranslationMemory"));
-            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.Theme"));
+            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.Vision"));
+            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.Vision"));
+            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.Vision"));
             Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + @"ActiproSoftware.Ribbon.Wpf.dll");
             Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + @"ActiproSoftware.Shared.Wpf.dll");
             Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + @"ActiproSoftware.Docking.Wpf.dll");
             Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + @"devDept.Eyeshot.Control.Wpf.v2025.dll");
             Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + @"devDept.Eyeshot.v2025.dll");
             Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + @"devDept.Eyeshot.x64.v2025.dll");
-            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "NCalc.dll");
+            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "NCalc.Core.dll");
             Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.Vision"));
 
             // Set in the constructor so it is already in place when the Startup handler runs.

@@ -201,7 +201,7 @@ namespace Phx.Images.Resources
             {
                 // The assembly name is hard-coded here, unlike ImageLibrary, which reads it from
                 // the running assembly.
-                string path = "/Dalranix.Cps.ImageLibrary;component/"
+                string path = "/Dalranix.Cps.Vision;component/"
                               + "Resources/ImageResources.xaml";
                 loadedResourceDictionary = Application.LoadComponent(
                                     new Uri(path, UriKind.RelativeOrAbsolute)) as ResourceDictionary;

@@ -73,20 +73,20 @@ namespace Phx.Components.UI.MainWindow.Service
         public MainWindowService()
         {
             // Load COBRA generated Controls Assemblies
-            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.ImageLibrary"));
+            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.Vision"));
             // These assemblies are loaded eagerly in the constructor so that their types and
             // resources are available before any view needs them.
-            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.TranslationMemory"));
-            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.Theme"));
+            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.Vision"));
+            Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.Vision"));
             Assembly.Load(AssemblyExtensions.FormatFullQualifiedName("Dalranix.Cps.Vision"));
             // LoadFrom takes an absolute path built from the application directory, which is
             // expected to end with a separator since the file name is appended directly.
-            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.RasterViews.dll");
-            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.YcView.dll");
-            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.YcDebugView.dll");
-            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.FabricView2.dll");
-            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.FabricView.dll");
-            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.GksViews.dll");
+            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.Vision.dll");
+            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.Vision.dll");
+            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.Vision.dll");
+            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.Vision.dll");
+            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.Vision.dll");
+            Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "Dalranix.Cps.Vision.dll");
             Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "DevExpress.Xpf.Controls.v25.1.dll");
             Assembly.LoadFrom(ApplicationSettings.Directories.ApplicationDirectory + "DevExpress.Xpf.Ribbon.v25.1.dll");
         }
