@@ -4,6 +4,7 @@ using Phx.Components.Infrastructure;
 using Phx.Translation;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -21,7 +22,9 @@ namespace Phx.Components.Business
     /// </summary>
     internal class PatternShop : IPatternShop
     {
-        private const string PatternShopBaseUri = "https://shopware6.patternshop.example/api";
+        // The shop's API address: the program's configuration file can name another one
+        // (appSettings "PatternShop.BaseUri"), else the shop's own address.
+        private readonly string PatternShopBaseUri = ConfigurationManager.AppSettings["PatternShop.BaseUri"] ?? "https://shopware6.patternshop.example/api";
 
         // Admin
         private readonly string userName = DependencyInjectionFactory.GetInstance<IInterProcessData>().GetUploadToPatternShopUsername();
