@@ -125,7 +125,7 @@ class Shop:
             raise Refused(404, "The media %r does not exist." % media_id)
         name = query.get("fileName", [""])[0]
         extension = query.get("extension", [""])[0]
-        if not name or not extension or "/" in name + extension or name.startswith("."):
+        if not name or not extension or "/" in name + extension:
             raise Refused(400, "A file name and an extension are needed.")
         if any(m["id"] != media_id and (m["fileName"], m["fileExtension"]) == (name, extension)
                for m in self.media.values()):
