@@ -160,7 +160,7 @@ namespace Phx.ViewModel.UploadToPatternShop
                 var patternShop = DependencyInjectionFactory.GetInstance<IPatternShop>();
                 patternShop.GetToken();
                 string mediaId = patternShop.GetMediaFolderId();
-                string query = patternShop.RunQuery("https://shopware6.patternshop.example/api/product", 
+                string query = patternShop.RunQuery((System.Configuration.ConfigurationManager.AppSettings["PatternShop.BaseUri"] ?? "https://shopware6.patternshop.example/api") + "/product", 
                                                     null, 
                                                     "GET", 
                                                     "");
