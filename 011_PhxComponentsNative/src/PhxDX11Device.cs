@@ -395,7 +395,7 @@ namespace Phx.Components.Native
         /// <param name="ilDebugName">debug name for input layout</param>
         /// <param name="vs">the vertex shader (out)</param>
         /// <param name="il">the input layout (out)</param>
-        public bool CreateVertexShader(int id, IEnumerable<PhxDX11InputElementDescription> phxInputElementDescriptions, string vsDebugName, string ilDebugName, out PhxDX11VertexShader vs, out PhxDX11InputLayout il)
+        public bool CreateVertexShader(int id, IEnumerable<PhxDX11InputElementDescription> phxInputElementDescriptions, string vsDebugName, string ilDebugName, ref PhxDX11VertexShader vs, ref PhxDX11InputLayout il)
         {
             // Both outputs stay null when the resource cannot be loaded.
             vs = null;

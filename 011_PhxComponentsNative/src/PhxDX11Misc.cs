@@ -187,10 +187,10 @@ namespace Phx.Components.Native
             return new InputElementDescription
             {
                 SemanticIndex = this.semanticIndex,
-                Format = this.format,
+                Format = (DirectX.Graphics.Format)this.format,
                 InputSlot = this.inputSlot,
                 AlignedByteOffset = this.alignedByteOffset,
-                InputSlotClass = this.inputSlotClass,
+                InputSlotClass = (DirectX.Direct3D11.InputClassification)this.inputSlotClass,
                 InstanceDataStepRate = this.instanceDataStepRate,
                 SemanticName = this.semanticName,
             };
@@ -544,7 +544,7 @@ namespace Phx.Components.Native
             }
             return true;
         }
-        public void SurroundingCube(out FloatVector3d min, out FloatVector3d max)
+        public void SurroundingCube(ref FloatVector3d min, ref FloatVector3d max)
         {
             min = minCoord;
             max = maxCoord;

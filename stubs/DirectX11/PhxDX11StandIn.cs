@@ -1,48 +1,66 @@
-// Stand-in for the DirectX 11 renderer of the fabric view (the C++/CLI wrappers PhxDX11* of 011,
-// which stay out because they call the native renderer, and the native types they rest on). It is
-// no renderer: it draws nothing and has no GPU. It takes every call the fabric view's DXInterface
-// and PatternRenderer make, keeps the data handed to it (vertex data, its bounds and tags), does
-// the view transformation (scene rectangle, viewport, zoom, translation, inversion) in plain C#
-// and reports DirectX feature level 11, the level of the calls it takes. Render targets hold no
-// image: no shared surface, and the knitting element index target reads 0 ("no element") inside
-// it. The core builds this file; the README names it.
+// The pieces of 011's C++/CLI wrapper library (namespace Phx.Components.Native) that are in no
+// file, which its PhxDX11 and PhxDX9 wrappers and the fabric view (026 DXInterface and
+// PatternRenderer) use: the primitive kinds of the rendering buffers (with the names the fabric
+// view, written for another version of the renderer, gives them), the vertex input formats, the
+// buffer interfaces, the vertex shader and unordered access view wrappers, the size and debug
+// name helpers, the view transformation, and the entry to the system's Direct3D 9Ex through which
+// a render target offers WPF its shared surface. The view transformation is plain C#: the scene
+// rectangle fitted to the viewport at zoom level 0, a square root of two per level up to 20, the
+// translation and the inverted view's Y rotation (chosen, no file gives them). The layer under the
+// wrappers is the stand-in in stubs/NativeEngines/DirectX. The core builds this file.
 using System;
 using System.Collections.Generic;
 using System.Numerics;
+using System.Runtime.InteropServices;
+using Phx.Components.Native.DirectX.Direct3D11;
 using Phx.Infrastructure.Graphics;
 
 namespace Phx.Components.Native
 {
-    /// <summary>The primitive kinds of the rendering buffers (the names the fabric view uses).</summary>
+    /// <summary>
+    /// The primitive kinds of the rendering buffers. The three patch kinds are drawn as patches of
+    /// four control points and differ in the hull and domain shaders bound with them.
+    /// </summary>
     public enum PhxDX11PrimitiveTopologyKind
     {
-        PrimitiveTopologyTriangleStrip,
-        PrimitiveTopologyTriangleList,
-        PrimitiveTopologyLinelist,
-        PrimitiveTopologyPointlist,
-        PrimitiveTopologyBezier3,
-        PrimitiveTopologySplineClipper,
+        FourControlPointPatchList,
+        FourControlPointPatchListSpline,
+        FourControlPointPatchListLine,
+        TriangleStrip,
+        TriangleList,
+        LineList,
+        PointList,
+
+        // The names the fabric view gives the kinds. Its curve buffers are filled through
+        // AppendData4 and AppendDataSpline and drawn with its spline hull and domain shaders; its
+        // spline clipper buffers with its line shaders.
+        PrimitiveTopologyBezier3 = FourControlPointPatchListSpline,
+        PrimitiveTopologySplineClipper = FourControlPointPatchListLine,
+        PrimitiveTopologyTriangleStrip = TriangleStrip,
+        PrimitiveTopologyTriangleList = TriangleList,
+        PrimitiveTopologyLinelist = LineList,
+        PrimitiveTopologyPointlist = PointList,
     }
 
-    /// <summary>The formats of vertex input elements.</summary>
+    /// <summary>The formats of vertex input elements; each value is the DXGI format it names.</summary>
     public enum InputFormat
     {
-        R32_FLOAT,
-        R32_UINT,
-        RG32_FLOAT,
-        RGB32_FLOAT,
-        RGBA32_FLOAT,
-        RGBA8_UNORM,
+        RGBA32_FLOAT = 2,
+        RGB32_FLOAT = 6,
+        RG32_FLOAT = 16,
+        RGBA8_UNORM = 28,
+        R32_FLOAT = 41,
+        R32_UINT = 42,
     }
 
-    /// <summary>Whether an input element is read per vertex or per instance.</summary>
+    /// <summary>Whether an input element is read per vertex or per instance (the Direct3D values).</summary>
     public enum InputClassification
     {
-        InputPerVertexData,
-        InputPerInstanceData,
+        InputPerVertexData = 0,
+        InputPerInstanceData = 1,
     }
 
-    /// <summary>A buffer of primitives that the device draws.</summary>
+    /// <summary>A buffer of primitives that the device draws, as pairs of vertex and index buffers.</summary>
     public interface IPhxDX11RenderingBuffer
     {
         PhxDX11PrimitiveTopologyKind PrimitiveTopology { get; }
@@ -50,6 +68,12 @@ namespace Phx.Components.Native
         int TotalDataCount { get; }
 
         IEnumerable<int> Tags { get; }
+
+        uint SizeOfVertex { get; }
+
+        int GetNumBuffers();
+
+        PhxDX11RenderingBufferPair GetBuffer(int index);
 
         void SurroundingCube(ref FloatVector3d min, ref FloatVector3d max);
 
@@ -59,329 +83,119 @@ namespace Phx.Components.Native
     /// <summary>A vertex buffer drawn through index buffers.</summary>
     public interface IPhxDX11VertexBuffer
     {
+        D3DBuffer vb { get; }
+
+        uint SizeOfVertex { get; }
     }
 
     /// <summary>An index buffer into a vertex buffer.</summary>
     public interface IPhxDX11IndexBuffer
     {
+        D3DBuffer ib { get; }
+
+        uint SizeOfIndex { get; }
+
+        uint IndexCount { get; }
     }
 
     /// <summary>A constant buffer the shaders read.</summary>
     public interface IPhxDX11ConstantBuffer
     {
+        D3DBuffer DxBuffer { get; }
     }
 
-    /// <summary>
-    /// The device. It keeps the state set on it and counts what it is asked to draw; it draws
-    /// nothing.
-    /// </summary>
-    public class PhxDX11Device : IDisposable
+    /// <summary>One chunk of a rendering buffer: its vertices, its 16-bit indices and their count.</summary>
+    public class PhxDX11RenderingBufferPair
     {
-        /// <summary>D3D_FEATURE_LEVEL_11_0.</summary>
-        private const int FeatureLevel11 = 0xB000;
+        public D3DBuffer vb;
+        public D3DBuffer ib;
+        public uint IndexCount;
+    }
 
-        private PhxDX11RenderingStatistics activeStatistics;
+    public class PhxDX11VertexShader : IDisposable
+    {
+        private bool disposed = false;
 
-        public static int GetDirectXVersion() => FeatureLevel11;
+        internal VertexShader shader;
 
-        public static PhxDX11Device CreateDevice() => new PhxDX11Device();
-
-        public uint ViewportWidth { get; private set; }
-
-        public uint ViewportHeight { get; private set; }
-
-        public PhxDX11ShaderSet ActiveShaderSet { get; private set; }
-
-        public PhxDX11RenderTarget RenderTarget { get; private set; }
-
-        public PhxDX11RenderTarget RenderTarget1 { get; private set; }
-
-        public PhxDX11Texture Texture { get; private set; }
-
-        public PhxDX11SamplerState SamplerState { get; private set; }
-
-        public IPhxDX11ConstantBuffer ConstantBuffer { get; private set; }
-
-        public bool? Wireframe { get; private set; }
-
-        public bool? WriteableZBuffer { get; private set; }
-
-        public PhxDX11RenderTarget CreateRenderTargetRGBA(uint width, uint height, uint numSamples) => new PhxDX11RenderTarget(width, height);
-
-        public PhxDX11RenderTarget CreateRenderTargetUINT(uint width, uint height) => new PhxDX11RenderTarget(width, height);
-
-        public PhxDX11PixelShader CreatePixelShader(int id, string debugName) => new PhxDX11PixelShader();
-
-        public PhxDX11HullShader CreateHullShader(int id, string debugName) => new PhxDX11HullShader();
-
-        public PhxDX11DomainShader CreateDomainShader(int id, string debugName) => new PhxDX11DomainShader();
-
-        public PhxDX11GeometryShader CreateGeometryShader(int id, string debugName) => new PhxDX11GeometryShader();
-
-        public PhxDX11VertexShader CreateVertexShader(int id, string debugName) => new PhxDX11VertexShader();
-
-        public bool CreateVertexShader(int id, IEnumerable<PhxDX11InputElementDescription> inputElementDescriptions, string vsDebugName, string ilDebugName, ref PhxDX11VertexShader vs, ref PhxDX11InputLayout il)
-        {
-            vs = new PhxDX11VertexShader();
-            il = new PhxDX11InputLayout(inputElementDescriptions);
-            return true;
-        }
-
-        public PhxDX11ConstantBuffer<CBType> CreateConstantBuffer<CBType>() where CBType : struct => new PhxDX11ConstantBuffer<CBType>();
-
-        public PhxDX11Texture CreateTexture(uint sx, uint sy, uint[] initData) => new PhxDX11Texture(sx, sy, initData);
-
-        public PhxDX11SamplerState CreateSamplerState() => new PhxDX11SamplerState();
-
-        public PhxDX11RenderingStatistics CreateStatistics() => new PhxDX11RenderingStatistics(this);
-
-        public void SetViewport(uint width, uint height)
-        {
-            ViewportWidth = width;
-            ViewportHeight = height;
-        }
-
-        public void SetRasterizerState(bool wireframe) => Wireframe = wireframe;
-
-        public void ClearRasterizerState() => Wireframe = null;
-
-        public void SetDepthStencilState(bool writeableZBuffer) => WriteableZBuffer = writeableZBuffer;
-
-        public void ClearDepthStencilState() => WriteableZBuffer = null;
-
-        public void SetActiveConstantBuffer(IPhxDX11ConstantBuffer cb) => ConstantBuffer = cb;
-
-        public void SetActiveShaderSet(PhxDX11ShaderSet shaders) => ActiveShaderSet = shaders;
-
-        public void SetRenderTarget(PhxDX11RenderTarget target) => RenderTarget = target;
-
-        public void SetRenderTarget1(PhxDX11RenderTarget target) => RenderTarget1 = target;
-
-        public void SetSamplerState(PhxDX11SamplerState state) => SamplerState = state;
-
-        public void SetTexture(PhxDX11Texture texture) => Texture = texture;
-
-        /// <summary>Counts the buffer's vertices for a running statistics query.</summary>
-        public void RenderBuffer(IPhxDX11RenderingBuffer buf)
-        {
-            if (buf != null && activeStatistics != null)
-            {
-                activeStatistics.InputAssemblerVertices += (ulong)buf.TotalDataCount;
-            }
-        }
-
-        public void RenderIndexed(IPhxDX11VertexBuffer vb, IPhxDX11IndexBuffer ib)
+        private PhxDX11VertexShader()
         {
         }
 
-        public void WaitForRenderingCompletion()
+        internal PhxDX11VertexShader(VertexShader shader)
         {
+            this.shader = shader;
         }
 
         public void Dispose()
         {
-            ActiveShaderSet = null;
-            RenderTarget = null;
-            RenderTarget1 = null;
-            Texture = null;
-            SamplerState = null;
-            ConstantBuffer = null;
+            if (disposed)
+                return;
+            disposed = true;
+            if (shader != null)
+            {
+                shader.Dispose();
+                shader = null;
+            }
         }
 
-        internal void BeginStatistics(PhxDX11RenderingStatistics statistics) => activeStatistics = statistics;
-
-        internal void EndStatistics(PhxDX11RenderingStatistics statistics)
+        ~PhxDX11VertexShader()
         {
-            if (activeStatistics == statistics)
-            {
-                activeStatistics = null;
-            }
+            this.Dispose();
         }
     }
 
     /// <summary>
-    /// What the device was asked to draw between Begin and End: the vertices handed to it. No
-    /// shader runs, so the shader counters stay 0.
+    /// Owns one unordered access view. Dispose is internal, so outside this assembly the view is
+    /// released only by the finalizer.
     /// </summary>
-    public class PhxDX11RenderingStatistics : IDisposable
+    public class PhxDX11UAV
     {
-        public ulong InputAssemblerVertices;
-        public ulong InputAssemblerPrimitives;
-        public ulong GeometryShaderPrimitives;
-        public ulong PixelShaderInvocations;
+        bool disposed = false;
+        internal UnorderedAccessView uav;
+        PhxDX11Device dev;
 
-        private PhxDX11Device dev;
-
-        internal PhxDX11RenderingStatistics(PhxDX11Device dev)
+        internal PhxDX11UAV(PhxDX11Device dev, UnorderedAccessView uav)
         {
+            this.uav = uav;
             this.dev = dev;
         }
 
-        public void BeginStatisticsQuery()
+        internal void Dispose()
         {
-            InputAssemblerVertices = 0;
-            dev?.BeginStatistics(this);
-        }
+            if (disposed)
+                return;
 
-        public void EndStatisticsQuery()
-        {
-            dev?.EndStatistics(this);
-        }
+            disposed = true;
 
-        public void Dispose()
-        {
-            dev?.EndStatistics(this);
+            if (uav != null)
+            {
+                uav.Dispose();
+                uav = null;
+            }
+
             dev = null;
         }
-    }
 
-    /// <summary>
-    /// The vertex data of primitives of one kind, with the tags of what they show and the box
-    /// around their coordinates.
-    /// </summary>
-    public class PhxDX11RenderingBuffer<VType> : IDisposable, IPhxDX11RenderingBuffer
-        where VType : struct
-    {
-        public delegate FloatVector3d ExtractCoordinate(VType t);
-
-        private readonly ExtractCoordinate extCoord;
-        private readonly HashSet<int> tags = new HashSet<int>();
-        private List<VType> vertices = new List<VType>();
-        private FloatVector3d minCoord = new FloatVector3d(float.MaxValue, float.MaxValue, float.MaxValue);
-        private FloatVector3d maxCoord = new FloatVector3d(float.MinValue, float.MinValue, float.MinValue);
-        private bool sealed_;
-
-        public PhxDX11RenderingBuffer(PhxDX11Device dev, PhxDX11PrimitiveTopologyKind primitiveTopology, ExtractCoordinate extCoord)
+        ~PhxDX11UAV()
         {
-            PrimitiveTopology = primitiveTopology;
-            this.extCoord = extCoord;
-        }
-
-        public PhxDX11PrimitiveTopologyKind PrimitiveTopology { get; }
-
-        public int TotalDataCount => vertices?.Count ?? 0;
-
-        public IEnumerable<int> Tags => tags;
-
-        /// <summary>Appends patches of four vertices.</summary>
-        public void AppendData4(VType[] v, int count, IEnumerable<int> tags) => Append(v, count, tags);
-
-        /// <summary>Appends the points of a spline.</summary>
-        public void AppendDataSpline(VType[] v, int count, IEnumerable<int> tags) => Append(v, count, tags);
-
-        /// <summary>Appends single points.</summary>
-        public void AppendData1(VType[] v, int count) => Append(v, count, null);
-
-        /// <summary>Appends lines of two vertices.</summary>
-        public void AppendData2(VType[] v, int count) => Append(v, count, null);
-
-        /// <summary>Ends the appending; the buffer is then only drawn or has its vertices replaced.</summary>
-        public void SealBuffer() => sealed_ = true;
-
-        /// <summary>
-        /// Replaces all vertices by as many new ones (false, and nothing changed, for another
-        /// count); the box is that of the new ones.
-        /// </summary>
-        public bool UpdateVertexData(VType[] v, int count)
-        {
-            if (vertices == null || count != vertices.Count || v.Length < count)
-            {
-                return false;
-            }
-            ResetBox();
-            for (var i = 0; i < count; i++)
-            {
-                vertices[i] = v[i];
-                Extend(v[i]);
-            }
-            return true;
-        }
-
-        public void SurroundingCube(ref FloatVector3d min, ref FloatVector3d max)
-        {
-            min = minCoord;
-            max = maxCoord;
-        }
-
-        public void Dispose()
-        {
-            vertices = null;
-        }
-
-        private void Append(VType[] v, int count, IEnumerable<int> newTags)
-        {
-            if (sealed_ || vertices == null)
-            {
-                throw new InvalidOperationException("The rendering buffer is sealed.");
-            }
-            if (newTags != null)
-            {
-                foreach (var tag in newTags)
-                {
-                    tags.Add(tag);
-                }
-            }
-            for (var i = 0; i < count; i++)
-            {
-                vertices.Add(v[i]);
-                Extend(v[i]);
-            }
-        }
-
-        private void ResetBox()
-        {
-            minCoord = new FloatVector3d(float.MaxValue, float.MaxValue, float.MaxValue);
-            maxCoord = new FloatVector3d(float.MinValue, float.MinValue, float.MinValue);
-        }
-
-        private void Extend(VType v)
-        {
-            if (extCoord == null)
-            {
-                return;
-            }
-            var p = extCoord(v);
-            minCoord = FloatVector3d.Min(minCoord, p);
-            maxCoord = FloatVector3d.Max(maxCoord, p);
+            this.Dispose();
         }
     }
 
-    /// <summary>
-    /// A render target of the view's pixel size. Nothing is drawn into it: it offers no shared
-    /// surface and every pixel inside it reads 0.
-    /// </summary>
-    public class PhxDX11RenderTarget : IDisposable
+    /// <summary>The size in bytes of a value type as native code lays it out.</summary>
+    public static class PhxUtlSizeOfValueType
     {
-        public delegate void ProcessImageCallback(IntPtr buffer, uint width, uint height, uint format);
+        public static uint SizeOfStruct(Type type) => (uint)Marshal.SizeOf(type);
+    }
 
-        private readonly uint width;
-        private readonly uint height;
-
-        public PhxDX11RenderTarget(uint width, uint height)
+    /// <summary>Names an object for graphics debugging tools; a missing object is skipped.</summary>
+    internal static class PhxDX11UtlSetDebugName
+    {
+        internal static void Set(DeviceChild child, string name)
         {
-            this.width = width;
-            this.height = height;
-        }
-
-        public void CopyRenderingBufferToEchoBuffer()
-        {
-        }
-
-        public void ResolveOversampling()
-        {
-        }
-
-        public void Clear()
-        {
-        }
-
-        public IntPtr GetSharedDX9Surface() => IntPtr.Zero;
-
-        /// <summary>The pixel's value; uint.MaxValue outside the target.</summary>
-        public uint ReadPixelAtPosition(uint x, uint y) => x >= width || y >= height ? uint.MaxValue : 0;
-
-        public void Dispose()
-        {
+            if (child != null)
+                child.DebugName = name;
         }
     }
 
@@ -545,157 +359,102 @@ namespace Phx.Components.Native
         }
     }
 
-    /// <summary>A texture of 32-bit pixels.</summary>
-    public class PhxDX11Texture : IDisposable
+    internal static partial class PhxDX9ComInterface
     {
-        public PhxDX11Texture(uint width, uint height, uint[] pixels)
+        public const int D3DCREATE_FPU_PRESERVE = 0x2;
+        public const int D3DCREATE_MULTITHREADED = 0x4;
+        public const int D3DCREATE_HARDWARE_VERTEXPROCESSING = 0x40;
+
+        public enum D3DDEVTYPE
         {
-            Width = width;
-            Height = height;
-            Pixels = (uint[])pixels.Clone();
+            D3DDEVTYPE_HAL = 1,
         }
 
-        public uint Width { get; }
+        // The Direct3D 9 interfaces. Their methods are reached through their vtable slots
+        // (GetComMethod), so they declare none.
+        [ComImport, Guid("02177241-69FC-400C-8FF1-93A44DF6861D"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        public interface IDirect3D9Ex
+        {
+        }
 
-        public uint Height { get; }
+        [ComImport, Guid("B18B10CE-2649-405A-870F-95F777D4313A"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        public interface IDirect3DDevice9Ex
+        {
+        }
 
-        public uint[] Pixels { get; private set; }
+        [ComImport, Guid("85C31227-3DE5-4F00-9B3A-F11AC38C18B5"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        public interface IDirect3DTexture9
+        {
+        }
 
-        public void Dispose() => Pixels = null;
+        [ComImport, Guid("0CFBAF3A-9FF6-429A-99B3-A2796AF8B89B"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+        public interface IDirect3DSurface9
+        {
+        }
     }
 
-    /// <summary>The values of a constant buffer as last updated.</summary>
-    public class PhxDX11ConstantBuffer<CBType> : IDisposable, IPhxDX11ConstantBuffer
-        where CBType : struct
+    /// <summary>
+    /// The system's Direct3D 9Ex, which creates the device that opens a render target's texture as
+    /// the surface WPF shows.
+    /// </summary>
+    internal sealed class PhxDX9Direct3D9Ex : IDisposable
     {
-        public CBType Values { get; private set; }
+        private const uint D3D_SDK_VERSION = 32;
 
-        public void UpdateValues(CBType val) => Values = val;
+        private PhxDX9ComInterface.IDirect3D9Ex comObject;
+        private PhxDX9ComInterface.CreateDeviceEx createDeviceEx;
+
+        [DllImport("d3d9.dll")]
+        private static extern int Direct3DCreate9Ex(uint SDKVersion, out PhxDX9ComInterface.IDirect3D9Ex ppD3D);
+
+        private PhxDX9Direct3D9Ex(PhxDX9ComInterface.IDirect3D9Ex obj)
+        {
+            comObject = obj;
+            // Vtable slot 20 of the Direct3D 9Ex interface is CreateDeviceEx.
+            PhxDX9ComInterface.GetComMethod(comObject, 20, out createDeviceEx);
+        }
+
+        ~PhxDX9Direct3D9Ex()
+        {
+            Release();
+        }
+
+        public static PhxDX9Direct3D9Ex Create()
+        {
+            Marshal.ThrowExceptionForHR(Direct3DCreate9Ex(D3D_SDK_VERSION, out var obj));
+            return new PhxDX9Direct3D9Ex(obj);
+        }
 
         public void Dispose()
         {
-        }
-    }
-
-    /// <summary>One element of a vertex layout.</summary>
-    public class PhxDX11InputElementDescription
-    {
-        public PhxDX11InputElementDescription(uint semanticIndex, InputFormat format, uint inputSlot, uint alignedByteOffset, InputClassification inputSlotClass, uint instanceDataStepRate, string semanticName)
-        {
-            SemanticIndex = semanticIndex;
-            Format = format;
-            InputSlot = inputSlot;
-            AlignedByteOffset = alignedByteOffset;
-            InputSlotClass = inputSlotClass;
-            InstanceDataStepRate = instanceDataStepRate;
-            SemanticName = semanticName;
+            Release();
+            GC.SuppressFinalize(this);
         }
 
-        public uint SemanticIndex { get; }
-
-        public InputFormat Format { get; }
-
-        public uint InputSlot { get; }
-
-        public uint AlignedByteOffset { get; }
-
-        public InputClassification InputSlotClass { get; }
-
-        public uint InstanceDataStepRate { get; }
-
-        public string SemanticName { get; }
-    }
-
-    /// <summary>The vertex layout a vertex shader reads.</summary>
-    public class PhxDX11InputLayout : IDisposable
-    {
-        public PhxDX11InputLayout(IEnumerable<PhxDX11InputElementDescription> elements)
+        public PhxDX9Direct3DDevice9Ex CreateDeviceEx(
+            UInt32 adapter,
+            PhxDX9ComInterface.D3DDEVTYPE deviceType,
+            IntPtr hFocusWindow,
+            Int32 behaviorFlags,
+            PhxDX9ComInterface.D3DPRESENT_PARAMETERS presentationParameters,
+            PhxDX9ComInterface.D3DDISPLAYMODEEX fullscreenDisplayMode
+        )
         {
-            Elements = new List<PhxDX11InputElementDescription>(elements);
+            PhxDX9ComInterface.IDirect3DDevice9Ex obj = null;
+            Marshal.ThrowExceptionForHR(
+                createDeviceEx(comObject, adapter, (int)deviceType, hFocusWindow, behaviorFlags,
+                    presentationParameters, fullscreenDisplayMode, out obj));
+            return new PhxDX9Direct3DDevice9Ex(obj);
         }
 
-        public IReadOnlyList<PhxDX11InputElementDescription> Elements { get; }
-
-        public void Dispose()
+        private void Release()
         {
-        }
-    }
-
-    /// <summary>The shaders of one drawing pass (any but the vertex shader may be missing).</summary>
-    public class PhxDX11ShaderSet : IDisposable
-    {
-        public PhxDX11ShaderSet(PhxDX11InputLayout il, PhxDX11VertexShader vs, PhxDX11HullShader hs, PhxDX11DomainShader ds, PhxDX11GeometryShader gs, PhxDX11PixelShader ps)
-        {
-            InputLayout = il;
-            VertexShader = vs;
-            HullShader = hs;
-            DomainShader = ds;
-            GeometryShader = gs;
-            PixelShader = ps;
-        }
-
-        public PhxDX11InputLayout InputLayout { get; }
-
-        public PhxDX11VertexShader VertexShader { get; }
-
-        public PhxDX11HullShader HullShader { get; }
-
-        public PhxDX11DomainShader DomainShader { get; }
-
-        public PhxDX11GeometryShader GeometryShader { get; }
-
-        public PhxDX11PixelShader PixelShader { get; }
-
-        public void Dispose()
-        {
-        }
-    }
-
-    /// <summary>A vertex shader (no code: nothing runs it).</summary>
-    public class PhxDX11VertexShader : IDisposable
-    {
-        public void Dispose()
-        {
-        }
-    }
-
-    /// <summary>A hull shader (no code: nothing runs it).</summary>
-    public class PhxDX11HullShader : IDisposable
-    {
-        public void Dispose()
-        {
-        }
-    }
-
-    /// <summary>A domain shader (no code: nothing runs it).</summary>
-    public class PhxDX11DomainShader : IDisposable
-    {
-        public void Dispose()
-        {
-        }
-    }
-
-    /// <summary>A geometry shader (no code: nothing runs it).</summary>
-    public class PhxDX11GeometryShader : IDisposable
-    {
-        public void Dispose()
-        {
-        }
-    }
-
-    /// <summary>A pixel shader (no code: nothing runs it).</summary>
-    public class PhxDX11PixelShader : IDisposable
-    {
-        public void Dispose()
-        {
-        }
-    }
-
-    /// <summary>A sampler state.</summary>
-    public class PhxDX11SamplerState : IDisposable
-    {
-        public void Dispose()
-        {
+            if (comObject != null)
+            {
+                Marshal.ReleaseComObject(comObject);
+                comObject = null;
+                createDeviceEx = null;
+            }
         }
     }
 }
