@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using Phx.Components.Data;
+using Phx.Components.Data.PatternData.PatternProject;
 
 namespace Phx.Components.Business.Importers;
 
@@ -57,6 +59,22 @@ public class ImportYdb : IImportYdb
         Dispose(true);
         // Stops the runtime from finalizing this object after an explicit release.
         GC.SuppressFinalize(this);
+    }
+
+    /// <summary>
+    /// Adds the yarns of the yarn database file to the project's yarns.
+    /// </summary>
+    public void ImportToProject(IPatternProjectData data, string filename)
+    {
+        global::Module1.ImportYdbToProject(data, filename);
+    }
+
+    /// <summary>
+    /// Adds the yarns of the yarn database file to the repository's yarns.
+    /// </summary>
+    public void ImportToDatabase(IRepositoryProvider repositoryProvider, string filename)
+    {
+        global::Module1.ImportYdbToDatabase(repositoryProvider, filename);
     }
     
 }

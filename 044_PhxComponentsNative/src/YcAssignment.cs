@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -131,6 +132,113 @@ namespace Phx.Components.Native
             Dispose(true);
             GC.SuppressFinalize(this);
             GC.KeepAlive(this);
+        }
+
+        public unsafe YcAssignment()
+        {
+            YcAssignmentNative* pNativeImpl = (YcAssignmentNative*)YcAssignmentBridge.@new(8UL);
+            m_pNativeImpl = (pNativeImpl == null) ? null : YcAssignmentBridge.ConstructorYcAssignment(pNativeImpl);
+        }
+
+        private unsafe void InitTable_PlatingTableIn(Phx.Components.Data.PatternData.Pattern.IOrderData order)
+        {
+            YcAssignmentBridge.InitTable_PlatingTableIn(m_pNativeImpl, order);
+            GC.KeepAlive(this);
+        }
+
+        private unsafe void InitTable_PlatingYcTableIn(Phx.Components.Data.PatternData.Pattern.IOrderData order)
+        {
+            YcAssignmentBridge.InitTable_PlatingYcTableIn(m_pNativeImpl, order);
+            GC.KeepAlive(this);
+        }
+
+        private unsafe void InitTable_YpiTable(Phx.Components.Data.PatternData.Pattern.IOrderData order)
+        {
+            YcAssignmentBridge.InitTable_YpiTable(m_pNativeImpl, order);
+            GC.KeepAlive(this);
+        }
+
+        private unsafe void InitTable_copyOfMultiSystemColors(Phx.Components.Data.PatternData.Pattern.IOrderData order)
+        {
+            YcAssignmentBridge.InitTable_copyOfMultiSystemColors(m_pNativeImpl, order);
+            GC.KeepAlive(this);
+        }
+
+        private unsafe void InitTable_copyOfPlatingColors(Phx.Components.Data.PatternData.Pattern.IOrderData order)
+        {
+            YcAssignmentBridge.InitTable_copyOfPlatingColors(m_pNativeImpl, order);
+            GC.KeepAlive(this);
+        }
+
+        private unsafe void InitTable_copyOfAllColors(Phx.Components.Data.PatternData.Pattern.IOrderData order)
+        {
+            YcAssignmentBridge.InitTable_copyOfAllColors(m_pNativeImpl, order);
+            GC.KeepAlive(this);
+        }
+
+        private unsafe void InitTable_colorTable(Phx.Components.Data.PatternData.Pattern.IOrderData order)
+        {
+            YcAssignmentBridge.InitTable_colorTable(m_pNativeImpl, order);
+            GC.KeepAlive(this);
+        }
+
+        private unsafe void InitTable_ycTable(Phx.Components.Data.PatternData.Pattern.IOrderData order)
+        {
+            YcAssignmentBridge.InitTable_ycTable(m_pNativeImpl, order);
+            GC.KeepAlive(this);
+        }
+
+        private unsafe void InitTable_cpTable(Phx.Components.Data.PatternData.Pattern.IOrderData order)
+        {
+            YcAssignmentBridge.InitTable_cpTable(m_pNativeImpl, order);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// The knitting elements are the patterns of the bound order.
+        /// </summary>
+        private unsafe void Init_KnittingElements()
+        {
+            SendOrderDataToNative(m_order, m_pNativeImpl);
+            GC.KeepAlive(this);
+        }
+
+        private static unsafe void SendPatternDataToNative(int[] rowIndexes, int nrOfNeedles, Phx.Components.Data.PatternData.State.IStateDataBase state, FindSpansInputRule findSpansInputRule, YcAssignmentNative* ycAssignment, int patternIndex)
+        {
+            YcAssignmentBridge.SendPatternData(ycAssignment, patternIndex, (int)findSpansInputRule, nrOfNeedles, rowIndexes, state);
+        }
+
+        public virtual unsafe bool CalculateYarnAreas(out List<Phx.Components.Infrastructure.EvidenceMessage> messages)
+        {
+            messages = new List<Phx.Components.Infrastructure.EvidenceMessage>();
+            bool result = YcAssignmentBridge.CalculateYarnAreas(m_pNativeImpl);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
+        /// The buffer takes GetSerializedSize() bytes; returns the number written.
+        /// </summary>
+        public virtual unsafe ulong Serialize(byte[] buf)
+        {
+            ulong result;
+            fixed (byte* pBuf = buf)
+            {
+                result = YcAssignmentBridge.Serialize(m_pNativeImpl, pBuf, (ulong)buf.Length);
+            }
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        public virtual unsafe bool Serialize(string sFileName)
+        {
+            bool result;
+            fixed (char* pFileName = sFileName)
+            {
+                result = YcAssignmentBridge.Serialize(m_pNativeImpl, pFileName);
+            }
+            GC.KeepAlive(this);
+            return result;
         }
     }
 }

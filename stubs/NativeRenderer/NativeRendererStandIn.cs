@@ -1,7 +1,7 @@
-// Stand-in for the native renderer (the raster engine's thumbnail renderer and the fabric view's
-// yarn renderer, C++ code that is in no file; their decompiled C++/CLI wrappers in 017 and 040
-// stay out). It is no renderer: it lets the data classes that ask DI for a thumbnail run. The core
-// builds this file and DIFactoryConfig.xml binds the three contracts to it.
+// Stand-in for the native renderer (the raster engine's thumbnail renderer, C++ code that is in no
+// file; its decompiled C++/CLI wrapper in 017 stays out). It is no renderer: it lets the data
+// classes that ask DI for a thumbnail run. The core builds this file and DIFactoryConfig.xml binds
+// the two contracts to it.
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Phx.Components.Data.Filters;
@@ -28,40 +28,6 @@ namespace Phx.Components.Native
         public BitmapSource CreateDesignThumbnail(IDesignStateData designState, int cx, int cy) => null;
 
         public BitmapSource CreateThumbnail(IStateDataBase state, int cx, int cy) => CreateThumbnail(cx, cy);
-
-        public void Dispose()
-        {
-        }
-    }
-
-    /// <summary>
-    /// Yarn thumbnails: none (null, which every caller takes as "no new bitmap"); no edit session.
-    /// </summary>
-    internal class YarnThumbnailGenerator2StandIn : IYarnThumbnailGenerator2
-    {
-        public IYarnEditToken StartEdit(IYarnBaseElementData yarnElement) => null;
-
-        public void EndEdit(IYarnBaseElementData yarnElement)
-        {
-        }
-
-        public BitmapSource CreateBitmapSource(IYarnEditToken yarnEditToken, int width, int height, IYarnBaseElementData yarnBaseElement, YarnThumbnailBitmapType yarnThumbnailBitmapType) => null;
-
-        public BitmapSource CreateBitmapSource(int width, int height, IYarnBaseElementData yarnBaseElement, int colorVariant) => null;
-
-        public BitmapSource CreateBitmapSource(IYarnBaseElementData yarnBaseElement, int colorVariant) => null;
-
-        public void FreeResources(IYarnBaseElementData yarnBaseElement)
-        {
-        }
-
-        public void InitEngineFromFile(string fileName)
-        {
-        }
-
-        public void UpdateBitmap(IYarnBaseElementData dbElement)
-        {
-        }
 
         public void Dispose()
         {

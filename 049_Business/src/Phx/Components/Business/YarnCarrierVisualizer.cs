@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using Phx.Components.Business;
 using Phx.Components.Data.PatternData.Common;
 using Phx.Components.Data.PatternData.Machine;
-using Phx.Components.Data.PatternData.Production;
 using Phx.Components.Data.PatternData.State;
 
 namespace Phx.Components.Business
@@ -11,6 +10,17 @@ namespace Phx.Components.Business
 	{
 		public YarnCarrierVisualizer()
 		{
+		}
+
+		/// <summary>
+		/// Hands the machine configuration of the state to the native carrier calculation and returns
+		/// its result block.
+		/// </summary>
+		public unsafe void* CalculateYarnCarriers(ITechnicStateData state)
+		{
+			McConfigData mcConfigData = default(McConfigData);
+			InitMcConfigurationDataEx(state, &mcConfigData);
+			return global::Module1.CalculateYarnCarriers(&mcConfigData);
 		}
 
 		/// <summary>
