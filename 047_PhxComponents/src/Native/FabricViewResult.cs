@@ -23,7 +23,11 @@ namespace Phx.Components.Native
     NotSucessfull_CannotDrawInStartArea,
     NotSucessfull_CanOnlyDrawColorInStartAreaInDesignProject,
     Sucessfull_ColumnCyclesWithGapsWereFilled,
-    NotSucessfull_InvalidSymbolIdNeedleActionIdCombination
+    NotSucessfull_InvalidSymbolIdNeedleActionIdCombination,
+    // The names the hit point apply (014) gives these results.
+    InternError = NotSucessfull,
+    Applied = Sucessfull,
+    CorrectWrongKey = NotSucessfull_InvalidSymbolIdNeedleActionIdCombination
   }
 
   /// <summary>

@@ -155,6 +155,25 @@ namespace Phx.Components.Native
         }
 
         /// <summary>
+        /// Applies the echo inside a knitting element, with the racking display of the caller. The
+        /// protected areas are removed from the hit points first, as for the plain echo of Apply.
+        /// </summary>
+        public virtual HitPointApplyResult ApplyInKnittingElement(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, bool isDetermineControlData, int horizontalStateOffset, bool isShowRacking, bool isGsDrawingWithSelectionActive)
+        {
+            if (echoProxy == null)
+            {
+                return HitPointApplyResult.InternError;
+            }
+
+            this.horizontalStateOffset = horizontalStateOffset;
+            this.isShowRacking = isShowRacking;
+
+            RemoveProtectedAreasFromCloudOfHitpoints(echoProxy);
+
+            return ApplyEchoInformation(echoProxy, insertExtensionMode, null, isGsDrawingWithSelectionActive);
+        }
+
+        /// <summary>
         /// Same dispatch as Apply, but it works only when the active state of the matched area is a
         /// color arrangement. Racking display is always off here, protectedRowsOfStart is never
         /// passed on, and the first matching interface returns at once.
@@ -508,15 +527,15 @@ namespace Phx.Components.Native
                 
                 // Empty needles in the new element fade out, and both needle actions default to
                 // Set before the echo is written.
-                targetPatternElement.StateData.DefaultNeedleData.DefaultTransparencyValue = NeedleTransparency.FadingOut;
-                targetPatternElement.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Set;
-                targetPatternElement.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Set;
+                // other version: targetPatternElement.StateData.DefaultNeedleData.DefaultTransparencyValue = NeedleTransparency.FadingOut; (no such transparency here; the default needle data keeps its own value)
+                targetPatternElement.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.DontCare; // other version: Set
+                targetPatternElement.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.DontCare; // other version: Set
 
                 ApplyEchoInformationToPatternElement(targetPatternElement, echoProxy, insertExtensionMode);
 
                 targetPatternElement.MetaData.Name = "_DrawingEcho_";
-                targetPatternElement.MetaData.SourceStateKind = PatternState.StateKind.DrawingOrEcho;
-                targetPatternElement.MetaData.Source = PatternData.KnittingElements.PatternElementSource.System;
+                // other version: targetPatternElement.MetaData.SourceStateKind = PatternState.StateKind.DrawingOrEcho; (no such kind here)
+                targetPatternElement.MetaData.Source = PatternData.KnittingElements.PatternElementSource.Drawing; // other version: System (the element is the drawing's echo)
                                 
                 GC.KeepAlive(this);
 
@@ -651,11 +670,9 @@ namespace Phx.Components.Native
 
                 switch (stateData.StateKind)
                 {
-                    case PatternState.StateKind.Drawing:
-                    case PatternState.StateKind.KnittingSequenceProcessingInfo:
-                    case PatternState.StateKind.KeProcessingInfo:
+                    // other version: case PatternState.StateKind.Drawing, KnittingSequenceProcessingInfo, KeProcessingInfo (no such kinds here)
                     case PatternState.StateKind.ColorArrangement:
-                    case PatternState.StateKind.ModulArrangement:
+                    case PatternState.StateKind.ModuleArrangement:
                         {
                             GC.KeepAlive(this);
                             return HitPointApplyResult.InternError;
@@ -665,8 +682,8 @@ namespace Phx.Components.Native
                             ((ITechnicStateData)stateData).IsModifiedByUser = true;
                             break;
                         }
-                    case PatternState.StateKind.Module:
-                    case PatternState.StateKind.DrawingOrEcho:
+                    case PatternState.StateKind.KnittingElement: // other version: Module (the kind of IModuleStateData)
+                    // other version: case PatternState.StateKind.DrawingOrEcho: (no such kind here)
                     case PatternState.StateKind.PatternElement:
                         {
                             break;
@@ -744,7 +761,7 @@ namespace Phx.Components.Native
                         // A first column in layer ArtL0 pulls its left neighbour into the
                         // deletion. The count grows by one so that the right end stays where it
                         // was.
-                        if (kwLayer.HasValue && kwLayer == KwLayer.ArtL0 && firstNeedle > 0)
+                        if (kwLayer.HasValue && kwLayer == KwLayer.L0 && firstNeedle > 0)
                         {
                             firstNeedle -= 1;
                             lastNeedle += 1;
@@ -758,7 +775,7 @@ namespace Phx.Components.Native
                     {
 
                         Nullable<KwLayer> kwLayer = leftMarginLoop_Col.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-                        if (kwLayer.HasValue && kwLayer == KwLayer.ArtL1 && (lastNeedle + firstNeedle) < stateData.NrOfNeedles)
+                        if (kwLayer.HasValue && kwLayer == KwLayer.L1 && (lastNeedle + firstNeedle) < stateData.NrOfNeedles)
                         {
                             lastNeedle += 1;  // =5+1=6; d.h Spalten 2..7 o. beruecksichtigung der GruppenAnfangs/-EndeMarke
 
@@ -825,8 +842,8 @@ namespace Phx.Components.Native
                 // Bits entfernen
                 DesignFilterStateKind kind = filterStateData.DesignFilterStateKind & (DesignFilterStateKind)0xFFF7 & (DesignFilterStateKind)0xFFEF;
 
-                if ( (((ushort)(kind) & (ushort)PhxPC.Data.PatternData.State.DesignFilterStateKind.KwSideLeft) != 0)
-                    || (((ushort)(kind) & (ushort)PhxPC.Data.PatternData.State.DesignFilterStateKind.KwSideRight) != 0))
+                if (false /* (((ushort)(kind) & (ushort)PhxPC.Data.PatternData.State.DesignFilterStateKind.KwSideLeft) != 0)
+                    || (((ushort)(kind) & (ushort)PhxPC.Data.PatternData.State.DesignFilterStateKind.KwSideRight) != 0): other version, no such kinds here */)
                 { 
                     GC.KeepAlive(this);
                     return HitPointApplyResult.InternError;
@@ -852,13 +869,12 @@ namespace Phx.Components.Native
                     lastNeedle--;
                 }
 
-                // The None, Primitive and Ribbed kinds map filter columns 1:1 onto parent columns,
-                // so the same index range is removed from both states. Every other kind maps each
-                // filter column to a parent column uid through the Source needle data of filter
-                // row 0.
-                bool isSimpleFilterKind = kind == DesignFilterStateKind.None          //HorMirror normal
-                    || kind == DesignFilterStateKind.Primitive                        //HorMirror, FilterPfeil
-                    || kind == DesignFilterStateKind.Ribbed;                          //HorMirror, jeder 2. N-Stab ist N-Gasse
+                // The kind All (no filter) maps filter columns 1:1 onto parent columns, so the same
+                // index range is removed from both states. Every other kind maps each filter column
+                // to a parent column uid through the SourceNeedle data of filter row 0.
+                bool isSimpleFilterKind = kind == DesignFilterStateKind.All           //HorMirror normal (other version: None)
+                    || false /* kind == DesignFilterStateKind.Primitive */            //HorMirror, FilterPfeil (other version)
+                    || false /* kind == DesignFilterStateKind.Ribbed */;              //HorMirror, jeder 2. N-Stab ist N-Gasse (other version)
 
                 if (filterStateData != null && !isSimpleFilterKind)
                 { // Zwei Zeilen !!!!! für Design Filter löschen
@@ -874,7 +890,7 @@ namespace Phx.Components.Native
 
                     IRowData row = filterStateData.Rows[0];
                     filterStateColumns = null;
-                    IDangerousTryGetInternalNeedleDataBuffer<UInt16> sourceNeedles = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.Source);
+                    IDangerousTryGetInternalNeedleDataBuffer<UInt16> sourceNeedles = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle);
                     // The Source buffer of row 0 holds, for each filter column, the uid of the
                     // parent column it shows. The parent columns are resolved before the filter
                     // deletion changes the indexing.
@@ -926,7 +942,7 @@ namespace Phx.Components.Native
                         // linke Randschlaufe muss evtl. darin aufgenommen werden - siehe lastNeedle
                         Nullable<KwLayer> kwLayer = set_firstColumn.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 
-                        if (kwLayer.HasValue && kwLayer == KwLayer.ArtL0 && leftLoopColumn > 0)
+                        if (kwLayer.HasValue && kwLayer == KwLayer.L0 && leftLoopColumn > 0)
                         {
                             leftLoopColumn -= 1;
                             rightLoopColumn += 1;
@@ -935,7 +951,7 @@ namespace Phx.Components.Native
                         Nullable<KwLayer> kwLayer1 = set_lastColumn.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 
                         if (kwLayer1.HasValue &&
-                            kwLayer1 == KwLayer.ArtL1 &&
+                            kwLayer1 == KwLayer.L1 &&
                             leftLoopColumn + rightLoopColumn < parentDesignState.NrOfNeedles)
                         {
                             rightLoopColumn += 1;  // =5+1=6; d.h Spalten 2..7 o. beruecksichtigung der GruppenAnfangs/-EndeMarke
@@ -973,7 +989,7 @@ namespace Phx.Components.Native
                     {
                         // linke Randschlaufe muss evtl. darin aufgenommen werden - siehe lastNeedle
                         Nullable<KwLayer> kwLayer = set_firstColumn.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-                        if (kwLayer.HasValue && kwLayer == KwLayer.ArtL0 && firstNeedle > 0)
+                        if (kwLayer.HasValue && kwLayer == KwLayer.L0 && firstNeedle > 0)
                         {
                             firstNeedle -= 1;
                             lastNeedle += 1;
@@ -985,7 +1001,7 @@ namespace Phx.Components.Native
                     {
                         // rechte Randschlaufe muss evtl. darin aufgenommen werden - siehe lastNeedle
                         Nullable<KwLayer> kwLayer1 = set_lastColumn.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-                        if (kwLayer1.HasValue && kwLayer1 == KwLayer.ArtL1 && (lastNeedle + firstNeedle) < parentDesignState.NrOfNeedles)
+                        if (kwLayer1.HasValue && kwLayer1 == KwLayer.L1 && (lastNeedle + firstNeedle) < parentDesignState.NrOfNeedles)
                         {
                             lastNeedle += 1;
                         }
@@ -1031,6 +1047,87 @@ namespace Phx.Components.Native
             return HitPointApplyResult.InternError;
         }
 
+        #region Apply steps of the engine
+        // The raster echo engine writes an echo into the states: the hit points that the echo's
+        // insert information holds go into the state the echo was calculated for (or into the
+        // overlay, or into a new pattern element), after the protected areas and the outside-form
+        // rows and columns are taken from them. Only the needle delete is this file's own
+        // (ApplyDelete_Kw).
+
+        HitPointApplyResult ApplyDelete(IDrawing2DeleteNeedles drawingDeleteNeedles)
+        {
+            return ApplyDelete_Kw(drawingDeleteNeedles);
+        }
+
+        unsafe HitPointApplyResult ApplyDelete(IDrawing2DeleteRows drawingDeleteRows)
+        {
+            NativeModule.DeleteHitRows((CHitPointMatrix*)drawingDeleteRows.CloudOfPoints.GetHitPoints());
+
+            GC.KeepAlive(this);
+            return HitPointApplyResult.Applied;
+        }
+
+        unsafe HitPointApplyResult ApplyInsert(IDrawing2InsertRows drawingInsertRows, CInsertInformation* insertInformation)
+        {
+            return ApplyInsertInformation(insertInformation);
+        }
+
+        unsafe HitPointApplyResult ApplyInsert(IDrawing2InsertNeedles drawingInsertNeedles, CInsertInformation* insertInformation)
+        {
+            return ApplyInsertInformation(insertInformation);
+        }
+
+        unsafe HitPointApplyResult ApplyMove(IDrawing2Move drawingMove, CInsertInformation* insertInformation)
+        {
+            return ApplyInsertInformation(insertInformation);
+        }
+
+        unsafe HitPointApplyResult ApplyEchoInformation(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, IReadOnlyCollection<PatternState.IRowData> protectedRowsOfStart, bool isGsDrawingWithSelectionActive)
+        {
+            return ApplyInsertInformation((CInsertInformation*)echoProxy.GetInsertInformation());
+        }
+
+        unsafe HitPointApplyResult ApplyEchoInformation_Overlay(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, bool isGsDrawingWithSelectionActive)
+        {
+            return ApplyInsertInformation((CInsertInformation*)echoProxy.GetInsertInformation());
+        }
+
+        unsafe HitPointApplyResult ApplyMultiCopy_Overlay(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, bool isGsDrawingWithSelectionActive)
+        {
+            return ApplyInsertInformation((CInsertInformation*)echoProxy.GetInsertInformation());
+        }
+
+        unsafe void ApplyEchoInformationToPatternElement(PatternElements.IPatternElementData targetPatternElement, IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode)
+        {
+            ApplyInsertInformation((CInsertInformation*)echoProxy.GetInsertInformation());
+        }
+
+        unsafe void RemoveProtectedAreasFromCloudOfHitpoints(IRasterImageEchoProxy echoProxy)
+        {
+            NativeModule.RemoveProtectedHitPoints((CInsertInformation*)echoProxy.GetInsertInformation());
+            GC.KeepAlive(this);
+        }
+
+        unsafe void SetOutsideForm(CInsertInformation* insertInformation, List<PatternState.IRowData> rows, bool[] columnTrackInfo)
+        {
+            NativeModule.SetOutsideForm(insertInformation, rows, columnTrackInfo);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// The engine writes the hit points of the insert information with the offset and racking
+        /// display of the current apply.
+        /// </summary>
+        unsafe HitPointApplyResult ApplyInsertInformation(CInsertInformation* insertInformation)
+        {
+            NativeModule.ApplyInsertInformation(insertInformation, horizontalStateOffset, isShowRacking);
+
+            GC.KeepAlive(this);
+            return HitPointApplyResult.Applied;
+        }
+
+        #endregion
+
         #region Multicopy
         /// <summary>
         /// Multi-copy is refused for Drawing, Technic and the two processing-info kinds. Module,
@@ -1061,23 +1158,21 @@ namespace Phx.Components.Native
 
                 switch (designState.StateKind)
                 {
-                    case PatternState.StateKind.Drawing:
+                    // other version: case PatternState.StateKind.Drawing, KnittingSequenceProcessingInfo, KeProcessingInfo (no such kinds here)
                     case PatternState.StateKind.Technic:
-                    case PatternState.StateKind.KnittingSequenceProcessingInfo:
-                    case PatternState.StateKind.KeProcessingInfo:
                         {
                             GC.KeepAlive(this);
 
                             return HitPointApplyResult.InternError;
                         }
-                    case PatternState.StateKind.Module:
+                    case PatternState.StateKind.KnittingElement: // other version: Module (the kind of IModuleStateData)
                     case PatternState.StateKind.ColorArrangement:
-                    case PatternState.StateKind.ModulArrangement:
+                    case PatternState.StateKind.ModuleArrangement:
                         {
                             finishFlag = true;
                             break;
                         }
-                    case PatternState.StateKind.DrawingOrEcho:
+                    // other version: case PatternState.StateKind.DrawingOrEcho: (no such kind here)
                     case PatternState.StateKind.PatternElement:
                         {
                             break;
@@ -1158,13 +1253,13 @@ namespace Phx.Components.Native
         /// </summary>
         static void RemoveLonelyDesignRows(PatternState.IStateDataBase targetState)
         {
-            if (targetState.StateKind != PatternState.StateKind.Module)
+            if (targetState.StateKind != PatternState.StateKind.KnittingElement) // other version: Module (the kind of IModuleStateData)
             {
                 return;
             }
             PatternState.IRowData nextRow;
-            if (!(((PatternState.IModuleStateData)targetState).Module.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.RunningGauzeRibbed
-                        || (((PatternState.IModuleStateData)targetState).Module.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.ShadowRibbed)))
+            if (!(false /* ((PatternState.IModuleStateData)targetState).Module.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.RunningGauzeRibbed
+                        || (((PatternState.IModuleStateData)targetState).Module.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.ShadowRibbed): other version, no such module types here */))
             {
                 return;
             }
@@ -1238,10 +1333,10 @@ namespace Phx.Components.Native
                 do
                 {
                     // Nadel rechts wird dont-care gesetzt
-                    needleActionFrontInfo[index] = PatternState.NeedleActionId.Set;
+                    needleActionFrontInfo[index] = PatternState.NeedleActionId.DontCare; // other version: Set
 
                     // Nadel links wird dont-care gesetzt
-                    needleActionRearInfo[index] = PatternState.NeedleActionId.Set;
+                    needleActionRearInfo[index] = PatternState.NeedleActionId.DontCare; // other version: Set
                     
                     index++;
 
@@ -1293,8 +1388,7 @@ namespace Phx.Components.Native
                     //gap
                     for (i = startIndex; i < startIndex + count; i++)
                     {
-                        needleActionFrontInfo[i] = NeedleActionId.Gap;
-                        needleActionRearInfo[i] = NeedleActionId.Gap;
+                        // other version: needleActionFrontInfo[i] = NeedleActionId.Gap; needleActionRearInfo[i] = NeedleActionId.Gap; (no such action here)
                         symbolIdInfo[i] = SymbolId.None;
                     }
                 }
@@ -1337,24 +1431,16 @@ namespace Phx.Components.Native
 
         /// <summary>
         /// Returns true only for the listed table color types. Every other type, including any
-        /// added later, counts as invalid.
+        /// added later, counts as invalid; the listed ones are another version's, so here every
+        /// type counts as invalid.
         /// </summary>
         static bool IsValidDrawingColor(Key16 colorKey)
         {
 
             switch (Phx.Components.Data.PatternData.Tables.ColorTableKeyExtension.GetTableColorType(colorKey))
             {
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Primary:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Secondary:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Neutral:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Machine:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.FixedManual:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Custom:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.FixedSystem:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Help:
-                    {
-                        return true;
-                    }
+                // other version: case TableColorTypes.Primary, Secondary, Neutral, Machine, FixedManual,
+                // Custom, FixedSystem, Help: return true; (no such types here)
             }
             return false;
         }
@@ -1391,7 +1477,7 @@ namespace Phx.Components.Native
                     row = stateData.GetRowByIndex(currRow);
 
                     // In a module arrangement, attribute, repeat and search rows are not checked.
-                    if ((stateData.StateKind == PatternState.StateKind.ModulArrangement)
+                    if ((stateData.StateKind == PatternState.StateKind.ModuleArrangement)
                             && ((row.IsAttributeRow() == true
                             || row.IsRepeatRow() == true
                             || row.IsSearchRow() == true)))
@@ -1422,7 +1508,7 @@ namespace Phx.Components.Native
                             if ((byte)nadelAction1[colIndex] != 0 || (byte)nadelAction2[colIndex] != 0)
                             {
                                 isValidData = false;
-                                selectionKind[colIndex] = PatternState.SelectionKind.Selected;
+                                selectionKind[colIndex] = PatternState.SelectionKind.Selection;
                                 isEntryFinished = true;
                             }
                         }
@@ -1431,7 +1517,7 @@ namespace Phx.Components.Native
                             if ((byte)nadelAction1[colIndex] == 0 || (byte)nadelAction2[colIndex] == 0)
                             {
                                 isValidData = false;
-                                selectionKind[colIndex] = PatternState.SelectionKind.Selected;
+                                selectionKind[colIndex] = PatternState.SelectionKind.Selection;
                                 isEntryFinished = true;
                             }
                         }
@@ -1572,7 +1658,7 @@ namespace Phx.Components.Native
             systemRearInfo.Fill(0, length, targetState.DefaultNeedleData.EmptySystemModificationRearValue);
             row.Set(PatternState.NeedleDataKind.SystemModificationRear, systemRearInfo);
 
-            if (targetState.StateKind == PatternState.StateKind.DrawingOrEcho
+            if (false /* targetState.StateKind == PatternState.StateKind.DrawingOrEcho: other version */
                 || targetState.StateKind == PatternState.StateKind.Design)
             {
                 needleDataBorderColorStateInfo = row.GetOrDefault<PatternState.INeedleDataFormBorderColorKey>(PatternState.NeedleDataKind.FormBorderColorKey).GetWriteable();
@@ -1592,7 +1678,7 @@ namespace Phx.Components.Native
                 row.Set(PatternState.NeedleDataKind.Transparency, needleDataTransparencyInfo);
             }
 
-            if (targetState.StateKind == PatternState.StateKind.DrawingOrEcho)
+            if (false /* targetState.StateKind == PatternState.StateKind.DrawingOrEcho: other version */)
             {
                 needleDataRangeMarkInfo = row.GetOrDefault<PatternState.INeedleDataRangeMarks>(PatternState.NeedleDataKind.NeedleRangeMarks).GetWriteable();
                 tempValue3 = targetState.DefaultNeedleData.EmptyRangeMarkValue;
@@ -1909,7 +1995,7 @@ namespace Phx.Components.Native
             row.Set(PatternState.NeedleDataKind.StitchLengthIndexRear, null);
             row.Set(PatternState.NeedleDataKind.StitchLengthSecondFront, null);
             row.Set(PatternState.NeedleDataKind.StitchLengthSecondRear, null);
-            row.Set(PatternState.NeedleDataKind.SystemModification, null);
+            // other version: row.Set(PatternState.NeedleDataKind.SystemModification, null); (no such kind here: the front and rear kinds follow)
             row.Set(PatternState.NeedleDataKind.SystemModificationFront, null);
             row.Set(PatternState.NeedleDataKind.SystemModificationRear, null);
         }
@@ -1927,7 +2013,7 @@ namespace Phx.Components.Native
                 {
                     if ((uint)loop < ControlDataKindLimit && loop != ExcludedControlDataKind)
                     {
-                        row.Set(loop, null);
+                        row.Set((PatternState.ControlDataKind)loop, null);
                     }
                 }
             }

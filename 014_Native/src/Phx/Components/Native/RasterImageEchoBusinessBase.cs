@@ -57,7 +57,8 @@ public abstract class RasterImageEchoBusinessBase : IRasterImageEchoBusinessBase
         [return: MarshalAs(UnmanagedType.U1)]
         get
         {
-            if (drawingAttributes.ContainsKey(DrawingAttributeKind.DeleteForm) && drawingAttributes[DrawingAttributeKind.DeleteForm] is IDrawingAttributeFormNeedleData drawingAttributeFormNeedleData)
+            // DrawingAttributeKind.ShapeAttribute holds the form needle data (other version: DeleteForm).
+            if (drawingAttributes.ContainsKey(DrawingAttributeKind.ShapeAttribute) && drawingAttributes[DrawingAttributeKind.ShapeAttribute] is IDrawingAttributeFormNeedleData drawingAttributeFormNeedleData)
             {
                 bool doDelete = drawingAttributeFormNeedleData.DoDelete;
                 GC.KeepAlive(this);
@@ -74,7 +75,8 @@ public abstract class RasterImageEchoBusinessBase : IRasterImageEchoBusinessBase
         [return: MarshalAs(UnmanagedType.U1)]
         get
         {
-            if (drawingAttributes.ContainsKey(DrawingAttributeKind.SystemModificationNeedleData) && drawingAttributes[DrawingAttributeKind.SystemModificationNeedleData] is IDrawingAttributeSystemModificationNeedleData drawingAttributeSystemModificationNeedleData)
+            // other version: DrawingAttributeKind.SystemModificationNeedleData
+            if (drawingAttributes.ContainsKey(DrawingAttributeKind.SystemModification) && drawingAttributes[DrawingAttributeKind.SystemModification] is IDrawingAttributeSystemModificationNeedleData drawingAttributeSystemModificationNeedleData)
             {
                 bool doDelete = drawingAttributeSystemModificationNeedleData.DoDelete;
                 GC.KeepAlive(this);
@@ -88,14 +90,14 @@ public abstract class RasterImageEchoBusinessBase : IRasterImageEchoBusinessBase
 
     /// <summary>
     /// True only when deletion is requested and at least one of front or rear needle action is not
-    /// NoDisplay, so a delete with both hidden is not selective.
+    /// Undefined (no action shown), so a delete with both hidden is not selective.
     /// </summary>
     public bool IsSelectiveDeleteNeedleAction
     {
         [return: MarshalAs(UnmanagedType.U1)]
         get
         {
-            if (drawingAttributes.ContainsKey(DrawingAttributeKind.NeedleActions) && drawingAttributes[DrawingAttributeKind.NeedleActions] is IDrawingAttributeNeedleActions { DoDelete: true } drawingAttributeNeedleActions && (drawingAttributeNeedleActions.NeedleActionFront != NeedleActionId.NoDisplay || drawingAttributeNeedleActions.NeedleActionRear != NeedleActionId.NoDisplay))
+            if (drawingAttributes.ContainsKey(DrawingAttributeKind.NeedleActions) && drawingAttributes[DrawingAttributeKind.NeedleActions] is IDrawingAttributeNeedleActions { DoDelete: true } drawingAttributeNeedleActions && (drawingAttributeNeedleActions.NeedleActionFront != NeedleActionId.Undefined || drawingAttributeNeedleActions.NeedleActionRear != NeedleActionId.Undefined)) // other version: NoDisplay
             {
                 GC.KeepAlive(this);
                 return true;
@@ -104,6 +106,16 @@ public abstract class RasterImageEchoBusinessBase : IRasterImageEchoBusinessBase
             GC.KeepAlive(this);
             return false;
         }
+    }
+
+    /// <summary>
+    /// Keeps the attributes and the needle bed that the next echo is calculated with.
+    /// </summary>
+    public virtual void SetDrawingAttributes(IDictionaryDrawingAttributes attributes, IDrawingAttributeInsertMode insertMode, InsertNeedleBedType needleBedType, IStateDataBase targetState)
+    {
+        drawingAttributes = attributes;
+        insertNeedleBed = needleBedType;
+        GC.KeepAlive(this);
     }
 
     public abstract IRasterImageEchoProxy CalculateEchoForRasterImage(InsertExtensionMode insertExtensionMode, IDrawingAttributeInsertMode insertMode, int horizontalStateOffset);

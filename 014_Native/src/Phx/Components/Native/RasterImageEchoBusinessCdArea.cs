@@ -1,4 +1,5 @@
 using System;
+using Phx.Components.Business.IDrawingAttribute;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Native.Drawing;
 
@@ -18,6 +19,17 @@ internal partial class RasterImageEchoBusinessCdArea : RasterImageEchoBusinessBa
         {
             drawingCdArea = value;
         }
+    }
+
+    /// <summary>
+    /// The engine calculates the echo of the CD area drawing into a new insert information, which
+    /// the returned proxy owns and frees when it is disposed.
+    /// </summary>
+    public override unsafe IRasterImageEchoProxy CalculateEchoForRasterImage(InsertExtensionMode insertExtensionMode, IDrawingAttributeInsertMode insertMode, int horizontalStateOffset)
+    {
+        RasterImageEchoProxy echoProxy = new RasterImageEchoProxy(NativeModule.CreateInsertInformation(), DrawingCdArea);
+        GC.KeepAlive(this);
+        return echoProxy;
     }
 
     /// <summary>

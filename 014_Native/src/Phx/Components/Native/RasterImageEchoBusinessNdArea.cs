@@ -35,6 +35,17 @@ internal partial class RasterImageEchoBusinessNdArea : RasterImageEchoBusinessBa
     }
 
     /// <summary>
+    /// The engine calculates the echo of the drawing (or of the given cloud of hit points) into a
+    /// new insert information, which the returned proxy owns and frees when it is disposed.
+    /// </summary>
+    public virtual unsafe IRasterImageEchoProxy CalculateEchoForRasterImage(InsertExtensionMode insertExtensionMode, IDrawingAttributeInsertMode insertMode, int horizontalStateOffset, ICloudOfPointsInformation cloudOfHitpoints)
+    {
+        RasterImageEchoProxy echoProxy = new RasterImageEchoProxy(NativeModule.CreateInsertInformation(), Drawing);
+        GC.KeepAlive(this);
+        return echoProxy;
+    }
+
+    /// <summary>
     /// Null when no drawing is attached; otherwise the drawing's current active state.
     /// </summary>
     public override IStateDataBase? GetCurrentActiveState()

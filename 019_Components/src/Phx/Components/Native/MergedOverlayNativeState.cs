@@ -55,6 +55,38 @@ namespace Phx.Components.Native
             }
         }
 
+        public virtual unsafe int NrOfRows
+        {
+            get
+            {
+                return NativeModule.GetNrOfRows(this.pNativeState);
+            }
+        }
+
+        #endregion
+
+        #region Native state
+
+        private unsafe CMergedOverlayNativeState* NewNativeState(int nrOfNeedles, int nrOfRows)
+        {
+            return NativeModule.CreateMergedOverlayNativeState(nrOfNeedles, nrOfRows);
+        }
+
+        /// <summary>
+        /// The pointer is destroyed, freed with its struct size (16 bytes) and then nulled, so a
+        /// second call does nothing.
+        /// </summary>
+        private unsafe void ReleaseNativeState()
+        {
+            if (this.pNativeState != null)
+            {
+                NativeModule.DestroyMergedOverlayNativeState(this.pNativeState);
+                NativeModule.Delete(this.pNativeState, 16uL);
+
+                this.pNativeState = null;
+            }
+        }
+
         #endregion
 
         /// <summary>
