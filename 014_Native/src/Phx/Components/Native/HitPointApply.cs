@@ -525,8 +525,8 @@ namespace Phx.Components.Native
             {
                 targetPatternElement.CreatePatternElement(width, height);
                 
-                // Empty needles in the new element fade out, and both needle actions default to
-                // Set before the echo is written.
+                // Both needle actions default to dont-care before the echo is written (the fade-out
+                // transparency of empty needles is another version's).
                 // other version: targetPatternElement.StateData.DefaultNeedleData.DefaultTransparencyValue = NeedleTransparency.FadingOut; (no such transparency here; the default needle data keeps its own value)
                 targetPatternElement.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.DontCare; // other version: Set
                 targetPatternElement.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.DontCare; // other version: Set
@@ -649,7 +649,7 @@ namespace Phx.Components.Native
         }
 
         /// <summary>
-        /// Deletes the hit needle columns from a Technic, Module, DrawingOrEcho or PatternElement
+        /// Deletes the hit needle columns from a Technic, KnittingElement or PatternElement
         /// state. A design filter state is passed on to ApplyDelete_DesignFilterState, and the
         /// remaining kinds are refused. State kinds not named in the switch fall through to the
         /// delete as well.
@@ -758,7 +758,7 @@ namespace Phx.Components.Native
                     {
                         
                         Nullable<KwLayer> kwLayer = rightMarginLoop_Col.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-                        // A first column in layer ArtL0 pulls its left neighbour into the
+                        // A first column in layer L0 pulls its left neighbour into the
                         // deletion. The count grows by one so that the right end stays where it
                         // was.
                         if (kwLayer.HasValue && kwLayer == KwLayer.L0 && firstNeedle > 0)
@@ -891,7 +891,7 @@ namespace Phx.Components.Native
                     IRowData row = filterStateData.Rows[0];
                     filterStateColumns = null;
                     IDangerousTryGetInternalNeedleDataBuffer<UInt16> sourceNeedles = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle);
-                    // The Source buffer of row 0 holds, for each filter column, the uid of the
+                    // The SourceNeedle buffer of row 0 holds, for each filter column, the uid of the
                     // parent column it shows. The parent columns are resolved before the filter
                     // deletion changes the indexing.
                     sourceNeedles.TryGetInternalBuffer(out filterStateColumns);
@@ -1130,10 +1130,9 @@ namespace Phx.Components.Native
 
         #region Multicopy
         /// <summary>
-        /// Multi-copy is refused for Drawing, Technic and the two processing-info kinds. Module,
-        /// ColorArrangement and ModulArrangement are applied and then validated. Any state kind not
-        /// listed in the switch is applied without validation, just like DrawingOrEcho and
-        /// PatternElement.
+        /// Multi-copy is refused for Technic. KnittingElement, ColorArrangement and
+        /// ModuleArrangement are applied and then validated. Any state kind not listed in the
+        /// switch is applied without validation, just like PatternElement.
         /// </summary>
         unsafe HitPointApplyResult ApplyMultiCopy(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, IReadOnlyCollection<PatternState.IRowData> protectedRowsOfStart, bool isGsDrawingWithSelectionActive)
         {
@@ -1249,7 +1248,8 @@ namespace Phx.Components.Native
         /// <summary>
         /// In RunningGauzeRibbed and ShadowRibbed modules, this removes every visual row that has
         /// no technical row. Design rows that are attribute, repeat or search rows are kept. Other
-        /// state kinds and module types are left unchanged.
+        /// state kinds and module types are left unchanged; those two module types are another
+        /// version's, so here no row is removed.
         /// </summary>
         static void RemoveLonelyDesignRows(PatternState.IStateDataBase targetState)
         {
@@ -1353,7 +1353,8 @@ namespace Phx.Components.Native
         
         /// <summary>
         /// Empties count needles from startIndex. The symbol at referenceColumnIndex decides the
-        /// fill: a design needle (any symbol other than MaskeGroup) gives gaps, and a MaskeGroup
+        /// fill: a design needle (any symbol other than MaskeGroup) gives gaps (the symbol None; the
+        /// gap needle actions are another version's), and a MaskeGroup
         /// needle gives a solid fill. Search, repeat and alternative excess width rows get
         /// MaskeGroup regardless.
         /// </summary>
@@ -1448,7 +1449,7 @@ namespace Phx.Components.Native
         /// <summary>
         /// Checks that every needle follows the rule that a nonzero symbol has both needle actions
         /// zero, and a zero symbol has both needle actions nonzero. Each needle that breaks the
-        /// rule is marked Selected. Returns false if any needle broke it.
+        /// rule is marked as selected. Returns false if any needle broke it.
         /// </summary>
         static bool Check_KE_CA_MA_ForValidData(PatternState.IStateDataBase stateData)
         {
@@ -1545,8 +1546,8 @@ namespace Phx.Components.Native
 
         /// <summary>
         /// Resets every needle data kind of the row to the state's empty values. Border color,
-        /// shape mark and transparency are reset only for DrawingOrEcho and Design states, and
-        /// range marks only for DrawingOrEcho.
+        /// shape mark and transparency are reset only for Design states; range marks, which the
+        /// other version's DrawingOrEcho state reset, are not reset here.
         /// </summary>
         static void SetEmptyNeedleDataValuesInFullRow(PatternState.IRowData row, PatternState.IStateDataBase targetState)
         {
