@@ -59,7 +59,7 @@ namespace Phx.Components.Native
         /// each match overwrites the result, so with several interfaces present the last match
         /// wins. If none match, the hit points are applied as an echo.
         /// </summary>
-        public virtual HitPointApplyResult Apply(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, int horizontalStateOffset, bool isShowRacking, IReadOnlyCollection<PatternData.State.IRowData> protectedRowsOfStart, bool isGsDrawingWithSelectionActive)
+        public virtual HitPointApplyResult Apply(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, int horizontalStateOffset, bool isShowRacking, IReadOnlyCollection<PatternState.IRowData> protectedRowsOfStart, bool isGsDrawingWithSelectionActive)
         {
             if (echoProxy == null)
             {
@@ -152,6 +152,25 @@ namespace Phx.Components.Native
                 return ApplyEchoInformation(echoProxy, insertExtensionMode, protectedRowsOfStart, isGsDrawingWithSelectionActive);
 
             } // End of unsafe
+        }
+
+        /// <summary>
+        /// Applies the echo inside a knitting element, with the racking display of the caller. The
+        /// protected areas are removed from the hit points first, as for the plain echo of Apply.
+        /// </summary>
+        public virtual HitPointApplyResult ApplyInKnittingElement(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, bool isDetermineControlData, int horizontalStateOffset, bool isShowRacking, bool isGsDrawingWithSelectionActive)
+        {
+            if (echoProxy == null)
+            {
+                return HitPointApplyResult.InternError;
+            }
+
+            this.horizontalStateOffset = horizontalStateOffset;
+            this.isShowRacking = isShowRacking;
+
+            RemoveProtectedAreasFromCloudOfHitpoints(echoProxy);
+
+            return ApplyEchoInformation(echoProxy, insertExtensionMode, null, isGsDrawingWithSelectionActive);
         }
 
         /// <summary>
@@ -441,7 +460,7 @@ namespace Phx.Components.Native
 
             RasterImageEchoProxy rasterEchoProxy = (RasterImageEchoProxy)echoProxy;
 
-            PatternData.PatternProject.IPatternProjectData targetProject = null;
+            PhxPC.Data.PatternData.PatternProject.IPatternProjectData targetProject = null;
             PatternState.IStateDataBase sourceState = null;
 
             targetPatternElement = null;
@@ -506,17 +525,17 @@ namespace Phx.Components.Native
             {
                 targetPatternElement.CreatePatternElement(width, height);
                 
-                // Empty needles in the new element fade out, and both needle actions default to
-                // Set before the echo is written.
-                targetPatternElement.StateData.DefaultNeedleData.DefaultTransparencyValue = NeedleTransparency.FadingOut;
-                targetPatternElement.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.Set;
-                targetPatternElement.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.Set;
+                // Both needle actions default to dont-care before the echo is written (the fade-out
+                // transparency of empty needles is another version's).
+                // other version: targetPatternElement.StateData.DefaultNeedleData.DefaultTransparencyValue = NeedleTransparency.FadingOut; (no such transparency here; the default needle data keeps its own value)
+                targetPatternElement.StateData.DefaultNeedleData.DefaultNeedleActionFrontValue = NeedleActionId.DontCare; // other version: Set
+                targetPatternElement.StateData.DefaultNeedleData.DefaultNeedleActionRearValue = NeedleActionId.DontCare; // other version: Set
 
                 ApplyEchoInformationToPatternElement(targetPatternElement, echoProxy, insertExtensionMode);
 
                 targetPatternElement.MetaData.Name = "_DrawingEcho_";
-                targetPatternElement.MetaData.SourceStateKind = PatternState.StateKind.DrawingOrEcho;
-                targetPatternElement.MetaData.Source = PatternData.KnittingElements.PatternElementSource.System;
+                // other version: targetPatternElement.MetaData.SourceStateKind = PatternState.StateKind.DrawingOrEcho; (no such kind here)
+                targetPatternElement.MetaData.Source = PatternElements.PatternElementSource.Drawing; // other version: System (the element is the drawing's echo)
                                 
                 GC.KeepAlive(this);
 
@@ -630,7 +649,7 @@ namespace Phx.Components.Native
         }
 
         /// <summary>
-        /// Deletes the hit needle columns from a Technic, Module, DrawingOrEcho or PatternElement
+        /// Deletes the hit needle columns from a Technic, KnittingElement or PatternElement
         /// state. A design filter state is passed on to ApplyDelete_DesignFilterState, and the
         /// remaining kinds are refused. State kinds not named in the switch fall through to the
         /// delete as well.
@@ -651,11 +670,9 @@ namespace Phx.Components.Native
 
                 switch (stateData.StateKind)
                 {
-                    case PatternState.StateKind.Drawing:
-                    case PatternState.StateKind.KnittingSequenceProcessingInfo:
-                    case PatternState.StateKind.KeProcessingInfo:
+                    // other version: case PatternState.StateKind.Drawing, KnittingSequenceProcessingInfo, KeProcessingInfo (no such kinds here)
                     case PatternState.StateKind.ColorArrangement:
-                    case PatternState.StateKind.ModulArrangement:
+                    case PatternState.StateKind.ModuleArrangement:
                         {
                             GC.KeepAlive(this);
                             return HitPointApplyResult.InternError;
@@ -665,8 +682,8 @@ namespace Phx.Components.Native
                             ((ITechnicStateData)stateData).IsModifiedByUser = true;
                             break;
                         }
-                    case PatternState.StateKind.Module:
-                    case PatternState.StateKind.DrawingOrEcho:
+                    case PatternState.StateKind.KnittingElement: // other version: Module (the kind of IModuleStateData)
+                    // other version: case PatternState.StateKind.DrawingOrEcho: (no such kind here)
                     case PatternState.StateKind.PatternElement:
                         {
                             break;
@@ -741,10 +758,10 @@ namespace Phx.Components.Native
                     {
                         
                         Nullable<KwLayer> kwLayer = rightMarginLoop_Col.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-                        // A first column in layer ArtL0 pulls its left neighbour into the
+                        // A first column in layer L0 pulls its left neighbour into the
                         // deletion. The count grows by one so that the right end stays where it
                         // was.
-                        if (kwLayer.HasValue && kwLayer == KwLayer.ArtL0 && firstNeedle > 0)
+                        if (kwLayer.HasValue && kwLayer == KwLayer.L0 && firstNeedle > 0)
                         {
                             firstNeedle -= 1;
                             lastNeedle += 1;
@@ -758,7 +775,7 @@ namespace Phx.Components.Native
                     {
 
                         Nullable<KwLayer> kwLayer = leftMarginLoop_Col.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-                        if (kwLayer.HasValue && kwLayer == KwLayer.ArtL1 && (lastNeedle + firstNeedle) < stateData.NrOfNeedles)
+                        if (kwLayer.HasValue && kwLayer == KwLayer.L1 && (lastNeedle + firstNeedle) < stateData.NrOfNeedles)
                         {
                             lastNeedle += 1;  // =5+1=6; d.h Spalten 2..7 o. beruecksichtigung der GruppenAnfangs/-EndeMarke
 
@@ -825,8 +842,8 @@ namespace Phx.Components.Native
                 // Bits entfernen
                 DesignFilterStateKind kind = filterStateData.DesignFilterStateKind & (DesignFilterStateKind)0xFFF7 & (DesignFilterStateKind)0xFFEF;
 
-                if ( (((ushort)(kind) & (ushort)PhxPC.Data.PatternData.State.DesignFilterStateKind.KwSideLeft) != 0)
-                    || (((ushort)(kind) & (ushort)PhxPC.Data.PatternData.State.DesignFilterStateKind.KwSideRight) != 0))
+                if (false /* (((ushort)(kind) & (ushort)PhxPC.Data.PatternData.State.DesignFilterStateKind.KwSideLeft) != 0)
+                    || (((ushort)(kind) & (ushort)PhxPC.Data.PatternData.State.DesignFilterStateKind.KwSideRight) != 0): other version, no such kinds here */)
                 { 
                     GC.KeepAlive(this);
                     return HitPointApplyResult.InternError;
@@ -852,13 +869,12 @@ namespace Phx.Components.Native
                     lastNeedle--;
                 }
 
-                // The None, Primitive and Ribbed kinds map filter columns 1:1 onto parent columns,
-                // so the same index range is removed from both states. Every other kind maps each
-                // filter column to a parent column uid through the Source needle data of filter
-                // row 0.
-                bool isSimpleFilterKind = kind == DesignFilterStateKind.None          //HorMirror normal
-                    || kind == DesignFilterStateKind.Primitive                        //HorMirror, FilterPfeil
-                    || kind == DesignFilterStateKind.Ribbed;                          //HorMirror, jeder 2. N-Stab ist N-Gasse
+                // The kind All (no filter) maps filter columns 1:1 onto parent columns, so the same
+                // index range is removed from both states. Every other kind maps each filter column
+                // to a parent column uid through the SourceNeedle data of filter row 0.
+                bool isSimpleFilterKind = kind == DesignFilterStateKind.All           //HorMirror normal (other version: None)
+                    || false /* kind == DesignFilterStateKind.Primitive */            //HorMirror, FilterPfeil (other version)
+                    || false /* kind == DesignFilterStateKind.Ribbed */;              //HorMirror, jeder 2. N-Stab ist N-Gasse (other version)
 
                 if (filterStateData != null && !isSimpleFilterKind)
                 { // Zwei Zeilen !!!!! für Design Filter löschen
@@ -874,8 +890,8 @@ namespace Phx.Components.Native
 
                     IRowData row = filterStateData.Rows[0];
                     filterStateColumns = null;
-                    IDangerousTryGetInternalNeedleDataBuffer<UInt16> sourceNeedles = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.Source);
-                    // The Source buffer of row 0 holds, for each filter column, the uid of the
+                    IDangerousTryGetInternalNeedleDataBuffer<UInt16> sourceNeedles = row.GetOrDefault<INeedleDataSourceNeedle>(NeedleDataKind.SourceNeedle);
+                    // The SourceNeedle buffer of row 0 holds, for each filter column, the uid of the
                     // parent column it shows. The parent columns are resolved before the filter
                     // deletion changes the indexing.
                     sourceNeedles.TryGetInternalBuffer(out filterStateColumns);
@@ -926,7 +942,7 @@ namespace Phx.Components.Native
                         // linke Randschlaufe muss evtl. darin aufgenommen werden - siehe lastNeedle
                         Nullable<KwLayer> kwLayer = set_firstColumn.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 
-                        if (kwLayer.HasValue && kwLayer == KwLayer.ArtL0 && leftLoopColumn > 0)
+                        if (kwLayer.HasValue && kwLayer == KwLayer.L0 && leftLoopColumn > 0)
                         {
                             leftLoopColumn -= 1;
                             rightLoopColumn += 1;
@@ -935,7 +951,7 @@ namespace Phx.Components.Native
                         Nullable<KwLayer> kwLayer1 = set_lastColumn.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 
                         if (kwLayer1.HasValue &&
-                            kwLayer1 == KwLayer.ArtL1 &&
+                            kwLayer1 == KwLayer.L1 &&
                             leftLoopColumn + rightLoopColumn < parentDesignState.NrOfNeedles)
                         {
                             rightLoopColumn += 1;  // =5+1=6; d.h Spalten 2..7 o. beruecksichtigung der GruppenAnfangs/-EndeMarke
@@ -973,7 +989,7 @@ namespace Phx.Components.Native
                     {
                         // linke Randschlaufe muss evtl. darin aufgenommen werden - siehe lastNeedle
                         Nullable<KwLayer> kwLayer = set_firstColumn.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-                        if (kwLayer.HasValue && kwLayer == KwLayer.ArtL0 && firstNeedle > 0)
+                        if (kwLayer.HasValue && kwLayer == KwLayer.L0 && firstNeedle > 0)
                         {
                             firstNeedle -= 1;
                             lastNeedle += 1;
@@ -985,7 +1001,7 @@ namespace Phx.Components.Native
                     {
                         // rechte Randschlaufe muss evtl. darin aufgenommen werden - siehe lastNeedle
                         Nullable<KwLayer> kwLayer1 = set_lastColumn.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-                        if (kwLayer1.HasValue && kwLayer1 == KwLayer.ArtL1 && (lastNeedle + firstNeedle) < parentDesignState.NrOfNeedles)
+                        if (kwLayer1.HasValue && kwLayer1 == KwLayer.L1 && (lastNeedle + firstNeedle) < parentDesignState.NrOfNeedles)
                         {
                             lastNeedle += 1;
                         }
@@ -1031,12 +1047,92 @@ namespace Phx.Components.Native
             return HitPointApplyResult.InternError;
         }
 
+        #region Apply steps of the engine
+        // The raster echo engine writes an echo into the states: the hit points that the echo's
+        // insert information holds go into the state the echo was calculated for (or into the
+        // overlay, or into a new pattern element), after the protected areas and the outside-form
+        // rows and columns are taken from them. Only the needle delete is this file's own
+        // (ApplyDelete_Kw).
+
+        HitPointApplyResult ApplyDelete(IDrawing2DeleteNeedles drawingDeleteNeedles)
+        {
+            return ApplyDelete_Kw(drawingDeleteNeedles);
+        }
+
+        unsafe HitPointApplyResult ApplyDelete(IDrawing2DeleteRows drawingDeleteRows)
+        {
+            NativeModule.DeleteHitRows((CHitPointMatrix*)drawingDeleteRows.CloudOfPoints.GetHitPoints());
+
+            GC.KeepAlive(this);
+            return HitPointApplyResult.Applied;
+        }
+
+        unsafe HitPointApplyResult ApplyInsert(IDrawing2InsertRows drawingInsertRows, CInsertInformation* insertInformation)
+        {
+            return ApplyInsertInformation(insertInformation);
+        }
+
+        unsafe HitPointApplyResult ApplyInsert(IDrawing2InsertNeedles drawingInsertNeedles, CInsertInformation* insertInformation)
+        {
+            return ApplyInsertInformation(insertInformation);
+        }
+
+        unsafe HitPointApplyResult ApplyMove(IDrawing2Move drawingMove, CInsertInformation* insertInformation)
+        {
+            return ApplyInsertInformation(insertInformation);
+        }
+
+        unsafe HitPointApplyResult ApplyEchoInformation(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, IReadOnlyCollection<PatternState.IRowData> protectedRowsOfStart, bool isGsDrawingWithSelectionActive)
+        {
+            return ApplyInsertInformation((CInsertInformation*)echoProxy.GetInsertInformation());
+        }
+
+        unsafe HitPointApplyResult ApplyEchoInformation_Overlay(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, bool isGsDrawingWithSelectionActive)
+        {
+            return ApplyInsertInformation((CInsertInformation*)echoProxy.GetInsertInformation());
+        }
+
+        unsafe HitPointApplyResult ApplyMultiCopy_Overlay(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, bool isGsDrawingWithSelectionActive)
+        {
+            return ApplyInsertInformation((CInsertInformation*)echoProxy.GetInsertInformation());
+        }
+
+        unsafe void ApplyEchoInformationToPatternElement(PatternElements.IPatternElementData targetPatternElement, IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode)
+        {
+            ApplyInsertInformation((CInsertInformation*)echoProxy.GetInsertInformation());
+        }
+
+        unsafe void RemoveProtectedAreasFromCloudOfHitpoints(IRasterImageEchoProxy echoProxy)
+        {
+            NativeModule.RemoveProtectedHitPoints((CInsertInformation*)echoProxy.GetInsertInformation());
+            GC.KeepAlive(this);
+        }
+
+        unsafe void SetOutsideForm(CInsertInformation* insertInformation, List<PatternState.IRowData> rows, bool[] columnTrackInfo)
+        {
+            NativeModule.SetOutsideForm(insertInformation, rows, columnTrackInfo);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// The engine writes the hit points of the insert information with the offset and racking
+        /// display of the current apply.
+        /// </summary>
+        unsafe HitPointApplyResult ApplyInsertInformation(CInsertInformation* insertInformation)
+        {
+            NativeModule.ApplyInsertInformation(insertInformation, horizontalStateOffset, isShowRacking);
+
+            GC.KeepAlive(this);
+            return HitPointApplyResult.Applied;
+        }
+
+        #endregion
+
         #region Multicopy
         /// <summary>
-        /// Multi-copy is refused for Drawing, Technic and the two processing-info kinds. Module,
-        /// ColorArrangement and ModulArrangement are applied and then validated. Any state kind not
-        /// listed in the switch is applied without validation, just like DrawingOrEcho and
-        /// PatternElement.
+        /// Multi-copy is refused for Technic. KnittingElement, ColorArrangement and
+        /// ModuleArrangement are applied and then validated. Any state kind not listed in the
+        /// switch is applied without validation, just like PatternElement.
         /// </summary>
         unsafe HitPointApplyResult ApplyMultiCopy(IRasterImageEchoProxy echoProxy, InsertExtensionMode insertExtensionMode, IReadOnlyCollection<PatternState.IRowData> protectedRowsOfStart, bool isGsDrawingWithSelectionActive)
         {
@@ -1061,23 +1157,21 @@ namespace Phx.Components.Native
 
                 switch (designState.StateKind)
                 {
-                    case PatternState.StateKind.Drawing:
+                    // other version: case PatternState.StateKind.Drawing, KnittingSequenceProcessingInfo, KeProcessingInfo (no such kinds here)
                     case PatternState.StateKind.Technic:
-                    case PatternState.StateKind.KnittingSequenceProcessingInfo:
-                    case PatternState.StateKind.KeProcessingInfo:
                         {
                             GC.KeepAlive(this);
 
                             return HitPointApplyResult.InternError;
                         }
-                    case PatternState.StateKind.Module:
+                    case PatternState.StateKind.KnittingElement: // other version: Module (the kind of IModuleStateData)
                     case PatternState.StateKind.ColorArrangement:
-                    case PatternState.StateKind.ModulArrangement:
+                    case PatternState.StateKind.ModuleArrangement:
                         {
                             finishFlag = true;
                             break;
                         }
-                    case PatternState.StateKind.DrawingOrEcho:
+                    // other version: case PatternState.StateKind.DrawingOrEcho: (no such kind here)
                     case PatternState.StateKind.PatternElement:
                         {
                             break;
@@ -1154,17 +1248,18 @@ namespace Phx.Components.Native
         /// <summary>
         /// In RunningGauzeRibbed and ShadowRibbed modules, this removes every visual row that has
         /// no technical row. Design rows that are attribute, repeat or search rows are kept. Other
-        /// state kinds and module types are left unchanged.
+        /// state kinds and module types are left unchanged; those two module types are another
+        /// version's, so here no row is removed.
         /// </summary>
         static void RemoveLonelyDesignRows(PatternState.IStateDataBase targetState)
         {
-            if (targetState.StateKind != PatternState.StateKind.Module)
+            if (targetState.StateKind != PatternState.StateKind.KnittingElement) // other version: Module (the kind of IModuleStateData)
             {
                 return;
             }
             PatternState.IRowData nextRow;
-            if (!(((PatternState.IModuleStateData)targetState).Module.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.RunningGauzeRibbed
-                        || (((PatternState.IModuleStateData)targetState).Module.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.ShadowRibbed)))
+            if (!(false /* ((PatternState.IModuleStateData)targetState).Module.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.RunningGauzeRibbed
+                        || (((PatternState.IModuleStateData)targetState).Module.ModuleType == Phx.Components.Data.PatternData.KnittingElements.ModuleTypes.ShadowRibbed): other version, no such module types here */))
             {
                 return;
             }
@@ -1238,10 +1333,10 @@ namespace Phx.Components.Native
                 do
                 {
                     // Nadel rechts wird dont-care gesetzt
-                    needleActionFrontInfo[index] = PatternState.NeedleActionId.Set;
+                    needleActionFrontInfo[index] = PatternState.NeedleActionId.DontCare; // other version: Set
 
                     // Nadel links wird dont-care gesetzt
-                    needleActionRearInfo[index] = PatternState.NeedleActionId.Set;
+                    needleActionRearInfo[index] = PatternState.NeedleActionId.DontCare; // other version: Set
                     
                     index++;
 
@@ -1258,7 +1353,8 @@ namespace Phx.Components.Native
         
         /// <summary>
         /// Empties count needles from startIndex. The symbol at referenceColumnIndex decides the
-        /// fill: a design needle (any symbol other than MaskeGroup) gives gaps, and a MaskeGroup
+        /// fill: a design needle (any symbol other than MaskeGroup) gives gaps (the symbol None; the
+        /// gap needle actions are another version's), and a MaskeGroup
         /// needle gives a solid fill. Search, repeat and alternative excess width rows get
         /// MaskeGroup regardless.
         /// </summary>
@@ -1293,8 +1389,7 @@ namespace Phx.Components.Native
                     //gap
                     for (i = startIndex; i < startIndex + count; i++)
                     {
-                        needleActionFrontInfo[i] = NeedleActionId.Gap;
-                        needleActionRearInfo[i] = NeedleActionId.Gap;
+                        // other version: needleActionFrontInfo[i] = NeedleActionId.Gap; needleActionRearInfo[i] = NeedleActionId.Gap; (no such action here)
                         symbolIdInfo[i] = SymbolId.None;
                     }
                 }
@@ -1337,24 +1432,16 @@ namespace Phx.Components.Native
 
         /// <summary>
         /// Returns true only for the listed table color types. Every other type, including any
-        /// added later, counts as invalid.
+        /// added later, counts as invalid; the listed ones are another version's, so here every
+        /// type counts as invalid.
         /// </summary>
         static bool IsValidDrawingColor(Key16 colorKey)
         {
 
             switch (Phx.Components.Data.PatternData.Tables.ColorTableKeyExtension.GetTableColorType(colorKey))
             {
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Primary:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Secondary:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Neutral:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Machine:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.FixedManual:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Custom:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.FixedSystem:
-                case Phx.Components.Data.PatternData.Tables.TableColorTypes.Help:
-                    {
-                        return true;
-                    }
+                // other version: case TableColorTypes.Primary, Secondary, Neutral, Machine, FixedManual,
+                // Custom, FixedSystem, Help: return true; (no such types here)
             }
             return false;
         }
@@ -1362,7 +1449,7 @@ namespace Phx.Components.Native
         /// <summary>
         /// Checks that every needle follows the rule that a nonzero symbol has both needle actions
         /// zero, and a zero symbol has both needle actions nonzero. Each needle that breaks the
-        /// rule is marked Selected. Returns false if any needle broke it.
+        /// rule is marked as selected. Returns false if any needle broke it.
         /// </summary>
         static bool Check_KE_CA_MA_ForValidData(PatternState.IStateDataBase stateData)
         {
@@ -1391,7 +1478,7 @@ namespace Phx.Components.Native
                     row = stateData.GetRowByIndex(currRow);
 
                     // In a module arrangement, attribute, repeat and search rows are not checked.
-                    if ((stateData.StateKind == PatternState.StateKind.ModulArrangement)
+                    if ((stateData.StateKind == PatternState.StateKind.ModuleArrangement)
                             && ((row.IsAttributeRow() == true
                             || row.IsRepeatRow() == true
                             || row.IsSearchRow() == true)))
@@ -1422,7 +1509,7 @@ namespace Phx.Components.Native
                             if ((byte)nadelAction1[colIndex] != 0 || (byte)nadelAction2[colIndex] != 0)
                             {
                                 isValidData = false;
-                                selectionKind[colIndex] = PatternState.SelectionKind.Selected;
+                                selectionKind[colIndex] = PatternState.SelectionKind.Selection;
                                 isEntryFinished = true;
                             }
                         }
@@ -1431,7 +1518,7 @@ namespace Phx.Components.Native
                             if ((byte)nadelAction1[colIndex] == 0 || (byte)nadelAction2[colIndex] == 0)
                             {
                                 isValidData = false;
-                                selectionKind[colIndex] = PatternState.SelectionKind.Selected;
+                                selectionKind[colIndex] = PatternState.SelectionKind.Selection;
                                 isEntryFinished = true;
                             }
                         }
@@ -1459,8 +1546,8 @@ namespace Phx.Components.Native
 
         /// <summary>
         /// Resets every needle data kind of the row to the state's empty values. Border color,
-        /// shape mark and transparency are reset only for DrawingOrEcho and Design states, and
-        /// range marks only for DrawingOrEcho.
+        /// shape mark and transparency are reset only for Design states; range marks, which the
+        /// other version's DrawingOrEcho state reset, are not reset here.
         /// </summary>
         static void SetEmptyNeedleDataValuesInFullRow(PatternState.IRowData row, PatternState.IStateDataBase targetState)
         {
@@ -1572,7 +1659,7 @@ namespace Phx.Components.Native
             systemRearInfo.Fill(0, length, targetState.DefaultNeedleData.EmptySystemModificationRearValue);
             row.Set(PatternState.NeedleDataKind.SystemModificationRear, systemRearInfo);
 
-            if (targetState.StateKind == PatternState.StateKind.DrawingOrEcho
+            if (false /* targetState.StateKind == PatternState.StateKind.DrawingOrEcho: other version */
                 || targetState.StateKind == PatternState.StateKind.Design)
             {
                 needleDataBorderColorStateInfo = row.GetOrDefault<PatternState.INeedleDataFormBorderColorKey>(PatternState.NeedleDataKind.FormBorderColorKey).GetWriteable();
@@ -1592,7 +1679,7 @@ namespace Phx.Components.Native
                 row.Set(PatternState.NeedleDataKind.Transparency, needleDataTransparencyInfo);
             }
 
-            if (targetState.StateKind == PatternState.StateKind.DrawingOrEcho)
+            if (false /* targetState.StateKind == PatternState.StateKind.DrawingOrEcho: other version */)
             {
                 needleDataRangeMarkInfo = row.GetOrDefault<PatternState.INeedleDataRangeMarks>(PatternState.NeedleDataKind.NeedleRangeMarks).GetWriteable();
                 tempValue3 = targetState.DefaultNeedleData.EmptyRangeMarkValue;
@@ -1640,7 +1727,7 @@ namespace Phx.Components.Native
                     Key16 tempValue5;
                     ushort tempValue6;
                     Key16 tempValue7;
-                    PatternData.FormFlags tempValue8;
+                    PhxPC.Data.PatternData.FormFlags tempValue8;
                     KeKey16 tempValue9;
                     JKey16 tempValue10;
                     int length;
@@ -1785,7 +1872,7 @@ namespace Phx.Components.Native
                 PatternState.StitchLengthSecondKind tempValue5;
                 Key16 tempValue7;
                 Key16 tempValue8;
-                PatternData.FormFlags tempValue9;
+                PhxPC.Data.PatternData.FormFlags tempValue9;
                 JKey16 tempValue10;
                 int length;
 
@@ -1909,7 +1996,7 @@ namespace Phx.Components.Native
             row.Set(PatternState.NeedleDataKind.StitchLengthIndexRear, null);
             row.Set(PatternState.NeedleDataKind.StitchLengthSecondFront, null);
             row.Set(PatternState.NeedleDataKind.StitchLengthSecondRear, null);
-            row.Set(PatternState.NeedleDataKind.SystemModification, null);
+            // other version: row.Set(PatternState.NeedleDataKind.SystemModification, null); (no such kind here: the front and rear kinds follow)
             row.Set(PatternState.NeedleDataKind.SystemModificationFront, null);
             row.Set(PatternState.NeedleDataKind.SystemModificationRear, null);
         }
@@ -1927,7 +2014,7 @@ namespace Phx.Components.Native
                 {
                     if ((uint)loop < ControlDataKindLimit && loop != ExcludedControlDataKind)
                     {
-                        row.Set(loop, null);
+                        row.Set((PatternState.ControlDataKind)loop, null);
                     }
                 }
             }
