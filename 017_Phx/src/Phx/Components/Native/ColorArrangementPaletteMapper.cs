@@ -12,6 +12,67 @@ public partial class ColorArrangementPaletteMapper : IDisposable
 
 	private EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>>? updateRequired;
 
+	/// <summary>
+	/// Follows the project's colour arrangements: the collection and each arrangement with its
+	/// meta data (the counterpart of ReleaseManagedResources).
+	/// </summary>
+	public unsafe ColorArrangementPaletteMapper(Phx.Components.Data.PatternData.PatternProject.IPatternProjectData patternProject, global::CRasterService* rasterService)
+	{
+		this.patternProject = patternProject;
+		this.rasterService = rasterService;
+		patternProject.ColorArrangementCollection.CollectionChanged += OnCollectionChanged;
+		foreach (Phx.Components.Data.PatternData.KnittingElements.IColorArrangementData colorArrangement in patternProject.ColorArrangementCollection.ColorArrangements)
+		{
+			Register(colorArrangement);
+		}
+	}
+
+	private void Register(Phx.Components.Data.PatternData.KnittingElements.IColorArrangementData colorArrangement)
+	{
+		colorArrangement.MetaData.Changed += OnColorArrangementMetaDataChanged;
+		colorArrangement.Changed += OnColorArrangementChanged;
+	}
+
+	private void Unregister(Phx.Components.Data.PatternData.KnittingElements.IColorArrangementData colorArrangement)
+	{
+		colorArrangement.MetaData.Changed -= OnColorArrangementMetaDataChanged;
+		colorArrangement.Changed -= OnColorArrangementChanged;
+	}
+
+	/// <summary>
+	/// An added or removed arrangement is followed or left and reported with its key; the engine
+	/// takes its palette entry.
+	/// </summary>
+	private unsafe void OnCollectionChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ColorArrangementsCollectionChangeType, Phx.Components.Data.PatternData.KnittingElements.IColorArrangementData> e)
+	{
+		ColorArrangementChangeIdentity identity;
+		if (e.FirstArgument == Phx.Components.Data.PatternData.KnittingElements.ColorArrangementsCollectionChangeType.Removed)
+		{
+			Unregister(e.SecondArgument);
+			identity = ColorArrangementChangeIdentity.Removed;
+		}
+		else
+		{
+			Register(e.SecondArgument);
+			identity = ColorArrangementChangeIdentity.Added;
+		}
+		Module1.CRasterService.UpdatePalette(rasterService, e.SecondArgument.Key.Key);
+		raise_UpdateRequired(this, new ValueTuple<ushort, ColorArrangementChangeIdentity>(e.SecondArgument.Key.Key, identity));
+	}
+
+	/// <summary>
+	/// Only the arrangement's colour is drawn; other meta data changes are not reported.
+	/// </summary>
+	private unsafe void OnColorArrangementMetaDataChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ColorArrangementMetaDataProperties> e)
+	{
+		if (e.Argument == Phx.Components.Data.PatternData.KnittingElements.ColorArrangementMetaDataProperties.Color)
+		{
+			ushort key = ((Phx.Components.Data.PatternData.KnittingElements.IColorArrangementMetaData)sender).ColorArrangement.Key.Key;
+			Module1.CRasterService.UpdatePalette(rasterService, key);
+			raise_UpdateRequired(this, new ValueTuple<ushort, ColorArrangementChangeIdentity>(key, ColorArrangementChangeIdentity.ColorChanged));
+		}
+	}
+
 	private unsafe void ReleaseManagedResources()
 	{
 		// Handlers are removed with new delegates built from the same instance methods; delegate

@@ -31,6 +31,15 @@ namespace Phx.Components.Native
         private RasterBarCollection collection;
         private Color fillColor;
 
+        /// <summary>
+        /// A bar belongs to one collection; its sort index starts at its place there.
+        /// </summary>
+        public RasterBarColor(RasterBarCollection collection)
+        {
+            this.collection = collection;
+            this.sortIndex = 0;
+        }
+
         public virtual int Height
         {
             get
@@ -86,6 +95,15 @@ namespace Phx.Components.Native
     {
         private RasterBarCollection collection;
 
+        /// <summary>
+        /// A bar belongs to one collection; its sort index starts at its place there.
+        /// </summary>
+        public RasterBarSecondStitchLength(RasterBarCollection collection)
+        {
+            this.collection = collection;
+            this.sortIndex = 1;
+        }
+
         public virtual int Height
         {
             get
@@ -124,6 +142,15 @@ namespace Phx.Components.Native
         private RasterBarCollection collection;
         private RowColorKind kind;
         private RasterImageControlDataKind controlDataKind;
+
+        /// <summary>
+        /// A bar belongs to one collection; its sort index starts at its place there.
+        /// </summary>
+        public RasterBarRowColor(RasterBarCollection collection)
+        {
+            this.collection = collection;
+            this.sortIndex = 2;
+        }
 
         public virtual int Height
         {
@@ -206,6 +233,15 @@ namespace Phx.Components.Native
     public partial class RasterBarWarpRotation : RasterBarBase, IRasterBarWarpRotation
     {
         private RasterBarCollection collection;
+
+        /// <summary>
+        /// A bar belongs to one collection; its sort index starts at its place there.
+        /// </summary>
+        public RasterBarWarpRotation(RasterBarCollection collection)
+        {
+            this.collection = collection;
+            this.sortIndex = 3;
+        }
 
         public virtual int Height
         {
@@ -316,6 +352,33 @@ namespace Phx.Components.Native
         }
 
         // IRasterBarCollection
+
+        /// <summary>
+        /// The height of all bars of this side together; a bar without height adds nothing.
+        /// </summary>
+        public virtual int GetHeight()
+        {
+            int result = 0;
+
+            if (this.solidColorBar.HasHeight)
+            {
+                result += this.solidColorBar.Height;
+            }
+            if (this.secondStitchLengthBar.HasHeight)
+            {
+                result += this.secondStitchLengthBar.Height;
+            }
+            if (this.rowColorBar.HasHeight)
+            {
+                result += this.rowColorBar.Height;
+            }
+            if (this.warpRotationBar.HasHeight)
+            {
+                result += this.warpRotationBar.Height;
+            }
+
+            return result;
+        }
 
         public RasterImage Parent
         {

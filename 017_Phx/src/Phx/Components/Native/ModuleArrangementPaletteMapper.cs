@@ -12,6 +12,55 @@ public partial class ModuleArrangementPaletteMapper : IDisposable
 
 	private EventHandler<ValueTuple<ushort, ModuleArrangementChangeIdentity>>? updateRequired;
 
+	/// <summary>
+	/// Follows the project's module arrangements: the collection and each arrangement's meta data
+	/// (the counterpart of ReleaseManagedResources).
+	/// </summary>
+	public unsafe ModuleArrangementPaletteMapper(Phx.Components.Data.PatternData.PatternProject.IPatternProjectData patternProject, global::CRasterService* rasterService)
+	{
+		this.patternProject = patternProject;
+		this.rasterService = rasterService;
+		patternProject.ModuleArrangementCollection.CollectionChanged += OnCollectionChanged;
+		foreach (Phx.Components.Data.PatternData.KnittingElements.IModuleArrangementData moduleArrangement in patternProject.ModuleArrangementCollection.ModuleArrangements)
+		{
+			moduleArrangement.MetaData.Changed += OnModuleArrangementMetaDataChanged;
+		}
+	}
+
+	/// <summary>
+	/// An added or removed arrangement is followed or left and reported with its key; the engine
+	/// takes its palette entry.
+	/// </summary>
+	private unsafe void OnCollectionChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ModuleArrangementsCollectionChangeType, Phx.Components.Data.PatternData.KnittingElements.IModuleArrangementData> e)
+	{
+		ModuleArrangementChangeIdentity identity;
+		if (e.FirstArgument == Phx.Components.Data.PatternData.KnittingElements.ModuleArrangementsCollectionChangeType.Removed)
+		{
+			e.SecondArgument.MetaData.Changed -= OnModuleArrangementMetaDataChanged;
+			identity = ModuleArrangementChangeIdentity.Removed;
+		}
+		else
+		{
+			e.SecondArgument.MetaData.Changed += OnModuleArrangementMetaDataChanged;
+			identity = ModuleArrangementChangeIdentity.Added;
+		}
+		Module1.CRasterService.UpdatePalette(rasterService, e.SecondArgument.Key.Key);
+		raise_UpdateRequired(this, new ValueTuple<ushort, ModuleArrangementChangeIdentity>(e.SecondArgument.Key.Key, identity));
+	}
+
+	/// <summary>
+	/// Only the arrangement's colour is drawn; other meta data changes are not reported.
+	/// </summary>
+	private unsafe void OnModuleArrangementMetaDataChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ModuleArrangementMetaDataProperties> e)
+	{
+		if (e.Argument == Phx.Components.Data.PatternData.KnittingElements.ModuleArrangementMetaDataProperties.Color)
+		{
+			ushort key = ((Phx.Components.Data.PatternData.KnittingElements.IModuleArrangementMetaData)sender).ModuleArrangement.Key.Key;
+			Module1.CRasterService.UpdatePalette(rasterService, key);
+			raise_UpdateRequired(this, new ValueTuple<ushort, ModuleArrangementChangeIdentity>(key, ModuleArrangementChangeIdentity.ColorChanged));
+		}
+	}
+
 	private unsafe void ReleaseManagedResources()
 	{
 		// Removes the handlers attached for this project; delegate equality on target and method

@@ -12,6 +12,89 @@ public partial class ModulePaletteMapper : IDisposable
 
 	private EventHandler<ValueTuple<ushort, ModuleChangeIdentity>>? updateRequired;
 
+	/// <summary>
+	/// Follows the project's knitting elements: the collection and, for each element, its regions,
+	/// its meta data and the element (the counterpart of ReleaseManagedResources).
+	/// </summary>
+	public unsafe ModulePaletteMapper(Phx.Components.Data.PatternData.PatternProject.IPatternProjectData patternProject, global::CRasterService* rasterService)
+	{
+		this.patternProject = patternProject;
+		this.rasterService = rasterService;
+		patternProject.ModuleCollection.CollectionChanged += OnCollectionChanged;
+		foreach (Phx.Components.Data.PatternData.KnittingElements.IModuleRegionHost moduleRegionHost in patternProject.ModuleCollection.ModuleRegionHosts)
+		{
+			Register(moduleRegionHost.Module);
+		}
+	}
+
+	private void Register(Phx.Components.Data.PatternData.KnittingElements.IModuleData module)
+	{
+		foreach (Phx.Components.Data.PatternData.State.IModuleRegionData region in module.StateData.Regions)
+		{
+			region.Changed += OnRegionChanged;
+		}
+		module.MetaData.Changed += OnModuleMetaDataChanged;
+		module.Changed += OnModuleChanged;
+	}
+
+	private void Unregister(Phx.Components.Data.PatternData.KnittingElements.IModuleData module)
+	{
+		foreach (Phx.Components.Data.PatternData.State.IModuleRegionData region in module.StateData.Regions)
+		{
+			region.Changed -= OnRegionChanged;
+		}
+		module.MetaData.Changed -= OnModuleMetaDataChanged;
+		module.Changed -= OnModuleChanged;
+	}
+
+	/// <summary>
+	/// An added or removed element is followed or left and reported with its key; the engine
+	/// takes its palette entry.
+	/// </summary>
+	private unsafe void OnCollectionChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ModuleCollectionChangeType, Phx.Components.Data.PatternData.KnittingElements.IModuleRegionHost> e)
+	{
+		Phx.Components.Data.PatternData.KnittingElements.IModuleData module = e.SecondArgument.Module;
+		ModuleChangeIdentity identity;
+		if (e.FirstArgument == Phx.Components.Data.PatternData.KnittingElements.ModuleCollectionChangeType.Removed)
+		{
+			Unregister(module);
+			identity = ModuleChangeIdentity.Removed;
+		}
+		else
+		{
+			Register(module);
+			identity = ModuleChangeIdentity.Added;
+		}
+		Module1.CRasterService.UpdatePalette(rasterService, module.Key.Key);
+		raise_UpdateRequired(this, new ValueTuple<ushort, ModuleChangeIdentity>(module.Key.Key, identity));
+	}
+
+	/// <summary>
+	/// A region's colour is drawn; other region changes are not reported.
+	/// </summary>
+	private unsafe void OnRegionChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.State.ModuleRegionDataProperties> e)
+	{
+		if (e.Argument == Phx.Components.Data.PatternData.State.ModuleRegionDataProperties.Color)
+		{
+			ushort key = ((Phx.Components.Data.PatternData.State.IModuleRegionData)sender).ModuleStateData.Module.Key.Key;
+			Module1.CRasterService.UpdatePalette(rasterService, key);
+			raise_UpdateRequired(this, new ValueTuple<ushort, ModuleChangeIdentity>(key, ModuleChangeIdentity.ColorChanged));
+		}
+	}
+
+	/// <summary>
+	/// Only the element's colour is drawn; other meta data changes are not reported.
+	/// </summary>
+	private unsafe void OnModuleMetaDataChanged(object sender, System.EventArgs<Phx.Components.Data.PatternData.KnittingElements.ModuleMetaDataProperties> e)
+	{
+		if (e.Argument == Phx.Components.Data.PatternData.KnittingElements.ModuleMetaDataProperties.Color)
+		{
+			ushort key = ((Phx.Components.Data.PatternData.KnittingElements.IModuleMetaData)sender).Module.Key.Key;
+			Module1.CRasterService.UpdatePalette(rasterService, key);
+			raise_UpdateRequired(this, new ValueTuple<ushort, ModuleChangeIdentity>(key, ModuleChangeIdentity.ColorChanged));
+		}
+	}
+
 	private unsafe void ReleaseManagedResources()
 	{
 		// Detaches from the collection, then from every region host's module: each region, the

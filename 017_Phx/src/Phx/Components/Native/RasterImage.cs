@@ -362,7 +362,7 @@ namespace Phx.Components.Native
                 doUpdate = true;
                 // The situation is None while the state is swapped, then set to State once
                 // handlers, required data and palettes match the new state.
-                CurrentSituation = RasterSituation.None;
+                CurrentSituation = RasterSituation.StatePropertyMissing;
                 if (sourceState != null)
                 {
                     UnregisterStateChanges();
@@ -375,7 +375,7 @@ namespace Phx.Components.Native
                 UpdateRequiredControlData();
                 UpdateRequiredColumnData();
                 UpdateTablePalettes();
-                CurrentSituation = RasterSituation.State;
+                CurrentSituation = RasterSituation.CommonState;
             }
             if (currentFilter != filter)
             {
@@ -434,7 +434,7 @@ namespace Phx.Components.Native
             if (sourceState != state || mergedStateLayerCache != newMergedStateLayerCache)
             {
                 doUpdate = true;
-                CurrentSituation = RasterSituation.None;
+                CurrentSituation = RasterSituation.StatePropertyMissing;
                 if (sourceState != null)
                 {
                     UnregisterStateChanges();
@@ -448,7 +448,7 @@ namespace Phx.Components.Native
                 UpdateRequiredControlData();
                 UpdateRequiredColumnData();
                 UpdateTablePalettes();
-                CurrentSituation = RasterSituation.State;
+                CurrentSituation = RasterSituation.CommonState;
             }
             // Setting a state directly drops any filter, so every row and column becomes visible.
             if (currentFilter != null)
@@ -482,6 +482,31 @@ namespace Phx.Components.Native
             get
             {
                 return colorsAndSettings;
+            }
+            set
+            {
+                if (colorsAndSettings != value)
+                {
+                    // The change handler follows the settings object, as Dispose detaches it.
+                    System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.State.ColorsAndSettingsForRasterViewsDataProperties>> h = OnColorsAndSettingsChanged;
+                    if (colorsAndSettings is not null)
+                    {
+                        colorsAndSettings.Changed -= h;
+                    }
+                    colorsAndSettings = value;
+                    if (colorsAndSettings is not null)
+                    {
+                        colorsAndSettings.Changed += h;
+                    }
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
             }
         }
         public virtual void BeginInit()
@@ -697,12 +722,43 @@ namespace Phx.Components.Native
             {
                 return backgroundMode;
             }
+            set
+            {
+                if (backgroundMode != value)
+                {
+                    backgroundMode = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
+            }
         }
         public virtual bool IsFormBorderColorVisible
         {
             get
             {
                 return isFormBorderColorVisible;
+            }
+            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            set
+            {
+                if (isFormBorderColorVisible != value)
+                {
+                    isFormBorderColorVisible = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
             }
         }
         public virtual System.Windows.Media.Color BackgroundUserColor
@@ -711,12 +767,42 @@ namespace Phx.Components.Native
             {
                 return backgroundUserColor;
             }
+            set
+            {
+                if (backgroundUserColor != value)
+                {
+                    backgroundUserColor = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
+            }
         }
         public virtual RasterImageSymbolMode SymbolMode
         {
             get
             {
                 return symbolMode;
+            }
+            set
+            {
+                if (symbolMode != value)
+                {
+                    symbolMode = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
             }
         }
         public virtual RasterImageShapeSymbolMode ShapeSymbolMode
@@ -725,12 +811,42 @@ namespace Phx.Components.Native
             {
                 return shapeSymbolMode;
             }
+            set
+            {
+                if (shapeSymbolMode != value)
+                {
+                    shapeSymbolMode = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
+            }
         }
         public virtual RasterImageForegroundMode ForegroundMode
         {
             get
             {
                 return foregroundMode;
+            }
+            set
+            {
+                if (foregroundMode != value)
+                {
+                    foregroundMode = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
             }
         }
         public virtual IRasterBarCollection RearBars
@@ -783,30 +899,31 @@ namespace Phx.Components.Native
                         {
                             // Design control data is shown only for Pattern, Arrange and Sequence
                             // states. Without a source state it is dropped.
-                            case RasterImageControlDataKind.Design:
-                                {
-                                    Phx.Components.Data.PatternData.State.IStateDataBase designStateData = sourceState;
-                                    if (designStateData != null)
-                                    {
-                                        if (designStateData.StateKind == Phx.Components.Data.PatternData.State.StateKind.Pattern || sourceState.StateKind == Phx.Components.Data.PatternData.State.StateKind.Arrange || sourceState.StateKind == Phx.Components.Data.PatternData.State.StateKind.Sequence)
-                                        {
-                                            visibleControlData.Add(kind);
-                                        }
-                                    }
-                                    break;
-                                }
+                            // (other version: this version has no Design, RackingFront or RackingRear control data kind, so every kind takes the default arm)
+                            // case RasterImageControlDataKind.Design:
+                                // {
+                                    // Phx.Components.Data.PatternData.State.IStateDataBase designStateData = sourceState;
+                                    // if (designStateData != null)
+                                    // {
+                                        // if (designStateData.StateKind == Phx.Components.Data.PatternData.State.StateKind.Pattern || sourceState.StateKind == Phx.Components.Data.PatternData.State.StateKind.Arrange || sourceState.StateKind == Phx.Components.Data.PatternData.State.StateKind.Sequence)
+                                        // {
+                                            // visibleControlData.Add(kind);
+                                        // }
+                                    // }
+                                    // break;
+                                // }
                             // Racking columns are shown for every state kind except Pattern, and
                             // not at all without a source state.
-                            case RasterImageControlDataKind.RackingFront:
-                            case RasterImageControlDataKind.RackingRear:
-                                {
-                                    Phx.Components.Data.PatternData.State.IStateDataBase designStateData = sourceState;
-                                    if (designStateData != null && designStateData.StateKind != Phx.Components.Data.PatternData.State.StateKind.Pattern)
-                                    {
-                                        visibleControlData.Add(kind);
-                                    }
-                                    break;
-                                }
+                            // case RasterImageControlDataKind.RackingFront:
+                            // case RasterImageControlDataKind.RackingRear:
+                                // {
+                                    // Phx.Components.Data.PatternData.State.IStateDataBase designStateData = sourceState;
+                                    // if (designStateData != null && designStateData.StateKind != Phx.Components.Data.PatternData.State.StateKind.Pattern)
+                                    // {
+                                        // visibleControlData.Add(kind);
+                                    // }
+                                    // break;
+                                // }
                             default:
                                 {
                                     visibleControlData.Add(kind);
@@ -841,6 +958,22 @@ namespace Phx.Components.Native
                 RasterImageColumnDataKind[] visibleKinds = visibleColumnData.ToArray();
                 System.GC.KeepAlive(this);
                 return visibleKinds;
+            }
+            set
+            {
+                // As for the control data, a null list shows no column data and the required
+                // data and palettes are recomputed.
+                visibleColumnData = (value != null) ? new System.Collections.Generic.List<RasterImageColumnDataKind>(value) : new System.Collections.Generic.List<RasterImageColumnDataKind>(0);
+                UpdateRequiredColumnData();
+                UpdateTablePalettes();
+                if (!isInitialize)
+                {
+                    CheckForRenderingInitAll();
+                }
+                else
+                {
+                    isChangedProperty = true;
+                }
             }
         }
         public virtual bool IsDefaultControlDataVisible
@@ -898,6 +1031,22 @@ namespace Phx.Components.Native
             {
                 return isKnittingElementBorder;
             }
+            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            set
+            {
+                if (isKnittingElementBorder != value)
+                {
+                    isKnittingElementBorder = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
+            }
         }
         public virtual bool IsStructureShadesVisible
         {
@@ -905,12 +1054,44 @@ namespace Phx.Components.Native
             {
                 return isStructureShadesVisible;
             }
+            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            set
+            {
+                if (isStructureShadesVisible != value)
+                {
+                    isStructureShadesVisible = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
+            }
         }
         public virtual bool IsKwLayerShadesVisible
         {
             get
             {
                 return isKwLayerShadesVisible;
+            }
+            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            set
+            {
+                if (isKwLayerShadesVisible != value)
+                {
+                    isKwLayerShadesVisible = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
             }
         }
         public virtual bool IsGridVisible
@@ -957,6 +1138,21 @@ namespace Phx.Components.Native
             {
                 return needleAllocationMode;
             }
+            set
+            {
+                if (needleAllocationMode != value)
+                {
+                    needleAllocationMode = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
+            }
         }
         public virtual RasterImageYarnCarrierMovementMode YarnCarrierMovementMode
         {
@@ -964,10 +1160,25 @@ namespace Phx.Components.Native
             {
                 return ycMovementMode;
             }
+            set
+            {
+                if (ycMovementMode != value)
+                {
+                    ycMovementMode = value;
+                    if (!isInitialize)
+                    {
+                        CheckForRenderingInitAll();
+                    }
+                    else
+                    {
+                        isChangedProperty = true;
+                    }
+                }
+            }
         }
         public void OnSourceStateDataPropertyChanged(object sender, System.EventArgs<string> msg)
         {
-            if (msg.Argument == Phx.Components.Data.PatternData.State.DesignStateDataProperties.FinishingParameters.ToString())
+            if (msg.Argument == Phx.Components.Data.PatternData.State.DesignStateDataProperties.FinishingState.ToString())
             {
                 Phx.Components.Data.PatternData.State.IStateDataBase designStateData = sourceState;
                 // A finishing parameters change may create a new finishing state, so its Changed
@@ -1014,7 +1225,7 @@ namespace Phx.Components.Native
                     sbyte rackingAddToLastRow = rackingValue.Value.Value;
                     // Any relation other than AddToLastRow treats the value as absolute and
                     // replaces the carried sum.
-                    if (rackingValue.RackingRelationInstruction.Value == Phx.Components.Data.PatternData.State.RackingRelation.AddToLastRow)
+                    if (rackingValue.RackingRelationInstruction.Value == Phx.Components.Data.PatternData.State.RackingRelation.Relative)
                     {
                         rackingValueOfLastRow = rackingValueOfLastRow + rackingAddToLastRow;
                     }
@@ -1145,7 +1356,7 @@ namespace Phx.Components.Native
             // Only Warp technology registers the shape as pending. UpdateForm runs before
             // RasteredForm is checked, so a form without a rastered shape is still updated and
             // counted as pending.
-            bool isPending = (designState.SinglePattern.KnittingTechnology == Phx.Components.Data.PatternData.KnittingTechnology.Warp) ? true : false;
+            bool isPending = false /* designState.SinglePattern.KnittingTechnology == KnittingTechnology.Warp (other version) */;
             updatePendingFormService.UpdateForm(pendingForm.SingleShape, pendingForm, isPending);
             hasPendingForms = true;
             // Without a rastered form there is no size to record and no raster to redraw, so
@@ -1155,7 +1366,7 @@ namespace Phx.Components.Native
                 System.GC.KeepAlive(this);
                 return;
             }
-            isPending = (designState.SinglePattern.KnittingTechnology == Phx.Components.Data.PatternData.KnittingTechnology.Warp) ? true : false;
+            isPending = false /* designState.SinglePattern.KnittingTechnology == KnittingTechnology.Warp (other version) */;
             updatePendingFormService.RegisterSingleShape(pendingForm.SingleShape, pendingForm, isPending);
             UpdatePendingForm(pendingForm);
             int rowCount = pendingForm.RasteredForm.StateData.NrOfRows;
@@ -1165,7 +1376,7 @@ namespace Phx.Components.Native
             rasteredFormSizes[pendingForm] = new Phx.Components.Data.Dimension<int>(needleCount, rowCount);
             // The raster is only rebuilt immediately while forms are being shown. In other
             // situations the next full init picks the form up.
-            if (currentSituation == RasterSituation.Form)
+            if (false /* currentSituation == RasterSituation.Form (other version: no form situation here) */)
             {
                 Module1.cjg(rasterService);
                 InitAll();
@@ -1178,7 +1389,7 @@ namespace Phx.Components.Native
             {
                 pendingForm.Changed -= OnPendingFormChanged;
                 Phx.Components.Business.IUpdatePendingFormService updateForm = Phx.DependencyInjectionFactory.GetInstance<Phx.Components.Business.IUpdatePendingFormService>();
-                bool isPending = (designState.SinglePattern.KnittingTechnology == Phx.Components.Data.PatternData.KnittingTechnology.Warp) ? true : false;
+                bool isPending = false /* designState.SinglePattern.KnittingTechnology == KnittingTechnology.Warp (other version) */;
                 updateForm.UnregisterSingleShape(pendingForm.SingleShape, pendingForm, isPending);
                 // When the last pending form is gone, hasRasterForm is set so the table palettes
                 // are rebuilt below before the full re-init.
@@ -1280,7 +1491,7 @@ namespace Phx.Components.Native
             // On Add, the form is registered before the flags are recomputed. On removal, the
             // flags are recomputed first so UnregisterPendingForm sees the new count when it
             // decides about palettes.
-            if (e.FirstArgument == Phx.Components.Data.PatternData.Pattern.PendingFormsChangeType.Add)
+            if (e.FirstArgument == Phx.Components.Data.PatternData.Pattern.PendingFormsChangeType.Added)
             {
                 RegisterPendingForm(e.SecondArgument);
                 byte tmpState = (e.SecondArgument.SinglePattern.PendingForms.Count > 0) ? (byte)1 : (byte)0;
@@ -1322,7 +1533,7 @@ namespace Phx.Components.Native
             }
             // A pure movement of the form needs no resize or re-rasterisation here. Every other
             // property change resizes, updates the form and re-lays out the state.
-            if (e.Argument != Phx.Components.Data.PatternData.Pattern.PendingFormDataProperties.Movement)
+            if (e.Argument != Phx.Components.Data.PatternData.Pattern.PendingFormDataProperties.Location)
             {
                 // During undo or redo the state size is restored by the transaction itself, so it
                 // is not resized again here.
@@ -1348,16 +1559,16 @@ namespace Phx.Components.Native
                     // pending flag it was registered with, then added under the flag for the new
                     // technology.
                     pendingForm.RasteredForm = null;
-                    bool isPending = (singlePatternData.KnittingTechnology != Phx.Components.Data.PatternData.KnittingTechnology.Warp) ? true : false;
+                    bool isPending = true /* singlePatternData.KnittingTechnology != KnittingTechnology.Warp (other version) */;
                     updatePendingFormService.UnregisterSingleShape(pendingForm.SingleShape, pendingForm, isPending);
-                    isPending = (singlePatternData.KnittingTechnology == Phx.Components.Data.PatternData.KnittingTechnology.Warp) ? true : false;
+                    isPending = false /* singlePatternData.KnittingTechnology == KnittingTechnology.Warp (other version) */;
                     updatePendingFormService.RegisterSingleShape(pendingForm.SingleShape, pendingForm, isPending);
                 }
                 CheckForRenderingInitAll();
             }
             // A change in the number of repeats changes the state's extent, so sizes and bitmaps
             // are recomputed.
-            if (e.Argument == Phx.Components.Data.PatternData.Pattern.SinglePatternProperties.NrOfRepeats)
+            if (false /* e.Argument == SinglePatternProperties.NrOfRepeats (other version: no repeats property here) */)
             {
                 StateSizeChanged();
             }
@@ -1368,7 +1579,7 @@ namespace Phx.Components.Native
             {
                 // Only front and back stitch density changes affect the stretched size. Other
                 // table item properties are ignored.
-                if (e.Argument == Phx.Components.Data.PatternData.Tables.TableItemRefStitchDensityProperties.Front || e.Argument == Phx.Components.Data.PatternData.Tables.TableItemRefStitchDensityProperties.Back)
+                if (e.Argument == Phx.Components.Data.PatternData.Tables.TableItemRefStitchDensityProperties.Rows || e.Argument == Phx.Components.Data.PatternData.Tables.TableItemRefStitchDensityProperties.Needles)
                 {
                     StateSizeChanged();
                 }
@@ -1400,7 +1611,7 @@ namespace Phx.Components.Native
                     sourceState = null;
                     currentFilter = null;
                     rowsOfFilteredState = null;
-                    CurrentSituation = RasterSituation.None;
+                    CurrentSituation = RasterSituation.StatePropertyMissing;
                 }
                 {
                     unsafe

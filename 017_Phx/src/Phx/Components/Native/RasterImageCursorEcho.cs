@@ -6,8 +6,8 @@ using System.Windows.Media.Imaging;
 namespace Phx.Components.Native;
 
 /// <summary>
-/// The eleven bitmaps are only exposed here; nothing in this class assigns them, so each reads null
-/// until set.
+/// The eleven bitmaps are those of the echo's own raster image, taken by Create; each reads null
+/// until then.
 /// </summary>
 public class RasterImageCursorEcho : IRasterImageCursorEcho
 {
@@ -65,6 +65,34 @@ public class RasterImageCursorEcho : IRasterImageCursorEcho
 		// The cast assumes the container returns the concrete RasterImage; another implementation
 		// would throw here.
 		imageForThumbnail = (RasterImage)Phx.DependencyInjectionFactory.GetInstance<Phx.Components.Native.IRasterImage>();
+		GC.KeepAlive(this);
+	}
+
+	/// <summary>
+	/// The echo is drawn by its own raster image in the display modes of the image it is shown on;
+	/// its bitmaps are that image's.
+	/// </summary>
+	public virtual void Create(IRasterImage rasterImageInterface, Phx.Components.Business.IDrawingAttribute.IDictionaryDrawingAttributes drawingAttributes, Phx.Components.Business.IDrawingAttribute.IDrawingAttributeInsertMode insertMode)
+	{
+		imageForThumbnail.BeginInit();
+		imageForThumbnail.Zoom = rasterImageInterface.Zoom;
+		imageForThumbnail.DesignViewImageMode = rasterImageInterface.DesignViewImageMode;
+		imageForThumbnail.BackgroundMode = rasterImageInterface.BackgroundMode;
+		imageForThumbnail.ForegroundMode = rasterImageInterface.ForegroundMode;
+		imageForThumbnail.SymbolMode = rasterImageInterface.SymbolMode;
+		imageForThumbnail.ShapeSymbolMode = rasterImageInterface.ShapeSymbolMode;
+		imageForThumbnail.EndInit();
+		ndAreaBackgroundBitmap = imageForThumbnail.NdAreaBackgroundBitmap;
+		ndAreaSymbolsBitmap = imageForThumbnail.NdAreaSymbolsBitmap;
+		ndAreaSystemModificationBitmap = imageForThumbnail.NdAreaSystemModificationBitmap;
+		ndAreaFormSymbolsBitmap = imageForThumbnail.NdAreaFormSymbolsBitmap;
+		ndAreaRasterFormSymbolsBitmap = imageForThumbnail.NdAreaRasterFormSymbolsBitmap;
+		ndAreaFormOutsideBitmap = imageForThumbnail.NdAreaFormOutsideBitmap;
+		ndAreaSelectionBitmap = imageForThumbnail.NdAreaSelectionBitmap;
+		ndBarAreaBackgroundBitmap = imageForThumbnail.NdBarAreaBackgroundBitmap;
+		ndBarAreaSymbolsBitmap = imageForThumbnail.NdBarAreaSymbolsBitmap;
+		cdAreaBackgroundBitmap = imageForThumbnail.CdAreaBackgroundBitmap;
+		cdAreaSymbolsBitmap = imageForThumbnail.CdAreaSymbolsBitmap;
 		GC.KeepAlive(this);
 	}
 

@@ -41,4 +41,24 @@ internal partial class RasterImageMask : IRasterImageMask
 	public RasterImageMask()
 	{
 	}
+
+	/// <summary>
+	/// The raster image hands its engine, state and filter over whenever they change; a masking
+	/// chosen before is then applied.
+	/// </summary>
+	internal unsafe void SetState(global::CRasterService* rasterService, IStateDataBase state, IStateFilter filter)
+	{
+		this.rasterService = rasterService;
+		this.state = state;
+		this.filter = filter;
+		if (state != null)
+		{
+			Update();
+		}
+	}
+
+	private unsafe void Update()
+	{
+		Module1.CRasterService.SetMask(rasterService, (int)kind);
+	}
 }

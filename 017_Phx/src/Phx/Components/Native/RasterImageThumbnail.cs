@@ -29,7 +29,7 @@ namespace Phx.Components.Native
         private List<(int, IRowData)> rowsOfFilteredState = null;
         private bool[] filteredColumns = null;
         private bool[] filteredRows = null;
-        private VectorVariants vectorVariant = VectorVariants.QualityDisplay;
+        private VectorVariants vectorVariant; // = VectorVariants.QualityDisplay (other version: no such variant here)
         #endregion
 
         private int width = -1;
@@ -70,6 +70,46 @@ namespace Phx.Components.Native
             // These static caches are started by every instance.
             RasterImage.InitNumericCache();
             RasterImage.InitImageCache();
+        }
+
+        /// <summary>
+        /// The thumbnail shows the rows and columns the filter lets through (all without one).
+        /// </summary>
+        public void SetStateAndFilter(IStateDataBase state, IStateFilter optionalFilter)
+        {
+            sourceState = state;
+            currentFilter = optionalFilter;
+            filteredRows = optionalFilter?.CompleteRowFilterInfo;
+            filteredColumns = optionalFilter?.CompleteColumnFilterInfo;
+            IReadOnlyList<IRowData> rows = (optionalFilter != null) ? optionalFilter.GetFilteredRows() : state.Rows;
+            rowsOfFilteredState = new List<(int, IRowData)>(rows.Count);
+            for (int i = 0; i < rows.Count; i++)
+            {
+                rowsOfFilteredState.Add((i, rows[i]));
+            }
+            dimX = (optionalFilter != null) ? optionalFilter.GetFilteredColumns().Count : state.NrOfNeedles;
+            dimY = rowsOfFilteredState.Count;
+        }
+
+        /// <summary>
+        /// The engine renders the state into a bitmap of the given size in pixels.
+        /// </summary>
+        public unsafe WriteableBitmap CreateThumbnail(int cx, int cy)
+        {
+            width = cx;
+            height = cy;
+            backgroundBitmap = new WriteableBitmap(cx, cy, 96, 96, System.Windows.Media.PixelFormats.Pbgra32, null);
+            Module1.CRasterService.Render(rasterService, dimX, dimY);
+            return backgroundBitmap;
+        }
+
+        /// <summary>
+        /// A cell is zoom pixels wide and high; the bitmap is cut to maxCx by maxCy and has at least
+        /// one pixel.
+        /// </summary>
+        public WriteableBitmap CreateThumbnail(int zoom, int maxCx, int maxCy)
+        {
+            return CreateThumbnail(Math.Max(1, Math.Min(dimX * zoom, maxCx)), Math.Max(1, Math.Min(dimY * zoom, maxCy)));
         }
 
         ~RasterImageThumbnail()

@@ -31,6 +31,49 @@ public partial class TablePaletteMapper : IDisposable
 
 	public TableKind Kind => tableKind;
 
+	/// <summary>
+	/// Follows one table of the project and the transactions, which fold its changes.
+	/// </summary>
+	public unsafe TablePaletteMapper(TableKind tableKind, Phx.Components.Data.PatternData.PatternProject.IPatternProjectData patternProject, global::CRasterService* rasterService)
+	{
+		this.tableKind = tableKind;
+		this.patternProject = patternProject;
+		this.rasterService = rasterService;
+		manager = Phx.DependencyInjectionFactory.GetInstance<Phx.Components.Data.ITransactionManager>();
+		manager.TransactionClosed += OnTransactionClosed;
+		patternProject.GetTable(tableKind).TableCollectionChanged += OnTableCollectionChanged;
+	}
+
+	/// <summary>
+	/// A change inside a transaction is noted and reported when the transaction closes; outside
+	/// one it is reported at once with the item's key. The engine takes the item's palette entry.
+	/// </summary>
+	private unsafe void OnTableCollectionChanged(object sender, System.EventArgs<Enum, ITableItemRefBase> e)
+	{
+		ushort key = (e.SecondArgument != null) ? e.SecondArgument.Key.Key : (ushort)0;
+		Module1.CRasterService.UpdatePalette(rasterService, key);
+		if (manager.IsTransactionOpened)
+		{
+			isChangeDetectedInTransaction = true;
+		}
+		else
+		{
+			raise_UpdateRequired(this, key);
+		}
+	}
+
+	private unsafe void ReleaseManagedResources()
+	{
+		manager.TransactionClosed -= OnTransactionClosed;
+		ITableRefBase table = patternProject.GetTable(tableKind);
+		if (table != null)
+		{
+			table.TableCollectionChanged -= OnTableCollectionChanged;
+		}
+		patternProject = null;
+		rasterService = (global::CRasterService*)0;
+	}
+
 	public event EventHandler<ushort>? UpdateRequired
 	{
 		[MethodImpl(MethodImplOptions.Synchronized)]
