@@ -1,8 +1,10 @@
 // Stand-in for the native raster engine (CRasterService, C++ code that is in no file), which the
 // decompiled C++/CLI raster wrappers of 017 (RasterImage, RasterImageThumbnail, the mask and the
-// palette mappers) call through the module class. It renders nothing: it keeps the view settings
-// and palettes it is given and gives them back, lays out no cells (no cell size, no virtual size,
-// no horizontal offset), and answers "nothing there" to every position query.
+// palette mappers) call through the module class. It renders nothing and draws nothing with the
+// palettes it takes; it keeps the view settings it is given (zoom, design view mode, control data
+// widths, column cycles, mask, echo) and gives them back, lays out no cells (no cell size, no
+// virtual size, no horizontal offset, no control or column data areas), answers "nothing there" to
+// every position query and writes no export.
 
 /// <summary>
 /// The engine's instance, constructed in the memory the wrapper allocates for it (560 bytes).
@@ -20,7 +22,7 @@ public struct CRasterService
 }
 
 /// <summary>
-/// A hit of a position query: the cell's rectangle in pixels and what lies there.
+/// What lies at a position, or a laid out area: the rectangle in pixels, the kind and the indexes.
 /// </summary>
 internal struct RasterHit
 {
@@ -165,6 +167,11 @@ internal partial class Module1
         /// The laid out control data or column data areas: none.
         /// </summary>
         internal static int GetVisibleAreaCount(global::CRasterService* service, RasterArea area) => 0;
+
+        /// <summary>
+        /// One laid out area (kind, index, position); as none is laid out, none is asked for.
+        /// </summary>
+        internal static void GetVisibleArea(global::CRasterService* service, RasterArea area, int index, RasterHit* hit) => throw new System.ArgumentOutOfRangeException(nameof(index));
 
         /// <summary>
         /// Exports the rendered image: nothing is rendered, so nothing is written (false).

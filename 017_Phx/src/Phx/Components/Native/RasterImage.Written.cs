@@ -317,16 +317,34 @@ namespace Phx.Components.Native
             return hit.StateColumn;
         }
 
-        public virtual System.ValueTuple<RasterImageControlDataKind, int, int>[] GetCdAreaVisibleInformation()
+        /// <summary>
+        /// The control data areas the engine has laid out: kind, area index and top position.
+        /// </summary>
+        public virtual unsafe System.ValueTuple<RasterImageControlDataKind, int, int>[] GetCdAreaVisibleInformation()
         {
-            // The engine lays out no control data area.
-            return new System.ValueTuple<RasterImageControlDataKind, int, int>[0];
+            System.ValueTuple<RasterImageControlDataKind, int, int>[] areas = new System.ValueTuple<RasterImageControlDataKind, int, int>[Module1.CRasterService.GetVisibleAreaCount(rasterService, RasterArea.CdArea)];
+            for (int i = 0; i < areas.Length; i++)
+            {
+                RasterHit area;
+                Module1.CRasterService.GetVisibleArea(rasterService, RasterArea.CdArea, i, &area);
+                areas[i] = new System.ValueTuple<RasterImageControlDataKind, int, int>((RasterImageControlDataKind)area.Kind, area.Row, area.Top);
+            }
+            return areas;
         }
 
-        public virtual System.ValueTuple<RasterImageColumnDataKind, int, int>[] GetNdBarAreaVisibleInformation()
+        /// <summary>
+        /// The column data areas the engine has laid out: kind, area index and left position.
+        /// </summary>
+        public virtual unsafe System.ValueTuple<RasterImageColumnDataKind, int, int>[] GetNdBarAreaVisibleInformation()
         {
-            // The engine lays out no column data area.
-            return new System.ValueTuple<RasterImageColumnDataKind, int, int>[0];
+            System.ValueTuple<RasterImageColumnDataKind, int, int>[] areas = new System.ValueTuple<RasterImageColumnDataKind, int, int>[Module1.CRasterService.GetVisibleAreaCount(rasterService, RasterArea.NdBarArea)];
+            for (int i = 0; i < areas.Length; i++)
+            {
+                RasterHit area;
+                Module1.CRasterService.GetVisibleArea(rasterService, RasterArea.NdBarArea, i, &area);
+                areas[i] = new System.ValueTuple<RasterImageColumnDataKind, int, int>((RasterImageColumnDataKind)area.Kind, area.Column, area.Left);
+            }
+            return areas;
         }
 
         public virtual unsafe Phx.Components.Data.Position<int>? GetVirtualPositionByStateIndexes(int stateColIndex, int stateRowIndex)
