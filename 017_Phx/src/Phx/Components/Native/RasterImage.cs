@@ -360,8 +360,8 @@ namespace Phx.Components.Native
             if (sourceState != filter.StateData)
             {
                 doUpdate = true;
-                // The situation is None while the state is swapped, then set to State once
-                // handlers, required data and palettes match the new state.
+                // The situation is StatePropertyMissing while the state is swapped, then
+                // CommonState once handlers, required data and palettes match the new state.
                 CurrentSituation = RasterSituation.StatePropertyMissing;
                 if (sourceState != null)
                 {
