@@ -31,6 +31,23 @@ public partial class CloudOfPointsInformation : ICloudOfPointsInformation, IDisp
 		}
 	}
 
+	private unsafe int GetCount(HitPointKind hitPointKind)
+	{
+		return NativeModule.GetCountOfHitPoints(hitPoints, hitPointKind);
+	}
+
+	/// <summary>
+	/// Lists the hit points of the matrix, their coordinates shifted by offsetSize.
+	/// </summary>
+	public virtual unsafe string ToString(Dimension<int> offsetSize, [MarshalAs(UnmanagedType.U1)] bool showValidYinMatrix = true)
+	{
+		if (hitPoints == null)
+		{
+			return string.Empty;
+		}
+		return NativeModule.HitPointMatrixToString(hitPoints, offsetSize.Width, offsetSize.Height, showValidYinMatrix);
+	}
+
 	public virtual int GetCountForUnitTest(int hitPointKind)
 	{
 		return GetCount((HitPointKind)(byte)hitPointKind);

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows;
 using Phx.Components.Business;
+using Phx.Components.Business.Drawing;
 using Phx.Components.Data;
 using Phx.Components.Data.Filters;
 using Phx.Components.Data.PatternData;
@@ -85,9 +86,15 @@ namespace Phx.Components.Native.Drawing
         protected DrawingToolKind toolKind;
 
         /// <summary>
+        /// Marks a layer that cannot be determined (the other version's KwLayer.CannotDetermine); no
+        /// KwLayer member has its value.
+        /// </summary>
+        protected const KwLayer NoLayer = (KwLayer)0xFE;
+
+        /// <summary>
         /// KW layer mode for display
         /// </summary>
-        protected KwLayer kwLayerMode = KwLayer.CannotDetermine;
+        protected KwLayer kwLayerMode = NoLayer;
 
         /// <summary>
         /// KW layers of drawing element
@@ -117,10 +124,7 @@ namespace Phx.Components.Native.Drawing
         /// <summary>
         /// Edging mode
         /// </summary>
-        /// <remarks>
-        /// Default: inner edging
-        /// </remarks>
-        protected EdgingType edgingMode = EdgingType.InnerEdging;
+        protected EdgingType edgingMode /* other version: = EdgingType.InnerEdging */;
 
         /// <summary>
         /// Size of drawing element in pixel (Horizontal / Vertical resolution)
@@ -226,7 +230,7 @@ namespace Phx.Components.Native.Drawing
                 if (currentVisibleControlDataKinds != value)
                 {
                     currentVisibleControlDataKinds = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.VisibleControlDataKinds);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_VisibleControlDataKinds);
                 }
             }
         }
@@ -242,7 +246,7 @@ namespace Phx.Components.Native.Drawing
                 if (designViewMode != value)
                 {
                     designViewMode = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.DesignViewMode);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_DesignViewMode);
                 }
             }
         }
@@ -258,7 +262,7 @@ namespace Phx.Components.Native.Drawing
                 if (showFormSymbolsMode != value)
                 {
                     showFormSymbolsMode = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.ShowFormSymbolsMode);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_ShowFormSymbolsMode);
                 }
             }
         }
@@ -274,7 +278,7 @@ namespace Phx.Components.Native.Drawing
                 if (workingMode != value)
                 {
                     this.workingMode = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.WorkingMode);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_WorkingMode);
                 }
             }
         }
@@ -290,7 +294,7 @@ namespace Phx.Components.Native.Drawing
                 if (toolKind != value)
                 {
                     toolKind = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.ToolKind);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_ToolKind);
                 }
             }
         }
@@ -329,7 +333,7 @@ namespace Phx.Components.Native.Drawing
                     // A layer mode change alters the element height and internal size, so the hit
                     // points are recalculated.
                     OnPropertyChanged(nameof(KwLayerMode));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.KwLayerMode);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_KwLayerMode);
                 }
             }
         }
@@ -340,6 +344,17 @@ namespace Phx.Components.Native.Drawing
         public virtual IReadOnlyList<KwLayer?> KwLayersOfDrawingElement
         {
             get { return kwLayersOfDrawingElement; }
+            set
+            {
+                if (kwLayersOfDrawingElement != value)
+                {
+                    kwLayersOfDrawingElement = value;
+                    // The layers are written into the hit point matrix, so the hit points are
+                    // recalculated.
+                    OnPropertyChanged(nameof(KwLayersOfDrawingElement));
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_KwLayersOfDrawingElement);
+                }
+            }
         }
 
         /// <summary>
@@ -354,7 +369,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     kwLayerFilterSizeOfDrawingElement = value;
                     OnPropertyChanged(nameof(KwLayerFilterSizeOfDrawingElement));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.KwLayerFilterSizeOfDrawingElement);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_KwLayerFilterSizeOfDrawingElement);
                 }
             }
         }
@@ -370,7 +385,7 @@ namespace Phx.Components.Native.Drawing
                 if (kwLayerInfoOfFirstRowColumnOfDrawingElement != value)
                 {
                     kwLayerInfoOfFirstRowColumnOfDrawingElement = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.KwLayerInfoOfFirstRowColumnOfDrawingElement);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_KwLayerInfoOfFirstRowColumnOfDrawingElement);
                 }
             }
         }
@@ -386,7 +401,7 @@ namespace Phx.Components.Native.Drawing
                 if (hasKwLayerInfoOfFirstRowColumnOfDrawingElement != value)
                 {
                     hasKwLayerInfoOfFirstRowColumnOfDrawingElement = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.KwLayerInfoOfFirstRowColumnOfDrawingElement);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_KwLayerInfoOfFirstRowColumnOfDrawingElement);
                 }
             }
         }
@@ -403,7 +418,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     edgingMode = value;
                     OnPropertyChanged(nameof(EdgingMode));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.EdgingMode);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_EdgingMode);
                 }
             }
         }
@@ -422,7 +437,7 @@ namespace Phx.Components.Native.Drawing
                     // A new element size changes the hit point extent and triggers a
                     // recalculation.
                     OnPropertyChanged(nameof(SizeOfDrawingElement));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.SizeOfDrawingElement);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_SizeOfDrawingElement);
                 }
             }
         }
@@ -438,9 +453,9 @@ namespace Phx.Components.Native.Drawing
                 // with a determined layer mode. It is used only once it has been set, otherwise
                 // the plain element size is returned.
                 if (CurrentActiveState is IDesignFilterStateData stateFilter
-                    && stateFilter.DesignFilterStateKind != DesignFilterStateKind.None
+                    && true /* other version: stateFilter.DesignFilterStateKind != DesignFilterStateKind.None */
                     || CurrentActiveState is IDesignStateData stateDataBase
-                    && this.KwLayerMode != KwLayer.CannotDetermine)
+                    && this.KwLayerMode != NoLayer)
                 {
                     if (kwLayerFilterSizeOfDrawingElement != Dimension<int>.Empty)
                     {
@@ -557,20 +572,116 @@ namespace Phx.Components.Native.Drawing
             }
         }
 
+        [SpecialName]
+        protected virtual void raise_DrawingPropertyChanged(object value0, Drawing2PropertyKind value1)
+        {
+            EventHandler<Drawing2PropertyKind> handler = onDrawingPropertyChanged;
+            handler?.Invoke(value0, value1);
+        }
+
         #endregion Event DrawingParameterChanged
 
         #endregion Events
 
         #region Methods
 
-        #region Abstract Methods
+        #region Hit Point Methods
 
         /// <summary>
-        /// Derived tools fill cloudOfPoints from the current graspers and state.
+        /// Derived tools fill cloudOfPoints from the current graspers and state. By default the
+        /// native drawing engine builds the matrix from a wrapper of this tool's graspers and
+        /// options.
         /// </summary>
-        protected abstract void CalculateHitPointsAlgorithm();
+        protected virtual unsafe void CalculateHitPointsAlgorithm()
+        {
+            Drawing2Wrapper drawingWrapper = new Drawing2Wrapper();
+            drawingWrapper.Init(this);
+            cloudOfPoints.HitPoints = Drawing2Helper.CreateHitPointMatrix(drawingWrapper, InternalDrawingSizeOfDrawingElement);
+            InitKwLayerInMatrix(cloudOfPoints.HitPoints);
+            GC.KeepAlive(this);
+        }
 
-        #endregion Abstract Methods
+        /// <summary>
+        /// Recalculates the internal graspers, the cloud of points and the bounding rectangles, and
+        /// raises CloudOfPointsChanged. With no grasper the cloud holds an empty 1 x 1 matrix.
+        /// </summary>
+        protected virtual unsafe void CalculateHitPoints()
+        {
+            UpdateGraspersBoundingRectangle();
+            if (graspers.Count > 0)
+            {
+                CalculateGraspersInternal();
+                UpdateGraspersInternalBoundingRectangle();
+                CreateCloudOfPoints();
+                CalculateHitPointsAlgorithm();
+                UpdateHitPointsBoundingRectangle();
+            }
+            else
+            {
+                CHitPointMatrix* hitPoints = Drawing2Helper.CreateHitPointMatrix(1, 1);
+                InitKwLayerInMatrix(hitPoints);
+                cloudOfPoints.HitPoints = hitPoints;
+            }
+            raise_CloudOfPointsChanged(this, null);
+        }
+
+        /// <summary>
+        /// Replaces the cloud of points with an empty matrix whose drawing element has the matrix
+        /// offset as its size.
+        /// </summary>
+        protected unsafe void CreateCloudOfPoints()
+        {
+            Dimension<int> matrixOffset = GetMatrixOffset();
+            CHitPointMatrix* hitPoints = Drawing2Helper.CreateHitPointMatrix(matrixOffset.Width, matrixOffset.Height);
+            InitKwLayerInMatrix(hitPoints);
+            cloudOfPoints.HitPoints = hitPoints;
+        }
+
+        /// <summary>
+        /// Sets HitPointsBoundingRectangle to the extent of the hit points in the matrix, each hit
+        /// point covering a drawing element of the given size; empty when there is no hit point.
+        /// </summary>
+        protected unsafe void CreateHitPointsBoundingRect(Dimension<int> sizeOfDrawingElement)
+        {
+            int left = 0, top = 0, right = 0, bottom = 0;
+            if (NativeModule.GetHitPointMatrixExtent(cloudOfPoints.HitPoints, &left, &top, &right, &bottom))
+            {
+                HitPointsBoundingRectangle = new Int32Rect(left, top,
+                    right - left + sizeOfDrawingElement.Width, bottom - top + sizeOfDrawingElement.Height);
+            }
+            else
+            {
+                HitPointsBoundingRectangle = Int32Rect.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Writes the KW layer mode and the KW layers of the drawing element into the matrix.
+        /// </summary>
+        protected unsafe void InitKwLayerInMatrix(CHitPointMatrix* hitPoints)
+        {
+            if (hitPoints == null)
+            {
+                return;
+            }
+            IReadOnlyList<KwLayer?> kwLayers = kwLayersOfDrawingElement ?? Array.Empty<KwLayer?>();
+            KwLayer* pKwLayers = stackalloc KwLayer[kwLayers.Count];
+            for (int index = 0; index < kwLayers.Count; index++)
+            {
+                pKwLayers[index] = kwLayers[index] ?? NoLayer;
+            }
+            NativeModule.SetKwLayersInHitPointMatrix(hitPoints, kwLayerMode, pKwLayers, kwLayers.Count);
+        }
+
+        protected unsafe void InitKwLayerInMatrix(ref CHitPointMatrix hitPoints)
+        {
+            fixed (CHitPointMatrix* pHitPoints = &hitPoints)
+            {
+                InitKwLayerInMatrix(pHitPoints);
+            }
+        }
+
+        #endregion Hit Point Methods
 
         #region Implement IDrawing2 Methods
 
@@ -622,7 +733,7 @@ namespace Phx.Components.Native.Drawing
                 if (hitPointsBoundingRectangle != value)
                 {
                     hitPointsBoundingRectangle = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.HitPointsBoundingRectangle);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_HitPointsBoundingRectangle);
                 }
             }
         }
@@ -641,7 +752,7 @@ namespace Phx.Components.Native.Drawing
                 if (countOfDrawingElementsInMatrix != value)
                 {
                     countOfDrawingElementsInMatrix = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.CountOfDrawingElements);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_CountOfDrawingElements);
                 }
             }
         }
@@ -660,7 +771,7 @@ namespace Phx.Components.Native.Drawing
                 if (countOfHitPointsInMatrix != value)
                 {
                     countOfHitPointsInMatrix = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.CountOfHitPoints);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_CountOfHitPoints);
                 }
             }
         }
@@ -681,7 +792,7 @@ namespace Phx.Components.Native.Drawing
                 if (isTemporaryGrasperAdded != value)
                 {
                     isTemporaryGrasperAdded = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.IsLastGrasperTheTemporaryGrasper);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_IsLastGrasperTheTemporaryGrasper);
                 }
             }
         }
@@ -749,7 +860,7 @@ namespace Phx.Components.Native.Drawing
                 if (graspers[graspers.Count - 1] == position)
                 {
                     OnPropertyChanged(nameof(Graspers));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
                     // The return value tells the caller whether more graspers may follow.
                     return graspers.Count < MaxGraspers;
                 }
@@ -773,7 +884,7 @@ namespace Phx.Components.Native.Drawing
 
             TriggerCalculationOfHitPoints();
 
-            FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+            FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
 
             #endregion
 
@@ -795,7 +906,7 @@ namespace Phx.Components.Native.Drawing
                 var fakePosition = position;
                 AddGrasper(ref fakePosition);
             }
-            FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+            FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
         }
 
         /// <summary>
@@ -859,7 +970,7 @@ namespace Phx.Components.Native.Drawing
 
             TriggerCalculationOfHitPoints();
 
-            FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+            FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
             #endregion
 
             return graspers.Count < MaxGraspers;
@@ -879,7 +990,7 @@ namespace Phx.Components.Native.Drawing
                 #region Adjust if the front has a Grasper
                 // Neighbour adjustment applies only while moving element data. Index 0 has no
                 // predecessor, so the second grasper serves as its reference.
-                if (workingMode == WorkingModeKind.MoveElementData && graspers.Count > 1)
+                if (false /* other version: workingMode == WorkingModeKind.MoveElementData */ && graspers.Count > 1)
                 {
                     Position<int> lastP;
                     if (grasperIndex == 0)
@@ -901,7 +1012,7 @@ namespace Phx.Components.Native.Drawing
 
                 graspers[grasperIndex] = position;
                 TriggerCalculationOfHitPoints();
-                FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
                 return true;
             }
             return false;
@@ -930,7 +1041,7 @@ namespace Phx.Components.Native.Drawing
 
             TriggerCalculationOfHitPoints();
 
-            FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+            FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
 
             return true;
         }
@@ -954,7 +1065,7 @@ namespace Phx.Components.Native.Drawing
 
             TriggerCalculationOfHitPoints();
 
-            FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+            FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
         }
 
         /// <summary>
@@ -972,7 +1083,7 @@ namespace Phx.Components.Native.Drawing
         public virtual void Reset()
         {
             ResetAllGraspers();
-            WorkingMode = WorkingModeKind.NoOperation;
+            WorkingMode = WorkingModeKind.Idle;
             // The cast selects the state overload, which clears both the active state and any
             // filter.
             SetCurrentActiveStateOrFilter(null as IStateDataBase);
@@ -991,11 +1102,11 @@ namespace Phx.Components.Native.Drawing
                 if (value != null && currentActiveState != value.StateData)
                 {
                     SetCurrentActiveState_Internal(value.StateData);
-                    this.FireDrawingPropertyChanged(Drawing2PropertyKind.CurrentActiveState);
+                    this.FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_CurrentActiveState);
                 }
 
                 currentFilter = value;
-                FireDrawingPropertyChanged(Drawing2PropertyKind.CurrentFilter);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_CurrentFilter);
             }
         }
 
@@ -1014,10 +1125,10 @@ namespace Phx.Components.Native.Drawing
                 if (oldFilter != null && (oldFilter.StateData != value))
                 {
                     currentFilter = null;
-                    this.FireDrawingPropertyChanged(Drawing2PropertyKind.CurrentFilter);
+                    this.FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_CurrentFilter);
                 }
                 SetCurrentActiveState_Internal(value);
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.CurrentActiveState);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_CurrentActiveState);
             }
         }
 
@@ -1184,14 +1295,14 @@ namespace Phx.Components.Native.Drawing
             return this.InternalDrawingSizeOfDrawingElement;
         }
 
-        protected virtual void UpdateHitPointsBoundingRectangle()
+        protected virtual unsafe void UpdateHitPointsBoundingRectangle()
         {
             // The matrix offset defaults to the element size in effect: the KW filter size when a
             // filter or layer mode applies, otherwise the plain size.
             var drawSize = GetMatrixOffset();
             CreateHitPointsBoundingRect(drawSize);
-            int countOfDrawingElements, countOfHitPoints;
-            HitPointMatrixHelper.GetCountOfDrawingElementsAndHitPointsInMatrix(this.cloudOfPoints.HitPoints, out countOfDrawingElements, out countOfHitPoints);
+            int countOfDrawingElements = 0, countOfHitPoints = 0;
+            HitPointMatrixHelper.GetCountOfDrawingElementsAndHitPointsInMatrix(this.cloudOfPoints.HitPoints, ref countOfDrawingElements, ref countOfHitPoints);
             // The property setters raise change events only when the counts differ.
             CountOfDrawingElements = countOfDrawingElements;
             CountOfHitPoints = countOfHitPoints;
@@ -1222,8 +1333,8 @@ namespace Phx.Components.Native.Drawing
             {
                 // In an active design filter state every element has the fixed filter height, and
                 // the row walk is skipped.
-                if (CurrentActiveState.StateKind == StateKind.DesignFilterState
-                    && ((IDesignFilterStateData)CurrentActiveState).DesignFilterStateKind != DesignFilterStateKind.None)
+                if (CurrentActiveState.StateKind == StateKind.DesignFilter
+                    && true /* other version: ((IDesignFilterStateData)CurrentActiveState).DesignFilterStateKind != DesignFilterStateKind.None */)
                 {
                     GC.KeepAlive(this);
                     return kwLayerFilterSizeOfDrawingElement.Height;
@@ -1259,9 +1370,9 @@ namespace Phx.Components.Native.Drawing
                     var rowKwLayer = rowDataList[rowIndex].GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
 
                     if (drawingKwLayer.HasValue
-                        && drawingKwLayer.Value != KwLayer.CannotDetermine
+                        && drawingKwLayer.Value != NoLayer
                         && rowKwLayer.HasValue
-                        && rowKwLayer.Value != KwLayer.CannotDetermine
+                        && rowKwLayer.Value != NoLayer
                         && drawingKwLayer.Value != rowKwLayer.Value)
                     {
                         // row belongs to another layer: skip it

@@ -34,7 +34,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 	public override bool HasFixedNumberOfGraspers => true;
 
 	public Drawing2DeleteNeedles()
-		: base(DrawingToolKind.DeleteNeedles)
+		: base(DrawingToolKind.DeleteColumns)
 	{
 		horizontalStateOffset = 0;
 	}

@@ -64,7 +64,7 @@ public class Drawing2Filling : Drawing2, IDrawing2Filling
 			{
 				backgroundMode = value;
 				OnPropertyChanged("BackgroundMode");
-				FireDrawingPropertyChanged(Drawing2PropertyKind.BackgroundType);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.Filling_BackgroundMode);
 			}
 		}
 	}
@@ -81,7 +81,7 @@ public class Drawing2Filling : Drawing2, IDrawing2Filling
 			{
 				isGrowDiagonal = value;
 				OnPropertyChanged("IsGrowDiagonal");
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsGrowDiagonal);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.Filling_IsGrowDiagonal);
 			}
 		}
 	}
@@ -98,7 +98,7 @@ public class Drawing2Filling : Drawing2, IDrawing2Filling
 			{
 				isSearchBackgroundColor = value;
 				OnPropertyChanged("IsSearchBackgroundColor");
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsSearchBackgroundColor);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.Filling_IsSearchBackgroundColor);
 			}
 		}
 	}
@@ -115,7 +115,7 @@ public class Drawing2Filling : Drawing2, IDrawing2Filling
 			{
 				isSearchInOutShape = value;
 				OnPropertyChanged("IsSearchInOutShape");
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsSearchInOutShape);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.Filling_IsSearchInOutShape);
 			}
 		}
 	}
@@ -132,7 +132,7 @@ public class Drawing2Filling : Drawing2, IDrawing2Filling
 			{
 				isSearchNeedleactionKe = value;
 				OnPropertyChanged("IsSearchNeedleactionKe");
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsSearchNeedleactionKe);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.Filling_IsSearchNeedleactionKe);
 			}
 		}
 	}
@@ -149,7 +149,7 @@ public class Drawing2Filling : Drawing2, IDrawing2Filling
 			{
 				isSearchSelection = value;
 				OnPropertyChanged("IsSearchSelection");
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsSearchSelection);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.Filling_IsSearchSelection);
 			}
 		}
 	}
@@ -166,7 +166,7 @@ public class Drawing2Filling : Drawing2, IDrawing2Filling
 			{
 				isRegardRegionBorder = value;
 				OnPropertyChanged("IsRegardRegionBorder");
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsRegardRegionBorder);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.Filling_IsRegardRegionBorder);
 			}
 		}
 	}
@@ -214,7 +214,7 @@ public class Drawing2Filling : Drawing2, IDrawing2Filling
 		isSearchNeedleactionKe = false;
 		isSearchSelection = false;
 		isRegardRegionBorder = true;
-		backgroundMode = DisplayBackgroundType.All;
+		// backgroundMode = DisplayBackgroundType.All; (other version: DisplayBackgroundType holds no All)
 		fillingArea = null;
 		fillingAreaMaxX = 0;
 		fillingAreaMaxY = 0;

@@ -37,7 +37,7 @@ public class Drawing2FillingLine : Drawing2, IDrawing2FillingLine
 	/// The fields below have no public setter or reset here; they carry state for the hit point
 	/// calculation.
 	/// </summary>
-	private DisplayBackgroundType backgroundMode = DisplayBackgroundType.WhitePattern;
+	private DisplayBackgroundType backgroundMode /* other version: = DisplayBackgroundType.WhitePattern */;
 	private BitArray[]? fillingArea = null;
 	private int fillingAreaMaxX = 0;
 	private int fillingAreaMaxY = 0;
@@ -58,7 +58,7 @@ public class Drawing2FillingLine : Drawing2, IDrawing2FillingLine
 	#region --- properties ---
 
 	[Browsable(true)]
-	[DefaultValue(DisplayBackgroundType.WhitePattern)]
+	// [DefaultValue(DisplayBackgroundType.WhitePattern)] (other version: DisplayBackgroundType holds no WhitePattern)
 	[RefreshProperties(RefreshProperties.All)]
 	public virtual DisplayBackgroundType BackgroundMode
 	{
@@ -72,7 +72,7 @@ public class Drawing2FillingLine : Drawing2, IDrawing2FillingLine
 				backgroundMode = value;
 				OnPropertyChanged(nameof(BackgroundMode));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.BackgroundMode);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingLine_BackgroundMode);
 			}
 		}
 	}
@@ -92,7 +92,7 @@ public class Drawing2FillingLine : Drawing2, IDrawing2FillingLine
 				isSearchBackgroundColor = value;
 				OnPropertyChanged(nameof(IsSearchBackgroundColor));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsSearchBackgroundColor);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingLine_IsSearchBackgroundColor);
 			}
 		}
 	}
@@ -112,7 +112,7 @@ public class Drawing2FillingLine : Drawing2, IDrawing2FillingLine
 				isSearchInOutShape = value;
 				OnPropertyChanged(nameof(IsSearchInOutShape));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsSearchInOutShape);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingLine_IsSearchInOutShape);
 			}
 		}
 	}
@@ -132,7 +132,7 @@ public class Drawing2FillingLine : Drawing2, IDrawing2FillingLine
 				isSearchNeedleactionKe = value;
 				OnPropertyChanged(nameof(IsSearchNeedleactionKe));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsSearchNeedleactionKe);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingLine_IsSearchNeedleactionKe);
 			}
 		}
 	}
@@ -152,7 +152,7 @@ public class Drawing2FillingLine : Drawing2, IDrawing2FillingLine
 				isRegardRegionBorder = value;
 				OnPropertyChanged(nameof(IsRegardRegionBorder));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsRegardRegionBorder);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingLine_IsRegardRegionBorder);
 			}
 		}
 	}
@@ -172,7 +172,7 @@ public class Drawing2FillingLine : Drawing2, IDrawing2FillingLine
 				isSearchSelection = value;
 				OnPropertyChanged(nameof(IsSearchSelection));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsSearchSelection);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingLine_IsSearchSelection);
 			}
 		}
 	}
@@ -190,7 +190,7 @@ public class Drawing2FillingLine : Drawing2, IDrawing2FillingLine
 				searchDirection = value;
 				OnPropertyChanged(nameof(SearchDirection));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.SearchDirection);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingLine_SearchDirection);
 			}
 		}
 	}
@@ -208,7 +208,7 @@ public class Drawing2FillingLine : Drawing2, IDrawing2FillingLine
 			{
 				horizontalStateOffset = value;
 				OnPropertyChanged(nameof(HorizontalStateOffset));
-				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingLineHorizontalStateOffset);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingLine_HorizontalStateOffset);
 			}
 		}
 	}

@@ -1,3 +1,4 @@
+using System;
 using Phx.Components.Data;
 using Phx.Components.Data.Filters;
 using System.Collections;
@@ -34,9 +35,27 @@ public class Drawing2FillingManual : Drawing2, IDrawing2FillingManual
 
 	#region --- properties ---
 
+	/// <summary>
+	/// One BitArray per row; the mask is as wide as its widest row.
+	/// </summary>
 	public virtual BitArray[]? FillingArea
 	{
 		get { return fillingArea; }
+		set
+		{
+			fillingArea = value;
+			fillingAreaMaxY = (value != null) ? value.Length : 0;
+			fillingAreaMaxX = 0;
+			for (int rowIndex = 0; rowIndex < fillingAreaMaxY; rowIndex++)
+			{
+				if (value[rowIndex] != null && value[rowIndex].Length > fillingAreaMaxX)
+				{
+					fillingAreaMaxX = value[rowIndex].Length;
+				}
+			}
+
+			TriggerCalculationOfHitPoints();
+		}
 	}
 
 	public virtual bool IsDrawingWithSelection
@@ -92,6 +111,36 @@ public class Drawing2FillingManual : Drawing2, IDrawing2FillingManual
 		this.drawingElementInsertPositions = dePositions;
 
 		TriggerCalculationOfHitPoints();
+	}
+
+	/// <summary>
+	/// A drawing element is placed at each given area and insert point. Without them the mask is
+	/// filled from the grasper.
+	/// </summary>
+	protected override unsafe void CalculateHitPointsAlgorithm()
+	{
+		CHitPointMatrix* hitPoints = this.cloudOfPoints.HitPoints;
+
+		if (this.drawingElementAreas != null || this.drawingElementInsertPositions != null)
+		{
+			foreach (Position<int> dePosition in this.drawingElementAreas ?? Array.Empty<Position<int>>())
+			{
+				HitPointMatrixHelper.SetDrawingElementAreaInMatrix(hitPoints, dePosition, this.ade);
+			}
+			foreach (Position<int> dePosition in this.drawingElementInsertPositions ?? Array.Empty<Position<int>>())
+			{
+				HitPointMatrixHelper.SetDrawingElementAreaInMatrix(hitPoints, dePosition, this.ade);
+			}
+		}
+		else if (this.fillingArea != null && this.graspers.Count > 0)
+		{
+			Dimension<int> fillingAreaSize = new Dimension<int>(this.fillingAreaMaxX, this.fillingAreaMaxY);
+
+			HitPointMatrixHelper.CalculateDrawingElementHitpointsForFillingArea(hitPoints, this.ade,
+				0, this.fillingArea, fillingAreaSize, this.edgingMode, this.graspers[0]);
+		}
+
+		GC.KeepAlive(this);
 	}
 
 	#endregion

@@ -48,7 +48,7 @@ public class Drawing2FillingSelection : Drawing2, IDrawing2FillingSelection
 				horizontalStateOffset = value;
 				OnPropertyChanged(nameof(HorizontalStateOffset));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingSelectionHorizontalStateOffset);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.FillingSelection_HorizontalStateOffset);
 			}
 		}
 	}
@@ -106,7 +106,7 @@ public class Drawing2FillingSelection : Drawing2, IDrawing2FillingSelection
 	static SearchParameter CreateSearchParameter()
 	{
 		SearchParameter searchParameter = new SearchParameter();
-		searchParameter.NeedleDataSearchCriteria.Add(NeedleDataKind.Selection, SelectionKind.Selected);
+		searchParameter.NeedleDataSearchCriteria.Add(NeedleDataKind.Selection, SelectionKind.Selection);
 
 		return searchParameter;
 	}

@@ -15,18 +15,18 @@ public class Drawing2InsertNeedles : Drawing2, IDrawing2InsertNeedles
 
 	#region --- members ---
 
-	private InsertModeKind Default_InsertMode = InsertModeKind.OverwriteDrawingElement;
-	private CopyModeKind Default_CopyMode = CopyModeKind.CopyWithProperties;
+	private InsertModeKind Default_InsertMode /* other version: = InsertModeKind.OverwriteDrawingElement */;
+	private CopyModeKind Default_CopyMode /* other version: = CopyModeKind.CopyWithProperties */;
 	/// <summary>
 	/// Held as int but stored as ushort; ResetOptions casts it, so it must stay within 0..65535.
 	/// </summary>
 	private int Default_InsertCount = 1;
-	private InsertDirectionHorizontalKind Default_InsertDirection = InsertDirectionHorizontalKind.ToRight;
+	private InsertDirectionHorizontalKind Default_InsertDirection = InsertDirectionHorizontalKind.Right;
 
-	private InsertModeKind insertMode = InsertModeKind.OverwriteDrawingElement;
-	private CopyModeKind copyMode = CopyModeKind.CopyWithProperties;
+	private InsertModeKind insertMode /* other version: = InsertModeKind.OverwriteDrawingElement */;
+	private CopyModeKind copyMode /* other version: = CopyModeKind.CopyWithProperties */;
 	private ushort insertCount = 1;
-	private InsertDirectionHorizontalKind insertDirection = InsertDirectionHorizontalKind.ToRight;
+	private InsertDirectionHorizontalKind insertDirection = InsertDirectionHorizontalKind.Right;
 
 	private int horizontalStateOffset = 0;
 
@@ -35,7 +35,7 @@ public class Drawing2InsertNeedles : Drawing2, IDrawing2InsertNeedles
 	#region --- constructors ---
 
 	public Drawing2InsertNeedles()
-		: base(DrawingToolKind.InsertNeedles)
+		: base(DrawingToolKind.InsertColumns)
 	{
 	}
 
@@ -44,7 +44,7 @@ public class Drawing2InsertNeedles : Drawing2, IDrawing2InsertNeedles
 	#region --- properties ---
 
 	[Browsable(true)]
-	[DefaultValue(InsertModeKind.OverwriteDrawingElement)]
+	// [DefaultValue(InsertModeKind.OverwriteDrawingElement)] (other version: InsertModeKind holds no OverwriteDrawingElement)
 	[RefreshProperties(RefreshProperties.All)]
 	public virtual InsertModeKind InsertMode
 	{
@@ -56,13 +56,13 @@ public class Drawing2InsertNeedles : Drawing2, IDrawing2InsertNeedles
 				insertMode = value;
 				OnPropertyChanged(nameof(InsertMode));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertNeedlesInsertMode);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertNeedles_InsertMode);
 			}
 		}
 	}
 
 	[Browsable(true)]
-	[DefaultValue(CopyModeKind.CopyWithProperties)]
+	// [DefaultValue(CopyModeKind.CopyWithProperties)] (other version: CopyModeKind holds no CopyWithProperties)
 	[RefreshProperties(RefreshProperties.All)]
 	public virtual CopyModeKind CopyMode
 	{
@@ -74,7 +74,7 @@ public class Drawing2InsertNeedles : Drawing2, IDrawing2InsertNeedles
 				copyMode = value;
 				OnPropertyChanged(nameof(CopyMode));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertNeedlesCopyMode);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertNeedles_CopyMode);
 			}
 		}
 	}
@@ -92,13 +92,13 @@ public class Drawing2InsertNeedles : Drawing2, IDrawing2InsertNeedles
 				insertCount = value;
 				OnPropertyChanged(nameof(InsertCount));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertNeedlesInsertCount);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertNeedles_InsertCount);
 			}
 		}
 	}
 
 	[Browsable(true)]
-	[DefaultValue(InsertDirectionHorizontalKind.ToRight)]
+	[DefaultValue(InsertDirectionHorizontalKind.Right)]
 	[RefreshProperties(RefreshProperties.All)]
 	public virtual InsertDirectionHorizontalKind InsertDirection
 	{
@@ -110,7 +110,7 @@ public class Drawing2InsertNeedles : Drawing2, IDrawing2InsertNeedles
 				insertDirection = value;
 				OnPropertyChanged(nameof(InsertDirection));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertNeedlesInsertDirection);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertNeedles_InsertDirection);
 			}
 		}
 	}
@@ -157,7 +157,7 @@ public class Drawing2InsertNeedles : Drawing2, IDrawing2InsertNeedles
 	/// <summary>
 	/// The rectangle is one column wide and covers every row of the filter, else every row of the
 	/// active state, else only the grasper row. Example: 200 rows with the grasper at X=5 going
-	/// ToLeft gives (4, 0, 1, 200).
+	/// Left gives (4, 0, 1, 200).
 	/// </summary>
 	protected override void UpdateHitPointsBoundingRectangle()
 	{
@@ -189,7 +189,7 @@ public class Drawing2InsertNeedles : Drawing2, IDrawing2InsertNeedles
 		if (this.graspers.Count == 1)
 		{
 			// Inserting to the left affects the column before the grasper.
-			if (this.insertDirection == InsertDirectionHorizontalKind.ToLeft)
+			if (this.insertDirection == InsertDirectionHorizontalKind.Left)
 			{
 				leftX = this.graspers[0].X - 1;
 				rightX = this.graspers[0].X - 1;

@@ -15,15 +15,15 @@ public class Drawing2InsertRows : Drawing2, IDrawing2InsertRows
 
 	#region --- members ---
 
-	private InsertModeKind Default_InsertMode = InsertModeKind.OverwriteDrawingElement;
-	private CopyModeKind Default_CopyMode = CopyModeKind.CopyWithProperties;
+	private InsertModeKind Default_InsertMode /* other version: = InsertModeKind.OverwriteDrawingElement */;
+	private CopyModeKind Default_CopyMode /* other version: = CopyModeKind.CopyWithProperties */;
 	private int Default_InsertCount = 1;
-	private InsertDirectionVerticalKind Default_InsertDirection = InsertDirectionVerticalKind.ToBottom;
+	private InsertDirectionVerticalKind Default_InsertDirection = InsertDirectionVerticalKind.Below;
 
-	private InsertModeKind insertMode = InsertModeKind.OverwriteDrawingElement;
-	private CopyModeKind copyMode = CopyModeKind.CopyWithProperties;
+	private InsertModeKind insertMode /* other version: = InsertModeKind.OverwriteDrawingElement */;
+	private CopyModeKind copyMode /* other version: = CopyModeKind.CopyWithProperties */;
 	private ushort insertCount = 1;
-	private InsertDirectionVerticalKind insertDirection = InsertDirectionVerticalKind.ToBottom;
+	private InsertDirectionVerticalKind insertDirection = InsertDirectionVerticalKind.Below;
 
 	/// <summary>
 	/// Always false here, so ResetOptions keeps the current insert direction.
@@ -44,7 +44,7 @@ public class Drawing2InsertRows : Drawing2, IDrawing2InsertRows
 	#region --- properties ---
 
 	[Browsable(true)]
-	[DefaultValue(InsertModeKind.OverwriteDrawingElement)]
+	// [DefaultValue(InsertModeKind.OverwriteDrawingElement)] (other version: InsertModeKind holds no OverwriteDrawingElement)
 	[RefreshProperties(RefreshProperties.All)]
 	public virtual InsertModeKind InsertMode
 	{
@@ -56,13 +56,13 @@ public class Drawing2InsertRows : Drawing2, IDrawing2InsertRows
 				insertMode = value;
 				OnPropertyChanged(nameof(InsertMode));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertRowsInsertMode);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertRows_InsertMode);
 			}
 		}
 	}
 
 	[Browsable(true)]
-	[DefaultValue(CopyModeKind.CopyWithProperties)]
+	// [DefaultValue(CopyModeKind.CopyWithProperties)] (other version: CopyModeKind holds no CopyWithProperties)
 	[RefreshProperties(RefreshProperties.All)]
 	public virtual CopyModeKind CopyMode
 	{
@@ -74,7 +74,7 @@ public class Drawing2InsertRows : Drawing2, IDrawing2InsertRows
 				copyMode = value;
 				OnPropertyChanged(nameof(CopyMode));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertRowsCopyMode);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertRows_CopyMode);
 			}
 		}
 	}
@@ -92,13 +92,13 @@ public class Drawing2InsertRows : Drawing2, IDrawing2InsertRows
 				insertCount = value;
 				OnPropertyChanged(nameof(InsertCount));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertRowsInsertCount);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertRows_InsertCount);
 			}
 		}
 	}
 
 	[Browsable(true)]
-	[DefaultValue(InsertDirectionVerticalKind.ToBottom)]
+	[DefaultValue(InsertDirectionVerticalKind.Below)]
 	[RefreshProperties(RefreshProperties.All)]
 	public virtual InsertDirectionVerticalKind InsertDirection
 	{
@@ -110,7 +110,7 @@ public class Drawing2InsertRows : Drawing2, IDrawing2InsertRows
 				insertDirection = value;
 				OnPropertyChanged(nameof(InsertDirection));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertRowsInsertDirection);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.InsertRows_InsertDirection);
 			}
 		}
 	}
@@ -148,7 +148,7 @@ public class Drawing2InsertRows : Drawing2, IDrawing2InsertRows
 	/// <summary>
 	/// The rectangle is one row high and spans every column of the filter, else every needle of the
 	/// active state, else only the grasper column. Example: 120 needles with the grasper at Y=10
-	/// going ToTop gives (0, 9, 120, 1).
+	/// going Above gives (0, 9, 120, 1).
 	/// </summary>
 	protected override void UpdateHitPointsBoundingRectangle()
 	{
@@ -180,7 +180,7 @@ public class Drawing2InsertRows : Drawing2, IDrawing2InsertRows
 		if (this.graspers.Count == 1)
 		{
 			// Inserting to the top affects the row above the grasper.
-			if (this.insertDirection == InsertDirectionVerticalKind.ToTop)
+			if (this.insertDirection == InsertDirectionVerticalKind.Above)
 			{
 				topY = this.graspers[0].Y - 1;
 				bottomY = this.graspers[0].Y - 1;

@@ -74,20 +74,25 @@ namespace Phx.Components.Native.Drawing
                 {
                     this.dots = value;
                     this.OnPropertyChanged("Dots");
-                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.DOTS);
+                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.Line_Dots);
                 }
             }
         }
 
-        /// <summary>
-        /// LineType has no public setter here; the assignment in ResetOptions relies on a setter
-        /// coming from the base or interface.
-        /// </summary>
         public virtual LineTypeKind LineType
         {
             get
             {
                 return lineType;
+            }
+            set
+            {
+                if (this.lineType != value)
+                {
+                    this.lineType = value;
+                    this.OnPropertyChanged("LineType");
+                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.Line_LineType);
+                }
             }
         }
 
@@ -103,7 +108,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     this.spaces = value;
                     this.OnPropertyChanged("Spaces");
-                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.SPACES);
+                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.Line_Spaces);
                 }
             }
         }
@@ -120,7 +125,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     this.thicknessAdjustment = value;
                     this.OnPropertyChanged("ThicknessAdjustment");
-                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.THICKNESS_ADJUSTMENT);
+                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.Line_ThicknessAdjustment);
                 }
             }
         }
@@ -137,7 +142,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     this.thickness = value;
                     this.OnPropertyChanged("Thickness");
-                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.THICKNESS);
+                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.Line_Thickness);
                 }
             }
         }
@@ -154,7 +159,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     this.steppingPresetModeX = value;
                     this.OnPropertyChanged("SteppingPresetModeX");
-                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.STEPPING_SETUP_MODE_X);
+                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.Line_SteppingPresetModeX);
                 }
             }
         }
@@ -171,7 +176,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     this.steppingPresetModeY = value;
                     this.OnPropertyChanged("SteppingPresetModeY");
-                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.STEPPING_SETUP_MODE_Y);
+                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.Line_SteppingPresetModeY);
                 }
             }
         }
@@ -188,7 +193,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     this.steppingPresetX = value;
                     this.OnPropertyChanged("SteppingPresetX");
-                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.STEPPING_SETUP_X);
+                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.Line_SteppingPresetX);
                 }
             }
         }
@@ -205,7 +210,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     this.steppingPresetY = value;
                     this.OnPropertyChanged("SteppingPresetY");
-                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.STEPPING_SETUP_Y);
+                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.Line_SteppingPresetY);
                 }
             }
         }
@@ -222,7 +227,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     this.isFirstHorizontalThenVertical = value;
                     this.OnPropertyChanged("IsFirstHorizontalThenVertical");
-                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.IS_FIRST_HORIZONTAL_THEN_VERTICAL);
+                    base.FireDrawingPropertyChanged(Drawing2PropertyKind.Line_SteppingPreset_IsFirstHorizontalThenVertical);
                 }
             }
         }
@@ -247,31 +252,31 @@ namespace Phx.Components.Native.Drawing
         }
 
         /// <summary>
-        /// Defaults: one dot, no spaces, thickness 1 adjusted left, stepping 1 by 1 per row,
-        /// horizontal before vertical.
+        /// Defaults: one dot, no spaces, thickness 1, stepping 1 by 1, horizontal before vertical;
+        /// line type, thickness adjustment and stepping modes keep their first members.
         /// </summary>
         public Drawing2Line()
-            : base(DrawingToolKind.LINE)
+            : base(DrawingToolKind.Line)
         {
             Default_Dots = 1;
-            Default_LineType = LineTypeKind.SOLID;
+            // Default_LineType = LineTypeKind.SOLID; (other version: LineTypeKind holds no SOLID)
             Default_Spaces = 0;
-            Default_ThicknessAdjustment = Adjustment.LEFT;
+            // Default_ThicknessAdjustment = Adjustment.LEFT; (other version: Adjustment holds no LEFT)
             Default_Thickness = 1;
             Default_SteppingPresetX = 1;
             Default_SteppingPresetY = 1;
-            Default_SteppingPresetModeX = SteppingPresetKind.ROW;
-            Default_SteppingPresetModeY = SteppingPresetKind.ROW;
+            // Default_SteppingPresetModeX = SteppingPresetKind.ROW; (other version: SteppingPresetKind holds no ROW)
+            // Default_SteppingPresetModeY = SteppingPresetKind.ROW; (other version: SteppingPresetKind holds no ROW)
             Default_IsFirstHorizontalThenVertical = true;
             dots = 1;
-            lineType = LineTypeKind.SOLID;
+            // lineType = LineTypeKind.SOLID; (other version: LineTypeKind holds no SOLID)
             spaces = 0;
-            thicknessAdjustment = Adjustment.LEFT;
+            // thicknessAdjustment = Adjustment.LEFT; (other version: Adjustment holds no LEFT)
             thickness = 1;
             steppingPresetX = 1;
             steppingPresetY = 1;
-            steppingPresetModeX = SteppingPresetKind.ROW;
-            steppingPresetModeY = SteppingPresetKind.ROW;
+            // steppingPresetModeX = SteppingPresetKind.ROW; (other version: SteppingPresetKind holds no ROW)
+            // steppingPresetModeY = SteppingPresetKind.ROW; (other version: SteppingPresetKind holds no ROW)
             isFirstHorizontalThenVertical = true;
             // Sized to MaxGraspers so both line ends fit.
             oldGraspers = new Position<int>[2];

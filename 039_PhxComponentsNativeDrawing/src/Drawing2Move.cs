@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using Phx.Components.Data;
 
@@ -66,7 +67,7 @@ namespace Phx.Components.Native.Drawing
 						TriggerCalculationOfHitPoints();
 					}
 					OnPropertyChanged("DestinationPosition");
-					base.FireDrawingPropertyChanged(Drawing2PropertyKind.POSITION_DESTINATION);
+					base.FireDrawingPropertyChanged(Drawing2PropertyKind.Move_DestinationPosition);
 				}
 			}
 		}
@@ -92,7 +93,7 @@ namespace Phx.Components.Native.Drawing
 						graspers[0] = value;
 					}
 					OnPropertyChanged("SourcePosition");
-					base.FireDrawingPropertyChanged(Drawing2PropertyKind.POSITION_SOURCE);
+					base.FireDrawingPropertyChanged(Drawing2PropertyKind.Move_SourcePosition);
 				}
 			}
 		}
@@ -111,7 +112,7 @@ namespace Phx.Components.Native.Drawing
 					// The base field is kept in step so the shared drawing code uses the same
 					// size; no OnPropertyChanged is raised here, unlike the other setters.
 					ade = value;
-					FireDrawingPropertyChanged(Drawing2PropertyKind.DIMENSION_SOURCE);
+					FireDrawingPropertyChanged(Drawing2PropertyKind.Move_SourceDimension);
 				}
 			}
 		}
@@ -128,7 +129,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					moveMode = value;
 					OnPropertyChanged("MoveMode");
-					FireDrawingPropertyChanged(Drawing2PropertyKind.MOVE_MODE);
+					FireDrawingPropertyChanged(Drawing2PropertyKind.Move_MoveMode);
 				}
 			}
 		}
@@ -145,7 +146,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					doClearSource = value;
 					OnPropertyChanged("DoClearSource");
-					FireDrawingPropertyChanged(Drawing2PropertyKind.MOVE_DO_CLEARSOURCE);
+					FireDrawingPropertyChanged(Drawing2PropertyKind.Move_DoClearSource);
 				}
 			}
 		}
@@ -162,7 +163,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					moveRangeUi = value;
 					raise_PropertyChanged(this, new PropertyChangedEventArgs("MoveRangeUi"));
-					FireDrawingPropertyChanged(Drawing2PropertyKind.MOVE_RANGE);
+					FireDrawingPropertyChanged(Drawing2PropertyKind.Move_MoveRangeUi);
 				}
 			}
 		}
@@ -179,7 +180,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					moveRangeCalculation = value;
 					OnPropertyChanged("MoveRangeCalculation");
-					FireDrawingPropertyChanged(Drawing2PropertyKind.MOVE_RANGE_CALCULATION);
+					FireDrawingPropertyChanged(Drawing2PropertyKind.Move_MoveRangeCalculation);
 				}
 			}
 		}
@@ -196,7 +197,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					isMovingOnlyFormData = value;
 					OnPropertyChanged("IsMovingOnlyFormData");
-					FireDrawingPropertyChanged(Drawing2PropertyKind.MOVE_DATA_ONLY_FORM);
+					FireDrawingPropertyChanged(Drawing2PropertyKind.Move_IsMovingOnlyFormData);
 				}
 			}
 		}
@@ -232,7 +233,7 @@ namespace Phx.Components.Native.Drawing
 					// matching dimension.
 					Create_SourceDimension_From_CloudOfPointsToMove();
 					OnPropertyChanged("CloudOfPointsToMove");
-					FireDrawingPropertyChanged(Drawing2PropertyKind.HIT_POINTS_TO_MOVE);
+					FireDrawingPropertyChanged(Drawing2PropertyKind.Move_CloudOfPointsToMove);
 				}
 			}
 		}
@@ -242,17 +243,17 @@ namespace Phx.Components.Native.Drawing
 		public override bool HasFixedNumberOfGraspers => true;
 
 		public Drawing2Move()
-			: base(DrawingToolKind.MOVE)
+			: base(DrawingToolKind.Move)
 		{
-			Default_MoveMode = MoveModeKind.INSERT;
+			// Default_MoveMode = MoveModeKind.INSERT; (other version: MoveModeKind holds no INSERT)
 			Default_DoClearSource = true;
 			Default_IsMovingOnlyFormData = false;
 			Dimension<int> dimension = new Dimension<int>(1, 1);
 			sourceDimension = dimension;
 			moveMode = Default_MoveMode;
 			doClearSource = Default_DoClearSource;
-			moveRangeUi = MoveRangeKindUi.DATA;
-			moveRangeCalculation = MoveRangeKindCalculation.RECORD;
+			// moveRangeUi = MoveRangeKindUi.DATA; (other version: MoveRangeKindUi holds no DATA)
+			// moveRangeCalculation = MoveRangeKindCalculation.RECORD; (other version: MoveRangeKindCalculation holds no RECORD)
 			isMovingOnlyFormData = Default_IsMovingOnlyFormData;
 		}
 
@@ -274,9 +275,9 @@ namespace Phx.Components.Native.Drawing
 
 		public override bool AddGrasper(ref Position<int> position)
 		{
-			// In COLUMN mode a point is pinned to row 0, so only the column counts; this also
+			// In Column mode a point is pinned to row 0, so only the column counts; this also
 			// changes the caller's value through ref.
-			if (MoveRangeCalculation == MoveRangeKindCalculation.COLUMN)
+			if (MoveRangeCalculation == MoveRangeKindCalculation.Column)
 			{
 				position.Y = 0;
 			}
@@ -295,7 +296,7 @@ namespace Phx.Components.Native.Drawing
 
 		public override bool AddTemporaryGrasper(ref Position<int> position)
 		{
-			if (MoveRangeCalculation == MoveRangeKindCalculation.COLUMN)
+			if (MoveRangeCalculation == MoveRangeKindCalculation.Column)
 			{
 				position.Y = 0;
 			}
@@ -330,7 +331,7 @@ namespace Phx.Components.Native.Drawing
 				// With no graspers a 1-by-1 placeholder matrix is built natively; if construction
 				// throws, the finally frees the raw allocation, and if allocation fails the matrix
 				// is null.
-				CHitPointMatrix* ptr = Module1.@new(48uL);
+				CHitPointMatrix* ptr = (CHitPointMatrix*)Module1.@new(48uL);
 				CHitPointMatrix* hitPoints;
 				bool flag = false;
 				try
@@ -380,6 +381,30 @@ namespace Phx.Components.Native.Drawing
 			HitPointMatrixHelper.GetCountOfDrawingElementsAndHitPointsInMatrix(cloudOfPoints.HitPoints, ref countOfDrawingElements, ref countOfHitPoints);
 			CountOfDrawingElements = countOfDrawingElements;
 			CountOfHitPoints = countOfHitPoints;
+		}
+
+		/// <summary>
+		/// The source size is the extent of the points to move, 0 by 0 when there are none.
+		/// </summary>
+		private void Create_SourceDimension_From_CloudOfPointsToMove()
+		{
+			if (cloudOfPointsToMove == null || cloudOfPointsToMove.Length == 0)
+			{
+				SetSourceDimensionInternal(new Dimension<int>(0, 0));
+				return;
+			}
+			int left = int.MaxValue;
+			int top = int.MaxValue;
+			int right = int.MinValue;
+			int bottom = int.MinValue;
+			foreach (Position<int> position in cloudOfPointsToMove)
+			{
+				left = Math.Min(left, position.X);
+				top = Math.Min(top, position.Y);
+				right = Math.Max(right, position.X);
+				bottom = Math.Max(bottom, position.Y);
+			}
+			SetSourceDimensionInternal(new Dimension<int>(right - left + 1, bottom - top + 1));
 		}
 
 		private void SetSourceDimensionInternal(Dimension<int> dimension)

@@ -23,7 +23,7 @@ namespace Phx.Components.Native.Drawing
         }
 
         public Drawing2MoveShape()
-            : base(DrawingToolKind.MOVE_SHAPE)
+            : base(DrawingToolKind.MoveShape)
         {
         }
 

@@ -45,7 +45,7 @@ namespace Phx.Components.Native.Drawing
 
         #region Constructors
         public Drawing2MultiCopy()
-            : base(DrawingToolKind.Copy)
+            : base(DrawingToolKind.MultiCopy)
         {
         }
         #endregion
@@ -76,7 +76,7 @@ namespace Phx.Components.Native.Drawing
                     }
 
                     OnPropertyChanged("IsManualGrasperMoving");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.IsManualGrasperMoving);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.MultiCopy_IsManualGrasperMoving);
                 }
             }
         }
@@ -94,7 +94,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     isInsertOutsideFormLeft = value;
                     base.OnPropertyChanged("IsInsertOutsideFormLeft");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.IsInsertOutsideFormLeft);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.MultiCopy_IsInsertOutsideFormLeft);
                 }
             }
         }
@@ -112,7 +112,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     isInsertOutsideFormRight = value;
                     OnPropertyChanged("IsInsertOutsideFormRight");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.IsInsertOutsideFormRight);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.MultiCopy_IsInsertOutsideFormRight);
                 }
             }
         }
@@ -130,7 +130,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     numberOfCopies = value;
                     OnPropertyChanged("NumberOfCopies");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.NumberOfCopies);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.MultiCopy_NumberOfCopies);
                 }
             }
         }
@@ -148,7 +148,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     offset = value;
                     OnPropertyChanged("Offset");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.Offset);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.MultiCopy_Offset);
                 }
             }
         }
@@ -172,7 +172,7 @@ namespace Phx.Components.Native.Drawing
                     MoveManualMovedGraspers(value.X - startPosition.X, value.Y - startPosition.Y);
                     startPosition = value;
                     OnPropertyChanged("StartPosition");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.StartPosition);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.MultiCopy_StartPosition);
                 }
             }
         }
@@ -256,7 +256,7 @@ namespace Phx.Components.Native.Drawing
                 }
 
                 TriggerCalculationOfHitPoints();
-                FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
                 // MaxGraspers is Int32.MaxValue here, so this is true whenever the add went
                 // through.
                 return (graspers.Count < MaxGraspers);
@@ -279,7 +279,7 @@ namespace Phx.Components.Native.Drawing
                 Offset = new Phx.Components.Data.Dimension<int>(position.X - StartPosition.X, position.Y - StartPosition.Y);
 
                 TriggerCalculationOfHitPoints();
-                FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
                 return (graspers.Count < MaxGraspers);
             }
 
@@ -297,7 +297,7 @@ namespace Phx.Components.Native.Drawing
                     graspersManualMoved[grasperIndex] = position;
                     graspers[grasperIndex] = position;
                     TriggerCalculationOfHitPoints();
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);                    
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);                    
                     return true;
                 }
 
@@ -306,7 +306,7 @@ namespace Phx.Components.Native.Drawing
                 if (grasperIndex == 0)
                 {
                     StartPosition = position;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
                     return true;
                 }
 
@@ -321,7 +321,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     Offset = new Phx.Components.Data.Dimension<int>(offsetX, offsetY);
                 }
-                FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
                 return true;
             }
 
@@ -347,7 +347,7 @@ namespace Phx.Components.Native.Drawing
                 StartPosition.X + offsetX,
                 StartPosition.Y + offsetY);
 
-            FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+            FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
             return true;
         }
         #endregion
@@ -454,7 +454,7 @@ namespace Phx.Components.Native.Drawing
                 }
             }
 
-            cloudOfPointsChanged.FireEvent(this, null);
+            raise_CloudOfPointsChanged(this, null);
         }
 
         protected override unsafe void CalculateHitPointsAlgorithm()
@@ -550,7 +550,7 @@ namespace Phx.Components.Native.Drawing
                 }
             }
 
-            FireDrawingPropertyChanged(Drawing2PropertyKind.Graspers);
+            FireDrawingPropertyChanged(Drawing2PropertyKind.Drawing_Graspers);
             return true;
         }
 

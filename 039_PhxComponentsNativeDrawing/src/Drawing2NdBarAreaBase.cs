@@ -16,7 +16,7 @@ namespace Phx.Components.Native.Drawing
     /// </summary>
     public abstract partial class Drawing2NdBarAreaBase : IDrawing2NdBarAreaBase
     {
-        private WorkingModeKind workingMode = WorkingModeKind.Undefined;
+        private WorkingModeKind workingMode = WorkingModeKind.Idle;
         private DrawingToolKind toolKind;
         private IStateDataBase currentActiveState;
         private IStateFilter currentFilter;
@@ -31,7 +31,12 @@ namespace Phx.Components.Native.Drawing
         /// </summary>
         private Position<KwLayer> kwLayerInfoOfFirstRowColumnOfDrawingElement = new Phx.Components.Data.Position<KwLayer>();
         private bool hasKwLayerInfoOfFirstRowColumnOfDrawingElement;
-        private KwLayer kwLayerMode = KwLayer.Terminator;
+        /// <summary>
+        /// Marks a layer that cannot be determined (the other version's KwLayer.Terminator), as the
+        /// NdArea drawings do; no KwLayer member has its value.
+        /// </summary>
+        private const KwLayer NoLayer = (KwLayer)0xFE;
+        private KwLayer kwLayerMode = NoLayer;
         private IReadOnlyList<KwLayer?> kwLayerInfos = new List<KwLayer?>();
 
         private int boundingLeft;
@@ -102,7 +107,7 @@ namespace Phx.Components.Native.Drawing
                 if (!Object.ReferenceEquals(currentActiveState, value))
                 {
                     currentActiveState = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.CurrentActiveState);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_CurrentActiveState);
                 }
             }
         }
@@ -119,7 +124,7 @@ namespace Phx.Components.Native.Drawing
                 if (!Object.ReferenceEquals(currentFilter, value))
                 {
                     currentFilter = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.CurrentFilter);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_CurrentFilter);
                 }
             }
         }
@@ -141,7 +146,7 @@ namespace Phx.Components.Native.Drawing
                 if (cloudEffectKind != value)
                 {
                     cloudEffectKind = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.CloudKind);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_CloudKind);
                 }
             }
         }
@@ -158,7 +163,7 @@ namespace Phx.Components.Native.Drawing
                 if (workingMode != value)
                 {
                     workingMode = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.WorkingMode);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_WorkingMode);
                 }
             }
         }
@@ -175,7 +180,7 @@ namespace Phx.Components.Native.Drawing
                 if (toolKind != value)
                 {
                     toolKind = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingToolKind);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_ToolKind);
                 }
             }
         }
@@ -188,7 +193,7 @@ namespace Phx.Components.Native.Drawing
                 if (kwLayerMode != value)
                 {
                     kwLayerMode = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.KwLayerMode);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_KwLayerMode);
                 }
             }
         }
@@ -202,7 +207,7 @@ namespace Phx.Components.Native.Drawing
                 if (!Object.ReferenceEquals(kwLayerInfos, value))
                 {
                     kwLayerInfos = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.KwLayersOfDrawingElement);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_KwLayersOfDrawingElement);
                 }
             }
         }
@@ -221,7 +226,7 @@ namespace Phx.Components.Native.Drawing
                 if (currentVisibleColumnDataKinds != value)
                 {
                     currentVisibleColumnDataKinds = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.VisibleColumnDataKinds);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_VisibleColumnDataKinds);
                 }
             }
         }
@@ -259,7 +264,7 @@ namespace Phx.Components.Native.Drawing
         {
             firstGrasper = null;
             secondGrasper = null;
-            FireDrawingPropertyChanged(Drawing2PropertyKind.ClearAllGraspers);
+            FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_Graspers);
             CalculateBoundingRect();
             cloudOfPoints = new List<PositionOfNdBarArea>();
             cloudOfPointsChanged.FireEvent(this, EventArgs.Empty);
@@ -269,7 +274,7 @@ namespace Phx.Components.Native.Drawing
         public virtual void Reset()
         {
             ResetAllGraspers();
-            WorkingMode = WorkingModeKind.Undefined;
+            WorkingMode = WorkingModeKind.Idle;
             CurrentActiveState = null;
         }
 
@@ -284,7 +289,7 @@ namespace Phx.Components.Native.Drawing
                 if (sizeOfDrawingElement != value)
                 {
                     sizeOfDrawingElement = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.SizeOfDrawingElement);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_SizeOfDrawingElement);
                 }
             }
         }
@@ -300,7 +305,7 @@ namespace Phx.Components.Native.Drawing
                 if (kwLayerFilterSizeOfDrawingElement != value)
                 {
                     kwLayerFilterSizeOfDrawingElement = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.KwLayerFilterSizeOfDrawingElement);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_KwLayerFilterSizeOfDrawingElement);
                 }
             }
         }
@@ -317,7 +322,7 @@ namespace Phx.Components.Native.Drawing
                 if (kwLayerInfoOfFirstRowColumnOfDrawingElement != value)
                 {
                     kwLayerInfoOfFirstRowColumnOfDrawingElement = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.KWLayerInfo);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_KwLayerInfoOfFirstRowColumnOfDrawingElement);
                 }
             }
         }
@@ -334,7 +339,7 @@ namespace Phx.Components.Native.Drawing
                 if (hasKwLayerInfoOfFirstRowColumnOfDrawingElement != value)
                 {
                     hasKwLayerInfoOfFirstRowColumnOfDrawingElement = value;
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.KWLayerInfo);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_KwLayerInfoOfFirstRowColumnOfDrawingElement);
                 }
             }
         }
@@ -348,7 +353,7 @@ namespace Phx.Components.Native.Drawing
             get
             {
                 IDesignFilterStateData sdf = CurrentActiveState as IDesignFilterStateData;
-                if ((sdf != null) && (sdf.DesignFilterStateKind != DesignFilterStateKind.Undefined))
+                if ((sdf != null) && (true /* other version: sdf.DesignFilterStateKind != DesignFilterStateKind.Undefined */))
                 {
                     if (kwLayerFilterSizeOfDrawingElement != Dimension<int>.Empty)
                     {
@@ -361,7 +366,105 @@ namespace Phx.Components.Native.Drawing
         }
         #endregion
 
+        /// <summary>
+        /// The start grasper, then the move or end grasper once one is set.
+        /// </summary>
+        public virtual IReadOnlyList<PositionOfNdBarArea> Graspers
+        {
+            get
+            {
+                List<PositionOfNdBarArea> graspers = new List<PositionOfNdBarArea>();
+                if (firstGrasper != null)
+                {
+                    graspers.Add((PositionOfNdBarArea)firstGrasper);
+                }
+                if (secondGrasper != null)
+                {
+                    graspers.Add((PositionOfNdBarArea)secondGrasper);
+                }
+                return graspers;
+            }
+        }
+
+        public virtual void SetStartGrasper(PositionOfNdBarArea position)
+        {
+            firstGrasper = position;
+            secondGrasper = null;
+            isEndGrasper = false;
+            FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_Graspers);
+            CalculateBoundingRect();
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Ignored before a start grasper is set and after the end grasper is set.
+        /// </summary>
+        public virtual void SetMoveGrasper(PositionOfNdBarArea position)
+        {
+            if (firstGrasper == null || isEndGrasper)
+            {
+                return;
+            }
+            secondGrasper = position;
+            FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_Graspers);
+            CalculateBoundingRect();
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Without a start grasper the end grasper is the start too. The cloud of points then holds
+        /// every column between the two graspers, on the start grasper's data kind.
+        /// </summary>
+        public virtual void SetEndGrasper(PositionOfNdBarArea position)
+        {
+            if (firstGrasper == null)
+            {
+                firstGrasper = position;
+            }
+            secondGrasper = position;
+            isEndGrasper = true;
+            FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_Graspers);
+            CalculateBoundingRect();
+
+            PositionOfNdBarArea startPosition = (PositionOfNdBarArea)firstGrasper;
+            List<PositionOfNdBarArea> newCloudOfPoints = new List<PositionOfNdBarArea>();
+            for (int x = boundingLeft; x <= boundingRight; x++)
+            {
+                newCloudOfPoints.Add(new PositionOfNdBarArea { X = x, Y = startPosition.Y });
+            }
+            cloudOfPoints = newCloudOfPoints;
+            CloudKind = MapGlobalStatusDrawingAttributeToKind();
+            cloudOfPointsChanged.FireEvent(this, EventArgs.Empty);
+            GC.KeepAlive(this);
+        }
+
         #region Methods
+        /// <summary>
+        /// Left and right are the columns of the graspers, inclusive; with no grasper the width is 0.
+        /// </summary>
+        private void CalculateBoundingRect()
+        {
+            int left = 0;
+            int right = -1;
+            if (firstGrasper != null)
+            {
+                int firstX = ((PositionOfNdBarArea)firstGrasper).X;
+                int secondX = (secondGrasper != null) ? ((PositionOfNdBarArea)secondGrasper).X : firstX;
+                left = Math.Min(firstX, secondX);
+                right = Math.Max(firstX, secondX);
+            }
+            if (boundingLeft != left)
+            {
+                boundingLeft = left;
+                FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_BoundingLeft);
+            }
+            if (boundingRight != right)
+            {
+                boundingRight = right;
+                FireDrawingPropertyChanged(Drawing2PropertyKind.DrawingNdBarArea_BoundingRight);
+            }
+        }
+
         protected void FireDrawingPropertyChanged(Drawing2PropertyKind propertyKind)
         {
             drawingPropertyChanged.FireEvent(this, propertyKind);
@@ -369,7 +472,8 @@ namespace Phx.Components.Native.Drawing
         }
 
         /// <summary>
-        /// Only checks that a global status is registered; any registered instance maps to Pattern.
+        /// Only checks that a global status is registered; the kind it then gave is another
+        /// version's, so the result is Undefined.
         /// </summary>
         protected static CloudEffectKind MapGlobalStatusDrawingAttributeToKind()
         {
@@ -377,7 +481,7 @@ namespace Phx.Components.Native.Drawing
 
             if (globalStatus != null)
             {
-                return CloudEffectKind.Pattern;
+                // return CloudEffectKind.Pattern; (other version: CloudEffectKind holds no Pattern)
             }
 
             return CloudEffectKind.Undefined;

@@ -16,7 +16,7 @@ namespace Phx.Components.Native.Drawing
         /// class.
         /// </summary>
         public Drawing2NdBarAreaClickClick()
-            : base(DrawingToolKind.NeedleAreaNdClickClick)
+            : base(DrawingToolKind.NdBarAreaClickClick)
         {
         }
         #endregion

@@ -16,7 +16,7 @@ namespace Phx.Components.Native.Drawing
         /// base class.
         /// </summary>
         public Drawing2NdBarAreaClickMove()
-            : base(DrawingToolKind.NeedleAreaNdClickMove)
+            : base(DrawingToolKind.NdBarAreaClickMove)
         {
         }
         #endregion

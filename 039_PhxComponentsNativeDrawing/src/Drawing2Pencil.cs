@@ -13,7 +13,7 @@ namespace Phx.Components.Native.Drawing
         private int thickness = 1;
 
         public Drawing2Pencil()
-            : base(DrawingToolKind.Pencil)
+            : base(DrawingToolKind.Pen)
         {
         }
 
@@ -32,7 +32,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     thickness = value;
                     OnPropertyChanged("Thickness");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.Thickness);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Pencil_Thickness);
                 }
             }
         }
@@ -78,6 +78,21 @@ namespace Phx.Components.Native.Drawing
         public virtual bool IsPositionOverlappingGraspers(ref Phx.Components.Data.Position<int> position)
         {
             return IsPositionOverlappingGraspers(ref position, -1);
+        }
+
+        /// <summary>
+        /// True when the position lies on a grasper other than the one at indexToIgnore.
+        /// </summary>
+        public virtual bool IsPositionOverlappingGraspers(ref Phx.Components.Data.Position<int> position, int indexToIgnore)
+        {
+            for (int index = 0; index < graspers.Count; index++)
+            {
+                if (index != indexToIgnore && graspers[index] == position)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>

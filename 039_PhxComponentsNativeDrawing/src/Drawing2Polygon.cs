@@ -20,27 +20,27 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
     private bool Default_IsFilled = false;
     private bool Default_IsClosed = false;
     private int Default_Dots = 1;
-    private LineTypeKind Default_LineType = LineTypeKind.Full;
+    private LineTypeKind Default_LineType /* other version: = LineTypeKind.Full */;
     private int Default_Spaces = 0;
-    private Adjustment Default_ThicknessAdjustment = Adjustment.NotSet;
+    private Adjustment Default_ThicknessAdjustment /* other version: = Adjustment.NotSet */;
     private int Default_Thickness = 1;
     private ushort Default_SteppingPresetX = 1;
     private ushort Default_SteppingPresetY = 1;
-    private SteppingPresetKind Default_SteppingPresetModeX = SteppingPresetKind.Angle;
-    private SteppingPresetKind Default_SteppingPresetModeY = SteppingPresetKind.Angle;
+    private SteppingPresetKind Default_SteppingPresetModeX /* other version: = SteppingPresetKind.Angle */;
+    private SteppingPresetKind Default_SteppingPresetModeY /* other version: = SteppingPresetKind.Angle */;
     private bool Default_IsFirstHorizontalThenVertical = true;
 
     private bool isFilled = false;
     private bool isClosed = false;
     private int dots = 1;
-    private LineTypeKind lineType = LineTypeKind.Full;
+    private LineTypeKind lineType /* other version: = LineTypeKind.Full */;
     private int spaces = 0;
-    private Adjustment thicknessAdjustment = Adjustment.NotSet;
+    private Adjustment thicknessAdjustment /* other version: = Adjustment.NotSet */;
     private int thickness = 1;
     private ushort steppingPresetX = 1;
     private ushort steppingPresetY = 1;
-    private SteppingPresetKind steppingPresetModeX = SteppingPresetKind.Angle;
-    private SteppingPresetKind steppingPresetModeY = SteppingPresetKind.Angle;
+    private SteppingPresetKind steppingPresetModeX /* other version: = SteppingPresetKind.Angle */;
+    private SteppingPresetKind steppingPresetModeY /* other version: = SteppingPresetKind.Angle */;
     private bool isFirstHorizontalThenVertical = true;
     /// <summary>
     /// Holds the text produced by the last hit point calculation; empty until
@@ -62,7 +62,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.isFilled = value;
                 this.OnPropertyChanged(nameof(this.IsFilled));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonFilled);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_IsFilled);
             }
         }
     }
@@ -76,7 +76,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.isClosed = value;
                 this.OnPropertyChanged(nameof(this.IsClosed));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonClosed);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_IsClosed);
             }
         }
     }
@@ -99,7 +99,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.dots = value;
                 this.OnPropertyChanged(nameof(this.Dots));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonDots);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_Dots);
             }
         }
     }
@@ -113,7 +113,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.lineType = value;
                 this.OnPropertyChanged(nameof(this.LineType));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonLineType);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_LineType);
             }
         }
     }
@@ -134,7 +134,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.spaces = value;
                 this.OnPropertyChanged(nameof(this.Spaces));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonSpaces);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_Spaces);
             }
         }
     }
@@ -148,7 +148,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.thicknessAdjustment = value;
                 this.OnPropertyChanged(nameof(this.ThicknessAdjustment));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonThicknessAdjustment);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_ThicknessAdjustment);
             }
         }
     }
@@ -162,7 +162,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.thickness = value;
                 this.OnPropertyChanged(nameof(this.Thickness));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonThickness);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_Thickness);
             }
         }
     }
@@ -176,7 +176,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.steppingPresetModeX = value;
                 this.OnPropertyChanged(nameof(this.SteppingPresetModeX));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonSteppingPresetModeX);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_SteppingPresetModeX);
             }
         }
     }
@@ -190,7 +190,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.steppingPresetModeY = value;
                 this.OnPropertyChanged(nameof(this.SteppingPresetModeY));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonSteppingPresetModeY);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_SteppingPresetModeY);
             }
         }
     }
@@ -204,7 +204,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.steppingPresetX = value;
                 this.OnPropertyChanged(nameof(this.SteppingPresetX));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonSteppingPresetX);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_SteppingPresetX);
             }
         }
     }
@@ -218,7 +218,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.steppingPresetY = value;
                 this.OnPropertyChanged(nameof(this.SteppingPresetY));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonSteppingPresetY);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_SteppingPresetY);
             }
         }
     }
@@ -232,7 +232,7 @@ public class Drawing2Polygon : Drawing2, IDrawing2Polygon
             {
                 this.isFirstHorizontalThenVertical = value;
                 this.OnPropertyChanged(nameof(this.IsFirstHorizontalThenVertical));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.PolygonIsFirstHorizontalThenVertical);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Polygon_SteppingPreset_IsFirstHorizontalThenVertical);
             }
         }
     }

@@ -46,7 +46,7 @@ public class Drawing2Rectangle : Drawing2, IDrawing2Rectangle
             {
                 this.isFilled = value;
                 this.OnPropertyChanged(nameof(this.IsFilled));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.RectangleFilled);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Rectangle_IsFilled);
             }
         }
     }
@@ -60,7 +60,7 @@ public class Drawing2Rectangle : Drawing2, IDrawing2Rectangle
             {
                 this.isSquare = value;
                 this.OnPropertyChanged(nameof(this.IsSquare));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.RectangleSquare);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Rectangle_IsSquare);
             }
         }
     }
@@ -74,7 +74,7 @@ public class Drawing2Rectangle : Drawing2, IDrawing2Rectangle
             {
                 this.isStartOnCenter = value;
                 this.OnPropertyChanged(nameof(this.IsStartOnCenter));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.RectangleStartOnCenter);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Rectangle_IsStartOnCenter);
             }
         }
     }
@@ -90,7 +90,7 @@ public class Drawing2Rectangle : Drawing2, IDrawing2Rectangle
             {
                 this.thickness = value;
                 this.OnPropertyChanged(nameof(this.Thickness));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.RectangleThickness);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Rectangle_Thickness);
             }
         }
     }
@@ -104,7 +104,7 @@ public class Drawing2Rectangle : Drawing2, IDrawing2Rectangle
             {
                 this.offset = value;
                 this.OnPropertyChanged(nameof(this.Offset));
-                this.FireDrawingPropertyChanged(Drawing2PropertyKind.RectangleOffset);
+                this.FireDrawingPropertyChanged(Drawing2PropertyKind.Rectangle_Offset);
             }
         }
     }

@@ -38,7 +38,7 @@ namespace Phx.Components.Native.Drawing
         /// <summary>
         /// Initializes a new instance of the <see cref="Drawing2Rotate"/> class.
         /// </summary>
-        public Drawing2Rotate() : base(DrawingToolKind.RotateGrasper)
+        public Drawing2Rotate() : base(DrawingToolKind.Rotate)
         {
             angle = Default_Angle;
             isFixedAngle = Default_IsFixedAngle;
@@ -80,7 +80,7 @@ namespace Phx.Components.Native.Drawing
                         graspersInternal[0] = value;
                     }
                     OnPropertyChanged("PositionOfRotatedElement");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.PositionOfRotatedElementProperty);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Rotate_PositionOfRotatedElement);
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace Phx.Components.Native.Drawing
                     // recomputed before listeners are told about the change.
                     this.CalculateAndSetPositionOfRotatedElement();
                     OnPropertyChanged("SourcePosition");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.SourcePositionProperty);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Rotate_SourcePosition);
                 }
 
             }
@@ -164,7 +164,7 @@ namespace Phx.Components.Native.Drawing
                     // 360 becomes 0.
                     angle = value - (value / 360) * 360;
                     OnPropertyChanged("Angle");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.AngleProperty);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Rotate_Angle);
                 }
             }
         }
@@ -200,7 +200,7 @@ namespace Phx.Components.Native.Drawing
                         int value2 = value1 + offset;
                         this.Angle = ((value2) / 45) * 45;
                     }
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.IsFixedAngleProperty);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Rotate_IsFixedAngle);
                 }
             }
         }
@@ -230,7 +230,7 @@ namespace Phx.Components.Native.Drawing
                     // moves its position.
                     this.CalculateAndSetPositionOfRotatedElement();
                     OnPropertyChanged("SizeOfRotatedDrawingElement");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.SizeOfRotatedDrawingElementProperty);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Rotate_SizeOfRotatedDrawingElement);
                 }
             }
         }
@@ -398,12 +398,12 @@ namespace Phx.Components.Native.Drawing
             {
                 // With no grasper, a 1 x 1 matrix with its layer initialised is placed in the
                 // cloud, so HitPoints is not left from an earlier state.
-                var hitPoints = HitPointMatrix.@new(1, 1);
+                var hitPoints = Drawing2Helper.CreateHitPointMatrix(1, 1);
                 this.InitKwLayerInMatrix(hitPoints);
                 cloudOfPoints.HitPoints = hitPoints;
             }
             // Listeners are notified on both paths.
-            RaiseCloudOfPointsChanged();
+            raise_CloudOfPointsChanged(this, null);
 
         }
 

@@ -98,7 +98,7 @@ namespace Phx.Components.Native.Drawing
                     // CalculateGraspersInternal.
                     CalculateAndSetRotatedSelectionArea();
                     OnPropertyChanged("SelectionArea");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.SelectionAreaProperty);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.RotateSelection_SelectionArea);
                 }
             }
         }
@@ -167,7 +167,7 @@ namespace Phx.Components.Native.Drawing
                     // listeners are notified.
                     this.CalculateAndSetPositionOfRotatedSelectionArea();
                     OnPropertyChanged("SourcePosition");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.SourcePositionProperty);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.RotateSelection_SourcePosition);
                 }
 
             }
@@ -213,7 +213,7 @@ namespace Phx.Components.Native.Drawing
                     // updated here; its position is not recomputed.
                     CalculateAndSetRotatedSelectionArea();
                     OnPropertyChanged("Angle");
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.AngleProperty);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.RotateSelection_Angle);
                 }
             }
         }
@@ -246,7 +246,7 @@ namespace Phx.Components.Native.Drawing
                         int value2 = value1 + offset;
                         this.Angle = ((value2) / 45) * 45;
                     }
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.IsFixedAngleProperty);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.RotateSelection_IsFixedAngle);
                 }
             }
         }
@@ -444,7 +444,7 @@ namespace Phx.Components.Native.Drawing
                 UpdateHitPointsBoundingRectangle();
             }
             // Listeners are notified even when there is no grasper and nothing was recalculated.
-            RaiseCloudOfPointsChanged();
+            raise_CloudOfPointsChanged(this, null);
         }
 
         #endregion

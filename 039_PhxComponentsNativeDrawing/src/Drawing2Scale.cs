@@ -29,7 +29,7 @@ namespace Phx.Components.Native.Drawing
         {
             Default_ScaleXY = new(1, 1);
             Default_IsKeepRatio = false;
-            Default_ScaleFixPoint = ScaleFixPointKind.Middle;
+            Default_ScaleFixPoint = ScaleFixPointKind.Center;
             Default_SizeOfScaledDrawingElement = new(0, 0);
             Default_Offset = Position<int>.Empty;
 
@@ -91,7 +91,7 @@ namespace Phx.Components.Native.Drawing
                         graspersInternal[0] = value;
                     }
                     OnPropertyChanged(nameof(PositionOfScaledElement));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.PositionOfScaledElement);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Scale_PositionOfScaledElement);
                 }
             }
         }
@@ -108,7 +108,7 @@ namespace Phx.Components.Native.Drawing
                     offset = value;
                     CalculateAndSetPositionOfScaledElement();
                     OnPropertyChanged(nameof(Offset));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.Offset);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Scale_Offset);
                 }
             }
         }
@@ -148,7 +148,7 @@ namespace Phx.Components.Native.Drawing
                     // read the updated position.
                     CalculateAndSetPositionOfScaledElement();
                     OnPropertyChanged(nameof(SourcePosition));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.SourcePosition);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Scale_SourcePosition);
                 }
             }
         }
@@ -175,8 +175,8 @@ namespace Phx.Components.Native.Drawing
                         value = newValue;
                     }
                     scaleXY = value;
-                    RaisePropertyChanged(nameof(ScaleXY));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleXY);
+                    OnPropertyChanged(nameof(ScaleXY));
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Scale_ScaleXY);
                 }
             }
         }
@@ -199,7 +199,7 @@ namespace Phx.Components.Native.Drawing
                         Point newValue = GetScaleXY_WithSameRatio2(ScaleXY);
                         ScaleXY = newValue;
                     }
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.IsKeepRatio);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Scale_IsKeepRatio);
                 }
             }
         }
@@ -215,7 +215,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     scaleFixPoint = value;
                     CalculateAndSetPositionOfScaledElement();
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleFixPoint);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Scale_ScaleFixPoint);
                 }
             }
         }
@@ -241,7 +241,7 @@ namespace Phx.Components.Native.Drawing
                     // The scaled size feeds every fix point case, so the position is recalculated.
                     CalculateAndSetPositionOfScaledElement();
                     OnPropertyChanged(nameof(SizeOfScaledDrawingElement));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.SizeOfScaledDrawingElement);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Scale_SizeOfScaledDrawingElement);
                 }
             }
         }
@@ -370,7 +370,7 @@ namespace Phx.Components.Native.Drawing
                 cloudOfPoints.HitPoints = pointMatrix;
             }
             // Listeners are notified in both branches.
-            RaiseCloudOfPointsChanged(this, null);
+            raise_CloudOfPointsChanged(this, null);
         }
 
         protected override void CalculateGraspersInternal()
@@ -405,14 +405,14 @@ namespace Phx.Components.Native.Drawing
             // base position is the upper left corner... calculate new position with scale factors and with scale fix point kind
             switch (ScaleFixPoint)
             {
-                case ScaleFixPointKind.Middle:
+                case ScaleFixPointKind.Center:
                     // The centre stays where it was. Example: width 100, scaled width 60 and
                     // source X 10 give X = 20 + 10 = 30, so both are centred at 60. Integer
                     // division drops a half pixel on odd differences.
                     position.X = (SizeOfDrawingElement.Width - SizeOfScaledDrawingElement.Width) / 2 + position.X;
                     position.Y = (SizeOfDrawingElement.Height - SizeOfScaledDrawingElement.Height) / 2 + position.Y;
                     break;
-                case ScaleFixPointKind.MiddleLeft:
+                case ScaleFixPointKind.Left:
                     // A negative X factor mirrors the element to the left of the anchor, so it
                     // starts one scaled width before the source X.
                     if (scaleXY.X < 0)
@@ -421,7 +421,7 @@ namespace Phx.Components.Native.Drawing
                     }
                     position.Y = (SizeOfDrawingElement.Height - SizeOfScaledDrawingElement.Height) / 2 + position.Y;
                     break;
-                case ScaleFixPointKind.MiddleRight:
+                case ScaleFixPointKind.Right:
                     if (scaleXY.X > 0)
                     {
                         // The right edge stays fixed. Example: X 10, width 100 and scaled width 60
@@ -436,14 +436,14 @@ namespace Phx.Components.Native.Drawing
                     }
                     position.Y = (SizeOfDrawingElement.Height - SizeOfScaledDrawingElement.Height) / 2 + position.Y;
                     break;
-                case ScaleFixPointKind.MiddleTop:
+                case ScaleFixPointKind.Top:
                     position.X = (SizeOfDrawingElement.Width - SizeOfScaledDrawingElement.Width) / 2 + position.X;
                     if (scaleXY.Y < 0)
                     {
                         position.Y -= SizeOfScaledDrawingElement.Height;
                     }
                     break;
-                case ScaleFixPointKind.MiddleBottom:
+                case ScaleFixPointKind.Bottom:
                     position.X = (SizeOfDrawingElement.Width - SizeOfScaledDrawingElement.Width) / 2 + position.X;
                     if (scaleXY.Y > 0)
                     {
@@ -458,7 +458,7 @@ namespace Phx.Components.Native.Drawing
                         position.Y = SizeOfDrawingElement.Height + position.Y;
                     }
                     break;
-                case ScaleFixPointKind.UpperLeft:
+                case ScaleFixPointKind.LeftTop:
                     if (scaleXY.X < 0)
                     {
                         position.X -= SizeOfScaledDrawingElement.Width;
@@ -468,7 +468,7 @@ namespace Phx.Components.Native.Drawing
                         position.Y -= SizeOfScaledDrawingElement.Height;
                     }
                     break;
-                case ScaleFixPointKind.UpperRight:
+                case ScaleFixPointKind.RightTop:
                     if (scaleXY.X > 0)
                     {
                         position.X = position.X - SizeOfScaledDrawingElement.Width + SizeOfDrawingElement.Width;
@@ -482,7 +482,7 @@ namespace Phx.Components.Native.Drawing
                         position.Y -= SizeOfScaledDrawingElement.Height;
                     }
                     break;
-                case ScaleFixPointKind.LowerLeft:
+                case ScaleFixPointKind.LeftBottom:
                     if (scaleXY.X < 0)
                     {
                         position.X -= SizeOfScaledDrawingElement.Width;
@@ -496,7 +496,7 @@ namespace Phx.Components.Native.Drawing
                         position.Y = SizeOfDrawingElement.Height + position.Y;
                     }
                     break;
-                case ScaleFixPointKind.LowerRight:
+                case ScaleFixPointKind.RightBottom:
                     if (scaleXY.X > 0)
                     {
                         position.X = position.X - SizeOfScaledDrawingElement.Width + SizeOfDrawingElement.Width;

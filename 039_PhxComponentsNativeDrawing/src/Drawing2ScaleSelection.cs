@@ -15,7 +15,7 @@ public class Drawing2ScaleSelection
     /// </summary>
     private Point Default_ScaleXY = new (1.0, 1.0);
     private bool Default_IsKeepRatio = false;
-    ScaleFixPointKind Default_ScaleFixPoint = ScaleFixPointKind.Top_Left;
+    ScaleFixPointKind Default_ScaleFixPoint = ScaleFixPointKind.Center;
     private Dimension<int> Default_SizeOfScaledSelectionArea = new (0, 0);
     private IPatternElementData? selectionArea = null;
     private IPatternElementData? scaledSelectionArea = null;
@@ -30,7 +30,7 @@ public class Drawing2ScaleSelection
 
     /// <summary>Identifies the calling object as a drawing element.</summary>
     public Drawing2ScaleSelection()
-        : base(DrawingToolKind.SelectionTransformation)
+        : base(DrawingToolKind.ScaleSelection)
     {
         scaleXY = Default_ScaleXY;
         isKeepRatio = Default_IsKeepRatio;
@@ -66,7 +66,7 @@ public class Drawing2ScaleSelection
                 // the new scaled size.
                 CalculateAndSetScaledSelectionArea();
                 OnPropertyChanged(nameof(SelectionArea));
-                FireDrawingPropertyChanged(Drawing2PropertyKind.SelectionArea);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleSelection_SelectionArea);
             }
         }
     }
@@ -80,7 +80,7 @@ public class Drawing2ScaleSelection
             {
                 offset = value;
                 OnPropertyChanged(nameof(Offset));
-                FireDrawingPropertyChanged(Drawing2PropertyKind.Offset);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleSelection_Offset);
             }
         }
     }
@@ -129,7 +129,7 @@ public class Drawing2ScaleSelection
                 // selection and the scale, not on the position alone.
                 CalculateAndSetScaledSelectionArea();
                 OnPropertyChanged(nameof(SourcePosition));
-                FireDrawingPropertyChanged(Drawing2PropertyKind.SourcePosition);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleSelection_SourcePosition);
             }
         }
     }
@@ -153,7 +153,7 @@ public class Drawing2ScaleSelection
             scaleXY = value;
             CalculateAndSetScaledSelectionArea();
             OnPropertyChanged(nameof(ScaleXY));
-            FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleXY);
+            FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleSelection_ScaleXY);
         }
     }
     /***********************************************************************/
@@ -172,7 +172,7 @@ public class Drawing2ScaleSelection
                     var lScaleXY = GetScaleXY_WithSameRatio2(ScaleXY);
                     ScaleXY = lScaleXY;
                 }
-                FireDrawingPropertyChanged(Drawing2PropertyKind.IsKeepRatio);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleSelection_IsKeepRatio);
             }
         }
     }
@@ -187,7 +187,7 @@ public class Drawing2ScaleSelection
                 scaleFixPoint = value;
                 // Changing the fix point only moves the scaled area; its size stays the same.
                 CalculateAndSetPositionOfScaledSelectionArea();
-                FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleFixPoint);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleSelection_ScaleFixPoint);
             }
         }
     }
@@ -317,7 +317,7 @@ public class Drawing2ScaleSelection
                     var position = SourcePosition;
                     switch (ScaleFixPoint)
                     {
-                        case ScaleFixPointKind.Top_Left:
+                        case ScaleFixPointKind.Center:
                             // Each fix point shifts the source by the size difference, either half
                             // of it to centre or all of it to line up an edge. A negative scale
                             // flips the area to the other side of the anchor. For example, width
@@ -330,7 +330,7 @@ public class Drawing2ScaleSelection
                                 position.X -= SizeOfScaledSelectionArea.Width;
                             position.Y += (SizeOfSelectionArea.Height - SizeOfScaledSelectionArea.Height) / 2;
                             break;
-                        case ScaleFixPointKind.Bottom_Left:
+                        case ScaleFixPointKind.Right:
                             #region
                             if (ScaleXY.X > 0.0)
                             {
@@ -348,20 +348,20 @@ public class Drawing2ScaleSelection
                             if (ScaleXY.Y < 0.0)
                                 position.Y -= SizeOfScaledSelectionArea.Height;
                             break;
-                        case ScaleFixPointKind.Center:
+                        case ScaleFixPointKind.Bottom:
                             position.X += (SizeOfSelectionArea.Width - SizeOfScaledSelectionArea.Width) / 2;
                             if (ScaleXY.Y > 0.0)
                                 position.Y -= SizeOfScaledSelectionArea.Height - SizeOfSelectionArea.Height;
                             else if (ScaleXY.Y < 0.0)
                                 position.Y += SizeOfSelectionArea.Height;
                             break;
-                        case ScaleFixPointKind.Top_Right:
+                        case ScaleFixPointKind.LeftTop:
                             if (ScaleXY.X < 0.0)
                                 position.X -= SizeOfScaledSelectionArea.Width;
                             if (ScaleXY.Y < 0.0)
                                 position.Y -= SizeOfScaledSelectionArea.Height;
                             break;
-                        case ScaleFixPointKind.Right:
+                        case ScaleFixPointKind.RightTop:
                             if (ScaleXY.X > 0.0)
                             {
                                 position.X -= SizeOfScaledSelectionArea.Width;
@@ -372,7 +372,7 @@ public class Drawing2ScaleSelection
                             if (ScaleXY.Y < 0.0)
                                 position.Y -= SizeOfScaledSelectionArea.Height;
                             break;
-                        case ScaleFixPointKind.Bottom_Right:
+                        case ScaleFixPointKind.LeftBottom:
                             #region
                             if (ScaleXY.X < 0.0)
                                 position.X -= SizeOfScaledSelectionArea.Width;
@@ -385,7 +385,7 @@ public class Drawing2ScaleSelection
                                 position.Y += SizeOfSelectionArea.Height;
                             #endregion
                             break;
-                        case ScaleFixPointKind.Auto:
+                        case ScaleFixPointKind.RightBottom:
                             #region
                             if (ScaleXY.X > 0.0)
                             {

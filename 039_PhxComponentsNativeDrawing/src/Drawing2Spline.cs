@@ -14,7 +14,7 @@ namespace Phx.Components.Native.Drawing
         private bool Default_IsClosed = false;
         private int Default_Dots = 1;
         private int Default_Spaces = 0;
-        private Adjustment Default_ThicknessAdjustment = Adjustment.StaticValue;
+        private Adjustment Default_ThicknessAdjustment /* other version: = Adjustment.StaticValue */;
         private int Default_Thickness = 1;
         #endregion
         // Variables
@@ -37,7 +37,7 @@ namespace Phx.Components.Native.Drawing
                     isFilled = value;
                     OnPropertyChanged(nameof(IsFilled));
                     FireDrawingPropertyChanged(
-                        Drawing2PropertyKind.IsFilled);
+                        Drawing2PropertyKind.Spline_IsFilled);
                 }
             }
         }
@@ -51,7 +51,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     isClosed = value;
                     OnPropertyChanged(nameof(IsClosed));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.IsClosed);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Spline_IsClosed);
                 }
             }
         }
@@ -62,7 +62,7 @@ namespace Phx.Components.Native.Drawing
         public virtual int Dots
         {
             [System.Diagnostics.DebuggerStepThrough]
-            get => sizeOfDrawingElement.Width == 1 && SizeOfDrawingElement.Height == 1
+            get => ade.Width == 1 && SizeOfDrawingElement.Height == 1
                 ? dots
                 : 1;
             set
@@ -71,14 +71,14 @@ namespace Phx.Components.Native.Drawing
                 {
                     dots = value;
                     OnPropertyChanged(nameof(Dots));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.Dots);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Spline_Dots);
                 }
             }
         }
         public virtual int Spaces
         {
             [System.Diagnostics.DebuggerStepThrough]
-            get => sizeOfDrawingElement.Width == 1 && SizeOfDrawingElement.Height == 1
+            get => ade.Width == 1 && SizeOfDrawingElement.Height == 1
                 ? spaces
                 : 0;
             set
@@ -87,7 +87,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     spaces = value;
                     OnPropertyChanged(nameof(Spaces));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.Spaces);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Spline_Spaces);
                 }
             }
         }
@@ -101,7 +101,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     thicknessAdjustment = value;
                     OnPropertyChanged(nameof(ThicknessAdjustment));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.ThicknessAdjustment);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Spline_ThicknessAdjustment);
                 }
             }
         }
@@ -115,7 +115,7 @@ namespace Phx.Components.Native.Drawing
                 {
                     thickness = value;
                     OnPropertyChanged(nameof(Thickness));
-                    FireDrawingPropertyChanged(Drawing2PropertyKind.Thickness);
+                    FireDrawingPropertyChanged(Drawing2PropertyKind.Spline_Thickness);
                 }
             }
         }
@@ -133,7 +133,7 @@ namespace Phx.Components.Native.Drawing
             isClosed = false;
             dots = 1;
             spaces = 0;
-            thicknessAdjustment = Adjustment.StaticValue;
+            // thicknessAdjustment = Adjustment.StaticValue; (other version: Adjustment holds no StaticValue)
             thickness = 1;
         } // End of Drawing2Spline
 
@@ -173,7 +173,7 @@ namespace Phx.Components.Native.Drawing
             drawingWrapper.Init(this);
             var localCloudOfPoints = cloudOfPoints;
             var localHitPoints = Drawing2Helper
-                .CreateHitPointMatrix(drawingWrapper, sizeOfDrawingElement);
+                .CreateHitPointMatrix(drawingWrapper, ade);
             localCloudOfPoints.HitPoints = localHitPoints;
             // The knitting layer is initialised in place on the matrix that was just stored on the
             // cloud of points.

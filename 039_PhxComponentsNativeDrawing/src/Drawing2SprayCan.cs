@@ -11,8 +11,8 @@ public class Drawing2SprayCan
     private bool Default_IsConsiderSelectionForUi = false;
     private ushort Default_Density1 = 50;
     private ushort Default_Density2 = 0;
-    private GradientModeKind Default_GradientMode = GradientModeKind.RadialDensityIn;
-    private SprayCanConsiderSelectionKind Default_ConsiderSelectionKindForCalculation = SprayCanConsiderSelectionKind.Gradient;
+    private GradientModeKind Default_GradientMode = GradientModeKind.RadialInwards;
+    private SprayCanConsiderSelectionKind Default_ConsiderSelectionKindForCalculation /* other version: = SprayCanConsiderSelectionKind.Gradient */;
     private int Default_Thickness = 25;
     #endregion
     // Variables
@@ -126,7 +126,7 @@ public class Drawing2SprayCan
                 isConsiderSelectionForUi = value;
                 OnPropertyChanged(nameof(IsConsiderSelectionForUi));
                 FireDrawingPropertyChanged(
-                    Drawing2PropertyKind.IsConsiderSelectionForUi);
+                    Drawing2PropertyKind.SprayCan_IsConsiderSelectionForUi);
             }
         }
     }
@@ -143,7 +143,7 @@ public class Drawing2SprayCan
             {
                 density1 = value;
                 FireDrawingPropertyChanged(
-                    Drawing2PropertyKind.Density1);
+                    Drawing2PropertyKind.SprayCan_Density1);
             }
         }
     }
@@ -158,7 +158,7 @@ public class Drawing2SprayCan
             {
                 density2 = value;
                 FireDrawingPropertyChanged(
-                    Drawing2PropertyKind.Density2);
+                    Drawing2PropertyKind.SprayCan_Density2);
             }
         }
     }
@@ -172,7 +172,7 @@ public class Drawing2SprayCan
             {
                 gradientMode = value;
                 FireDrawingPropertyChanged(
-                   Drawing2PropertyKind.GradientMode);
+                   Drawing2PropertyKind.SprayCan_GradientMode);
             }
         }
     }
@@ -186,7 +186,7 @@ public class Drawing2SprayCan
             {
                 considerSelectionKindForCalculation = value;
                 FireDrawingPropertyChanged(
-                   Drawing2PropertyKind.ConsiderSelectionKindForCalculation);
+                   Drawing2PropertyKind.SprayCan_ConsiderSelectionKindForCalculation);
             }
         }
     }
@@ -200,7 +200,7 @@ public class Drawing2SprayCan
                 && value >= thicknessMin && value <= thicknessMax)
             {
                 thickness = value;
-                FireDrawingPropertyChanged(Drawing2PropertyKind.Thickness);
+                FireDrawingPropertyChanged(Drawing2PropertyKind.SprayCan_Thickness);
             }
         }
     }

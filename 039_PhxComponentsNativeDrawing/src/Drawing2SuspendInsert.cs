@@ -63,7 +63,7 @@ public partial class Drawing2SuspendInsert : Drawing2, IDrawing2SuspendInsert
 				knitRowsCount = value;
 				OnPropertyChanged(nameof(KnitRowsCount));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.KnitRowsCount);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.SuspendInsert_KnitRowsCount);
 			}
 		}
 	}
@@ -81,7 +81,7 @@ public partial class Drawing2SuspendInsert : Drawing2, IDrawing2SuspendInsert
 				suspendingRowsCount = value;
 				OnPropertyChanged(nameof(SuspendingRowsCount));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.SuspendingRowsCount);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.SuspendInsert_SuspendingRowsCount);
 			}
 		}
 	}
@@ -99,7 +99,7 @@ public partial class Drawing2SuspendInsert : Drawing2, IDrawing2SuspendInsert
 				additionalRowsCount = value;
 				OnPropertyChanged(nameof(AdditionalRowsCount));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.AdditionalRowsCount);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.SuspendInsert_AdditionalRowsCount);
 			}
 		}
 	}
@@ -120,7 +120,7 @@ public partial class Drawing2SuspendInsert : Drawing2, IDrawing2SuspendInsert
 				isInsertToTop = value;
 				OnPropertyChanged(nameof(IsInsertToTop));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.IsInsertToTop);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.SuspendInsert_IsInsertToTop);
 			}
 		}
 	}
@@ -166,7 +166,7 @@ public partial class Drawing2SuspendInsert : Drawing2, IDrawing2SuspendInsert
 
 				OnPropertyChanged(nameof(PositionOfElementWithSuspend));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.PositionOfElementWithSuspend);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.SuspendInsert_PositionOfElementWithSuspend);
 			}
 		}
 	}
@@ -211,7 +211,7 @@ public partial class Drawing2SuspendInsert : Drawing2, IDrawing2SuspendInsert
 
 				OnPropertyChanged(nameof(SourcePosition));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.SourcePosition);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.SuspendInsert_SourcePosition);
 			}
 		}
 	}
@@ -240,7 +240,7 @@ public partial class Drawing2SuspendInsert : Drawing2, IDrawing2SuspendInsert
 
 				OnPropertyChanged(nameof(SizeOfDrawingElementWithSuspend));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.SizeOfDrawingElementWithSuspend);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.SuspendInsert_SizeOfDrawingElementWithSuspend);
 			}
 		}
 	}
@@ -260,7 +260,7 @@ public partial class Drawing2SuspendInsert : Drawing2, IDrawing2SuspendInsert
 
 				OnPropertyChanged(nameof(ScaleFixPoint));
 
-				FireDrawingPropertyChanged(Drawing2PropertyKind.ScaleFixPoint);
+				FireDrawingPropertyChanged(Drawing2PropertyKind.SuspendInsert_ScaleFixPoint);
 			}
 		}
 	}
@@ -413,6 +413,60 @@ public partial class Drawing2SuspendInsert : Drawing2, IDrawing2SuspendInsert
 		}
 
 		raise_CloudOfPointsChanged(this, null);
+	}
+
+	/// <summary>
+	/// Places the element with the suspend at the source position so that its ScaleFixPoint side
+	/// lines up with the same side of the drawing element.
+	/// </summary>
+	private void CalculateAndSetPositionOfElementWithSuspend()
+	{
+		if (this.graspers.Count == 0)
+		{
+			return;
+		}
+
+		Position<int> position = this.SourcePosition;
+		Dimension<int> size = this.SizeOfDrawingElement;
+		Dimension<int> sizeWithSuspend = this.SizeOfDrawingElementWithSuspend;
+		int centredX = position.X + (size.Width - sizeWithSuspend.Width) / 2;
+		int centredY = position.Y + (size.Height - sizeWithSuspend.Height) / 2;
+		int rightX = position.X + size.Width - sizeWithSuspend.Width;
+		int bottomY = position.Y + size.Height - sizeWithSuspend.Height;
+
+		switch (this.scaleFixPoint)
+		{
+			case ScaleFixPointKind.Center:
+				position.X = centredX;
+				position.Y = centredY;
+				break;
+			case ScaleFixPointKind.Left:
+				position.Y = centredY;
+				break;
+			case ScaleFixPointKind.Right:
+				position.X = rightX;
+				position.Y = centredY;
+				break;
+			case ScaleFixPointKind.Top:
+				position.X = centredX;
+				break;
+			case ScaleFixPointKind.Bottom:
+				position.X = centredX;
+				position.Y = bottomY;
+				break;
+			case ScaleFixPointKind.RightTop:
+				position.X = rightX;
+				break;
+			case ScaleFixPointKind.LeftBottom:
+				position.Y = bottomY;
+				break;
+			case ScaleFixPointKind.RightBottom:
+				position.X = rightX;
+				position.Y = bottomY;
+				break;
+		}
+
+		this.PositionOfElementWithSuspend = position;
 	}
 
 	protected override void CalculateGraspersInternal()

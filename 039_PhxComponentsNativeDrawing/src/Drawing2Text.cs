@@ -18,7 +18,7 @@ namespace Phx.Components.Native.Drawing
 		#region Default values
 		
 		private System.Windows.TextAlignment Default_HorizontalTextAlignment = System.Windows.TextAlignment.Center;
-		private StartpointType Default_StartOn = StartpointType.UpperLeftCorner;
+		private StartpointType Default_StartOn = StartpointType.Corner;
 		private string Default_Text = "my text";
 		private bool Default_IsDoublingWidth = false;
 		private bool Default_IsKeepAspectRatio = true;
@@ -83,7 +83,7 @@ namespace Phx.Components.Native.Drawing
 		#region Constructors
 
 		public Drawing2Text() :
-			base( DrawingToolKind.TextFill )
+			base( DrawingToolKind.Text )
 		{
 			// Init of members
 			// 
@@ -198,7 +198,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.fontSpecificationProp = value;
 					OnPropertyChanged( "FontSpecificationProp" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.FontSpecificationProp );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_FontSpecification );
 				}
 			}
 		}
@@ -215,7 +215,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.fontTypeFace = value;
 					OnPropertyChanged( "FontTypeFace" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.FontTypeFace );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_FontTypeFace );
 				}
 			}
 		}
@@ -232,7 +232,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.fontSize = value;
 					OnPropertyChanged( "FontSize" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.FontSize );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_FontSize );
 				}
 			}
 		}
@@ -249,7 +249,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.horizontalTextAlignment = value;
 					OnPropertyChanged( "HorizontalTextAlignment" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.HorizontalTextAlignment );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_HorizontalTextAlignment );
 				}
 			}
 		}
@@ -266,7 +266,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.startOn = value;
 					OnPropertyChanged( "StartOn" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.StartOn );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_StartOn );
 				}
 			}
 		}
@@ -283,7 +283,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.text = value;
 					OnPropertyChanged( "Text" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.Text );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_Text );
 				}
 			}
 		}
@@ -300,7 +300,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.isDoublingWidth = value;
 					OnPropertyChanged( "IsDoublingWidth" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.IsDoublingWidth );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_IsDoublingWidth );
 				}
 			}
 		}
@@ -317,7 +317,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.isKeepAspectRatio = value;
 					OnPropertyChanged( "IsKeepAspectRatio" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.IsKeepAspectRatio );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_IsKeepAspectRatio );
 				}
 			}
 		}
@@ -334,7 +334,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.offset = value;
 					OnPropertyChanged( "Offset" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.Offset );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_Offset );
 				}
 			}
 		}
@@ -369,7 +369,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.useDesiredWidth = value;
 					OnPropertyChanged( "UseDesiredWidth" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.UseDesiredWidth );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_UseDesiredWidth );
 				}
 			}
 		}
@@ -386,7 +386,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.useDesiredHeight = value;
 					OnPropertyChanged( "UseDesiredHeight" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.UseDesiredHeight );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_UseDesiredHeight );
 				}
 			}
 		}
@@ -414,7 +414,7 @@ namespace Phx.Components.Native.Drawing
 					this.desiredWidth = Math.Max( (ushort)1, value );
 					// if you want to change something, don't forget to look also at Offset stuff!!!
 					OnPropertyChanged( "DesiredWidth" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.DesiredWidth );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_DesiredWidth );
 
 					// With two graspers the second one marks the far corner, at size minus one.
 					// For example a width of 10 and a height of 4 puts the second grasper at (9,
@@ -453,7 +453,7 @@ namespace Phx.Components.Native.Drawing
 					this.desiredHeight = Math.Max( (ushort)1, value );
 					// if you want to change something, don't forget to look also at Offset stuff!!!
 					OnPropertyChanged( "DesiredHeight" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.DesiredHeight );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_DesiredHeight );
 
 					if( graspers.Count > 1 )
 					{
@@ -482,7 +482,7 @@ namespace Phx.Components.Native.Drawing
 				if( this.resultWidth != value )
 				{
 					this.resultWidth = value;
-					FireDrawingPropertyChanged( Drawing2PropertyKind.ResultWidth );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_ResultWidth );
 				}
 			}
 		}
@@ -498,7 +498,7 @@ namespace Phx.Components.Native.Drawing
 				if( this.resultHeight != value )
 				{
 					this.resultHeight = value;
-					FireDrawingPropertyChanged( Drawing2PropertyKind.ResultHeight );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_ResultHeight );
 				}
 			}
 		}
@@ -514,7 +514,7 @@ namespace Phx.Components.Native.Drawing
 				if( this.resultWidthWithoutRotation != value )
 				{
 					this.resultWidthWithoutRotation = value;
-					FireDrawingPropertyChanged( Drawing2PropertyKind.ResultWidthWithoutRotation );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_ResultWidthWithoutRotation );
 				}
 			}
 		}
@@ -530,7 +530,7 @@ namespace Phx.Components.Native.Drawing
 				if( this.resultHeightWithoutRotation != value )
 				{
 					this.resultHeightWithoutRotation = value;
-					FireDrawingPropertyChanged( Drawing2PropertyKind.ResultHeightWithoutRotation );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_ResultHeightWithoutRotation );
 				}
 			}
 		}
@@ -573,7 +573,7 @@ namespace Phx.Components.Native.Drawing
 					// For example -90 becomes 270, and 450 becomes 90.
 					this.angle = value % 360;
 					OnPropertyChanged( "Angle" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.Angle );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_Angle );
 				}
 			}
 		}
@@ -590,7 +590,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.isConsiderStitchDensity = value;
 					OnPropertyChanged( "IsConsiderStitchDensity" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.IsConsiderStitchDensity );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_IsConsiderStitchDensity );
 				}
 			}
 		}
@@ -607,7 +607,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.stitchDensityItem = value;
 					OnPropertyChanged( "StitchDensityItem" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.StitchDensityItem );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_StitchDensityItem );
 				}
 			}
 		}
@@ -653,7 +653,7 @@ namespace Phx.Components.Native.Drawing
 				{
 					this.renderMode = value;
 					OnPropertyChanged( "RenderMode" );
-					FireDrawingPropertyChanged( Drawing2PropertyKind.RenderMode );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_RenderMode );
 				}
 			}
 		}
@@ -669,7 +669,7 @@ namespace Phx.Components.Native.Drawing
 				if( this.previewPatternElement != value )
 				{
 					this.previewPatternElement = value;
-					FireDrawingPropertyChanged( Drawing2PropertyKind.PreviewPatternElement );
+					FireDrawingPropertyChanged( Drawing2PropertyKind.Text_PreviewPatternElement );
 				}
 			}
 		}
@@ -700,7 +700,7 @@ namespace Phx.Components.Native.Drawing
 			EndInit();
 		}
 
-		public virtual IPatternElementData CreatePatternElement()
+		public virtual unsafe IPatternElementData CreatePatternElement()
 		{
 			// With fewer than two graspers there is no placed area yet, so the cached preview
 			// element is returned unchanged.
@@ -726,7 +726,7 @@ namespace Phx.Components.Native.Drawing
 			// to the area and not to the absolute grasper positions.
 			drawingWrapper.SetGrasperPure( normalizedGraspers );
 
-			cloudOfPoints.HitPoints = Drawing2Helper.CreateHitPointMatrix( drawingWrapper, hitPointSize, this.Offset, false );
+			cloudOfPoints.HitPoints = Drawing2Helper.CreateHitPointMatrix( drawingWrapper, this.ade, this.Offset, false );
 
 			IPatternElementData patternElement = this.CreatePreviewPatternElement( cloudOfPoints );
 			// The temporary cloud is only needed while building the element, so it is released
@@ -738,6 +738,14 @@ namespace Phx.Components.Native.Drawing
 
 		#region Protected & private Methods
 
+		/// <summary>
+		/// The pattern element that the drawing engine renders from the hit points of the cloud
+		/// through the preview echo; null when it renders none.
+		/// </summary>
+		protected IPatternElementData CreatePreviewPatternElement( CloudOfPointsInformation cloudOfPointsForElement )
+		{
+			return Drawing2Helper.CreatePatternElement( cloudOfPointsForElement, this.rasterImageEchoBusinessPreview );
+		}
 
 		/// <summary>
 		/// In preview mode the element is rebuilt from the stored preview cloud. Otherwise a fresh
@@ -763,10 +771,21 @@ namespace Phx.Components.Native.Drawing
 		protected void FontSpecification_OnNotifyChange()
 		{
 			OnPropertyChanged( "FontSpecificationProp" );
-			FireDrawingPropertyChanged( Phx.Components.Business.Drawing.Drawing2PropertyKind.FontSpecificationProp );
+			FireDrawingPropertyChanged( Drawing2PropertyKind.Text_FontSpecification );
 		}
 		#endregion
 		
+		/// <summary>
+		/// Puts the second grasper at the given distance from the first one.
+		/// </summary>
+		protected void UpdateSecondGrasperPosition( int distanceX, int distanceY )
+		{
+			Phx.Components.Data.Position<int> position = graspers[0];
+			position.X += distanceX;
+			position.Y += distanceY;
+			MoveGrasper( 1, ref position );
+		}
+
 		#region Resultwidth & ResultHeight stuff
 		/// <summary>
 		/// Unlike the public setters, this writes the fields directly and raises no
@@ -779,13 +798,13 @@ namespace Phx.Components.Native.Drawing
 			if( this.resultWidth != width )
 			{
 				this.resultWidth = (ushort)width;
-				FireDrawingPropertyChanged( Drawing2PropertyKind.ResultWidth );
+				FireDrawingPropertyChanged( Drawing2PropertyKind.Text_ResultWidth );
 			}
 
 			if( this.resultHeight != height )
 			{
 				this.resultHeight = (ushort)height;
-				FireDrawingPropertyChanged( Drawing2PropertyKind.ResultHeight );
+				FireDrawingPropertyChanged( Drawing2PropertyKind.Text_ResultHeight );
 			}
 		}
 		#endregion
@@ -802,14 +821,14 @@ namespace Phx.Components.Native.Drawing
 			{
 				this.desiredWidth = (ushort)width;
 				// if you want to change something, don't forget to look also at Offset stuff!!!
-				FireDrawingPropertyChanged( Drawing2PropertyKind.DesiredWidth );
+				FireDrawingPropertyChanged( Drawing2PropertyKind.Text_DesiredWidth );
 			}
 
 			if( this.desiredHeight != height )
 			{
 				this.desiredHeight = (ushort)height;
 				// if you want to change something, don't forget to look also at Offset stuff!!!
-				FireDrawingPropertyChanged( Drawing2PropertyKind.DesiredHeight );
+				FireDrawingPropertyChanged( Drawing2PropertyKind.Text_DesiredHeight );
 			}
 		}
 		#endregion
