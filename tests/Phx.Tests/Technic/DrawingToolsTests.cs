@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Phx.Components.Native;
+using Phx.Components.Native.Drawing;
+using Xunit;
+
+namespace Phx.Tests.Technic
+{
+    // The needle bar area tools (039): the start grasper opens a needle range, the move grasper
+    // spans it (inclusive columns, either direction) and a reset closes it again. The Drawing2 tools
+    // hold WPF rectangles, which this test host cannot load, so only the needle bar area tools run
+    // here.
+    public class DrawingToolsTests
+    {
+        static PositionOfNdBarArea At(int x) => new PositionOfNdBarArea { X = x, Y = RasterImageColumnDataKind.NeedleData };
+
+        [Fact]
+        public void NdBarArea_MoveSpansTheRangeFromTheStart_ResetClearsIt()
+        {
+            var bar = new Drawing2NdBarAreaClickMove();
+            var kinds = new List<Drawing2PropertyKind>();
+            bar.DrawingPropertyChanged += (s, k) => kinds.Add(k);
+
+            bar.SetMoveGrasper(At(4));
+            Assert.Empty(bar.Graspers);
+            Assert.Empty(kinds);
+
+            bar.SetStartGrasper(At(7));
+            bar.SetMoveGrasper(At(3));
+            Assert.Equal(new[] { 7, 3 }, new[] { bar.Graspers[0].X, bar.Graspers[1].X });
+            Assert.Equal((3, 7, 5), (bar.BoundingLeft, bar.BoundingRight, bar.BoundingWidth));
+            Assert.Contains(Drawing2PropertyKind.DrawingNdBarArea_BoundingLeft, kinds);
+
+            bar.ResetAllGraspers();
+            Assert.Empty(bar.Graspers);
+            Assert.Equal(0, bar.BoundingWidth);
+            Assert.Empty(bar.CloudOfPoints);
+        }
+    }
+}
