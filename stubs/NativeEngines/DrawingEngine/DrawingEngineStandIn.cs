@@ -2,10 +2,11 @@
 // tools): the hit point matrix (CHitPointMatrix, built by Module1.wh / NativeModule.
 // ConstructHitPointMatrix, destroyed by Module1.wi), the spray can engine, and the engine's managed
 // face that no file holds (Drawing2Wrapper, which hands a tool to the engine, and Drawing2Helper,
-// which builds a tool's matrix). It finds no hit points: a matrix it builds stays empty, marking an
-// area or filling a mask in it adds nothing, its counts are zero and it has no extent; the spray
-// can engine holds nothing to flush. Snapping gives the position back as it is given, and the info
-// text of a calculation is empty, and it renders no pattern element from hit points.
+// which builds a tool's matrix and renders a pattern element from hit points). It finds no hit
+// points: a matrix it builds stays empty, marking an area or filling a mask in it adds nothing, its
+// counts are zero, it has no extent and lists nothing; the spray can engine holds nothing to flush.
+// Snapping gives the position back as it is given, the info text of a calculation is empty, and no
+// pattern element is rendered.
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Phx.Components.Data;
