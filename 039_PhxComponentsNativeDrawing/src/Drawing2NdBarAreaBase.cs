@@ -434,6 +434,7 @@ namespace Phx.Components.Native.Drawing
             }
             cloudOfPoints = newCloudOfPoints;
             CloudKind = MapGlobalStatusDrawingAttributeToKind();
+            FireDrawingPropertyChanged(Drawing2PropertyKind.NdBarCloudOfPoints);
             cloudOfPointsChanged.FireEvent(this, EventArgs.Empty);
             GC.KeepAlive(this);
         }
