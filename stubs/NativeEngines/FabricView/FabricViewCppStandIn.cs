@@ -1,5 +1,5 @@
 // Stand-in for the native fabric view renderer behind the fabric view contracts that no file
-// implements (the single pattern overview, the predefined distortion view, the two development
+// implements (the single pattern view and its overview, the predefined distortion view, the two development
 // views and the renderer check; C++/CLI code that is in no file). It renders nothing and writes no
 // file: the bitmaps stay as given, nothing is exported, no distortion is calculated or written.
 // It keeps what it is given and gives it back (display size, translation, rotation, zoom, export
@@ -269,6 +269,10 @@ namespace Phx.Components.Native
         {
             this.yarnParameter = yarnParameter;
         }
+    }
+
+    internal class SinglePatternFabricViewCppStandIn : SinglePatternFabricViewCppStandInBase, ISinglePatternFabricViewCpp
+    {
     }
 
     internal class PredefinedDistortionFabricViewCppStandIn : SinglePatternFabricViewCppStandInBase, IPredefinedDistortionFabricViewCpp
