@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Phx.Components.Native;
 using Phx.Components.Native.Drawing;
 using Xunit;
@@ -6,9 +7,10 @@ using Xunit;
 namespace Phx.Tests.Technic
 {
     // The needle bar area tools (039): the start grasper opens a needle range, the move grasper
-    // spans it (inclusive columns, either direction) and a reset closes it again. The Drawing2 tools
-    // hold WPF rectangles, which this test host cannot load, so only the needle bar area tools run
-    // here.
+    // spans it (inclusive columns, either direction) and a reset closes it again. The control data
+    // area tools do the same over rows; their end grasper gives the cloud of points. The Drawing2
+    // tools hold WPF rectangles, which this test host cannot load, so only the needle bar and
+    // control data area tools run here.
     public class DrawingToolsTests
     {
         static PositionOfNdBarArea At(int x) => new PositionOfNdBarArea { X = x, Y = RasterImageColumnDataKind.NeedleData };
@@ -34,6 +36,23 @@ namespace Phx.Tests.Technic
             Assert.Empty(bar.Graspers);
             Assert.Equal(0, bar.BoundingWidth);
             Assert.Empty(bar.CloudOfPoints);
+        }
+
+        [Fact]
+        public void CdArea_EndGrasperGivesEveryRowBetweenTheGraspersOnTheStartKind()
+        {
+            var area = new Drawing2CdAreaClickClick();
+            var changes = 0;
+            area.CloudOfPointsChanged += (s, e) => changes++;
+
+            area.SetStartGrasper(new PositionOfCdArea { X = RasterImageControlDataKind.Stroke, Y = 9 });
+            area.SetEndGrasper(new PositionOfCdArea { X = RasterImageControlDataKind.JacquardNumber, Y = 6 });
+            area.SetMoveGrasper(new PositionOfCdArea { X = RasterImageControlDataKind.Stroke, Y = 1 });
+
+            Assert.Equal((6, 9, 4), (area.BoundingBottom, area.BoundingTop, area.BoundingHeight));
+            Assert.Equal(new[] { 6, 7, 8, 9 }, area.CloudOfPoints.Select(p => p.Y));
+            Assert.All(area.CloudOfPoints, p => Assert.Equal(RasterImageControlDataKind.Stroke, p.X));
+            Assert.Equal(1, changes);
         }
     }
 }
