@@ -7,7 +7,7 @@
 // a render target offers WPF its shared surface. The view transformation is plain C#: the scene
 // rectangle fitted to the viewport at zoom level 0, a square root of two per level up to 20, the
 // translation and the inverted view's Y rotation (chosen, no file gives them). The layer under the
-// wrappers is the stand-in in stubs/NativeEngines/DirectX. The core builds this file.
+// wrappers is the stand-in in stubs/NativeEngines/DirectX.
 using System;
 using System.Collections.Generic;
 using System.Numerics;
