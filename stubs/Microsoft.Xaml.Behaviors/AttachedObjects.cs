@@ -141,18 +141,25 @@ namespace Microsoft.Xaml.Behaviors
     }
 
     /// <summary>A trigger attached to one element; when it fires it runs its actions.</summary>
+    [ContentProperty(nameof(Actions))]
     public abstract class TriggerBase : Animatable, IAttachedObject
     {
+        // A dependency property, so that the actions inherit the element's DataContext for their bindings.
+        private static readonly DependencyPropertyKey ActionsPropertyKey =
+            DependencyProperty.RegisterReadOnly(nameof(Actions), typeof(TriggerActionCollection), typeof(TriggerBase), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty ActionsProperty = ActionsPropertyKey.DependencyProperty;
+
         private readonly Type associatedType;
         private DependencyObject associatedObject;
 
         internal TriggerBase(Type associatedType)
         {
             this.associatedType = associatedType;
-            Actions = new TriggerActionCollection();
+            SetValue(ActionsPropertyKey, new TriggerActionCollection());
         }
 
-        public TriggerActionCollection Actions { get; }
+        public TriggerActionCollection Actions => (TriggerActionCollection)GetValue(ActionsProperty);
 
         protected DependencyObject AssociatedObject => associatedObject;
 
