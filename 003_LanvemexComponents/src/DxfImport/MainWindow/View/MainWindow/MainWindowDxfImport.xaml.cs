@@ -20,6 +20,9 @@ namespace Phx.Components.DxfImport.MainWindow.View.MainWindow
 
         #region Ctrs
 
+        private static bool _classHandlersRegistered;
+        private static MainWindowDxfImport _current;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="MainWindowDxfImport"/> class.
         /// </summary>
@@ -28,8 +31,13 @@ namespace Phx.Components.DxfImport.MainWindow.View.MainWindow
             TextOptions.SetTextFormattingMode(this, TextFormattingMode.Display);
             // Class handlers apply to every Window and Menu in the process, not only this
             // instance, so their key presses also reach this view model.
-            EventManager.RegisterClassHandler(typeof(Window), PreviewKeyDownEvent, new KeyEventHandler(OnWindowKeyDown));
-            EventManager.RegisterClassHandler(typeof(System.Windows.Controls.Menu), PreviewKeyDownEvent, new KeyEventHandler(OnWindowKeyDown));
+            _current = this;
+            if (!_classHandlersRegistered)
+            {
+                _classHandlersRegistered = true;
+                EventManager.RegisterClassHandler(typeof(Window), PreviewKeyDownEvent, new KeyEventHandler(OnClassKeyDown));
+                EventManager.RegisterClassHandler(typeof(System.Windows.Controls.Menu), PreviewKeyDownEvent, new KeyEventHandler(OnClassKeyDown));
+            }
 
             InitializeComponent();
 			// Saved placement is restored first, then shrunk to the virtual screen, then moved
@@ -51,14 +59,14 @@ namespace Phx.Components.DxfImport.MainWindow.View.MainWindow
         public void MoveIntoView()
         {
             //try to keep window size
-            if (Top + Height > SystemParameters.VirtualScreenHeight)
+            if (Top + Height > SystemParameters.VirtualScreenTop + SystemParameters.VirtualScreenHeight)
             {
-                Top = SystemParameters.VirtualScreenHeight - Height;
+                Top = SystemParameters.VirtualScreenTop + SystemParameters.VirtualScreenHeight - Height;
             }
 
-            if (Left + Width > SystemParameters.VirtualScreenWidth)
+            if (Left + Width > SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth)
             {
-                Left = SystemParameters.VirtualScreenWidth - Width;
+                Left = SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth - Width;
             }
 
             if (Top < SystemParameters.VirtualScreenTop)
@@ -97,6 +105,8 @@ namespace Phx.Components.DxfImport.MainWindow.View.MainWindow
         protected override void OnClosed(EventArgs e)
         {
             SaveDialogSize();
+            if (_current == this)
+                _current = null;
 
             base.OnClosed(e);
         }
@@ -114,6 +124,13 @@ namespace Phx.Components.DxfImport.MainWindow.View.MainWindow
         {
             var interprocessData = DependencyInjectionFactory.GetInstance<IInterProcessData>();
             interprocessData.SetDxfImportStandalonePositionAndSize(this.GetPositionSizeAndWindowsState());
+        }
+
+        private static void OnClassKeyDown(object sender, KeyEventArgs e)
+        {
+            var window = _current;
+            if (window != null)
+                window.OnWindowKeyDown(sender, e);
         }
 
         private void OnWindowKeyDown(object sender, KeyEventArgs e)
