@@ -872,9 +872,9 @@ namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
                 {
                     SaveCommand.Execute();
 
-                    // Save leaves undo history behind if it did not go through. In that case
-                    // closing is refused.
-                    if (UndoManager.CanUndo)
+                    // Save leaves the data marked as modified if it did not go through. In that
+                    // case closing is refused.
+                    if (IsModified)
                     {
                         // Save was not successfull.
                         return false;
