@@ -354,10 +354,8 @@ public class ReportShapeInfoHelper
 				tempShapes.Add(singleShape.TableItemFabricPiece.Name, new List<Sizes> { tempShape });
 			}
 
-			// This compares the piece name against the stored values, which are translated names,
-			// while the entry is added under FabricPieceKey. Add throws if that key is already
-			// there.
-			if (!names.ContainsValue(singleShape.TableItemFabricPiece.Name))
+			// The entry is added under FabricPieceKey only when that key is not already there.
+			if (!names.ContainsKey(singleShape.FabricPieceKey.ToString()))
 			{
 				names.Add(singleShape.FabricPieceKey.ToString(), singleShapeName);
 			}
