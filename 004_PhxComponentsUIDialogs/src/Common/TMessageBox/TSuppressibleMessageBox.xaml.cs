@@ -236,11 +236,10 @@ namespace Phx.Components.UI.Dialogs.Common.TMessageBox
                 IInterProcessData interProcessData = DependencyInjectionFactory.GetInstance<IInterProcessData>();
                 string suppressedMessageBoxesAsJson = interProcessData.GetSuppressiblePhxMessageBoxSuppressedMessageBoxesV2();
 
-                // With no stored JSON at all, nothing is written and Result is left as it was.
+                // With no stored JSON at all, the list starts out empty.
                 if (suppressedMessageBoxesAsJson == null)
                 {
-                    this.Close();
-                    return;
+                    suppressedMessageBoxesAsJson = Newtonsoft.Json.JsonConvert.SerializeObject(new List<PhxSuppressibleMessageBox.SerializableSuppressibleMessageBox>());
                 }
 
                 List<PhxSuppressibleMessageBox.SerializableSuppressibleMessageBox> suppressedMessageBoxes =
@@ -300,8 +299,7 @@ namespace Phx.Components.UI.Dialogs.Common.TMessageBox
 
                 if (suppressedMessageBoxesAsJson == null)
                 {
-                    this.Close();
-                    return;
+                    suppressedMessageBoxesAsJson = Newtonsoft.Json.JsonConvert.SerializeObject(new List<PhxSuppressibleMessageBox.SerializableSuppressibleMessageBox>());
                 }
 
                 List<PhxSuppressibleMessageBox.SerializableSuppressibleMessageBox> suppressedMessageBoxes =
