@@ -64,6 +64,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.ToolTipConfig
             {
                 ViewModel.CancelCommand.Execute();
             }
+            base.OnClosed(e);
         }
 
         #region DialogSize
