@@ -392,9 +392,9 @@ public class DesignToPatternDialogViewModel: DialogViewModelBase
 
         machineSelectionDialog.Init(TempPatternProjectDataViewModel, machineDataNew, true);
         machineSelectionDialog.DoModal(Dialog, true);
-        // The copy is applied only when ExitState equals DialogExitState.Cancel. All other exit
+        // The copy is applied only when ExitState equals DialogExitState.Ok. All other exit
         // states discard it.
-        if (machineSelectionDialog.ExitState == DialogExitState.Cancel)
+        if (machineSelectionDialog.ExitState == DialogExitState.Ok)
         {
             // An empty yarn carrier table is filled from the machine's predefined carriers before
             // the machine is applied.
