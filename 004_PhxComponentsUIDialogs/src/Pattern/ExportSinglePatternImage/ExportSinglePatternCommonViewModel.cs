@@ -388,8 +388,8 @@ namespace Phx.Components.UI.Dialogs.Pattern.ExportSinglePatternImage
             u3mExport.StitchDensityWidth = exportSettings.StitchDensityWidth;
             u3mExport.StitchDensityHeight = exportSettings.StitchDensityHeight;
             u3mExport.StitchDensityReference = exportSettings.StitchDensityReference;
-            // IsImageCreateable is filled from IsImageToLarge as it stands.
-            u3mExport.IsImageCreateable = exportSettings.IsImageToLarge;
+            // IsImageCreateable is the negation of IsImageToLarge.
+            u3mExport.IsImageCreateable = !exportSettings.IsImageToLarge;
             u3mExport.FileName = exportSettings.FileName;
             u3mExport.CreateShapeName = shapeName;
             u3mExport.ShapeKind = shapeKind;
