@@ -74,6 +74,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
                 || ((this.row == RowOptions.Jacquard && !this.IsJacquardAvailable) || (this.row == RowOptions.Sintral && !this.IsSintralAvailable)))
             {
                 this.row = RowOptions.Pattern;
+                this.GetMinMaxValue();
             }
 
             this.IsRowCheckBoxChecked = this.InterProcessData.GetGoToDialogGoToRowSelected();
@@ -719,7 +720,7 @@ namespace Phx.Components.UI.Dialogs.Pattern.GoToLine
             // Note the crossed mapping: Knitting uses the pattern element ranges and Pattern uses
             // the knitting element ranges. Design, and any kind not listed, keeps the previous
             // ranges.
-            switch (this.SelectedStateData.StateKind)
+            switch (this.SelectedStateData?.StateKind)
             {
                 case StateKind.Technic:
                     this.GetMinMaxValueTechnicState();
