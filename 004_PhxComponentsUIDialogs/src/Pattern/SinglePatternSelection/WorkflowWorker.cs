@@ -302,6 +302,11 @@ public class WorkflowWorker: BindingBase
         // last tick.
         UpdateProgressBarEvent();
 
+        if (e.Error != null)
+        {
+            PhxMessageBox.Show(e.Error.GetBaseException().Message, string.Empty, MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
         ParentViewModel.WorkerIsComplete();
     }
 
@@ -395,18 +400,23 @@ public class WorkflowWorker: BindingBase
                     applicationService.ViewManagerService.SetViewsInactive(singlePatternDataViewModel.TechnicState);
                 });
 
-                applicationService.TechnicService.BeginStartTechnicProcess(singlePatternDataViewModel)
-                                  .Wait();
-
-                isTechnicProcessingFinishedDictionary[singlePatternDataViewModel] = true;
-
-                CurrentProgress++;
-
-                Infrastructure.ThreadingHelper.SyncToUiThreadAndWait(() =>
+                try
                 {
-                    applicationService.ViewManagerService.ReactivateExpandedViews(singlePatternDataViewModel.SinglePattern);
-                    applicationService.ViewManagerService.ReactivateTechnicViews(singlePatternDataViewModel.SinglePattern);
-                });
+                    applicationService.TechnicService.BeginStartTechnicProcess(singlePatternDataViewModel)
+                                      .Wait();
+
+                    isTechnicProcessingFinishedDictionary[singlePatternDataViewModel] = true;
+
+                    CurrentProgress++;
+                }
+                finally
+                {
+                    Infrastructure.ThreadingHelper.SyncToUiThreadAndWait(() =>
+                    {
+                        applicationService.ViewManagerService.ReactivateExpandedViews(singlePatternDataViewModel.SinglePattern);
+                        applicationService.ViewManagerService.ReactivateTechnicViews(singlePatternDataViewModel.SinglePattern);
+                    });
+                }
 
                 if (CancelAction)
                 {
