@@ -101,9 +101,10 @@ public class YarnCompositionPropertiesDialogViewModel : DialogViewModelBase
                 {
                     YarnPlatingViewModel.YarnElementMetaDataViewModel.Name = value;
                     OnAutoPropertyChanged();
-                    // Returning here skips the carrier write once the plating name has changed.
-                    return;
                 }
+
+                // Returning here skips the carrier write for plating elements.
+                return;
             }
 
             if (YarnCarrierViewModel.YarnElementMetaDataViewModel.Name != value)
@@ -131,7 +132,7 @@ public class YarnCompositionPropertiesDialogViewModel : DialogViewModelBase
         {
             if (this.YarnCarrierCount != value)
             {
-                AddOrRemoveYarnCarrier(YarnPlatingViewModel.YarnCarrierGuids.Count, value);
+                AddOrRemoveYarnCarrier(this.YarnCarrierCount, value);
                 OnAutoPropertyChanged();
             }
         }
