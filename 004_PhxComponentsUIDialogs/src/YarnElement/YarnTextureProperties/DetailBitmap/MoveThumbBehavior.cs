@@ -36,9 +36,9 @@ namespace Phx.Components.UI.Dialogs.YarnElement.YarnTextureProperties.DetailBitm
                 // The drag offsets are applied swapped and with the vertical change negated: X
                 // moves against the vertical drag and Y with the horizontal drag. A drag of +5
                 // right and +3 down turns (100,200) into (97,205).
-                var origX = (uint)(point.YarnTextureColorReferencePointViewModel.OriginalBitmapX - yy);
-                // A result below zero wraps when cast to uint rather than clamping to zero.
-                var origY = (uint)(point.YarnTextureColorReferencePointViewModel.OriginalBitmapY + xx);
+                var origX = (uint)System.Math.Max(0.0, point.YarnTextureColorReferencePointViewModel.OriginalBitmapX - yy);
+                // A result below zero is clamped to zero before the cast to uint.
+                var origY = (uint)System.Math.Max(0.0, point.YarnTextureColorReferencePointViewModel.OriginalBitmapY + xx);
                 point.YarnTextureColorReferencePointViewModel.SetOriginalBitmapXY(origX,origY);
 
             }
