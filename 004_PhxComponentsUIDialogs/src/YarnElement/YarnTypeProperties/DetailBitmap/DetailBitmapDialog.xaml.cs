@@ -120,7 +120,7 @@ namespace Phx.Components.UI.Dialogs.YarnElement.YarnTypeProperties.DetailBitmap
               {
                   // Once the source returns null, polling stops having any effect, since a null
                   // bitmap is never refetched.
-                  if (BitmapSource == null)
+                  if (BitmapSource == null || functionToGetTheBitmap == null)
                   {
                       return;
                   }
