@@ -349,6 +349,7 @@ public class YarnTypePropertiesDialogViewModel : DialogViewModelBase
         YarnTypeViewModel.Changed -= OnYarnTypeViewModelChanged;
         YarnTypeViewModel.PlieCollection.RemoveCollectionChanged(OnPlieCollectionChanged);
         YarnTypeViewModel.StitchGeometryViewModel.Changed -= OnStitchGeometryViewModelChanged;
+        YarnTypeViewModel.YarnColorCollectionViewModel.PreviewColorVariantChanged -= this.OnPreviewColorVariantChanged;
 
         foreach (var plieWrapperViewModel in YarnPlieWrapperViewModels)
         {
