@@ -499,8 +499,8 @@ namespace Phx.Components.UI.UserControls.HueSlider
         }
 
         /// <summary>
-        /// Every marker property change arrives here as Replace, including Highlight changes from
-        /// hovering, so all of them raise HueRangeChanged unless the flag is set.
+        /// Every marker property change arrives here as Replace. Highlight changes from hovering
+        /// set the flag, so only the other changes raise HueRangeChanged.
         /// </summary>
         private void HueValues_Changed(object? sender, NotifyCollectionChangedEventArgs e)
         {
@@ -664,7 +664,11 @@ namespace Phx.Components.UI.UserControls.HueSlider
             if (lastThumbHighlightRangeIndexSent >= 0)
             {
                 if (lastThumbHighlightRangeIndexSent < HueValues.Count)
+                {
+                    doNotRaiseChangedEvent = true;
                     HueValues[lastThumbHighlightRangeIndexSent].Highlight = false;
+                    doNotRaiseChangedEvent = false;
+                }
 
                 lastThumbHighlightRangeIndexSent = -1;
             }
@@ -927,7 +931,9 @@ namespace Phx.Components.UI.UserControls.HueSlider
 
                     lastThumbHighlightRangeIndexSent = activeIndex;
 
+                    doNotRaiseChangedEvent = true;
                     HueValues[lastThumbHighlightRangeIndexSent].Highlight = true;
+                    doNotRaiseChangedEvent = false;
                 }
                 else
                 {
