@@ -25,7 +25,8 @@ namespace ConvertFiles
           // Entries are written by name only, so same-named entries from different folders
           // overwrite each other.
           foreach (ZipArchiveEntry entry in zipFile.Entries)
-            entry.ExtractToFile(outputFolder + entry.Name, true);
+            if (entry.Name.Length > 0)
+              entry.ExtractToFile(outputFolder + entry.Name, true);
         }
 
         File.Delete(zipPath);
