@@ -295,9 +295,16 @@ namespace Phx.Components.UI.UserControls.ShapeShared.PopupWindows.ShapeMarkOffse
                 case TableItemRefShapeMarkProperties.KnittingElement:
                     if (TableItemShapeMarkViewModel != null)
                     {
-                        // Passes false for isPatternElement, so the selector shows the item's
-                        // knitting element even if the item only holds a pattern element.
-                        KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(TableItemShapeMarkViewModel.KnittingElement, false);
+                        // As in the setter, the knitting element is preferred and the pattern
+                        // element is shown only when no knitting element is set.
+                        if (TableItemShapeMarkViewModel.KnittingElement.IsEmpty && !TableItemShapeMarkViewModel.PatternElement.IsEmpty)
+                        {
+                            KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(UnionKeyOrIdConverter.ConvertPatternElementKeyOrId(TableItemShapeMarkViewModel.PatternElement), true);
+                        }
+                        else
+                        {
+                            KnittingActionComboBoxViewModel.KnittingActionSelectorHelper.SetKeyOrId(TableItemShapeMarkViewModel.KnittingElement, false);
+                        }
                     }
                     break;
                 // other version: case TableItemRefShapeMarkProperties.OffsetXInStitchesAtShapeLine:
