@@ -461,9 +461,9 @@ namespace Phx.Components.Native
         {
             BufferDescription desc = new BufferDescription();
             desc.Usage = Usage.Default;
-            // Direct3D requires constant buffer sizes to be a multiple of 16 bytes. A struct of
-            // three floats (12 bytes) is therefore rejected.
-            desc.ByteWidth = (uint)PhxUtlSizeOfValueType.SizeOfStruct(typeof(CBType));
+            // Direct3D requires constant buffer sizes to be a multiple of 16 bytes. The struct
+            // size is therefore rounded up, so three floats (12 bytes) give 16 bytes.
+            desc.ByteWidth = ((uint)PhxUtlSizeOfValueType.SizeOfStruct(typeof(CBType)) + 15u) & ~15u;
             desc.BindingOptions = BindingOptions.ConstantBuffer;
             desc.CpuAccessOptions = 0;
             desc.StructureByteStride = 0;
@@ -763,6 +763,7 @@ namespace Phx.Components.Native
             this.immediateContext.RS.State = null;
             this.rs.Dispose();
             this.rs = null;
+            this.rasterizerStateSetToWireframe = null;
         }
 
         /// <summary>
@@ -835,6 +836,7 @@ namespace Phx.Components.Native
         {
             // Unbinds first so the context holds no state object that is about to be released.
             this.immediateContext.OM.SetDepthStencilStateAndReferenceValue(null, 0);
+            lastDepthStencilWasWriteable = null;
             if (depthStencilStateReadOnly != null)
             {
                 depthStencilStateReadOnly.Dispose();
