@@ -158,7 +158,7 @@ namespace Phx.Components.Native
             if (disposed)
                 return;
             disposed = true;
-            ib.Dispose();
+            ib?.Dispose();
             ib = null;
             dev = null;
         }
