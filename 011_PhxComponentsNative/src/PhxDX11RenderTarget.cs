@@ -233,7 +233,7 @@ namespace Phx.Components.Native
                     data.Data,
                     width,
                     height,
-                    45u);
+                    (UInt32)readBackBuffer.Description.Format);
 
 
             // Unmap only after the callback returns, since data.Data is invalid afterwards.
