@@ -57,7 +57,7 @@ namespace Phx.Components.Native
             GCHandle pin = GCHandle.Alloc(readBuffer, GCHandleType.Pinned);
             UInt32* RB = (UInt32*)pin.AddrOfPinnedObject();
 
-            for (int i = 0; i < (readBuffer.Length * 4 / sizeOfBuf); i++)
+            for (int i = 0; i < (readBuffer.Length * sizeOfBuf / 4); i++)
             {
                 *RB++ = *dat++;
             }
