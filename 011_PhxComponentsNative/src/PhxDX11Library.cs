@@ -443,7 +443,7 @@ namespace Phx.Components.Native
             PhxDX9ComInterface.IDirect3DDevice9Ex obj = null;
             Marshal.ThrowExceptionForHR(
                 createDeviceEx(comObject, adapter, (int)deviceType, hFocusWindow, behaviorFlags,
-                    presentationParameters, fullscreenDisplayMode, out obj));
+                    ref presentationParameters, fullscreenDisplayMode, out obj));
             return new PhxDX9Direct3DDevice9Ex(obj);
         }
 

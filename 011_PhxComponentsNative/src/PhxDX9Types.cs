@@ -44,7 +44,7 @@ internal static partial class PhxDX9ComInterface
         int DeviceType,
         nint hFocusWindow,
         int BehaviorFlags,
-        D3DPRESENT_PARAMETERS pPresentationParameters,
+        ref D3DPRESENT_PARAMETERS pPresentationParameters,
         D3DDISPLAYMODEEX pFullscreenDisplayMode,
         // Out
         out IDirect3DDevice9Ex ppReturnedDeviceInterface
