@@ -258,6 +258,10 @@ namespace Phx.Components.UI
         // head style.
         CreateContextMenu();
       }
+      else
+      {
+        this.ContextMenu = null;
+      }
       base.OnPreviewMouseRightButtonDown(e);
     }
     /// <summary>
