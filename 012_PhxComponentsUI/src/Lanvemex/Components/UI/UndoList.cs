@@ -45,10 +45,11 @@ namespace Phx.Components.UI
 		}
 		public void RemoveAllAfterCurrentPosition()
 		{
-			// Does nothing at position 0 or -1, or when the current item is already the last one.
-			if(CurrentPosition<(Count-1)&&CurrentPosition>0)
+			// Does nothing when the current item is already the last one; at position -1 (every
+			// edit undone) all items go.
+			if(CurrentPosition<(Count-1))
 			{
-				RemoveRange((CurrentPosition-1), Count-CurrentPosition);
+				RemoveRange((CurrentPosition+1), Count-CurrentPosition-1);
 			}
 		}
 	}
