@@ -628,7 +628,7 @@ namespace Phx.Components.UI
 						// Redo is possible when everything was undone and the first entry belongs
 						// to this panel, or when more entries follow the current one.
 						bool hasUndoOperations = undoList.CurrentPosition == -1 && undoList.Count > 0 && undoList[0].Panel == this;
-						bool hasRedoOperations = undoList.CurrentPosition < (undoList.Count - 1) && undoList.Current != null && undoList.Current.Panel == this;
+						bool hasRedoOperations = undoList.CurrentPosition < (undoList.Count - 1) && undoList[undoList.CurrentPosition + 1] != null && undoList[undoList.CurrentPosition + 1].Panel == this;
 						if (hasUndoOperations || hasRedoOperations)
 						{
 							this.Redo();
@@ -1192,7 +1192,7 @@ namespace Phx.Components.UI
 					int top;
 					int width;
 					int height;
-					if (origBitmap.Height > origBitmap.Width)
+					if (origBitmap.Height * MAX_IMAGE_WIDTH > origBitmap.Width * MAX_IMAGE_HEIGHT)
 					{
 						// Integer math truncates, so the size can come out one pixel smaller.
 						width = origBitmap.Width * MAX_IMAGE_HEIGHT / origBitmap.Height;
@@ -1765,6 +1765,12 @@ namespace Phx.Components.UI
 				TableGridHelper.InsertColumn(tableGrid, columnIndex, 100, TranslationManager.Translation["Printing_NewColumn"].ToString());
 			}
 
+			foreach (GridSplitter gridSplitter in tableGrid.Children.OfType<GridSplitter>())
+			{
+				gridSplitter.DragCompleted -= new DragCompletedEventHandler(this.OnGridSplitterDragCompleted);
+				gridSplitter.DragCompleted += new DragCompletedEventHandler(this.OnGridSplitterDragCompleted);
+			}
+
 			var itemOriginal = this.printItemsData.TableItems.First(t => t.Id == interaction.Id);
 			IPrintItemTableRw itemChanged = itemOriginal.GetWritable();
 			itemChanged.AddColumn();
@@ -1864,6 +1870,12 @@ namespace Phx.Components.UI
 			{
 				int rowIndex = (int)((Grid)sender).Tag;
 				TableGridHelper.InsertRow(tableGrid, rowIndex, 30, TranslationManager.Translation["Printing_NewRow"].ToString());
+			}
+
+			foreach (GridSplitter gridSplitter in tableGrid.Children.OfType<GridSplitter>())
+			{
+				gridSplitter.DragCompleted -= new DragCompletedEventHandler(this.OnGridSplitterDragCompleted);
+				gridSplitter.DragCompleted += new DragCompletedEventHandler(this.OnGridSplitterDragCompleted);
 			}
 
 			var itemOriginal = this.printItemsData.TableItems.First(t => t.Id == interaction.Id);
