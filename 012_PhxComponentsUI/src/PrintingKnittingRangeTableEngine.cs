@@ -235,8 +235,8 @@ namespace Phx.Components.UI
                     // Each page made from a column split gets its own wrappers around the same
                     // chunk entries.
                     twoPageDescription.SetKnittingRangeEntriesOfPage(itemsInPage);
-                    actualPageWidth = twoPageDescription.ColumnWidthOfKey + twoPageDescription.ColumnWidthOfDescription;
-                    columnKinds = new List<KnittingRangePageDescription.AdditionalColumnKind>();
+                    actualPageWidth = twoPageDescription.ColumnWidthOfKey + twoPageDescription.ColumnWidthOfDescription + twoPageDescription.GetAddionalColumnWidth(kind);
+                    columnKinds = new List<KnittingRangePageDescription.AdditionalColumnKind>() { kind };
                 }
             }
 
