@@ -205,6 +205,8 @@ namespace Phx.Components.UI
                     };
                     actualPageWidth = twoPageDescription.ColumnWidthOfKey + twoPageDescription.ColumnWidthOfDescription;
                     shapeSizes = new List<IShapeSizeData>();
+                    shapeSizes.Add(shapeSize);
+                    actualPageWidth += shapeAreaWidth;
                 }
 
                 if (shapeSizes.Count > 0)
