@@ -85,8 +85,8 @@ namespace Phx.Components.UI
                 columnWidthOfHeight = Math.Max(columnWidthOfHeight, TextMeasure.Measure(tableEntryOfStitchDensitySpec.Rows.ToString("###.##")) + 7);
             }
 
-            // The column widths are backed by static fields, so widening here also widens every
-            // later page and every page description object.
+            // The column widths are held per page description, so widening here affects only
+            // this page.
             if (columnWidthOfDescription > page.ColumnWidthOfDescription)
             {
                 page.ColumnWidthOfDescription = columnWidthOfDescription;
@@ -109,8 +109,7 @@ namespace Phx.Components.UI
             }
 
             // The two knit check columns are dropped only when no entry on this page has a checked
-            // needle or row value; setting them to 0 also zeroes the shared static widths for
-            // later pages.
+            // needle or row value; setting them to 0 affects only this page.
             if (!itemsInPage.Any(m => m.NeedlesAfterKnitForChecking.HasValue || m.RowsAfterKnitForChecking.HasValue))
             {
                 page.ColumnWidthOfKnitRows = page.ColumnWidthOfKnitNeedles = 0;
@@ -136,27 +135,27 @@ namespace Phx.Components.UI
 
             public double RequiredWidth { get; set; }
 
-            private static double columnWidthOfKey = 25.0D;
+            private double columnWidthOfKey = 25.0D;
 
             public double ColumnWidthOfKey { get => columnWidthOfKey; set => columnWidthOfKey = value; }
 
-            private static double columnWidthOfDescription = 150.0D;
+            private double columnWidthOfDescription = 150.0D;
 
             public double ColumnWidthOfDescription { get => columnWidthOfDescription; set => columnWidthOfDescription = value; }
 
-            private static double columnWidthOfWidth = 40.0D;
+            private double columnWidthOfWidth = 40.0D;
 
             public double ColumnWidthOfWidth { get => columnWidthOfWidth; set => columnWidthOfWidth = value; }
 
-            private static double columnWidthOfHeight = 40.0D;
+            private double columnWidthOfHeight = 40.0D;
 
             public double ColumnWidthOfHeight { get => columnWidthOfHeight; set => columnWidthOfHeight = value; }
 
-            private static double columnWidthOfKnitNeedles = 110.0D;
+            private double columnWidthOfKnitNeedles = 110.0D;
 
             public double ColumnWidthOfKnitNeedles { get => columnWidthOfKnitNeedles; set => columnWidthOfKnitNeedles = value; }
 
-            private static double columnWidthOfKnitRows = 150.0D;
+            private double columnWidthOfKnitRows = 150.0D;
 
             public double ColumnWidthOfKnitRows { get => columnWidthOfKnitRows; set => columnWidthOfKnitRows = value; }
         }
