@@ -60,7 +60,10 @@ namespace Phx.Components.UI.YcDebugView.ViewModels.Options
 
         private void OnClosed(object sender, EventArgs eventArgs)
         {
-            Close();
+            this.backgroundEditorWindow.Closed -= OnClosed;
+            this.backgroundEditorWindow = null;
+
+            this.closedWeakEvent.FireEvent(this, new EventArgs());
         }
     }
 }
