@@ -623,7 +623,7 @@ public class TestOptionViewModel : OptionViewModelBase
         DisplayParameterCpp displayModeCpp = new DisplayParameterCpp()
         {
             ShowYarnTexture = this.ShowYarnTexture,
-            ShowMultisampling = true,
+            ShowMultisampling = this.ShowMultisampling,
             DisplayMode = this.DisplayMode,
             ShowStitchDistortion = this.ShowStitchDistortion,
 
