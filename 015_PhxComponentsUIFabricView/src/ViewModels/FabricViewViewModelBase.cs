@@ -246,9 +246,9 @@ public abstract class FabricViewViewModelBase : ViewModelBase, IHotkeyConfigurat
                 return true;
 
             case HotkeyActions.RotateFront:
-                // The RotateFront action rotates to RotationState.Back. The reset command below
-                // uses Front.
-                TransformationHandler.RotateToRotationState(RotationState.Back);
+                // The RotateFront action rotates to RotationState.Front, as the reset command below
+                // does.
+                TransformationHandler.RotateToRotationState(RotationState.Front);
                 break;
 
             case HotkeyActions.ToggleZoom:
