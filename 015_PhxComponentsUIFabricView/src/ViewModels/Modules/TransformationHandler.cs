@@ -937,7 +937,7 @@ namespace Phx.Components.UI.FabricView.ViewModels.Modules
             }
             else
             {
-                var visibleMinY = maxY * CmInchFactor - MaxWorldXInStitchDensity;
+                var visibleMinY = maxY * CmInchFactor - MaxWorldYInStitchDensity;
                 var visibleMaxY = visibleMinY + ViewSizeYInStitchDensity;
                 ViewButtomInStitchDensity = visibleMinY;
                 RulerMaximumY = visibleMaxY;
