@@ -373,7 +373,7 @@ namespace Phx.Components.UI.FabricView.ViewModels.Options
             var displayParameterCpp = new DisplayParameterCpp
             {
                 ShowYarnTexture = ShowYarnTexture,
-                ShowMultisampling = true,
+                ShowMultisampling = ShowMultisampling,
                 DisplayMode = DisplayMode,
                 ShowStitchDistortion = ShowStitchDistortion,
                 ShowStitches = ShowStitches,
