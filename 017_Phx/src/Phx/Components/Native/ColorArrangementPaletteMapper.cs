@@ -100,7 +100,7 @@ public partial class ColorArrangementPaletteMapper : IDisposable
 			}
 		}
 		// Nulling the project and the native pointer is the last step, since the loop above still
-		// reads the project; a second call would throw on the null project.
+		// reads the project; Dispose skips this once the project is null.
 		patternProject = null;
 		rasterService = (global::CRasterService*)0;
 	}
@@ -160,7 +160,7 @@ public partial class ColorArrangementPaletteMapper : IDisposable
 	/// </summary>
 	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
-		if (disposing)
+		if (disposing && patternProject != null)
 		{
 			ReleaseManagedResources();
 		}
