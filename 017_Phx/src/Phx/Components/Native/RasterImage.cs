@@ -670,9 +670,8 @@ namespace Phx.Components.Native
             set
             {
                 double oldOffset = verticalOffset;
-                // The new value is not checked. The old offset is, so once the offset holds a
-                // negative value, every later assignment is ignored.
-                if (oldOffset >= 0 && oldOffset != value)
+                // Negative values are ignored, and so is a repeated value.
+                if (value >= 0 && oldOffset != value)
                 {
                     verticalOffset = value;
                     if (!isInitialize)
@@ -1187,9 +1186,17 @@ namespace Phx.Components.Native
                 if (sender as Phx.Components.Data.PatternData.State.IDesignStateData == designStateData)
                 {
                     Phx.Components.Data.PatternData.State.IDesignStateData myDesignState = designStateData as Phx.Components.Data.PatternData.State.IDesignStateData;
+                    if (finishingStateUnsubscribe != null)
+                    {
+                        finishingStateUnsubscribe();
+                        finishingStateUnsubscribe = null;
+                    }
                     if (myDesignState.FinishingState != null)
                     {
-                        myDesignState.FinishingState.Changed += OnSourceStateDataChanged;
+                        var finishingState = myDesignState.FinishingState;
+                        finishingState.Changed -= OnSourceStateDataChanged;
+                        finishingState.Changed += OnSourceStateDataChanged;
+                        finishingStateUnsubscribe = () => { finishingState.Changed -= OnSourceStateDataChanged; };
                     }
                 }
             }
@@ -1329,6 +1336,11 @@ namespace Phx.Components.Native
                 if (designState.FinishingState != null)
                 {
                     designState.FinishingState.Changed -= h7;
+                }
+                if (finishingStateUnsubscribe != null)
+                {
+                    finishingStateUnsubscribe();
+                    finishingStateUnsubscribe = null;
                 }
                 // Pending forms are unregistered only when any were registered. Each one detaches
                 // its handler and its shape registration.
@@ -1762,6 +1774,7 @@ namespace Phx.Components.Native
         private RasterImagePendingFormMode pendingFormMode;
         private bool hasPendingForms;
         private bool hasRasterForm;
+        private System.Action finishingStateUnsubscribe;
         private bool isRacking;
         /// <summary>
         /// Cumulative racking per handled row, indexed by the first item of rowsOfFilteredState.
