@@ -49,7 +49,7 @@ namespace Phx.Components.Tools.ImageImport {
         /// allowed.
         /// </summary>
         public void Redo(int levels) {
-            for (int i = 1; i <= levels; i++) {
+            for (int i = 0; i < levels; i++) {
                 if (redoCommands.Count != 0) {
                     IUndoRedoCommand command = redoCommands.Pop();
                     command.Redo();
@@ -63,7 +63,7 @@ namespace Phx.Components.Tools.ImageImport {
         /// reverse order.
         /// </summary>
         public void Undo(int levels) {
-            for (int i = 1; i <= levels; i++) {
+            for (int i = 0; i < levels; i++) {
                 if (undoCommands.Count != 0) {
                     IUndoRedoCommand command = undoCommands.Pop();
                     command.Undo();
