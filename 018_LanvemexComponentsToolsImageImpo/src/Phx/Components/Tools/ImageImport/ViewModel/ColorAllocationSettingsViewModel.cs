@@ -223,9 +223,7 @@ namespace Phx.Components.Tools.ImageImport.ViewModel
             targetColorsArray = (PatternColor[])info.GetValue("TargetColors", typeof(PatternColor[]));
             summerisedColorsArray = (SummarizationColorItem[])info.GetValue("SummerisedColors", typeof(SummarizationColorItem[]));
             canHaveManualSummeration = info.GetBoolean("CanHaveManualSummeration");
-            // This saves a state built from the initial empty collections, because the arrays are
-            // only copied over in OnDeserialization.
-            this.SaveState();
+            // The state is saved in OnDeserialization, once the arrays have been copied over.
             SelectionCommand = new ActionCommand<object>(OnSelectionChanged);
         }
         #endregion
@@ -240,12 +238,12 @@ namespace Phx.Components.Tools.ImageImport.ViewModel
         {
             get
             {
-                foreach (var item in targetColors)
+                XmlSerializer serializer = UtilityClass.CreateXmlSerializer(typeof(ObservableCollection<PatternColor>));
+                using (StringWriter writer = new StringWriter())
                 {
-                    if (!targetColors.Contains(item))
-                        return true;
+                    serializer.Serialize(writer, this.targetColors);
+                    return writer.ToString() != currentState.TargetColorsXml;
                 }
-                return false;
             }
         }
 
@@ -284,6 +282,7 @@ namespace Phx.Components.Tools.ImageImport.ViewModel
             // so they are released.
             targetColorsArray = null;
             summerisedColorsArray = null;
+            this.SaveState();
         }
 
         public void SetTargetColorsAndNeedleStates()
