@@ -45,7 +45,7 @@ public class MoveWorkspaceBehavior : BehaviorBase<ScrollViewer>
 
     public override void DetachEvents()
     {
-        base.AttachEvents();
+        base.DetachEvents();
 
         AssociatedObject.PreviewMouseLeftButtonDown -= AssociatedObjectOnPreviewMouseLeftButtonDown;
         AssociatedObject.PreviewMouseRightButtonDown -= AssociatedObjectOnPreviewMouseRightButtonDown;
@@ -163,8 +163,8 @@ public class MoveWorkspaceBehavior : BehaviorBase<ScrollViewer>
         // scroll by 10 then 5, not 10 then 15.
         startMousePosition = newPosition;
 
-        // Only rightward or downward motion counts as a drag here.
-        if (deltaX > 0 || deltaY > 0)
+        // Motion in any direction counts as a drag here.
+        if (deltaX != 0 || deltaY != 0)
             movingActive = true;
 
         double deltaOffsetX = AssociatedObject.HorizontalOffset - deltaX;
