@@ -199,6 +199,7 @@ public class ZoomBehavior : Behavior<ScrollViewer>
 
                     targetBefore = lastCenterPositionOnTarget;
                     targetNow = centerOfTargetNow;
+                    lastCenterPositionOnTarget = null;
                 }
             }
             else
@@ -206,9 +207,9 @@ public class ZoomBehavior : Behavior<ScrollViewer>
                 targetBefore = lastMousePositionOnTarget;
                 targetNow = Mouse.GetPosition(ZoomPanelTarget);
 
-                // The mouse anchor is used once; later extent changes fall back to the centre
-                // anchor.
+                // Both anchors belong to this zoom change and are used once.
                 lastMousePositionOnTarget = null;
+                lastCenterPositionOnTarget = null;
             }
 
             if (targetBefore.HasValue)
