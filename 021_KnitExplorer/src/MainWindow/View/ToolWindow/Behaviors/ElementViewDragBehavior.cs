@@ -649,12 +649,12 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
             }
 
             // The release can land on a different item than the press, and rubber banding is
-            // switched off for that item's provider.
+            // switched back on for that item's provider.
             var repositoryItemVm = currentListBoxItem?.DataContext as RepositoryItemBaseViewModel;
 
             if (repositoryItemVm != null)
             {
-                repositoryItemVm.ProviderViewModel.EnableRubberBandOnListBoxItem = false;
+                repositoryItemVm.ProviderViewModel.EnableRubberBandOnListBoxItem = true;
             }
 
             canDrag = false;
