@@ -86,7 +86,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
                         {
                             foreach (var f in files.Where(itm => itm.EndsWith(".smd")))
                             {
-                                if (providerVm.ActiveDirectory.ImportMachine(f, out var imp))
+                                if (directoryViewModel.ImportMachine(f, out var imp))
                                 {
                                     if (imp != null)
                                     {
@@ -102,7 +102,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
                             // with other extensions are silently skipped.
                             foreach (var f in files.Where(itm => itm.EndsWith(".smf")))
                             {
-                                if (providerVm.ActiveDirectory.ImportKnittingElement(f, out var imp))
+                                if (directoryViewModel.ImportKnittingElement(f, out var imp))
                                 {
                                     if (imp != null)
                                     {
@@ -113,7 +113,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
 
                             foreach (var f in files.Where(itm => itm.EndsWith(".scaf")))
                             {
-                                if (providerVm.ActiveDirectory.ImportColorArrangeElement(f, out var imp))
+                                if (directoryViewModel.ImportColorArrangeElement(f, out var imp))
                                 {
                                     if (imp != null)
                                     {
@@ -124,7 +124,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
 
                             foreach (var f in files.Where(itm => itm.EndsWith(".spef")))
                             {
-                                if (providerVm.ActiveDirectory.ImportPatternElement(f, out var imp))
+                                if (directoryViewModel.ImportPatternElement(f, out var imp))
                                 {
                                     if (imp != null)
                                     {
@@ -135,7 +135,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
 
                             foreach (var f in files.Where(itm => itm.EndsWith(".slsf")))
                             {
-                                if (providerVm.ActiveDirectory.ImportLineShape(f, out var imp))
+                                if (directoryViewModel.ImportLineShape(f, out var imp))
                                 {
                                     if (imp != null)
                                     {
@@ -146,7 +146,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
 
                             foreach (var f in files.Where(itm => itm.EndsWith(".sgsf")))
                             {
-                                if (providerVm.ActiveDirectory.ImportGradingShape(f, out var imp))
+                                if (directoryViewModel.ImportGradingShape(f, out var imp))
                                 {
                                     if (imp != null)
                                     {
@@ -176,7 +176,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
 
                             if (ppg.Descriptors.Any())
                             {
-                                var imported = LoadItemsFromPatternProjectGroupDescription(ppg, providerVm);
+                                var imported = LoadItemsFromPatternProjectGroupDescription(ppg, providerVm, directoryViewModel);
                                 droppedElements.AddRange(imported);
                             }
                         }
@@ -350,11 +350,11 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
         }
 
         /// <summary>
-        /// Adds each valid entry of the group to the open folder and returns the view models it
+        /// Adds each valid entry of the group to the target folder and returns the view models it
         /// created. Categories are processed in a fixed order: declarations, knitting arrangements,
         /// declaration arrangements, knitting elements, yarn types, then yarn textures.
         /// </summary>
-        private IEnumerable<RepositoryItemBaseViewModel> LoadItemsFromPatternProjectGroupDescription(IPatternProjectGroupDescriptor groupDescriptor, RepositoryProviderViewModel providerVm)
+        private IEnumerable<RepositoryItemBaseViewModel> LoadItemsFromPatternProjectGroupDescription(IPatternProjectGroupDescriptor groupDescriptor, RepositoryProviderViewModel providerVm, RepositoryDirectoryViewModel targetDirectory)
         {
             var imported = new List<RepositoryItemBaseViewModel>();
 
@@ -380,7 +380,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
                     // still shown.
                     if (!providerVm.IsMachineFolder())
                     {
-                        if (providerVm.ActiveDirectory.AddImportedPatternElement(dec.Item2, dec.Item2.MetaData.Name, out var importedVm))
+                        if (targetDirectory.AddImportedPatternElement(dec.Item2, dec.Item2.MetaData.Name, out var importedVm))
                         {
                             if (importedVm != null)
                             {
@@ -408,7 +408,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
                 {
                     if (!providerVm.IsMachineFolder())
                     {
-                        if (providerVm.ActiveDirectory.AddImportedKnittingArrangeElement(dec.Item2, dec.Item2.MetaData.Name, out var importedVm))
+                        if (targetDirectory.AddImportedKnittingArrangeElement(dec.Item2, dec.Item2.MetaData.Name, out var importedVm))
                         {
                             if (importedVm != null)
                             {
@@ -434,7 +434,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
                 {
                     if (!providerVm.IsMachineFolder())
                     {
-                        if (providerVm.ActiveDirectory.AddImportedColorArrangeElement(dec.Item2, dec.Item2.MetaData.Name, out var importedVm))
+                        if (targetDirectory.AddImportedColorArrangeElement(dec.Item2, dec.Item2.MetaData.Name, out var importedVm))
                         {
                             if (importedVm != null)
                             {
@@ -460,7 +460,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
                 {
                     if (!providerVm.IsMachineFolder())
                     {
-                        if (providerVm.ActiveDirectory.AddImportedKnittingElement(dec.Item2, dec.Item2.MetaData.Name, out var importedVm))
+                        if (targetDirectory.AddImportedKnittingElement(dec.Item2, dec.Item2.MetaData.Name, out var importedVm))
                         {
                             if (importedVm != null)
                             {
@@ -487,7 +487,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
                 {
                     if (!providerVm.IsMachineFolder())
                     {
-                        if (providerVm.ActiveDirectory.AddImportedYarnType(ytp.Item2, ytp.Item2.MetaData.Name, out var importedVm))
+                        if (targetDirectory.AddImportedYarnType(ytp.Item2, ytp.Item2.MetaData.Name, out var importedVm))
                         {
                             if (importedVm != null)
                             {
@@ -513,7 +513,7 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.Behaviors
                 {
                     if (!providerVm.IsMachineFolder())
                     {
-                        if (providerVm.ActiveDirectory.AddImportedYarnTexture(ytx.Item2, ytx.Item2.MetaData.Name, out var importedVm))
+                        if (targetDirectory.AddImportedYarnTexture(ytx.Item2, ytx.Item2.MetaData.Name, out var importedVm))
                         {
                             if (importedVm != null)
                             {
