@@ -91,9 +91,9 @@ public class GridViewColumnMoveBehavior : Behavior<ListView>
             return;
         }
 
-        // With no stored order, columnOrderLoaded stays false, so user moves are not recorded and
-        // the next Loaded event tries again.
+        // With no stored order, the columns keep their declared order and user moves are recorded.
         if (vm.ProviderViewModel.LastDetailColumnsOrder != null) {
+            var newIndex = 0;
             foreach (var lastColumnType in vm.ProviderViewModel.LastDetailColumnsOrder) {
                 var column = this.gridView.Columns.FirstOrDefault(
                     d => d.Header is GridViewColumnHeader header
@@ -103,14 +103,15 @@ public class GridViewColumnMoveBehavior : Behavior<ListView>
 
                 if (column != null) {
                     var oldIndex = this.gridView.Columns.IndexOf(column);
-                    // The target index is the position in the saved list. Example: saved [B, A]
-                    // moves B to 0, then A to 1. An index past the column count makes Move throw.
-                    var newIndex = vm.ProviderViewModel.LastDetailColumnsOrder.IndexOf(lastColumnType);
+                    // The target index counts only the saved columns found so far. Example: saved [B, A]
+                    // moves B to 0, then A to 1.
                     this.gridView.Columns.Move(oldIndex, newIndex);
+                    newIndex++;
                 }
             }
 
-            this.columnOrderLoaded = true;
         }
+
+        this.columnOrderLoaded = true;
     }
 }
