@@ -128,13 +128,11 @@ namespace KnitExplorer.MainWindow.View.ToolWindow.TemplateSelectors
                         return this.KnittingArrangeElementQuickInfoTemplate;
                     case RepositoryItemType.Machine:
                         return this.MachineQuickInfoTemplate;
-                    // The line shape and grading shape cases return the machine template, so
-                    // setting LineShapeQuickInfoTemplate or GradingShapeQuickInfoTemplate has no
-                    // effect in this selector.
+                    // The line shape and grading shape cases return their dedicated templates.
                     case RepositoryItemType.LineShape:
-                        return this.MachineQuickInfoTemplate;
+                        return this.LineShapeQuickInfoTemplate;
                     case RepositoryItemType.GradingShape:
-                        return this.MachineQuickInfoTemplate;
+                        return this.GradingShapeQuickInfoTemplate;
                 }
             }
 
