@@ -94,7 +94,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Dialog
         /// </summary>
         protected override bool OnOk()
         {
-            if (this.ButtonText == this.Translation["KnitExplorer_SyncShareDialog_Button_Sync"].ToString())
+            if (this.ButtonText == this.Translation["KnitExplorer_SyncShareDialog_Button_Sync"].ToString() && !this.IsSyncing)
             {
                 ExecuteSyncCommand.Execute();
             }
@@ -151,7 +151,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Dialog
         private void RunWorkerCompleted(object? sender, RunWorkerCompletedEventArgs e)
         {
             // Both branches reset progress and syncing state; only the final log message differs.
-            if (!e.Cancelled)
+            if (!e.Cancelled && e.Error == null)
             {
                 this.ProcessPercentage = 0;
                 this.IsSyncing = false;
@@ -165,6 +165,10 @@ namespace KnitExplorer.MainWindow.ViewModel.Dialog
             {
                 this.ProcessPercentage = 0;
                 this.IsSyncing = false;
+                if (e.Error != null)
+                {
+                    this.SyncMessage += e.Error.Message + Environment.NewLine;
+                }
                 this.SyncMessage += string.Format(this.Translation["KnitExplorer_SyncShareDialog_Message_SyncCanceled"].ToString(),
                     DateTime.Now.ToString("T", TranslationManager.CurrentCulture));
                 this.SyncMessage += Environment.NewLine;
