@@ -253,7 +253,7 @@ public partial class KnitExplorerCommands : BindingBase
 
                 if (telegram != null)
                 {
-                    lTelegram.Add(telegram);
+                    lock (lTelegram) { lTelegram.Add(telegram); }
                 }
             }));
         }
