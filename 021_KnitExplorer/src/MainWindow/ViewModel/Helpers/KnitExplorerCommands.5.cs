@@ -34,7 +34,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
             var selected = providerViewModel.SelectedItems.FirstOrDefault() as RepositoryMachineViewModel;
             // The command needs exactly one selected item, and that item must be a machine that
             // last reported itself online.
-            return providerViewModel.SelectedItems.Count == 1 && selected.LastOnlineStatus == OnlineStatus.Online;
+            return providerViewModel.SelectedItems.Count == 1 && selected?.LastOnlineStatus == OnlineStatus.Online;
         }
 
         private bool OnToggleQuickInfoStateCommandExecute()
@@ -246,6 +246,8 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                          || Path.GetExtension(file) == ".smaf"
                          || Path.GetExtension(file) == ".syf"
                          || Path.GetExtension(file) == ".sytf"
+                         || Path.GetExtension(file) == ".slsf"
+                         || Path.GetExtension(file) == ".sgsf"
                          || Path.GetExtension(file) == ".smd"
                          )
                 {
@@ -459,7 +461,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                             case MessageBoxResult.No:
                                 continue;
                             case MessageBoxResult.Cancel:
-                                return;
+                                goto exportFinished;
 
                         }
                     }
@@ -479,6 +481,7 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
                     }
                 }
             }
+            exportFinished:
             System.Windows.Input.Mouse.OverrideCursor = oldCursor;
             // The summary appears only if at least one file was written. Each file name goes on
             // its own indented line under the success text.
