@@ -49,12 +49,12 @@ namespace KnitExplorer.MainWindow.ViewModel.Helpers
         /// Written and read as enum names joined by ':', for example "Name:Size", keeping list
         /// order.
         /// </summary>
-        public List<SortPropertyType> VisibleDetailColumns { get; set; }
+        public List<SortPropertyType> VisibleDetailColumns { get; set; } = new List<SortPropertyType>();
 
 
-        public List<SortPropertyType> DetailColumnsOrder { get; set; }
+        public List<SortPropertyType> DetailColumnsOrder { get; set; } = new List<SortPropertyType>();
 
-        public Double RasterViewZoomValue { get; set; }
+        public Double RasterViewZoomValue { get; set; } = RASTERVIEW_DEFAULTZOOMVALUE;
 
         /// <summary>
         /// Rebuilds settings from an element written by ToString. Attributes that are absent,
