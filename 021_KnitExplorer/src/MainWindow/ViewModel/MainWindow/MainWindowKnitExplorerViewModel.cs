@@ -160,7 +160,7 @@ namespace KnitExplorer.MainWindow.ViewModel.MainWindow
             {
                 // An empty sub-stream gives "release version, file version". Any other sub-stream
                 // gives "file version (sub-stream, build date)".
-                if (string.IsNullOrEmpty(AssemblyInfo.SubStream))
+                if (string.IsNullOrEmpty(SubStream))
                 {
                     return $"{AssemblyInfo.ReleaseVersion}, {AssemblyInfo.AssemblyFileVersion}";
                 }
