@@ -84,8 +84,9 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
             }
 
             // Runs after the subscriptions so an item already selected at construction gets
-            // previewed. It assumes ProviderViewModel is non-null.
-            UpdatePreview();
+            // previewed. It is skipped when there is no provider.
+            if (ProviderViewModel != null)
+                UpdatePreview();
         }
 
         public override BindingBase ContentViewModel => KnitExplorerPreviewViewModel;
@@ -258,6 +259,7 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 
             // Clearing all three views first means an item type that produces nothing leaves an
             // empty panel rather than the previous item's preview.
+            itmeIdOfPreview = Guid.Empty;
             HasPreview = false;
             HasMachinePreview = false;
             HasFabricThumbnail = false;
