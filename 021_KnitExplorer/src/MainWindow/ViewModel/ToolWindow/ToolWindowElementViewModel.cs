@@ -1076,9 +1076,9 @@ namespace KnitExplorer.MainWindow.ViewModel.ToolWindow
 				// branch. A stored None always differs, so it falls back to the provider defaults.
 				if (directory.SortProperty != ActiveSortColumn ||
 				    (directory.SortDirection != SortDirectionType.Ascending &&
-				     ActiveSortDirection == ListSortDirection.Descending) ||
+				     ActiveSortDirection == ListSortDirection.Ascending) ||
 				    (directory.SortDirection != SortDirectionType.Descending &&
-				     ActiveSortDirection == ListSortDirection.Ascending))
+				     ActiveSortDirection == ListSortDirection.Descending))
 				{
                     ActiveSortColumn = directory.SortProperty == SortPropertyType.Default ? ProviderViewModel.DefaultSortProperty : directory.SortProperty;
 					// The direction is read from ProviderViewModel.ActiveDirectory rather than
