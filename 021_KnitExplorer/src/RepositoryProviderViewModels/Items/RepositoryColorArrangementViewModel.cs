@@ -316,7 +316,14 @@ public class RepositoryColorArrangementViewModel : RepositoryItemBaseViewModel
         // The event is created before the first await, so a read of AreMetaDataLoaded that starts
         // during the load blocks instead of reporting true too early.
         this.loadMetaDataLock = new ManualResetEvent(false);
-        await this.RepositoryColorArrangement.LoadMetaDataAsync();
+        try
+        {
+            await this.RepositoryColorArrangement.LoadMetaDataAsync();
+        }
+        catch (Exception)
+        {
+            // Loading failed; the event below is still set so that waiting callers are released.
+        }
 
         // After the event is signalled it is set to null, so later reads of AreMetaDataLoaded
         // return at once and never wait again.
