@@ -1704,7 +1704,11 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
                         // Every other link gets a list-only view model.
                         if (linkItem.IsFolderLink && ItemId != ConstantId.RecycleBinId)
                         {
-                            this.repositoryItems.Add(this.TreeViewItems.FirstOrDefault(d => d.ItemId == item.ItemId));
+                            RepositoryTreeViewItemBaseViewModel linkTreeViewItem = this.TreeViewItems.FirstOrDefault(d => d.ItemId == item.ItemId);
+                            if (linkTreeViewItem != null)
+                            {
+                                this.repositoryItems.Add(linkTreeViewItem);
+                            }
                         }
                         else
                         {
