@@ -442,7 +442,7 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items
 
             // The drop flags are only raised while a directory is active; otherwise they keep
             // their previous values and are only re-announced.
-            if (ProviderViewModel.ActiveDirectory is not null)
+            if (dragEventArgs != null && ProviderViewModel.ActiveDirectory is not null)
             {
                 if (dragEventArgs.Data.GetDataPresent(DataFormats.FileDrop))
                 {
