@@ -467,7 +467,14 @@ public class RepositoryKnittingElementViewModel
     {
         // Einige Eigenschaften der RepositoryItems werden mühevoll eingelesen und sind nicht als Cache vorhanden. Diese werden von der ListView nicht sofort angefragt.  
         loadMetaDataLock = new ManualResetEvent(false);
-        await RepositoryModule.LoadMetaDataAsync();
+        try
+        {
+            await RepositoryModule.LoadMetaDataAsync();
+        }
+        catch (Exception)
+        {
+            // Metadata stays unavailable; the item keeps showing the data already at hand.
+        }
         if (loadMetaDataLock != null)
         {
             loadMetaDataLock.Set();
