@@ -64,9 +64,9 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
 
     public override string Description {
       get {
-        // Reads MachineData directly, bypassing the warning above. It throws if the machine data
-        // or its nested attributes are null.
-        return RepositoryMachine.MachineData.Attrib.BaseData.FullName;
+        // Reads MachineData directly, bypassing the warning above. Missing machine data gives an
+        // empty string; it throws if the nested attributes are null.
+        return RepositoryMachine.MachineData?.Attrib.BaseData.FullName ?? string.Empty;
       }
     }
 
