@@ -635,7 +635,7 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
             {
                 // The first id in the list is always a main node id, or the top of an unmapped
                 // chain, in which case the lookup gives null.
-                parentDirectoryViewModel = this.mainNodes.Values.FirstOrDefault(d => d.ItemId == itemId);
+                parentDirectoryViewModel = this.mainNodes.Values.FirstOrDefault(d => d != null && d.ItemId == itemId);
             }
             else
             {
@@ -1666,10 +1666,13 @@ public class RepositoryProviderViewModel : ViewModelBase, IEventAggregatorConsum
         
         if (toDirectoryVm != null && repositoryItem != null)
         {
-            // Copying a directory into itself is refused.
-            if (repositoryItemId == toDirectoryVm.ItemId)
+            // Copying a directory into itself or one of its own subdirectories is refused.
+            for (var targetDirectory = toDirectoryVm.RepositoryItem as IRepositoryDirectory; targetDirectory != null; targetDirectory = targetDirectory.Directory)
             {
-                return false;
+                if (targetDirectory.ItemId == repositoryItemId)
+                {
+                    return false;
+                }
             }
 
             var createdItemId = Guid.Empty;
