@@ -171,7 +171,7 @@ public partial class GlobalStatusVisualizerViewModel
                         {
                             // With one reference, its key selects the row. An unknown key gives
                             // null details.
-                            var tableItem = cycleppViewModel.Items.FirstOrDefault(m => m.Key.Equals(itemRefBaseList.FirstOrDefault()!.Key));
+                            var tableItem = cycleppViewModel.Items.FirstOrDefault(m => m.Key.Equals(itemRefBaseList.FirstOrDefault()?.Key));
                             item.ItemDetails = tableItem;
                         }
                         break;
