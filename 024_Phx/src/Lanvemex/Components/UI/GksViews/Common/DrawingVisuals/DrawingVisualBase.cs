@@ -59,7 +59,9 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
                 {
                     return;
                 }
+                drawingVisualState.DrawingStateChanged -= DrawingVisualState_DrawingStateChanged;
                 drawingVisualState = value;
+                drawingVisualState.DrawingStateChanged += DrawingVisualState_DrawingStateChanged;
                 InitiateDrawing();
             }
         }
