@@ -142,7 +142,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
                 dimensionString += isInCm ? DimensionLengthInCm.Round(1).ToString(CultureInfo.CurrentCulture) : (DimensionLengthInCm / 2.54).Round(2).ToString(CultureInfo.InvariantCulture);
             }
 
-            if (HasDimensionCorrectionValue)
+            if (HasDimensionCorrectionValue && IsGradingDimensionCorrectionValueVisible)
             {
                 // A negative correction already carries its minus sign, so "+" is added only for
                 // zero or positive values. Example: "12.5+3" followed by the stitch symbol.
@@ -217,8 +217,8 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
             if (sender is DrawingVisualState drawingVisualState)
             {
                 // Mouse-over is forwarded to the measurement or formula row so that it can
-                // highlight too. This assumes the concrete view model and its chain are not null.
-                if (drawingVisualStateKind == DrawingVisualStateKind.MouseOver)
+                // highlight too. It is skipped when the concrete view model is null.
+                if (drawingVisualStateKind == DrawingVisualStateKind.MouseOver && GradingDimensionViewModel.ConcreteDimensioningViewModel != null)
                     ((IHighlightMouseOverInformation)GradingDimensionViewModel.ConcreteDimensioningViewModel.TableItemDimensioningViewModel.MeasurementOrFormulaBaseViewModel).SetHighlightMouseOver(drawingVisualState.IsMouseOver);
             }
         }
