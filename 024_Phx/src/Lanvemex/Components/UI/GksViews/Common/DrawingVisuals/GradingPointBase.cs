@@ -320,11 +320,10 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
 
         private void InitStandardPenBrush()
         {
-            // In the moving-fixed case this branch sets the fill brush, not the pen brush, so the
-            // pen brush keeps its previous value.
+            // In the moving-fixed case the pen brush takes the fixed colour.
             if (IsMovingFixed)
             {
-                StandardFillBrush = ColorResource.ShapePointFixed;
+                StandardPenBrush = ColorResource.ShapePointFixed;
             }
             else if (GksGradingPointViewModel.IsMirroredOnVerticalOriginAxis)
             {
