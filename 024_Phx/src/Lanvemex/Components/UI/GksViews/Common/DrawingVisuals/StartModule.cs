@@ -103,10 +103,10 @@ internal sealed class StartModule : DrawingVisualSelectable
 
     internal override void Draw(DrawingContext drawingContext, Brush fillBrush, Pen pen)
     {
-        if (Geometry is GeometryGroup geometryGroup)
+        if (Geometry is GeometryGroup geometryGroup && geometryGroup.Children.Count > 0)
         {
             // The first child is always the core module when the group has any children; an empty
-            // group would fail here.
+            // group draws nothing.
             drawingContext.DrawGeometry(fillBrush, pen, geometryGroup.Children[0]);
 
             // More than one child only ever means both doubling rectangles were added, so children
