@@ -33,10 +33,10 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                 yield break;
             }
 
-            // rstartup.First() throws if the right half has no start line while the left half
-            // does.
+            // If the right half has no start line while the left half does, only the left lines
+            // are returned.
             int lastLeftIndexOfStartUp = leftLines.IndexOf(lstartup.Last());
-            int firstRightIndexOfStartUp = rightLines.IndexOf(rstartup.First());
+            int firstRightIndexOfStartUp = rstartup.Any() ? rightLines.IndexOf(rstartup.First()) : rightLines.Count;
             // Left lines before the last start line are included even when they are not start
             // lines themselves.
             for (int i = 0; i <= lastLeftIndexOfStartUp; i++)
