@@ -823,8 +823,8 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             if (gksSingleShapeViewModel.GksViewViewModelBase.IsBackgroundImageVisible && backgroundImageViewModel.IsNotNull())
             {
                 // The background image is centred on X = 0 and rises from Y = 0, so its left top
-                // corner is (width / 2, height). Note that this X is positive.
-                yield return new Point(backgroundImageViewModel.ImageWidth / 2d, backgroundImageViewModel.ImageHeight);
+                // corner is (-width / 2, height).
+                yield return new Point(-backgroundImageViewModel.ImageWidth / 2d, backgroundImageViewModel.ImageHeight);
             }
         }
 
