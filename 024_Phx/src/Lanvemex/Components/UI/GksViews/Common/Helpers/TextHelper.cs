@@ -63,8 +63,8 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             double halfDimensionYLength = dimensionYLength / 2;
 
             return isDimensionHorizontal ?
-                        dimensionStartPoint.AdditionX(halfDimensionXLength - halfTextLength) :
-                        dimensionStartPoint.SubtractY(halfDimensionYLength - halfTextLength);
+                        offsetStartPoint.AdditionX(halfDimensionXLength - halfTextLength) :
+                        offsetStartPoint.SubtractY(halfDimensionYLength - halfTextLength);
 
 
         }
