@@ -130,9 +130,8 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
             this.tableItemShapeLineViewModel.WideningViewModel.ItemChanged -= WideningViewModelOnItemChanged;
 
             this.tableItemShapeLineViewModel.TableItemShapeMarkCollection.RemoveCollectionChanged(TableItemShapeMarkCollection_OnCollectionChanged);
-            // Only marks present now are detached. A mark added after construction was never
-            // subscribed, because the collection handler rebuilds the text but does not subscribe
-            // new items.
+            // Only marks present now are detached. A mark added after construction is subscribed
+            // by the collection handler, so it is detached here as well.
             foreach(var tableItemShapeMarkViewModel in this.tableItemShapeLineViewModel.TableItemShapeMarkCollection)
             {
                 tableItemShapeMarkViewModel.ItemChanged -= this.TableItemShapeMarkViewModelOnItemChanged;
@@ -168,6 +167,12 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
         /// </summary>
         private void TableItemShapeMarkCollection_OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            foreach(var tableItemShapeMarkViewModel in this.tableItemShapeLineViewModel.TableItemShapeMarkCollection)
+            {
+                tableItemShapeMarkViewModel.ItemChanged -= this.TableItemShapeMarkViewModelOnItemChanged;
+                tableItemShapeMarkViewModel.ItemChanged += this.TableItemShapeMarkViewModelOnItemChanged;
+            }
+
             RebuildSteppingDescription();
         }
 
