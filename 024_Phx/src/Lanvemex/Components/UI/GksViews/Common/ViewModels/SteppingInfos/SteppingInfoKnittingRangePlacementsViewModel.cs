@@ -34,8 +34,8 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SteppingInfos
             foreach(var knittingRangeYarnAndModuleText in modules)
             {
                 // Each entry is indexed at 0 and 1, so it must have at least two parts. The joined
-                // text is used as a format string, so a brace in a yarn or module name will throw.
-                result.AppendFormat(knittingRangeYarnAndModuleText[0] + "  " + knittingRangeYarnAndModuleText[1] + "\n");
+                // text is appended as is.
+                result.Append(knittingRangeYarnAndModuleText[0] + "  " + knittingRangeYarnAndModuleText[1] + "\n");
             }
 
             Text = result.ToString();
