@@ -20,8 +20,8 @@ namespace Phx.Components.UI.GksViews.Common.Behaviors
     /// </summary>
     public class DragElementsBehaviorNew : BehaviorBase<Canvas>
   {
-    private readonly GksViewViewModelBase gksViewViewModelBase;
-    private readonly GksSingleShapeViewModel gksSingleShapeViewModelBase;
+    private GksViewViewModelBase gksViewViewModelBase;
+    private GksSingleShapeViewModel gksSingleShapeViewModelBase;
     private bool canDragElements;
     private IEnumerable<FrameworkElement> draggingItems;
     private Point startMousePosition;
@@ -140,6 +140,8 @@ namespace Phx.Components.UI.GksViews.Common.Behaviors
         return;
       }
 
+      this.gksSingleShapeViewModelBase = (hitTestResult.VisualHit as FrameworkElement)?.DataContext as GksSingleShapeViewModel;
+      this.gksViewViewModelBase = this.gksSingleShapeViewModelBase?.GksViewViewModelBase;
       this.canDragElements = true;
 
       return;
