@@ -46,7 +46,7 @@ public class MoveWorkspaceBehaviorForScrollViewer : BehaviorBase<ScrollViewer>
     {
         // Only a plain left Alt press arms panning; with any other modifier held the key passes
         // through.
-        if (e.Key != Key.LeftAlt || Keyboard.Modifiers != ModifierKeys.None)
+        if ((e.Key == Key.System ? e.SystemKey : e.Key) != Key.LeftAlt || Keyboard.Modifiers != ModifierKeys.Alt)
         {
             return;
         }
