@@ -22,7 +22,7 @@ public class ResizeRotateBehavior : Behavior<FrameworkElement>
     private static void IsActivePropertyChangedCallback(DependencyObject dependencyObject,
                                                         DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
     {
-        if (dependencyObject is not ResizeRotateBehavior resizeRotateBehavior)
+        if (dependencyObject is not ResizeRotateBehavior { AssociatedObject: not null } resizeRotateBehavior)
         {
             return;
         }
