@@ -52,12 +52,12 @@ internal class ScrollViewerPositionBehavior : Behavior<ScrollViewer>
         {
             // If the initial offset is set before the behaviour is attached, AssociatedObject is
             // null here.
-            gksTextEditorViewBehavior.AssociatedObject.ScrollToVerticalOffset(((Point)dependencyPropertyChangedEventArgs.NewValue).Y);
+            gksTextEditorViewBehavior.AssociatedObject?.ScrollToVerticalOffset(((Point)dependencyPropertyChangedEventArgs.NewValue).Y);
         }
 
         if (dependencyObject is ScrollViewerPositionBehavior shapeSizeTreeViewBehavior)
         {
-            shapeSizeTreeViewBehavior.AssociatedObject.ScrollToHorizontalOffset(((Point)dependencyPropertyChangedEventArgs.NewValue).X);
+            shapeSizeTreeViewBehavior.AssociatedObject?.ScrollToHorizontalOffset(((Point)dependencyPropertyChangedEventArgs.NewValue).X);
         }
     }
 
