@@ -12,11 +12,11 @@ namespace Phx.Components.UI.GksViews.Common.Behaviors
     {
 
         /// <summary>
-        /// Registered under the name "Zoom" although the CLR property is ZoomValue; XAML bindings
+        /// Registered under the same name as the CLR property ZoomValue; XAML bindings
         /// go through the property name.
         /// </summary>
         public static readonly DependencyProperty ZoomValueProperty = DependencyProperty.Register(
-            "Zoom", typeof(double), typeof(StrokeZoomCompensationBehavior),
+            nameof(ZoomValue), typeof(double), typeof(StrokeZoomCompensationBehavior),
             new FrameworkPropertyMetadata(0.0, PropertyChangedCallback));
 
         private double startUpStrokeThickness;
