@@ -180,11 +180,7 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
             if (CurrentActiveDrawingTool.IsActive == false)
             {
                 if (currentActiveDrawingToolKind != DrawingToolKind.NewHorizontalDimension
-                    || currentActiveDrawingToolKind != DrawingToolKind.NewVerticalDimension
-                    || currentActiveDrawingToolKind != DrawingToolKind.NewHorizontalControlDimension_GKS
-                    || currentActiveDrawingToolKind != DrawingToolKind.NewVerticalControlDimension_GKS
-                    || currentActiveDrawingToolKind != DrawingToolKind.NewHorizontalControlDimension_NLS
-                    || currentActiveDrawingToolKind != DrawingToolKind.NewVerticalControlDimension_NLS)
+                    && currentActiveDrawingToolKind != DrawingToolKind.NewVerticalDimension)
                 {
                     // Without IShapingGrading the kind is left as it is, so the switch below only
                     // acts when a dimension kind was already active.
@@ -222,12 +218,10 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
         {
             if (CurrentActiveDrawingTool.IsActive == false)
             {
-                if (currentActiveDrawingToolKind != DrawingToolKind.NewHorizontalDimension
-                    || currentActiveDrawingToolKind != DrawingToolKind.NewVerticalDimension
-                    || currentActiveDrawingToolKind != DrawingToolKind.NewHorizontalControlDimension_GKS
-                    || currentActiveDrawingToolKind != DrawingToolKind.NewVerticalControlDimension_GKS
-                    || currentActiveDrawingToolKind != DrawingToolKind.NewHorizontalControlDimension_NLS
-                    || currentActiveDrawingToolKind != DrawingToolKind.NewVerticalControlDimension_NLS)
+                if (currentActiveDrawingToolKind != DrawingToolKind.NewHorizontalControlDimension_GKS
+                    && currentActiveDrawingToolKind != DrawingToolKind.NewVerticalControlDimension_GKS
+                    && currentActiveDrawingToolKind != DrawingToolKind.NewHorizontalControlDimension_NLS
+                    && currentActiveDrawingToolKind != DrawingToolKind.NewVerticalControlDimension_NLS)
                 {
 
                     // Always starts horizontal; the vertical kind can only be reached by toggling
