@@ -854,7 +854,9 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
             }
 
             // Add found main shape lines to the interestedMoveableItems.
-            interestedMoveableItems.AddRange(shapeLinePoints);
+            interestedMoveableItems.AddRange(shapeLinePoints.Distinct()
+                                                            .Where(point => !interestedMoveableItems.Contains(point))
+                                                            .ToList());
         }
 
         private static bool IsDrawingVisualSelected(SingleShapeVisualHostBase              singleShapeVisualHostBase,
