@@ -279,9 +279,16 @@ internal sealed class Anchor : DrawingVisualMoveable
         if (!IsInMoveAction)
         {
             // One of the two texts stays unset for purely horizontal or purely vertical anchors;
-            // DrawText gets whatever is stored.
-            drawingContext.DrawText(TextVerticalOffsetInStitches, TextPositionPointVertical);
-            drawingContext.DrawText(TextHorizontalOffsetInStitches, TextPositionPointHorizontal);
+            // only the texts that were created are drawn.
+            if (TextVerticalOffsetInStitches != null)
+            {
+                drawingContext.DrawText(TextVerticalOffsetInStitches, TextPositionPointVertical);
+            }
+
+            if (TextHorizontalOffsetInStitches != null)
+            {
+                drawingContext.DrawText(TextHorizontalOffsetInStitches, TextPositionPointHorizontal);
+            }
         }
     }
 
