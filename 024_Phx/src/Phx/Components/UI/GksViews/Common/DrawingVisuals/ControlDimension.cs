@@ -77,7 +77,7 @@ internal sealed class ControlDimension : DimensionBase
             }
             else
             {
-                dimensionText = $"{DimensionLengthInCm:N1} {stitchDensityTransition} {stringCm} ";
+                dimensionText = isInputInCm ? $"{DimensionLengthInCm:N1} {stitchDensityTransition} {stringCm} " : $"{DimensionLengthInCm / 2.54:N2} {stitchDensityTransition} {stringCm} ";
             }
         }
         else
