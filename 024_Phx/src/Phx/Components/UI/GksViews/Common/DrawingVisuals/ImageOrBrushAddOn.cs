@@ -174,10 +174,10 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
 
             if (ImageBrush != null && CombinedGeometry != null)
             {
-                // The full unclipped image is drawn first, then the clipped part is covered by the
+                // The full unclipped image is drawn first, then the part outside the shape is covered by the
                 // semi-white brush.
                 drawingContext.DrawGeometry(ImageBrush, pen, CombinedGeometry.Geometry1);
-                drawingContext.DrawGeometry(outsideBrush, pen, CombinedGeometry);
+                drawingContext.DrawGeometry(outsideBrush, pen, new CombinedGeometry(GeometryCombineMode.Exclude, CombinedGeometry.Geometry1, CombinedGeometry.Geometry2));
             }
             else if (SymbolBrush != null)
             {
