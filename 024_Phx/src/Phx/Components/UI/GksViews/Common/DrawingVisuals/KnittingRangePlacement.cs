@@ -288,10 +288,10 @@ internal sealed class KnittingRangePlacement
       if (knittingRangeRectangleGeometry.Bounds.Bottom > knittingRangePlacementViewModelBodyGeometry.Bounds.Bottom)
       {
         var bottomHeight = knittingRangeRectangleGeometry.Bounds.Bottom - knittingRangePlacementViewModelBodyGeometry.Bounds.Bottom;
-        // The second point's Y is bottomHeight, the overhang's height, not a screen coordinate;
+        // The second point's Y lies bottomHeight, the overhang's height, above the bar's bottom;
         // Rect spans the bar corner and this point.
         bottomRectangle = new RectangleGeometry(new Rect(ControlBarRect.BottomLeft, new Point(
-          knittingRangePlacementViewModelBodyGeometry.Bounds.BottomLeft.X - distance, bottomHeight)));
+          knittingRangePlacementViewModelBodyGeometry.Bounds.BottomLeft.X - distance, ControlBarRect.Bottom - bottomHeight)));
       }
 
       if (knittingRangeRectangleGeometry.Bounds.Top < knittingRangePlacementViewModelBodyGeometry.Bounds.Top)
