@@ -30,9 +30,9 @@ namespace Phx.Components.UI.GksViews.Common.DrawingVisuals
 
             // Extension of 10 screen units at any zoom: at zoom 2 that is 5 cm.
             double additionalSpacingToDataPoints = 10 / ZoomValue;
-            // Only the end point gets its Y inverted, so the two points are in different Y
-            // orientations; the offsets run in opposite directions accordingly.
-            symmetryStartPoint = originPointSymmetryAxisViewModel.StartDataPointInCm.AdditionY(additionalSpacingToDataPoints);
+            // Both points get their Y inverted; the offsets run in opposite directions so the
+            // axis extends past each data point.
+            symmetryStartPoint = originPointSymmetryAxisViewModel.StartDataPointInCm.InvertY().AdditionY(additionalSpacingToDataPoints);
             symmetryEndPoint = originPointSymmetryAxisViewModel.EndDataPointInCm.InvertY().SubtractY(additionalSpacingToDataPoints);
 
             InitiateDrawing();
