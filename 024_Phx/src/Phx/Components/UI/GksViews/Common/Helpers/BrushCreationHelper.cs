@@ -61,7 +61,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             }
             else if (max <= 10)
             {
-                var factor = (700 / (double)max);
+                var factor = max == 0 ? 0 : (700 / (double)max);
                 nrOfNeedles = Convert.ToInt16(nrOfNeedles * factor);
                 nrOfRows = Convert.ToInt16(nrOfRows * factor);
             }
@@ -90,7 +90,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                 nrOfRows = Convert.ToInt16(nrOfRows * factor);
             }
 
-            Dimension<int> imageDimension = new Dimension<int>(nrOfNeedles, nrOfRows);
+            Dimension<int> imageDimension = new Dimension<int>(Math.Max(1, nrOfNeedles), Math.Max(1, nrOfRows));
 
             // The brush is created from the thumbnail at the scaled pixel size.
             ImageBrush imageBrush = new ImageBrush(patternElementData.StateData.CreateThumbnail(imageDimension));
@@ -128,9 +128,10 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                 var heightInCmOrStitches = knittingRangePlacementViewModel.HeightInCmOrStitches;
 
                 // The stepping list is repeated until the bands reach the top. If every stepping
-                // is zero, or the height is infinite, offset never grows and the loop never ends.
+                // is zero, or the height is infinite, offset never grows and the loop stops.
                 while (offset < 1)
                 {
+                    var previousOffset = offset;
                     for (int i = 0; i < steppingsValuesInCmOrStitches.Length; i++)
                     {
                         var currentStepping = steppingsValuesInCmOrStitches[i];
@@ -151,6 +152,11 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                         linearGradientBrush.GradientStops.Add(gradientStop1);
                         linearGradientBrush.GradientStops.Add(gradientStop2);
                         offset += rateToComplete;
+                    }
+
+                    if (!(offset > previousOffset))
+                    {
+                        break;
                     }
                 }
 
