@@ -37,8 +37,8 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                 ContextMenuHelper.AddActionRibbonCommandToMenu(menu, item);
             }
 
-            // Nothing is inserted when no items are present.
-            if (contextMenu.Items.IsEmpty)
+            // Nothing is inserted when fewer than five items are present.
+            if (menu.Items.Count < 5)
             {
                 return;
             }
@@ -117,7 +117,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
             // Same placement scheme as the extra shape element menu, but after the first command
             // only and with the NLS command set: separator at 1, rearrange popup at 2, separator
             // at 3.
-            if (!contextMenu.Items.IsEmpty)
+            if (!menu.Items.IsEmpty)
             {
                 menu.Items.Insert(1, new Separator());
                 menu.Items.Insert(2, GksViewsContextMenuHelper.CreateRearrangeItemsPopupButton(knittingRangePlacement.SingleShapePartViewModelBase.GksSingleShapeViewModel.GksViewViewModelBase));
