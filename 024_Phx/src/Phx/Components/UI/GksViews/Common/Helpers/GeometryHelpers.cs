@@ -49,8 +49,14 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                     var itemShapeLine =
                         mainShapeLineViewModel.TableItemShapeLineViewModel.SubTableItemShapeLineCollection
                             .FirstOrDefault(d => d.Key.Equals(currentColor));
-                    // Runs whose key has no matching sub line are dropped, so that stretch of the
-                    // line is not drawn.
+                    if (itemShapeLine == null &&
+                        mainShapeLineViewModel.TableItemShapeLineViewModel.Key.Equals(currentColor))
+                    {
+                        itemShapeLine = mainShapeLineViewModel.TableItemShapeLineViewModel;
+                    }
+
+                    // Runs whose key matches neither a sub line nor the main line are dropped, so
+                    // that stretch of the line is not drawn.
                     if (itemShapeLine != null)
                     {
                         colorCoordinatesPairs.Add(new Tuple<Brush, Point[]>(
@@ -102,13 +108,12 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                     {
                         context.LineTo(brushAndListPoints.Item2[i], true /* is stroked */, false /* is smooth join */);
                     }
-
-                    // Freezing inside the using block is legal here, since Freeze happens before
-                    // the context is disposed by the using statement only for the later Add;
-                    // frozen geometries can be shared across threads.
-                    streamGeometry.Freeze();
-                    returnValue.Add(new Tuple<Brush, Geometry>(brushAndListPoints.Item1, streamGeometry));
                 }
+
+                // Frozen once the context is disposed; frozen geometries can be shared across
+                // threads.
+                streamGeometry.Freeze();
+                returnValue.Add(new Tuple<Brush, Geometry>(brushAndListPoints.Item1, streamGeometry));
             }
 
             return returnValue;
