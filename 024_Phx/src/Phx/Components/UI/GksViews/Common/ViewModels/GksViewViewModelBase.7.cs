@@ -316,7 +316,7 @@ public abstract partial class GksViewViewModelBase :
         switch (e.Action)
         {
             case NotifyCollectionChangedAction.Add:
-                if (e.NewItems is not IList<ITableItemKnittingRangeViewModel> addedKnittingRangeViewModels)
+                if (e.NewItems?.OfType<ITableItemKnittingRangeViewModel>().ToList() is not IList<ITableItemKnittingRangeViewModel> addedKnittingRangeViewModels)
                 {
                     break;
                 }
@@ -328,7 +328,7 @@ public abstract partial class GksViewViewModelBase :
 
                 break;
             case NotifyCollectionChangedAction.Remove:
-                if (e.OldItems is not IList<ITableItemKnittingRangeViewModel> removedKnittingRangeViewModels)
+                if (e.OldItems?.OfType<ITableItemKnittingRangeViewModel>().ToList() is not IList<ITableItemKnittingRangeViewModel> removedKnittingRangeViewModels)
                 {
                     break;
                 }
@@ -349,7 +349,7 @@ public abstract partial class GksViewViewModelBase :
         switch (e.Action)
         {
             case NotifyCollectionChangedAction.Add:
-                if (e.NewItems is not IList<ITableItemStitchDensityViewModel> addedStitchDensityViewModels)
+                if (e.NewItems?.OfType<ITableItemStitchDensityViewModel>().ToList() is not IList<ITableItemStitchDensityViewModel> addedStitchDensityViewModels)
                 {
                     break;
                 }
@@ -361,7 +361,7 @@ public abstract partial class GksViewViewModelBase :
 
                 break;
             case NotifyCollectionChangedAction.Remove:
-                if (e.OldItems is not IList<ITableItemStitchDensityViewModel> removedStitchDensityViewModels)
+                if (e.OldItems?.OfType<ITableItemStitchDensityViewModel>().ToList() is not IList<ITableItemStitchDensityViewModel> removedStitchDensityViewModels)
                 {
                     break;
                 }
@@ -382,7 +382,7 @@ public abstract partial class GksViewViewModelBase :
         switch (e.Action)
         {
             case NotifyCollectionChangedAction.Add:
-                if (e.NewItems is not IList<ITableItemYarnViewModel> addedYarnColorViewModels)
+                if (e.NewItems?.OfType<ITableItemYarnViewModel>().ToList() is not IList<ITableItemYarnViewModel> addedYarnColorViewModels)
                 {
                     break;
                 }
@@ -394,7 +394,7 @@ public abstract partial class GksViewViewModelBase :
 
                 break;
             case NotifyCollectionChangedAction.Remove:
-                if (e.OldItems is not IList<ITableItemYarnViewModel> removedYarnColorViewModels)
+                if (e.OldItems?.OfType<ITableItemYarnViewModel>().ToList() is not IList<ITableItemYarnViewModel> removedYarnColorViewModels)
                 {
                     break;
                 }
@@ -414,7 +414,7 @@ public abstract partial class GksViewViewModelBase :
         switch (e.Action)
         {
             case NotifyCollectionChangedAction.Add:
-                if (e.NewItems is not IList<ITableItemYarnToColorAssignmentViewModel> addedYarnToColorAssignmentViewModels)
+                if (e.NewItems?.OfType<ITableItemYarnToColorAssignmentViewModel>().ToList() is not IList<ITableItemYarnToColorAssignmentViewModel> addedYarnToColorAssignmentViewModels)
                 {
                     break;
                 }
@@ -426,7 +426,7 @@ public abstract partial class GksViewViewModelBase :
 
                 break;
             case NotifyCollectionChangedAction.Remove:
-                if (e.OldItems is not IList<ITableItemYarnToColorAssignmentViewModel> removedYarnToColorAssignmentViewModels)
+                if (e.OldItems?.OfType<ITableItemYarnToColorAssignmentViewModel>().ToList() is not IList<ITableItemYarnToColorAssignmentViewModel> removedYarnToColorAssignmentViewModels)
                 {
                     break;
                 }
