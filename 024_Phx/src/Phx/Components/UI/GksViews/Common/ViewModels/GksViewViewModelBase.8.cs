@@ -136,6 +136,13 @@ public abstract partial class GksViewViewModelBase
     /// <param name="singleShapeDataViewModel">The single shape data view model.</param>
     protected void InitShapeElementsVisualizationThings(ISingleShapeDataViewModel singleShapeDataViewModel)
     {
+        if (!ReferenceEquals(CurrentActiveSingleShapeDataViewModel, singleShapeDataViewModel))
+        {
+            CurrentActiveSingleShapeDataViewModel?.ShapeElementCollection?
+                .RemoveCollectionChanged(new NotifyCollectionChangedEventHandler(OnShapeElementCollectionChanged));
+            ShapeElementDataWrapperViewModels.Clear();
+        }
+
         CurrentActiveSingleShapeDataViewModel = singleShapeDataViewModel;
 
         // no need to go further from here if there is no active shape
