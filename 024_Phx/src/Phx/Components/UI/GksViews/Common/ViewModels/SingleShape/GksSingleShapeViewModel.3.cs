@@ -191,6 +191,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
             }
 
             int currentIndex = 0;          
+            Key16 currentDensityKey = SingleShapeDataViewModel.FabricPieceViewModel.StitchDensityPatternKey;
                        
             List<Point> points = new List<Point>();
 
@@ -230,7 +231,8 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
                     list.Add(new ContourGeometry(cg, stitchRasterBrush));
                     // The brush is switched after the band is added, so the finished band keeps
                     // the previous density and the new density applies from this point downward.
-                    stitchRasterBrush = BrushCreationHelper.CreateStitchRasterBrush(this, keyPairs[currentIndex].Item2, currentStartPosition);
+                    currentDensityKey = keyPairs[currentIndex].Item2;
+                    stitchRasterBrush = BrushCreationHelper.CreateStitchRasterBrush(this, currentDensityKey, currentStartPosition);
 
                     if (currentIndex < keyPairs.Count-1)
                     {
@@ -264,7 +266,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
                 var cg = new CombinedGeometry(GeometryCombineMode.Intersect, backgroundGeometry, union);
                 cg.Freeze();
                 currentStartPosition = new Point(0.0, points.First().Y);
-                stitchRasterBrush = BrushCreationHelper.CreateStitchRasterBrush(this, SingleShapeDataViewModel.FabricPieceViewModel.StitchDensityPatternKey, currentStartPosition);
+                stitchRasterBrush = BrushCreationHelper.CreateStitchRasterBrush(this, currentDensityKey, currentStartPosition);
 
                 list.Add(new ContourGeometry(cg, stitchRasterBrush));
             }
