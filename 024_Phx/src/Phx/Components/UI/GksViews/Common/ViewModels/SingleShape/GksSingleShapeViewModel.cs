@@ -638,12 +638,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShape
             get { return singleShapeThickness; }
             set
             {
-                // The new thickness is ignored when both its Left and Top lie within MinimalValue
-                // of the X and Y of MinShapeLinePointPositionInCm. Right and Bottom play no part
-                // in this check. For example, with the minimum point at (2.0, 3.0), a value with
-                // Left 2.0 and Top 3.0 is dropped, while Left 2.5 is stored and raises a change.
-                if ((Math.Abs(value.Left - MinShapeLinePointPositionInCm.X) < MinimalValue) &&
-                    (Math.Abs(value.Top - MinShapeLinePointPositionInCm.Y) < MinimalValue))
+                // The new thickness is ignored when all four sides equal the stored thickness.
+                // Any differing side is stored and raises a change.
+                if (singleShapeThickness == value)
                 {
                     return;
                 }
