@@ -168,8 +168,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 			// to a horizontal one, so each pair is enabled for one orientation.
 			if (IsHorizontal)
 				return false;
-			// FlipDown and FlipLeft return false when the shaping business is not IShapingGrading,
-			// but FlipUp and FlipRight return true in that case.
+			// All four flips return false when the shaping business is not IShapingGrading.
 			if (GksSingleShapeViewModel.GksViewViewModelBase.ShapingBusiness is not IShapingGrading shapingGrading)
 				return false;
 			var canMove = shapingGrading.GradingPointBusiness.CanFlipDimensioning(StartGradingPoint.TableItemGradingPointViewModel, EndGradingPoint.TableItemGradingPointViewModel, IsHorizontal);
@@ -213,7 +212,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 				return false;
 
 			if (GksSingleShapeViewModel.GksViewViewModelBase.ShapingBusiness is not IShapingGrading shapingGrading)
-				return true;
+				return false;
 			var canMove = shapingGrading.GradingPointBusiness.CanFlipDimensioning(StartGradingPoint.TableItemGradingPointViewModel, EndGradingPoint.TableItemGradingPointViewModel, IsHorizontal);
 			return canMove;
 		}
@@ -247,7 +246,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 				return false;
 
 			if (GksSingleShapeViewModel.GksViewViewModelBase.ShapingBusiness is not IShapingGrading shapingGrading)
-				return true;
+				return false;
 			var canMove = shapingGrading.GradingPointBusiness.CanFlipDimensioning(StartGradingPoint.TableItemGradingPointViewModel, EndGradingPoint.TableItemGradingPointViewModel, IsHorizontal);
 			return canMove;
 		}
