@@ -51,9 +51,8 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
 		{
 			var removeDimensionCommand = new ActionRibbonCommand(OnUngroupCommand_Executed) { LabelTranslationKey = "SingleShapeBox_Ungroup_Gradingpoints" };
 			yield return removeDimensionCommand;
-			// The trailing null is yielded as a list entry, so consumers of the command list see
-			// it.
-			yield return null;
+			// The command list ends after the ungroup command.
+			yield break;
 		}
 
 		private Rect CalculateBoundingRect()
