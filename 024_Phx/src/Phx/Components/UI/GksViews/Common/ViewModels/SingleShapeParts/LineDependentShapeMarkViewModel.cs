@@ -75,19 +75,20 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         }
 
         /// <summary>
-        /// A mark on the left side sits at the line's start. Otherwise each stepping is subtracted
-        /// from the start. Example: start (10, 20) with steppings (2, 3) and (1, 1) gives (7, 16).
+        /// The line's position is its end point, where a mark at the end sits. Otherwise each
+        /// stepping is subtracted back to the line's start. Example: end (10, 20) with steppings
+        /// (2, 3) and (1, 1) gives (7, 16).
         /// </summary>
         private static Point CalcAbsolutePositionInCm(ITableItemShapeMarkViewModel tableItemShapeMarkViewModel)
         {
-            if(tableItemShapeMarkViewModel.PositionAtShapeLine == ShapeMarkLinePos.AtStartPosition)
+            if(tableItemShapeMarkViewModel.PositionAtShapeLine == ShapeMarkLinePos.AtEndPosition)
             {
                 return tableItemShapeMarkViewModel.TableItemShapeLineViewModel.AbsolutePositionInCm;
             }
 
             var absolutePositionInCm = tableItemShapeMarkViewModel.TableItemShapeLineViewModel.AbsolutePositionInCm;
             var steppings = tableItemShapeMarkViewModel.TableItemShapeLineViewModel.DataItem.RasterizeInformation.SteppingsInCm;
-            // Null steppings leave the position at the line's start.
+            // Null steppings leave the position at the line's end.
             if(steppings != null)
             {
                 foreach(var point in steppings)
@@ -108,7 +109,7 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels.SingleShapeParts
         /// </summary>
         private static Point CalcAbsolutePositionInStitches(ITableItemShapeMarkViewModel tableItemShapeMarkViewModel)
         {
-            if(tableItemShapeMarkViewModel.PositionAtShapeLine == ShapeMarkLinePos.AtStartPosition)
+            if(tableItemShapeMarkViewModel.PositionAtShapeLine == ShapeMarkLinePos.AtEndPosition)
             {
                 return tableItemShapeMarkViewModel.TableItemShapeLineViewModel.AbsolutePositionInStitches.ToPoint();
             }
