@@ -21,7 +21,8 @@ namespace Phx
             var machineName  = string.Empty;
             var zipFile      = string.Empty;
             filePath  = string.Empty;
-            var archive = ZipFile.OpenRead(spfFile);
+            using (var archive = ZipFile.OpenRead(spfFile))
+            {
             foreach (var entry in archive.Entries)
             {
                 
@@ -123,6 +124,7 @@ namespace Phx
 
                 filePath = selectedFolder + "\\" + zipFile;
                 File.Delete(ApplicationSettings.Directories.TempDirectory + entry.FullName);
+            }
             }
 
             return containsSIN;
