@@ -662,9 +662,9 @@ namespace Phx.Components.UI.Views
                 dev.SetDepthStencilState(true);
                 dev.SetSamplerState(ss);
                 // The modulo keeps any nonnegative textureIndex within the three textures. For
-                // example, an index of 4 selects t[1]. The int is converted to a wider type before
-                // the remainder is taken.
-                dev.SetTexture(t[textureIndex % (uint)t.Length]);
+                // example, an index of 4 selects t[1]. A negative remainder is shifted up by the
+                // array length so negative indices also select a valid texture.
+                dev.SetTexture(t[((textureIndex % t.Length) + t.Length) % t.Length]);
                 // The constant buffer must be filled before it is bound and before any draw,
                 // because the shaders read the matrices, spline basis and window size from it.
                 UpdateConstants(trafo);
