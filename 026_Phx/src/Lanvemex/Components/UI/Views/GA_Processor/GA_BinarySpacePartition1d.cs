@@ -15,7 +15,10 @@ namespace Phx.Components.UI.Views.GA_Processor
 
         public GA_BinarySpacePartition1d(int maxValue)
         {
-            treeNodes = new LinkedList<T>[2 * maxValue];
+            int size = 1;
+            while (size < maxValue)
+                size *= 2;
+            treeNodes = new LinkedList<T>[2 * size];
             this.maxValue = maxValue;
         }
 
@@ -45,7 +48,7 @@ namespace Phx.Components.UI.Views.GA_Processor
             int middle = (maxRange + minRange) / 2;
             if ((middle > minRange) && (vMax <= middle))
             { this.Store(t, vMin, vMax, 2 * index + 1, minRange, middle); }
-            else if ((middle < maxRange) && (vMin > middle))
+            else if ((middle > minRange) && (vMin > middle))
             { this.Store(t, vMin, vMax, 2 * index + 2, middle, maxRange); }
             else
             {
@@ -62,7 +65,7 @@ namespace Phx.Components.UI.Views.GA_Processor
             int middle = (maxRange + minRange) / 2;
             if ((middle > minRange) && (vMax <= middle))
             { Delete(t, vMin, vMax, 2 * index + 1, minRange, middle); }
-            else if ((middle < maxRange) && (vMin > middle))
+            else if ((middle > minRange) && (vMin > middle))
             { Delete(t, vMin, vMax, 2 * index + 2, middle, maxRange); }
             else
             { treeNodes[index].Remove(t); }
@@ -86,7 +89,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                     foreach (T t in ObjectsInRange(vMin, vMax, 2 * index + 1, minRange, middle))
                     { yield return t; }
                 }
-                if (middle < maxRange && vMax >= middle)
+                if (middle > minRange && vMax >= middle)
                 {
                     foreach (T t in ObjectsInRange(vMin, vMax, 2 * index + 2, middle, maxRange))
                     { yield return t; }
