@@ -215,11 +215,11 @@ namespace Phx.Components.UI.Views.GA_Processor
         {
             foreach (GA_KnittingElementLoopTuckFloat ke in AllKEs())
             {
-                ke.HeadLayer = ke.HeadLayer + 1;
+                ke.HeadLayer = ke.HeadLayer + numberToAdd;
                 GA_KnittingElementLoop ke2 = ke as GA_KnittingElementLoop;
                 if (ke2 != null)
                 {
-                    ke2.BaseLayer++;
+                    ke2.BaseLayer += numberToAdd;
                 }
             }
         }
@@ -822,9 +822,9 @@ namespace Phx.Components.UI.Views.GA_Processor
                 firstRowToCreateRelation = firstRowWithDrop;
             }
             pa.StartFromGivenRow(firstRowToCreateRelation);
-            // pa is positioned at firstRowToCreateRelation, but the row loop runs from fromRow.
-            // The two agree only when no earlier row was touched.
-            for (int knitRow = fromRow; knitRow <= toRow; ++knitRow)
+            // pa is positioned at firstRowToCreateRelation, and the row loop starts at the same
+            // row.
+            for (int knitRow = firstRowToCreateRelation; knitRow <= toRow; ++knitRow)
             {
                 pa.GetNextRow(ref curRowInfo);
                 this.ProcessRowPhase2(knitRow, curRowInfo);
@@ -1833,8 +1833,8 @@ namespace Phx.Components.UI.Views.GA_Processor
                 {
                     for (int col = 0; col < this.NumCols; ++col)
                     {
-                        // Only the stored order is compared, up to the stored count. Extra skyline
-                        // elements after a full match are not checked.
+                        // The stored order is compared element by element, and the counts must
+                        // match.
                         if ((bedNA[col] != null) && (bedNA[col].Length != 0))
                         {
                             if ((skylineBed == null) || (skylineBed[col] == null))
@@ -1852,6 +1852,11 @@ namespace Phx.Components.UI.Views.GA_Processor
                                     break;
                                 }
                                 index++;
+                            }
+                            if (index != count)
+                            {
+                                isEqual = false;
+                                break;
                             }
                         }
                         else if ((skylineBed != null) && (skylineBed[col] != null) && (skylineBed[col].Count != 0))
@@ -2134,6 +2139,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                                             if (existing == null)
                                             {
                                                 tuck = new GA_KnittingElementTuck(keTypeForFang[bed], knitRow, needleCol, bed, fdfIndexes[fdf], rowInfo.VisualRow[needleCol], rowInfo.DesignColors[bed][needleCol]);
+                                                InsertBeforeInRow(existingKE ?? rowEnd, tuck);
                                             }
                                             else if (existing is GA_KnittingElementLoop)
                                             {
