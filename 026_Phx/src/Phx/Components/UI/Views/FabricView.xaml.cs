@@ -73,13 +73,13 @@ namespace Phx.Components.UI.Views
                         hScrollNeedleData.Value = hScrollNeedleData.Minimum;
                         break;
                     case HotkeyActions.HomeV:
-                        hScrollNeedleData.Value = vScrollNeedleData.Minimum;
+                        vScrollNeedleData.Value = vScrollNeedleData.Minimum;
                         break;
                     case HotkeyActions.EndH:
                         hScrollNeedleData.Value = hScrollNeedleData.Maximum;
                         break;
                     case HotkeyActions.EndV:
-                        hScrollNeedleData.Value = vScrollNeedleData.Maximum;
+                        vScrollNeedleData.Value = vScrollNeedleData.Maximum;
                         break;
                     case HotkeyActions.ShowInverted:
                         ViewModel.ShowInverted = !ViewModel.ShowInverted;
@@ -290,6 +290,11 @@ namespace Phx.Components.UI.Views
                     {
                         var patConvThreadAlive = patConv.patConvThread;
                     }
+                    if (patConv.RuningUpdate() == PatternConverter.RunningProcess.Distortions)
+                    {
+                        patConv.StopDistortionCalculation();
+                    }
+                    patConv.patConvThread?.Join();
                     if (patConv.Renderer != null)
                     {
                         patConv.Renderer.ReleaseAllBuffers();
