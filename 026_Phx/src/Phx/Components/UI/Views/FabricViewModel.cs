@@ -206,7 +206,11 @@ namespace Phx.Components.UI.Views
             set
             {
                 if (crossHairVisibility != value)
+                {
                     crossHairVisibility = value;
+                    OnPropertyChanged(() => CrossHairVisibility);
+                    OnPropertyChanged(() => CurrentCursor);
+                }
             }
         }
 
