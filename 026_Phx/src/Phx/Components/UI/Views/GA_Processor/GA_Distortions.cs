@@ -1499,6 +1499,7 @@ namespace Phx.Components.UI.Views.GA_Processor
 					{
 						Phx.Components.UI.Views.GA_Processor.GA_KnittingElementLoop myLoop = l.Loop;
 						if (myLoop.LeftNeighbor != null &&
+							myLoop.LeftFloatLine != null &&
 							(myLoop.LeftFloatLine.Flags & Phx.Components.UI.Views.GA_Processor.GA_GridLine.GridLineFlags.IsShortConnectionFloat) != 0)
 						{
 							Phx.Components.UI.Views.GA_Processor.GA_KnittingElementLoop leftLoopNeighbor = myLoop.LeftNeighbor as Phx.Components.UI.Views.GA_Processor.GA_KnittingElementLoop;
@@ -1546,6 +1547,7 @@ namespace Phx.Components.UI.Views.GA_Processor
 							}
 						}
 						if (myLoop.RightNeighbor != null && 
+							myLoop.RightFloatLine != null &&
 							(myLoop.RightFloatLine.Flags & Phx.Components.UI.Views.GA_Processor.GA_GridLine.GridLineFlags.IsShortConnectionFloat) != 0)
 						{
 							Phx.Components.UI.Views.GA_Processor.GA_KnittingElementLoop rightLoopNeighbor = myLoop.RightNeighbor as Phx.Components.UI.Views.GA_Processor.GA_KnittingElementLoop;
