@@ -420,8 +420,8 @@ namespace Phx.Components.UI.Views.GA_Processor
 
             ixMin = Math.Max(ixMin, 0);
             iyMin = Math.Max(iyMin, 0);
-            ixMax = Math.Min(ixMax, Points.GetLength(1) + MaxRacking - 1);
-            iyMax = Math.Min(iyMax, Points.GetLength(0) + MaxRacking - 1);
+            ixMax = Math.Min(ixMax, Points.GetLength(1) - MaxRacking - 1);
+            iyMax = Math.Min(iyMax, Points.GetLength(0) - 1);
 
             for (int iy = iyMin; iy <= iyMax; iy++)
             {
@@ -454,7 +454,7 @@ namespace Phx.Components.UI.Views.GA_Processor
             ixMin = Math.Max(ixMin, 0);
             iyMin = Math.Max(iyMin, 0);
             ixMax = Math.Min(ixMax, Points.GetLength(1) - MaxRacking - 1);
-            iyMax = Math.Min(iyMax, Points.GetLength(0) - MaxRacking - 1);
+            iyMax = Math.Min(iyMax, Points.GetLength(0) - 1);
 
             // return all points in data structure
             for (int iy = iyMin; iy <= iyMax; iy++)
@@ -1439,8 +1439,8 @@ namespace Phx.Components.UI.Views.GA_Processor
                 return false;
             }
             // Lines are not parallel
-            u = u_num / denom;
-            v = v_num / denom;
+            u = v_num / denom;
+            v = u_num / denom;
             return true;
         }
 
