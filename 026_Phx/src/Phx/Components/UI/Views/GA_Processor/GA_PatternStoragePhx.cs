@@ -450,9 +450,9 @@ namespace Phx.Components.UI.Views.GA_Processor
                             int replaceColor = 0;
 
                             var tableColorKind = ((Key16)fdfKey).GetTableColorType();
-                            // For yarn keys, only the low byte is used as the carrier key. For
-                            // example, 0x0105 looks up carrier 0x05.
-                            int yarnId = fdfKey & 0xFF;
+                            // For yarn keys, the full key is used as the carrier key, as in the
+                            // back-bed pass.
+                            int yarnId = fdfKey;
                             bool isProcessColor = tableColorKind == TableColorTypes.YarnCarrierColor || tableColorKind == TableColorTypes.TechnicColor;
 
                             if (tableColorKind == TableColorTypes.YarnCarrierColor)
@@ -539,8 +539,6 @@ namespace Phx.Components.UI.Views.GA_Processor
 
                             if (tableColorKind == TableColorTypes.YarnCarrierColor)
                             {
-                                // Unlike the front loop, the full key is used here, not its low
-                                // byte, to look up the carrier.
                                 var yarnColorKey = ycTable[new Key16(fdfKey)].AssignedYarnColor;
                                 if (yarnColorKey.Key != KeKey16.Empty.Key)
                                 {
