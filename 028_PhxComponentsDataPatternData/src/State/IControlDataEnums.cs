@@ -166,8 +166,8 @@ public static class IControlDataEnums
         /// Tied to KnittingSystem, so S1 and S6 must stay the bounds of the selectable systems;
         /// values 1 to 6 inclusive.
         /// </summary>
-        FirstSystem = KnittingSystem.S1,
-        LastSystem = KnittingSystem.S6
+        FirstSystem = (int)KnittingSystem.S1,
+        LastSystem = (int)KnittingSystem.S6
     }
 
     /// <summary>
