@@ -521,9 +521,8 @@ public struct UnionKeKeyOrId : IEquatable<UnionKeKeyOrId>
     {
         unchecked
         {
-            // The hash uses only id and the raw key. Equal values with different flag bits in the
-            // key can hash differently.
-            return ((this.id?.GetHashCode() ?? 0) * 397) ^ (this.key?.GetHashCode() ?? 0);
+            // The hash uses only the id and the masked key, matching how Equals compares them.
+            return (this.Id.GetHashCode() * 397) ^ this.Key.Key.GetHashCode();
         }
     }
 }
