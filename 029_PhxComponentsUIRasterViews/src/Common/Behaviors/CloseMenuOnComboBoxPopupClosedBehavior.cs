@@ -35,8 +35,8 @@ public class CloseMenuOnComboBoxPopupClosedBehavior : Behavior<ComboBox>
       MenuItem parentMenu = (sender as FrameworkElement).FindVisualParent<MenuItem>();
       if (parentMenu != null)
       {
-         // Throws if the parent menu item has no command bound.
-         parentMenu.Command.Execute(null);
+         // Runs the parent menu item's command, if one is bound.
+         parentMenu.Command?.Execute(null);
 
          // The context menu is searched from the menu item, so this step is skipped when the combo
          // box is not inside a context menu.
