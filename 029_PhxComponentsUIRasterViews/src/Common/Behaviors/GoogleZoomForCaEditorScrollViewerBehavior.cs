@@ -173,11 +173,11 @@ internal class GoogleZoomForCaEditorScrollViewerBehavior : Behavior<ScrollViewer
          return;
       }
 
-      // Shift+wheel scrolls sideways by the wheel delta on the master horizontal viewer, so that
-      // viewer must be set when Shift is used.
+      // Shift+wheel scrolls sideways by the wheel delta on the master horizontal viewer, or on this
+      // viewer when no master is set.
       if (Keyboard.Modifiers == ModifierKeys.Shift)   // Needed for lens with left and right hand support.
       {
-         MasterHorizontalScrollViewer.ScrollToHorizontalOffset(AssociatedObject.HorizontalOffset - e.Delta);
+         (MasterHorizontalScrollViewer ?? AssociatedObject).ScrollToHorizontalOffset(AssociatedObject.HorizontalOffset - e.Delta);
          e.Handled = true;
       }
 
@@ -268,9 +268,9 @@ internal class GoogleZoomForCaEditorScrollViewerBehavior : Behavior<ScrollViewer
             return;
          }
 
-         // Horizontal offset goes through the master viewer, so it must be set for zooming as
-         // well.
-         MasterHorizontalScrollViewer.ScrollToHorizontalOffset(newOffsetX);
+         // Horizontal offset goes through the master viewer, or this viewer when no master is
+         // set.
+         (MasterHorizontalScrollViewer ?? AssociatedObject).ScrollToHorizontalOffset(newOffsetX);
          AssociatedObject.ScrollToVerticalOffset(newOffsetY);
       }
 
