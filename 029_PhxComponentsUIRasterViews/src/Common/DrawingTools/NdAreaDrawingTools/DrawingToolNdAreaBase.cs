@@ -368,9 +368,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             else
             {
                 this.DrawingViewViewModelBase.DrawingToolCursorNdArea = this.Cursor;
-                // Restores the CdArea cursor from the active CdArea tool, so one must be set
-                // whenever the mouse is over nothing movable.
-                this.DrawingViewViewModelBase.DrawingToolCursorCdArea = this.DrawingViewViewModelBase.DrawingToolsControllerViewModel.CurrentActiveDrawingToolCdArea.Cursor;
+                // Restores the CdArea cursor from the active CdArea tool, or clears it when no
+                // CdArea tool is active.
+                this.DrawingViewViewModelBase.DrawingToolCursorCdArea = this.DrawingViewViewModelBase.DrawingToolsControllerViewModel.CurrentActiveDrawingToolCdArea?.Cursor;
 
                 this.DrawingViewViewModelBase.IsMouseOverAnyVisual = false;
             }
