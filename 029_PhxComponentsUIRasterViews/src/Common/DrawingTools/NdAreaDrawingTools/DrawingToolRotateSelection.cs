@@ -317,9 +317,11 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             {
                 if (drawingNdAreaRotateSelectionViewModel.ExternalStartPosition.HasValue)
                 {
-                    // Unlike SetStartupConditions, no horizontal offset is added to the start
+                    // As in SetStartupConditions, the horizontal offset is added to the start
                     // position here.
-                    StartAction(DrawingToolsControllerViewModel.NdAreaVisualHost, drawingNdAreaRotateSelectionViewModel.ExternalStartPosition.Value, false);
+                    Position<int> startPos = drawingNdAreaRotateSelectionViewModel.ExternalStartPosition.Value;
+                    startPos.X += DrawingViewViewModelBase.RasterImageHorizontalStateOffset;
+                    StartAction(DrawingToolsControllerViewModel.NdAreaVisualHost, startPos, false);
                 }
             }
         }
