@@ -275,9 +275,11 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
             {
                 if (drawingNdAreaScaleSelectionViewModel.ExternalStartPosition.HasValue)
                 {
-                    // Unlike SetStartupConditions, the stored position is used here without adding
-                    // the horizontal offset.
-                    StartAction(DrawingToolsControllerViewModel.NdAreaVisualHost, drawingNdAreaScaleSelectionViewModel.ExternalStartPosition.Value);
+                    // As in SetStartupConditions, the horizontal offset is added to the stored
+                    // position.
+                    Position<int> externalStartPosition = drawingNdAreaScaleSelectionViewModel.ExternalStartPosition.Value;
+                    externalStartPosition.X += DrawingViewViewModelBase.RasterImageHorizontalStateOffset;
+                    StartAction(DrawingToolsControllerViewModel.NdAreaVisualHost, externalStartPosition);
                 }
             }
         }
