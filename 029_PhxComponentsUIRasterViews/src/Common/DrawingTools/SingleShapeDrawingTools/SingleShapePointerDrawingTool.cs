@@ -459,8 +459,8 @@ public class SingleShapePointerDrawingTool : DrawingToolNdAreaBase
                 } while (endShapeLinePointVisual != null && endShapeLinePointVisual.MainShapeLinePointModel.ShapeCurveTypeForMainLine == ShapeCurveType.UserDefined);
             }
         }
-        // Points reached from several selected items can appear more than once in the result.
-        interestedMoveableItems.AddRange(mainShapeLinePointsToAdd);
+        // Points reached from several selected items are added only once to the result.
+        interestedMoveableItems.AddRange(mainShapeLinePointsToAdd.Distinct().Where(d => !interestedMoveableItems.Contains(d)).ToList());
     }
 
     /// <summary> 创建移动对象 </summary>
