@@ -24,8 +24,9 @@ public abstract class CursorEchoVisualDeleteInsertRowBase : CursorEchoVisualWith
         IsDrawLabel = isDrawLabel;
         TranslateTransform = new TranslateTransform(visualHostBase.HorizontalOffset, 0);
 
-        // Setting the row through the property places the echo on the validated mouse row.
-        RowIndexPosition = visualHostBase.CurrentMousePositionInVirtualRowColumnIndex_Validated.Y;
+        // The row is stored and the echo is placed on the validated mouse row.
+        rowIndexPosition = visualHostBase.CurrentMousePositionInVirtualRowColumnIndex_Validated.Y;
+        SetCursorAtCurrentRowIndexPosition();
 
         LabelPositionOffsetX = 3;
 
