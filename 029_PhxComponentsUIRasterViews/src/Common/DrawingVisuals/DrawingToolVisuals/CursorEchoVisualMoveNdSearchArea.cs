@@ -145,7 +145,8 @@ public sealed class CursorEchoVisualMoveNdSearchArea : CursorEchoVisualMoveBase
     {
         // The source always spans the full host height, because whole columns are moved. Any other
         // calculation mode leaves sourceRect at default so nothing visible is drawn.
-        if (Drawing2Move.MoveRangeCalculation == MoveRangeKindCalculation.ViewModel)
+        if (Drawing2Move is not null &&
+            Drawing2Move.MoveRangeCalculation == MoveRangeKindCalculation.ViewModel)
         {
             // create source rectangle
             sourceRect = new Rect(
