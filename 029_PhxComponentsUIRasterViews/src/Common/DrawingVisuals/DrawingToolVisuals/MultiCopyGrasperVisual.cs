@@ -106,11 +106,11 @@ public sealed class MultiCopyGrasperVisual : GrasperVisualBase, IMoveableItem
     /// </summary>
     internal override void CreateGeometry()
     {
-        // Both the width and the height are scaled by the cell width, so this box stays
-        // proportional only while cells are square.
+        // The width is scaled by the cell width and the height by the cell height, so this box
+        // stays proportional for cells of any shape.
         var drawingElementWidth = VisualHostBase.NdAreaCellSize.Width
                                   * DrawingNdAreaMultiCopyViewModel.SizeOfDrawingElement.Width;
-        var drawingElementHeight = VisualHostBase.NdAreaCellSize.Width
+        var drawingElementHeight = VisualHostBase.NdAreaCellSize.Height
                                    * DrawingNdAreaMultiCopyViewModel.SizeOfDrawingElement.Height;
 
         // The model stores the bottom-left corner and Rect needs the top-left, so the height is
