@@ -53,13 +53,14 @@ public class DrawingVisualBase : DrawingVisual, IDrawingVisualBase
     get { return this.drawingVisualState; }
     set
     {
-      // Reference equality, so a new state object always triggers a redraw. The handler is still
-      // attached to the first state object only, so later changes on a replacing object do not
-      // redraw.
+      // Reference equality, so a new state object always triggers a redraw. The handler moves to
+      // the replacing object, so its later changes redraw too.
       if (this.drawingVisualState.Equals(value))
         return;
 
+      this.drawingVisualState.DrawingStateChanged -= this.DrawingVisualStateOnDrawingStateChanged;
       this.drawingVisualState = value;
+      this.drawingVisualState.DrawingStateChanged += this.DrawingVisualStateOnDrawingStateChanged;
       this.InitiateDrawing();
     }
   }
