@@ -23,7 +23,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals
             // Segments of Unknown kind get a yellow pen that is two pixels thick.
             if (false /* MaSegmentModel.MaSegment.KaSegmentKind == KaSegmentKind.Unknown (other version) */)
             {
-                HasError = false;
+                HasError = true;
 
                 ErrorPen = new Pen(Brushes.Red, 2)
                 {
