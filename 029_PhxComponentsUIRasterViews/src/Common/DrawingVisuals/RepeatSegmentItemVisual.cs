@@ -25,7 +25,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals
 
             // Every kind uses the same 6/1 dash pattern. Only colour and thickness tell the kinds
             // apart.
-            switch (RepeatSegmentItemModel.RepeatSegment.RepeatSegmentKind)
+            switch (RepeatSegmentItemModel.RepeatSegment?.RepeatSegmentKind)
             {
                 // case RepeatSegmentKind.Repeater: (other version)
 
