@@ -49,15 +49,22 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingVisuals.SingleShapeVisuals
             // Koordinaten der Fehlerposition auf der Hauptlinie ermitteln
             Point errorRectPosition;
             // With three or fewer rasterized positions, the midpoint of the first and last
-            // position is used. It is not multiplied by cell size or offset, unlike in the other
-            // branch. An empty list gives (0, 0).
+            // position is used. It is multiplied by cell size and offset, as in the other
+            // branch. An empty list gives the offset of (0, 0).
             if (MainShapeLineModel.RasterizedInfos.Count() <= 3)
             {
                 var rasterizedLineInfos = MainShapeLineModel.RasterizedInfos.ToList();
                 var firstPosition = rasterizedLineInfos.FirstOrDefault()?.Position ?? new Point();
                 var lastPosition = rasterizedLineInfos.LastOrDefault()?.Position ?? new Point();
                 var relativeMiddlePosition = (lastPosition - firstPosition) / 2;
-                errorRectPosition = (firstPosition + relativeMiddlePosition).InvertY();
+                var ndAreaCellSize = VisualHostBase.NdAreaCellSize;
+                var offsetToUiZero = SingleShapeVisualHost.PendingFormAnchorPoint.Multiply(ndAreaCellSize);
+                offsetToUiZero.Y = VisualHostBase.VirtualPanelSizeOfExecutionArea.Height - offsetToUiZero.Y;
+
+                errorRectPosition = (firstPosition + relativeMiddlePosition)
+                    .InvertY()
+                    .Multiply(ndAreaCellSize)
+                    .Addition(offsetToUiZero);
             }
             else
             {
