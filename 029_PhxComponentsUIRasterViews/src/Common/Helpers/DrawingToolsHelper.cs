@@ -341,7 +341,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                 repeat = allCols;
             }
 
-            return (insertRows, insertCols, addRow, addCol, repeat);
+            return (addRow, addCol, insertRows, insertCols, repeat);
         }
 
         internal static DisplayBackgroundType ConvertRasterImageBackgroundModeToDisplayBackgroundType(
