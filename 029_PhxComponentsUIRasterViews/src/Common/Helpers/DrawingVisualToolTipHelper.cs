@@ -272,6 +272,8 @@ internal static class DrawingVisualToolTipHelper
         {
             unitInCmOrInch = $"{TranslationManager.Translation["OptionsDlgGradingControl_RadioButton_Inch"]}";
             digitsAfterDecimalPoint = 2;
+            xPositionInCm /= 2.54;
+            yPositionInCm /= 2.54;
         }
         description.AppendLine(
             $"X: {Math.Round(xPositionInCm, digitsAfterDecimalPoint)} {unitInCmOrInch}   Y: {Math.Round(yPositionInCm, digitsAfterDecimalPoint)} {unitInCmOrInch}");
