@@ -611,7 +611,7 @@ namespace Phx.Components.UI.RasterViews.Common.Helpers
                             var knockUpRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                             var symbolId = row.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).GetWriteable();
 
-                            var checkForReferenceSymbol = !(symbolId[leftRefColumnIndex] is SymbolId.ReferenceSymbol);
+                            var checkForReferenceSymbol = leftRefColumnIndex < 0 || !(symbolId[leftRefColumnIndex] is SymbolId.ReferenceSymbol);
                             // Search, repeat and alternative excess-width rows always get
                             // reference symbols in the new columns (their NoTransfer knock-up is
                             // another version's).
