@@ -70,13 +70,12 @@ namespace Phx.Components.UI.RasterViews.Common.Images
 		#region Private Methods
 
 		/// <summary>
-		/// Moves the image left by the part of the horizontal offset that is computed from the cell
-		/// width and the zoom value.
+		/// Moves the image left by the part of the horizontal offset inside the current cell.
 		/// </summary>
 		static void AdjustHorizontalOffsetForSmoothScrolling(RasterImageBase rasterImageBase)
 		{
 			var remainder = rasterImageBase.HorizontalOffset - (int)(rasterImageBase.HorizontalOffset / rasterImageBase.NdAreaCellSize.Width) *
-							rasterImageBase.ZoomValue;
+							rasterImageBase.NdAreaCellSize.Width;
 
 			var margin = rasterImageBase.Margin;
 			margin.Left = -remainder;
@@ -115,8 +114,7 @@ namespace Phx.Components.UI.RasterViews.Common.Images
 		}
 
 		/// <summary>
-		/// Zoom takes part in the horizontal calculation, so both margins are recomputed on a zoom
-		/// change.
+		/// Both margins are recomputed on a zoom change.
 		/// </summary>
 		static void ZoomValuePropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
