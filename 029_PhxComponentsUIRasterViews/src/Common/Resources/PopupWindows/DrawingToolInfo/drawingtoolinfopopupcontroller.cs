@@ -156,8 +156,8 @@ public static class DrawingToolInfoPopupController
     }
 
     /// <summary>
-    /// Binds to the element's DataContext. PointToScreen returns device pixels, and these are used
-    /// without DPI conversion.
+    /// Binds to the element's DataContext. PointToScreen returns device pixels, and these are
+    /// converted through TransformFromDevice when a composition target exists.
     /// </summary>
     public static void Show(FrameworkElement frameworkElement)
     {
@@ -167,6 +167,11 @@ public static class DrawingToolInfoPopupController
         {
             var mousePosition = Application.Current.MainWindow
                 .PointToScreen(Mouse.GetPosition(Application.Current.MainWindow));
+            var target = PresentationSource.FromVisual(Application.Current.MainWindow)?.CompositionTarget;
+            if (target != null)
+            {
+                mousePosition = target.TransformFromDevice.Transform(mousePosition);
+            }
 
             drawingToolInfoViewModel = new DrawingToolInfoViewModel();
 
