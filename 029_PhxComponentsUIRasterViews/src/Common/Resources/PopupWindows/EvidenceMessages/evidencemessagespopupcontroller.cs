@@ -61,16 +61,23 @@ public class EvidenceMessagesPopupController
             {
                 return;
             }
+
+            this.EvidenceMessagesPopupWindow = null;
         }
 
         if (this.EvidenceMessagesPopupWindow == null)
         {
-            // PointToScreen gives device pixels, and they are used directly as Top and Left; no
-            // DPI conversion is applied here, unlike the drawing tool popup.
+            // PointToScreen gives device pixels, which are converted to device-independent units
+            // before being used as Top and Left.
             if (Application.Current.MainWindow != null)
             {
                 var mousePosition = Application.Current.MainWindow
                     .PointToScreen(Mouse.GetPosition(Application.Current.MainWindow));
+                var source = PresentationSource.FromVisual(Application.Current.MainWindow);
+                if (source?.CompositionTarget != null)
+                {
+                    mousePosition = source.CompositionTarget.TransformFromDevice.Transform(mousePosition);
+                }
 
                 this.EvidenceMessagesPopupWindow =
                     new EvidenceMessagesPopupWindow(mousePosition)
@@ -78,12 +85,11 @@ public class EvidenceMessagesPopupController
                         Owner = Application.Current.MainWindow,
                         DataContext = this.EvidenceMessagesViewModel,
                     };
-            }
 
-            // Reached even when MainWindow is null and no window was created; the null-forgiving
-            // operator does not guard that case.
-            this.EvidenceMessagesPopupWindow!.InitViewModel();
-            this.EvidenceMessagesPopupWindow?.Show();
+                // Only reached when a window was created above.
+                this.EvidenceMessagesPopupWindow!.InitViewModel();
+                this.EvidenceMessagesPopupWindow?.Show();
+            }
         }
     }
 
