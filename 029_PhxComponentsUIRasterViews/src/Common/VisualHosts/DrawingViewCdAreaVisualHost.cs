@@ -123,7 +123,8 @@ public class DrawingViewCdAreaVisualHost : DrawingViewVisualHostBase
 
       RenderedVisualCollection.AddRange(echos);
       // Echoes go to the front so tool visuals draw above them.
-      VisualCollection.InsertRange(0, echos);
+      if (IsCursorEchoVisible)
+         VisualCollection.InsertRange(0, echos);
    }
 
    protected override void UpdateCurrentActiveDrawingNdAreaDependentVisuals
