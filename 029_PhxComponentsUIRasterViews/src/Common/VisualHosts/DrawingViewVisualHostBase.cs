@@ -200,10 +200,9 @@ namespace Phx.Components.UI.RasterViews.Common.VisualHosts
 
             if (visual != null)
             {
-                // GrasperModels is read without a null check, so the property must hold a
-                // collection, possibly empty, once a start/end point tool visual exists. An empty
-                // collection gives an empty point array.
-                visual.GrasperPoints = GrasperModels.Select(d => d.MidCellPosition).ToArray();
+                // A null or empty GrasperModels value gives an empty point array.
+                var grasperModels = (IEnumerable<GrasperModel>)GetValue(GrasperModelsProperty);
+                visual.GrasperPoints = (grasperModels ?? Enumerable.Empty<GrasperModel>()).Select(d => d.MidCellPosition).ToArray();
             }
         }
 
