@@ -98,6 +98,7 @@ namespace Phx.Components.UI.RasterViews.Common.VisualHosts
             {
                 var keTileItemBackReferenceVisual = CreateKeTileReferenceVisual(KeTileItemBackReferenceModel);
                 RenderedVisualCollection.Add(keTileItemBackReferenceVisual);
+                VisualCollection.Add(keTileItemBackReferenceVisual);
 
                 // The back reference is only moved when there are two or more tile visuals. It
                 // then takes the index of the last tile, which pushes that tile one place up over
