@@ -19,8 +19,7 @@ namespace Phx.Components.UI.RasterViews.Common.Behaviors
                 new FrameworkPropertyMetadata(null,PropertyChangedCallback));
 
         /// <summary>
-        /// Runs only when the controller changes, so the surface must already be set; if it is
-        /// bound later, no slot is filled.
+        /// Runs when the controller or the surface changes, and fills a slot once both are set.
         /// </summary>
         private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -64,12 +63,12 @@ namespace Phx.Components.UI.RasterViews.Common.Behaviors
         }
 
         /// <summary>
-        /// Setting this alone triggers no mapping, because it has no change callback.
+        /// Setting this maps the surface to the controller through the shared change callback.
         /// </summary>
         public static readonly DependencyProperty AttachedVisualHostProperty =
             DependencyProperty.Register("AttachedVisualHost",
                 typeof(VisualHostBase), typeof(MapVisualHostToDrawingToolsControllerBehavior),
-                new PropertyMetadata(null));
+                new PropertyMetadata(null, PropertyChangedCallback));
 
         #endregion
 
