@@ -86,6 +86,7 @@ namespace Phx.Components.UI.RasterViews.Common.Behaviors
                 }
                 else
                 {
+                    viewModel.MouseHoverCellRectCdArea = rect;
                     viewModel.CurrentRasterImageControlDataKindUnderMouse = dataKind;
 
                     var previewKind =
