@@ -669,7 +669,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 
 	/// <summary>
 	/// The echo cursors are rebuilt for the hovered host. Each referenced area adds its first echo
-	/// visual of the matching type, and that entry can be null if the area has none.
+	/// visual of the matching type, and an area that has none adds no entry.
 	/// </summary>
 	private void GetCurrentCursorEchoVisualsOfVisualHost(DrawingViewVisualHostBase? drawingViewVisualHost)
 	{
@@ -694,6 +694,7 @@ public class DrawingToolMove : DrawingToolEndActionWithLeftButtonUpBase
 		{
 			currentCursorEchoVisuals.Add(drawingViewVisualHost.ReferencedNdSearchAreaDrawingVisualHost?.RenderedVisualCollection.OfType<CursorEchoVisualMoveNdSearchArea>().FirstOrDefault());
 		}
+		currentCursorEchoVisuals.RemoveAll((CursorEchoVisualMoveBase o) => o == null);
 	}
 
 	/// <summary>
