@@ -37,8 +37,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
             StartGradingPointModel = startGradingPointModel;
             EndGradingPointModel = endGradingPointModel;
             // With no table item, IsHorizontal falls back to false. Note that
-            // CalculateDimensionUiPointsOfGradingPoints still dereferences the table item without
-            // a check.
+            // CalculateDimensionUiPointsOfGradingPoints then uses a zero offset.
             IsHorizontal = TableItemControlDimensioningViewModel?.IsHorizontal ?? false;
 
             // The points are computed once, here in the constructor. A change of offset only sets
@@ -118,7 +117,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
             var startPoint = StartGradingPointModel.AbsolutePositionInStitches;
             var endPoint = EndGradingPointModel.AbsolutePositionInStitches;
             var directionBasedOffset = CalculateDirectionBasedOffsetPoint(
-                TableItemControlDimensioningViewModel.Offset, TableItemControlDimensioningViewModel.IsHorizontal);
+                TableItemControlDimensioningViewModel?.Offset ?? 0, IsHorizontal);
 
             AbsoluteStartDataPoint = startPoint.Addition(directionBasedOffset);
             var absoluteEndPoint = endPoint.Addition(directionBasedOffset);
@@ -126,7 +125,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Models.SingleShape
             // The end is snapped onto the start's line so that the dimension is exactly
             // axis-aligned. For example, start (10,20) and end (30,25) with offset 3 horizontal
             // give start (10,23) and end (30,23).
-            if (TableItemControlDimensioningViewModel.IsHorizontal)
+            if (IsHorizontal)
             {
                 absoluteEndPoint.Y = AbsoluteStartDataPoint.Y;
             }
