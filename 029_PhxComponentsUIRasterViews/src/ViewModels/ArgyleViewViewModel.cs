@@ -241,10 +241,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
         private bool IsPositionInState(int rowIndex, int columnIndex)
         {
-            // The upper bounds are inclusive, so an index equal to NrOfRows or NrOfNeedles counts
-            // as inside.
-            return rowIndex >= 0 && rowIndex <= StateData.NrOfRows
-                && columnIndex >= 0 && columnIndex <= StateData.NrOfNeedles;
+            // The upper bounds are exclusive, so an index equal to NrOfRows or NrOfNeedles counts
+            // as outside.
+            return rowIndex >= 0 && rowIndex < StateData.NrOfRows
+                && columnIndex >= 0 && columnIndex < StateData.NrOfNeedles;
         }
 
         private void DeactivateFancyStitchBusinessCall(bool doCompleteHeight)
