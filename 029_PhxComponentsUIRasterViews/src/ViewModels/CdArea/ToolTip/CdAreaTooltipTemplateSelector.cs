@@ -142,6 +142,11 @@ public class CdAreaTooltipTemplateSelector : DataTemplateSelector
             return StitchLengthSecondItemViewModelTemplate;
         }
 
+        if (item is TableItemStitchLengthViewModelRegionNode)
+        {
+            return StitchLengthItemViewModelTemplate;
+        }
+
         if (item is TableItemReclaimingViewModelRegionNode)
         {
             return ReclaimingItemViewModelTemplate;
