@@ -461,8 +461,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.CdArea.ToolTip.RepositoryView
                                 mainTrackValue.PositionRight ??
                                 sequenceTrackValue?.PositionRight;
 
-                // Only a description on the resolved node is passed through translation; the
-                // main-node description in the fallback branch is used untranslated.
+                // A description on the resolved node is passed through translation; otherwise the
+                // main-node description is translated when present.
                 if (regionNodeYdi != null && regionNodeYdi.Description != null)
                 {
                     Description = Phx.Translation.TranslationManager
@@ -470,7 +470,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels.CdArea.ToolTip.RepositoryView
                 }
                 else
                 {
-                    Description = regionNodeYdi?.Description ?? tableItemYdi.MainNode.Description;
+                    var fallbackDescription = regionNodeYdi?.Description ?? tableItemYdi.MainNode.Description;
+                    Description = fallbackDescription != null
+                        ? Phx.Translation.TranslationManager.GetTextByGID(fallbackDescription)
+                        : null;
                 }
             }
         }
