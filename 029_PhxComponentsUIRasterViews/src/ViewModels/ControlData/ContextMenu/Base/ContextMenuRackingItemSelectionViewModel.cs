@@ -98,9 +98,9 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu.Base
                     }
 
                     // Pushes the mode to every racking value so each one swaps its repository;
-                    // this throws when GetRackingValues is not set, because RackingValues is then
-                    // null.
-                    this.RackingValues.ForEach(d => d.DoWorkRelative = this.DoWorkRelative);
+                    // nothing is pushed when GetRackingValues is not set, because RackingValues is
+                    // then null.
+                    this.RackingValues?.ForEach(d => d.DoWorkRelative = this.DoWorkRelative);
                 }
             }
         }
