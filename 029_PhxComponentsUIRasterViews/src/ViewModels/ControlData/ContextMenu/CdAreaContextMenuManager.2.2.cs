@@ -122,7 +122,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                     // Rows are compared by the key's Key value, not by reference. A row with no
                     // indicator key yields null and never matches.
                     var ciCa = row.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
-                    if (ciCa.Key?.Key == caKey.Key)
+                    if (localizedColorArrangementData != null && ciCa.Key?.Key == caKey.Key)
                     {
                         // A writeable instance of the indicator is taken and then set back on the
                         // row. Changing the key alone does not update the row.
