@@ -205,12 +205,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
 				{
 					if (this.DrawingViewViewModelBase.PatternProjectDataViewModel.PatternCollectionViewModel != null)
 					{
-						// Takes the first order's lookup result only: if the first order holds no
-						// single pattern with the active key, this is null even when a later order
-						// has one, and both headers stay hidden.
+						// Takes the first order that holds a single pattern with the active key;
+						// if no order has one, this is null and both headers stay hidden.
 						ISinglePatternData singlePatternData = this.DrawingViewViewModelBase.PatternProjectDataViewModel.PatternCollectionViewModel.OrderCollection
 							.Select(d => d.SinglePatterns.FirstOrDefault(__ => __.Key.Key == ActiveSinglePatternKey.Key))
-							.FirstOrDefault();
+							.FirstOrDefault(sp => sp != null);
 						GaugeElement? settingConfigElement = GaugeDefinitionForOwnModulesAndTemplates.FindGaugeElement(this.DrawingViewViewModelBase.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.Gauges.GaugeId);
 						foreach (ContextMenuTableHeaderStitchLengthItemViewModel routedEventArgs in controlDataKindContextMenuItemsCache[controlDataKindX].OfType<ContextMenuTableHeaderStitchLengthItemViewModel>())
 						{
