@@ -115,6 +115,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                 // The result value is discarded. Only the out parameter is used, and it can be
                 // null, as the check after the block shows.
                 _ = DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeColorArrangement(changedColorArrangementData, projectVm.ColorArrangementCollectionViewModel.ColorArrangementCollection, out localizedColorArrangementData);
+                if (localizedColorArrangementData == null) return;
 
                 //swap color arrangement in design row
                 foreach (var row in designViewViewModelReplaceCa.DesignStateData.Rows)
