@@ -228,12 +228,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers {
 			if (IsRepetitionElementInGlobalStatus() &&
 				!HasRepetitionElementBeenResizedBefore) {
 				// The first click starts sizing, and a later click commits the size when sizing is
-				// already active or the mouse is outside the nd area.
+				// already active.
 				if (!IsRepetitionElementSizingModeActive && DrawingViewViewModelBase.IsMouseOverNdArea) {
 					if (CurrentActiveDrawingToolNdArea.WorkingMode == WorkingModeKind.Idle) {
 						StartRepetitionElementMode();
 					}
-				} else {
+				} else if (IsRepetitionElementSizingModeActive) {
 					IsRepetitionElementSizingModeActive = false;
 
 					HasRepetitionElementBeenResizedBefore = true;
@@ -333,7 +333,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.DrawingToolsControllers {
 			}
 
 			// The earlier branches return whenever a session is committed, so this line runs only
-			// when sizing started outside the nd area branch or no element was set.
+			// when sizing started, no session was active or no element was set.
 			if (IsRepetitionElementSizingModeActive) {
 				return false;
 			}
