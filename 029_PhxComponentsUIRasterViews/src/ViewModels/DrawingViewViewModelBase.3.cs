@@ -325,8 +325,10 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
             var transactionManager = DependencyInjectionFactory.GetInstance<ITransactionManager>();
             // Handlers are added on every state change and removed in the preview step, which
-            // returns early when there is no state. So a change from no state adds them without a
-            // matching removal.
+            // returns early when there is no state. So they are removed here first to keep a
+            // single subscription.
+            transactionManager.TransactionStarted -= OnTransactionStarted;
+            transactionManager.TransactionClosed -= OnTransactionClosed;
             transactionManager.TransactionStarted += OnTransactionStarted;
             transactionManager.TransactionClosed += OnTransactionClosed;
         }
