@@ -123,10 +123,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             if (pos.X >= 0 && pos.X < state.NrOfNeedles && pos.Y >= 0 && pos.Y < state.NrOfRows)
             {
                 var row = state.GetRowByIndex(pos.Y);
-                // pos is a value copy here; the racked X is passed on to
-                // GetKnittingElementNeedleDataAtPosition, which applies the racking correction a
-                // second time on that already shifted position.
-                pos.X = GetRearPositionAccordingRackingAndNeedleAction(pos.X, row);
+                // The unracked position is passed on to GetKnittingElementNeedleDataAtPosition,
+                // which applies the racking correction itself.
                 m_AKey = row.GetOrDefault<IControlDataMa>(ControlDataKind.MA).Key ?? Key16.Empty;
 
                 // An empty arrangement key is compared through the KeKey16 empty key value; only
