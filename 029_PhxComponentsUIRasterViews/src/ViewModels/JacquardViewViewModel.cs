@@ -119,12 +119,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         }
 
         /// <summary>
-        /// Also enabled when there is no state data; the execute method would then dereference
+        /// Disabled when there is no state data, since the execute method dereferences
         /// StateData.
         /// </summary>
         protected bool OnOpenCreateMcJacquardDialogCanExecute()
         {
-            return StateData == null || StateData.IsSelected;
+            return StateData != null && StateData.IsSelected;
         }
     }
 }
