@@ -859,6 +859,8 @@ public class LayerSwitcherViewModel : ViewModelBase
                 DesignViewViewModel.DesignStateData.CreateFinishingState();
             }
 
+            IsFinishingLayerAvailable = true;
+
             // Selecting the new layer makes it visible and makes it the active transaction
             // contract.
             IsFinishingLayerSelected = true;
@@ -943,6 +945,8 @@ public class LayerSwitcherViewModel : ViewModelBase
                 DesignViewViewModel.DesignStateData.RemoveFinishingState();
             }
         }
+
+        IsFinishingLayerAvailable = false;
 
         // Hiding the layer recomputes the image mode only when visibility actually changes.
         IsFinishingLayerVisible = false;
