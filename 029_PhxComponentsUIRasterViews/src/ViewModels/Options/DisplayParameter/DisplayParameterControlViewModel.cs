@@ -184,10 +184,12 @@ public class DisplayParameterControlViewModel : PopupViewModelBase, ICleanup
 			{
 				isUserDefinedActive = value;
 
-				// Any toggle writes ActiveUserDefinedDisplayParameterViewModel as the current
-				// entry, and the same happens when the value is turned off. This call throws if no
-				// user-defined item exists.
-				SetCurrentDisplayParameter(ActiveUserDefinedDisplayParameterViewModel);
+				// Turning the value on writes ActiveUserDefinedDisplayParameterViewModel as the
+				// current entry. This call throws if no user-defined item exists.
+				if (value)
+				{
+					SetCurrentDisplayParameter(ActiveUserDefinedDisplayParameterViewModel);
+				}
 
 				OnAutoPropertyChanged("IsUserDefinedActive");
 			}
