@@ -140,8 +140,13 @@ namespace Phx.Components.UI.RasterViews.ViewModels.Options.FilterOptionsForKnitt
             {
                 this.rowRangeMarkSelectionViewModel.Changed -= this.OnRowRangeMarkSelectionChanged;
             }
-            // Assumes the constructor got past its null check; ModuleStateData and
-            // RegionFilterItems are null otherwise.
+            // ModuleStateData and RegionFilterItems are null when the constructor returned early.
+            if (this.ModuleStateData == null)
+            {
+                return;
+            }
+
+            VmfKnittingElementFilterOptionViewModel.Changed -= this.OnVmfKnittingElementFilterOptionViewModelChanged;
             this.ModuleStateData.Changed -= this.OnModuleStateChanged;
             RegionFilterItems.ForEach(d => d.ActiveChanged -= this.RegionItemOnActiveChanged);
             this.RegionFilterItems.Clear();
