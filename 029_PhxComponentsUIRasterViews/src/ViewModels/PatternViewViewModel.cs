@@ -766,9 +766,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         /// </summary>
         private bool OpenFormBorderColorTableCommandCanExecute(object obj)
         {
-            // SinglePatternDataViewModel is dereferenced without a null check, so this relies on
-            // state data having been set.
-            return !SinglePatternDataViewModel.HasPendingForms;
+            // The table cannot be opened while no single pattern data view model is set.
+            return SinglePatternDataViewModel is not null && !SinglePatternDataViewModel.HasPendingForms;
         }
 
         // Open window for form border color tables
@@ -800,7 +799,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         /// </summary>
         private bool OpenFormMarksTableCommandCanExecute(object obj)
         {
-            return !SinglePatternDataViewModel.HasPendingForms;
+            return SinglePatternDataViewModel is not null && !SinglePatternDataViewModel.HasPendingForms;
         }
 
         // Open window for form mark tables
