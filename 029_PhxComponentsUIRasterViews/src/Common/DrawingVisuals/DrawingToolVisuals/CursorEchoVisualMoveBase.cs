@@ -195,8 +195,13 @@ public abstract class CursorEchoVisualMoveBase : CursorEchoVisualForIDrawingBase
 
     protected virtual void CreateSourcePositionGeometry()
     {
-        // Drawing2Move is dereferenced without a null check, so this method must only run while
-        // the active drawing is an IDrawing2Move.
+        // Without a move model the source rectangle is left empty, as for the destination.
+        if (Drawing2Move == null)
+        {
+            sourceRect = new Rect();
+            return;
+        }
+
         if (Drawing2Move.MoveRangeCalculation == MoveRangeKindCalculation.ComplexArea)
         {
             // A complex area covers whole rows across the full host width, with Y flipped relative
