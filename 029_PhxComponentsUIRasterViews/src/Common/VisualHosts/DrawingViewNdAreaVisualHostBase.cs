@@ -147,11 +147,13 @@ namespace Phx.Components.UI.RasterViews.Common.VisualHosts
         {
             if (CurrentActiveDrawingNdAreaViewModel == null)
                 return;
+            // A null GrasperModels value creates no graspers.
+            var grasperModels = (IEnumerable<GrasperModel>)GetValue(GrasperModelsProperty) ?? [];
             // Multi-copy gets its own grasper type, and it gets them in any working mode. Its tool
             // visual is also left out of UpdateCurrentActiveDrawingNdAreaDependentVisuals.
             if (CurrentActiveDrawingNdAreaViewModel is IDrawingNdAreaMultiCopyViewModel multiCopyViewModel)
             {
-                List<MultiCopyGrasperVisual> multiCopyGrasperVisuals = CreateMultiCopyGrasperVisuals(GrasperModels, multiCopyViewModel).ToList();
+                List<MultiCopyGrasperVisual> multiCopyGrasperVisuals = CreateMultiCopyGrasperVisuals(grasperModels, multiCopyViewModel).ToList();
                 RenderedVisualCollection.AddRange(multiCopyGrasperVisuals);
                 VisualCollection.AddRange(multiCopyGrasperVisuals);
            }
@@ -160,7 +162,7 @@ namespace Phx.Components.UI.RasterViews.Common.VisualHosts
                 and not IDrawingNdAreaScaleSelectionViewModel and not IDrawingNdAreaSuspendInsertViewModel
                 && CurrentActiveDrawingNdAreaViewModel.WorkingMode == WorkingModeKind.Finalized)
             {
-                List<GrasperVisual> grasperVisuals = CreateDrawingGraspers(GrasperModels, CurrentActiveDrawingNdAreaViewModel).ToList();
+                List<GrasperVisual> grasperVisuals = CreateDrawingGraspers(grasperModels, CurrentActiveDrawingNdAreaViewModel).ToList();
                 RenderedVisualCollection.AddRange(grasperVisuals);
                 VisualCollection.AddRange(grasperVisuals);
             }
