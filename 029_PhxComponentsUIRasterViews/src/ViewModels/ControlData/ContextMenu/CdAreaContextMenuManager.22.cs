@@ -607,7 +607,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ControlData.ContextMenu
                                                         {
                                                             var cd = row.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
 
-                                                            if (cd?.Key != null)
+                                                            if (localizedCa != null && cd?.Key != null)
                                                             {
                                                                 // Keys are compared through their Key values.
                                                                 if (cd.Key!.Value.Key == caKey.Key)
