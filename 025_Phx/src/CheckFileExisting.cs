@@ -39,6 +39,7 @@ namespace Phx
                 }  
                 var containsSIN = false;
                 var xmlString   = string.Empty;
+                using (archive)
                 foreach (var entry in archive.Entries.OrderBy(e => e.FullName.EndsWith("map.xml") ? 0 : 1))
                 {
                     //get jqr or sin and save machine program name
