@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Windows;
 using System.Xml;
 
@@ -23,7 +24,7 @@ namespace Phx
             filePath  = string.Empty;
             using (var archive = ZipFile.OpenRead(spfFile))
             {
-            foreach (var entry in archive.Entries)
+            foreach (var entry in archive.Entries.OrderBy(e => e.FullName.EndsWith("map.xml") ? 0 : 1))
             {
                 
                 //get jqr or sin and save machine program name
