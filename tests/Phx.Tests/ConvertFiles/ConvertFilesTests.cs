@@ -34,6 +34,25 @@ namespace Phx.Tests.ConvertFiles
     }
 
     [Fact]
+    public void Main_WithAFolderEntry_RepacksTheFolderFiles()
+    {
+      string dir = Directory.CreateTempSubdirectory("convert").FullName;
+      string zip = Path.Combine(dir, "pattern.zip");
+      string folder = Path.Combine(dir, "out") + Path.DirectorySeparatorChar;
+      Directory.CreateDirectory(folder);
+      using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+      {
+        archive.CreateEntry("sub/");
+        using StreamWriter writer = new StreamWriter(archive.CreateEntry("sub/data.bin").Open());
+        writer.Write("data");
+      }
+
+      Assert.Equal(0, global::ConvertFiles.Program.Main(new[] { zip, folder }));
+      using ZipArchive result = ZipFile.OpenRead(zip);
+      Assert.Equal(new[] { "data.bin" }, result.Entries.Select(e => e.FullName));
+    }
+
+    [Fact]
     public void Main_WithFewerThanTwoArguments_ReturnsMinusOne()
     {
       Assert.Equal(-1, global::ConvertFiles.Program.Main(new[] { "only.zip" }));
