@@ -20,5 +20,25 @@ namespace Phx.Tests.Views
       Assert.False(Grid.LinesIntersect(Line(0, 0, 1, 1), Line(0, 4, 4, 0)));
       Assert.False(Grid.LinesIntersect(Line(0, 0, 2, 0), Line(0, 1, 2, 1)));
     }
+
+    [Fact]
+    public void IntersectionGivesEachSegmentItsOwnParameter()
+    {
+      // They meet at (1,0): a quarter along the first segment, halfway along the second.
+      Assert.True(GA_OrderGrid.CalculateIntersection(Line(0, 0, 4, 0), Line(1, -1, 1, 1), out float u, out float v));
+      Assert.Equal(0.25f, u);
+      Assert.Equal(0.5f, v);
+    }
+
+    [Fact]
+    public void PointQueriesFindAStaticPointOfTheGrid()
+    {
+      GA_OrderGrid grid = new GA_OrderGrid(4, 4, 2);
+      GA_GridPoint point = new GA_GridPoint(grid, 1, 1, 0, 0);
+      grid.AddPoint(point);
+
+      Assert.Equal(new[] { point }, grid.StaticPointsInRect(0, 10, 0, 10));
+      Assert.Equal(new[] { point }, grid.PointsInRect(0, 2, 0, 2));
+    }
   }
 }
