@@ -217,7 +217,14 @@ public class RepositoryKnittingArrangeElementViewModel : RepositoryItemBaseViewM
         // The event is created unsignalled before the first await, so callers of AreMetaDataLoaded
         // wait from construction until the load completes.
         loadMetaDataLock = new ManualResetEvent(false);
-        await RepositoryModuleArrangement.LoadMetaDataAsync();
+        try
+        {
+            await RepositoryModuleArrangement.LoadMetaDataAsync();
+        }
+        catch (Exception)
+        {
+            // Loading failed; the event below is still set so that waiting callers are released.
+        }
         // After signalling, the event is cleared to null so AreMetaDataLoaded returns true without
         // waiting.
         if (loadMetaDataLock != null)

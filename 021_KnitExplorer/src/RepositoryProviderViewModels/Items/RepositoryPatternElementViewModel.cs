@@ -220,7 +220,14 @@ public class RepositoryPatternElementViewModel : RepositoryItemBaseViewModel
 	private async void InitializeRepositoryData()
 	{
 		loadMetaDataLock = new ManualResetEvent(initialState: false);
-		await RepositoryPatternElement.LoadMetaDataAsync();
+		try
+		{
+			await RepositoryPatternElement.LoadMetaDataAsync();
+		}
+		catch (Exception)
+		{
+			// Loading failed; the event below is still set so that waiting callers are released.
+		}
 		// The event is only set, never disposed; dropping the reference afterwards makes
 		// AreMetaDataLoaded return true without waiting.
 		if (loadMetaDataLock != null)
