@@ -204,11 +204,11 @@ namespace Phx.Components.UserTemplateEditor.ViewModel.MainWindow
       get
         {
         string versionString = "2.11.3700.0";
-        string readState = AssemblyVersion.Stream;
+        string readState = SubStream;
         string readDate = AssemblyVersion.Date;
 
-        // An empty stream gives the short release label, otherwise the version is followed by the
-        // stream and build date.
+        // An empty or release stream gives the short release label, otherwise the version is
+        // followed by the stream and build date.
         if (string.IsNullOrEmpty(readState))
           {
           return "R2025.4" + ", " + versionString;

@@ -442,9 +442,9 @@ namespace Phx.Components.DxfImport.MainWindow.ViewModel.MainWindow
         {
             get
             {
-                // Without a status string, the suite version is shown. Otherwise the numeric
-                // version is shown with its status and date.
-                return string.IsNullOrEmpty(VersionStatus.StringWithStatus)
+                // Without a status string, or for a release, the suite version is shown.
+                // Otherwise the numeric version is shown with its status and date.
+                return string.IsNullOrEmpty(SubStream)
                            ? VersionStatus.SuiteVersion + ", " + VersionStatus.Numeric
                            : VersionStatus.Numeric + " (" +
                              VersionStatus.StringWithStatus + ", " + VersionStatus.DateTime + ")";
