@@ -611,7 +611,7 @@ internal class GradingDefinition : IGradingDefinition
 
                     // A portrait image is fitted to the height and centred horizontally. For
                     // example, 200 x 400 becomes 100 x 200, drawn at x = (300 - 100) / 2 = 100.
-                    if (origBitmap.Height > origBitmap.Width)
+                    if (origBitmap.Height * MAX_IMAGE_WIDTH > origBitmap.Width * MAX_IMAGE_HEIGHT)
                     {
                         imageWidth = origBitmap.Width * MAX_IMAGE_HEIGHT / origBitmap.Height;
                         imageHeight = MAX_IMAGE_HEIGHT;

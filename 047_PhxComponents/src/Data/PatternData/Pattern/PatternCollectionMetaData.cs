@@ -792,8 +792,9 @@ namespace Phx.Components.Data.PatternData.Pattern
         }
 
         /// <summary>
-        /// Builds a preview no larger than 300x200. Larger images are scaled to fit the longer side
-        /// and centred on a fixed 300x200 canvas. Smaller images are passed through unscaled.
+        /// Builds a preview no larger than 300x200. Larger images are scaled to fit with their
+        /// aspect ratio kept and centred on a fixed 300x200 canvas. Smaller images are passed
+        /// through unscaled.
         /// </summary>
         private BitmapImage? GetBitmapImageFromBitmap( Bitmap? origBitmap )
         {
@@ -810,7 +811,7 @@ namespace Phx.Components.Data.PatternData.Pattern
 
                 // Portrait example: 400x800 gives a width of 400*200/800 = 100 and an x border of
                 // (300-100)/2 = 100.
-                if (origBitmap.Height > origBitmap.Width)
+                if (origBitmap.Height * MAX_IMAGE_WIDTH > origBitmap.Width * MAX_IMAGE_HEIGHT)
                 {
                     // Von der Höhe auf den Aufbau von max. Höhe skalieren, Breite entsprechend anpassen und Rest zentrieren
                     widthNew = origBitmap.Width * MAX_IMAGE_HEIGHT / origBitmap.Height;
