@@ -79,6 +79,8 @@ public class BackgroundEditorController
     
     private void OnClosed(object sender, EventArgs eventArgs)
     {
-        Close();
+        backgroundEditorWindow.Closed -= OnClosed;
+        backgroundEditorWindow = null;
+        closedWeakEvent.FireEvent(this, EventArgs.Empty);
     }
 }

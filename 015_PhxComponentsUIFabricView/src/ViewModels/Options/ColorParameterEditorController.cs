@@ -78,6 +78,8 @@ public class ColorParameterEditorController
     
     private void OnClosed(object sender, EventArgs eventArgs)
     {
-        Close();
+        colorParameterEditorWindow.Closed -= OnClosed;
+        colorParameterEditorWindow = null;
+        closedWeakEvent.FireEvent(this, EventArgs.Empty);
     }
 }

@@ -78,6 +78,8 @@ public class StitchGeometryEditorController
     
     private void OnClosed(object sender, EventArgs eventArgs)
     {
-        Close();
+        stitchGeometryEditorWindow.Closed -= OnClosed;
+        stitchGeometryEditorWindow = null;
+        closedWeakEvent.FireEvent(this, EventArgs.Empty);
     }
 }

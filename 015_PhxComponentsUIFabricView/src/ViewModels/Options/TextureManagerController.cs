@@ -76,6 +76,8 @@ public class TextureManagerController
     
     private void OnClosed(object sender, EventArgs eventArgs)
     {
-        Close();
+        textureManagerWindow.Closed -= OnClosed;
+        textureManagerWindow = null;
+        closedWeakEvent.FireEvent(this, EventArgs.Empty);
     }
 }

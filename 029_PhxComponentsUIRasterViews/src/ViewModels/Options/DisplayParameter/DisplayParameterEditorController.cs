@@ -63,7 +63,9 @@ public class DisplayParameterEditorController
 
 	private void OnClosed(object sender, EventArgs eventArgs)
 	{
-		Close();
+		displayParameterEditorWindow.Closed -= OnClosed;
+		displayParameterEditorWindow = null;
+		closedWeakEvent.FireEvent(this, new EventArgs());
 	}
 
 	private readonly WeakEvent closedWeakEvent = new();

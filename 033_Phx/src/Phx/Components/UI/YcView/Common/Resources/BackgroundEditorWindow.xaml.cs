@@ -66,7 +66,9 @@ namespace Phx.Components.UI.YcView.ViewModels.Options
 
         void OnClosed(object sender, EventArgs eventArgs)
         {
-            Close();
+            backgroundEditorWindow.Closed -= OnClosed;
+            backgroundEditorWindow = null;
+            closedWeakEvent.FireEvent(this, EventArgs.Empty);
         }
     }
 }
