@@ -197,7 +197,7 @@ public partial class GlobalStatusVisualizerViewModel
                         }
                         else
                         {
-                            var tableItem = columnCycleppViewModel.Items.FirstOrDefault(m => m.Key.Equals(itemRefBaseList.FirstOrDefault()!.Key));
+                            var tableItem = columnCycleppViewModel.Items.FirstOrDefault(m => m.Key.Equals(itemRefBaseList.FirstOrDefault()?.Key));
                             item.ItemDetails = tableItem;
                         }
                         break;
