@@ -34,7 +34,7 @@ namespace Phx.Components.DxfImport
 		{
 			// Levels beyond the available commands are skipped; zero or a negative count does
 			// nothing.
-			for (int i = 1; i <= levels; i++)
+			for (int i = 0; i < levels; i++)
 			{
 				if (redoCommands.Count != 0)
 				{
@@ -47,7 +47,7 @@ namespace Phx.Components.DxfImport
 
 		public void Undo(int levels)
 		{
-			for (int i = 1; i <= levels; i++)
+			for (int i = 0; i < levels; i++)
 			{
 				if (undoCommands.Count != 0)
 				{
