@@ -2063,14 +2063,14 @@ namespace Phx.Components.UI.Views.GA_Processor
                                             {
                                                 List<short> columnNumbers = (fdf == 0) ? FindColumneNumbersPerRowTemp(skylineBed[needleCol]) : null;
                                                 loop = new GA_KnittingElementLoop(keTypeForMasche[bed], knitRow, needleCol, bed, fdfIndexes[fdf], skylineBed[needleCol], rackingValue[bed], rowInfo.VisualRow[needleCol], columnNumbers, rowInfo.DesignColors[bed][needleCol]);
-                                                InsertBeforeInRow(existingKE, loop);
+                                                InsertBeforeInRow(existingKE ?? rowEnd, loop);
                                             }
                                             else if (existing is GA_KnittingElementTuck)
                                             {
                                                 List<short> columnNumbers = (fdf == 0) ? FindColumneNumbersPerRowTemp(skylineBed[needleCol]) : null;
                                                 loop = new GA_KnittingElementLoop(keTypeForMasche[bed], knitRow, needleCol, bed, fdfIndexes[fdf], skylineBed[needleCol], rackingValue[bed], rowInfo.VisualRow[needleCol], columnNumbers, rowInfo.DesignColors[bed][needleCol]);
                                                 this.RemoveAllLinksAndLinesFromKE(existing);
-                                                InsertBeforeInRow(existingKE, loop);
+                                                InsertBeforeInRow(existingKE ?? rowEnd, loop);
                                             }
                                             else
                                             {
@@ -2144,7 +2144,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                                             else if (existing is GA_KnittingElementLoop)
                                             {
                                                 tuck = new GA_KnittingElementTuck(keTypeForFang[bed], knitRow, needleCol, bed, fdfIndexes[fdf], rowInfo.VisualRow[needleCol], rowInfo.DesignColors[bed][needleCol]);
-                                                InsertBeforeInRow(existingKE, tuck);
+                                                InsertBeforeInRow(existingKE ?? rowEnd, tuck);
                                                 this.RemoveAllLinksAndLinesFromKE(existing);
                                             }
                                             else
@@ -2306,7 +2306,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                                             List<short> columnNumbers = (fdf == 0) ? FindColumneNumbersPerRowTemp(skylineBed[loopCol]) : null;
                                             loop = new GA_KnittingElementLoop(keTypeForMasche[loopBed], knitRow, loopCol, loopBed, fdfIndexes[fdf], this.skyline[loopBed][loopCol], rackingValue[loopBed], rowInfo.VisualRow[loopCol], columnNumbers, rowInfo.DesignColors[bed][needleCol]);
                                             loop.LoopLength = loopLength;
-                                            InsertBeforeInRow(existingKE, loop);
+                                            InsertBeforeInRow(existingKE ?? rowEnd, loop);
                                         }
                                         else
                                         {
@@ -2316,7 +2316,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                                         if (existingTuck == null)
                                         {
                                             tuck = new GA_KnittingElementTuck(keTypeForFang[tuckBed], knitRow, tuckCol, tuckBed, fdfIndexes[fdf], rowInfo.VisualRow[needleCol], rowInfo.DesignColors[bed][needleCol]);
-                                            InsertBeforeInRow(existingKE, tuck);
+                                            InsertBeforeInRow(existingKE ?? rowEnd, tuck);
                                         }
                                         else
                                         {
@@ -2329,7 +2329,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                                         if (existingTuck == null)
                                         {
                                             tuck = new GA_KnittingElementTuck(keTypeForFang[tuckBed], knitRow, tuckCol, tuckBed, fdfIndexes[fdf], rowInfo.VisualRow[needleCol], rowInfo.DesignColors[bed][needleCol]);
-                                            InsertBeforeInRow(existingKE, tuck);
+                                            InsertBeforeInRow(existingKE ?? rowEnd, tuck);
                                         }
                                         else
                                         {
@@ -2341,7 +2341,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                                             List<short> columnNumbers = (fdf == 0) ? FindColumneNumbersPerRowTemp(skylineBed[loopCol]) : null;
                                             loop = new GA_KnittingElementLoop(keTypeForMasche[loopBed], knitRow, loopCol, loopBed, fdfIndexes[fdf], this.skyline[loopBed][loopCol], rackingValue[loopBed], rowInfo.VisualRow[loopCol], columnNumbers, rowInfo.DesignColors[bed][needleCol]);
                                             loop.LoopLength = loopLength;
-                                            InsertBeforeInRow(existingKE, loop);
+                                            InsertBeforeInRow(existingKE ?? rowEnd, loop);
                                         }
                                         else
                                         {
@@ -2463,8 +2463,8 @@ namespace Phx.Components.UI.Views.GA_Processor
         }
 
         /// <summary>
-        /// next must be linked into a row. When the cursor is null the caller's insert has no
-        /// anchor.
+        /// next must be linked into a row. Once the cursor has passed the row's last element the
+        /// callers insert before the row end.
         /// </summary>
         private static void InsertBeforeInRow(GA_KnittingElement next, GA_KnittingElement ke)
         {
