@@ -320,7 +320,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.RasterShape
             var formPiecesToMove = rasterShapeContourModelsToMove.Select(d => d.FormPiecePositionInfo).ToList();
 
             // The delta is kept so the selection sync that runs after the transaction closes can
-            // find the moved pieces again. It keeps its value until the next move.
+            // find the moved pieces again. It is reset once that sync has run.
             this.LastMoveDelta = moveDelta;
 
             var mergedTransaction = new MergedTransaction();
@@ -415,7 +415,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.RasterShape
             }
             // Only models whose position info appears in the shared selection are selected here.
             // Shared items with no shape in this view are skipped.
-            var rasterShapeContourModels = this.RasterShapeContourModels.Where(rasterShapeContourModel =>
+            var rasterShapeContourModels = (this.RasterShapeContourModels ?? Array.Empty<RasterShapeContourModel>()).Where(rasterShapeContourModel =>
                 globalStatusPatternElements.Contains(rasterShapeContourModel.FormPiecePositionInfo)).ToList();
 
             this.SelectedRasterShapeContourModels = rasterShapeContourModels;
@@ -434,7 +434,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.RasterShape
                 this.SelectedRasterShapeContourModels = Array.Empty<RasterShapeContourModel>().ToList();
                 return;
             }
-            var rasterShapeContourModels = this.RasterShapeContourModels.Where(rasterShapeContourModel => globalStatusFormPieceViewModels.Contains(rasterShapeContourModel.TableItemFormPieceViewModel)).ToList();
+            var rasterShapeContourModels = (this.RasterShapeContourModels ?? Array.Empty<RasterShapeContourModel>()).Where(rasterShapeContourModel => globalStatusFormPieceViewModels.Contains(rasterShapeContourModel.TableItemFormPieceViewModel)).ToList();
 
             this.SelectedRasterShapeContourModels = rasterShapeContourModels;
         }
@@ -512,6 +512,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.RasterShape
         private void RefreshSyncSelection()
         {
             SyncSelectionBetweenGlobalStatusAndRasterShapeContourModels();
+            this.LastMoveDelta = default(Point);
         }
         private void SyncSelectionBetweenGlobalStatusAndRasterShapeContourModels()
         {
