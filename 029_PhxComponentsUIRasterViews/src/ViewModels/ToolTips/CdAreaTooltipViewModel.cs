@@ -260,8 +260,8 @@ public class CdAreaTooltipViewModel : BindingBase, ICleanup
     internal void OnCurrentMouseControlDataKindChanged()
     {
         // When both preview and tooltip options are off, nothing is updated and the previous
-        // content stays; this assumes the tooltip options are not null.
-        if (!this.ToolTipOptionViewModel.IsControlDataKnittingElementPreviewActive && !this.ToolTipOptionViewModel.IsSymbolViewControlDataToolTipActive)
+        // content stays; with no tooltip options the content is always updated.
+        if (this.ToolTipOptionViewModel is not null && !this.ToolTipOptionViewModel.IsControlDataKnittingElementPreviewActive && !this.ToolTipOptionViewModel.IsSymbolViewControlDataToolTipActive)
         {
             return;
         }
