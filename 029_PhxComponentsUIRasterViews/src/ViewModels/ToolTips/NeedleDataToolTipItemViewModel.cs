@@ -308,8 +308,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
     /// <summary>
     /// Turns a needle/row coordinate into a length: position / density * 100, rounded to two
     /// decimals with midpoints away from zero. Example: X 25 at needle density 5 gives 25 / 5 * 100
-    /// = 500. If the density is stored in inches, it is first scaled by 1.016: 5 * 1.016 = 5.08,
-    /// and 25 / 5.08 * 100 = 492.1259…, which rounds to 492.13. A density of 0, which is what an
+    /// = 500. If the density is stored in inches, it is first divided by 1.016: 5 / 1.016 = 4.9212…,
+    /// and 25 / 4.9212… * 100 = 508. A density of 0, which is what an
     /// unhandled StateKind leaves behind, makes the double division yield infinity (or NaN for
     /// position 0) instead of throwing.
     /// </summary>
@@ -323,8 +323,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
       // Invert the conversation factor (Mm/Inches) in case the pattern IsStitchDensityInInch
       if (isStitchDensityInInch)
       {
-        stitchDensityNeedles *= 1.016;
-        stitchDensityRows *= 1.016;
+        stitchDensityNeedles /= 1.016;
+        stitchDensityRows /= 1.016;
       }
 
       // The density is scaled before the division, so the two branches differ only in the factor
@@ -1128,12 +1128,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             var warpYcColor = CurrentRowData.GetNeedleDataAt<Key16>(NeedleDataKind.WarpYcColorKey, StateCoordinate.X, MouseOverStateDataViewModel.MouseOverStateDataDataSource.GetShowRacking());
             if (!warpYcColor.Equals(Key16.Empty))
             {
-              // FirstOrDefault followed by .IndicatorText throws NullReferenceException when no
-              // colour item has this key. This is the only branch that also clears DisplayData
-              // when there is no value.
+              // When no colour item has this key, the text is empty and DisplayData is cleared.
+              // This is the only branch that also clears DisplayData when there is no value.
               ITableItemColorViewModel colorViewModel = PatternProjectDataViewModel.TableColorViewModel.Items.FirstOrDefault(itm => itm.Key.Equals(warpYcColor));
               DisplayData = colorViewModel;
-              DisplayString = colorViewModel.IndicatorText;
+              DisplayString = colorViewModel?.IndicatorText ?? string.Empty;
             }
             else
             {
@@ -1243,13 +1242,18 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
               break;
             }
 
-            // First throws InvalidOperationException when no table item has the key. The matching
-            // control-data branch below uses FirstOrDefault instead.
-            ITableItemStitchLengthSecondViewModel tableItemYcViewModel = PatternProjectDataViewModel.TableStitchLengthSecondViewModel.Items.First(itm =>
+            // A key with no table item leaves the text empty, as in the matching control-data
+            // branch below.
+            ITableItemStitchLengthSecondViewModel tableItemYcViewModel = PatternProjectDataViewModel.TableStitchLengthSecondViewModel.Items.FirstOrDefault(itm =>
               {
                 var key = itm.Key;
                 return key.Equals(stitchLengthSecondFrontValue.Key.Value);
               });
+            if (tableItemYcViewModel == null)
+            {
+              DisplayString = string.Empty;
+              break;
+            }
             DisplayString = tableItemYcViewModel.IndicatorText;
             DisplayData = tableItemYcViewModel;
             if (SinglePatternDataViewModel != null)
@@ -1276,11 +1280,16 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
                 break;
               }
 
-              ITableItemStitchLengthSecondViewModel tableItemYcViewModel = PatternProjectDataViewModel.TableStitchLengthSecondViewModel.Items.First(itm =>
+              ITableItemStitchLengthSecondViewModel tableItemYcViewModel = PatternProjectDataViewModel.TableStitchLengthSecondViewModel.Items.FirstOrDefault(itm =>
                 {
                   var key = itm.Key;
                   return key.Equals(stitchLengthSecondRearValue.Key.Value);
                 });
+              if (tableItemYcViewModel == null)
+              {
+                DisplayString = string.Empty;
+                break;
+              }
               DisplayString = tableItemYcViewModel.IndicatorText;
               DisplayData = tableItemYcViewModel;
               if (SinglePatternDataViewModel != null)
