@@ -161,7 +161,7 @@ namespace Cps.Scripting
         /// visible to later ones. Lines whose first word is IScripting or IAutomation are skipped
         /// without any message.
         /// </summary>
-        private static async void ExecuteLine(string line, bool ignoreReturnValue = false)
+        private static void ExecuteLine(string line, bool ignoreReturnValue = false)
         {
             if (!IsLineValid(line))
                 return;
@@ -181,11 +181,11 @@ namespace Cps.Scripting
                     options = options.AddReferences(typeof(IAutomation).Assembly);
                     options = options.AddImports("System", "System.Linq", "System.Collections.Generic", "System.IO");
                     options = options.AddImports("Cps.Scripting");
-                    context = await CSharpScript.RunAsync(line, options, scriptingHost);
+                    context = CSharpScript.RunAsync(line, options, scriptingHost).GetAwaiter().GetResult();
                 }
                 else
                 {
-                    context = await context.ContinueWithAsync(line, ScriptOptions.Default);
+                    context = context.ContinueWithAsync(line, ScriptOptions.Default).GetAwaiter().GetResult();
                 }
             }
             catch (Exception ex)
@@ -249,7 +249,7 @@ namespace Cps.Scripting
                 string? line;
 
                 // An empty queued command means the next line is read from the console. ReadLine
-                // returns null at end of input, and a null line is ignored.
+                // returns null at end of input, and a null line ends the client.
                 if (previousLine == string.Empty)
                     line = Console.ReadLine();
                 else
@@ -258,7 +258,10 @@ namespace Cps.Scripting
                     previousLine = string.Empty;
                 }
 
-                string[]? blocks = line?.Split(" ".ToCharArray());
+                if (line == null)
+                    return;
+
+                string[]? blocks = line?.Split(" ".ToCharArray(), 2);
 
                 if (line != null && blocks != null && blocks.Length >= 1)
                 {
