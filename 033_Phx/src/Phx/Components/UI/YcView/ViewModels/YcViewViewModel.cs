@@ -207,7 +207,7 @@ namespace Phx.Components.UI.YcView.ViewModels
 
 		/// <summary>
 		/// Index -1 marks "nothing under the mouse"; GetMouseOverStatePosition accepts only Index
-		/// &gt; 0.
+		/// &gt;= 0.
 		/// </summary>
 		MouseOverInformationCpp mouseOverInformationCpp = new MouseOverInformationCpp { Index = -1 };
         public MouseOverInformationCpp MouseOverInformation
@@ -399,8 +399,8 @@ namespace Phx.Components.UI.YcView.ViewModels
 		IStateDataBase IMouseOverStateDataDataSource.StateData => StateData;
 
 		/// <summary>
-		/// YcViewCpp is disposed after the services that use it are cleaned up. This throws when it
-		/// was never resolved.
+		/// YcViewCpp is disposed after the services that use it are cleaned up. Disposal is skipped
+		/// when it was never resolved.
 		/// </summary>
 		public override void Cleanup()
 		{
@@ -408,7 +408,7 @@ namespace Phx.Components.UI.YcView.ViewModels
 			SelectionService.Cleanup();
 			OptionViewModel.Cleanup();
 			DirectXWrapper.Cleanup();
-			YcViewCpp.Dispose();
+			YcViewCpp?.Dispose();
 			base.Cleanup();
 		}
 
@@ -439,7 +439,7 @@ namespace Phx.Components.UI.YcView.ViewModels
 		}
 		#endregion
 		/// <summary>
-		/// rowId is matched against RowIndex, not RowId, so the caller has to pass a row index. A
+		/// rowId is matched against RowId, and the found row's RowIndex is passed on. A
 		/// row that is not found leaves the view unchanged.
 		/// </summary>
 		public void CenterView(uint rowId, int columnIndex)
@@ -448,7 +448,7 @@ namespace Phx.Components.UI.YcView.ViewModels
 			for (int n = 0; n < StateData.Rows.Count; n++)
 			{
 				IRowData rd = StateData.Rows[n];
-				if (rd.RowIndex == rowId)
+				if (rd.RowId == rowId)
 				{
 					rowData = rd;
 					break;
@@ -473,7 +473,7 @@ namespace Phx.Components.UI.YcView.ViewModels
 			for (int n = 0; n < StateData.Rows.Count; n++)
 			{
 				IRowData r = StateData.Rows[n];
-				if (r.RowIndex == rowId)
+				if (r.RowId == rowId)
 				{
 					rowData = r;
 					break;
@@ -487,7 +487,7 @@ namespace Phx.Components.UI.YcView.ViewModels
 		}
         public bool GetMouseOverStatePosition(out int columnIndex, out int rowIndex)
 		{
-			if (MouseOverInformation.Index > 0)
+			if (MouseOverInformation.Index >= 0)
 			{
 				rowIndex = MouseOverInformation.Position_Row;
 				columnIndex = MouseOverInformation.Position_Column;
@@ -506,7 +506,7 @@ namespace Phx.Components.UI.YcView.ViewModels
 		/// </summary>
 		public bool GetMouseOverStatePosition(out int columnIndex, out uint rowIndex)
 		{
-			if (MouseOverInformation.Index > 0)
+			if (MouseOverInformation.Index >= 0)
 			{
 				var row = StateData.GetRowByIndex(MouseOverInformation.Position_Row);
 				if (row != null)
