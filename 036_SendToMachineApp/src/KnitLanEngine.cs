@@ -240,7 +240,10 @@ namespace SendToMachineApp
             }
             catch (Exception ex)
             {
-                MessageBox.Show(string.Format(TranslationManager.Translation["SendToMachine_WriteException"].ToString(), ex.Message), "CREATE: SendToMachine");
+                if (!isSilent)
+                {
+                    MessageBox.Show(string.Format(TranslationManager.Translation["SendToMachine_WriteException"].ToString(), ex.Message), "CREATE: SendToMachine");
+                }
                 return (int)ExitCodes.Exception;
             }
             finally
