@@ -50,10 +50,10 @@ namespace Phx.Components.SetupEditor.SetupProject {
                     ylcWorkingMode = value;
 
                     SetModified();
-                    // Unlike the other setters, this one raises only Changed and no property
-                    // change notification, so a binding on YlcWorkingMode is not refreshed by this
-                    // setter.
+                    // Like the other setters, this one raises Changed and a property change
+                    // notification, so a binding on YlcWorkingMode is refreshed by this setter.
                     FireChangedEvent(SetupDataAsconProperties.YlcWorkingMode);
+                    OnAutoPropertyChanged(nameof(YlcWorkingMode));
                 }
             }
         }
