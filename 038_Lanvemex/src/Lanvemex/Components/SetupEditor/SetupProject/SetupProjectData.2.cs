@@ -654,12 +654,12 @@ namespace Phx.Components.SetupEditor.SetupProject
                     // Without Value2, the row goes to group 0 and is not protected.
                     if (value2Attribute != null)
                     {
-                        // Value2 must have exactly two unsigned fields: the group key, then the
+                        // Value2 has one or two unsigned fields: the group key, then an optional
                         // protect flag. For example, "3,1" puts the row in group 3 and marks it
-                        // protected, and "3,0" leaves it unprotected. A single "0" has only one
-                        // field and fails here.
+                        // protected, and "3,0" leaves it unprotected. A single "0" puts the row
+                        // in group 0, unprotected.
                         var numbers = value2Attribute.Value.Split(",".ToCharArray());
-                        if (numbers.Length != 2)
+                        if (numbers.Length > 2)
                         {
                             this.ErrorMessage = $"_NP-DATA_: {index}";
                             return false;
@@ -675,7 +675,11 @@ namespace Phx.Components.SetupEditor.SetupProject
                             return false;
                         }
 
-                        if (ushort.TryParse(numbers[1], out var value3))
+                        if (numbers.Length == 1)
+                        {
+                            isProtect = false;
+                        }
+                        else if (ushort.TryParse(numbers[1], out var value3))
                         {
                             // GUI has only a check box. Non-zero means protected.
                             isProtect = value3 > 0;
