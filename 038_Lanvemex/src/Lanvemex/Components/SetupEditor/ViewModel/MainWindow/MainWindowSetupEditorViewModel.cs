@@ -539,9 +539,14 @@ namespace Phx.Components.SetupEditor.ViewModel.MainWindow
                     case MessageBoxResult.Cancel:
                         return;
                     case MessageBoxResult.Yes:
-                        // Saving goes through the command. The load proceeds even if the file is
-                        // still modified afterwards.
+                        // Saving goes through the command. The load stops if the file is still
+                        // modified afterwards, for example because the save failed.
                         SaveCommand.Execute();
+                        if (IsModified)
+                            {
+                            return;
+                            }
+
                         break;
                     }
 
