@@ -89,7 +89,7 @@ namespace Phx.Components.SetupEditor.ViewModel.Table
             // which shrinks while rows are removed. Items.Remove below raises Remove again and
             // re-enters here with that one item. That nested Items.Remove finds nothing, so the
             // recursion ends.
-            foreach (var itemToRemove in parameter?.OfType<TData>().ToList())
+            foreach (var itemToRemove in parameter?.OfType<TData>().ToList() ?? Enumerable.Empty<TData>())
             {
                 //Remove item from SetupTable
                 SetupTable.RemoveItem(itemToRemove);
