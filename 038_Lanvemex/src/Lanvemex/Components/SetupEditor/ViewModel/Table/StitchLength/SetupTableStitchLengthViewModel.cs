@@ -73,13 +73,13 @@ public sealed class SetupTableStitchLengthViewModel : SetupTableBaseViewModel<Se
         // the setting later does not rebuild the columns of an existing view model.
         if (!ParentViewModel.SetupProjectData.Visibility.ShowStitchLengthInMm)
         {
-            // The format "0.00;-;0.00" shows a single dash for zero. Positive and negative values
-            // both appear with two decimals and no minus sign.
+            // Positive and negative values both appear with two decimals, negative ones with their
+            // minus sign, as in the stitch length group table.
             ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.Value)
             {
                 Binding = Property.NameOf(() => DummyItem.NpValue),
                 DecimalPlaces = 2,
-                StringFormat = "0.00;-;0.00",
+                StringFormat = stringFormatTwoDigits,
                 MaxValue = SetupRanges.Table_StitchLength_NP_MaxValue,
                 MinValue = SetupRanges.Table_StitchLength_NP_MinValue,
                 StepSize = SetupRanges.Table_StitchLength_NP_Increment,
@@ -99,7 +99,7 @@ public sealed class SetupTableStitchLengthViewModel : SetupTableBaseViewModel<Se
             ColumnsSource.Add(new NumberColumnPropertyWrapper(Columns.MmValue)
             {
                 Binding =  Property.NameOf(() => DummyItem.MmValue),
-                StringFormat = "0.00;-;0.00",
+                StringFormat = stringFormatTwoDigits,
                 DecimalPlaces = 2,
                 MaxValue = SetupRanges.Table_Cycle_Value_MaxValue,
                 MinValue = SetupRanges.Table_Cycle_Value_MinValue,
