@@ -930,9 +930,9 @@ namespace Phx.Components.Native.Drawing
 
             // With a temporary grasper at the end, the second-to-last entry is the real
             // predecessor. Adjusting against the last one would compare the temporary grasper with
-            // itself. With two committed graspers and no temporary one, this still picks the
-            // second-to-last, not the newest.
-            if (graspers.Count > 1)
+            // itself. Without a temporary grasper, the newest committed grasper is the
+            // predecessor.
+            if (isTemporaryGrasperAdded && graspers.Count > 1)
             {
                 var lastP = graspers[graspers.Count - 2];
                 position = UpdateGrasperPositionAccordingOptions(position, lastP);
