@@ -49,9 +49,9 @@ public class Drawing2DeleteRows : Drawing2, IDrawing2DeleteRows
 			else
 			{
 				num2 = ((graspers[0].X < graspers[1].X) ? graspers[0] : graspers[1]).X;
-				// Without a filter or state, the right grasper's column is excluded. For example,
-				// X 1 and X 4 give columns 1..3.
-				num = ((graspers[0].X > graspers[1].X) ? graspers[0] : graspers[1]).X - 1;
+				// Without a filter or state, the right grasper's column is included. For example,
+				// X 1 and X 4 give columns 1..4.
+				num = ((graspers[0].X > graspers[1].X) ? graspers[0] : graspers[1]).X;
 			}
 		}
 		if (graspers.Count == 1)
