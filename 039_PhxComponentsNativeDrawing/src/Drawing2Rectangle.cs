@@ -128,9 +128,9 @@ public class Drawing2Rectangle : Drawing2, IDrawing2Rectangle
     }
 
     /// <summary>
-    /// True only while every resettable option already equals its default.
+    /// True while any resettable option differs from its default.
     /// </summary>
-    public override bool CanResetDefaultOptions() =>!((this.IsSquare != this.Default_IsSquare) ||
+    public override bool CanResetDefaultOptions() =>((this.IsSquare != this.Default_IsSquare) ||
                                                           (this.IsStartOnCenter != this.Default_IsStartOnCenter) ||
                                                           (this.Thickness != this.Default_Thickness) ||
                                                           (this.Offset != this.Default_Offset));
