@@ -246,7 +246,8 @@ public class Drawing2ScaleSelection
     public override bool CanResetDefaultOptions()
     {
         return ScaleXY != Default_ScaleXY
-            || IsKeepRatio != Default_IsKeepRatio;
+            || IsKeepRatio != Default_IsKeepRatio
+            || Offset != Default_Offset;
     }
     public override bool MoveGrasper(int grasperIndex, ref Position<int> position)
     {
