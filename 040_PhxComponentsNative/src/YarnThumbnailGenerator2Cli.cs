@@ -278,8 +278,8 @@ namespace Phx.Components.Native
             // raw screen DPI, Pbgra32 format and has no palette. Any mismatch, such as a DPI
             // change, discards it so the caller allocates a fresh one.
             if (
-                bitmap.Width != width ||
-                bitmap.Height != height ||
+                bitmap.PixelWidth != width ||
+                bitmap.PixelHeight != height ||
                 bitmap.DpiX != ScreenInformation.RawDpiX ||
                 bitmap.DpiY != ScreenInformation.RawDpiY ||
                 bitmap.Format != PixelFormats.Pbgra32 ||
