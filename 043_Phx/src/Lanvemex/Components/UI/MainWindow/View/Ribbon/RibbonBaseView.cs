@@ -69,9 +69,9 @@ public class RibbonBaseView : ActiproSoftware.Windows.Controls.Bars.Ribbon
             // key; a Key missing from the switch leaves the label unchanged.
             if (barMenuItem.CommandParameter is System.Windows.Controls.Primitives.ButtonBase { Command: null } barButtonBaseParameter)
             {
-                // This cast throws if the parameter is a ButtonBase without a command that is not
-                // a BarButton.
-                switch (((BarButton)barMenuItem.CommandParameter).Key)
+                // Only a BarButton carries a Key; any other button without a command keeps its
+                // label.
+                switch ((barMenuItem.CommandParameter as BarButton)?.Key)
                 {
                     case "DatabaseExplorerCommand":
                         barMenuItem.Label = TranslationManager.Translation["KnitExplorStartRibbonCommand"].ToString();
