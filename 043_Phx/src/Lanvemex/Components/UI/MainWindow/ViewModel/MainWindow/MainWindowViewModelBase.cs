@@ -98,7 +98,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 toolWindowFormMarksViewModel = new ToolWindowFormMarksViewModel(this, () => new TableFormMarksControlViewModel(patternElementLocalViewModel.TableFormMarksViewModel, null, patternElementLocalViewModel))
                     {
                     Icon16 = "ShapeMarkings16",
-                    DataContract = patternElementLocalViewModel.TableFormBorderColorViewModel.DataTable,
+                    DataContract = patternElementLocalViewModel.TableFormMarksViewModel.DataTable,
                     SerializationId = simId,
                     OpenFloating = true,
                     InitialFloatingSize = new System.Windows.Size(825, 496),
@@ -201,7 +201,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.MainWindow
                 toolWindowFormMarksViewModel = new ToolWindowFormMarksViewModel(this, () => new TableFormMarksControlViewModel(singlePatternDataViewModel.TableFormMarksViewModel, singlePatternDataViewModel, null))
                     {
                     Icon16 = "ShapeMarkings16",
-                    DataContract = singlePatternDataViewModel.TableFormBorderColorViewModel.DataTable,
+                    DataContract = singlePatternDataViewModel.TableFormMarksViewModel.DataTable,
                     SerializationId = simId,
                     WindowGroupName = singlePatternDataViewModel.DesignState.Id.ToString()
                     };
