@@ -38,10 +38,14 @@ public abstract class ToolWindowViewModelBase<TViewModel> : ToolWindowViewModelB
     }
 
     /// <summary>
-    /// Does not force creation of the content just to forward activation.
+    /// Does not force creation of the content just to forward activation. The panel's data
+    /// contract is made active first, so a content that picks its own contract on activation
+    /// keeps it.
     /// </summary>
     public override void OnActivated()
     {
+        base.OnActivated();
+
         if (IsViewModelInitialized)
         {
             ToolWindowContentViewModel?.OnActivated();
