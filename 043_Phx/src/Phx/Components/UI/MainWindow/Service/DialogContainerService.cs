@@ -199,6 +199,7 @@ namespace Phx.Components.UI.MainWindow.Service
 			// Per-item services close all of their dialogs, while single-dialog services above
 			// close just their one.
 			this.YarnTypePropertiesDialogService.CloseAllDialogs();
+			this.YarnTexturePropertiesDialogService.CloseAllDialogs();
 			this.YarnCarrierPropertiesDialogService.CloseAllDialogs();
 			this.FabricPiecePropertiesDialogService.CloseAllDialogs();
 			this.KnittingElementPropertiesDialogService.CloseAllDialogs();
