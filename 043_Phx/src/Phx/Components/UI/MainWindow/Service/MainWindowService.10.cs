@@ -59,6 +59,8 @@ namespace Phx.Components.UI.MainWindow.Service
             {
                 bool isDataChangeEventEnabledOld = ApplicationConfiguration.IsDataChangeEventEnabled;
                 ApplicationConfiguration.IsDataChangeEventEnabled = false;
+                try
+                {
 
                 // Data change events stay off while the file is read and post-processed. Every
                 // path through this block, success or failure, must put back the value saved
@@ -110,6 +112,11 @@ namespace Phx.Components.UI.MainWindow.Service
                 {
                     // On a failed load only the event setting is restored. Templates, yarn data
                     // and function tables are not touched, and the method returns false.
+                    ApplicationConfiguration.IsDataChangeEventEnabled = isDataChangeEventEnabledOld;
+                }
+                }
+                finally
+                {
                     ApplicationConfiguration.IsDataChangeEventEnabled = isDataChangeEventEnabledOld;
                 }
             }
