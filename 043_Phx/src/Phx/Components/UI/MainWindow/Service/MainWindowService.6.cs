@@ -192,7 +192,11 @@ namespace Phx.Components.UI.MainWindow.Service
                         ApplicationConfiguration.IsDataChangeEventEnabled = false;
 
                         // Load the project
-                        return patternInClosure.LoadFile(filename);
+                        var loaded = patternInClosure.LoadFile(filename);
+
+                        // Enable DataChangeEvent again
+                        ApplicationConfiguration.IsDataChangeEventEnabled = eventEnabled;
+                        return loaded;
 
                     });
                     // Reading task.Result blocks until the load has finished.
@@ -302,7 +306,11 @@ namespace Phx.Components.UI.MainWindow.Service
                         ApplicationConfiguration.IsDataChangeEventEnabled = false;
 
                         // Load the project
-                        return patternInClosure.LoadFile(filename);
+                        var loaded = patternInClosure.LoadFile(filename);
+
+                        // Enable DataChangeEvent again
+                        ApplicationConfiguration.IsDataChangeEventEnabled = eventEnabled;
+                        return loaded;
 
                     });
                     if (task.Result)
