@@ -181,12 +181,11 @@ namespace Phx.Components.UI.MainWindow.View.Resources.PopupWindows.OrderItemsTab
         }
 
         /// <summary>
-        /// Calls DuplicateSinglePattern with the same false argument as the duplicate-with-shape
-        /// command.
+        /// Unlike the duplicate-with-shape command, the copy's shapes (pending forms) are detached.
         /// </summary>
         private void DuplicateSinglePatternWithoutShapeCommand_Executed(ISinglePatternDataViewModel currentSinglePatternDataViewModel)
         {
-            ApplicationService.SinglePatternService.DuplicateSinglePattern(currentSinglePatternDataViewModel, false);
+            ApplicationService.SinglePatternService.DuplicateSinglePatternWithoutShape(currentSinglePatternDataViewModel);
 
             OrderItemsTabHeaderController.Close();
         }
