@@ -152,9 +152,8 @@ internal class DragColorArrangementBehavior : Behavior<ColorArrangementsListView
                 persistenceSchema.LoadLatestSchema();
                 backupData.SaveAsFileStream(persistenceSchema, stream, true, true);
                 backupData.MetaData.RemoveCustomMetaData("MetaBlockThumbnailForSaveToStream");
-                // GetBuffer returns the whole internal buffer, which can be longer than the bytes
-                // written, so any trailing space after the saved data comes back with it.
-                return stream.GetBuffer();
+                // ToArray returns only the bytes written, without any trailing buffer space.
+                return stream.ToArray();
             }
         };
     }
