@@ -119,19 +119,22 @@ internal class DropColorArrangementBehavior : Behavior<Grid>
                     {
 
                         // The sort index starts at 1, so subtracting 1 gives a zero-based list
-                        // position. For example, a target with index 3 puts the dropped entries at
-                        // position 2, in front of the target.
+                        // position. For example, a target with index 3 is at position 2 of the full
+                        // list.
                         int targetPosition = ((IColorArrangementLocalViewModel)targeElement.ColorArrangementViewModelBase).MetaDataViewModel.SortIndexForToolWindowsInProject - 1;
                         // The dragged entries are left out here, so the other entries keep their
                         // relative order around the insertion point.
                         List<ColorArrangementItemWrapperViewModel> orderTillDropPosition = viewModel1.ColorArrangementItemWrapperViewModels.
                                                Where(m => !droppedElements.Contains(m)).
                                                OrderBy(x => x.ColorArrangementViewModelBase.ColorArrangementData.MetaData.SortIndexForToolWindowsInProject).ToList();
+                        // The position in the shortened list is the number of remaining entries in
+                        // front of the target, so the dropped entries land in front of the target.
+                        targetPosition = orderTillDropPosition.Count(x => x.ColorArrangementViewModelBase.ColorArrangementData.MetaData.SortIndexForToolWindowsInProject - 1 < targetPosition);
 
                         foreach (var colorArrangementItemWrapperViewModel in droppedElements)
                         {
-                            // If the target position is beyond the end of the list, that entry is
-                            // not reinserted, and the renumbering below does not cover it.
+                            // The counted position never passes the end of the list, so every
+                            // dragged entry is reinserted.
                             if (targetPosition <= orderTillDropPosition.Count)
                             {
                                 orderTillDropPosition.Insert(targetPosition++, colorArrangementItemWrapperViewModel);
