@@ -146,10 +146,13 @@ namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.PatternElementList
                                 .OrderBy(x => x.PatternElementLocalViewModel.MetaDataViewModel.SortIndexForToolWindowsInProject)
                                 .ToList();
 
+                            // A target among the dragged items may lie past the end of the
+                            // remaining list; the position is then limited to the list end.
+                            insertAt = Math.Min(insertAt, orderTillDropPosition.Count);
+
                             foreach (var dragItem in droppedElements)
                             {
-                                // Items whose position would fall past the end of the list are not
-                                // inserted.
+                                // The position stays within the list, so every item is inserted.
                                 if (insertAt <= orderTillDropPosition.Count)
                                 {
                                     orderTillDropPosition.Insert(insertAt++, dragItem);
