@@ -295,7 +295,7 @@ public class DocumentWindowDesignKwViewViewModel : DocumentWindowPatternViewView
             () => new TableFormMarksControlViewModel(SinglePatternDataViewModel.TableFormMarksViewModel, SinglePatternDataViewModel, null))
         {
             Icon16 = "ShapeMarkings16",
-            DataContract = SinglePatternDataViewModel.TableFormBorderColorViewModel.DataTable,
+            DataContract = SinglePatternDataViewModel.TableFormMarksViewModel.DataTable,
             SerializationId = resultId
         };
         InnerToolWindowViewModelsInternal.Add(ToolWindowFormMarksViewModel);
