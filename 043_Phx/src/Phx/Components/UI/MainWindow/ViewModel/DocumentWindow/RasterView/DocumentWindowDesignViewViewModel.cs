@@ -268,7 +268,13 @@ public class DocumentWindowDesignViewViewModel : DocumentWindowPatternViewViewMo
 
     // Rebuilt on each activation because SetInactiveAndCleanContent cleans the previous drawing
     // view up.
+    if (DesignViewViewModel != null)
+    {
+      DesignViewViewModel.LayerSwitcherViewModel.ShapeEditModeChangedEvent -= OnShapeEditModeChangedEvent;
+    }
+
     DesignViewViewModel = new DesignViewViewModel(SinglePatternDataViewModel.DesignStateViewModel, vmfDesignViewOptionsViewModel);
+    DesignViewViewModel.LayerSwitcherViewModel.ShapeEditModeChangedEvent += OnShapeEditModeChangedEvent;
     IsViewInitialized = true;
     CanClose = true;
   }
@@ -364,7 +370,7 @@ public class DocumentWindowDesignViewViewModel : DocumentWindowPatternViewViewMo
     ToolWindowFormMarksViewModel toolWindowFormMarksViewModel = new ToolWindowFormMarksViewModel(MainWindowViewModel, () => new VmControls.Common.Tables.FormMarks.TableFormMarksControlViewModel(SinglePatternDataViewModel.TableFormMarksViewModel, SinglePatternDataViewModel, null))
     {
       Icon16 = "ShapeMarkings16",
-      DataContract = SinglePatternDataViewModel.TableFormBorderColorViewModel.DataTable,
+      DataContract = SinglePatternDataViewModel.TableFormMarksViewModel.DataTable,
       SerializationId = uniqueId
     };
     ToolWindowFormMarksViewModel = toolWindowFormMarksViewModel;
