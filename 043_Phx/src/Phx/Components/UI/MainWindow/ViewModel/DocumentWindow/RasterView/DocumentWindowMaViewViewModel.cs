@@ -218,9 +218,9 @@ public class DocumentWindowMaViewViewModel : DocumentWindowCaMaKeViewViewModelBa
                 var transactionManager    = DependencyInjectionFactory.GetInstance<ITransactionManager>();
                 var modulesDataActiveData = transactionManager.ActiveDataContract;
 
-                // The apply runs against the arrangement's own data contract, and the previous
+                // The apply runs against the modules data contract, and the previous
                 // contract is restored afterwards.
-                transactionManager.ActiveDataContract = StateData.FindModuleArrangementDataPresenter();
+                transactionManager.ActiveDataContract = StateData.FindModulesDataPresenter();
                 var keEditorCloseApply = DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>();
                 // Apply with Cancel mode may ask the user; a false result means the close is
                 // aborted, and the edit copy is kept.
