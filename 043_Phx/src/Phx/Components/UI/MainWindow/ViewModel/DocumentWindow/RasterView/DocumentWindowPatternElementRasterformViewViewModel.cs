@@ -338,9 +338,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
             if (StateData == null)
                 return;
 
-            // A fresh drawing view is built from the committed element's state, unlike the
-            // constructor, which uses the edit-mode copy.
-            PatternElementRasterformViewViewModel = new PatternElementRasterFormViewViewModel(PatternElementLocalViewModel?.StateViewModel, viewOptionBackup);
+            // A fresh drawing view is built from the edit-mode copy's state, like the
+            // constructor.
+            PatternElementRasterformViewViewModel = new PatternElementRasterFormViewViewModel(PatternElementLocalInEditModeViewModel?.StateViewModel, viewOptionBackup);
 
             IsViewInitialized = true;
             CanClose = true;
