@@ -559,8 +559,12 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
             }
          }
 
-         // Cleanup runs even on cancel, with the element still registered in edit mode.
-         patternElementData.Cleanup();
+         // Cleanup runs only when the window may close; on cancel the element stays in edit mode.
+         if (saveSucceeded)
+         {
+            patternElementData.Cleanup();
+         }
+
          return saveSucceeded;
       }
 
