@@ -190,7 +190,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.DocumentWindow.RasterView
                         // Clears the initial activation flag so the explicit center is not
                         // replaced by the default initial position.
                         IsInitialActivation = false;
-                        DrawingViewViewModelBase?.InitializeViewCenterPosition(new Position<uint>(currentTechnicSourceRow.RowId, currentTechnicSourceColumn.ColumnId));
+                        DrawingViewViewModelBase?.InitializeViewCenterPosition(new Position<uint>(currentTechnicSourceColumn.ColumnId, currentTechnicSourceRow.RowId));
                     }
                     centerPositionForTechnicProcessing = null;
                 }
