@@ -312,8 +312,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.ColorArrangeElement
                             break;
                     }
 
-                    // The modified flag is cleared whatever the repository result was.
-                    ParentViewModel.PatternProjectDataViewModel.PatternProjectData.ResetModify();
+                    // The modified flag is cleared only when the repository stored the copy.
+                    if (repositoryResult == RepositoryProviderResult.Success)
+                        ParentViewModel.PatternProjectDataViewModel.PatternProjectData.ResetModify();
                     return;
                 }
 
@@ -353,7 +354,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.ColorArrangeElement
                         break;
                 }
 
-                ParentViewModel.PatternProjectDataViewModel.PatternProjectData.ResetModify();
+                if (repoResult == RepositoryProviderResult.Success)
+                    ParentViewModel.PatternProjectDataViewModel.PatternProjectData.ResetModify();
                 return;
             }
 
@@ -465,10 +467,10 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.ColorArrangeElement
             else
             {
                 RecentFileService.Add(new Uri(filename));
+                // The modified flag is cleared only when SaveFile succeeded.
+                ParentViewModel.PatternProjectDataViewModel.PatternProjectData.ResetModify();
             }
             Mouse.SetCursor(Cursors.Arrow);
-            // The modified flag is cleared even when SaveFile returned false.
-            ParentViewModel.PatternProjectDataViewModel.PatternProjectData.ResetModify();
         }
 
         #endregion
