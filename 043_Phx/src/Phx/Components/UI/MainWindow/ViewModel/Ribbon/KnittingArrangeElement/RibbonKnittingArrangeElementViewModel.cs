@@ -205,8 +205,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingArrangeElement
             IStorageSchema selectedSchema = possibleSchemas[comboBox.SelectedIndex];
             double selectedSchemaNumeric = double.Parse(
                 selectedSchema.SchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
-            double modelSchemaNumeric = double.Parse(
-                currentPatternProjectData.MetaData.LoadedSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
+            _ = double.TryParse(
+                currentPatternProjectData.MetaData.LoadedSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out double modelSchemaNumeric);
             if (selectedSchemaNumeric < modelSchemaNumeric)
             {
                 string msg = this.Translation["IO_MsgBox_SaveAsOldSchema"].ToString();
@@ -260,6 +260,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingArrangeElement
         {
             IModuleArrangementData currentModuleArrangementData = this.ModuleArrangementLocalViewModel.ModuleArrangementData;
             IPatternProjectData currentPatternProjectData = currentModuleArrangementData.PatternProject;
+            bool isSaved = false;
             // Arrangements loaded from the repository are written back to the repository, not to a
             // file. Before that, the IMACheck check runs on the current data.
             if (((MainWindowKnittingArrangeElementViewModel)this.ParentViewModel).IsLoadedFromRepository)
@@ -320,6 +321,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingArrangeElement
                                 string msg = TranslationManager.Translation["MainWindow_SaveDbCopyWarning_MsgBox"].ToString();
                                 string title = TranslationManager.Translation["Warning"].ToString();
                                 _ = PhxMessageBox.Show(msg, title, MessageBoxButton.OK, MessageBoxImage.Warning);
+                                isSaved = true;
                             }
 
                             break;
@@ -345,6 +347,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingArrangeElement
                     switch (repositoryItem.SetModuleArrangementData(currentModuleArrangementData))
                     {
                         case RepositoryProviderResult.Ok:
+                            isSaved = true;
                             break;
 
                         case RepositoryProviderResult.AccessDenied:
@@ -484,6 +487,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingArrangeElement
                 Mouse.SetCursor(Cursors.Wait);
                 if (currentModuleArrangementData.SaveFile(path, selectedSchema, true))
                 {
+                    isSaved = true;
                     RecentFileService.Add(new Uri(path));
                 }
                 else
@@ -496,9 +500,11 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingArrangeElement
                 Mouse.SetCursor(Cursors.Arrow);
             }
 
-            // The modified flag is cleared after every path that gets this far, including failed
-            // saves and repository errors. Only the early returns skip it.
-            this.ParentViewModel.PatternProjectDataViewModel.PatternProjectData.ResetModify();
+            // The modified flag is cleared only after a successful save or repository write.
+            if (isSaved)
+            {
+                this.ParentViewModel.PatternProjectDataViewModel.PatternProjectData.ResetModify();
+            }
         }
         #endregion
 
