@@ -360,6 +360,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingElement
             var tcProjData = tpD.PatternProject;
 
             ResourceString tResourceString;
+            var tSaved = false;
 
             // An element that came from the repository is saved back into it and never to a file.
             if (((MainWindowKnittingElementViewModel)this.ParentViewModel).IsLoadedFromRepository)
@@ -397,6 +398,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingElement
                     switch (tAddResult)
                     {
                         case RepositoryProviderResult.OK:
+                            tSaved = true;
                             tResourceString = TranslationManager.Translation["MainWindow_SaveDbCopyWarning_MsgBox"];
                             PhxMessageBox.Show(tResourceString.ToString(), TranslationManager.Translation["Warning"].ToString(), MessageBoxButton.OK, MessageBoxImage.Information);
                             break;
@@ -424,6 +426,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingElement
                     switch (tDbResult)
                     {
                         case RepositoryProviderResult.OK:
+                            tSaved = true;
                             break;
                         case RepositoryProviderResult.AccessDenied:
                             tResourceString = TranslationManager.Translation["MainWindow_SaveDbAccessDenied_MsgBox"];
@@ -581,6 +584,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingElement
                 }
                 else
                 {
+                    tSaved = true;
                     RecentFileService.Add(new Uri(tFileName));
 
                     if (tpD.MetaData.IsFirmware)
@@ -595,9 +599,11 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.KnittingElement
                 Mouse.SetCursor(Cursors.Arrow);
             }
 
-            // The modified flag is reset on every path that reaches this point, including failed
-            // saves and repository results other than OK.
-            tcProjData.ResetModify();
+            // The modified flag is reset only when the element was actually saved.
+            if (tSaved)
+            {
+                tcProjData.ResetModify();
+            }
         }
 
         private void OnTestMethodKnittingElement10CommandExecute()
