@@ -377,7 +377,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.LineShape
             // other character, such as a second dot or a letter, makes double.Parse throw here
             // after the dialog has already closed.
             double selectedSchemaVersion = double.Parse(selectedPatternStorageSchema.SchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
-            double currentSchemaVersion = double.Parse(patternProject.MetaData.LoadedSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
+            double currentSchemaVersion = string.IsNullOrEmpty(patternProject.MetaData.LoadedSchemaVersion)
+                                              ? selectedSchemaVersion
+                                              : double.Parse(patternProject.MetaData.LoadedSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
 
             // The warning only fires when the chosen version is strictly lower than the version
             // the project was loaded with; picking the same or a newer version saves without
