@@ -280,7 +280,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             tempPatternCollection.MetaData.Name = Path.GetFileNameWithoutExtension(pathForSave) ?? string.Empty;
             tempPatternCollection.MetaData.FilePath = pathForSave;
 
-            bool isSamePath = 0 == string.CompareOrdinal(tempPatternCollection.MetaData.FilePath.ToLower(), pathForSave.ToLower());
+            bool isSamePath = string.Equals(patternProjectData.PatternCollection.MetaData.FilePath, pathForSave, StringComparison.OrdinalIgnoreCase);
             if (!isSamePath)
             {
                 bool isMutexCreated;
