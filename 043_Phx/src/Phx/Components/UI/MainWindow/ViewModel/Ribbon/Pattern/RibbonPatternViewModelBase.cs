@@ -1098,8 +1098,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             // StartProgress runs the action under the InitAndRead sub-process id of the process
             // built by GetOpenFabricViewExpandedProcess.
             ApplicationService.ProcessProgressBarService.StartProgress(ProcessName.OpenFabricViewExpandedProcess, SubProcesses_OpenFabricView.InitAndReadData, toDo);
-            // The view opens only when the action produced a token, and the flag is cleared only
-            // after the view has been opened.
+            // The view opens only when the action produced a token. The flag is cleared in either
+            // case, after any view has been opened.
             if (token is not null)
             {
                 ApplicationService.ViewManagerService.OpenView(new OpenFabricView2ExpandedStateParameter
@@ -1108,8 +1108,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
                     SinglePatternDataViewModel = singlePatternDataViewModel,
                     UpdateExpandedStateRegisterToken = token
                 });
-                isStartedExpanding = false;
             }
+
+            isStartedExpanding = false;
         }
 
         private bool OnShowFabricView2TechnicStateCommandCanExecute(object obj)
@@ -1955,6 +1956,12 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
             // persisted zero is mapped the same way on the next start.
             TechnicProcessingMode = newTechnicProcessingMode;
             ((BindingBase)ParentViewModel).InterProcessData.SetRibbonTechnicProcessingMode((int)newTechnicProcessingMode);
+            if (newTechnicProcessingMode == default(TechnicProcessingMode))
+            {
+                ApplicationService.ToolWindowManagerService.ToolWindowTechnicalProcessingViewModel.Show();
+                return;
+            }
+
             OnStartTechnicalProcessCommandExecute();
         }
 
