@@ -168,14 +168,14 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon
                             case "shapemarks":
                                 {
                                     IShapeCollectionViewModel shapes = ParentViewModel.PatternProjectDataViewModel.ShapeCollectionViewModel;
-                                    if(cmdParameters.Length < 2)
+                                    if(cmdParameters.Length < 3)
                                     {
                                         Trace.WriteLine("Syntax Error");
                                         break;
                                     }
                                     // Name comparison ignores case. The first matching shape size
                                     // is used.
-                                    IShapeSizeDataViewModel shape = shapes.ShapeSizeCollection.FirstOrDefault((IShapeSizeDataViewModel s) => { return String.Compare(s.Name, cmdParameters[1], StringComparison.OrdinalIgnoreCase) == 0; });
+                                    IShapeSizeDataViewModel shape = shapes.ShapeSizeCollection.FirstOrDefault((IShapeSizeDataViewModel s) => { return String.Compare(s.Name, cmdParameters[2], StringComparison.OrdinalIgnoreCase) == 0; });
                                     if (shape == null )
                                     {
                                         Trace.WriteLine("Shapesize not found");
