@@ -460,7 +460,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.ShapeGrading
             // Versions are parsed with the invariant culture, so "2.1" reads as 2.1 on every
             // locale. A sign and a decimal point are allowed, but not thousands separators.
             var saveVersionNumeric = double.Parse(saveVersion.SchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
-            var loadedVersionNumeric = double.Parse(patternProject.MetaData.LoadedSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
+            var loadedVersionNumeric = string.IsNullOrEmpty(patternProject.MetaData.LoadedSchemaVersion)
+                ? saveVersionNumeric
+                : double.Parse(patternProject.MetaData.LoadedSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
             // Only a strictly lower target version asks for confirmation. Cancel leaves the
             // metadata and the file untouched.
             if (saveVersionNumeric < loadedVersionNumeric)
