@@ -30,9 +30,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.SubControls.DrawingOptio
          GlobalStatus.CurrentDrawingNdAreaViewModelChanged += OnCurrentDrawingNdAreaViewModelChanged;
          DependencyInjectionFactory.GetInstance<IApplicationService>().CurrentDocumentChanged += OnCurrentDocumentChanged;
 
-         // Both lambdas dereference the current drawing area view model without a null check, so
-         // they assume one is active whenever the command is queried.
-         ResetDrawingSettingsCommand = new ActionRibbonCommand(() => CurrentActiveDrawingNdAreaViewModel.ResetOptions(), o => CurrentActiveDrawingNdAreaViewModel.GetIsNotDefaultSettings(), true)
+         // The execute lambda dereferences the current drawing area view model without a null check,
+         // so it assumes one is active; the can-execute lambda returns false when none is active.
+         ResetDrawingSettingsCommand = new ActionRibbonCommand(() => CurrentActiveDrawingNdAreaViewModel.ResetOptions(), o => CurrentActiveDrawingNdAreaViewModel?.GetIsNotDefaultSettings() == true, true)
          {
             LabelTranslationKey = "ResetGlobalSettings_Tooloption",
             ScreenTipDescriptionTranslationKey = "ResetGlobalSettings_TooloptionTooltip",
