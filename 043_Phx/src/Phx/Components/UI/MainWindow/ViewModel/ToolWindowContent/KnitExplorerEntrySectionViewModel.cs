@@ -13,10 +13,10 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent
     public class KnitExplorerEntrySectionViewModel : BasicControls.BaseClasses.ViewModelBase
     {
         /// <summary>
-        /// The field is static, so the favorites list is shared by every instance of this section;
-        /// once created by one, the others reuse it and do not build their own.
+        /// Each instance of this section holds its own favorites list, built from its own
+        /// project data.
         /// </summary>
-        private static QuickAccessKnittingActionListViewModel? favoritesKnittingElementListViewModel;
+        private QuickAccessKnittingActionListViewModel? favoritesKnittingElementListViewModel;
         private bool isKeFavoritesOpen;
         /// <summary>
         /// Height of the favorites area, starting at 300.
