@@ -1143,14 +1143,14 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
                 }
 
                 // The picture sides are refreshed only for jacquard modules. A stored picture side
-                // that the region does not allow is replaced with the first allowed one before any
-                // CanExecute reads it.
+                // that the region does not allow is replaced with the first allowed one (or the
+                // enum's default value when none is allowed) before any CanExecute reads it.
                 if (ModuleViewModelBase.ModuleType == ModuleTypes.JacquardElement)
                 {
                     possibleJacquardPictureSides = regionizedModuleViewModel.ModuleJacquardInfoViewModel.PossiblePictureSides;
                     if (GsDrawingAttributeJacquard != null && !possibleJacquardPictureSides.Contains(GsDrawingAttributeJacquard.PictureSide))
                     {
-                        GsDrawingAttributeJacquard.PictureSide = possibleJacquardPictureSides.First();
+                        GsDrawingAttributeJacquard.PictureSide = possibleJacquardPictureSides.FirstOrDefault();
                     }
                 }
             }
