@@ -1409,7 +1409,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.YarnElementLi
                 object data = dataObject.GetData(DataFormats.FileDrop);
                 if (data != null)
                 {
-                    _ = ((string[])data)[0];
+                    ImportFile(((string[])data)[0]);
                 }
             }
 
