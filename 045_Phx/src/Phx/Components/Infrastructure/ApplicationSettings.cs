@@ -2302,10 +2302,9 @@ namespace Phx.Components.Infrastructure
             {
                 get
                 {
-                    // xdoc.Element looks only at the document's root element. The file keeps its
-                    // tags as children of "root", so this finds no element and returns the
-                    // default.
-                    XElement xElement = xdoc.Element(Tags.ErrRpt_Server.ToString());
+                    // The file keeps its tags as children of "root", so the lookup starts at the
+                    // root element. A missing element returns the default.
+                    XElement xElement = xdoc.Root.Element(Tags.ErrRpt_Server.ToString());
 
                     if (xElement != null)
                     {
@@ -2324,7 +2323,7 @@ namespace Phx.Components.Infrastructure
                 {
                     // A missing element gives null, TryParse fails, and the SMTP default port 25
                     // is returned.
-                    if (int.TryParse(xdoc.Element(Tags.ErrRpt_Port.ToString())?.Value, out int value))
+                    if (int.TryParse(xdoc.Root.Element(Tags.ErrRpt_Port.ToString())?.Value, out int value))
                     {
                         return value;
                     }
@@ -2337,7 +2336,7 @@ namespace Phx.Components.Infrastructure
             {
                 get
                 {
-                    if (bool.TryParse(xdoc.Element(Tags.ErrRpt_UseSsl.ToString())?.Value, out bool value))
+                    if (bool.TryParse(xdoc.Root.Element(Tags.ErrRpt_UseSsl.ToString())?.Value, out bool value))
                     {
                         return value;
                     }
@@ -2350,7 +2349,7 @@ namespace Phx.Components.Infrastructure
             {
                 get
                 {
-                    XElement xElement = xdoc.Element(Tags.ErrRpt_Username.ToString());
+                    XElement xElement = xdoc.Root.Element(Tags.ErrRpt_Username.ToString());
 
                     if (xElement != null)
                     {
@@ -2364,7 +2363,7 @@ namespace Phx.Components.Infrastructure
             {
                 get
                 {
-                    XElement xElement = xdoc.Element(Tags.ErrRpt_Password.ToString());
+                    XElement xElement = xdoc.Root.Element(Tags.ErrRpt_Password.ToString());
 
                     if (xElement != null)
                     {
@@ -2379,7 +2378,7 @@ namespace Phx.Components.Infrastructure
             {
                 get
                 {
-                    if (bool.TryParse(xdoc.Element(Tags.Inet_UseSsl.ToString())?.Value, out bool value))
+                    if (bool.TryParse(xdoc.Root.Element(Tags.Inet_UseSsl.ToString())?.Value, out bool value))
                     {
                         return value;
                     }
@@ -2392,7 +2391,7 @@ namespace Phx.Components.Infrastructure
             {
                 get
                 {
-                    XElement xElement = xdoc.Element(Tags.Inet_Username.ToString());
+                    XElement xElement = xdoc.Root.Element(Tags.Inet_Username.ToString());
 
                     if (xElement != null)
                     {
@@ -2407,7 +2406,7 @@ namespace Phx.Components.Infrastructure
             {
                 get
                 {
-                    XElement xElement = xdoc.Element(Tags.Inet_Password.ToString());
+                    XElement xElement = xdoc.Root.Element(Tags.Inet_Password.ToString());
 
                     if (xElement != null)
                     {
