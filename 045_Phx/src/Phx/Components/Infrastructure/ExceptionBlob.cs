@@ -151,7 +151,7 @@ namespace Phx.Components.Infrastructure {
         // Every element is always written, with null strings as empty elements, so Load finds each
         // one. Byte arrays are Base64, e.g. bytes {1, 2, 3} become "AQID".
         var rootE = new XElement("ExceptionBlob");
-        rootE.Add(new XElement("Exception", Exception != null ? Exception.ToString() : string.Empty));
+        rootE.Add(new XElement("Exception", ExceptionAsText != null ? ExceptionAsText : string.Empty));
         rootE.Add(new XElement("UserEMail", UserEmail != null ? UserEmail : string.Empty));
         rootE.Add(new XElement("UserDescription", UserDescription != null ? UserDescription : string.Empty));
         rootE.Add(new XElement("ProjectKind", ProjectKind != null ? ProjectKind : string.Empty));
