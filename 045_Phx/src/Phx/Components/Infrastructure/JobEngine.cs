@@ -192,13 +192,18 @@ namespace Phx.Components.Infrastructure {
         while (true) {
           // The one-second timeout only repeats the wait. The loop ends only through an exception.
           if (jobAddedEvent.WaitOne(1000)) {
+            _ = jobAddedEvent.Reset();
+
             while (jobQueue.TryDequeue(out var job)) {
               // Invoke blocks the worker until the UI thread has run the job, so queued jobs never
               // overlap. The arguments must match the delegate's parameters in count and type.
-              _ = ApplicationSettings.UIDispatcher.Invoke(job.Target, job.Arguments);
+              try {
+                _ = ApplicationSettings.UIDispatcher.Invoke(job.Target, job.Arguments);
+              }
+              catch (Exception) {
+                // A failing job must not stop the processing of later jobs.
+              }
             }
-
-            _ = jobAddedEvent.Reset();
           }
         }
       }
