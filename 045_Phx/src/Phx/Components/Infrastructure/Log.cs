@@ -143,7 +143,7 @@ namespace Phx.Components.Infrastructure {
     /// Starts the UDP logging.
     /// </summary>
     internal static void StartUdpLogging() {
-      if (!udpSwitch.Enabled) {
+      if (udpSwitch.Enabled) {
         logTarget.Add(LogTargetTypes.UDP, new TargetUDP());
       }
     }
@@ -152,7 +152,7 @@ namespace Phx.Components.Infrastructure {
     /// Starts the file logging.
     /// </summary>
     internal static void StartFileLogging() {
-      if (!fileSwitch.Enabled) {
+      if (fileSwitch.Enabled) {
         logTarget.Add(LogTargetTypes.File, new TargetFile());
       }
     }
