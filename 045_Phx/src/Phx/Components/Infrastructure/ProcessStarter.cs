@@ -169,6 +169,7 @@ public static class ProcessStarter
 
         if (BringSetupEditorIntoViewIfAlreadyRunning())
         {
+            returnProcess.SetResult(null);
             return returnProcess.Task;
         }
 
