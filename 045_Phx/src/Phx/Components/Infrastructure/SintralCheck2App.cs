@@ -84,8 +84,19 @@ public sealed class SintralCheck2App : SintralCheckAppBase
                 return result;
             }
 
-            pipeServer.Join();
             process.WaitForExit();
+            if (pipeServer.IsAlive)
+            {
+                try
+                {
+                    using NamedPipeClientStream releaseClient = new(".", result.PipeName, PipeDirection.Out);
+                    releaseClient.Connect(0);
+                }
+                catch (TimeoutException) { }
+                catch (IOException) { }
+            }
+
+            pipeServer.Join();
             process.Dispose();
 
             return result;
