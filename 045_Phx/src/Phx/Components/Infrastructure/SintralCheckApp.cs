@@ -85,12 +85,14 @@ public sealed class SintralCheckApp : SintralCheckAppBase
             return returnContext;
         }
 
+        var pipeStream = new System.IO.Pipes.NamedPipeServerStream(returnContext.PipeName, System.IO.Pipes.PipeDirection.InOut, 1, System.IO.Pipes.PipeTransmissionMode.Byte, System.IO.Pipes.PipeOptions.Asynchronous);
+        var connectCancel = new System.Threading.CancellationTokenSource();
         var pipeServer = new System.Threading.Thread(this.PipeServerThread)
         {
             Name = "SiCheckPipe",
         };
 
-        pipeServer.Start(returnContext);
+        pipeServer.Start(Tuple.Create(returnContext, pipeStream, connectCancel));
 
         return await System.Threading.Tasks.Task.Factory.StartNew(() =>
         {
@@ -106,12 +108,13 @@ public sealed class SintralCheckApp : SintralCheckAppBase
                 return returnContext;
             }
 
-            // The pipe thread ends only on a TERMINATED message, a cancellation or an IO error, so
-            // Join returns once the external program has said it is closing or the pipe has
-            // broken.
+            // The pipe thread ends on a TERMINATED message, a cancellation or an IO error; once the
+            // external program has exited, a connection wait that is still pending is cancelled, so
+            // Join returns.
+            process.WaitForExit();
+            connectCancel.Cancel();
             pipeServer.Join();
 
-            process.WaitForExit();
             process.Dispose();
 
             return returnContext;
@@ -124,16 +127,17 @@ public sealed class SintralCheckApp : SintralCheckAppBase
     /// </summary>
     private void PipeServerThread(object? data)
     {
-        var returnContext = (SintralCheckResult)data!;
+        var args = (Tuple<SintralCheckResult, System.IO.Pipes.NamedPipeServerStream, System.Threading.CancellationTokenSource>)data!;
+        var returnContext = args.Item1;
 
-        var pipeServer = new System.IO.Pipes.NamedPipeServerStream(returnContext.PipeName, System.IO.Pipes.PipeDirection.InOut);
+        var pipeServer = args.Item2;
         var streamReader = new System.IO.StreamReader(pipeServer);
         var messageBuffer = new char[BufferLength];
         SintralCheckPosition? leadingEvent = null;
 
         try
         {
-            pipeServer.WaitForConnection();
+            pipeServer.WaitForConnectionAsync(args.Item3.Token).GetAwaiter().GetResult();
 
             var proceedPipe = true;
             while (proceedPipe)
@@ -277,6 +281,12 @@ public sealed class SintralCheckApp : SintralCheckAppBase
         {
         }
         catch (System.IO.IOException)
+        {
+        }
+        catch (OperationCanceledException)
+        {
+        }
+        catch (FormatException)
         {
         }
         finally
