@@ -154,9 +154,9 @@ namespace Phx.Extensions.UI
             drawingContext.DrawImage(overlayImageSource, targetRect);
             drawingContext.Close();
 
-            // The output size truncates the DIU size to whole pixels while rendering at screen
-            // DPI, so images whose DPI differs from the screen are rescaled.
-            var renderBitmap = new RenderTargetBitmap((int)baseImage.Width, (int)baseImage.Height, Components.Infrastructure.ScreenInformation.RawDpiX, Components.Infrastructure.ScreenInformation.RawDpiY, PixelFormats.Pbgra32);
+            // The output size converts the DIU size to whole pixels at screen DPI, so images whose
+            // DPI differs from the screen are rescaled.
+            var renderBitmap = new RenderTargetBitmap((int)Math.Ceiling(baseImage.Width * Components.Infrastructure.ScreenInformation.RawDpiX / 96.0), (int)Math.Ceiling(baseImage.Height * Components.Infrastructure.ScreenInformation.RawDpiY / 96.0), Components.Infrastructure.ScreenInformation.RawDpiX, Components.Infrastructure.ScreenInformation.RawDpiY, PixelFormats.Pbgra32);
             renderBitmap.Render(drawingVisual);
 
             // Wrapping in WriteableBitmap gives a copy independent of the render target.
@@ -221,7 +221,7 @@ namespace Phx.Extensions.UI
 
             drawingContext.Close();
 
-            var renderBitmap = new RenderTargetBitmap((int)baseImage.Width, (int)baseImage.Height, Components.Infrastructure.ScreenInformation.RawDpiX, Components.Infrastructure.ScreenInformation.RawDpiY, PixelFormats.Pbgra32);
+            var renderBitmap = new RenderTargetBitmap((int)Math.Ceiling(baseImage.Width * Components.Infrastructure.ScreenInformation.RawDpiX / 96.0), (int)Math.Ceiling(baseImage.Height * Components.Infrastructure.ScreenInformation.RawDpiY / 96.0), Components.Infrastructure.ScreenInformation.RawDpiX, Components.Infrastructure.ScreenInformation.RawDpiY, PixelFormats.Pbgra32);
             renderBitmap.Render(drawingVisual);
 
             return new WriteableBitmap(renderBitmap);
