@@ -203,28 +203,19 @@ public static class BitmapSourceUnManagedExtension
                         float pxf2 = pxWeight0 * pa3 + xDiffWeight * pa4;
                         var pa = (byte)(pyWeight0 * pxf1 + yDiffWeight * pxf2);
 
-                        // Colour is weighted by alpha so transparent neighbours do not pull the
-                        // colour towards their stored RGB.
-                        pxf1 = pxWeight0 * pr1 * pa1 + xDiffWeight * pr2 * pa2;
-                        pxf2 = pxWeight0 * pr3 * pa3 + xDiffWeight * pr4 * pa4;
+                        // Colours are already premultiplied by alpha, so transparent neighbours
+                        // contribute little colour when blended directly.
+                        pxf1 = pxWeight0 * pr1 + xDiffWeight * pr2;
+                        pxf2 = pxWeight0 * pr3 + xDiffWeight * pr4;
                         var pr = pyWeight0 * pxf1 + yDiffWeight * pxf2;
 
-                        pxf1 = pxWeight0 * pg1 * pa1 + xDiffWeight * pg2 * pa2;
-                        pxf2 = pxWeight0 * pg3 * pa3 + xDiffWeight * pg4 * pa4;
+                        pxf1 = pxWeight0 * pg1 + xDiffWeight * pg2;
+                        pxf2 = pxWeight0 * pg3 + xDiffWeight * pg4;
                         var pg = pyWeight0 * pxf1 + yDiffWeight * pxf2;
 
-                        pxf1 = pxWeight0 * pb1 * pa1 + xDiffWeight * pb2 * pa2;
-                        pxf2 = pxWeight0 * pb3 * pa3 + xDiffWeight * pb4 * pa4;
+                        pxf1 = pxWeight0 * pb1 + xDiffWeight * pb2;
+                        pxf2 = pxWeight0 * pb3 + xDiffWeight * pb4;
                         var pb = pyWeight0 * pxf1 + yDiffWeight * pxf2;
-
-                        // Dividing by the blended alpha undoes the alpha weighting; fully
-                        // transparent results keep the raw sums.
-                        if (pa > 0)
-                        {
-                            pr /= pa;
-                            pg /= pa;
-                            pb /= pa;
-                        }
 
                         var cr = (byte)pr;
                         var cg = (byte)pg;
