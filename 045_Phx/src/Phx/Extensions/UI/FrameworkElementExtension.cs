@@ -14,10 +14,10 @@ namespace Phx.Extensions.UI
 
         public static RenderTargetBitmap ToImage(this FrameworkElement controlToRender)
         {
-            // Width and Height are cast, not ActualWidth/ActualHeight, so an element with no
-            // explicit size gives NaN here and the bitmap size is not usable. Fractions are
+            // ActualWidth and ActualHeight are used, so an element sized by layout still has a
+            // usable size, and they are scaled from DIPs to pixels at the screen DPI. Fractions are
             // truncated, e.g. 100.7 becomes 100.
-            RenderTargetBitmap Image = new((int)controlToRender.Width, (int)controlToRender.Height, ScreenInformation.RawDpiX, ScreenInformation.RawDpiY, PixelFormats.Default);
+            RenderTargetBitmap Image = new((int)(controlToRender.ActualWidth * ScreenInformation.RawDpiX / 96.0), (int)(controlToRender.ActualHeight * ScreenInformation.RawDpiY / 96.0), ScreenInformation.RawDpiX, ScreenInformation.RawDpiY, PixelFormats.Default);
             Image.Render(controlToRender);
             return Image;
         }
