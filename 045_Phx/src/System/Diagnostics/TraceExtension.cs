@@ -121,9 +121,15 @@ namespace System.Diagnostics
                         break;
 
                     case MemberTypes.Property:
-                        // Indexed properties or write-only properties would fail here because the
+                        // Indexed properties and write-only properties are skipped because the
                         // getter is called with no arguments.
-                        MethodInfo getMethod = type.GetProperty(memberInfo.Name).GetGetMethod();
+                        PropertyInfo propertyInfo = (PropertyInfo)memberInfo;
+                        MethodInfo getMethod = propertyInfo.GetGetMethod();
+                        if (getMethod == null || propertyInfo.GetIndexParameters().Length > 0)
+                        {
+                            break;
+                        }
+
                         object invokeValue = getMethod.Invoke(instance, null);
                         if (invokeValue != null)
                         {
