@@ -31,10 +31,10 @@ public static class RenderWriteableBitmap
             return tmpBmp;
         }
 
-        // Created once at 1280x1280 and reused, so the requested width and height must fit inside
-        // it.
-        if (bitmap == null)
-            bitmap = new RenderTargetBitmap(1280, 1280, ScreenInformation.RawDpiX, ScreenInformation.RawDpiY, System.Windows.Media.PixelFormats.Pbgra32);
+        // Created at 1280x1280, or larger when a request does not fit, and reused while requests
+        // fit inside it.
+        if (bitmap == null || bitmap.PixelWidth < width || bitmap.PixelHeight < height)
+            bitmap = new RenderTargetBitmap(Math.Max(1280, width), Math.Max(1280, height), ScreenInformation.RawDpiX, ScreenInformation.RawDpiY, System.Windows.Media.PixelFormats.Pbgra32);
 
         var tmp = new WriteableBitmap(width, height, ScreenInformation.RawDpiX, ScreenInformation.RawDpiY, System.Windows.Media.PixelFormats.Pbgra32, null);
 
