@@ -47,8 +47,7 @@ namespace Phx.Components.ViewModelFactory.Base
             // ControlData is set before subscribing because a language change handler reads it.
             ControlData = controlData;
 
-            // The subscription is to a static event and Cleanup does not remove it, so the
-            // translation manager keeps every item alive.
+            // The subscription is to a static event and is removed again in Cleanup.
             TranslationManager.LanguageChanged += OnTranslationManagerLanguageChanged;
         }
 
@@ -317,6 +316,7 @@ namespace Phx.Components.ViewModelFactory.Base
         /// </summary>
         public override void Cleanup()
         {
+            TranslationManager.LanguageChanged -= OnTranslationManagerLanguageChanged;
         }
 
         #endregion
