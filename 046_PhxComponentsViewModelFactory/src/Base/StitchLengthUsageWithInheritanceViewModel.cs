@@ -35,7 +35,8 @@ namespace Phx.Components.ViewModelFactory.Base
             // A non-null key has already been resolved by the StitchLengthKey setter; a null key
             // leaves the field unchanged, so the setter skips and the null state must be set here.
             // Setting the default key runs the default lookup unless it already equals the field's
-            // default value.
+            // default value, so the default lookup is run here as well.
+            UpdateDefaultKnittingElement();
             if (!StitchLengthKey.HasValue)
             {
                 UpdateKnittingElement();
