@@ -202,6 +202,17 @@ public abstract class
         base.ChangeLanguage();
     }
 
+    // -----------------------------
+    /// <summary>
+    /// Unhooks the data item's size-specific collection handler. Subclasses that override Cleanup
+    /// call this.
+    /// </summary>
+    public override void Cleanup()
+    {
+        this.DataItem.SizeSpecificMeasurementOrFormulaDataCollectionChanged -=
+            this.OnSizeSpecificDataCollectionChanged;
+    }
+
     /// <summary>
     /// Turns a 0-based index into spreadsheet-style letters: 0 -&gt; "A", 25 -&gt; "Z", 26 -&gt;
     /// "AA", 27 -&gt; "AB", 701 -&gt; "ZZ", 702 -&gt; "AAA".

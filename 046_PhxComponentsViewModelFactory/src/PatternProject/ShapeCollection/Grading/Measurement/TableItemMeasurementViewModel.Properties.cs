@@ -85,6 +85,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
         {
 	        this.DataItem.TableItemChanged -= OnTableItemChanged;
 	        this.itemChangedUiWeakEvent.Clear();
+	        base.Cleanup();
 		}
 
 

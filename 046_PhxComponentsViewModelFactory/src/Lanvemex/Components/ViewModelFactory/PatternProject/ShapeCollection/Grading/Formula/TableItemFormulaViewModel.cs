@@ -202,6 +202,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             DataItem.TableItemChanged -= OnTableItemChanged;
             calculationExpression = null;
             itemChangedUiWeakEvent.Clear();
+            base.Cleanup();
         }
 
         public override string ToString() => DebuggerDisplay;
