@@ -93,6 +93,8 @@ public abstract partial class TableRefParameterBaseViewModel<TDataTable, TDataTa
             // The list with the empty item is shared between this property and
             // CreateListCollectionViewWithEmptyItem; whichever runs first builds it and subscribes
             // once, and the other reuses it.
+            if (this.dynamicListCollectionViewWithEmptyItemItems == null)
+            {
             this.dynamicListCollectionViewWithEmptyItemItems = [];
             // The empty item has an empty key and transparent colours, and the custom sort is
             // given it so it can be placed apart from the real items.
@@ -111,12 +113,13 @@ public abstract partial class TableRefParameterBaseViewModel<TDataTable, TDataTa
             // Replays every current item as one Add so the copy starts in the same order as
             // InternalItems; the handler was attached first, so an item added later is not lost.
             this.OnInternalItemsChanged(this.InternalItems, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, this.InternalItems));
+            }
 
             // The filter runs on the empty item too; it passes because its IsUsed is true.
             this.dynamicListCollectionViewWithEmptyItem = new ListCollectionView(this.dynamicListCollectionViewWithEmptyItemItems)
             {
                 Filter = this.BaseUsedItemFilter,
-                CustomSort = new ListCollectionViewTableCustomSortEmptyItem<ITableItemRefParameterBaseViewModel<TDataTableItem, TNodeViewModel, TDataNode>>(dummyItem),
+                CustomSort = new ListCollectionViewTableCustomSortEmptyItem<ITableItemRefParameterBaseViewModel<TDataTableItem, TNodeViewModel, TDataNode>>(this.dynamicListCollectionViewWithEmptyItemItems.First()),
             };
 
             this.SetListCollectionViewLiveSortingPropertiesAndLiveFilteringProperties(this.dynamicListCollectionViewWithEmptyItem);
