@@ -648,15 +648,15 @@ namespace Phx.Components.ViewModelFactory.Drawing
 
                 // The variable choice is read before the even flags. The variable setter first
                 // uses the current flag, then the even flag setter below corrects the mode while
-                // it is variable. Together they give the saved mode. A saved false leaves the mode
-                // as it was.
+                // it is variable. Together they give the saved mode. A saved false selects the
+                // Fixed mode.
                 key = XAttributeNames.IsSteppingPresetX;
                 if ((attributeItem = node.Attribute(key.ToString()) ?? node.Attribute(key.ToString())) != null)
                 {
                     bool v;
                     if (!bool.TryParse(attributeItem.Value, out v))
                         return AddError(key.ToString(), ErrorType.InvalidValue);
-                    IsSteppingPresetVariableX = v;
+                    if (v) IsSteppingPresetVariableX = true; else IsSteppingPresetFixedX = true;
                 }
                 else
                     return AddError(key.ToString(), ErrorType.AttributeMissing);
@@ -667,7 +667,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     bool v;
                     if (!bool.TryParse(attributeItem.Value, out v))
                         return AddError(key.ToString(), ErrorType.InvalidValue);
-                    IsSteppingPresetVariableY = v;
+                    if (v) IsSteppingPresetVariableY = true; else IsSteppingPresetFixedY = true;
                 }
                 else
                     return AddError(key.ToString(), ErrorType.AttributeMissing);
@@ -741,7 +741,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     bool v;
                     if (!bool.TryParse(attributeItem.Value, out v))
                         return AddError(key.ToString(), ErrorType.InvalidValue);
-                    IsFirstHorizontalThenVertical = v;
+                    if (v) IsFirstHorizontalThenVertical = true; else IsFirstVerticalThenHorizontal = true;
                 }
                 else
                     return AddError(key.ToString(), ErrorType.AttributeMissing);
