@@ -480,7 +480,7 @@ public class DrawingNdAreaScaleViewModel(IDrawing2Scale drawing) : DrawingNdArea
                 node.Attribute(nameOfScaleX.ToString());
             if (xScaleX is not null)
             {
-                if (double.TryParse(xScaleX.Value, out var scaleX))
+                if (double.TryParse(xScaleX.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var scaleX))
                 {
                     scaleXY.X = scaleX;
                 }
@@ -500,9 +500,10 @@ public class DrawingNdAreaScaleViewModel(IDrawing2Scale drawing) : DrawingNdArea
             node.Attribute(nameOfScaleY.ToString());
             if (xScaleY is not null)
             {
-                if (double.TryParse(xScaleY.Value, out var scaleY))
+                if (double.TryParse(xScaleY.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var scaleY))
                 {
                     scaleXY.Y = scaleY;
+                    ScaleXY = scaleXY;
                 }
                 else
                 {
