@@ -39,7 +39,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
             : base(drawing)
         {
             // projectViewModel stays null when the global status or its project view model is
-            // missing. StitchDensityItems dereferences it without a check, so the initial density
+            // missing. StitchDensityItems returns null then, and the initial density
             // selection only runs when it is set.
             projectViewModel = DependencyInjectionFactory.GetInstance<IGlobalStatus>()?.PatternProjectDataViewModel;
             if (projectViewModel != null)
@@ -572,7 +572,7 @@ namespace Phx.Components.ViewModelFactory.Drawing
 
         [CanBeNull]
         public ReadOnlyObservableCollection<ITableItemStitchDensityViewModel> StitchDensityItems =>
-            projectViewModel.ShapeCollectionViewModel?.GradingDataViewModel.TableStitchDensityViewModel.Items;
+            projectViewModel?.ShapeCollectionViewModel?.GradingDataViewModel.TableStitchDensityViewModel.Items;
 
         public ITextPreviewDialog TextPreviewDialog
         {
