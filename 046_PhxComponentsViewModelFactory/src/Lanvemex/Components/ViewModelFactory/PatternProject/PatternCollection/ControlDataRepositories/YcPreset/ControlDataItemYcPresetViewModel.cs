@@ -601,9 +601,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                         displayTextTranslationIdValue = "SymbolView_ContextMenu_ClampAfterTechnicRows";
                         this.IndicatorIconResource = "CdClampAfterNTechnikRows16";
                         this.IndicatorWhiteIconResource = this.IndicatorIconResource + "_White";
-                        if (this.ClampOpenOffsetRows.HasValue)
+                        if (this.ClampOffsetRows.HasValue)
                         {
-                            displayValueString = this.ClampOpenOffsetRows.Value.ToString(CultureInfo.InvariantCulture);
+                            displayValueString = this.ClampOffsetRows.Value.ToString(CultureInfo.InvariantCulture);
                         }
                         break;
                     }
