@@ -114,8 +114,9 @@ public class TableItemNodeYciViewModel : TableItemNodeBaseViewModel<TableYciView
    /// </summary>
    public override void Cleanup()
    {
-      // The yarn carrier collection handler is not detached here, unlike the node change handler.
+      // The yarn carrier collection handler is detached here, like the node change handler.
       NodeItem.NodeChanged -= OnNodeChanged;
+      NodeItem.YarnCarrierCollectionChanged -= OnCollectionChanged;
 
       // Each value view model is cleaned up before the list is emptied, so its own subscriptions
       // are released.
