@@ -526,12 +526,32 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
                     continue;
                 }
                 
-                // The rest of the name after the prefix has to parse as a ModuleTypes value and
-                // also has a key in the dictionary. Otherwise the element is ignored and does not
-                // count as a failure.
+                // Apart from the color and module arrangement names, the rest of the name after the
+                // prefix has to parse as a ModuleTypes value and also has a key in the dictionary.
+                // Otherwise the element is ignored and does not count as a failure.
                 if (viewOption.Name.LocalName.StartsWith("KnittingElementRasterView"))
                 {
                     string moduleTypeString = viewOption.Name.LocalName.Substring("KnittingElementRasterView".Length);
+                    if (moduleTypeString == "ColorArrangement")
+                    {
+                        if (!this.VmfCaViewOptionsViewModel.Load(viewOption))
+                        {
+                            return false;
+                        }
+
+                        continue;
+                    }
+
+                    if (moduleTypeString == "ModuleArrangement")
+                    {
+                        if (!this.VmfMaViewOptionsViewModel.Load(viewOption))
+                        {
+                            return false;
+                        }
+
+                        continue;
+                    }
+
                     if (Enum.TryParse(moduleTypeString, out ModuleTypes moduleType))
                     {
                         if (this.knittingElementRasterViewOptions.TryGetValue(moduleType, out var viewModel))
@@ -869,7 +889,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
 
         public void ResetPatternElementOptionDefault(IVmfPatternElementViewOptionsViewModel vmfPatternElementViewOptionsViewModel)
         {
-            this.InterProcessData.ResetToDefaultDefaultRasterViewDesignStateOption();
+            this.InterProcessData.SetDefaultRasterViewPatternElementStateOption(string.Empty);
             this.VmfPatternElementOptionsViewModel.Load(
                 DefaultViewSettingsViewModel.GetConfigXElement(DefaultViewSettingsProperties
                     .PatternElementRasterView));
@@ -878,7 +898,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
 
         public void ResetPatternElementRasterformOptionDefault(IVmfPatternElementRasterformViewOptionsViewModel vmfPatternElementRasterformViewOptionsViewModel)
         {
-            this.InterProcessData.ResetToDefaultDefaultRasterViewDesignStateOption();
+            this.InterProcessData.SetDefaultRasterViewPatternElementRasterformStateOption(string.Empty);
             this.VmfPatternElementRasterformOptionsViewModel.Load(
                 DefaultViewSettingsViewModel.GetConfigXElement(DefaultViewSettingsProperties
                     .PatternElementRasterformRasterView));
@@ -1176,6 +1196,12 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
                 {
                     this.VmfDesignViewOptionsViewModel.Load(vmfSinglePatternRasterViewDesignOptionXElement);
                     this.VmfDesignViewOptionsViewModel.ControlDataLayout = null;
+                    this.VmfJacquardOptionsViewModel.Load(vmfSinglePatternRasterViewDesignOptionXElement);
+                    this.VmfJacquardOptionsViewModel.ControlDataLayout = null;
+                    this.VmfRasterformPreviewOptionsViewModel.Load(vmfSinglePatternRasterViewDesignOptionXElement);
+                    this.VmfRasterformPreviewOptionsViewModel.ControlDataLayout = null;
+                    this.VmfArgyleOptionsViewModel.Load(vmfSinglePatternRasterViewDesignOptionXElement);
+                    this.VmfArgyleOptionsViewModel.ControlDataLayout = null;
                 }
             }
 
@@ -1302,6 +1328,10 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption
             {
                 this.VmfPatternElementRasterformOptionsViewModel.Load(xmlText);
                 this.InterProcessData.SetDefaultRasterViewPatternElementRasterformStateOption(xmlText.ToString());
+            }
+            else if (vmfRasterViewBaseOptionsViewModel is VmfPartlyExpandedViewOptionsViewModel)
+            {
+                this.VmfPartlyExpandedViewOptionsViewModel.Load(xmlText);
             }
             else if (vmfRasterViewBaseOptionsViewModel is VmfExpandedViewOptionsViewModel)
             {
