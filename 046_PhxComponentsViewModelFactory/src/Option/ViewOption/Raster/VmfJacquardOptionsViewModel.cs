@@ -36,13 +36,15 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
         }
 
         /// <summary>
-        /// Only ShowKnittingElementBorder is written here; ShowRasterformBorderColors and
-        /// ShowRasterformSymbols are read by Load but not saved.
+        /// ShowKnittingElementBorder, ShowRasterformBorderColors and ShowRasterformSymbols are
+        /// written here and read back by Load.
         /// </summary>
         public override XElement Save(XElement targetElement)
         {
             targetElement.SetAttributeValue("Version", 1);
             targetElement.SetAttributeValue(nameof(JacquardViewOptionProperties.ShowKnittingElementBorder), ShowKnittingElementBorder);
+            targetElement.SetAttributeValue(nameof(JacquardViewOptionProperties.ShowRasterformBorderColors), ShowRasterformBorderColors);
+            targetElement.SetAttributeValue(nameof(JacquardViewOptionProperties.ShowRasterformSymbols), ShowRasterformSymbols);
             return base.Save(targetElement);
         }
 
@@ -160,12 +162,14 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
         }
 
         /// <summary>
-        /// Only ShowKnittingElementBorder is copied here, and because its setter always fires, this
-        /// call always raises Changed and marks the instance modified.
+        /// All three flags are copied here, and because the ShowKnittingElementBorder setter always
+        /// fires, this call always raises Changed and marks the instance modified.
         /// </summary>
         internal void UseValues(VmfJacquardOptionsViewModel source)
         {
             this.ShowKnittingElementBorder = source.ShowKnittingElementBorder;
+            this.ShowRasterformBorderColors = source.ShowRasterformBorderColors;
+            this.ShowRasterformSymbols = source.ShowRasterformSymbols;
             base.UseValues(source);
         }
 
