@@ -114,12 +114,13 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster
         }
 
         /// <summary>
-        /// ShowWarpNeedleBar is not written here, although Load reads it and UseValues copies it.
+        /// ShowWarpNeedleBar is written here as well, matching what Load reads and UseValues copies.
         /// </summary>
         public override XElement Save(XElement targetElement)
         {
             targetElement.SetAttributeValue("Version", 1);
             targetElement.SetAttributeValue(nameof(PartlyExpandedViewOptionProperties.ShowRasterformSymbols), ShowRasterformSymbols);
+            targetElement.SetAttributeValue(nameof(PartlyExpandedViewOptionProperties.ShowWarpNeedleBar), ShowWarpNeedleBar);
             targetElement.SetAttributeValue(nameof(PartlyExpandedViewOptionProperties.ShowCollapsedState), ShowCollapsedState);
             return base.Save(targetElement);
         }
