@@ -31,7 +31,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 		private string lastDisplayContainer;
 		/// <summary>
 		/// The field initializer runs before the constructor, so a Load without an
-		/// InitialFloatingSizeProperty attribute keeps 1200 x 900.
+		/// InitialFloatingSize attribute keeps 1200 x 900.
 		/// </summary>
 		private Size initialFloatingSize = DefaultInitialFloatingSize;
 		private bool showDrawingToolDistanceInformationControl = true;
@@ -250,9 +250,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					continue;
 
 				// Attribute names are matched to enum member names, so renaming a property or an
-				// enum member breaks loading of saved XML. Save writes InitialFloatingSize,
-				// IsModified and ScrollViewerOrNeedlePositionOffset, while the cases read
-				// InitialFloatingSizeProperty, Modified and ScrollViewerOffset.
+				// enum member breaks loading of saved XML.
 				if (!Enum.TryParse(attribute.Name.LocalName, out RasterViewBaseOptionProperties property))
 					continue;
 
@@ -295,6 +293,10 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 					
 				case RasterViewBaseOptionProperties.ShowStitchDensityScaling:
 					showStitchDensityScaling = Convert.ToBoolean(attribute.Value);
+					break;
+
+				case RasterViewBaseOptionProperties.ShowSecondStitchLength:
+					showSecondStitchLength = Convert.ToBoolean(attribute.Value);
 					break;
 
 				case RasterViewBaseOptionProperties.ShowDrawingToolDistanceInformationControl:
@@ -365,6 +367,7 @@ namespace Phx.Components.ViewModelFactory.Option.ViewOption.Raster {
 			targetElement.SetAttributeValue(nameof(ShowRacking), ShowRacking);
 			targetElement.SetAttributeValue(nameof(ShowStructureShadow), ShowStructureShadow);
 			targetElement.SetAttributeValue(nameof(ShowStitchDensityScaling), ShowStitchDensityScaling);
+			targetElement.SetAttributeValue(nameof(ShowSecondStitchLength), ShowSecondStitchLength);
 			targetElement.SetAttributeValue(nameof(ShowDrawingToolDistanceInformationControl), ShowDrawingToolDistanceInformationControl);
 			targetElement.Add(((GridOptionViewModel) GridOptionViewModel).Save(new XElement("GridOption")));
 			targetElement.Add(((RasterViewDisplayParameterOptionViewModel) DisplayParameterOptionViewModel).Save(new XElement("DisplayParameter")));
