@@ -31,13 +31,15 @@ public partial class VmfRasterformPreviewOptionsViewModel : VmfRasterViewBaseOpt
     #region Speichern
 
     /// <summary>
-    /// Only ShowKnittingElementBorder is written, although Load also accepts the two rasterform
-    /// flags when they are present.
+    /// ShowKnittingElementBorder and the two rasterform flags are written, matching what Load
+    /// accepts.
     /// </summary>
     public override XElement Save(XElement targetElement)
     {
         targetElement.SetAttributeValue("Version", 1);
         targetElement.SetAttributeValue(nameof(this.ShowKnittingElementBorder), this.ShowKnittingElementBorder);
+        targetElement.SetAttributeValue(nameof(RasterformPreviewOptionProperties.ShowRasterformBorderColors), this.showRasterformBorderColors);
+        targetElement.SetAttributeValue(nameof(RasterformPreviewOptionProperties.ShowRasterformSymbols), this.showRasterformSymbols);
         return base.Save(targetElement);
     }
     
