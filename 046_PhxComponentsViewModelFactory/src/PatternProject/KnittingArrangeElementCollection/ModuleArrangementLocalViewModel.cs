@@ -28,9 +28,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
             ModuleArrangementData.Changed += OnKnittingArrangementChanged;
             MetaDataViewModel = new ModuleArrangementMetaDataViewModel(this, ModuleArrangementData.MetaData);
             StateViewModel = new ModuleArrangementStateViewModel(this, ModuleArrangementData.StateData);
-            // KeyOrId is built once from the key at construction. Later key changes raise
-            // notifications but do not rebuild it.
-            KeyOrId = new UnionKeKeyOrId(Key);
+            // KeyOrId is built from the key at construction and rebuilt when the key changes.
+            keyOrId = new UnionKeKeyOrId(Key);
         }
 
         public override IPatternProjectDataViewModel PatternProjectDataViewModel => ParentViewModel.PatternProjectDataViewModel;
@@ -64,7 +63,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
         }
 
         public override DataColor DataColor => MetaDataViewModel.DataColor;
-        public override UnionKeKeyOrId KeyOrId { get; }
+        private UnionKeKeyOrId keyOrId;
+        public override UnionKeKeyOrId KeyOrId => keyOrId;
         public override bool IsFirmware => ModuleArrangementData.MetaData.IsFirmware;
         public override bool IsFileVersionIncompatible => false;
         public override bool IsFromDb => ModuleArrangementData.MetaData.IsFromDb;
@@ -167,6 +167,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingArrangeElementC
                 //     } 
                 case ModuleArrangementDataProperties.Key:
                     {
+                        keyOrId = new UnionKeKeyOrId(Key);
+                        OnPropertyChanged(() => KeyOrId);
                         OnPropertyChanged(() => Key);
                         break;
                     } 
