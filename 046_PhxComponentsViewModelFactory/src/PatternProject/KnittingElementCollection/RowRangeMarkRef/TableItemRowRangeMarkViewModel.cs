@@ -148,6 +148,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.KnittingElementCollecti
 
                 case TableItemRefRowRangeMarkProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
+                    OnPropertyChanged(() => IndicatorColor);
                     break;
 
                 case TableItemRefRowRangeMarkProperties.Description:
