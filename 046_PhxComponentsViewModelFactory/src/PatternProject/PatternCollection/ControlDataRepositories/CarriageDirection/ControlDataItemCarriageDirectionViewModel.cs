@@ -40,6 +40,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
         if (value != null && ControlData.CarriageDirectionInstruction != value)
         {
           ControlData.SetCarriageDirectionInstruction((CarriageDirection) value);
+          SetLanguageDependentProperties();
+          SetFixedProperties();
           OnAutoPropertyChanged();
         }
       }
