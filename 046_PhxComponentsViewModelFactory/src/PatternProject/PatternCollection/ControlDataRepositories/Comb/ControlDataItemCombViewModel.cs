@@ -35,9 +35,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 if (ControlData.TopPosition != value)
                 {
                     ControlData.SetTopPosition((sbyte)value);
-                    // Only the indicator is refreshed here, so DisplayTextWithValue can keep
-                    // showing the previous top position.
+                    // The indicator and the value text both depend on the top position.
                     SetFixedProperties();
+                    SetDisplayTextWithValue();
                     OnAutoPropertyChanged();
                 }
             }
@@ -67,8 +67,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
                 if (ControlData.CombInstruction != value)
                 {
                     ControlData.SetCombInstruction((CombInstruction)value);
-                    // Changing the instruction rebuilds only the value text; the indicator and
-                    // DisplayText keep showing the previous instruction.
+                    // Changing the instruction rebuilds the display text, the indicator and the value text.
+                    SetLanguageDependentProperties();
+                    SetFixedProperties();
                     SetDisplayTextWithValue();
                     OnAutoPropertyChanged();
                 }
