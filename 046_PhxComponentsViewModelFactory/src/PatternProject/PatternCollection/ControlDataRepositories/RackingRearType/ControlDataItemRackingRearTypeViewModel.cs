@@ -14,8 +14,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 		public ControlDataItemRackingRearTypeViewModel(IControlDataRackingRearTypeRw controlData)
 			: base(controlData)
 		{
-			// Both setters run once here because the RackingType setter does not refresh the texts
-			// or colour, so a later type change leaves them as they were built.
+			// Both setters run once here to build the texts and colour; the RackingType setter
+			// refreshes them on a later type change.
 			SetLanguageDependentProperties();
 			SetFixedProperties();
 		}
@@ -39,6 +39,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 					{
 						ControlData.SetRackingType((RackingTypeKind)value);
 						OnAutoPropertyChanged(nameof(RackingType));
+						SetLanguageDependentProperties();
+						SetFixedProperties();
 					}
 				}
 			}
