@@ -130,7 +130,7 @@ public class ControlDataItemTakeDownMainAdditionalViewModel : ControlDataReposit
     /// <summary>
     /// Gets all possible value for the element in a list
     /// </summary>
-    public IEnumerable<ushort> PossibleValues => Enumerable.Range(ValueRanges.Cd_TakeDownMainAdditional_MinValue, ValueRanges.Cd_TakeDownMainAdditional_MaxValue).Select(i => (ushort)i);
+    public IEnumerable<ushort> PossibleValues => Enumerable.Range(ValueRanges.Cd_TakeDownMainAdditional_MinValue, ValueRanges.Cd_TakeDownMainAdditional_MaxValue - ValueRanges.Cd_TakeDownMainAdditional_MinValue + 1).Select(i => (ushort)i);
 
     #endregion
 
