@@ -79,7 +79,7 @@ public class ControlDataItemTakeDownMainOpenViewModel : ControlDataRepositoryIte
     /// <summary>
     /// Gets all possible value for the element in a list
     /// </summary>
-    public IEnumerable<byte> PossibleValues => Enumerable.Range(ValueRanges.Cd_TakeDownMainOpen_MinValue, ValueRanges.Cd_TakeDownMainOpen_MaxValue).Select(value => (byte)value);
+    public IEnumerable<byte> PossibleValues => Enumerable.Range(ValueRanges.Cd_TakeDownMainOpen_MinValue, ValueRanges.Cd_TakeDownMainOpen_MaxValue - ValueRanges.Cd_TakeDownMainOpen_MinValue + 1).Select(value => (byte)value);
 
     #endregion
 
