@@ -47,9 +47,12 @@ public class ControlDataItemTransferMultiSystemViewModel
             if (currentInstruction == newInstruction)
                 return;
             
-            // Changing the instruction does not rebuild the display texts or the indicator. They
-            // keep the values built for the previous instruction.
+            // Changing the instruction rebuilds the display texts and the indicator so that they
+            // match the new instruction.
             ControlData.SetTransferMultiSystemInstruction(value.Value);
+            SetLanguageDependentProperties();
+            SetFixedProperties();
+            SetDisplayTextWithValue();
             OnAutoPropertyChanged();
         }
     }
@@ -162,11 +165,12 @@ public class ControlDataItemTransferMultiSystemViewModel
         ValueRanges.Cd_TransferMultiSystem_DistanceFromRacking_MaxValue;
     
     /// <summary>
-    /// This list is built with a start and a count in the same way as MaxDistancePossibleValues, so
-    /// its last value is the minimum plus the maximum minus one.
+    /// This list is built with a start and a count, where the count is the maximum minus the minimum
+    /// plus one, so its values run from the minimum to the maximum.
     /// </summary>
     public IEnumerable<byte> DistanceFromRackingPossibleValues =>
-        Enumerable.Range(ValueRanges.Cd_TransferMultiSystem_DistanceFromRacking_MinValue, ValueRanges.Cd_TransferMultiSystem_DistanceFromRacking_MaxValue)
+        Enumerable.Range(ValueRanges.Cd_TransferMultiSystem_DistanceFromRacking_MinValue,
+                ValueRanges.Cd_TransferMultiSystem_DistanceFromRacking_MaxValue - ValueRanges.Cd_TransferMultiSystem_DistanceFromRacking_MinValue + 1)
             .Select(value => (byte)value);
     
     /// <summary>
