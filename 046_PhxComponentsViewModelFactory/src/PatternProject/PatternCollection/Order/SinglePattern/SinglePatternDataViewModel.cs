@@ -1858,6 +1858,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
                                 DependencyInjectionFactory.GetInstance<IApplicationService>().ViewManagerService.OpenOrActivateTechnicView(techParameter);
                             }, System.Windows.Threading.DispatcherPriority.Normal);
                         }
+                    }
+                    else
+                    {
                         EventAggregator.Publish(new MessageBoxMessage { Title = this.Translation["Error"].ToString(), Text = this.Translation["MainWindow_MessageBoxMessage_TextGenerateSintralFailed"].ToString(), Image = MessageBoxMessageImage.Error });
                     }
                 };
