@@ -253,6 +253,8 @@ public class TechnicYarnDataViewModel : RepositoryBindingBase, ITechnicYarnDataV
             return;
         }
 
+        TableTechnicColor.TableCollectionChanged -= this.TableTechnicColorOnTableCollectionChanged;
+
         foreach (var tableItem in this.TableTechnicColor)
         {
             tableItem.TableItemChanged += this.ItemOnTableItemChanged;
