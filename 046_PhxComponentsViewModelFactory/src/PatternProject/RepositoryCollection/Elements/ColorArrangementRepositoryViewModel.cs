@@ -27,7 +27,7 @@ public class ColorArrangementRepositoryViewModel : ColorArrangementViewModelBase
 
     public RepositoryItemType RepositoryType => RepositoryColorArrangement.RepositoryItemType;
 
-    public IRepositoryItemBase RepositoryItemBase { get; }
+    public IRepositoryItemBase RepositoryItemBase { get; private set; }
 
     /// <summary>
     /// Two library entries are ordered by SortIndex. Any other pair falls back to the ordinal name
@@ -162,6 +162,7 @@ public class ColorArrangementRepositoryViewModel : ColorArrangementViewModelBase
             colorArrangement)
         {
             RepositoryColorArrangement = colorArrangement;
+            RepositoryItemBase = colorArrangement;
             // The cache is cleared before the thumbnail is refreshed below, so
             // ColorArrangementData reads from the new item.
             colorArrangeElementData = null;
