@@ -20,7 +20,7 @@ public abstract class KnittingActionRepositoryLinkViewModel : KnittingActionView
 
     public RepositoryItemType RepositoryType => RealAction.RepositoryType;
 
-    public IRepositoryItemBase RepositoryItemBase { get; }
+    public IRepositoryItemBase RepositoryItemBase { get; private set; }
 
     public override int CompareTo(IKnittingActionViewModelBase other)
     {
@@ -115,6 +115,7 @@ public abstract class KnittingActionRepositoryLinkViewModel : KnittingActionView
             if (repModule != null)
             {
                 RepositoryLink = link;
+                RepositoryItemBase = link;
                 ReplaceRealElement(repModule);
             }
         }
