@@ -101,10 +101,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
             foreach (JacquardPictureSide possiblePictureSide in PossiblePictureSides)
             {
-                // Tiles with null attributes drop out here too, because PossiblePictureSides only
-                // holds sides taken from non-null attributes.
+                // Tiles with null attributes drop out here too, because the filter below skips
+                // null entries and null attributes.
                 var data = tiles.FindAll(
-                        entry => entry.AttribValues.JacquardPictureSide == possiblePictureSide
+                        entry => entry?.AttribValues != null && entry.AttribValues.JacquardPictureSide == possiblePictureSide
                     );
 
                 if (!data.Any())
