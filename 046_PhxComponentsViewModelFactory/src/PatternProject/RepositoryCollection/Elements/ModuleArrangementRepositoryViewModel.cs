@@ -174,7 +174,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
         /// <summary>
         /// The arrangement data is cached after its first read. A reload that swaps the repository
-        /// item leaves the old cached data in place.
+        /// item clears the cached data, so it is read again from the new item.
         /// </summary>
         public override IModuleArrangementData ModuleArrangementData
         {
@@ -202,6 +202,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             if (item is IRepositoryModuleArrangement repositoryModuleArrangement)
             {
                 this.RepositoryModuleArrangement = repositoryModuleArrangement;
+                this.moduleArrangeElementData = null;
                 // The parent is notified before the thumbnail and property notifications are
                 // raised.
                 this.parentFolder.ParentViewModel.OnKnittingActionItemViewModelChanged(this);
