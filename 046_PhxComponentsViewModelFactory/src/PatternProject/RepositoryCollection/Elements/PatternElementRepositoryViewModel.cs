@@ -116,8 +116,8 @@ public class PatternElementRepositoryViewModel : PatternElementViewModelBase, IP
     }
 
     /// <summary>
-    /// Cached after the first read. A reload does not clear the cache, so this keeps returning the
-    /// data read from the previous item.
+    /// Cached after the first read. A reload clears the cache, so the next read comes from the
+    /// new item.
     /// </summary>
     public override IPatternElementData PatternElementData
     {
@@ -143,6 +143,7 @@ public class PatternElementRepositoryViewModel : PatternElementViewModelBase, IP
     {
         if (repositoryCollectionViewModel.RepositoryProvider.GetItem(Id) is not IRepositoryPatternElement newItem) return;
         RepositoryPatternElement = newItem;
+        patternElementData = null;
         parentFolderViewModel.ParentViewModel.OnKnittingActionItemViewModelChanged(this);
         // An existing thumbnail is updated in place so bindings to it stay attached. With none
         // yet, the next read builds one from the new item.
