@@ -295,6 +295,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 					KnittingActionViewModel = null;
 					KnittingElementMirrorKindViewModel = null;
 					KnittingElementKnittingTechnologyViewModel = null;
+					CurrentRegionizedModuleViewModel = null;
 					KnittingElementKwLayerViewModel = null;
 				}
 				else
@@ -701,8 +702,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 		}
 
 		/// <summary>
-		/// Does nothing when the default pattern element key is empty. The earlier default state is
-		/// left for UpdateDefaultKnittingElement to handle. When the constructor calls this after
+		/// When the default pattern element key is empty, the default state is resolved again by
+		/// UpdateDefaultKnittingElement. When the constructor calls this after
 		/// UpdateDefaultKnittingElement, a non-empty default pattern element key replaces a default
 		/// resolved from the knitting element key.
 		/// </summary>
@@ -710,12 +711,17 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
 		{
 			if ( DefaultPatternElementKeyOrId.IsEmpty == false )
 			{
+				IsDefaultEmpty = false;
 				DefaultKnittingElementMirrorKindViewModel = null;
 				DefaultKnittingElementKnittingTechnologyViewModel = null;
 				DefaultCurrentRegionizedModuleViewModel = null;
 				DefaultKnittingElementKwLayerViewModel = null;
 
 				DefaultKnittingActionViewModel = this.RepositoryCollectionViewModel.GetPatternElementViewModelBase( UnionKeyOrIdConverter.ConvertPatternElementKeyOrId( DefaultPatternElementKeyOrId ) );
+			}
+			else
+			{
+				UpdateDefaultKnittingElement();
 			}
 		}
 		#endregion with Pattern Element
