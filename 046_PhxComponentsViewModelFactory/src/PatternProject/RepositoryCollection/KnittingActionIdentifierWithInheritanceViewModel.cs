@@ -251,6 +251,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
                     KnittingActionViewModel = null;
                     KnittingElementMirrorKindViewModel = null;
                     KnittingElementKnittingTechnologyViewModel = null;
+                    CurrentRegionizedModuleViewModel = null;
                     KnittingElementKwLayerViewModel = null;
                 }
                 else
