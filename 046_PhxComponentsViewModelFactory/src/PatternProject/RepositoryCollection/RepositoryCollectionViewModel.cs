@@ -1500,6 +1500,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection
             if (!String.IsNullOrEmpty(InterProcessData.GetTeamDepotNetworkPath()))
             {
                 // Neuladen des Teamdepotgedöns, nach dem Pfadänderungen
+                foreach (var teamDepotElement in elements.OfType<KnittingActionViewModelBase>().Where(x => x.ParentFolder?.IsTeamDepotFolder == true).ToList())
+                {
+                    RemoveElement(teamDepotElement);
+                }
                 folders.RemoveAll(x => x.IsTeamDepotFolder == true);
                 LoadTeamRepository();
             }
