@@ -258,8 +258,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.Grading
             });
 
             this.SizeSpecificControlDimensionings.ClearSyncToUiThread();
-            // The handler for SizeSpecificControlDimensioningDataCollectionChanged stays
-            // subscribed here, unlike TableItemChanged.
+            // Both data item handlers are unsubscribed here.
+            this.DataItem.SizeSpecificControlDimensioningDataCollectionChanged -= this.OnSizeSpecificControlDimensioningCollectionChanged;
             this.DataItem.TableItemChanged -= this.OnTableItemChanged;
 
             this.startGradingPointViewModel = null;
