@@ -108,7 +108,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         }
 
         /// <inheritdoc />
-        public bool IsCurrent => ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel == this;
+        public bool IsCurrent => ShapeCollectionViewModel.GradingDataViewModel?.SelectedShapeSizeDataViewModel == this;
 
         public string Name
         {
