@@ -351,6 +351,7 @@ public class MultiStepNarrowingRefViewModel : BaseNodeViewModel, IMultiStepNarro
         switch (e.Argument)
         {
             case DefaultShapeLineValueProperties.MultiStepNarrowingFillingUnionKeyOrId:
+                defaultFillingKnittingActionViewModel = default;
                 if (ShouldPropertyChangedByDefaultChanged(m => m.FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId), () => OnPropertyChanged(() => DefaultFillingKnittingActionViewModel)))
                 {
                     // The identifier view model is created lazily; when it does not exist yet it
@@ -491,6 +492,7 @@ public class MultiStepNarrowingRefViewModel : BaseNodeViewModel, IMultiStepNarro
         switch (e.Argument)
         {
             case MultiStepNarrowingRefProperties.FillingUnionKeyOrId:
+                defaultFillingKnittingActionViewModel = default;
                 // The own value is passed in; when it is set, the main line's change does not
                 // reach this node and no event is raised.
                 if (ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId), () => OnPropertyChanged(() => DefaultFillingKnittingActionViewModel)))
