@@ -297,10 +297,11 @@ public class StitchLengthBorderViewModel
             OnPropertyChanged(() => DefaultWidthRear);
             itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.StitchLengthBorderWidthRear));
             break;
-         // A change of this line's own key raises the key and its effective default. It does not
-         // clear the cached table items, so FrontViewModel can still return the item found for the
-         // earlier key.
+         // A change of this line's own key raises the key and its effective default. It also
+         // clears the cached table item, so FrontViewModel looks it up again with the new key.
          case TableItemShapeLineViewModelProperties.StitchLengthBorderKeyFront:
+            frontViewModel = null;
+            OnPropertyChanged(() => FrontViewModel);
             OnPropertyChanged(() => KeyFront);
             OnPropertyChanged(() => DefaultKeyFront);
             if (stitchLengthUsageFrontViewModel != null)
@@ -312,6 +313,8 @@ public class StitchLengthBorderViewModel
             itemChangedUiWeakEvent.FireEvent(this, new EventArgs<StitchLengthBorderProperties>(StitchLengthBorderProperties.StitchLengthBorderKeyFront));
             break;
          case TableItemShapeLineViewModelProperties.StitchLengthBorderKeyRear:
+            rearViewModel = null;
+            OnPropertyChanged(() => RearViewModel);
             OnPropertyChanged(() => KeyRear);
             OnPropertyChanged(() => DefaultKeyRear);
             if (stitchLengthUsageRearViewModel != null)
