@@ -308,7 +308,11 @@ public class WideningRefViewModel : BaseNodeViewModel, IWideningRefViewModel, IF
                 break;
             case DefaultShapeLineValueProperties.WideningFillingUnionKeyOrId when this.ShouldPropertyChangedByDefaultChanged(m => m.FillingUnionKeyOrId,
                                                                                                                                     () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId),
-                                                                                                                                    () => OnPropertyChanged(() => DefaultFillingKnittingActionViewModel)):
+                                                                                                                                    () =>
+                                                                                                                                    {
+                                                                                                                                        defaultFillingKnittingActionViewModel = null;
+                                                                                                                                        OnPropertyChanged(() => DefaultFillingKnittingActionViewModel);
+                                                                                                                                    }):
                 if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
                 {
                     // The identifier view model exists only once it has been read, so it is
@@ -378,7 +382,11 @@ public class WideningRefViewModel : BaseNodeViewModel, IWideningRefViewModel, IF
                 break;
             // The inherited filling key changed, so the identifier view model's default is updated
             // before listeners are notified.
-            case WideningRefProperties.FillingUnionKeyOrId when this.ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId), () => OnPropertyChanged(() => DefaultFillingKnittingActionViewModel)):
+            case WideningRefProperties.FillingUnionKeyOrId when this.ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId), () =>
+                {
+                    defaultFillingKnittingActionViewModel = null;
+                    OnPropertyChanged(() => DefaultFillingKnittingActionViewModel);
+                }):
                 if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
                 {
                     fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId = DefaultFillingUnionKeyOrId;
