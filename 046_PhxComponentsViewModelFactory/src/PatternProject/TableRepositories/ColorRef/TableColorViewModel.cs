@@ -65,7 +65,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Color
 			// starting a transaction when the item cannot be removed.
 			return CanRemoveItem(itemToRemove) && TransactionManagerHelper.UseTransaction(TransactionId.ColorTableViewModel_RemoveDataItem, () =>
 			{
-				var colorParameter = PatternProjectDataViewModel.TableColorParameterViewModel?.Items.FirstOrDefault(itm => itm.Key.Equals(itemToRemove.Key));
+				var colorParameter = PatternProjectDataViewModel?.TableColorParameterViewModel?.Items.FirstOrDefault(itm => itm.Key.Equals(itemToRemove.Key));
 				if (colorParameter != null)
 				{
                     PatternProjectDataViewModel.TableColorParameterViewModel?.RemoveItem(colorParameter);
