@@ -376,10 +376,12 @@ public class TableItemColumnCycleViewModel : TableItemRefParameterBaseViewModel<
                 break;
             case TableItemRefColumnCycleProperties.CounterName:
                 OnPropertyChanged(() => CounterName);
+                OnPropertyChanged(() => RSIndexEditable);
                 OnPropertyChanged(() => IndicatorText);
                 break;
             case TableItemRefColumnCycleProperties.ItemType:
                 OnPropertyChanged(() => ItemType);
+                OnPropertyChanged(() => IndicatorText);
                 OnPropertyChanged(() => RSIndexEditable);
                 break;
             case TableItemRefColumnCycleProperties.MinValue:
