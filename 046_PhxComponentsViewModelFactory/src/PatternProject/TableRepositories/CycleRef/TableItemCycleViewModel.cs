@@ -374,6 +374,7 @@ public class TableItemCycleViewModel : TableItemRefParameterBaseViewModel<TableC
             case TableItemRefCycleProperties.ItemType:
                 OnPropertyChanged(() => ItemType);
                 OnPropertyChanged(() => RSIndexEditable);
+                OnPropertyChanged(() => IndicatorText);
                 break;
             case TableItemRefCycleProperties.MinValue:
                 OnPropertyChanged(() => MinValue);
