@@ -116,7 +116,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Fourn
             //alte Gruppe löschen
             this.DataTable.Remove(new Key16(oldKey));
 
-            if (this.OrderDataViewModel.RecolorSlimStateViewModel != null)
+            if (this.OrderDataViewModel?.RecolorSlimStateViewModel != null)
                 {
                 //tableYCitem finden
                 foreach (var yityc in this.OrderDataViewModel.RecolorSlimStateViewModel.TableYcViewModel.Items)
