@@ -97,11 +97,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
                 {
                    
                     TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
-                        () => DataItem.DistanceComplete = (ushort)calcDist);
-                    // Setting the total splits it evenly into front and rear; the cast truncates,
-                    // so 123 gives 61 each and their sum is one less than the total.
-                    DataItem.DistanceFront = (ushort)(calcDist / 2.0);
-                    DataItem.DistanceRear = (ushort)(calcDist / 2.0);
+                        () =>
+                        {
+                            DataItem.DistanceComplete = (ushort)calcDist;
+                            // Setting the total splits it evenly into front and rear; the cast truncates,
+                            // so 123 gives 61 each and their sum is one less than the total.
+                            DataItem.DistanceFront = (ushort)(calcDist / 2.0);
+                            DataItem.DistanceRear = (ushort)(calcDist / 2.0);
+                        });
 
                 }
             }
@@ -124,11 +127,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
                 {
                     
                     TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
-                        () => DataItem.DistanceFront = (ushort)calcDist);
-                    // The total is rebuilt from the new front plus the current rear in hundredths;
-                    // front 1.00 with rear 0.50 gives 150.
-                    var calcDistComplete = calcDist + DistanceRear * 100;
-                    DataItem.DistanceComplete = (ushort)calcDistComplete;
+                        () =>
+                        {
+                            DataItem.DistanceFront = (ushort)calcDist;
+                            // The total is rebuilt from the new front plus the current rear in hundredths;
+                            // front 1.00 with rear 0.50 gives 150.
+                            var calcDistComplete = calcDist + DataItem.DistanceRear;
+                            DataItem.DistanceComplete = (ushort)calcDistComplete;
+                        });
                 }
             }
         }
@@ -148,11 +154,14 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Needl
                 {
                    
                     TransactionManagerHelper.UseTransaction(TransactionId.DefaultChangeValue,
-                        () => DataItem.DistanceRear = (ushort)calcDist);
-                    // The total is rebuilt from the new rear plus the current front; rear 0.30
-                    // with front 1.20 gives 150.
-                    var calcDistComplete = calcDist + DistanceFront * 100;
-                    DataItem.DistanceComplete = (ushort)calcDistComplete;
+                        () =>
+                        {
+                            DataItem.DistanceRear = (ushort)calcDist;
+                            // The total is rebuilt from the new rear plus the current front; rear 0.30
+                            // with front 1.20 gives 150.
+                            var calcDistComplete = calcDist + DataItem.DistanceFront;
+                            DataItem.DistanceComplete = (ushort)calcDistComplete;
+                        });
                 }
             }
         }
