@@ -854,7 +854,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Plati
                 {
                     var localDataColor = this.GetColor(slot);
                     // A slot with alpha 0 counts as empty and does not dilute the average.
-                    if (localDataColor.Alpha == 0)
+                    if (localDataColor == null || localDataColor.Alpha == 0)
                     {
                         continue;
                     }
@@ -885,42 +885,42 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Plati
         {
             if (index == 1)
             {
-                return this.Color1ViewModel.ItemColor;
+                return this.Color1ViewModel?.ItemColor;
             }
 
             if (index == 2)
             {
-                return this.Color2ViewModel.ItemColor;
+                return this.Color2ViewModel?.ItemColor;
             }
 
             if (index == 3)
             {
-                return this.Color3ViewModel.ItemColor;
+                return this.Color3ViewModel?.ItemColor;
             }
 
             if (index == 4)
             {
-                return this.Color4ViewModel.ItemColor;
+                return this.Color4ViewModel?.ItemColor;
             }
 
             if (index == 5)
             {
-                return this.Color5ViewModel.ItemColor;
+                return this.Color5ViewModel?.ItemColor;
             }
 
             if (index == 6)
             {
-                return this.Color6ViewModel.ItemColor;
+                return this.Color6ViewModel?.ItemColor;
             }
 
             if (index == 7)
             {
-                return this.Color7ViewModel.ItemColor;
+                return this.Color7ViewModel?.ItemColor;
             }
 
             if (index == 8)
             {
-                return this.Color8ViewModel.ItemColor;
+                return this.Color8ViewModel?.ItemColor;
             }
 
             return null;
