@@ -293,6 +293,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Racki
                     // The editable text depends on both the type and the index, so it is refreshed
                     // for either change.
                     OnPropertyChanged(() => VciIndexEditable);
+                    OnPropertyChanged(() => IndicatorText);
                     break;
 
                 case TableItemRefRackingCorrectionProperties.VciIndex:
