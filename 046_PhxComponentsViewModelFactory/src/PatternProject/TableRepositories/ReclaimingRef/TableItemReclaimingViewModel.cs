@@ -252,6 +252,7 @@ public class TableItemReclaimingViewModel : TableItemRefParameterBaseViewModel<T
 			case TableItemRefReclaimingProperties.ItemType:
 				OnPropertyChanged(() => ItemType);
 				OnPropertyChanged(() => PnpIndexEditable);
+				OnPropertyChanged(() => IndicatorText);
 				break;
 
 			case TableItemRefReclaimingProperties.SortIndex:
