@@ -36,8 +36,8 @@ public class TableItemSinglePatternStitchLengthValueViewModel :
     
     protected override void AddChangeHandler(ITableItemNodeStitchLengthViewModel item)
     {
-        // The node is kept so RemoveChangeHandler can unsubscribe from the same gauge value it
-        // subscribed to here.
+        // The most recently added node is exposed through TableItemNodeStitchLengthViewModel; each
+        // node's own gauge value is subscribed to here.
         TableItemNodeStitchLengthViewModel = item;
         TableItemNodeStitchLengthViewModel.CurrentNpMmValueViewModel.StitchLengthGaugeNpMmValue.Changed += StitchLengthGaugeNpMmValueOnChanged;
         item.NodeChanged += NodeChanged;
@@ -54,7 +54,7 @@ public class TableItemSinglePatternStitchLengthValueViewModel :
     protected override void RemoveChangeHandler(ITableItemNodeStitchLengthViewModel item)
     {
         item.NodeChanged -= NodeChanged;
-        TableItemNodeStitchLengthViewModel.CurrentNpMmValueViewModel.StitchLengthGaugeNpMmValue.Changed -= StitchLengthGaugeNpMmValueOnChanged;
+        item.CurrentNpMmValueViewModel.StitchLengthGaugeNpMmValue.Changed -= StitchLengthGaugeNpMmValueOnChanged;
     }
     /// <summary>
     /// After a node is added or removed, the description and lengths may come from a different
