@@ -288,6 +288,7 @@ public class TableItemStitchLengthViewModel :
                 // NpIndexEditable depends on both the type and the index, so it is refreshed for
                 // either change.
                 OnPropertyChanged(() => NpIndexEditable);
+                OnPropertyChanged(() => IndicatorText);
                 break;
             case TableItemRefStitchLengthProperties.NpIndex:
                 OnPropertyChanged(() => NpIndex);
