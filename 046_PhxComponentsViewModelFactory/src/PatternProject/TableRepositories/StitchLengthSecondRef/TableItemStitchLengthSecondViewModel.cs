@@ -278,6 +278,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
 				case TableItemRefStitchLengthSecondProperties.ItemType:
 					OnPropertyChanged(() => ItemType);
 					OnPropertyChanged(() => NpsIndexEditable);
+					OnPropertyChanged(() => IndicatorText);
+					NodeViewModels.OfType<TableItemNodeStitchLengthSecondViewModel>().ForEach(itm => itm.UpdateIndex());
 					break;
 				// The index feeds the editable text, the indicator and each node's index, so all
 				// of them are refreshed.
