@@ -87,6 +87,7 @@ public abstract partial class
     /// </summary>
     public virtual void Cleanup()
     {
+        this.ParentViewModel.NodeViewModels.CollectionChanged -= this.NodeViewModelsOnCollectionChanged;
         this.RemoveChangeHandler(this.MainNode);
         if (this.SubNode != null)
         {
