@@ -271,6 +271,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
                 case TableItemRefTakeDownAuxiliaryProperties.ItemType:
                     this.OnPropertyChanged(() => this.ItemType);
                     this.OnPropertyChanged(() => this.WPFIndexEditable);
+                    this.OnPropertyChanged(() => this.IndicatorText);
                     break;
                 // An index change also moves the sort key of every node, so each node is told to
                 // refresh it.
