@@ -280,6 +280,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
                 case TableItemRefTakeDownMainProperties.ItemType:
                     OnPropertyChanged(() => ItemType);
                     OnPropertyChanged(() => WMFIndexEditable);
+                    OnPropertyChanged(() => IndicatorText);
                     break;
                 // The index feeds the editable text, the indicator, and each node's shown index,
                 // so all of them are refreshed.
