@@ -48,6 +48,15 @@ public class TableItemSinglePatternYcliValuesViewModel : TableItemSinglePatternV
     /// <inheritdoc />
     protected override void UpdateAfterNodeAddOrRemove()
     {
+        // The rows are built again for the current nodes; the old rows let go of their node values
+        // first, so the main node's values do not keep them alive.
+        foreach (var row in YarnCarrierItems.OfType<TableItemSinglePatternValueYcliYarnCarrierViewModel>())
+            row.Cleanup();
+        YarnCarrierItems.Clear();
+        foreach (var yarnCarrierNumber in GetAllYarnCarrierNumbers())
+        {
+            YarnCarrierItems.Add(new TableItemSinglePatternValueYcliYarnCarrierViewModel(this, yarnCarrierNumber));
+        }
         OnPropertyChanged(() => Description);
     }
 
