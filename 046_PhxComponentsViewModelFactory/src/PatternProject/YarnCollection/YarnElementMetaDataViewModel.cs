@@ -140,9 +140,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.YarnCollection
         /// <inheritdoc />
         public override void ChangeLanguage()
         {
-            // A language switch only re-raises Translation. Name reads its translation on each
-            // get, but it is not raised here.
+            // A language switch re-raises Translation and Name. Name reads its translation on each
+            // get.
             OnPropertyChanged(() => Translation);
+            OnPropertyChanged(() => Name);
         }
         #endregion
 
