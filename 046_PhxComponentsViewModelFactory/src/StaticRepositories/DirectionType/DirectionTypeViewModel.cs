@@ -22,9 +22,9 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.DirectionType
 
             this.InternalItems = items;
 
-            // The default view is shared by everything bound to InternalItems, so its filter also
-            // hides Undefined from those bindings.
-            this.ItemsWithoutUndefined = CollectionViewSource.GetDefaultView(this.InternalItems);
+            // A separate view is used, so its filter does not hide Undefined from other bindings
+            // to InternalItems.
+            this.ItemsWithoutUndefined = new CollectionViewSource { Source = this.InternalItems }.View;
             this.ItemsWithoutUndefined.Filter = ItemsFilter;
         }
 
