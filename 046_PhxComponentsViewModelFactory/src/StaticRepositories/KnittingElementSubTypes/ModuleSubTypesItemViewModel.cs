@@ -148,7 +148,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
         protected sealed override void SetLanguageDependentProperties()
         {
             // Stays empty for any value not listed in the switch, such as
-            // DrawingAttributePartOfLayout, so those values are looked up under an empty key.
+            // DrawingAttributePartOfLayout, so those values show their enum name untranslated.
             var strIndex = string.Empty;
 
             switch (this.Value)
@@ -216,7 +216,7 @@ namespace Phx.Components.ViewModelFactory.StaticRepositories.KnittingElementSubT
                 //     break;
             }
 
-            this.DisplayText = Translation[strIndex].ToString();
+            this.DisplayText = string.IsNullOrEmpty(strIndex) ? this.Value.ToString() : Translation[strIndex].ToString();
         }
 
         /// <summary>
