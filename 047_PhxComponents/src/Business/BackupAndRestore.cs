@@ -16,6 +16,7 @@ namespace Phx.Components.Business;
 internal class BackupAndRestore : IBackupAndRestore
 {
     private const string APPNAME = "Plus";
+    private string copyError;
     public bool BackupPrivateData(string backupPath, bool backupTriggeredManually = false)
     {
         // An automatic call only backs up on the first start of the day; a manual call always goes
@@ -66,6 +67,7 @@ internal class BackupAndRestore : IBackupAndRestore
             return false;
         }
 
+        copyError = null;
         _ = Directory.CreateDirectory(tempDirectory);
 
         if (Directory.Exists(customerRepositoryDirectory))
@@ -168,6 +170,15 @@ internal class BackupAndRestore : IBackupAndRestore
         }
 
         DeleteOldBackup(backupPath);
+
+        // The zip holds every file that could be copied; a skipped file is reported and the
+        // backup counts as failed.
+        if (copyError != null)
+        {
+            _ = PhxMessageBox.Show(copyError);
+            return false;
+        }
+
         return true;
     }
 
@@ -246,6 +257,7 @@ internal class BackupAndRestore : IBackupAndRestore
             _ = PhxMessageBox.Show(TranslationManager.Translation["BackupAndRestore_ReportsNoRestore"].ToString());
         }
 
+        copyError = null;
         foreach (DirectoryInfo subDir in tempSubDirectories)
         {
             // Matched by suffix of the full path, so the case must match the names used when
@@ -344,6 +356,12 @@ internal class BackupAndRestore : IBackupAndRestore
             _ = PhxMessageBox.Show(ex.Message);
         }
 
+        if (copyError != null)
+        {
+            _ = PhxMessageBox.Show(copyError);
+            return false;
+        }
+
         return true;
     }
 
@@ -367,8 +385,8 @@ internal class BackupAndRestore : IBackupAndRestore
     }
 
     /// <summary>
-    /// Recursive copy that overwrites existing files; a file that cannot be copied is skipped
-    /// silently, so the copy may be incomplete without any error.
+    /// Recursive copy that overwrites existing files; a file that cannot be copied is skipped and
+    /// the first such error is kept in copyError, so callers can report an incomplete copy.
     /// </summary>
     private void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
     {
@@ -395,8 +413,9 @@ internal class BackupAndRestore : IBackupAndRestore
             {
                 _ = file.CopyTo(temppath, true);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                copyError ??= ex.Message;
                 continue;
             }
         }
