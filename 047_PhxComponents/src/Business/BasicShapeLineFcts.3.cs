@@ -123,7 +123,7 @@ namespace Phx.Components.Business
                                 rightLinePos = FindMainLineInsertPos(keys, mainKeyRight, afterCurrent);
                         }
                         else
-                            rightLinePos = shapeElement.ShapeLineKeys.Length - 2;
+                            rightLinePos = shapeElement.ShapeLineKeys.Length - 1;
                     }
                 }
                 else
@@ -136,8 +136,8 @@ namespace Phx.Components.Business
                         // Get the left key from the existing right one
                         var mainKeyRight = ShapeLineTableKeyExtension.CreateShapeLineKey(currentLineKey, ShapeLineTableKeyExtension.GetShapeLineMainNumber(currentLineKey), 0);
                         var mainKeyLeft = shapeLineTable[mainKeyRight].ShapeLineMirroredKey;
-                        var mirroredSublines = GetSubLines(shapeLineTable, shapeElement, mainKeyLeft);
-                        var last = mirroredSublines.Last();
+                        var mirroredSublines = GetSubLines(shapeLineTable, shapeElement, mainKeyLeft).ToList();
+                        var last = mirroredSublines.Any() ? mirroredSublines.Last() : Key16.Empty;
                         if (last.Key != 0)
                             leftLinePos = FindMainLineInsertPos(keys, last, afterCurrent);
                         else
