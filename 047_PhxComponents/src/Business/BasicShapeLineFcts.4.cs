@@ -325,6 +325,7 @@ namespace Phx.Components.Business
             if (!reuseExistingSubLines && subLines.Count > 0)
             {
                 RemoveLinesCom(singleShape, shapeElement, shapeLineTable, subLines);
+                subLines.Clear();
             }
             // Each line object counts as one subline. Each part of a group also counts once,
             // however often the group repeats. Only the stitch sum is weighted by the repeat.
