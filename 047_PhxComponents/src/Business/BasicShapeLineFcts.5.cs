@@ -126,7 +126,7 @@ internal static partial class BasicShapeLineFcts
 				clonedSubLine.LineSteppingXInStitches = subLine.LineSteppingXInStitches;
 				clonedSubLine.LineSteppingYInStitches = 0;
 
-				clonedSubLine.LineSizeXInStitches = clonedSubLine.LineSizeXInStitches; // recalculate MultiStepNarrowingParameter
+				clonedSubLine.LineSizeXInStitches = clonedSubLine.LineSteppingXInStitches; // recalculate MultiStepNarrowingParameter
 				clonedSubLine.LineSizeYInStitches = 0;
 				clonedSubLine.LineSteppingRemainingYInStitches = 0;
 				clonedSubLine.LineSteppingRemainingXInStitches = 0;
@@ -148,6 +148,8 @@ internal static partial class BasicShapeLineFcts
 				if ((subLine.SteppingFactor == 0) && (subLine.ShapeCurveTypeForMainLine != ShapeCurveType.PresetStepping))
 				{
 					_ = BasicShapeLineFcts.RemoveLineCom(singleShape, shapeElement, shapeLineTable, subLineKey, true);
+					lastRowKey = newSubLineKey;
+					continue;
 				}
 			}
 
