@@ -343,7 +343,7 @@ namespace Phx.Components.Business
                 (shapeLine.LineLocationForMainLine == LineLocation.LeftHalf))
             {
                 shapeLine.ShapeLineFunctionType = mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.FairIsle
-                    ? ShapeLineFunctionType.BindOff
+                    ? ShapeLineFunctionType.MultiStepWidening
                     : ShapeLineFunctionType.Widening;
                 return;
             }
