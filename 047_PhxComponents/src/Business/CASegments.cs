@@ -623,9 +623,12 @@ namespace Phx.Components.Business
                         {
                             actionsFront[targetPos] = default(NeedleActionId);
                             actionsRear[targetPos] = default(NeedleActionId);
-                            symbolsRow[targetPos] = SymbolId.CA_SetColorNumber;
+                            if (segmentKind == CaSegmentKind.ColorSegment)
+                            {
+                                symbolsRow[targetPos] = SymbolId.CA_SetColorNumber;
+                            }
 
-                            for (var i = targetPos + 1; i <= targetPos + cntColorColumns; i++)
+                            for (var i = targetPos + 1; i < targetPos + cntNeedlesToInsert; i++)
                             {
                                 actionsFront[i] = default(NeedleActionId);
                                 actionsRear[i] = default(NeedleActionId);
@@ -638,7 +641,7 @@ namespace Phx.Components.Business
                             actionsRear[targetPos] = default(NeedleActionId);
                             symbolsRow[targetPos] = SymbolId.AlternativeExcessWidth;
 
-                            for (var i = targetPos + 1; i <= targetPos + cntColorColumns; i++)
+                            for (var i = targetPos + 1; i < targetPos + cntNeedlesToInsert; i++)
                             {
                                 actionsFront[i] = default(NeedleActionId);
                                 actionsRear[i] = default(NeedleActionId);
@@ -651,7 +654,7 @@ namespace Phx.Components.Business
                             actionsRear[targetPos] = default(NeedleActionId);
                             symbolsRow[targetPos] = SymbolId.CA_1_EMPTY;
 
-                            for (var i = targetPos + 1; i <= targetPos + cntColorColumns; i++)
+                            for (var i = targetPos + 1; i < targetPos + cntNeedlesToInsert; i++)
                             {
                                 actionsFront[i] = default(NeedleActionId);
                                 actionsRear[i] = default(NeedleActionId);
@@ -713,7 +716,7 @@ namespace Phx.Components.Business
 
             // If the copy goes in before the source, the inserted needles shift the source right
             // by Count. For example, source 10 to 13 copied to the front is read from 14 to 17.
-            var sourceOffset = targetNeedlePosition > segment.StartPosition ? 0 : segment.Count;
+            var sourceOffset = insertAfter && targetNeedlePosition >= segment.StartPosition ? 0 : segment.Count;
             var targetPos = insertAfter ? targetNeedlePosition + 1 : targetNeedlePosition;
 
             for (var iRow = 0; iRow < caState.NrOfRows; iRow++)
