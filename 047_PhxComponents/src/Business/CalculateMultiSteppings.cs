@@ -671,7 +671,7 @@ internal class CalculateMultiSteppings : ICalculateMultiSteppings
             // to the middle.
             var remainingCenterToLeft = availableWidth - ((distanceToEachOther + 1) * (countSteps - 1));
             remainingCenterToLeft /= 2;
-            var remainingRight = needlePosMiddle - countSteps * distanceToEachOther + 1;
+            var remainingRight = needlePosMiddle - countSteps * distanceToEachOther - firstInsidePos + 1;
             if (remainingRight < remainingCenterToLeft)
             {
                 return (CalculateMultiSteppingsResult.UserInputDistancesTooLarge, mySteppingItems.ToArray());
@@ -827,6 +827,10 @@ internal class CalculateMultiSteppings : ICalculateMultiSteppings
             }
 
             jagInfo.IsJagCalculationSuccessfull = false;
+            if (jagInfo.JagType == ShapeMultiStepJagType.Pleat)
+            {
+                coverWidth = 1;
+            }
         }
 
         countSteps = Math.Max(1, countSteps / coverWidth);
