@@ -93,7 +93,7 @@ namespace Phx.Components.Business {
           new WriteableBitmap(bitmap.PixelWidth, bitmap.PixelHeight,
               bitmap.DpiX, bitmap.DpiY, PixelFormats.Pbgra32, null);
 
-      result.WritePixels(new System.Windows.Int32Rect(0, 0, (int)bitmap.Width, (int)bitmap.Height), segmentedImage, inputStride, 0);
+      result.WritePixels(new System.Windows.Int32Rect(0, 0, bitmap.PixelWidth, bitmap.PixelHeight), segmentedImage, inputStride, 0);
       result.Freeze();
       return result;
     }
@@ -159,7 +159,7 @@ namespace Phx.Components.Business {
           new WriteableBitmap(segmentedImage.PixelWidth, segmentedImage.PixelHeight,
               segmentedImage.DpiX, segmentedImage.DpiY, PixelFormats.Pbgra32, null);
 
-      result.WritePixels(new System.Windows.Int32Rect(0, 0, (int)segmentedImage.Width, (int)segmentedImage.Height), newImageArray, inputStride, 0);
+      result.WritePixels(new System.Windows.Int32Rect(0, 0, segmentedImage.PixelWidth, segmentedImage.PixelHeight), newImageArray, inputStride, 0);
       result.Freeze();
       return result;
     }
