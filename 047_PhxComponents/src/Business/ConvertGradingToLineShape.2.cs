@@ -248,9 +248,9 @@ namespace Phx.Components.Business
                     else
                     {
                         int totalHeigthFactor = knittingRangePlacementData.SubKnittingRangeTypeHeightsNew.Sum(kr => kr.HeightInStitches);
-                        // Same repeat rule as for the original range. A zero sum of sub heights is
-                        // not guarded here, unlike at 173.
-                        if (rasterData.YSteppingsInStitches.Sum() % totalHeigthFactor == 0)
+                        // Same repeat rule as for the original range, also for a zero sum of sub
+                        // heights (Factor 1).
+                        if (totalHeigthFactor > 0 && rasterData.YSteppingsInStitches.Sum() % totalHeigthFactor == 0)
                         {
                             newKnittingRange.Factor =
                                 rasterData.YSteppingsInStitches.Sum() / totalHeigthFactor;
@@ -259,8 +259,8 @@ namespace Phx.Components.Business
                         else
                         {
                             newKnittingRange.HeightInStitches = rasterData.YSteppingsInStitches.Sum();
-                            newKnittingRange.Factor =
-                                (int)Math.Ceiling(rasterData.YSteppingsInStitches.Sum() / (double)totalHeigthFactor);
+                            newKnittingRange.Factor = totalHeigthFactor > 0 ?
+                                (int)Math.Ceiling(rasterData.YSteppingsInStitches.Sum() / (double)totalHeigthFactor) : 1;
                         }
                     }
 
