@@ -58,7 +58,7 @@ internal partial class ConvertGradingToLineShape : IConvertGradingToLineShape
                 // loop.
                 foreach (Key16 shapeLineKey in shapeElement.ShapeLineKeys.ToList())
                 {
-                    if (!shapeLineTable.All(sl => sl.Key.Key != shapeLineKey.Key))
+                    if (shapeLineTable.All(sl => sl.Key.Key != shapeLineKey.Key))
                         continue;
                     ITableItemRefShapeLine shapeLine = shapeLineTable[shapeLineKey];
                     if (shapeLine.LineLocationForMainLine != lineLocation)
@@ -181,7 +181,7 @@ internal partial class ConvertGradingToLineShape : IConvertGradingToLineShape
 
                     foreach (Key16 shapeLineKey in shapeElement.ShapeLineKeys.Reverse())
                     {
-                        if (!shapeLineTable.All(sl => sl.Key.Key != shapeLineKey.Key))
+                        if (shapeLineTable.All(sl => sl.Key.Key != shapeLineKey.Key))
                             continue;
                         ITableItemRefShapeLine shapeLine =
                             shapeLineTable[shapeLineKey];
