@@ -199,7 +199,7 @@ namespace Phx.Components.Business {
                             // point may be mapped only once.
                             duplicateGradingPoints.Add(shapeLineRef.GradingPointKey, mainLineRef.GradingPointKey);
                         } else {
-                            objectToDelete.Add(shapeLineRef.Key);
+                            objectToDelete.Add(shapeLineRef.GradingPointKey);
                         }
 
                         gradinggTab.Remove(shapeLineRef.GradingPointKey);
