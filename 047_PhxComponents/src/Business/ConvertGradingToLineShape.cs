@@ -795,7 +795,7 @@ namespace Phx.Components.Business
                 // new points.
                 if (!isFirstSize)
                 {
-                    foreach (var controlDimenisonigData in shapeData.Grading.TableControlDimensioning)
+                    foreach (var controlDimenisonigData in shapeData.Grading.TableControlDimensioning.ToList())
                     {
                         if (gradingpointkeydic.ContainsKey(controlDimenisonigData.StartGradingPointKey))
                         {
