@@ -156,9 +156,10 @@ namespace Phx.Components.Business
 
         public bool Start(out string errorMessage)
         {
+            CopyDeploymentForm form = null;
             try
             {
-                var form = new CopyDeploymentForm();
+                form = new CopyDeploymentForm();
                 form.Show();
 
                 IsForceInstall = true;
@@ -384,6 +385,11 @@ namespace Phx.Components.Business
             {
                 logContext.AppendLine("copy deployment exception");
                 logContext.AppendLine(ex.ToString());
+
+                // The start goes on (e.g. a user without administrator rights outside the
+                // program files, whose machine-wide registry write above is refused), but the
+                // progress form must not stay open.
+                form?.Close();
             }
             finally
             {
