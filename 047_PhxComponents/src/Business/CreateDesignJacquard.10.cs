@@ -348,15 +348,15 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         if (idKe.IsId)
         {
             // The cached module is reused only for unlocalized requests with the same id. The
-            // cache is overwritten on every id load, including with null and with localized
-            // results.
+            // cache is overwritten on every id load, including with null, and is cleared by
+            // localized loads.
             if (this.lastDataBaseModule != null && doLocalize == false && this.lastDataBaseModule.Id == idKe.Id)
             {
                 return this.lastDataBaseModule;
             }
 
             regKe = GetKeFromDbAndLocalize(idKe, doLocalize);
-            this.lastDataBaseModule = regKe;
+            this.lastDataBaseModule = doLocalize ? null : regKe;
 
             if (regKe == null)
             {
@@ -715,7 +715,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         }
 
         // Colours are reduced to their main number after collection.
-        List<Key16> mainColorsFromColorSet = colorSet.Select(color => new Key16(color.GetColorKeyMainNumber())).ToList();
+        List<Key16> mainColorsFromColorSet = colorSet.Select(color => new Key16(color.GetColorKeyMainNumber())).Distinct().ToList();
 
         // Extends the current overlay span while the columns are consecutive, and writes out a
         // one-row rectangle whenever a gap begins a new span. It reads the row buffers captured
