@@ -210,7 +210,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 
 		// Taking the row modulo the row count repeats the tile vertically, shifted by the Y
 		// offset.
-		int rowIndex = (row.RowIndex + actOffset.Y) % allRows.Count;
+		int rowIndex = (((row.RowIndex + actOffset.Y) % allRows.Count) + allRows.Count) % allRows.Count;
 		INeedleDataColorIndex colorIndex = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront /* other version: NDColorIndex */);
 		INeedleDataKeKeyRw keKeyRW = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
 		INeedleDataKeOffsetXRw keOffsetRW = row.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX).GetWriteable();
