@@ -227,6 +227,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
             {
                 tableJacquard.Remove(jacquardKey);
                 tableItemHasBeenRemoved = true;
+                continue;
             }
 
             // User-added flags are left as they are for pattern elements from the jacquard editor.
@@ -235,8 +236,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
             if (false /* other version: patternElementState?.PatternElement.MetaData.Source == PatternElementSource.JacquardEditor */)
                 updateUserAddedInfoOfJacquardColors = false;
 
-            // This indexer is also reached when the entry was removed above, so it runs on a key
-            // that is no longer in the table.
+            // This indexer is not reached when the entry was removed above.
             if (updateUserAddedInfoOfJacquardColors)
                 UpdateUserAddedInfoOfJacquardColors(tableJacquard[jacquardKey]);
         }
