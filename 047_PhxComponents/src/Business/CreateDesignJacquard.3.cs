@@ -357,10 +357,10 @@ namespace Phx.Components.Business
 
 				var curJacRange = new JacquardRange();
 
-				// Only interior cells are scanned; the first and last entries of jacRow are the
-				// surrounding key itself, so every range found has a left neighbour at i - 1 and a
-				// right neighbour inside the slice.
-				for (int i = 1; i < jacRow.Length - 1; i++)
+				// The first entry of jacRow is the surrounding key itself and is skipped; the last
+				// entry, also the surrounding key, is scanned so it closes an open range. Every range
+				// found has a left neighbour at i - 1 and a right neighbour inside the slice.
+				for (int i = 1; i < jacRow.Length; i++)
 				{
 					// A surrounding cell or an empty cell (key 0) closes the open range if it
 					// holds another jacquard; the closing cell becomes its right neighbour.
