@@ -533,7 +533,7 @@ namespace Phx.Components.Business
       tableRefs.ForEach(item => SetJacquardToIntarsiaInternal(item, states));
 
       // update used information
-      states.ForEach(state => state.UpdateUsedInformation());
+      (states ?? GetAllDesignStates(patternProjectData).Cast<IStateDataBase>().Union(GetAllPatternElementStates(patternProjectData)).Union(GetAllEditingPatternElementStates(patternProjectData)).ToArray()).ForEach(state => state.UpdateUsedInformation());
 
       var resultTableRefs = new List<ITableItemRefJacquard>();
       foreach (var itemRef in tableRefs)
@@ -584,7 +584,7 @@ namespace Phx.Components.Business
       {
         // As in SetJacquardsToIntarsia, used information is refreshed first so the usage lookups
         // below reflect the conversion.
-        states.ForEach(state => state.UpdateUsedInformation());
+        (states ?? GetAllDesignStates(patternProjectData).Cast<IStateDataBase>().Union(GetAllPatternElementStates(patternProjectData)).Union(GetAllEditingPatternElementStates(patternProjectData)).ToArray()).ForEach(state => state.UpdateUsedInformation());
         var refStates = GetStatesWithJacquardInNeedleArea(tableItem.Key);
         var refCaStates = GetColorArrangementStatesWithJacquard(tableItem.Key);
         if (!refStates.Any() && !refCaStates.Any())
