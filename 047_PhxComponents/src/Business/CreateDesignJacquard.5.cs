@@ -242,7 +242,10 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
 
         // only change if we change a single element, if everything is changed together, no need to fiddle with the data
         var iItem = changedItem.ColorSequence1Items.ToList().IndexOf(changedColorItemRef);
-        oldColorKeys[iItem] = oldColorKey;
+        if (iItem >= 0)
+        {
+            oldColorKeys[iItem] = oldColorKey;
+        }
 
         // True only when the previous color key no longer appears anywhere in the new sequence;
         // reordering or duplicating existing colors leaves it false.
@@ -251,11 +254,14 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         // detect changed colors in pattern
         var statesWithJacquard = GetStatesWithJacquardInNeedleArea(changedItem.Key);
 
+        // Store shift state
+        var storeState = designState ?? (IStateDataBase)patternElementState;
+
         foreach (var patternState in statesWithJacquard)
         {
             // Expanded and technic states always recolor; other states recolor only when a color
             // really left the sequence.
-            if ((State is IExpandedStateData or ITechnicStateData) || hasListChanged)
+            if ((patternState is IExpandedStateData or ITechnicStateData) || hasListChanged)
             {
                 if (patternState is IDesignStateData designState)
                 {
@@ -279,6 +285,16 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
             // The check runs for every state holding the jacquard, even when no colors were
             // changed.
             TestStateForNotExistingJacquardsInTable(patternState, "UpdateJacquardColorItemsInPattern");
+        }
+
+        // reinit active
+        if (storeState is IDesignStateData designStateData)
+        {
+            Init(designStateData);
+        }
+        else if (storeState is IPatternElementStateData patternElementStateData)
+        {
+            Init(patternElementStateData);
         }
     }
 
