@@ -434,7 +434,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         // are compared.
         if (item2.KnittingLayer != item1.KnittingLayer)
         {
-            return true;
+            return false;
         }
 
         if (item2.Offset.X != item1.Offset.X)
