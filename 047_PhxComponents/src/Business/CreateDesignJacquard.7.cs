@@ -311,13 +311,14 @@ namespace Phx.Components.Business
             PerformIntersection(row, newRanges, colorRanges);
 
             // Entries with the same needle span are merged. The first one's colours are copied
-            // into the other, and the first is marked invalid. Both loops read the same list, so
-            // every pair is visited in both orders.
+            // into the other, and the first is marked invalid. Both loops read the same list; an
+            // entry already marked invalid takes no colours, so one entry of each span stays
+            // valid.
             foreach (var j in jacInfoOfRow)
             {
                 foreach (var j2 in jacInfoOfRow)
                 {
-                    if (j.Equals(j2))
+                    if (j.Equals(j2) || !j2.IsValid)
                     {
                         continue;
                     }
