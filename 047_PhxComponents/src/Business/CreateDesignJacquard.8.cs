@@ -138,7 +138,7 @@ namespace Phx.Components.Business
                     var fromPosIds = State.GetPositionIdsAtIndex(jacInfoTuple.FromNeedle, jacInfoTuple.Row.RowIndex);
                     var toPosIds = State.GetPositionIdsAtIndex(jacInfoTuple.ToNeedle, jacInfoTuple.Row.RowIndex);
 
-                    cJA_KeNoTileFoundMessages.Add(new(colors.Count, TranslationManager.Translation["JacquardPictureSide_" + actPictureSide.ToString()].ToString(), State, searchSyntaxGenerator.SearchRectangleById(fromPosIds.X, fromPosIds.Y, toPosIds.X, toPosIds.Y), fromPosIds));
+                    cJA_KeNoTileFoundMessages.Add(new(colorKeysList.Count, TranslationManager.Translation["JacquardPictureSide_" + actPictureSide.ToString()].ToString(), State, searchSyntaxGenerator.SearchRectangleById(fromPosIds.X, fromPosIds.Y, toPosIds.X, toPosIds.Y), fromPosIds));
                     continue;
                 }
 
@@ -267,20 +267,20 @@ namespace Phx.Components.Business
                 // back to its own row.
                 for (int row2 = 0; row2 < i && !placed; row2++)
                 {
+                    bool free = true;
                     for (int col = range.FromNeedle; col <= range.ToNeedle; col++)
                     {
                         if (grid[row2, col] >= 0)
                         {
-                            placed = true;
+                            free = false;
                             break;
                         }
+                    }
 
-                        if (!placed)
-                        {
-                            rowIndex = row2;
-                            placed = true;
-                            break;
-                        }
+                    if (free)
+                    {
+                        rowIndex = row2;
+                        placed = true;
                     }
                 }
 
@@ -360,6 +360,8 @@ namespace Phx.Components.Business
 
                 return;
             }
+            // An empty column after the last needle closes the last run of columns as well.
+            columns.Add(Enumerable.Repeat(-1, colorRanges.Count + 1).ToList());
             // create spans based on an the table 
             // grid, colorsCount + 1 (spanHeight) * actRowWidth
             // -1 no color, -2 selectionSpan
