@@ -324,7 +324,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
             // widens the bounding box of the message.
             for (var y = 0; y < workingArea.Length; y++)
             {
-                for (var x = 0; x < workingArea[y].Count; x++)
+                for (var x = 0; x < (workingArea[y]?.Count ?? 0); x++)
                 {
                     if (workingArea[y][x])
                     {
@@ -395,7 +395,7 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                 actCreatedJacKeys.Add(jacquardTableKey);
 
                 // Append kind for fast access...
-                actNewCreatedJacKeys.Add(tableItemFromVM.Key);
+                actNewCreatedJacKeys.Add(jacquardTableKey);
             }
         }
 
