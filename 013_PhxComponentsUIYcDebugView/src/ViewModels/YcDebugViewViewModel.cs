@@ -328,7 +328,7 @@ namespace Phx.Components.UI.YcDebugView.ViewModels
             this.DirectXWrapper.Cleanup();
             // The engine is disposed last among the owned parts, after the wrapper that draws from
             // it is cleaned up.
-            this.YcDebugViewCpp.Dispose();
+            this.YcDebugViewCpp?.Dispose();
             base.Cleanup();
         }
 

@@ -219,9 +219,9 @@ public abstract class FabricViewViewModelBase : ViewModelBase, IHotkeyConfigurat
     public override void Cleanup()
     {
         // The DirectX wrapper is cleaned up before the native fabric view is disposed.
-        // FabricViewCpp must have been assigned by then, or this line throws.
+        // FabricViewCpp is not disposed when it was never resolved.
         DirectXWrapper.Cleanup();
-        FabricViewCpp.Dispose();
+        FabricViewCpp?.Dispose();
         base.Cleanup();
     }
 
