@@ -379,9 +379,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
                                          }
                     });
 
-            // Format sections are positive;negative;zero, so negatives display as a literal "-".
-            // For example, 2.5 becomes "2.50", 0 becomes "0.00" and -1 becomes "-".
-            var columnFormatDecimalPlaces = "0.00;-;0.00";
+            // Format sections are positive;negative;zero. For example, 2.5 becomes "2.50", 0
+            // becomes "0.00" and -1 becomes "-1.00".
+            var columnFormatDecimalPlaces = "0.00;-0.00;0.00";
 
             if (false /* other version: this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.RawFile || this.PatternProjectDataViewModel.ProjectKind == PatternProjectKind.DefaultProject */)
             {
