@@ -2430,7 +2430,8 @@ namespace Phx.Components.Business.Importers
 
 		/// <summary>
 		/// Builds a new StitchLength node. Value is scaled by 100 and truncated, so 1.15 may become
-		/// 114 because of binary rounding. Value2, when present, must be "value2,mask".
+		/// 114 because of binary rounding. Value2, when present, is "value2,mask" or "value2" alone,
+		/// which leaves the mask off.
 		/// </summary>
 		private ImportSetupResult LoadStitchLength(XElement xNode)
 		{
@@ -2461,7 +2462,7 @@ namespace Phx.Components.Business.Importers
 						{
 							string[] values = attribute2.Value.Split(",".ToCharArray());
 
-							if (values.Length != 2)
+							if (values.Length > 2)
 							{
 								errors.Add(new ISF_InvalidValueMessage("StitchLength", attribute2.Value));
 								// A malformed Value2 drops the whole entry, including its valid
@@ -2475,7 +2476,8 @@ namespace Phx.Components.Business.Importers
 								continue;
 							}
 
-							if (!ushort.TryParse(values[1], out var useMask))
+							ushort useMask = 0;
+							if (values.Length == 2 && !ushort.TryParse(values[1], out useMask))
 							{
 								errors.Add(new ISF_InvalidValueMessage("StitchLength", attribute2.Value));
 								continue;
