@@ -102,10 +102,10 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 			}
 			else
 			{
-				// Without a filter or state, the upper grasper's row is excluded. For example,
-				// graspers at Y 2 and Y 5 give rows 2..4 and a height of 3.
+				// Without a filter or state, the upper grasper's row is included. For example,
+				// graspers at Y 2 and Y 5 give rows 2..5 and a height of 4.
 				num2 = ((graspersInternal[0].Y < graspersInternal[1].Y) ? graspersInternal[0] : graspersInternal[1]).Y;
-				num = ((graspersInternal[0].Y > graspersInternal[1].Y) ? graspersInternal[0] : graspersInternal[1]).Y - 1;
+				num = ((graspersInternal[0].Y > graspersInternal[1].Y) ? graspersInternal[0] : graspersInternal[1]).Y;
 			}
 		}
 		if (graspersInternal.Count == 1)
