@@ -135,9 +135,9 @@ public class Drawing2Circle : Drawing2, IDrawing2Circle
     }
 
     /// <summary>
-    /// True only while every resettable option already equals its default.
+    /// True while any resettable option differs from its default.
     /// </summary>
-    public override bool CanResetDefaultOptions() => !((this.IsCircle != this.Default_IsCircle) ||
+    public override bool CanResetDefaultOptions() => ((this.IsCircle != this.Default_IsCircle) ||
                                                        (this.StartOn != this.Default_StartOn) ||
                                                        (this.Thickness != this.Default_Thickness) ||
                                                        (this.Offset != this.Default_Offset));
