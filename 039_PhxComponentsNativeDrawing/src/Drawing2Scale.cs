@@ -277,7 +277,7 @@ namespace Phx.Components.Native.Drawing
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool CanResetDefaultOptions()
         {
-            return ScaleXY != Default_ScaleXY || IsKeepRatio != Default_IsKeepRatio;
+            return ScaleXY != Default_ScaleXY || IsKeepRatio != Default_IsKeepRatio || Offset != Default_Offset;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
