@@ -267,10 +267,13 @@ namespace Cps.Scripting
                 System.Console.WriteLine("IProjectAutomation.ImportAndPositionShape( " + shapeFileName + " )");
             }
             IShapeCollection shapeCollection = DependencyInjectionFactory.GetInstance<IShapeCollection>();
-            // Data-change events are switched off here and this method never switches them back
-            // on, on either the success or the failure path.
+            // Data-change events are switched off while the shape file loads into its own
+            // collection, and the previous value is put back afterwards on both paths.
+            bool isDataChangeEventEnabled = ApplicationConfiguration.IsDataChangeEventEnabled;
             ApplicationConfiguration.IsDataChangeEventEnabled = false;
-            if (!shapeCollection.LoadFile(shapeFileName))
+            bool isLoaded = shapeCollection.LoadFile(shapeFileName);
+            ApplicationConfiguration.IsDataChangeEventEnabled = isDataChangeEventEnabled;
+            if (!isLoaded)
             {
                 return false;
             }
