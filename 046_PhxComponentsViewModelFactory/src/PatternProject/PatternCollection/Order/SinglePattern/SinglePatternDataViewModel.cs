@@ -1890,8 +1890,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 
         private void DuplicateSinglePatternWithoutShapeCommandExecute()
         {
-            // false is passed for the second argument of the duplicate call.
-            DependencyInjectionFactory.GetInstance<IApplicationService>().SinglePatternService.DuplicateSinglePattern(this, false);
+            // The copy's shapes (pending forms) are detached, as the command's name says.
+            DependencyInjectionFactory.GetInstance<IApplicationService>().SinglePatternService.DuplicateSinglePatternWithoutShape(this);
         }
 
         private void OnOpenResizePatternDialogCommandExecute()
