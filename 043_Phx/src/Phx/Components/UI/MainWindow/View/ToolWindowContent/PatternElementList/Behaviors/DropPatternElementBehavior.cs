@@ -135,8 +135,9 @@ namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.PatternElementList
                     {
                         if (dropPosition.PatternElementLocalViewModel != null)
                         {
-                            // Sort indices start at 1, so subtracting 1 gives the zero-based list
-                            // position. Example: target with index 4 inserts at position 3.
+                            // Sort indices start at 1, so subtracting 1 gives the zero-based
+                            // position in the full list. Example: target with index 4 is at
+                            // position 3.
                             var insertAt = dropPosition.PatternElementLocalViewModel.MetaDataViewModel.SortIndexForToolWindowsInProject - 1;
 
                             // The dragged items are left out so the remaining order has no gaps
@@ -146,9 +147,10 @@ namespace Phx.Components.UI.MainWindow.View.ToolWindowContent.PatternElementList
                                 .OrderBy(x => x.PatternElementLocalViewModel.MetaDataViewModel.SortIndexForToolWindowsInProject)
                                 .ToList();
 
-                            // A target among the dragged items may lie past the end of the
-                            // remaining list; the position is then limited to the list end.
-                            insertAt = Math.Min(insertAt, orderTillDropPosition.Count);
+                            // The position in the shortened list is the number of remaining
+                            // items in front of the target, so the dragged items land in front of
+                            // the target and never past the list end.
+                            insertAt = orderTillDropPosition.Count(x => x.PatternElementLocalViewModel.MetaDataViewModel.SortIndexForToolWindowsInProject - 1 < insertAt);
 
                             foreach (var dragItem in droppedElements)
                             {
