@@ -314,8 +314,9 @@ public class DocumentWindowCaViewViewModel
             var transactionManager = DependencyInjectionFactory.GetInstance<ITransactionManager>();
             IDataContract before = transactionManager.ActiveDataContract;
             // The active data contract is switched so the apply is recorded for undo against the
-            // colour arrangement presenter. It is restored afterwards whatever the apply result.
-            transactionManager.ActiveDataContract = this.StateData.FindColorArrangementDataPresenter();
+            // modules presenter, as the apply button does. It is restored afterwards whatever the
+            // apply result.
+            transactionManager.ActiveDataContract = this.StateData.FindModulesDataPresenter();
 
             // Apply changes from state to ColorArrange
             if (!DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(colorArrangementData, false, ApplyMode.CloseAndApply))
@@ -380,8 +381,8 @@ public class DocumentWindowCaViewViewModel
     {
         var transactionManager = DependencyInjectionFactory.GetInstance<ITransactionManager>();
         IDataContract before = transactionManager.ActiveDataContract;
-        // For the apply button the modules presenter is made active instead of the colour
-        // arrangement presenter. The previous contract is restored afterwards.
+        // For the apply button the modules presenter is made active, as on close. The previous
+        // contract is restored afterwards.
         transactionManager.ActiveDataContract = this.StateData.FindModulesDataPresenter();
 
         DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(this.StateData.ColorArrangement, false, ApplyMode.EditAndContinue);
