@@ -326,6 +326,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
     {
         var patternElementData = this.PatternElementLocalViewModel.PatternElementData;
         var patternProject = patternElementData.PatternProject;
+        var isSaved = false;
 
         // Elements opened from the repository are written back there. All others go to a file.
         if (((MainWindowPatternElementViewModel)this.ParentViewModel).IsLoadedFromRepository)
@@ -396,6 +397,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
                             var text = TranslationManager.Translation["MainWindow_SaveDbCopyWarning_MsgBox"];
                             var title = TranslationManager.Translation["Warning"];
                             PhxMessageBox.Show(text.ToString(), title.ToString(), MessageBoxButton.OK, MessageBoxImage.Information);
+                            isSaved = true;
                             break;
                         }
 
@@ -417,6 +419,7 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
                     switch (element.SetPatternElementData(patternElementData))
                     {
                         case RepositoryProviderResult.Success:
+                            isSaved = true;
                             break;
 
                         case RepositoryProviderResult.AccessDenied:
@@ -617,13 +620,18 @@ public class RibbonPatternElementViewModel : RibbonViewModelBase
             {
                 RecentFileService.Add(new Uri(outFilePath));
                 this.ParentViewModel.PatternProjectDataViewModel.PatternProjectData.ResetModify();
+                isSaved = true;
             }
 
             Mouse.SetCursor(Cursors.Arrow);
         }
 
-        // This is reached after both branches unless an early return was taken.
-        patternElementData.PatternProject.ResetModify();
+        // This is reached after both branches unless an early return was taken; the flag is
+        // reset only when the repository or the file took the element.
+        if (isSaved)
+        {
+            patternElementData.PatternProject.ResetModify();
+        }
     }
 
     private bool OnCreateCaFromSelectionCommandCanExecute(object obj)
