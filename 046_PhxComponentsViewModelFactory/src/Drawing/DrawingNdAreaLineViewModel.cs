@@ -817,7 +817,10 @@ namespace Phx.Components.ViewModelFactory.Drawing
                     {
                         return AddError(attributeName.ToString(), FileReport.ErrorType.InvalidValue);
                     }
+                    // Each setter of the pair acts only on true, so a saved false is applied
+                    // through the vertical-first one.
                     IsFirstHorizontalThenVertical = value;
+                    IsFirstVerticalThenHorizontal = !value;
                 }
                 else
                 {
