@@ -144,9 +144,10 @@ public partial class VmfRasterformPreviewOptionsViewModel : VmfRasterViewBaseOpt
     /// <param name="source">Instanz von welcher die Daten genutzt werden</param>
     internal void UseValues(VmfRasterformPreviewOptionsViewModel source)
     {
-        // Only the border flag is copied here, and it raises Changed even when the value is
-        // unchanged; the two rasterform flags are not copied.
+        // The border flag raises Changed even when the value is unchanged.
         this.ShowKnittingElementBorder = source.ShowKnittingElementBorder;
+        this.ShowRasterformBorderColors = source.ShowRasterformBorderColors;
+        this.ShowRasterformSymbols = source.ShowRasterformSymbols;
         this.UseValues((VmfRasterViewBaseOptionsViewModel)source);
     }
 
