@@ -45,9 +45,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
             MetaDataViewModel = new ColorArrangementMetaDataViewModel(this, ColorArrangementData.MetaData);
             StateViewModel = new ColorArrangementStateViewModel(this, ColorArrangementData.StateData);
 
-            // Built once from the key at construction; a later key change raises a notice for Key
-            // but does not rebuild KeyOrId.
-            KeyOrId = new UnionKeKeyOrId(Key);
+            // Built from the key at construction and rebuilt when the key changes.
+            keyOrId = new UnionKeKeyOrId(Key);
         }
 
         public string DebuggerDisplay => $"{nameof(ColorArrangementLocalViewModel)} {Name} \t {nameof(Key)} : {Key.Key}";
@@ -70,7 +69,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
         public bool IsWarpSupported => ColorArrangementData.IsWarpSupported;
         public ushort NumberDesignRowsForStart => ColorArrangementData.NumberDesignRowsForStart;
 
-        public override UnionKeKeyOrId KeyOrId { get; }
+        private UnionKeKeyOrId keyOrId;
+        public override UnionKeKeyOrId KeyOrId => keyOrId;
 
         public override bool IsFirmware => ColorArrangementData.MetaData.IsFirmware;
         public override bool IsFileVersionIncompatible => false;
@@ -172,6 +172,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ColorArrangeElementColl
             switch (e.Argument)
             {
                 case ColorArrangementDataProperties.Key:
+                    keyOrId = new UnionKeKeyOrId(Key);
+                    OnPropertyChanged(() => KeyOrId);
                     OnPropertyChanged(() => Key);
                     break;
                 // An Id change and a state data change both refresh KeyOrId, since bindings on it
