@@ -331,6 +331,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.FormB
 
         case TableItemRefFormBorderColorProperties.ItemColor:
           this.OnPropertyChanged(() => this.ItemColor);
+          this.OnPropertyChanged(() => this.IndicatorColor);
           break;
 
         case TableItemRefFormBorderColorProperties.Direction:

@@ -243,6 +243,7 @@ public class TableItemFormMarksViewModel : TableItemRefBaseViewModel<TableFormMa
                 break;
             case TableItemRefFormMarksProperties.ItemColor:
                 OnPropertyChanged(() => ItemColor);
+                OnPropertyChanged(() => IndicatorColor);
                 break;
             case TableItemRefFormMarksProperties.KnittingElement:
                 OnPropertyChanged(() => KnittingElement);

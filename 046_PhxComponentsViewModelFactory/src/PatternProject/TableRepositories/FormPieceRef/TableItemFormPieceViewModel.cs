@@ -225,6 +225,7 @@ public class TableItemFormPieceViewModel : TableItemRefBaseViewModel<TableFormPi
         {
             case TableItemRefFormPieceProperties.ItemColor:
                 OnPropertyChanged(() => ItemColor);
+                OnPropertyChanged(() => IndicatorColor);
                 break;
             case TableItemRefFormPieceProperties.Name:
                 OnPropertyChanged(() => Name);

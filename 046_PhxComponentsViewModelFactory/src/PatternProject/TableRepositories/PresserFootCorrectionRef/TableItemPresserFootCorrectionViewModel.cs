@@ -222,6 +222,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Press
                     break;
                 case TableItemRefPresserFootCorrectionProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
+                    OnPropertyChanged(() => IndicatorColor);
                     break;
                 case TableItemRefPresserFootCorrectionProperties.IsFavorite:
                     OnPropertyChanged(() => IsFavorite);

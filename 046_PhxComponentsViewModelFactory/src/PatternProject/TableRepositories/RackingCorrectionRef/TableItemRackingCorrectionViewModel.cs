@@ -266,6 +266,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Racki
 
                 case TableItemRefRackingCorrectionProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
+                    OnPropertyChanged(() => IndicatorColor);
                     break;
 
                 case TableItemRefRackingCorrectionProperties.IsFavorite:

@@ -98,6 +98,7 @@ public class TableItemSfoInitViewModel : TableItemRefParameterBaseViewModel<Tabl
 
             case TableItemRefSfoInitProperties.ItemColor:
                 OnPropertyChanged(() => ItemColor);
+                OnPropertyChanged(() => IndicatorColor);
                 break;
 
             case TableItemRefSfoInitProperties.IsFavorite:

@@ -179,6 +179,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.SfoRe
 
                 case TableItemRefSfoProperties.ItemColor:
                     OnPropertyChanged(() => ItemColor);
+                    OnPropertyChanged(() => IndicatorColor);
                     break;
 
                 case TableItemRefSfoProperties.IsFavorite:

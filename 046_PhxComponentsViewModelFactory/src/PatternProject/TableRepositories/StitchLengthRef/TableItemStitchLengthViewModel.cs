@@ -273,6 +273,7 @@ public class TableItemStitchLengthViewModel :
                 break;
             case TableItemRefStitchLengthProperties.ItemColor:
                 OnPropertyChanged(() => ItemColor);
+                OnPropertyChanged(() => IndicatorColor);
                 break;
             case TableItemRefStitchLengthProperties.IsFavorite:
                 OnPropertyChanged(() => IsFavorite);

@@ -259,6 +259,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
 					break;
 				case TableItemRefStitchLengthSecondProperties.ItemColor:
 					OnPropertyChanged(() => ItemColor);
+					OnPropertyChanged(() => IndicatorColor);
 					break;
 				case TableItemRefStitchLengthSecondProperties.IsFavorite:
 					OnPropertyChanged(() => IsFavorite);

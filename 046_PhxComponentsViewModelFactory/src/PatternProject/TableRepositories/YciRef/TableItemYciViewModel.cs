@@ -209,6 +209,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YciRe
 
                 case TableItemRefYciProperties.ItemColor:
                     this.OnPropertyChanged(nameof(this.ItemColor));
+                    this.OnPropertyChanged(nameof(this.IndicatorColor));
                     break;
 
                 case TableItemRefYciProperties.IsFavorite:

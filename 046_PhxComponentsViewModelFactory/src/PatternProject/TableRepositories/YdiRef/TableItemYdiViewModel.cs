@@ -233,6 +233,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRe
 
                 case TableItemRefYdiProperties.ItemColor:
                     this.OnPropertyChanged(() => ItemColor);
+                    this.OnPropertyChanged(() => IndicatorColor);
                     break;
 
                 case TableItemRefYdiProperties.IsFavorite:

@@ -206,6 +206,7 @@ public class TableItemYcliViewModel : TableItemRefParameterBaseViewModel<TableYc
             break;
          case TableItemRefYcliProperties.ItemColor:
             OnPropertyChanged(() => ItemColor);
+            OnPropertyChanged(() => IndicatorColor);
             break;
          case TableItemRefYcliProperties.IsFavorite:
             OnPropertyChanged(() => IsFavorite);
