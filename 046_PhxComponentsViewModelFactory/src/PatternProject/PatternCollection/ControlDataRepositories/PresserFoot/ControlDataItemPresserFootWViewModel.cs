@@ -47,6 +47,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 				if (ControlData.PresserFootType != value)
 				{
 					ControlData.SetPresserFootType((PresserFootTypeKind)value);
+					SetFixedProperties();
 					OnAutoPropertyChanged(nameof(PresserFootTypeKind));
 				}
 			}
@@ -67,6 +68,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Contr
 				if (PresserFootSystemSide != value)
 				{
 					ControlData.SetSystemSide((PresserFootSystemSide)value);
+					SetFixedProperties();
 					OnAutoPropertyChanged(nameof(PresserFootSystemSide));
 				}
 			}
