@@ -122,11 +122,12 @@ public class ControlDataItemTransferMultiSystemViewModel
     }
 
     /// <summary>
-    /// Enumerable.Range takes a start and a count, not an end. With a minimum of 1 and a maximum of
-    /// 10, this yields 1 to 10. With a minimum of 0, it stops one below the maximum.
+    /// Enumerable.Range takes a start and a count, not an end, so the count is the maximum minus
+    /// the minimum plus one and the values run from the minimum to the maximum.
     /// </summary>
     public IEnumerable<byte> MaxDistancePossibleValues =>
-        Enumerable.Range(ValueRanges.Cd_TransferMultiSystem_MaxDistance_MinValue, ValueRanges.Cd_TransferMultiSystem_MaxDistance_MaxValue)
+        Enumerable.Range(ValueRanges.Cd_TransferMultiSystem_MaxDistance_MinValue,
+                ValueRanges.Cd_TransferMultiSystem_MaxDistance_MaxValue - ValueRanges.Cd_TransferMultiSystem_MaxDistance_MinValue + 1)
             .Select(value => (byte)value);
 
     /// <summary>
