@@ -53,7 +53,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
         public short SortIndex => RepositoryModuleArrangement.SortDescription.SortIndex();
         public RepositoryItemType RepositoryType => RepositoryModuleArrangement.RepositoryItemType;
 
-        public IRepositoryItemBase RepositoryItemBase { get; }
+        public IRepositoryItemBase RepositoryItemBase { get; private set; }
 
         /// <summary>
         /// Repository items are ordered by SortIndex. Both values are short, so the int subtraction
@@ -202,6 +202,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             if (item is IRepositoryModuleArrangement repositoryModuleArrangement)
             {
                 this.RepositoryModuleArrangement = repositoryModuleArrangement;
+                this.RepositoryItemBase = repositoryModuleArrangement;
                 this.moduleArrangeElementData = null;
                 // The parent is notified before the thumbnail and property notifications are
                 // raised.

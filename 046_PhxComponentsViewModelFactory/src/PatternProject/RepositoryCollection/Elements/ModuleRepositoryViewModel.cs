@@ -49,7 +49,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
 
         public RepositoryItemType RepositoryType => RepositoryModule.RepositoryItemType;
 
-        public IRepositoryItemBase RepositoryItemBase { get; }
+        public IRepositoryItemBase RepositoryItemBase { get; private set; }
 
         public IRepositoryModule RepositoryModule { get; private set; }
 
@@ -337,6 +337,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.RepositoryCollection.El
             if (e is not null)
             {
                 RepositoryModule = e;
+                RepositoryItemBase = e;
 
                 // The parent is told before the caches are cleared, so anything it reads from this
                 // item at that moment may still come from the previous module data.

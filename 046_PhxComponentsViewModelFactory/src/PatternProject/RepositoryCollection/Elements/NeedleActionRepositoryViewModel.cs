@@ -35,7 +35,7 @@ public class NeedleActionRepositoryViewModel : KnittingActionViewModelBase, INee
 
     public RepositoryItemType RepositoryType => RepositoryNeedleAction.RepositoryItemType;
     
-    public IRepositoryItemBase RepositoryItemBase { get; }
+    public IRepositoryItemBase RepositoryItemBase { get; private set; }
 
     /// <summary>
     /// Repository items are ordered by sort index, and anything else falls back to the base
@@ -133,6 +133,7 @@ public class NeedleActionRepositoryViewModel : KnittingActionViewModelBase, INee
     {
         if (repositoryCollectionViewModel.RepositoryProvider.GetItem(Id) is not IRepositoryNeedleAction newItem) return;
         RepositoryNeedleAction = newItem;
+        RepositoryItemBase = newItem;
         // The parent is told first, then every bound property is raised, so the UI reads the new
         // item.
         parentFolderViewModel.ParentViewModel.OnKnittingActionItemViewModelChanged(this);

@@ -40,7 +40,7 @@ public class PatternElementRepositoryViewModel : PatternElementViewModelBase, IP
 
     public RepositoryItemType RepositoryType => RepositoryPatternElement.RepositoryItemType;
     
-    public IRepositoryItemBase RepositoryItemBase { get; }
+    public IRepositoryItemBase RepositoryItemBase { get; private set; }
 
     public override int CompareTo(IKnittingActionViewModelBase other)
     {
@@ -143,6 +143,7 @@ public class PatternElementRepositoryViewModel : PatternElementViewModelBase, IP
     {
         if (repositoryCollectionViewModel.RepositoryProvider.GetItem(Id) is not IRepositoryPatternElement newItem) return;
         RepositoryPatternElement = newItem;
+        RepositoryItemBase = newItem;
         patternElementData = null;
         parentFolderViewModel.ParentViewModel.OnKnittingActionItemViewModelChanged(this);
         // An existing thumbnail is updated in place so bindings to it stay attached. With none
