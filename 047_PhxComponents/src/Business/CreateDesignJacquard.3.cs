@@ -469,7 +469,7 @@ namespace Phx.Components.Business
 				return;
 
 			var jacquardItems = regionizedKe.GetTilesOfKe(0, regionizedKe.StateData.NrOfRows - 1).ToList()
-				.FindAll(entry => entry.AttribValues.JacquardPictureSide == pictureSide);
+				.FindAll(entry => entry.AttribValues?.JacquardPictureSide == pictureSide);
 			if (jacquardItems.Any())
 			{
 				minimal = jacquardItems.Min(itm => itm.AttribValues.ColorCount);

@@ -73,7 +73,7 @@ namespace Phx.Components.Business
         // not found gives an empty list. Callers can tell the two apart.
         if (ke.ModuleType != ModuleTypes.JacquardElement) { return null; }
         var tiles = ke.GetTilesOfKe(0, ke.StateData.NrOfRows - 1).ToList();
-        return tiles.FindAll(entry => entry.AttribValues.ColorCount == colorsCount)
+        return tiles.FindAll(entry => entry.AttribValues?.ColorCount == colorsCount)
           .Where(tile => tile.AttribValues.JacquardPictureSide != null).Select(tile => (JacquardPictureSide)tile
             .AttribValues.JacquardPictureSide!)
           .ToList();
