@@ -378,6 +378,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     break;
 
                 case DefaultShapeLineValueProperties.FadeOutJacquardFillingKnittingElementKeyOrId:
+                    defaultJacquardFillingKnittingActionViewModel = null;
                     if (this.ShouldPropertyChangedByDefaultChanged(m => m.JacquardFillingUnionKeyOrId,
                             () => OnPropertyChanged(() => DefaultJacquardFillingUnionKeyOrId),
                             () => OnPropertyChanged(() => DefaultJacquardFillingKnittingActionViewModel)))
@@ -401,6 +402,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     break;
 
                 case DefaultShapeLineValueProperties.FadeOutFillingKnittingElementKeyOrId:
+                    defaultFillingKnittingActionViewModel = null;
                     if (this.ShouldPropertyChangedByDefaultChanged(m => m.FillingUnionKeyOrId,
                             () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId),
                             () => OnPropertyChanged(() => DefaultFillingKnittingActionViewModel)))
@@ -548,6 +550,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     break;
 
                 case FadeOutRefProperties.JacquardFillingKnittingElementKeyOrId:
+                    defaultJacquardFillingKnittingActionViewModel = null;
                     // JacquardFillingUnionKeyOrId is passed by value, so the check uses the value
                     // this line holds at the moment the main line event arrives.
                     if (this.ShouldPropertyChangedByMainLineChanged(JacquardFillingUnionKeyOrId,
@@ -571,6 +574,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     break;
 
                 case FadeOutRefProperties.FillingKnittingElementKeyOrId:
+                    defaultFillingKnittingActionViewModel = null;
                     if (this.ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId,
                             () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId),
                             () => OnPropertyChanged(() => DefaultFillingKnittingActionViewModel)))

@@ -54,8 +54,8 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
     {
         get
         {
-            // Cached until a filling change or Cleanup clears it; a default change alone does not
-            // clear it.
+            // Cached until a filling change, a change of the inherited default or Cleanup clears
+            // it.
             if (_defaultFillingKnittingActionViewModel is null)
                 _defaultFillingKnittingActionViewModel =
                     RepositoryCollectionViewModel.GetKnittingActionItemViewModel(DefaultFillingUnionKeyOrId);
@@ -235,6 +235,7 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
         switch (e.Argument)
         {
             case DefaultShapeLineValueProperties.MultiStepWideningFillingUnionKeyOrId:
+                _defaultFillingKnittingActionViewModel = null;
                 // Raises the default notices only when this line shows the default, meaning its
                 // own value is unset and, on a sub line, the main line's is unset too.
                 if (this.ShouldPropertyChangedByDefaultChanged<UnionKeKeyOrId>(
@@ -343,6 +344,8 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
     /// </summary>
     private void OnMultiStepWideningMainLineChanged(object sender, EventArgs<MultiStepWideningRefProperties> e)
     {
+        if (e.Argument == MultiStepWideningRefProperties.FillingUnionKeyOrId)
+            _defaultFillingKnittingActionViewModel = null;
         if (e.Argument == MultiStepWideningRefProperties.FillingUnionKeyOrId &&
             this.ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId, 
                 () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId),
