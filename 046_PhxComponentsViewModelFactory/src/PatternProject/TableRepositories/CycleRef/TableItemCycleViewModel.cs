@@ -369,6 +369,7 @@ public class TableItemCycleViewModel : TableItemRefParameterBaseViewModel<TableC
                 break;
             case TableItemRefCycleProperties.CounterName:
                 OnPropertyChanged(() => CounterName);
+                OnPropertyChanged(() => RSIndexEditable);
                 OnPropertyChanged(() => IndicatorText);
                 break;
             case TableItemRefCycleProperties.ItemType:
