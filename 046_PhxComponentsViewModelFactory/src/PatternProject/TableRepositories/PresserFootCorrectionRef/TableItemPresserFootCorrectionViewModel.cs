@@ -243,6 +243,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Press
                 case TableItemRefPresserFootCorrectionProperties.ItemType:
                     OnPropertyChanged(() => ItemType);
                     OnPropertyChanged(() => EsciIndexEditable);
+                    OnPropertyChanged(() => IndicatorText);
                     break;
                 // A change to the index affects the editable text, the indicator and every node's
                 // shown index.

@@ -258,6 +258,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRe
 
                 case TableItemRefYdiProperties.ItemType:
                     this.OnPropertyChanged(() => this.ItemType);
+                    this.OnPropertyChanged(() => this.IndicatorText);
                     break;
 
                 case TableItemRefYdiProperties.YdiIndex:
