@@ -332,6 +332,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Carri
                     // The indicator and the edit text both depend on the item type.
                     OnPropertyChanged(() => IndicatorText);
                     OnPropertyChanged(() => MsecIndexEditable);
+                    NodeViewModels.OfType<TableItemNodeCarriageSpeedViewModel>().ForEach(itm => itm.UpdateIndex());
                     break;
                 case TableItemRefCarriageSpeedProperties.MatchingName:
                     OnPropertyChanged(() => MatchingName);

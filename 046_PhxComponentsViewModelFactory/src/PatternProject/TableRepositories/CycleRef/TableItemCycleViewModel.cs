@@ -376,6 +376,11 @@ public class TableItemCycleViewModel : TableItemRefParameterBaseViewModel<TableC
                 OnPropertyChanged(() => ItemType);
                 OnPropertyChanged(() => RSIndexEditable);
                 OnPropertyChanged(() => IndicatorText);
+                // Direct entries sort last, so the nodes' sort keys change with the type too.
+                foreach (var nodeViewModel in NodeViewModels.OfType<TableItemNodeCycleViewModel>())
+                {
+                    nodeViewModel.UpdateIndex();
+                }
                 break;
             case TableItemRefCycleProperties.MinValue:
                 OnPropertyChanged(() => MinValue);
