@@ -92,7 +92,19 @@ public class TableItemSinglePatternYciValuesViewModel : TableItemSinglePatternVa
     /// <summary>
     /// Updates properties after a node is added or removed.
     /// </summary>
-    protected override void UpdateAfterNodeAddOrRemove() => this.OnPropertyChanged(() => this.Description);
+    protected override void UpdateAfterNodeAddOrRemove()
+    {
+        // The sub node may have changed, so the carrier items are built again from the current
+        // nodes; the old items first drop their node subscriptions.
+        this.YarnCarrierItems.ForEach(itm => (itm as ICleanup)?.Cleanup());
+        this.YarnCarrierItems.Clear();
+        foreach (byte yarnCarrier in this.GetAllYarnCarrierNumbers())
+        {
+            this.YarnCarrierItems.Add(new TableItemSinglePatternValueYciYarnCarrierViewModel(this, yarnCarrier));
+        }
+
+        this.OnPropertyChanged(() => this.Description);
+    }
 
     /// <summary>
     /// Occurs when the node has changed.

@@ -88,6 +88,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.YdiRe
         {
             // The description comes from the nodes, so adding or removing a node can change it.
             this.OnPropertyChanged(() => Description);
+            // The sub node may have changed, so each track item takes its values from the current
+            // nodes.
+            foreach (var item in this.YarnCarrierItems.OfType<TableItemSinglePatternValueYdiYarnCarrierViewModel>())
+            {
+                item.UpdateDataSource();
+            }
         }
 
         /// <summary>
