@@ -160,7 +160,7 @@ namespace Phx.Components.Business
 				{ continue; }
 				// Rows wrap through the repeat, shifted by the vertical offset. Example: RowIndex
 				// 10, actOffset.Y 3 and 4 design rows give tile row 1.
-				int tileRowNr = (rowFromViewModel.RowIndex + actOffset.Y) % designRows.Count;
+				int tileRowNr = (((rowFromViewModel.RowIndex + actOffset.Y) % designRows.Count) + designRows.Count) % designRows.Count;
 
 				// Colours come from the working source state, not from the rows being written, so
 				// earlier writes in this pass cannot change which section a needle picks.
@@ -329,7 +329,7 @@ namespace Phx.Components.Business
 			for (int row = (int)boundingRect.Y; row < (int)boundingRect.Y + (int)boundingRect.Height; row++)
 			{
 				var rowFromViewModel = State.GetRowByIndex(row);
-				int tileRowNr = (rowFromViewModel.RowIndex + actOffset.Y) % designRows.Count;
+				int tileRowNr = (((rowFromViewModel.RowIndex + actOffset.Y) % designRows.Count) + designRows.Count) % designRows.Count;
 
 				rowFromViewModel.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] actColorFront);
 				rowFromViewModel.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] actColorRear);
