@@ -49,5 +49,31 @@ namespace Phx.Tests.Business
       Assert.Equal(new[] { ShapeNarrowingLook.Underlying, ShapeNarrowingLook.Overlying, ShapeNarrowingLook.Underlying },
         calculator.CalculateLeftSide(100, 60, 3, underlying).StepItems.Select(i => i.ShapeNarrowingLook));
     }
+
+    [Fact]
+    public void RightSide_FallsBackToCoverWidthOne_WhenThePleatFails_AsTheLeftSideDoes()
+    {
+      // No narrowing rows, so the pleat cannot be laid out and plain stepping takes over.
+      var calculator = new CalculateMultiSteppings();
+      var pleat = new JagCalculationInfo { JagType = ShapeMultiStepJagType.Pleat };
+
+      var left = calculator.CalculateLeftSide(100, 60, 6, pleat, 0, 3);
+      var right = calculator.CalculateRightSide(100, 140, 6, pleat, 0, 3);
+
+      Assert.True(left.Success);
+      Assert.True(right.Success);
+      Assert.Equal(left.StepItems.Length, right.StepItems.Length);
+      Assert.All(right.StepItems, i => Assert.Equal(ShapeOverlapWidthNarrowing.One, i.ShapeOverlapWidthNarrowing));
+    }
+
+    [Fact]
+    public void DoublingLeftSide_RefusesASpacingThatDoesNotFitInside_AsTheRightSideDoes()
+    {
+      // 7 needles between the inside and the middle; 3 steps 3 apart need 9.
+      var calculator = new CalculateMultiSteppings();
+
+      Assert.Equal(CalculateMultiSteppingsResult.UserInputDistancesTooLarge, calculator.CalculateDoublingRightSide(100, 107, 3, 1, 0, 3).result);
+      Assert.Equal(CalculateMultiSteppingsResult.UserInputDistancesTooLarge, calculator.CalculateDoublingLeftSide(100, 93, 3, 1, 0, 3).result);
+    }
   }
 }
