@@ -137,7 +137,7 @@ namespace Phx.Components.Native
         {
         }
 
-        public MouseOverInformationCpp GetMouseOverInformationAtPixelPosition(int x, int y) => new MouseOverInformationCpp();
+        public MouseOverInformationCpp GetMouseOverInformationAtPixelPosition(int x, int y) => new MouseOverInformationCpp { Index = -1 };
 
         public void HighlightStitch(int rowIndex, int columnIndex)
         {
