@@ -47,7 +47,7 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
          // GetOrDefault gives every row a transparency buffer, even rows that never had that data
          // set.
          INeedleDataTransparency needleTransparency = designState.GetRowByIndex(rowIndex).GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency);
-         if (needleTransparency.Contains(NeedleTransparency.Transparent))
+         if (needleTransparency.Contains((NeedleTransparency)0))
          {
             // Rows are scanned top to bottom, so the first matching row fixes the top and every
             // later match moves the bottom down.
@@ -89,7 +89,7 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
       }
 
       // If no row matched, the top or bottom is still -1 and no form is created.
-      if (topRowIndex == -1 || bottomRowIndex == -1 || rightColumnIndex == int.MaxValue)
+      if (topRowIndex == -1 || bottomRowIndex == -1 || rightColumnIndex == -1)
       {
          formData = null;
          return CreateRasterFormFromPatternResult.NotValidFormDataFound;
@@ -141,7 +141,7 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
          }
 
          // bottom row, iterate need bottom to top for earlier break
-         for (int i = designState.NrOfRows - 1; i > 0; i--)
+         for (int i = designState.NrOfRows - 1; i >= 0; i--)
          {
             if (designState.GetRowByIndex(i).IsRowSelected)
             {
@@ -188,7 +188,7 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
          }
 
          // right border, iterate need top to bottom for earlier break
-         for (int i = designState.NrOfNeedles - 1; i > 0; i--)
+         for (int i = designState.NrOfNeedles - 1; i >= 0; i--)
          {
             if (designState.GetColumnByIndex(i).IsColumnSelected)
             {
