@@ -214,15 +214,14 @@ namespace Phx.Components.Business
                                         if (y > _parameter.WideningLimitCount * 2 || y < 0 && Math.Abs(y) > _parameter.NarrowingLimitCount)
                                             stepX = (anchorPosition.X - movingDirectionPosition.X) / 2;
                                     }
-                                    // This second step of the split uses an empty BorderData, not
-                                    // the carried border, so the shaping part carries no border
-                                    // symbol.
+                                    // This second step of the split keeps the carried border, like
+                                    // the first step.
                                     steps.Add(new StepWithFormData()
                                     {
                                         StepX = y,
                                         StepY = 0,
                                         SteppingFactor = 1,
-                                        BorderData = new BorderData(),
+                                        BorderData = lastBorderData,
                                         FormSymbolDataList = formSymbolDataList3,
                                         MultiStepWidth = stepX
                                     });
@@ -498,8 +497,7 @@ namespace Phx.Components.Business
                             case IFabricPieceBusinessBase.Direction.Bottom:
                                 if (lastDirectionInSingleVectorSteps == IFabricPieceBusinessBase.Direction.Top)
                                 {
-                                    // Same split as on the left side for a Top to Bottom turn,
-                                    // except that the horizontal part keeps lastBorderData here.
+                                    // Same split as on the left side for a Top to Bottom turn.
                                     steps.Add(new StepWithFormData()
                                     {
                                         StepX = 0,
