@@ -406,7 +406,7 @@ namespace Phx.Components.Business
                     // :last of 2
                     if (y < 0
                         && steps.Last().SteppingFactor == 1
-                        && steps.Last().StepY % 2 == 1
+                        && Math.Abs(steps.Last().StepY) % 2 == 1
                         && steps.First().StepX == 0)
                     {
                         if (!stepsToOddNumberedRows || !stepsToEvenNumberedRows)
@@ -945,7 +945,10 @@ namespace Phx.Components.Business
                         for (int row = rowIndex; row < _enlargedHeight; row++)
                         {
                             if (_fabricPieceArray[row * _enlargedWidth + xEnd] != fpIndex)
+                            {
+                                eol = new Position<int>(xEnd, row - 1);
                                 break;
+                            }
 
                             rightSteps.Add(Business.Base.IFabricPieceBusinessBase.Direction.Top);
                         }
