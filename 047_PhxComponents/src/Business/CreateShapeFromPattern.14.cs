@@ -16,6 +16,10 @@ namespace Phx.Components.Business
 {
 	internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
 	{
+		private int GetRowIndexOrEnd(int[] rows, int index)
+		{
+			return index < rows.Length ? rows[index] : SinglePatternDataViewModel.DesignState.NrOfRows;
+		}
 		/// <summary>
 		/// Turns each entry of _singleShapeList into a pattern element and copies its shape
 		/// symbols, form flags and border colours onto matching design-state rows. Front-layer rows
@@ -72,7 +76,7 @@ namespace Phx.Components.Business
 				DependencyInjectionFactory.GetInstance<IShapeToForm>().CreateRasterform(singleShapeListItem.SingleShape, pe, pattern, pe.TableFormBorderColor, pe.TableFormMarks, singleShapeListItem.FormPieceKey, SinglePatternDataViewModel.DesignState.IsStateKw, singleShapeListItem.RasterFormMode);
 				// Only the sleeve modes are folded, and the fold point is one needle left of the
 				// fix point. L0L1 and L1L0 pass opposite values for the fold flag.
-				if (singleShapeListItem.RasterFormMode == RasterFormMode.L0L1 || singleShapeListItem.RasterFormMode == RasterFormMode.L1L0)
+				if (pe.FormInfoCenter != null && (singleShapeListItem.RasterFormMode == RasterFormMode.L0L1 || singleShapeListItem.RasterFormMode == RasterFormMode.L1L0))
 				{
 					DependencyInjectionFactory.GetInstance<IKwShapeToRasterform>().FoldPatterElement(pe.StateData, singleShapeListItem.RasterFormMode == RasterFormMode.L0L1, pe.FormInfoCenter.FixPoint.X - 1, pe.TableFormBorderColor, pe.TableFormMarks, singleShapeListItem.FormPieceKey);
 				}
@@ -110,10 +114,10 @@ namespace Phx.Components.Business
 						switch (singleShapeListItem.RasterFormMode)
 						{
 							case RasterFormMode.L0:
-								actualRowIndex = filteredBodyRows[row + singleShapeListItem.PositionY];
+								actualRowIndex = GetRowIndexOrEnd(filteredBodyRows, row + singleShapeListItem.PositionY);
 								break;
 							case RasterFormMode.L1:
-								actualRowIndex = filteredSleeveRows[row + singleShapeListItem.PositionYL1];
+								actualRowIndex = GetRowIndexOrEnd(filteredSleeveRows, row + singleShapeListItem.PositionYL1);
 								break;
 							case RasterFormMode.L0L1:
 							case RasterFormMode.L1L0:
@@ -123,11 +127,11 @@ namespace Phx.Components.Business
 								// offset.
 								if (row % 2 == 0)
 								{
-									actualRowIndex = filteredSleeveRows[row / 2 + singleShapeListItem.PositionYL1];
+									actualRowIndex = GetRowIndexOrEnd(filteredSleeveRows, row / 2 + singleShapeListItem.PositionYL1);
 								}
 								else
 								{
-									actualRowIndex = filteredBodyRows[row / 2 + singleShapeListItem.PositionY];
+									actualRowIndex = GetRowIndexOrEnd(filteredBodyRows, row / 2 + singleShapeListItem.PositionY);
 								}
 
 								break;
@@ -136,8 +140,8 @@ namespace Phx.Components.Business
 						}
 
 						// Rows past the end of the design stop this shape, but rows already
-						// written remain. The index into the filtered arrays is not range checked
-						// here.
+						// written remain. An index past the end of the filtered arrays counts as
+						// past the end of the design.
 						if (actualRowIndex >= SinglePatternDataViewModel.DesignState.NrOfRows)
 						{
 							break;
