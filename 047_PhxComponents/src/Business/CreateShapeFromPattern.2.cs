@@ -115,9 +115,9 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
             }
 
             ushort newFunctionWidth;
-            // If the requested width in stitches already equals the current one (integer
-            // division), nothing changes and no exchange range is recorded.
-            if (_rasterFormUpdateParameter.NewFunctionWidth.HasValue && mustBeInriBorders.FunctionWidth / functionWidthPerStitch ==  _rasterFormUpdateParameter.NewFunctionWidth ) 
+            // If the requested width in stitches already equals the current one (rounded
+            // up), nothing changes and no exchange range is recorded.
+            if (_rasterFormUpdateParameter.NewFunctionWidth.HasValue && (int)Math.Ceiling((double)mustBeInriBorders.FunctionWidth / functionWidthPerStitch) ==  _rasterFormUpdateParameter.NewFunctionWidth ) 
             {
                 return originFormSymbolList;
             }
