@@ -117,8 +117,9 @@ namespace Phx.Components.Business {
                     false);
 
                 // A shape without a base element cannot take lines or marks, so this piece is
-                // skipped; SetIgnore stays true until a later piece resets it.
+                // skipped; SetIgnore is reset before moving on.
                 if (single.BaseShapeElementDataViewModel == null) {
+                    _shapingBusiness.SingleShapeBusiness.SetIgnore(false);
                     continue;
                 }
 
