@@ -426,7 +426,7 @@ namespace Phx.Components.Business
                                         XPosition = sx,
                                         KeType = moduleType,
                                         SteppingDirection = FormFlagsEncoder.GetWideningSteppingDirection(formElementsFantasy[sx]),
-                                        OverlapWidth = (byte)FormFlagsEncoder.GetNarrowingOverlapWidth(formElementsFantasy[sx]),
+                                        OverlapWidth = (byte)FormFlagsEncoder.GetWideningOverlapWidth(formElementsFantasy[sx]),
                                         KeKey = formElementsKey[sx]
                                     });
                                     break;
