@@ -207,9 +207,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                 }
 
                 // In a raster form update, a positive front width with no key in the row gets the
-                // dummy key, so the width is not left without a key. The check that follows can
-                // still overwrite it: for example, an empty row key against a non-empty default
-                // writes the empty key over the dummy.
+                // dummy key, so the width is not left without a key.
                 if (_creationType == CreationType.UpdateRasterForm)
                 {
                     if (step.BorderData.FrontStitchLengthWidth > 0 && foundItem.StitchLengthKeyFront.Key == Key16.Empty.Key)
@@ -218,11 +216,14 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                     }
                 }
 
-                // This check is not guarded by an empty-key test, so an empty row key replaces a
-                // non-empty default. The rear side below behaves differently.
-                if (foundItem.StitchLengthKeyFront.Key != defaultShapeLineValues.StitchLengthBorderKeyFront.Key)
+                // An empty front key in the table row never overwrites anything. This keeps either
+                // the dummy key set just above or the default.
+                if (foundItem.StitchLengthKeyFront.Key != Key16.Empty.Key)
                 {
-                    insertedLine.StitchLengthBorderKeyFront = foundItem.StitchLengthKeyFront;
+                    if (foundItem.StitchLengthKeyFront.Key != defaultShapeLineValues.StitchLengthBorderKeyFront.Key)
+                    {
+                        insertedLine.StitchLengthBorderKeyFront = foundItem.StitchLengthKeyFront;
+                    }
                 }
 
 
@@ -240,7 +241,7 @@ internal partial class CreateShapeFromPattern : ICreateShapeFromPattern
                     }
                 }
 
-                // Unlike the front side, an empty rear key in the table row never overwrites
+                // As on the front side, an empty rear key in the table row never overwrites
                 // anything. This keeps either the dummy key set just above or the default.
                 if (foundItem.StitchLengthKeyRear.Key != Key16.Empty.Key)
                 {
