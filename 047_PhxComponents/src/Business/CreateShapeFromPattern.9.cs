@@ -501,7 +501,7 @@ namespace Phx.Components.Business
                 }
 
                 //Set NoFabricP for all enclosed shape elements
-                Fill4Stack(minX, minY, pixelArrayFromShapeElement, 0, NoFabricP);
+                Fill4Stack(minX - 1, minY - 1, pixelArrayFromShapeElement, 0, NoFabricP);
 
                 for (int row = minY; row <= maxY; row++)
                 {
@@ -658,11 +658,10 @@ namespace Phx.Components.Business
                         leftSingleStepVectorList.Add(IFabricPieceBusinessBase.Direction.Top);
                         rightSingleStepVectorList.Add(IFabricPieceBusinessBase.Direction.Top);
                         
-                        // This checks anchorPosition.X rather than x, so the column recorded can
-                        // differ from the one just followed.
-                        if ((_shapeInfoArray[(_enlargedWidth * row) + anchorPosition.X] & ShapeInfoType.Separation) != 0) // Separation
+                        // This checks x, so the column recorded is the one just followed.
+                        if ((_shapeInfoArray[(_enlargedWidth * row) + x] & ShapeInfoType.Separation) != 0) // Separation
                         {
-                            _shapeElementDependentSeparationHashSet.Add((_enlargedWidth * row) + anchorPosition.X);
+                            _shapeElementDependentSeparationHashSet.Add((_enlargedWidth * row) + x);
                         }
                     }
 
