@@ -524,7 +524,7 @@ internal class CreateYcReport : ICreateYcReport
 
     /// <summary>
     /// Refills yarnCarrierTableItemsList with the feeding entries for one carrier key. Matching
-    /// entries are moved to the front, and the list keeps the first span + 1 entries, where span is
+    /// entries are moved to the front, and the list keeps at most span + 1 matching entries, where span is
     /// the distance between the numeric keys of the first and the last match.
     /// </summary>
     private void AddYarnCarrierTableItemsToList(Key16 key)
@@ -553,11 +553,11 @@ internal class CreateYcReport : ICreateYcReport
 
         int counter = 0;
 
-        // The count follows the key span, not the number of matches, so the two agree only when
-        // the matching keys are consecutive. Matches at keys 3 and 9 would take seven entries.
+        // The count is limited by the key span, and the loop stops at the first entry of another
+        // carrier, so only matching entries are taken.
         foreach (ITableItemRefYarnFeeding item in yarnCarrierTableItems)
         {
-            if (counter > fromYarnAssignment - toYarnAssignment)
+            if (counter > fromYarnAssignment - toYarnAssignment || item.YarnCarrierKey.Key != key.Key)
             {
                 break;
             }
@@ -720,6 +720,7 @@ internal class CreateYcReport : ICreateYcReport
         // Carriers without a feeding entry get no feed text and no placed group lines.
         if (yarnFeedingItem == null)
         {
+            infos.Clear();
             return;
         }
 
