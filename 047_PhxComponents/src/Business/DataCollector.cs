@@ -442,8 +442,12 @@ namespace Phx.Components.Business
 
             if (rackingCorrection.Key.HasValue)
             {
-                // There is no registration check here. A key that is not already in the dictionary
-                // makes the indexer throw a KeyNotFoundException.
+                // Only keys that are already registered are counted. Unknown keys are ignored for
+                // this row.
+                if (!rackingCorrectionItems.ContainsKey(rackingCorrection.Key.Value))
+                {
+                    return;
+                }
                 if (rackingCorrectionItems[rackingCorrection.Key.Value].RowRangeInfo.From == -1)
                 {
                     rackingCorrectionItems[rackingCorrection.Key.Value].RowRangeInfo.From = rowData.RowNumber;
@@ -1394,11 +1398,10 @@ namespace Phx.Components.Business
                                         for (int yy = 1; yy < moduleKeyHeight; yy++)
                                         {
                                             var rrow = row + yy; // not aware about row wrap-around
-                                            // The bound check uses the full row count of the state
-                                            // data, not maxRow. A module may therefore extend
-                                            // below maxRow as long as those rows exist. Its cells
-                                            // past maxRow would fall outside the bitmap.
-                                            if (rrow >= stateDataBase.NrOfRows)
+                                            // The bound check uses both the full row count of the
+                                            // state data and maxRow, so a module that extends
+                                            // below maxRow is not counted as complete.
+                                            if (rrow >= stateDataBase.NrOfRows || rrow > maxRow)
                                             {
                                                 allFound = false;
                                                 break; // not enough rows
@@ -1417,17 +1420,17 @@ namespace Phx.Components.Business
 
                                             for (int xx = 0; xx < moduleKeyWidth; xx++)
                                             {
-                                                if (innerRowSelection != null && !innerRowSelection[needle])
-                                                {
-                                                    allFound = false; // one needle is deselected within current module
-                                                    break;
-                                                }
-
                                                 var nneedle = needle + xx;
                                                 if (nneedle >= stateDataBase.NrOfNeedles)
                                                 {
                                                     allFound = false;
                                                     break; // not enough needles
+                                                }
+
+                                                if (innerRowSelection != null && !innerRowSelection[nneedle])
+                                                {
+                                                    allFound = false; // one needle is deselected within current module
+                                                    break;
                                                 }
 
                                                 // mark position
