@@ -458,8 +458,8 @@ namespace Phx.Components.Business
                 int copyDistance = verticalDistance;
                 // The copied span includes the horizontal distance, so the gap to the right of the
                 // diamond is repeated too. Example: width 20 and distanceWidth 4 copy 24 needles
-                // from column.
-                int count = 0 < distanceWidth ? width + distanceWidth : width;
+                // from column. Like CopyData's runs, the span is cut at the row's end.
+                int count = Math.Min(0 < distanceWidth ? width + distanceWidth : width, patternElement.StateData.NrOfNeedles - column);
                 while (0 < copyDistance)
                 {
                     IRowData targetRow = patternElement.StateData.GetRowByIndex(startRow - copyDistance);
