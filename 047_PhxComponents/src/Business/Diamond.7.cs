@@ -92,12 +92,12 @@ namespace Phx.Components.Business
 
       var drawFancyCenterFirst = false;
       // When the left neighbour already has a right-centre colour, this diamond draws its left
-      // centre stitch only if its centre colour matches one of its left border colours, which
-      // avoids drawing the shared stitch twice.
+      // centre stitch only if the neighbour's centre colour matches one of the neighbour's left
+      // border colours, which avoids drawing the shared stitch twice.
       if ((null != singleDiamondDataPrev) && (Data.Key16.Empty.Key != singleDiamondDataPrev.ColorCenterRightFirst.Key))
       {
-        drawFancyCenterFirst = singleDiamondData.ColorCenterFirst.Key == singleDiamondData.ColorLeftLowerFirst.Key
-            || singleDiamondData.ColorCenterFirst.Key == singleDiamondData.ColorLeftUpperFirst.Key;
+        drawFancyCenterFirst = singleDiamondDataPrev.ColorCenterFirst.Key == singleDiamondDataPrev.ColorLeftLowerFirst.Key
+            || singleDiamondDataPrev.ColorCenterFirst.Key == singleDiamondDataPrev.ColorLeftUpperFirst.Key;
       }
       else
       {// verhindert doppelzeichnung
@@ -130,8 +130,7 @@ namespace Phx.Components.Business
       var drawFancyCenterSecond = false;
       if ((null != singleDiamondDataPrev) && (Data.Key16.Empty.Key != singleDiamondDataPrev.ColorCenterRightSecond.Key))
       {
-        // The second row checks the previous diamond's own colours, while the first row checks
-        // this diamond's colours.
+        // The second row checks the previous diamond's own colours, as the first row does.
         drawFancyCenterSecond = singleDiamondDataPrev.ColorCenterSecond.Key == singleDiamondDataPrev.ColorLeftLowerSecond.Key
             || singleDiamondDataPrev.ColorCenterSecond.Key == singleDiamondDataPrev.ColorLeftUpperSecond.Key;
       }
