@@ -49,7 +49,7 @@ namespace Phx.Components.Business
 
 			// The copy stops at the end of either element's rows, so a block taller than this
 			// element is cut off.
-			for (int ramRowIndex = firstRowIndex, fsRowIndex = 0; ramRowIndex < patternElement.StateData.NrOfRows && (ramRowIndex < firstRowIndex + nrOfRowsTranslation && fsRowIndex < patternElementAdditional.StateData.NrOfRows); ramRowIndex++, fsRowIndex++)
+			for (int ramRowIndex = Math.Max(0, firstRowIndex), fsRowIndex = ramRowIndex - firstRowIndex; ramRowIndex < patternElement.StateData.NrOfRows && (ramRowIndex < firstRowIndex + nrOfRowsTranslation && fsRowIndex < patternElementAdditional.StateData.NrOfRows); ramRowIndex++, fsRowIndex++)
 			{
 				IRowData ramRow = patternElement.StateData.GetRowByIndex(ramRowIndex);
 				IRowData fsRow = patternElementAdditional.StateData.GetRowByIndex(fsRowIndex);
