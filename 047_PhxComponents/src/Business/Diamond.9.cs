@@ -198,7 +198,7 @@ namespace Phx.Components.Business
             // the same needle count.
             if (diamondArray != null &&
                 diamondArray.Length == actualStateData.NrOfRows &&
-                diamondArray[0].Length == actualStateData.NrOfNeedles)
+                (diamondArray.Length == 0 || diamondArray[0].Length == actualStateData.NrOfNeedles))
             {
                 return;
             }
