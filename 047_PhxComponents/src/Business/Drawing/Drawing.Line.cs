@@ -273,7 +273,7 @@ namespace Phx.Components.Business.Drawing
           }
           else
           {
-            if (this.doRestoreLine)
+            if (this.doRestoreLine && this.lineType == Native.Drawing.LineTypeKind.Free && this.Count >= 2)
             {
               // restore grasper
               this[0] = this.oldGraspers[0];
@@ -547,8 +547,9 @@ namespace Phx.Components.Business.Drawing
             }
           }
 
-          // Adds up the renderer's whole span table after each segment, not just the new segment's
-          // spans.
+          // Recounts the renderer's whole span table after each segment, so the total covers all
+          // segments drawn so far.
+          this.CountOfDrawingElements = 0;
           foreach (System.Collections.Generic.List<Data.PhxSpan<int>> spans in renderer.PixelSpans.Values)
           {
             foreach (Data.PhxSpan<int> span in spans)
@@ -635,7 +636,7 @@ namespace Phx.Components.Business.Drawing
               this.lineType,
               this.YFactor,
               this.SizeOfDrawingElement,
-              new SteppingPresetParam());
+              this.SteppingPresetParameter ?? new SteppingPresetParam());
         }
 
         // Parity runs after snapping so that the parity correction keeps the snapped step pattern.
@@ -696,7 +697,7 @@ namespace Phx.Components.Business.Drawing
               this.lineType,
               this.YFactor,
               this.SizeOfDrawingElement,
-              new SteppingPresetParam());
+              this.SteppingPresetParameter ?? new SteppingPresetParam());
         }
 
         position = this.CalculatePositionWithParity(this[this.Count - 2], position);
@@ -790,7 +791,7 @@ namespace Phx.Components.Business.Drawing
               this.lineType,
               this.YFactor,
               this.SizeOfDrawingElement,
-              new SteppingPresetParam());
+              this.SteppingPresetParameter ?? new SteppingPresetParam());
         }
 
         position = this.CalculatePositionWithParity(this[referenceGrasperIndex], position);
@@ -857,8 +858,9 @@ namespace Phx.Components.Business.Drawing
       // Counts the dots in one row of the dashed pattern. For example, width 10, 2 spaces and 3
       // dots give 10 / 5 * 3 + min(3, 0) = 6.
       int graspersWidth = this.GraspersBoundingRight - this.GraspersBoundingLeft + 1;
-      int countOfGrabbers = graspersWidth / (this.Spaces + this.Dots) * this.Dots;
-      countOfGrabbers += Math.Min(this.Dots, graspersWidth % (this.Spaces + this.Dots));
+      int dashLength = this.Spaces + this.Dots;
+      int countOfGrabbers = dashLength == 0 ? 0 : graspersWidth / dashLength * this.Dots;
+      countOfGrabbers += dashLength == 0 ? 0 : Math.Min(this.Dots, graspersWidth % dashLength);
       // Repeats the same dashed row at every element height from 0 to the canvas height,
       // inclusive.
       for (int i = 0; i <= this.CanvasSize.Height; i += heightOfRasterElement)
