@@ -74,6 +74,26 @@ namespace Phx.Components.Business.Drawing
         public static Dictionary<int, List<PhxSpan<int>>> FillingAreaWithElements(Dictionary<int, List<PhxSpan<int>>> source, Position<int> startPosition, Dimension<int> sizeKe, Dimension<int> keOffset, Dimension<int> keGap, ref List<Position<int>> overlaidPositions, ref Dictionary<Position<int>, bool[,]> overlaidPositionsWithMask,
                                                                       ContentAlignment alignment, HalfGaugeType rowHalfGaugeType = HalfGaugeType.None, HalfGaugeType columnHalfGaugeType = HalfGaugeType.None)
         {
+            // The default start position is resolved before the half gauge shift, so the shift
+            // applies to the resolved start.
+            if (startPosition.X == -1 && startPosition.Y == -1 && source.Count > 0)
+            {
+                int firstX = int.MaxValue;
+                int firstY = int.MaxValue;
+                foreach (var currItem in source)
+                {
+                    if (currItem.Value.Count > 0)
+                    {
+                        firstX = Math.Min(firstX, currItem.Value[0].Start);
+                    }
+
+                    firstY = Math.Min(firstY, currItem.Key);
+                }
+
+                startPosition.X = firstX;
+                startPosition.Y = firstY;
+            }
+
             #region half gauge
 
             // Half gauge forces the row gap: odd element heights get a one-row gap and even
