@@ -81,7 +81,7 @@ namespace Phx.Components.Business.Drawing
             }
             else
             {
-                if (Count >= 1)
+                if (Count >= 2 || (Count == 1 && !IsLastGrasperTheTemporaryGrasper))
                 {
                     if ((SearchDirection & SearchDirectionType.LeftAndRight) != 0)
                     {
