@@ -191,7 +191,7 @@ namespace Phx.Components.Business.Drawing
 			{
 				var hitSpans = new Dictionary<int, List<PhxSpan<int>>>();
 				// No copies, no start point, or neither edge option set gives an empty result.
-				if (NumberOfCopies <= 0 || Startpoint == Position<int>.Empty || !IsOutsideFormRight && !IsOutsideFormLeft)
+				if (NumberOfCopies <= 0 || Startpoint.X == -1 || Startpoint.Y == -1 || !IsOutsideFormRight && !IsOutsideFormLeft)
 				{
 					return hitSpans;
 				}
