@@ -177,9 +177,8 @@ namespace Phx.Components.Business.Drawing
 
 		protected HashSet<Position<int>> ConvertToPatternPositions(List<Position<int>> allCurvePointsPixels)
 		{
-			// Points at X or Y zero or below are dropped along with negative ones, so the first
-			// pixel row and column never become pattern cells.
-			return allCurvePointsPixels.Where(a => a.Y > 0 && a.X > 0).Select(a => new Position<int>(a.X / BlockSize.Width, a.Y / BlockSize.Height)).ToHashSet();
+			// Points with a negative X or Y are dropped, as they lie outside the pattern.
+			return allCurvePointsPixels.Where(a => a.Y >= 0 && a.X >= 0).Select(a => new Position<int>(a.X / BlockSize.Width, a.Y / BlockSize.Height)).ToHashSet();
 		}
 
 		protected Position<int> ConvertToPixelPositions(Position<int> curvePointInPattern)
