@@ -119,15 +119,15 @@ namespace Phx.Components.Business.Drawing
                 //draw spans
                 for (var indexOfActiveEdges = 0; indexOfActiveEdges + 1 < activeEdges.Count; indexOfActiveEdges += 2)
                 {
-                    var startPoint = activeEdges[indexOfActiveEdges].X;
-                    // Truncated slopes can push X outside the polygon's bounding box, so runs are
+                    var startPoint = (int)Math.Round(activeEdges[indexOfActiveEdges].X);
+                    // Rounded X values are kept inside the polygon's bounding box, so runs are
                     // clamped to minX..maxX.
                     if (startPoint < minX)
                     {
                         startPoint = minX;
                     }
 
-                    var endPoint = activeEdges[indexOfActiveEdges + 1].X;
+                    var endPoint = (int)Math.Round(activeEdges[indexOfActiveEdges + 1].X);
                     if (endPoint > maxX)
                     {
                         endPoint = maxX;
@@ -208,8 +208,8 @@ namespace Phx.Components.Business.Drawing
 
         private struct Edge
         {
-            public int X;
-            public int Dx;
+            public double X;
+            public double Dx;
             public int Index;
         }
 
@@ -234,9 +234,9 @@ namespace Phx.Components.Business.Drawing
             }
 
             var currentEdge = new Edge();
-            // Dx is integer division, so the slope is truncated toward zero. An edge from (0,0) to
-            // (5,2) gets Dx = 2 rather than 2.5, and X lands on 4 at the bottom instead of 5.
-            currentEdge.Dx = (pp1.Y - pp0.Y == 0) ? 0 : (pp1.X - pp0.X) / (pp1.Y - pp0.Y);
+            // Dx keeps the fractional slope. An edge from (0,0) to (5,2) gets Dx = 2.5, and X
+            // lands on 5 at the bottom.
+            currentEdge.Dx = (pp1.Y - pp0.Y == 0) ? 0 : (double)(pp1.X - pp0.X) / (pp1.Y - pp0.Y);
             // X starts on the current scan line rather than at pp0. An edge from (0,0) to (6,3)
             // inserted at line 1 gets Dx = 2 and X = 2 * (1 - 0) + 0 = 2.
             currentEdge.X = currentEdge.Dx * (scanningLine - pp0.Y) + pp0.X;
