@@ -1540,13 +1540,12 @@ namespace Phx.Components.Business.DrawingAttribute
                         {
                             if (this.activeTableDrawingAttributes[IDrawingAttribute.DrawingAttributeKind.InsideOutsideForm] is IDrawingAttributeInsideOutsideForm inOut)
                             {
-                                // The "as" cast yields null when value is not form needle data, so
-                                // the DoDelete check on the next line expects value to be
-                                // IDrawingAttributeFormNeedleData whenever InsideOutsideForm is
-                                // set to outside.
+                                // The "as" cast yields null when value is not form needle data;
+                                // such a value leaves the outside-form choice in place, as in
+                                // DictionaryDrawingAttributes.
                                 var model = value as IDrawingAttributeFormNeedleData;
 
-                                if (inOut.IsOutsideForm && !model.DoDelete)
+                                if (inOut.IsOutsideForm && model != null && !model.DoDelete)
                                 {
                                     this.Remove(IDrawingAttribute.DrawingAttributeKind.InsideOutsideForm);
                                 }
