@@ -686,7 +686,8 @@ namespace Phx.Components.Business.DrawingAttribute
             }
 
             this.availableReplaceColors = colorItems;
-            this.OnAutoPropertyChanged(nameof(this.SetReplaceColorItems));
+            this.OnAutoPropertyChanged(nameof(this.AvailableReplaceColors));
+            this.OnAutoPropertyChanged(nameof(this.IsAnyColorToReplace));
         }
 
         /// <summary>
