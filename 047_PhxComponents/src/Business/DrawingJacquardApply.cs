@@ -457,6 +457,7 @@ public class DrawingJacquardApply : IDrawingJacquardApply, Phx.Components.Infras
 					// Colors were removed when the table sequence is longer than the set of
 					// colours still present after drawing.
 					bool colorsRemoved = System.Linq.Enumerable.Count(tableItemRefJacquard.ColorSequence1Items) > colorsInJacquard.Count;
+					var colorKeysBeforeUpdate = System.Linq.Enumerable.ToArray(tableItemRefJacquard.ColorSequence1Items.Select((Phx.Components.Data.PatternData.Tables.IJacquardColorItemRef item) => item.ColorKey));
 					var stateDataBases = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(statesToCheck, (Phx.Components.Data.PatternData.State.IStateDataBase stateData) => stateData.UsedInformation.IsTableKeyUsed(Phx.Components.Data.PatternData.Tables.TableKind.Jacquard, jacKey)));
 					// A jacquard used in more than one state, or also present in untouched clouds,
 					// is not edited in place; a new item with the next free main key is made for
@@ -573,7 +574,7 @@ public class DrawingJacquardApply : IDrawingJacquardApply, Phx.Components.Infras
 						var currentState = colorsInJacquard;
 						// Colours dropped from this jacquard; surrounding jacquards still holding
 						// one of them are reported for correction.
-						var collection = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(tableItemRefJacquard.ColorSequence1Items.Select((Phx.Components.Data.PatternData.Tables.IJacquardColorItemRef item) => item.ColorKey), (Phx.Components.Data.Key16 key) => !currentState.Contains(key)));
+						var collection = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(colorKeysBeforeUpdate, (Phx.Components.Data.Key16 key) => !currentState.Contains(key)));
 						if (System.Linq.Enumerable.Any(surroundedJacquards))
 						{
 							foreach (var tableItemJacquard3 in surroundedJacquards)
