@@ -929,7 +929,7 @@ namespace Phx.Components.Business
                         // Inserted at the same index as the other right points, so the base level
                         // point ends up after them in the list.
                         result.Insert(count, new Position<double>(lineViewModel.AbsolutePositionXInCm, 0));
-                        elementTurnPoints.Insert(count, new Position<double>(lineViewModel.AbsolutePositionXInCm, 0));
+                        elementTurnPoints.Insert(cc, new Position<double>(lineViewModel.AbsolutePositionXInCm, 0));
                         shapeElementPolylineEndPoints.Add(new Position<double>(lineViewModel.AbsolutePositionXInCm, startHeight));
 
                     }
@@ -947,7 +947,7 @@ namespace Phx.Components.Business
                                 continue;
                             }
 
-                            if (index + 1 == lineViewModel.SubTableItemShapeLineCollection.Count)
+                            if (index + 1 == subLinesToDraw.Length)
                             {
                                 break;
                             }
