@@ -85,9 +85,9 @@ namespace Phx.Components.Business
                                 npValue = String.Format("{0:N3}", item.GetMmValue(singlePattern) / 100.0);
                             }
 
-                            // Commas in the description are replaced with spaces before the row is
-                            // written.
-                            string desc = TranslationManager.GetTextByGID(item.GetDescription(singlePattern)!).Replace(',', ' ');
+                            // Commas and semicolons in the description are replaced with spaces
+                            // before the row is written.
+                            string desc = TranslationManager.GetTextByGID(item.GetDescription(singlePattern)!).Replace(',', ' ').Replace(';', ' ');
 
                             //value settings preparation
                             string vs = GetPowerTensionSettings(item.GetPowerTensionSettings(singlePattern));
@@ -110,7 +110,7 @@ namespace Phx.Components.Business
                                 {
                                     // A missing NP for this gauge keeps the edited NP value
                                     // instead of writing an empty cell.
-                                    if (gaugeNpMmValues.NpValue != null)
+                                    if (!isStitchLengthInMm && gaugeNpMmValues.NpValue != null)
                                     {
                                         npValue = String.Format("{0:N3}", (gaugeNpMmValues.NpValue.Value) / 100.0);
                                     }
@@ -129,7 +129,7 @@ namespace Phx.Components.Business
                                 // In reporting state the description, power tension setting and
                                 // protect flag also come from the main node instead of the edited
                                 // values.
-                                desc = TranslationManager.GetTextByGID(item.MainNode.Description).Replace(',', ' ');
+                                desc = TranslationManager.GetTextByGID(item.MainNode.Description).Replace(',', ' ').Replace(';', ' ');
                                 vs = GetPowerTensionSettings(item.MainNode.PowerTensionSettings.GetValueOrDefault());
                                 isProtect = item.MainNode.IsProtect.GetValueOrDefault();
                             }
@@ -790,7 +790,7 @@ namespace Phx.Components.Business
                                                                     case "mm":
                                                                         if (0 < attrValue.Length)
                                                                         {
-                                                                            gaugeValues.MmValue = (ushort)(Convert.ToDouble(attrValue) * 100);
+                                                                            gaugeValues.MmValue = (ushort)(Convert.ToDouble(attrValue, NumberFormatInfo.InvariantInfo) * 100);
                                                                         }
                                                                         else
                                                                         {
