@@ -152,7 +152,7 @@ namespace Phx.Components.Business
                     {
 
                         // Without a mirror, the pick is the remaining non-shape-mark point whose Y
-                        // minus the old reference Y is smallest. If no candidate exists, the key
+                        // is closest to the old reference Y. If no candidate exists, the key
                         // stays at its default value.
                         double posRef = verticalReference.GetRefPositionInfoBaseVm(currentShapeVm.ShapeSizeDataViewModel).AbsolutePositionInCm.Y;
                         Key16 keyToReplace = new();
@@ -163,10 +163,10 @@ namespace Phx.Components.Business
                             ITableItemRefPositionInfoBaseViewModel posInfo = gradingPoint.GetRefPositionInfoBaseVm(currentShapeVm.ShapeSizeDataViewModel);
                             if (posInfo.IsShapeMark == false && gradingPointsToRemove.Contains(gradingPoint) == false)
                             {
-                                if ((posInfo.AbsolutePositionInCm.Y - posRef) < bestDeltaY)
+                                if (global::System.Math.Abs(posInfo.AbsolutePositionInCm.Y - posRef) < bestDeltaY)
                                 {
                                     keyToReplace = gradingPoint.Key;
-                                    bestDeltaY = posInfo.AbsolutePositionInCm.Y - posRef;
+                                    bestDeltaY = global::System.Math.Abs(posInfo.AbsolutePositionInCm.Y - posRef);
                                 }
                             }
                         }
