@@ -338,7 +338,11 @@ namespace Phx.Components.Business
                         var insertMiddlePoint = Shaping.SingleShapeBusinessBaseInternal.CreateGradingPointForMiddleLine(fabricPiece: fabricPiece, connectedPoint: insertShapeGradingPoint, lineLocation: lineLocation, insertToStart: false);
                         foreach (var singleShape in fabricPiece.GetSingleShapeViewModels())
                         {
-                            insertLine.IsStartForMainLine = true;
+                            var middleStartLine = singleShape.TableShapeLineViewModel.Items.FirstOrDefault(sl => sl.GradingPointKey.Key == insertMiddlePoint.Key.Key);
+                            if (middleStartLine != null)
+                            {
+                                middleStartLine.IsStartForMainLine = true;
+                            }
                         }
 
                         Shaping.GradingPointBusinessInternal.JoinGradingPoints(sourceGradingPoint: insertMiddlePoint, clientGradingPoint: fabricPiece.OriginGradingPointViewModel);
