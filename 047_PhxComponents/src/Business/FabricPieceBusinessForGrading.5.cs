@@ -69,12 +69,16 @@ namespace Phx.Components.Business
             {
                 throw new Exception("Internal error in SetShapeElementTypeToAllSizes");
             }
-            // The position is set once, on the given element only. Every size of the piece is then
-            // re-graded.
+            // The position is set on the given element and on the matching element of every size.
+            // Every size of the piece is then re-graded.
             shapeElementDataViewModel.StartHeightSteppingCalculation = startHeightSteppingCalculation;
 
             foreach (var singleShapeDataViewModel in shapeElementDataViewModel.SingleShapeDataViewModel.FabricPieceViewModel.GetSingleShapeViewModels())
             {
+                foreach (var thisShapeElementDataViewModel in singleShapeDataViewModel.ShapeElementCollection.Where(se => se.Key.Key == shapeElementDataViewModel.Key.Key))
+                {
+                    thisShapeElementDataViewModel.StartHeightSteppingCalculation = startHeightSteppingCalculation;
+                }
                 Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShapeDataViewModel, true, false, false);
             }
         }
@@ -253,6 +257,7 @@ namespace Phx.Components.Business
             var baseSingleShape = fabricPieceViewModel.GetSingleShapeViewModels().FirstOrDefault(ssvm => ssvm.ShapeSizeDataViewModel == shapeSizeViewModel);
             if (baseSingleShape == null)
             {
+                Shaping.IgnoreUpdate = Ignore.None;
                 return;
             }
 
