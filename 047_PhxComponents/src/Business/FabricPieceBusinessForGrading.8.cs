@@ -304,7 +304,7 @@ namespace Phx.Components.Business
                             {
                                 bool newIsFirstDimensionPoint = Shaping.GradingPointBusinessInternal.IsLastGradingPoint(startGradingPointNew);
                                 ITableItemGradingPointViewModel? startGradingPointNewOriginAxis = gradingPointDictionary.ContainsKey(oldFabricPiece.OriginGradingPointViewModel) ? gradingPointDictionary[oldFabricPiece.OriginGradingPointViewModel] : null;
-                                if (startGradingPointNewOriginAxis != null && !newIsFirstDimensionPoint && cdvm.StartGradingPointViewModel.IsMirroredOnVerticalOriginAxis && (!startGradingPointNewOriginAxis.GetRefPositionInfoBaseVm(newShapeSize).DataItem.IsAbsolutePositionXFixedAllSizes || !startGradingPointNew.GetRefPositionInfoBaseVm(newShapeSize).DataItem.IsAbsolutePositionXFixedAllSizes))
+                                if (startGradingPointNewOriginAxis != null && !newIsFirstDimensionPoint && cdvm.StartGradingPointViewModel.IsMirroredOnVerticalOriginAxis && isDimensionFactorDivisible && (!startGradingPointNewOriginAxis.GetRefPositionInfoBaseVm(newShapeSize).DataItem.IsAbsolutePositionXFixedAllSizes || !startGradingPointNew.GetRefPositionInfoBaseVm(newShapeSize).DataItem.IsAbsolutePositionXFixedAllSizes))
                                 {
                                     // Half the factor because the new dimension covers the
                                     // distance to the origin only, e.g. 4 becomes 2.
