@@ -51,9 +51,10 @@ namespace Phx.Components.Business
                              sl.KnittingRangePlacementCollection.Any()))
                 {
                     ITableItemGradingPointViewModel sourceGradingPointViewModel = shapeLine.TableItemGradingPointViewModel;
-                    var targetShapeLine =
-                        targetS.TableShapeLineViewModel.Items.FirstOrDefault(sl =>
-                            sl.GradingPointKey.Key == gradingPointDictionary[sourceGradingPointViewModel].Key.Key);
+                    var targetShapeLine = gradingPointDictionary.ContainsKey(sourceGradingPointViewModel)
+                        ? targetS.TableShapeLineViewModel.Items.FirstOrDefault(sl =>
+                            sl.GradingPointKey.Key == gradingPointDictionary[sourceGradingPointViewModel].Key.Key)
+                        : null;
                     if (gradingPointDictionary.ContainsKey(sourceGradingPointViewModel))
                     {
                         foreach (IKnittingRangePlacementDataViewModel knittingAreaShapeLine in shapeLine
@@ -451,6 +452,7 @@ namespace Phx.Components.Business
                     fp.Key.Key == newFabricPiece.Key.Key);
             if (fabricPiece == null)
             {
+                Shaping.IgnoreUpdate = Ignore.None;
                 return null;
             }
 
