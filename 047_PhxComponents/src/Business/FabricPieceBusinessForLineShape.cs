@@ -87,6 +87,7 @@ namespace Phx.Components.Business
       var singleShapeDataViewModel = fabricPieceViewModel.GetSingleShapeViewModels().FirstOrDefault();
       if (singleShapeDataViewModel == null)
       {
+        this.Shaping.IgnoreUpdate = oldIgnoreUpdate;
         return null;
       }
 
@@ -103,6 +104,7 @@ namespace Phx.Components.Business
       var shapeElementDataViewModel = singleShapeDataViewModel.ShapeElementCollection.FirstOrDefault(se => se.Key.Key == shapeElement.Key.Key);
       if (shapeElementDataViewModel == null)
       {
+        this.Shaping.IgnoreUpdate = oldIgnoreUpdate;
         return null;
       }
 
@@ -828,6 +830,7 @@ namespace Phx.Components.Business
 
       if (gradingPointPairs == null || !gradingPointPairs.Any())
       {
+        this.Shaping.IgnoreUpdate = Ignore.None;
         return;
       }
 
@@ -836,6 +839,7 @@ namespace Phx.Components.Business
 
       if(targetShapeElementDataViewModel == null)
       {
+        this.Shaping.IgnoreUpdate = Ignore.None;
         return;
       }
 
@@ -934,6 +938,7 @@ namespace Phx.Components.Business
       // An empty key means no main key was free. The piece is then not added.
       if (newFabricPieceTableItem.Key.Key == Key16.Empty.Key)
       {
+        this.Shaping.IgnoreUpdate = Ignore.None;
         return null;
       }
 
@@ -975,6 +980,7 @@ namespace Phx.Components.Business
 
       if (fabricPieceViewModel == null)
       {
+        this.Shaping.IgnoreUpdate = Ignore.None;
         return null;
       }
 
@@ -1013,6 +1019,12 @@ namespace Phx.Components.Business
 
       // Create the shape element with base lines and origin
       var shapeElement = this.CreateShapeElementWithoutLines(fabricPieceViewModel, ShapeElementType.Facet);
+      if (shapeElement == null)
+      {
+        this.Shaping.IgnoreUpdate = oldIgnoreState;
+        return;
+      }
+
       // Imported facets are drawn in full on one side, so mirroring is off.
       shapeElement.GeometryMirrorType = MirrorKind.None;
 
