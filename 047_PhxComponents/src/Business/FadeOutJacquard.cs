@@ -493,6 +493,7 @@ namespace Phx.Components.Business
 
 		private void ProcessInternal(IReadOnlyList<IRowData> rowsOfDesignState)
 		{
+			this.jacInfos.Clear();
 			foreach (var jacquardRowRangeInfo in this.ComputeJacquardRowRanges(rowsOfDesignState, this.UseSelection))
 			{
 				var rowsInRange = rowsOfDesignState.Where(a => a.RowIndex >= jacquardRowRangeInfo.FromRowIndex && a.RowIndex <= jacquardRowRangeInfo.ToRowIndex).ToList();
@@ -1900,7 +1901,7 @@ namespace Phx.Components.Business
 					// The tile is looked up at the range's first needle, using its stored
 					// KeOffsetX and KeOffsetY. If no module row has that visual row number, row 0
 					// is used.
-					var numberOfRows = regionizedModule.StateData.Rows.FirstOrDefault(a => a.VisualRowNumber == keOffsetY)?.RowIndex ?? 0;
+					var numberOfRows = regionizedModule.StateData.Rows.FirstOrDefault(a => a.VisualRowNumber == keOffsetY + 1)?.RowIndex ?? 0;
 					var offsetX = keOffsetX;
 					var tile = KnittingElementDataExtensions.GetTileOfKe(regionizedModule, offsetX, numberOfRows);
 					// Ranges whose tile cannot be resolved keep RowData and the module as null.
@@ -2054,9 +2055,9 @@ namespace Phx.Components.Business
 						max = Math.Max(max, selectionRow.LastIndexOf(selectionRow.Last(a => (a & SelectionKind.Selection) == SelectionKind.Selection)));
 					}
 
-					// Take(max - min) leaves out the needle at max itself. With min 2 and max 5,
-					// needles 2, 3 and 4 are checked.
-					var length = max - min;
+					// Take(max - min + 1) includes the needle at max itself. With min 2 and max 5,
+					// needles 2, 3, 4 and 5 are checked.
+					var length = max - min + 1;
 					if (rowOfTargetState.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Skip(min).Take(length).Any(a => a.UnFlaggedKey.Key > Key16.Empty.Key))
 					{
 						validRows.Add(rowOfTargetState);
