@@ -424,9 +424,9 @@ internal partial class FormShapeElement
 
                                     context.currentStepping = (rowIndex, colIndex);
 
-                                    // count is the number of cells with the same key, going left
+                                    // count is the number of cells with the same key, going right
                                     // from colIndex on this row; it is at least 1.
-                                    for (int index = colIndex; index >= 0; index--) {
+                                    for (int index = colIndex; index < dataReferences.TargetWidth; index++) {
                                         if (rasterFormShapeElementInfo.Matrix[rowIndex, index].bottomKey != key) {
                                             break;
                                         }
