@@ -384,6 +384,13 @@ internal partial class FormShapeElement
                     newColIndex--;
                 }
             }
+
+            if (newColIndex < 0 || newColIndex >= dataReferences.TargetWidth)
+            {
+                Position<uint> positionIds = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(colIndex, rowIndex);
+                dataReferences.ErrorMessages.Add(new RAZ_InvalidNarrowPositionMessage(positionIds));
+                return;
+            }
         }
 
         NeedleActionId[] frontNeedleAction = context.form.NeedleActionFront(rowIndex);
@@ -408,9 +415,9 @@ internal partial class FormShapeElement
                 t -= stepsize;
             }
 
-            // The loop only stops on a bound or a non-tack cell. A negative checked cell means the
+            // The loop only stops on a bound or a non-tack cell. A negative position means the
             // shift ran off the left edge, so no narrowing is placed.
-            if (t + stepsize < 0)
+            if (t < 0)
             {
                 Position<uint> positionIds = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(t, rowIndex);
                 dataReferences.ErrorMessages.Add(new RAZ_InvalidNarrowPositionMessage(positionIds));
@@ -438,7 +445,7 @@ internal partial class FormShapeElement
 
             // Walking past the right edge means no free cell was found, so the narrowing is
             // reported and dropped.
-            if (t - stepsize >= frontNeedleAction.Length)
+            if (t >= frontNeedleAction.Length)
             {
                 Position<uint> positionIds = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(t, rowIndex);
                 dataReferences.ErrorMessages.Add(new RAZ_InvalidNarrowPositionMessage(positionIds));
