@@ -675,7 +675,7 @@ internal partial class FormShapeElement
 
                 // Each tile gets an id made from its origin. Cells that keep the default Index of
                 // 0 count as having no tile in every later check.
-                var index = r * (dataReferences.TargetWidth / workNeedles + 1) + c;
+                var index = r * (dataReferences.TargetWidth / workNeedles + 1) + c + 1;
                 coveredIndeces.Add(index);
                 for (ushort workRow = 0; workRow < workRowsCount; workRow++)
                 {
@@ -748,7 +748,7 @@ internal partial class FormShapeElement
         int? needleCenter = null;
 
         // KE patches row are determined but the exact offset within the patterns X-axis is unknown as columns (needles) might overlap with the pattern.
-        for (var r = minRow; r < maxRow; r++)
+        for (var r = minRow; r <= maxRow; r++)
         {
             for (var c = minCol; c < maxCol; c++)
             {
@@ -808,10 +808,10 @@ internal partial class FormShapeElement
                             naFront[c] = NeedleActionId.Stitch;
                             naRear[c] = NeedleActionId.Stitch;
 
-                            // The rear system modification of the element goes to the front of the
-                            // form, and the front one to the rear.
-                            smFront[c] = workSM2[workX];
-                            smRear[c] = workSM1[workX];
+                            // The front system modification of the element goes to the front of the
+                            // form, and the rear one to the rear.
+                            smFront[c] = workSM1[workX];
+                            smRear[c] = workSM2[workX];
 
                             naZIndex[c] = zIndex;
 
