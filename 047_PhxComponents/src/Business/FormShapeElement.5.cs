@@ -102,7 +102,7 @@ internal partial class FormShapeElement
                 else
                 {
                     ushort num6 = (ushort)((num4 - num3 + 1) * 2);
-                    num3 = (ushort)(num4 - num6 + 1);
+                    num3 = num4 - num6 + 1;
                 }
             }
             // Clamping to the target width happens after the doubling, so a doubled span that runs
