@@ -50,7 +50,7 @@ namespace Phx.Components.Business
                 else
                 {
                     var amount = (ushort)((endFadeOutColumn - startFadeOutColumn + 1) * 2);
-                    startFadeOutColumn = (ushort)(endFadeOutColumn - amount + 1);
+                    startFadeOutColumn = endFadeOutColumn - amount + 1;
                 }
             }
 
@@ -343,6 +343,11 @@ namespace Phx.Components.Business
                                                 lineWithKeKey[tuple.bottomKey] = newTuple;
                                             }
                                         }
+                                    }
+                                    else
+                                    {
+                                        tupleList.Remove(tuple);
+                                        lineWithKeKey[tuple.bottomKey] = newTuple;
                                     }
                                 }
                                 else
