@@ -278,7 +278,7 @@ namespace Phx.Components.Business
 
 			// In KW raster forms columns alternate between layers; the column is moved by one so
 			// it lands on the layer this position belongs to. This runs after the range check, so
-			// the shifted index is not checked again.
+			// the shifted index is checked again.
 			if (dataReferences.CurrentWorkingMode == FormCreationWorkingMode.ForRasterForm &&
 			    dataReferences.IsKW) {
 				var targetKwLayerWidening = GetTargetKwLayerForPosition(actualColIndex);
@@ -289,6 +289,11 @@ namespace Phx.Components.Business
 				} else if ((targetKwLayerWidening == RasterFormMode.L1) &&
 				           (rasterForm.GetColumnKwLayer(actualColIndex) == KwLayer.L0)) {
 					actualColIndex--;
+				}
+				if ((actualColIndex < 0) || (actualColIndex >= dataReferences.TargetWidth)) {
+					var position = dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(colIndex, rowIndex);
+					dataReferences.ErrorMessages.Add(new RAZ_InvalidWideningPositionMessage(position));
+					return;
 				}
 			}
 
