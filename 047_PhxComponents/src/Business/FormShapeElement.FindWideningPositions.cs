@@ -195,7 +195,7 @@ namespace Phx.Components.Business
                 foreach (var item in calculatedMultiSteppingItems)
                 {
                     // An item with overlap width Two stands for two steps in the count compared
-                    // with countSteps.
+                    // with countStepsByTechnic, the step count of the technic.
                     if (item.ShapeOverlapWidthWidening == ShapeOverlapWidthWidening.Two)
                     {
                         activeStepsCount += 2;
@@ -222,7 +222,7 @@ namespace Phx.Components.Business
                 // reported here, and drawing still continues with the stored items.
                 if (activeStepsCount > 0)
                 {
-                    if (activeStepsCount != countSteps || distanceSum > widthFreePositions)
+                    if (activeStepsCount != countStepsByTechnic || distanceSum > widthFreePositions)
                     {
                         var position = this.dataReferences.CurrentTargetPatternElement.StateData.GetPositionIdsAtIndex(left, rowIndex);
                         this.dataReferences.ErrorMessages.Add(new RAZ_MultiStepWideningCountErrorMessage(activeStepsCount, countSteps, position));
@@ -452,9 +452,8 @@ namespace Phx.Components.Business
                         }
                     }
 
-                    if (columnIndex >= this.dataReferences.TargetWidth ||
-                        (isOutside
-                        && !this.rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].isInside))
+                    if (isOutside && (columnIndex >= this.dataReferences.TargetWidth
+                        || !this.rasterFormShapeElementInfo.Matrix[rowIndex, columnIndex].isInside))
                     {
                         // Only plain right wideings
                         isOutside = false;
