@@ -214,7 +214,7 @@ namespace Phx.Components.Business
                                 if (row - 1 < rasterFormShapeElementInfo.FirstValidRow || !rasterFormShapeElementInfo.Matrix[row - 1, column].isInside)
                                 {
                                     // Set border
-                                    for (int nextRow = row; nextRow < row + fillOptions.BorderHeightBottom; nextRow++)
+                                    for (int nextRow = row; nextRow < row + fillOptions.BorderHeightBottom && nextRow <= rasterFormShapeElementInfo.LastValidRow; nextRow++)
                                     {
                                         if (!rasterFormShapeElementInfo.Matrix[nextRow, column].isInside)
                                             break;
@@ -235,7 +235,7 @@ namespace Phx.Components.Business
                                 if (row + 1 > rasterFormShapeElementInfo.LastValidRow || !rasterFormShapeElementInfo.Matrix[row + 1, column].isInside)
                                 {
                                     // Set border
-                                    for (int nextRow = row; nextRow > row - fillOptions.BorderHeightTop; nextRow--)
+                                    for (int nextRow = row; nextRow > row - fillOptions.BorderHeightTop && nextRow >= rasterFormShapeElementInfo.FirstValidRow; nextRow--)
                                     {
                                         if (!rasterFormShapeElementInfo.Matrix[nextRow, column].isInside)
                                             break;
