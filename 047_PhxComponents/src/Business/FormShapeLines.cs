@@ -64,6 +64,7 @@ namespace Phx.Components.Business
                 if (actPoint.Y < 0 && line.ShapeLine.IsVerticalAlwaysToOriginForMainLine)
                 {
                     line.SteppingY += Math.Abs(actPoint.Y);
+                    actPoint.Y = 0;
                 }
             }
         }
