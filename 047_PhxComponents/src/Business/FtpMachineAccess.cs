@@ -53,7 +53,14 @@ namespace Phx.Components.Business
                 ftpConnectionSock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 ftpConnectionSock.SendTimeout = connectTimeout;
                 ftpConnectionSock.ReceiveTimeout = connectTimeout;
-                ftpConnectionSock.Connect(ipAddr, 21/*21=standard control port*/);
+                IAsyncResult connectResult = ftpConnectionSock.BeginConnect(ipAddr, 21/*21=standard control port*/, null, null);
+                if (!connectResult.AsyncWaitHandle.WaitOne(connectTimeout > 0 ? connectTimeout : Timeout.Infinite))
+                {
+                    ftpConnectionSock.Close();
+                    ftpConnectionSock = null;
+                    throw new SocketException((int)SocketError.TimedOut);
+                }
+                ftpConnectionSock.EndConnect(connectResult);
                 // The timeouts are switched only after Connect succeeds, so a slow handshake and a
                 // slow command get separate limits.
                 ftpConnectionSock.SendTimeout = workTimeout;
@@ -261,7 +268,7 @@ namespace Phx.Components.Business
             if (!PreparePassiveModeDataConnection(out Socket dataSock)) return false;
 
             // send command
-            string remoteFileName = Encoding.UTF8.GetString(Encoding.Default.GetBytes(remoteFile));
+            string remoteFileName = remoteFile;
             // Backslashes become forward slashes, e.g. "dir\a.dat" is sent as "dir/a.dat".
             remoteFileName = remoteFileName.Replace("\\", "/");
             if (!SendRequest("STOR " + remoteFileName)) 
@@ -676,7 +683,13 @@ namespace Phx.Components.Business
             {
                 do
                 {
-                    ftpConnectionSock.Receive(buffer, bufferIdx, 1, SocketFlags.None);
+                    if (ftpConnectionSock.Receive(buffer, bufferIdx, 1, SocketFlags.None) <= 0)
+                    {
+                        lastSystemErrCode = -1;
+                        lastFtpErrCode = -1;
+                        utf8RecvStr = "";
+                        return false;
+                    }
                     bufferIdx = bufferIdx + 1;
                     // The buffer grows by 512 bytes whenever full, so long rows are never cut.
                     if (bufferIdx >= buffer.GetLength(0))
