@@ -488,11 +488,10 @@ namespace Phx.Components.Business
                         }
                     }
 
-                    // These two checks look at the raw stored value, so they match only if the
-                    // stored object itself implements the data interface.
+                    // These two checks read the arrangement data held by the stored attribute.
                     if (this.DrawingAttributes.TryGetValue(DrawingAttributeKind.CA, out object colorArrangement))
                     {
-                        if (colorArrangement is IColorArrangementData colorArrangementData)
+                        if (colorArrangement is IDrawingAttributeColorArrangeElement { ColorArrangeElement: IColorArrangementData colorArrangementData })
                         {
                             if (colorArrangementData.Id == Guid.Empty && colorArrangementData.Key.Key == KeKey16.Empty.Key)
                             {
@@ -503,7 +502,7 @@ namespace Phx.Components.Business
 
                     if (this.DrawingAttributes.TryGetValue(DrawingAttributeKind.MA, out object moduleArrangement))
                     {
-                        if (moduleArrangement is IModuleArrangementData moduleArrangementData)
+                        if (moduleArrangement is IDrawingAttributeModuleArrangementElement { ModuleArrangeElement: IModuleArrangementData moduleArrangementData })
                         {
                             if (moduleArrangementData.Id == Guid.Empty && moduleArrangementData.Key.Key == KeKey16.Empty.Key)
                             {
