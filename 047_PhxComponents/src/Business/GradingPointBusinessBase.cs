@@ -141,7 +141,8 @@ namespace Phx.Components.Business
                                                         return concreteDimensioning.StartGradingPointViewModel;
                                                     }
                                                 }
-                                                else if (gpIsMirrored.Contains(concreteDimensioning.EndGradingPointViewModel))
+                                                else if (concreteDimensioning.StartGradingPointViewModel == x1 &&
+                                                         gpIsMirrored.Contains(concreteDimensioning.EndGradingPointViewModel))
                                                 {
                                                     return concreteDimensioning.EndGradingPointViewModel;
                                                 }
