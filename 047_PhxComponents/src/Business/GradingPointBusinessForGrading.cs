@@ -41,10 +41,10 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			return false;
 		}
 		// Local mirroring here means a mirror dependency not on the vertical origin axis, or an
-		// axis dependency. The point can be released only if it has none of either.
+		// axis dependency. The point can be released only if it has at least one of either.
 		List<IGradingPointDependencyViewModel> source = gradingPointViewModel.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Mirror && !dep.IsMirroredOnVerticalOriginAxis).ToList();
 		List<IGradingPointDependencyViewModel> source2 = gradingPointViewModel.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Axis).ToList();
-		if (!source.Any() && !source2.Any())
+		if (source.Any() || source2.Any())
 		{
 			return true;
 		}
@@ -940,7 +940,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		// removes C and D (count 2), the second pass continues at O (count 3) and stops, leaving
 		// [A, B]. With point A, A, B and C are removed, leaving [O, D]. If the point's key is not
 		// in the list, nothing is removed.
-		for (int i = 0; i < 2 && num <= 3; i++)
+		for (int i = 0; i < 2 && num < 3; i++)
 		{
 			foreach (Key16 gpKey in clockwiseOrderedGpKeys.ToList())
 			{
@@ -1348,7 +1348,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		bool result = false;
 		foreach (ITableItemGradingPointViewModel gradingPoint in group.GradingPointCollection)
 		{
-			if (!gradingPoint.HasAxisDependency && !gradingPoint.HasAxisDependency && !gradingPoint.HasMirroringDependency && GetDimensionings(gradingPoint).Count <= 0)
+			if (!gradingPoint.HasAxisDependency && !gradingPoint.HasPositionDependency && !gradingPoint.HasMirroringDependency && GetDimensionings(gradingPoint).Count <= 0)
 			{
 				continue;
 			}
