@@ -24,7 +24,7 @@ namespace Phx.Components.Business
             get { return sourcePatternElement; }
             set
             {
-                if (sourcePatternElement != value)
+                if (sourcePatternElement != value || initIsRotate != isRotate)
                 {
                     sourcePatternElement = value;
                     Init();
@@ -32,6 +32,7 @@ namespace Phx.Components.Business
             }
         }
         private IPatternElementData sourcePatternElement;
+        private bool initIsRotate;
 
         private readonly TransformationHelper trafoHelper = new();
 
@@ -79,11 +80,12 @@ namespace Phx.Components.Business
         }
 
         /// <summary>
-        /// This entry leaves isRotate and isScale as they were. The previous call's mode decides
-        /// whether scaling runs or is skipped.
+        /// This entry sets the scaling mode before the source is assigned, so scaling always runs.
         /// </summary>
         public IPatternElementData ScaleAtPatternElement(Point scaleXY, Point scaleCenterXY, IPatternElementData srcPatternElement)
         {
+            isRotate = false;
+            isScale = true;
             SourcePatternElement = srcPatternElement;
             lastScaleXY = scaleXY;
             lastScaleCenterXY = scaleCenterXY;
@@ -99,6 +101,8 @@ namespace Phx.Components.Business
         /// </summary>
         public IPatternElementData TransformPatternElement(Matrix transformationMatrix, IPatternElementData srcPatternElement)
         {
+            isRotate = true;
+            isScale = false;
             SourcePatternElement = srcPatternElement;
             lastScaleXY = new Point(0, 0);
             lastScaleCenterXY = new Point(0, 0);
@@ -109,7 +113,7 @@ namespace Phx.Components.Business
         }
 
         /// <summary>
-        /// Rebuilds both selection grids whenever the source changes. The source sits at
+        /// Rebuilds both selection grids whenever the source or the rotation mode changes. The source sits at
         /// (size,size), and its non-transparent needles are set to true.
         /// </summary>
         private void Init()
@@ -145,6 +149,7 @@ namespace Phx.Components.Business
             }
             // The helper always gets the current source, including null.
             trafoHelper.SrcPatternElement = SourcePatternElement;
+            initIsRotate = isRotate;
         }
 
         private void CalculateTransformedArea_ForRotation(Matrix translateMatrixRaster)
