@@ -54,7 +54,7 @@ namespace Phx.Components.Business
 
                 // Only needles that exist in both rows are copied; k runs ahead of i by the
                 // doubling offset.
-                for (int i = 0, k = startComponentRepetition; i < Math.Min(kfront.Length, kfrontRw.Length); i++, k++)
+                for (int i = 0, k = startComponentRepetition; i < Math.Min(kfront.Length, kfrontRw.Length - startComponentRepetition); i++, k++)
                 {
                     // AFnotCon1 transparency (another version's) was carried into the design only
                     // outside tubular projects.
