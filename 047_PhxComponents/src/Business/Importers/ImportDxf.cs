@@ -852,7 +852,7 @@ namespace Phx.Components.Business.Importers
                                                                    orderby shapeLine.SortIndex
                                                                    select shapeLine).ToList();
 
-                                    if (shapeLinesLeftForStart.Count() < 2 || rightLines.Count() < 2)
+                                    if (shapeLinesLeftForStart.Count() < 2 || shapeLinesRightForStart.Count() < 2)
                                     {
                                         // to less line for a correct base flattening start
                                         continue;
