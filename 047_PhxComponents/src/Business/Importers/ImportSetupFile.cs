@@ -75,7 +75,7 @@ namespace Phx.Components.Business.Importers
 			}
 			else
 			{
-				Stream stream = File.OpenRead(filename);
+				using Stream stream = File.OpenRead(filename);
 				return setup.Load(stream);
 			}
 		}
