@@ -286,7 +286,8 @@ namespace Phx.Components.Business.Importers
                 // exported letters therefore follow the placed modules, not the stored symbols.
                 GetSymbolIdsFromKeKeys(currRow, ref symbolIds);
 
-                // A row without a stored number uses -1, which the compressed path raises to 0.
+                // A row without a stored number uses -1, which the compressed path raises to one
+                // past the last number written (0 for the first row).
                 int rowNr = currRow.GetOrDefault<IControlDataJacquardNumber>(ControlDataKind.JacquardNumber).GetWriteable().Number ?? -1;
 
                 // Automatic numbering applies only when both startLine and stepSize are set. For
@@ -486,7 +487,7 @@ namespace Phx.Components.Business.Importers
                     // now write to file
                     if (jacLen <= rowLength)
                     {
-                        sw.Write(rowNr.ToString() + " " + szLine + "\n");
+                        sw.Write(rowNr++.ToString() + " " + szLine + "\n");
                     }
                     else
                     {
@@ -522,6 +523,7 @@ namespace Phx.Components.Business.Importers
                             }
                         }
                     }
+                    lastind = rowNr - 1;
                 }
                 else
                 {
@@ -682,7 +684,7 @@ namespace Phx.Components.Business.Importers
 
             // The empty KE key always maps to SymbolId 2846, so needles with no module export as
             // the empty symbol.
-            keJacSymbolIdDictionary.Add(KeKey16.Empty, (SymbolId)2846);
+            keJacSymbolIdDictionary[KeKey16.Empty] = (SymbolId)2846;
 
             foreach (IRowData row in state.Rows)
             {
