@@ -172,12 +172,11 @@ namespace Phx.Components.Business.Importers.M1Import
 
 			UInt16 rowCount = 0;
 			UInt16 needleCount = 0;
-			// Each GUID starts as a fresh random value rather than Guid.Empty. Because of this,
-			// the Empty checks further down only fail when the file explicitly supplies an empty
-			// GUID.
+			// The element GUID starts as a fresh random value. The two reference GUIDs start as
+			// Guid.Empty, so the Empty checks further down fail unless the file supplies them.
 			Guid guidKnittingElement = Guid.NewGuid();
-			Guid VlGuidKnittingElement = Guid.NewGuid();
-			Guid DbRefGuidKnittingElement = Guid.NewGuid();
+			Guid VlGuidKnittingElement = Guid.Empty;
+			Guid DbRefGuidKnittingElement = Guid.Empty;
 			KeKey16 keyInPattern = KeKey16.Empty;
 			KnittingTechnology kt = KnittingTechnology.FullyFashion;
 			KnittingElementTypes elementType = KnittingElementTypes.Module;
@@ -589,8 +588,8 @@ namespace Phx.Components.Business.Importers.M1Import
 			UInt16 rowCount = 0;
 			UInt16 needleCount = 0;
 			Guid guidPatternPart = Guid.NewGuid();
-			Guid VlGuidPatternPart = Guid.NewGuid();
-			Guid DbRefGuidPatternPart = Guid.NewGuid();
+			Guid VlGuidPatternPart = Guid.Empty;
+			Guid DbRefGuidPatternPart = Guid.Empty;
 			Key16 keyInPattern = Key16.Empty;
 
 
