@@ -180,7 +180,7 @@ namespace Phx.Components.Business.Importers.M1Import
             // Out-of-range columns are skipped rather than failing, and both beds are written at
             // the same columns.
             for (var col = startCol; col < startCol + count; col++) {
-                if (col < npliNeedleActionFront.Length - 1 && col >= 0) {
+                if (col < npliNeedleActionFront.Length && col >= 0) {
                     npliNeedleActionFront[col] = naFront;
                     npliNeedleActionRear[col] = naRear;
                 }
@@ -195,7 +195,7 @@ namespace Phx.Components.Business.Importers.M1Import
             // Out-of-range columns are skipped, and the symbols are stored with SetEx like the
             // other symbol writes.
             for (var col = startCol; col < startCol + count; col++) {
-                if (col < npliSymbolId.Length - 1 && col >= 0) {
+                if (col < npliSymbolId.Length && col >= 0) {
                     npliSymbolId[col] = symbolId ;
                 }
             }
