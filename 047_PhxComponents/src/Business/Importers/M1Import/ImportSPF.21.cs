@@ -122,9 +122,9 @@ namespace Phx.Components.Business.Importers.M1Import
       if (leftAddSegmentCount + ((IEnumerable<Key16>) aKeNr).Count<Key16>() + 1 < ((IEnumerable<NeedleRangeMark>) writeable1).Count<NeedleRangeMark>())
       {
         bool flag2 = false;
-        // Scans leftward from the first column after the keys to find which mark the next run to
+        // Scans rightward from the first column after the keys to find which mark the next run to
         // the right starts with.
-        for (int index = leftAddSegmentCount + ((IEnumerable<Key16>) aKeNr).Count<Key16>() + 1; index >= 0; --index)
+        for (int index = leftAddSegmentCount + ((IEnumerable<Key16>) aKeNr).Count<Key16>() + 1; index < ((IEnumerable<NeedleRangeMark>) writeable1).Count<NeedleRangeMark>(); ++index)
         {
           if (flag1 && writeable1[index] == (NeedleRangeMark) 6 || !flag1 && writeable1[index] == (NeedleRangeMark) 7)
           {
