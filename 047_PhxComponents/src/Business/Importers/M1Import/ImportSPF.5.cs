@@ -33,8 +33,10 @@ namespace Phx.Components.Business.Importers.M1Import
 
             // Fills the shared field currentElementImportMetaData. The Kw branch reads its column
             // cycles and attributes without a null check, so a Kw import needs an entry for the
-            // beginning key.
-            listImportedKnittingElementMetaData.TryGetValue(keyBeginning.UnFlaggedKey, out currentElementImportMetaData);
+            // beginning key, or for the transition key when there is no beginning element.
+            listImportedKnittingElementMetaData.TryGetValue(
+                keyBeginning.Key != 0 ? keyBeginning.UnFlaggedKey : keyTransition.UnFlaggedKey,
+                out currentElementImportMetaData);
             int transitionOffset = 0;
             var technicOperations =
                 DependencyInjectionFactory.GetInstance<IKEInsert>();
