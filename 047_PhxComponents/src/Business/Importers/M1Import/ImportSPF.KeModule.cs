@@ -60,8 +60,8 @@ namespace Phx.Components.Business.Importers.M1Import
             // - remember what layers were set 
             KwLayer?[] layersToTransfer = new KwLayer?[sizeNeedlesInPattern];
 
-            // Only ever holds the current r, so the stored array offset equals the source row
-            // index.
+            // Holds the absolute row index in the combined module of the row being added, which
+            // is stored as the array offset.
             int insertRowId = -1;
             foreach (var reg in allRegions)
             {
@@ -97,7 +97,7 @@ namespace Phx.Components.Business.Importers.M1Import
 
                      // - the m7 - array cols is transposed to m9 an row 
                      //   allocate the row offset also for the kereference as it must be handled as an absolute value
-                     insertRowId = r;
+                     insertRowId = startRowsIdAdded + r;
 
                      if (insertRowId < ushort.MaxValue && r < ushort.MaxValue)
                      { // preparete the replacement
