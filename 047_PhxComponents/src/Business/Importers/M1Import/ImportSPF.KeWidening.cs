@@ -211,10 +211,11 @@ namespace Phx.Components.Business.Importers.M1Import
                         var entry = metaData.columnCycles[colKey];
 
                         var cycleData = entry.Item2.PhxClone();
-                        // Right trimming only lowers the end; a cycle whose end falls below its
-                        // start is removed. Only the column count decides this, not the trimmed
-                        // positions.
-                        cycleData.m1YTo -= nrColsToTrim;
+                        // Right trimming only clamps the end to the new last column; a cycle whose
+                        // end falls below its start is removed.
+                        int lastCol = ke.StateData.NrOfNeedles - 1;
+                        if (cycleData.m1YTo > lastCol)
+                           cycleData.m1YTo -= cycleData.m1YTo - lastCol;
                         if (cycleData.m1YTo >= cycleData.m1YFrom)
                         {
                            metaData.columnCycles[colKey] = new ValueTuple<ITableItemRefColumnCycle, ImportedKnittingElementMetaData.AdditionalM1CycleData>(entry.Item1, cycleData);
