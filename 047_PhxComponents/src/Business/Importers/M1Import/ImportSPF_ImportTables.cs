@@ -587,14 +587,15 @@ namespace Phx.Components.Business.Importers.M1Import
 
         /// <summary>
         /// Returns false only when the text, after stripping braces and whitespace, is not a GUID.
-        /// A text shorter than 36 characters throws in Substring instead of returning false. A
+        /// A text shorter than 36 characters is parsed as it stands. A
         /// positive key attribute takes priority over the GUID. The knittingTechnology attribute is
         /// attached only when it is present and parses.
         /// </summary>
         private bool ParseModuleKeKey(XElement element, out UnionKeKeyOrId k)
         {
             Guid guid;
-            if (Guid.TryParse(element.Value.Trim("{} \t\r\n".ToCharArray()).Substring(0, 36), out guid))
+            var text = element.Value.Trim("{} \t\r\n".ToCharArray());
+            if (Guid.TryParse(text.Substring(0, Math.Min(36, text.Length)), out guid))
             {
                 int idInt = -1;
                 if (element.Attribute("key") != null)
@@ -639,7 +640,8 @@ namespace Phx.Components.Business.Importers.M1Import
         private bool ParseModuleKey(XElement element, out UnionKeyOrId k)
         {
             Guid guid;
-            if (Guid.TryParse(element.Value.Trim("{} \t\r\n".ToCharArray()).Substring(0, 36), out guid))
+            var text = element.Value.Trim("{} \t\r\n".ToCharArray());
+            if (Guid.TryParse(text.Substring(0, Math.Min(36, text.Length)), out guid))
             {
                 int idInt = -1;
                 if (element.Attribute("key") != null)
