@@ -525,7 +525,7 @@ namespace Phx.Components.Business.Importers.M1Import
                                             foundItem.CycleBehavior == paramTableItem.CycleBehavior &&
                                             foundItem.Counter == paramTableItem.Counter &&
                                             foundItem.RSIndex == paramTableItem.RSIndex &&
-                                            !(foundItem.RSIndex <= 0)
+                                            foundItem.RSIndex > 0
                                             )
                                         {
                                             // On a structural match the module's default, min and
