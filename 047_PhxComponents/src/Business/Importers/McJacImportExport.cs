@@ -695,12 +695,15 @@ namespace Phx.Components.Business.Importers
 						curLen++;
 					}
 
-					// Row numbers written to the file are kept above cmpJac. A row with no number
-					// (-1) is written as 0.
+					// Row numbers written to the file are kept above cmpJac, the last number
+					// written. A row with no number (-1) follows the one before it (0 for the first
+					// row).
 					if (curJac <= cmpJac)
 					{
 						curJac = cmpJac + 1;
 					}
+
+					cmpJac = curJac + (curLen <= maxJacLineLength ? 0 : curLen / maxJacLineLength);
 
 					// Packed rows longer than 126 characters are split into several lines, each
 					// with the next number. For 300 characters that gives 3 lines of 126, 126 and
@@ -746,7 +749,7 @@ namespace Phx.Components.Business.Importers
 					if (bufSize <= maxJacLineLength)
 					{
 						var jacquardStr = new string(inBuffer, 0, bufSize);
-						streamWriter.Write(curJac + " " + jacquardStr + "\n");
+						streamWriter.Write(Math.Max(curJac, 0) + " " + jacquardStr + "\n");
 					}
 					else
 					{
@@ -810,6 +813,12 @@ namespace Phx.Components.Business.Importers
 							patternCollection.CreateImportPattern(width, height);
 							return patternCollection.Orders.First().SinglePatterns.First().DesignState;
 						});
+			if (state == null)
+			{
+				ApplicationConfiguration.IsDataChangeEventEnabled = dateChangeEventConfigurationEnabled;
+				return null;
+			}
+
 			// Changes are cleared and undo is enabled only after filling, so the imported content
 			// is the starting point and not an undoable edit.
 			state.ResetChanges();
@@ -843,6 +852,12 @@ namespace Phx.Components.Business.Importers
 							jacPatternElement.CreatePatternElement(width, height);
 							return jacPatternElement.StateData;
 						});
+			if (state == null)
+			{
+				ApplicationConfiguration.IsDataChangeEventEnabled = dateChangeEventConfigurationEnabled;
+				return null;
+			}
+
 			// Settings are derived from the row numbers read into the element's state, so this
 			// must run after ReadJacquardToState.
 			InitJacquardSettings(jacPatternElement);
