@@ -58,7 +58,7 @@ namespace Phx.Components.Business.Importers.Nodes
                         ITableItemRefColumnCycle targetColumnItem = targetColumnTable.FirstOrDefault(item =>
                             item.ItemType != TableItemColumnCycleType.Direct
                             && item.RSIndex == sourceItem.RSIndex
-                            && (((IUsedInformationPresenter)singlePattern).UsedInformation.IsTableKeyUsed(targetTable.Kind, item.Key) || item.IsInSetup));
+                            && (((IUsedInformationPresenter)singlePattern).UsedInformation.IsTableKeyUsed(targetColumnTable.Kind, item.Key) || item.IsInSetup));
 
                         // A pattern with neither a cycle nor a column-cycle match is skipped for
                         // this source item.
@@ -186,7 +186,7 @@ namespace Phx.Components.Business.Importers.Nodes
                         ITableItemRefColumnCycle targetColumnItem = targetColumnTable.FirstOrDefault(item =>
                             item.ItemType != TableItemColumnCycleType.Direct
                             && item.RSIndex == sourceItem.RSIndex
-                            && ((((IUsedInformationPresenter)singlePattern).UsedInformation.IsTableKeyUsed(targetTable.Kind, item.Key) || item.IsInSetup)));
+                            && ((((IUsedInformationPresenter)singlePattern).UsedInformation.IsTableKeyUsed(targetColumnTable.Kind, item.Key) || item.IsInSetup)));
 
                         if (targetItem != null)
                         {
