@@ -135,11 +135,11 @@ internal sealed class StitchLengthGroupNode : NodeBase {
                 // An empty array writes nothing.
                 var singlePattern = singlePatterns.FirstOrDefault();
                 if (singlePattern != null) {
-					var targetItem = targetTable.FirstOrDefault(item => item.NpgkIndex == sourceItem.Index);
-
-					targetItem ??= targetTable.FirstOrDefault(item => item.NpgkIndex == sourceItem.Index
+					var targetItem = targetTable.FirstOrDefault(item => item.NpgkIndex == sourceItem.Index
                                                     && (patternCollection.PatternProject.UsedInformation.IsTableKeyUsed(targetTable.Kind, item.Key)
                                                         || item.IsInSetup));
+
+					targetItem ??= targetTable.FirstOrDefault(item => item.NpgkIndex == sourceItem.Index);
 
                     if (targetItem != null)
 					{
