@@ -57,12 +57,12 @@ namespace Phx.Components.Business.Importers
             for (var index1 = 0; index1 < needleLimit; ++index1)
             {
                 int num = 0;
-                // The rear index is index1 - sbAmount + num. When that would fall below zero, num
-                // cancels the racking so the rear index becomes index1. For example, with sbAmount
-                // 2: needle 1 gives rear 1, and needle 5 gives rear 3. With sbAmount -2: needle 0
-                // gives rear 2.
+                // The rear index is index1 - sbAmount + num. When that would fall below zero or
+                // past the end of the rear row, num cancels the racking so the rear index becomes
+                // index1. For example, with sbAmount 2: needle 1 gives rear 1, and needle 5 gives
+                // rear 3. With sbAmount -2: needle 0 gives rear 2.
                 var index2 = index1 + num - RackDataRear.sbAmount;
-                if (0 > index2)
+                if (0 > index2 || index2 >= data2.Length)
                     num = RackDataRear.sbAmount;
                 var needleActionId1 = NeedleActionId.Not;
                 var needleActionId2 = NeedleActionId.Not;
@@ -1206,6 +1206,8 @@ namespace Phx.Components.Business.Importers
             // setting is restored at the end.
             var isDataChangeEventEnabled = ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled;
             ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled = false;
+            try
+            {
             // Clearing this forces ReadRow to size the carrier map to this import's needle count.
             bFdfWeg = null;
             var lineCount = 0;
@@ -1263,11 +1265,15 @@ namespace Phx.Components.Business.Importers
             patternCollection?.PatternProject.ResetModify();
             currentStateData.ResetChanges();
             currentStateData.IsUndoAbility = true;
-            ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled = isDataChangeEventEnabled;
-            // These maps are static and filled by ReadCounters. They are cleared so that the next
-            // import starts empty.
-            formWithCounters.Clear();
-            usedCountersWithRows.Clear();
+            }
+            finally
+            {
+                ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled = isDataChangeEventEnabled;
+                // These maps are static and filled by ReadCounters. They are cleared so that the next
+                // import starts empty.
+                formWithCounters.Clear();
+                usedCountersWithRows.Clear();
+            }
             return patternCollection;
         }
 
@@ -1357,7 +1363,7 @@ namespace Phx.Components.Business.Importers
                             usedCountersWithRows.Remove(removeCounter.Key);
                         }
                         designState.RemoveRows(usedCountersWithRows.Select(x => x.Key));
-                        foreach (var rowCounterMapping in usedCountersWithRows)
+                        foreach (var rowCounterMapping in usedCountersWithRows.OrderByDescending(x => x.Key))
                         {
                             // Keeps the shaping list aligned with the rows that remain after
                             // removal.
@@ -1365,7 +1371,7 @@ namespace Phx.Components.Business.Importers
                         }
                         foreach (var (key, value) in counterWithFirstRow)
                         {
-                            var rowData = firstPattern.DesignState.Rows[key];
+                            var rowData = firstPattern.DesignState.Rows[key - usedCountersWithRows.Keys.Count(x => x < key)];
                             var writeCycleData = rowData.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).GetWriteable();
                             writeCycleData.Add(idDictionary[value.Substring(2)]);
                             rowData.Set(ControlDataKind.Cycles, writeCycleData);
@@ -1374,7 +1380,7 @@ namespace Phx.Components.Business.Importers
                     case ImportOptionEnum.Optimize:
                         // Trims needles right of the rightmost knitting front needle over all
                         // rows, then trims left of the earliest knitting start. For example, if
-                        // knitting spans 10..150 across rows on 200 needles, needles 150.. are
+                        // knitting spans 10..150 across rows on 200 needles, needles 151.. are
                         // removed first, then 0..9.
                         var needleCount = new List<int>();
                         foreach (var row in designState.Rows)
@@ -1391,7 +1397,7 @@ namespace Phx.Components.Business.Importers
                             needleCount.Add(currMaxValue);
                         }
                         var overallMax = needleCount.Max();
-                        designState.RemoveNeedles(overallMax, designState.Columns.Count - overallMax);
+                        designState.RemoveNeedles(overallMax + 1, designState.Columns.Count - overallMax - 1);
                         var knittingStart = new List<int>();
                         foreach (var row in designState.Rows)
                         {
@@ -1413,8 +1419,8 @@ namespace Phx.Components.Business.Importers
                             designState.RemoveNeedles(0, minStart);
                         }
                         break;
-                    // Clears needles that take no part in the row. Positions from 1 up to the
-                    // first non-float position are emptied. Then runs of more than 5
+                    // Clears needles that take no part in the row. Positions before the first
+                    // non-float position are emptied. Then runs of more than 5
                     // DoNotKnitActive on one bed with no stitch in the run are emptied wherever
                     // the other bed is idle, transferring or active-idle. Carrier colours are
                     // cleared with them.
@@ -1434,7 +1440,7 @@ namespace Phx.Components.Business.Importers
                             // Get needlePositions of single Yarncarrier
                             var oneYc = needlePositions.FindIndex(x => x.SymbolId.ToString().Contains("Float") == false);
                             // Add empty needle actions in front of oneYc
-                            for (i = oneYc; i > 0; i--)
+                            for (i = oneYc - 1; i >= 0; i--)
                             {
                                 frontNeedleActions[i] = NeedleActionId.Not;
                                 rearNeedleActions[i] = NeedleActionId.Not;
@@ -1488,7 +1494,7 @@ namespace Phx.Components.Business.Importers
                                 }
                             }
                             //Clear doNotKnit Yarns
-                            for (i = oneYc; i > 0; i--)
+                            for (i = oneYc - 1; i >= 0; i--)
                             {
                                 doNotKnitYarnValuesToDelete[i] = Key16.Empty;
                                 doNotKnitYarnValuesToDeleteRear[i] = Key16.Empty;
@@ -1927,7 +1933,7 @@ namespace Phx.Components.Business.Importers
             var num2 = Convert.ToInt32(elem.Value.Split(' ')[0]);
             --num2;
             var num3 = elem.Value.IndexOf(" - ", StringComparison.Ordinal);
-            if (num3 > 2 && num3 + 1 < elem.Value.Length)
+            if (num3 > 0 && num3 + 1 < elem.Value.Length)
             {
                 int.TryParse(elem.Value.Substring(num3 + 3), out num1);
                 --num1;
