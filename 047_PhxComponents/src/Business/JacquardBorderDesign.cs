@@ -35,6 +35,10 @@ namespace Phx.Components.Business
       TraceSwitch.Level = TraceLevel.Off;
 
       this.messages.Clear();
+      this.selectedRanges.Clear();
+      this.jacquardRanges.Clear();
+      this.insertRanges.Clear();
+      this.sortedJacquardColorsOfRows.Clear();
       if (UseSelection && !StateData.IsSelected)
       {
         this.messages.Add(new JBD_NoSelectionInPatternMessage(null));
@@ -346,7 +350,7 @@ namespace Phx.Components.Business
         list.Add(0);
       }
       int index;
-      for (index = 0; index <= jacKeys.Length; index++)
+      for (index = 0; index < jacKeys.Length; index++)
       {
         var val = jacKeys[index].UnFlaggedKey;
         if (val.Key != lastKey.Key)
@@ -379,7 +383,7 @@ namespace Phx.Components.Business
           {
             jacRangeInfo.JacquardKeyLeftNeighbor = jacKeys[jacRangeInfo.PositionFrom - 1].UnFlaggedKey;
           }
-          if (jacRangeInfo.PositionTo < jacKeys.Length)
+          if (jacRangeInfo.PositionTo + 1 < jacKeys.Length)
           {
             jacRangeInfo.JacquardKeyRigthNeighbor = jacKeys[jacRangeInfo.PositionTo + 1].UnFlaggedKey;
           }
@@ -441,7 +445,7 @@ namespace Phx.Components.Business
             num1 = Math.Min(num1, patternDataSelection.IndexOf(patternDataSelection.First(a => (a & SelectionKind.Selected) == SelectionKind.Selected)));
             num2 = Math.Max(num2, patternDataSelection.LastIndexOf(patternDataSelection.Last(a => (a & SelectionKind.Selected) == SelectionKind.Selected)));
           }
-          int num3 = num2 - num1;
+          int num3 = num2 - num1 + 1;
           // only search for jacquard
           var isJacFound = rowData1.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Skip(num1).Take(num3).Any(a=>a.UnFlaggedKey.Key > Key16.Empty.Key);
           if (isJacFound)
