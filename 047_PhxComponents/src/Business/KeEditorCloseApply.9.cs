@@ -309,7 +309,7 @@ namespace Phx.Components.Business
 
             #region Apply Knitting Element Data
 
-            var knittingElementDataViewModel = DependencyInjectionFactory.GetInstance<IKnittingElementCollectionLocalViewModel>().Modules.FirstOrDefault(viewModel => viewModel.Key.Key == ke.Key.Key);
+            var knittingElementDataViewModel = DependencyInjectionFactory.GetInstance<IKnittingElementCollectionLocalViewModel>().Modules.FirstOrDefault(viewModel => viewModel.Key.Key == ke.Key.UnFlaggedKey.Key);
 
             void ApplyAction()
             {
