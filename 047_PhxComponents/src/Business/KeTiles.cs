@@ -21,6 +21,7 @@ internal class KeTiles : IKeTiles
         // The module is stored before the build because the tile search reads rows and columns
         // through it.
         module = ke;
+        keTiles.Clear();
         InitKeTiles();
     }
 
@@ -201,6 +202,8 @@ internal class KeTiles : IKeTiles
                             tileKeRowIndexes.Sort();
                             var keTileItem = new KeTileItem { StartPositionId = new Position<uint>(module.StateData.GetColumnByIndex(keStartPositionIndex).ColumnId, module.StateData.GetRowByIndex(tileKeRowIndexes.First()).RowId), EndPositionId = new Position<uint>(module.StateData.GetColumnByIndex(endColumnIndex).ColumnId, module.StateData.GetRowByIndex(tileKeRowIndexes.Last()).RowId), KeTileKind = keTileKind, KeTileRowInfos = keTileRowInfos.ToList() };
                             keTiles.Add(keTileItem);
+                            tileKeRowIndexes.Clear();
+                            keTileRowInfos.Clear();
                         }
                     }
                 }
