@@ -68,13 +68,14 @@ public class KnitLan : IKnitLanServer, IKnitLanClient
 			}
 			else
 			{
-				// The failed ClientConnection stays assigned here, so IsClient reports true until
-				// Close is called.
+				// The failed ClientConnection is dropped here, so IsClient reports false again.
+				this.activeClientConnection = null;
 				return OnlineError.ecOnlineError_ConnectFailed;
 			}
 		}
 		catch (Exception)
 		{
+			this.activeClientConnection = null;
 			return OnlineError.ecOnlineError_ConnectFailed;
 		}
 
@@ -885,9 +886,10 @@ public class KnitLan : IKnitLanServer, IKnitLanClient
 			var telegram = new OpenOkTelegram(this.ServerOnlineID);
 			connection.Write(telegram);
 			this.activeServerConnection = connection;
-			// The server connection never subscribes to ConnectionClosed here, unlike the client
+			// The server connection subscribes to ConnectionClosed here, like the client
 			// connection in Open.
 			this.activeServerConnection.TelegramReceived += this.OnTelegramReceived;
+			this.activeServerConnection.ConnectionClosed += this.OnConnectionClosed;
 		}
 	}
 
