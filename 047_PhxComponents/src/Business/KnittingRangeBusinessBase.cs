@@ -363,9 +363,13 @@ internal abstract class KnittingRangeBusinessBase : IKnittingRangeBusinessBase
 						// For line shapes the main item's stitch height is kept and the factor is
 						// derived from it instead, rounded up so the repeats cover the height. For
 						// example, 25 stitches over sub-items summing to 10 gives a factor of
-						// ceil(2.5) = 3. A zero sum or an unset height leaves the factor
-						// unchanged.
+						// ceil(2.5) = 3. A zero sum leaves the factor unchanged; an unset
+						// height (cleared by a factor change) is taken from the factor instead.
 						knittingRangeViewModel.Factor = (int)Math.Ceiling(knittingRangeViewModel.HeightInStitches.Value / (double)calculatedStitches);
+					}
+					else if (knittingRangeViewModel.HeightInStitches == null)
+					{
+						knittingRangeViewModel.HeightInStitches = knittingRangeViewModel.Factor * calculatedStitches;
 					}
 				}
 				else
