@@ -646,6 +646,8 @@ namespace Phx.Components.Business
 
         protected bool FindDockingAreas()
         {
+            spansDockingLeft.Clear();
+            spansDockingRight.Clear();
             // Row
             foreach (IRowData row in targetState.Rows)
             {
@@ -658,8 +660,8 @@ namespace Phx.Components.Business
                 // Right Sleeves
                 FindDockingAreaRightSleeve(row, formFlagsL0, formFlagsL1);
             }
-            // Both dictionaries only grow. Entries from an earlier call on this instance stay, and
-            // a row found again makes Add throw on the duplicate key.
+            // Both dictionaries are cleared at the start, so they hold only the spans of the
+            // current state.
             return (spansDockingLeft is { Count: > 0 } || spansDockingRight is { Count: > 0 });
         }
 
@@ -791,6 +793,10 @@ namespace Phx.Components.Business
                     spansInRowRight.Add(new PhxSpan<int>(startRight, countRight));
                     countRight = 0;
                 }
+            }
+            if (countRight > 0)
+            {
+                spansInRowRight.Add(new PhxSpan<int>(startRight, countRight));
             }
             spansInRowRight.Sort((a, b) => (a.Start == b.Start ? 0 : (a.Start < b.Start ? 1 : -1)));
             if (spansInRowRight.Count > 0)
