@@ -103,7 +103,7 @@ namespace Phx.Components.Business
         /// </summary>
         public bool CombineFormPieces(ISinglePatternData singlePattern, Key16 keyOfformPieceToKeep, Key16 keyOfformPieceToAdd)
         {
-            if(!singlePattern.TableFormPiece.ContainsKey(keyOfformPieceToKeep) || !singlePattern.TableFormPiece.ContainsKey(keyOfformPieceToAdd))
+            if(!singlePattern.TableFormPiece.ContainsKey(keyOfformPieceToKeep) || !singlePattern.TableFormPiece.ContainsKey(keyOfformPieceToAdd) || keyOfformPieceToKeep.Key == keyOfformPieceToAdd.Key)
             {
                 return false;
             }
