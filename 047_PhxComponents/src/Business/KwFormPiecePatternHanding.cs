@@ -671,7 +671,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
 
                                 // Otherwise only needles selected in the source row or its column
                                 // are checked, each shifted to its target column.
-                                var selection = rowMoving.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
+                                var selection = row.GetOrDefault<INeedleDataSelection>(NeedleDataKind.Selection);
                                 var columnSelection = rowMoving.State.Columns;
 
                                 var maxNeedles = state.NrOfNeedles;
@@ -1186,7 +1186,7 @@ internal class KwFormPiecePatternHanding : IKwFormPiecePatternHanding
         if (positionInfo.RightTopPos.X + relativeMovement.X > state.NrOfNeedles) return true;
         if (positionInfo.LeftTopPos.X + relativeMovement.X < 0) return true;
         if (positionInfo.RightTopPos.Y + relativeMovement.Y > state.NrOfRows) return true;
-        if (positionInfo.LeftTopPos.Y + relativeMovement.Y < 0) return true;
+        if (positionInfo.LeftBottomPos.Y + relativeMovement.Y < 0) return true;
         return false;
     }
 }
