@@ -661,9 +661,9 @@ namespace Phx.Components.Business
                                     errorPositionsShapeData.Y = iRow;
                                 }
 
-                                errorLeftPosShapeData.X = Math.Min(errorLeftPosShapeData.X, shapeStartedAt);
+                                errorLeftPosShapeData.X = Math.Min(errorLeftPosShapeData.X, iNeedle);
                                 errorLeftPosShapeData.Y = Math.Min(errorLeftPosShapeData.Y, iRow);
-                                errorRightPosShapeData.X = Math.Max(errorRightPosShapeData.X, shapeStartedAt);
+                                errorRightPosShapeData.X = Math.Max(errorRightPosShapeData.X, iNeedle);
                                 errorRightPosShapeData.Y = Math.Max(errorRightPosShapeData.Y, iRow);
                             }
 
@@ -1265,9 +1265,9 @@ namespace Phx.Components.Business
                     shapePositioning.AllShapeInfoElementaryCell[1].SingleShape = null; //remove if only one pice is used
                 }
 
-                // The body goes to column 1 only when there are sleeves beside it; otherwise it is
-                // the only column.
-                if (columns > 1)
+                // The body goes to column 1 only when there is a left sleeve beside it; otherwise it
+                // takes column 0.
+                if (sleeveKey1.Key != Key16.Empty.Key || sleeveKey3.Key != Key16.Empty.Key)
                 {
                     shapesToPosition[0, 1] = shapePositioning;
                 }
@@ -1643,7 +1643,7 @@ namespace Phx.Components.Business
                                 if (widthNeeded > 0)
                                 {
                                     int oldStateNrOfNeedles = state.NrOfNeedles;
-                                    state.DuplicateNeedles(state.NrOfRows - 1 - 2, 2, state.NrOfNeedles, widthNeeded / 2, true, false);
+                                    state.DuplicateNeedles(state.NrOfNeedles - 2, 2, state.NrOfNeedles, widthNeeded / 2, true, false);
                                     KwShapeToRasterform.InitRasterformData(state, false, oldStateNrOfNeedles, state.NrOfNeedles - 1);
                                 }
 
