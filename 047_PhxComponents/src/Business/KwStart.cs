@@ -106,6 +106,11 @@ internal class KwStart : IKwStart
 			lengthCompensation.Count = 0;
 		}
 
+		if (lengthCompensation.Count > 0)
+		{
+			listLengthCompensationSpans.Add(lengthCompensation);
+		}
+
 		if (listLengthCompensationSpans.Count > 0)
 		{
 			if (listLengthCompensationSpans[0].Start > 1)
