@@ -255,11 +255,10 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 						currentStartNeedle = currentL0span.Start;
 					}
 					// Each layer-1 span that ends left of this layer-0 span and was not yet
-					// consumed adds this layer-0 span once more, so one layer-0 span can appear
-					// several times in the result.
+					// consumed is added as its own tube.
 					foreach (PhxSpan<int> item in list2.Where((PhxSpan<int> a) => a.Start + a.Count - 1 < currentL0span.Start && a.Start > workedIndex))
 					{
-						list3.Add(currentL0span);
+						list3.Add(item);
 						workedIndex = item.Start + item.Count - 1;
 					}
 					if (list2.Any((PhxSpan<int> a) => a.Start < currentStartNeedle && !(a.Start + a.Count - 1 < currentL0span.Start)))
