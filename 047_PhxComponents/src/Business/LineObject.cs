@@ -1040,7 +1040,7 @@ namespace Phx.Components.Business
                 }
                 else
                 {
-                    repeatFactorForCurveTops = CurveParameter.CountStepMarksFairIsle;
+                    repeatFactorForCurveTops = Math.Max(CurveParameter.CountStepMarksFairIsle, 1);
                 }
             }
 
@@ -2931,6 +2931,7 @@ namespace Phx.Components.Business
             // The bind-off or start width is taken off the width toward zero before the curve is
             // proposed, and later inserted again as a fixed first step.
             Int32 dXCalc = dX < 0 ? dX + startWidthOrBindOff : dX - startWidthOrBindOff;
+            Int32 firstCurveIndex = (startWidthOrBindOff != 0) ? 1 : 0;
             List<List<Position<Int32>>> basePointsLists = GetBasePoints();
 
             // für alle Basis-Punkte Kurven erstellen,
@@ -3097,7 +3098,7 @@ namespace Phx.Components.Business
                             proposalCountWithRes++;
                         }
 
-                        if (steppingList[0].IsEndRowCompensationRow)
+                        if (steppingList[firstCurveIndex].IsEndRowCompensationRow)
                         {
                             proposalCountEnd++;
                         }
@@ -3125,7 +3126,7 @@ namespace Phx.Components.Business
             {
                 for (Int32 j = 0; j < proposalCount; j++)
                 {
-                    if ((result[j].Key[0].StepXRest <= 0) && (result[j].Key[0].StepYRest <= 0) && !result[j].Key[0].IsEndRowCompensationRow)
+                    if ((result[j].Key[firstCurveIndex].StepXRest <= 0) && (result[j].Key[firstCurveIndex].StepYRest <= 0) && !result[j].Key[firstCurveIndex].IsEndRowCompensationRow)
                     {
                         continue;
                     }
@@ -3140,7 +3141,7 @@ namespace Phx.Components.Business
                 for (Int32 j = 0; j < proposalCount; j++)
                 {
                     // max. Abstand eingehalten
-                    if ((result[j].Key[0].StepXRest <= 0) && (result[j].Key[0].StepYRest <= 0))
+                    if ((result[j].Key[firstCurveIndex].StepXRest <= 0) && (result[j].Key[firstCurveIndex].StepYRest <= 0))
                     {
                         continue;
                     }
@@ -3302,7 +3303,7 @@ namespace Phx.Components.Business
                     // Variante Breite1
                     if (variant == CurveProposalVariant.VariantFromNarrwowingWidth1)
                     {
-                        steppingList.Add(new Tuple<Int32, Int32>(steckR - 2 * heightDirection, widthDirecton));
+                        steppingList.Add(new Tuple<Int32, Int32>((steckR - 2) * heightDirection, widthDirecton));
                         steppingList.Add(new Tuple<Int32, Int32>(steckR * heightDirection, widthDirecton));
                     }
                     // Variante Breite2
