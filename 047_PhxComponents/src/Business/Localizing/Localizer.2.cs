@@ -278,13 +278,6 @@ namespace Phx.Components.Business.Localizing
                 }
             }
 
-            // Unlike the other paths, the items of the source element's own state are localized
-            // here, before the copy, so CopyTo carries the already localized references into the
-            // new element.
-            LocalizeItemsOfState(patternElementToLocalize.StateData,
-                  patternElementToLocalize.PatternProject,
-                  targetCollection.PatternProject);
-
             IPatternElementData newPatternElement;
 
             // McJacquard elements and diamond (argyle) elements each need their
@@ -315,6 +308,12 @@ namespace Phx.Components.Business.Localizing
             newPatternElement.StateData.DefaultNeedleData.InitFrom(patternElementToLocalize.StateData.DefaultNeedleData);
             newPatternElement.StateData.DefaultControlData.InitFrom(patternElementToLocalize.StateData.DefaultControlData);
             patternElementToLocalize.CopyTo(newPatternElement);
+
+            // The items are localized on the new element's state right after the copy, so the
+            // source element keeps its own references.
+            LocalizeItemsOfState(newPatternElement.StateData,
+                  patternElementToLocalize.PatternProject,
+                  targetCollection.PatternProject);
 
             // Form, border color and mark items are localized after the copy, so they work on the
             // new element's already copied data.
