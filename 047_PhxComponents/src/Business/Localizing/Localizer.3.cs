@@ -319,11 +319,11 @@ namespace Phx.Components.Business.Localizing
                     {
                         var tableCycles = targetSinglePattern.PatternProject.TableCycle;
                         var tableKey = Key16.Empty;
-                        // Count gives the number of rows before the first row whose
-                        // garment-doubling cycle has RSIndex 1 or 14, since it stops at the first
+                        // The count gives the number of rows before the first row whose
+                        // garment-doubling cycle has RSIndex 1 or 14, since TakeWhile stops at the first
                         // match. If no row matches, every row is counted and tableKey stays empty,
                         // so nothing is written.
-                        var tempIndex = targetSinglePattern.DesignState.Rows.Count(row =>
+                        var tempIndex = targetSinglePattern.DesignState.Rows.TakeWhile(row =>
                         {
                             foreach (var tableItem in row.GetOrDefault<IControlDataCycles>(ControlDataKind.Cycles).Keys)
                             {
@@ -333,11 +333,11 @@ namespace Phx.Components.Business.Localizing
                                 }
 
                                 tableKey = tableItem;
-                                return true;
+                                return false;
                             }
 
-                            return false;
-                        });
+                            return true;
+                        }).Count();
                         // A result of 0 means the match is in the first row, and the value 5 is
                         // used in its place.
                         if (tempIndex == 0)
