@@ -101,10 +101,9 @@ namespace Phx.Components.Business.Localizing
 
                 var existingStitchDensity = ((ITableRefStitchDensity)targetTableStitchDensity)[key];
 
-                // The comparison is made against the source entry as it was before rescaling, not
-                // against the scaled clone. When the entry matches, the shared key is returned and
-                // no mapping is recorded.
-                if (existingStitchDensity.IsEqual(sourceStitchDensity))
+                // The comparison is made against the clone rescaled to the target gauge. When the
+                // entry matches, the shared key is returned and no mapping is recorded.
+                if (existingStitchDensity.IsEqual(localizedStitchDensity))
                 {
                     // use item from target table, don't add a copy
                     return sourceStitchDensity.Key;
@@ -115,7 +114,7 @@ namespace Phx.Components.Business.Localizing
                 {
                     // Any identical entry under a different key is reused, so the target table
                     // gets no duplicates.
-                    if (stitchDensityItem.IsEqual(sourceStitchDensity))
+                    if (stitchDensityItem.IsEqual(localizedStitchDensity))
                     {
                         // use item from target table, don't add a copy
                         return stitchDensityItem.Key;
