@@ -119,9 +119,8 @@ namespace Phx.Components.Business
                 
                 messages.Add(new MCJ_LastJacLineNumberTooGreatMessage(state, needsRepairParameters,
                     needsEvidenceMessageData).Data);
-                // This replaces every evidence message on the state with the one overflow message,
-                // not only the code 100 ones.
-                state.EvidenceMessages = messages.ToArray();
+                // The overflow message is added to the evidence messages already on the state.
+                state.EvidenceMessages = state.EvidenceMessages.Concat(messages).ToArray();
             }
 
             return retval;
