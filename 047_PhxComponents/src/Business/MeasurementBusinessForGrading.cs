@@ -197,7 +197,7 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
 
     /// <summary>
     /// Keeps items whose IsDependentOnMeasurement equals the argument's IsMeasurement and whose
-    /// MeasurementViewModel is the argument.
+    /// MeasurementViewModel or FormulaViewModel, matching that kind, is the argument.
     /// </summary>
     public IEnumerable<ITableItemDimensioningViewModel> GetDependentDimensionings(ITableItemRefMeasurementOrFormulaBaseViewModel tableItemRefMeasurementOrFormulaBaseViewModel)
     {
@@ -205,7 +205,7 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
         List<ITableItemDimensioningViewModel> list = [];
         foreach (ITableItemDimensioningViewModel item in ShapeCollectionViewModel.GradingDataViewModel.TableDimensioningViewModel.Items)
         {
-            if (item.IsDependentOnMeasurement == tableItemRefMeasurementOrFormulaBaseViewModel.IsMeasurement && item.MeasurementViewModel == tableItemRefMeasurementOrFormulaBaseViewModel)
+            if (item.IsDependentOnMeasurement == tableItemRefMeasurementOrFormulaBaseViewModel.IsMeasurement && (tableItemRefMeasurementOrFormulaBaseViewModel.IsMeasurement ? item.MeasurementViewModel == tableItemRefMeasurementOrFormulaBaseViewModel : item.FormulaViewModel == tableItemRefMeasurementOrFormulaBaseViewModel))
             {
                 list.Add(item);
             }
@@ -289,7 +289,7 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
         }
         foreach (ITableItemFormulaViewModel item2 in ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.Items)
         {
-            string unformattedFormula = GetUserFormatFormulaExpression(item2.FormulaExpression, ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.IsInputInCm);
+            string unformattedFormula = GetSubStrings(item2.FormulaExpression, "[P").Distinct().ToList().Aggregate(item2.FormulaExpression, (current, v) => current.Replace("[P" + v + "]", v + " cm"));
             SetFormulaExpressionPrivate(item2, unformattedFormula);
         }
     }
@@ -603,8 +603,15 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
         ITableItemRefFormula newItem = ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.CreateItem();
         newItem.Key = newKey;
         newItem.Description = newFormulaName;
-        // Max throws when the formula table is empty, unlike CreateNewFormula.
-        newItem.Index = ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.Items.Max((ITableItemFormulaViewModel itm) => itm.Index) + 1;
+        // An empty formula table starts at 1, as in CreateNewFormula.
+        if (ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.Items.Any())
+        {
+            newItem.Index = ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.Items.Max((ITableItemFormulaViewModel itm) => itm.Index) + 1;
+        }
+        else
+        {
+            newItem.Index = 1;
+        }
         ITableItemFormulaViewModel tableItemFormulaViewModel = ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.AddItem(newItem);
         return tableItemFormulaViewModel;
     }
