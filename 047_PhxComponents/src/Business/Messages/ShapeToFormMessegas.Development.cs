@@ -325,7 +325,7 @@ namespace Phx.Components.Business.Messages
             this.AddParameter("ShapeMark", ShapeMark.ToString());
             this.ShapeMark = ShapeMark;
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
-            this.DevelopmentMessage = "ShapeMark: ShapeMark {2} => KE/NA not found";
+            this.DevelopmentMessage = "ShapeMark: ShapeMark {0} => KE/NA not found";
         }
 
         /// <summary>
@@ -347,7 +347,7 @@ namespace Phx.Components.Business.Messages
             {
                 this.BackReferencePins.PinPositions.Clear();
             }
-            this.DevelopmentMessage = "ShapeMark: ShapeMark {2} => KE/NA not found";
+            this.DevelopmentMessage = "ShapeMark: ShapeMark {0} => KE/NA not found";
         }
     }
 }
