@@ -809,6 +809,13 @@ namespace Phx.Components.Business
             {
                 foreach (ITableItemRefNodeTakeDownMain nodeTakeDownMain in tableItemRefTakeDownMain.Nodes.ToList())
                 {
+                    if (nodeTakeDownMain.SinglePatternKey.Key == singlePatternTarget.Key.Key)
+                    {
+                        tableItemRefTakeDownMain.RemoveNode(nodeTakeDownMain);
+                    }
+                }
+                foreach (ITableItemRefNodeTakeDownMain nodeTakeDownMain in tableItemRefTakeDownMain.Nodes.ToList())
+                {
                     if (nodeTakeDownMain.SinglePatternKey.Key == sourceSinglePattern.Key.Key)
                     {
                         ITableItemRefNodeTakeDownMain tableItemRefNodeTakeDownMain = tableItemRefTakeDownMain.CreateNode(singlePatternTarget);
@@ -1568,7 +1575,7 @@ namespace Phx.Components.Business
                 var designrows = localPatternElement.StateData.Rows.ToArray();
                 // Row i of each repeat block takes stitch lengths from element row i; a front or
                 // rear value that is no longer default is kept.
-                for (int designRowIndex = 0; designRowIndex < singlePattern.DesignState.NrOfRows; designRowIndex += designrows.Length)
+                for (int designRowIndex = 0; designRowIndex < singlePattern.DesignState.NrOfRows && designrows.Length != 0; designRowIndex += designrows.Length)
                 {
                     for (int i = 0; i < designrows.Length; i++)
                     {
@@ -2694,11 +2701,11 @@ namespace Phx.Components.Business
 
                 // Like the knitting-element case, e.g. 50 needles and a 4-needle element gives 12
                 // copies with a 2-needle remainder starting at needle 48.
-                var howManyPatternElementsFit1 = singlePattern.DesignState.NrOfNeedles / localPatternElement.StateData.NrOfNeedles;
-                var restNeedles1 = singlePattern.DesignState.NrOfNeedles % localPatternElement.StateData.NrOfNeedles;
-                // The loop advances by the element's row count and has no zero guard, unlike the
-                // non-KW version.
-                for (int row = 0; row < singlePattern.DesignState.NrOfRows; row += localPatternElement.StateData.NrOfRows)
+                var howManyPatternElementsFit1 = localPatternElement.StateData.NrOfNeedles > 0 ? singlePattern.DesignState.NrOfNeedles / localPatternElement.StateData.NrOfNeedles : 0;
+                var restNeedles1 = localPatternElement.StateData.NrOfNeedles > 0 ? singlePattern.DesignState.NrOfNeedles % localPatternElement.StateData.NrOfNeedles : 0;
+                // The loop advances by the element's row count; the NrOfRows > 0 condition keeps
+                // an empty element from looping forever, as in the non-KW version.
+                for (int row = 0; row < singlePattern.DesignState.NrOfRows && localPatternElement.StateData.NrOfRows > 0; row += localPatternElement.StateData.NrOfRows)
                 {
                     // Insert pattern element at XY starting from there
                     IKEIPositions posInsert = DependencyInjectionFactory.GetInstance<IKEIPositions>();
@@ -2727,9 +2734,9 @@ namespace Phx.Components.Business
 
 
                 var designrows = localPatternElement.StateData.Rows.ToArray();
-                // There is no designrows.Length check here, so the loop relies on the element
-                // having rows.
-                for (int designRowIndex = 0; designRowIndex < singlePattern.DesignState.NrOfRows; designRowIndex += designrows.Length)
+                // The designrows.Length check stops an endless loop when the element has no
+                // rows.
+                for (int designRowIndex = 0; designRowIndex < singlePattern.DesignState.NrOfRows && designrows.Length != 0; designRowIndex += designrows.Length)
                 {
                     for (int i = 0; i < designrows.Length; i++)
                     {
