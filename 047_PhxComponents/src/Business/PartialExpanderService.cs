@@ -30,6 +30,8 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
 
     private bool isExecutionRunning;
 
+    private bool isListenerPending;
+
     private uint lastRowId = uint.MaxValue;
 
     public PartialExpanderService()
@@ -62,8 +64,8 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
             this.lastRowId = lastSelectedRow.RowId;
         }
 
-        // The expansion must complete before StartListener, which reads
-        // expandedState.SinglePattern and needs it to be non-null.
+        // The expansion should complete before StartListener, which reads
+        // expandedState.SinglePattern; without one, subscribing waits for the next rebuild.
         await this.UpdateExpandedState();
         this.StartListener();
         return true;
@@ -163,11 +165,12 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
         technicalProcessing.SinglePattern = this.designStateData.SinglePattern;
         if (technicalProcessing.AutoExpandProcess != null)
         {
+            this.isExecutionRunning = true;
             await Task.Factory.StartNew(() =>
             {
                 // A zero timeout means the read lock is never waited for; if another thread holds
-                // the lock for writing, this run is skipped without setting
-                // isExecutionInterrupted, so no retry happens on the next transaction close.
+                // the lock for writing, this run is skipped and isExecutionInterrupted is set,
+                // so it is retried on the next transaction close.
                 if (this.designStateData.SinglePattern.Order.LockForExpandedStates.TryEnterReadLock(0))
                 {
                     // The lock is released at once and only used as a probe; the expansion below
@@ -221,9 +224,25 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
 
                     this.isExecutionRunning = false;
                 }
+                else
+                {
+                    this.isExecutionInterrupted = true;
+                }
+            }).ContinueWith(task =>
+            {
+                this.isExecutionRunning = false;
+                task.GetAwaiter().GetResult();
             });
             // Runs on the awaiting context after the background expansion, not inside the task.
-            this.expandedState.UpdateTransactionClient();
+            if (this.expandedState != null)
+            {
+                this.expandedState.UpdateTransactionClient();
+                if (this.isListenerPending)
+                {
+                    this.isListenerPending = false;
+                    this.StartListener();
+                }
+            }
         }
     }
 
@@ -247,6 +266,12 @@ internal class PartialExpanderService : IPartialExpanderService, IDisposable, IE
     /// </summary>
     private void StartListener()
     {
+        if (this.expandedState == null)
+        {
+            this.isListenerPending = true;
+            return;
+        }
+
         var singlePatternData = this.expandedState.SinglePattern;
         var updatePendingFormService = DependencyInjectionFactory.GetInstance<IUpdatePendingFormService>();
         foreach (var pendingForm in singlePatternData.PendingForms)
