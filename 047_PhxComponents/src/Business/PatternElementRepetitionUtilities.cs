@@ -87,10 +87,19 @@ class PatternElementRepetitionUtilities
 
                             // A grown block can now overlap others, which are widened too, so
                             // chains of blocks join.
-                            foreach (var rect2 in areas[range.Value].Where(a => a.IntersectsWith(areas[range.Value][iRect])).ToArray())
+                            var touching = areas[range.Value].Where(a => a.IntersectsWith(areas[range.Value][iRect])).ToArray();
+                            foreach (var rect2 in touching)
+                            {
+                                areas[range.Value][iRect] = CartesianRectangle.Union(rect2, areas[range.Value][iRect]);
+                            }
+
+                            foreach (var rect2 in touching)
                             {
                                 int iRect2 = areas[range.Value].IndexOf(rect2);
-                                areas[range.Value][iRect2] = CartesianRectangle.Union(rect2, areas[range.Value][iRect]);
+                                if (iRect2 >= 0)
+                                {
+                                    areas[range.Value][iRect2] = areas[range.Value][iRect];
+                                }
                             }
                         }
                     }
