@@ -145,12 +145,12 @@ namespace Phx.Components.Business
 		public byte[]? ToByteArray()
 		{
 			var xElement = new XElement("PatternProjectGroupDescriptor");
-			// Version must be non-null here, since XAttribute rejects a null value.
+			// Version is written only when non-null, since XAttribute rejects a null value.
 			xElement.Add
 			(
 				new XAttribute("Source", Source.ToString()),
 				new XAttribute("InstanceId", InstanceId.ToString()),
-				new XAttribute("Version", Version)
+				Version != null ? new XAttribute("Version", Version) : null
 			);
 			// Only PatternProjectDescriptor instances are written; other implementations passed to
 			// Add are left out.
