@@ -33,7 +33,7 @@ namespace Phx.Components.Business
 			ISinglePatternData tempSinglePattern = singlePattern.Order.DuplicateSinglePattern(singlePattern);
 
 			// Use temporary single pattern for scaling to protect single pattern.
-			ScaleWidth(tempSinglePattern.DesignState, newWidthInStitches);
+			ScaleWidth(tempSinglePattern.DesignState, GetWidthWithoutDoubling(singlePattern.DesignState, newWidthInStitches));
 			// Width is scaled before height, so the row pass runs on rows that already have the
 			// new needle count.
 			ScaleHeight(tempSinglePattern.DesignState, newHeightInStitches);
@@ -67,7 +67,7 @@ namespace Phx.Components.Business
 			ISinglePatternData tempSinglePattern = singlePattern.Order.DuplicateSinglePattern(singlePattern);
 
 			// Use temporary single pattern for scaling to protect single pattern.
-			ScaleWidth(tempSinglePattern.DesignState, newWidthNeedles);
+			ScaleWidth(tempSinglePattern.DesignState, GetWidthWithoutDoubling(singlePattern.DesignState, newWidthNeedles));
 			// Same order as the centimetre overload: resample the copy, crop the original, then
 			// copy the data back.
 			ScaleHeight(tempSinglePattern.DesignState, newHeightStitches);
@@ -114,7 +114,7 @@ namespace Phx.Components.Business
 		/// <param name="newHeightStitches">Target height of single pattern in stitches.</param>
 		public void ScaleSinglePatternKeepingColors(ISinglePatternData singlePattern, int newWidthNeedles, int newHeightStitches)
 		{
-			// Only AdjustWidth subtracts the doubling widths, so the final width can be smaller
+			// AdjustWidth subtracts the doubling widths, so the final width can be smaller
 			// than newWidthNeedles.
 			AdjustWidth(singlePattern.DesignState, newWidthNeedles);
 			AdjustHeight(singlePattern.DesignState, newHeightStitches);
@@ -140,6 +140,19 @@ namespace Phx.Components.Business
 			int newHeightInStitches = (int)Math.Ceiling(newHeightCm * (singlePattern.StitchDensityItem.Rows / densityFactor));
 
 			return new Tuple<int, int>(newWidthInStitches, newHeightInStitches);
+		}
+
+		/// <summary>
+		/// Gets the target width without the doubling widths, as applied by AdjustWidth.
+		/// </summary>
+		private int GetWidthWithoutDoubling(IDesignStateData designState, int newWidthStitches)
+		{
+			IStartData startData = designState.SinglePattern.StartData;
+			if (startData.UseDoubling && !startData.StartElementKeyOrId.IsEmpty)
+			{
+				newWidthStitches -= startData.DoublingWidthLeft + startData.DoublingWidthRight;
+			}
+			return newWidthStitches;
 		}
 
 		/// <summary>
