@@ -85,6 +85,7 @@ namespace Phx.Components.Business
                     if (file2Upload != null)
                     {
                         // Upload return of product files file to Download section of product (zip include)
+                        fileDictionary.Clear();
                         UploadMedia(new List<FileInfo> { new FileInfo(file2Upload) });
 
                         // Only the digits of the file name are kept and matched as a substring of
@@ -92,9 +93,8 @@ namespace Phx.Components.Business
                         // matches any product whose name contains "0421".
                         var fileNameWithoutChars = Regex.Replace(nameWithoutZippedExtension, "[^0-9]", "");
                         // The first product in the listing whose name contains the digits is used.
-                        // If the digits are empty, every name contains them and the first product
-                        // is picked.
-                        var productId = productRoot.ProductList.FirstOrDefault(a => a.Attributes.Name.Contains(fileNameWithoutChars));
+                        // If the digits are empty, no product is picked.
+                        var productId = fileNameWithoutChars.Length == 0 ? null : productRoot.ProductList.FirstOrDefault(a => a.Attributes.Name.Contains(fileNameWithoutChars));
 
                         if (productId != null)
                         {
@@ -108,8 +108,7 @@ namespace Phx.Components.Business
 
                             // Clearing after every product keeps the next pass of the loop from
                             // finding this media id first in the dictionary. When no product
-                            // matches, the dictionary is not cleared, and the next product
-                            // receives the older id.
+                            // matches, the clear before the next upload drops the older id.
                             fileDictionary.Clear();
 
                             // Delete zip folder
@@ -265,9 +264,8 @@ namespace Phx.Components.Business
 
             var result = RunQuery(PatternShopBaseUri + "/oauth/token", json, "POST");
 
-            // Only a body containing status "400" counts as a failed login. Other errors, or the
-            // "failed" marker from a thrown exception, still return true.
-            return !result.Contains("\"status\":\"400\"");
+            // Only a body that carries an access token counts as a valid login.
+            return result != Failed && result.Contains("\"access_token\"");
         }
 
         /// <summary>
@@ -279,6 +277,7 @@ namespace Phx.Components.Business
             // "12.50" in every locale, which JSON requires.
             var formattedPrice = price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
 
+            fileDictionary.Clear();
             GetInfosForNewEntry(files);
 
             var data = string.Empty;
@@ -317,13 +316,15 @@ namespace Phx.Components.Business
                             }
                         }
 
-                        // The separator is decided by comparing against the last category. If a
-                        // later category has no items, a trailing comma is left in the JSON.
-                        if (filterItem != filterCriteriaCategories.Last())
+                        // A separator follows every category with items, and the last one is
+                        // trimmed after the loop.
+                        if (filterItem.FilterCriteriaItems.Count > 0)
                         {
                             propertyIds += ",";
                         }
                     }
+
+                    propertyIds = propertyIds.TrimEnd(',');
 
                     var zip2Upload = string.Empty;
                     zip2Upload += ",\"downloads\":[";
@@ -384,12 +385,13 @@ namespace Phx.Components.Business
                             }
                         }
 
-                        if (filterItem != filterCriteriaCategories.Last())
+                        if (filterItem.FilterCriteriaItems.Count > 0)
                         {
                             propertyIds += ",";
                         }
                     }
 
+                    propertyIds = propertyIds.TrimEnd(',');
 
                     var zip2Upload = string.Empty;
                     zip2Upload += ",\"downloads\":[";
