@@ -84,6 +84,7 @@ namespace Phx.Components.Business
                     Thread.Sleep(timeout);
                 }
 
+                var transactionPaused = false;
                 try
                 {
                     if (isAsynchron)
@@ -92,8 +93,10 @@ namespace Phx.Components.Business
                     }
 
                     // Transactions stay paused while design rows and forms are rebuilt. They are
-                    // resumed only after the pattern loop finished without a restart.
+                    // resumed after the pattern loop, or in the finally block when the pass stops
+                    // early or fails; a restart keeps them paused for the next pass.
                     TransactionManagerInstance.PauseTransaction();
+                    transactionPaused = true;
                     var comparer = DependencyInjectionFactory.GetInstance<IStateComparer>();
                     EvidenceMessageDataComparer cmpEvidenceMsg = new EvidenceMessageDataComparer();
                     // Rasterization works on a clone with its used flags disabled. Only selected
@@ -282,10 +285,12 @@ namespace Phx.Components.Business
                     {
                         // Skips copying the results back, because they belong to a pass that is
                         // now out of date.
+                        transactionPaused = false;
                         continue;
                     }
 
                     TransactionManagerInstance.ResumeTransaction();
+                    transactionPaused = false;
 
                     foreach (var rasterElement in tempClone.AllShapeElements)
                     {
@@ -390,6 +395,10 @@ namespace Phx.Components.Business
                 }
                 finally
                 {
+                    if (transactionPaused)
+                    {
+                        TransactionManagerInstance.ResumeTransaction();
+                    }
                     // Cleared on every exit, so that a later Trigger can start a new task once
                     // this pass has ended.
                     this.pendingTask = null;
@@ -408,8 +417,12 @@ namespace Phx.Components.Business
 
         public void Cleanup()
         {
-            // Disposes the task only if a pass is still pending.
-            this.pendingTask?.Dispose();
+            // Disposes the task only if one is set and has completed.
+            var task = this.pendingTask;
+            if (task != null && task.IsCompleted)
+            {
+                task.Dispose();
+            }
         }
     }
 }
