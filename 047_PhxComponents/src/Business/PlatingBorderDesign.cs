@@ -96,6 +96,9 @@ namespace Phx.Components.Business
 		{
 			// Messages are collected per run and published at the end.
 			this.messages.Clear();
+			this.colorRanges.Clear();
+			this.insertRanges.Clear();
+			this.selectedRanges.Clear();
 
 			// Check if there is a selection
 			if (this.UseSelection && !this.StateData.IsSelected)
@@ -269,7 +272,7 @@ namespace Phx.Components.Business
 				positions.Add(0);
 			}
 
-			for (int i = 0; i <= colors.Length; i++)
+			for (int i = 0; i < colors.Length; i++)
 			{
 				if (colors[i].Key != lastColor.Key)
 				{
@@ -302,7 +305,7 @@ namespace Phx.Components.Business
 						currentColorRange.ColorKeyLeftNeighbor = colors[currentColorRange.PositionFrom - 1];
 					}
 
-					if (currentColorRange.PositionTo < colors.Length)
+					if (currentColorRange.PositionTo < colors.Length - 1)
 					{
 						currentColorRange.ColorKeyRigthNeighbor = colors[currentColorRange.PositionTo + 1];
 					}
@@ -377,7 +380,7 @@ namespace Phx.Components.Business
 					}
 
 					// Check if the row supports the current selection marks
-					int length = indexTo - indexFrom;
+					int length = indexTo - indexFrom + 1;
 					var colors = row.GetOrDefault<INeedleDataColorIndex>(NeedleDataKind.ColorIndex);
 					var isPlating = colors.Skip(indexFrom).Take(length).Any(a => a.GetTableColorType() == TableColorTypes.PlatingColor);
 					if (isPlating)
