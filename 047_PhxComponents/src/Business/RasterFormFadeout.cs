@@ -1441,7 +1441,7 @@ namespace Phx.Components.Business
                 for (var yy = area.Y; yy < area.Y + area.Height; ++yy)
                 {
                     var range = (startCol: area.X, stopCol: area.X + area.Width);
-                    WriteHorizontalFadeoutRange(rowIndex, range);
+                    WriteHorizontalFadeoutRange(yy, range);
                 }
             }
 
@@ -2313,12 +2313,12 @@ namespace Phx.Components.Business
                 }
 
                 // Positions outside the state drop this item without a message.
-                if (startRow2 < 0 || startRow2 > stateData.NrOfRows)
+                if (startRow2 < 0 || startRow2 >= stateData.NrOfRows)
                 {
                     return;
                 }
 
-                if (offsetX2 < 0 || offsetX2 > stateData.NrOfNeedles)
+                if (offsetX2 < 0 || offsetX2 >= stateData.NrOfNeedles)
                 {
                     return;
                 }
