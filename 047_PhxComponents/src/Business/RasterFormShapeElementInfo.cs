@@ -121,9 +121,9 @@ namespace Phx.Components.Business
             List<(int start, int end)> result = [];
             // find the start
             int start = -1;
-            // The scan never resets start after adding a field, so every later border pairs with
-            // the first border found. For borders at columns 2, 5 and 8 the result is (2,5),
-            // (2,8).
+            // The scan resets start after adding a field, so each field pairs an opening border
+            // with the next border found. For borders at columns 2, 5, 8 and 11 the result is
+            // (2,5), (8,11).
             for (int j = FirstValidColumn; j <= LastValidColumn; j++)
             {
                 if (Matrix[rowIndex, j].leftKey != 0)
@@ -136,6 +136,7 @@ namespace Phx.Components.Business
                     {
                         // already a started field
                         result.Add((start, j));
+                        start = -1;
                     }
                 }
                 if (Matrix[rowIndex, j].rightKey != 0)
@@ -148,6 +149,7 @@ namespace Phx.Components.Business
                     {
                         // already a started field
                         result.Add((start, j));
+                        start = -1;
                     }
                 }
             }
