@@ -337,14 +337,14 @@ public abstract class RepetitionCalculatorBase
                     // A range mark whose numeric value is 0 selects every needle; any other mark
                     // selects only needles carrying that same mark. Unselected needles keep their
                     // previous transparency.
-                    if (copyRangeMark == rangeMarks[sourceRect.X + j] || (byte)copyRangeMark == 0)
+                    if (copyRangeMark == rangeMarks[sourceRect.X + (j % sourceRect.Width)] || (byte)copyRangeMark == 0)
                     {
                         // In a fabric pattern only needles with a symbol become visible, and
                         // needles without one are made transparent. Other state kinds make every
                         // selected needle visible.
                         if (fabricPattern)
                         {
-                            if ((ushort)symbolIds[sourceRect.X + j] is not 0)
+                            if ((ushort)symbolIds[sourceRect.X + (j % sourceRect.Width)] is not 0)
                             {
                                 transparencyRangeRw[targetPosition.X + j] = NeedleTransparency.Auto;
                             }
