@@ -27,7 +27,10 @@ internal class RepetitionUnit
     /// <param name="repeat1">Die akutellen Ausmasse des RipRepeat1-Bereiches.</param>
     /// <param name="repeat2">Die akutellen Ausmasse des RipRepeat2-Bereiches.</param>
     public RepetitionUnit(CartesianRectangle repeat1, CartesianRectangle repeat2)
-        => Init(repeat1, repeat2);
+    {
+        Init(repeat1, repeat2);
+        ResetTargets();
+    }
 
     /// <summary>
     /// Initializes a new instance of the <see cref="RepetitionUnit"/> class.
