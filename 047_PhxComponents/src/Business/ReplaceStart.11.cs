@@ -84,7 +84,7 @@ namespace Phx.Components.Business
                 if (rightInsertCount > 0)
                 {
                     targetState.InsertNeedles(posRightInsert, countRightInsert, true, false, false);
-                    DependencyInjectionFactory.GetInstance<IOrderManagement>().SetKwColumnData(targetState, posRightInsert, countRightInsert);
+                    DependencyInjectionFactory.GetInstance<IOrderManagement>().SetKwColumnData(targetState, posRightInsert + 1, countRightInsert);
                 }
 
                 if (leftInsertCount > 0 || rightInsertCount > 0)
