@@ -360,6 +360,8 @@ namespace Phx.Components.Business
         private IReadOnlyList<IRowData> GetDesignRowsFromStart(IRegionizedModuleData startRegionizedModuleData, IEnumerable<ControlDataRange> insertRowRanges, bool isForDesignPattern)
         {
             var startRowData = GetFirstInsertRowOfSource(startRegionizedModuleData, isForDesignPattern);
+            if (startRowData == null)
+                return new List<IRowData>();
             int lastRowIndex = startRegionizedModuleData.StateData.NrOfRows - 1;
             var keTileItem = GetKeTileItem(startRegionizedModuleData as IModuleData);
             if (keTileItem != null)
