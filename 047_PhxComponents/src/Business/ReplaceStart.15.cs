@@ -73,18 +73,19 @@ namespace Phx.Components.Business
                 if (exceedsNeedlesLeft > 0)
                 {
                     var firstShapePart = spansOfFirstRow[0];
-                    // Start is clamped at 0, but Count still grows by the full left excess. For
-                    // example, Start 2 with an excess of 5 gives Start 0 and Count + 5, so the
-                    // span also reaches further right than its old end.
+                    // Start is clamped at 0, and Count grows only by the needles the start really
+                    // moved. For example, Start 2 with an excess of 5 gives Start 0 and Count + 2,
+                    // so the span keeps its old end.
                     if (firstShapePart.Start > exceedsNeedlesLeft)
                     {
                         firstShapePart.Start -= exceedsNeedlesLeft;
+                        firstShapePart.Count += exceedsNeedlesLeft;
                     }
                     else
                     {
+                        firstShapePart.Count += firstShapePart.Start;
                         firstShapePart.Start = 0;
                     }
-                    firstShapePart.Count += exceedsNeedlesLeft;
                     spansOfFirstRow[0] = firstShapePart;
                 }
 
