@@ -324,7 +324,7 @@ namespace Phx.Components.Business
                                         // the loop drops its leftmost column: x and fromPos move
                                         // right while the right end stays put.
                                         x -= segmentLength;
-                                        while (reservedPositions.Contains(x + segmentLength - 1) ||
+                                        while (reservedPositions.Contains(x) ||
                                                (prevShape != PhxSpan<int>.Empty && x <= prevShape.Start + prevShape.Count - 1))
                                         {
                                             segmentLength--;
@@ -459,7 +459,7 @@ namespace Phx.Components.Business
                         }
                         else
                         {
-                            FillFixedRight(ref rangeList, insideShapeSpans, formInfoCenter, fixRightSegment, targetStateData);
+                            FillFixedLeft(ref rangeList, insideShapeSpans, formInfoCenter, fixLeftSegment, targetStateData);
                         }
                     }
                 }
