@@ -395,7 +395,7 @@ namespace Phx.Components.Business
             IReadOnlyList<IRepeatSegment> segments = repeatSegments.Segments;
             if (!segments.Any())
             {
-                return default(ArraySegment<IRepeatSegment>);
+                return Array.Empty<IRepeatSegment>();
             }
             return segments;
         }
