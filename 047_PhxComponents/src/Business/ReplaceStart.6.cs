@@ -88,11 +88,11 @@ namespace Phx.Components.Business
                             int repeatIndex = repeatGroup.Key;
                             // Going left to right, the range index equals the repeat index. This
                             // assumes the repeat indices run 0..n-1 without holes. The next line
-                            // also indexes repeatGroups by repeatIndex, which has the same
+                            // indexes tubeInfo.Ranges by it, which has the same
                             // requirement.
                             int rangeIndex = repeatIndex;
                             (PhxSpan<int>, bool) range = tubeInfo.Ranges[rangeIndex];
-                            IRepeatSegment[] segments = repeatGroups[repeatIndex].ToArray();
+                            IRepeatSegment[] segments = repeatGroup.ToArray();
                             // Even indices are ranges with Item2 false, filled as start, repeat
                             // and closing segments. Odd indices with Item2 true are continuation
                             // ranges that must stay aligned with repeatOrigin. Any other
@@ -575,7 +575,7 @@ namespace Phx.Components.Business
                                             errorMessagesKwStart.Add(new ErrorMessageInfo
                                             {
                                                 Message = new RST_KwStartCannotInsertSegmentOutsidePatternMessage($"{endInsert.InsertSegment.RepeatSegmentKind.ToString()}", errorFrom + 1, errorTo + 1, targetStateData, new List<string>(), null),
-                                                Range = new PhxSpan<int>(0, errorTo + errorFrom - 1)
+                                                Range = new PhxSpan<int>(0, errorTo + 1)
                                             });
                                         }
                                     }
@@ -799,7 +799,7 @@ namespace Phx.Components.Business
                             string searchText = searchBuilder.SearchRectangleById(rightColumn.ColumnId, firstRow.RowId, leftColumn.ColumnId, lastRow.RowId);
                             string elementMetadataName = moduleRegionHost?.Module.MetaData.Name ?? string.Empty;
                             RST_KwStartTooSmallDistanceBetweenTubesMessage message = new RST_KwStartTooSmallDistanceBetweenTubesMessage(elementMetadataName, leftTube.StartTubeName, rightTube.StartTubeName, rightColumn.ColumnNumber, leftColumn.ColumnNumber, null, searchText, pinPosition: null);
-                            PhxSpan<int> range = new PhxSpan<int>(gap.Start + gap.Count, gap.Count);
+                            PhxSpan<int> range = new PhxSpan<int>(gap.Start + gap.Count, -gap.Count);
                             errorMessagesKwStart.Add(new ErrorMessageInfo
                             {
                                 Message = message,
