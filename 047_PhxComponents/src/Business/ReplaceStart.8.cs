@@ -108,9 +108,9 @@ internal partial class ReplaceStart : IReplaceStart
                             TranslationManager.Translation["RegionManagementDialog_RemoveAllRegionsMessageHeadline"].ToString(), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                     {
                         stepMarksL.ForEach(startData.DeleteMultiStepNarrowingItem);
-                        // This re-read takes all remaining marks, not only left ones, which is why
-                        // the left filter is applied again before placement.
-                        stepMarksL = [.. startData.MultiStepNarrowingItems];
+                        // This re-read takes only the remaining left marks, so right marks do not
+                        // prevent a recalculation of the left side.
+                        stepMarksL = [.. startData.MultiStepNarrowingItems.Where(item => item.Side == MultiStepSide.Left)];
                     }
                 }
                 useNew = stepMarksL.Length == 0;
@@ -125,7 +125,7 @@ internal partial class ReplaceStart : IReplaceStart
                             TranslationManager.Translation["RegionManagementDialog_RemoveAllRegionsMessageHeadline"].ToString(), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                     {
                         stepMarksR.ForEach(startData.DeleteMultiStepNarrowingItem);
-                        stepMarksR = [.. startData.MultiStepNarrowingItems];
+                        stepMarksR = [.. startData.MultiStepNarrowingItems.Where(item => item.Side == MultiStepSide.Right)];
                     }
                 }
                 useNew = stepMarksR.Length == 0;
