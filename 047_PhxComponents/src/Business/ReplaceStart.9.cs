@@ -93,7 +93,7 @@ namespace Phx.Components.Business
                     {
                         position--;
                         posOfPatternToCheck = position + diffToCacheCheck;
-                        if (positionCache.ContainsKey(position - diffToCacheCheck))
+                        if (positionCache.ContainsKey(posOfPatternToCheck))
                         {
                             break;
                         }
@@ -106,7 +106,7 @@ namespace Phx.Components.Business
                     {
                         position++;
                         posOfPatternToCheck = position - diffToCacheCheck;
-                        if (positionCache.ContainsKey(position + diffToCacheCheck))
+                        if (positionCache.ContainsKey(posOfPatternToCheck))
                         {
                             break;
                         }
@@ -132,6 +132,10 @@ namespace Phx.Components.Business
         private bool IsLoopAtPositionOfTechnicRow(int posPattern, bool isFront,
             IRowData knittingTechnicRowOfStart, IRowData rowOfPattern)
         {
+            if (knittingTechnicRowOfStart == null)
+            {
+                return false;
+            }
             ushort offsetX = rowOfPattern.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX)[posPattern];
             NeedleActionId frontAction = knittingTechnicRowOfStart.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionFront, offsetX, false);
             NeedleActionId backAction = knittingTechnicRowOfStart.GetNeedleDataAt<NeedleActionId>(NeedleDataKind.NeedleActionRear, offsetX, false);
