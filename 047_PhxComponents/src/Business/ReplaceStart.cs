@@ -178,7 +178,7 @@ namespace Phx.Components.Business
                         continue;
                     }
                     ControlDataRange controlDataRange = new();
-                    isRangePlaced = false;
+                    isRangePlaced = true;
                     controlDataRange.FromRow = from;
                     controlDataRange.ToRow = reg - 1;
                     lastKey = new Key16 { Key = (ushort)rowRangeKeys[reg - 1] };
@@ -192,6 +192,7 @@ namespace Phx.Components.Business
                         }
                     }
                     from = reg;
+                    lastKey = new Key16 { Key = (ushort)rowRangeKeys[reg] };
                 }
             }
             // A range still open at the end runs to the last module row.
