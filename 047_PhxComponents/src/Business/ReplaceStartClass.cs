@@ -522,7 +522,7 @@ namespace Phx.Components.Business
         {
             if (fixRightSegment != null)
             {
-                int toPosPattern = outsideFormSpan.Start + outsideFormSpan.Count - fixRightSegment.Count;
+                int toPosPattern = outsideFormSpan.Start + outsideFormSpan.Count - Math.Min(fixRightSegment.Count, outsideFormSpan.Count);
                 int fromPosKe = fixRightSegment.StartPosition;
                 int length = Math.Min(fixRightSegment.Count, outsideFormSpan.Count);
                 // When the segment is wider than the span, the source start is shifted by the
