@@ -181,11 +181,11 @@ namespace Phx.Components.Business {
 
             // don't insert a needle because of odd and even ... in Kw 14,09,2018
             if((isKw || isStateUsingPlatingAndPlatedBinding) && (addNeedlesLeft % 2 != 0 && addNeedlesRight % 2 != 0)) {
-                // When both sides would get an odd count, one needle moves from right to left so
-                // each side stays even while the total is unchanged, e.g. left 3 and right 5
-                // become left 4 and right 4. If only one side is odd, nothing changes here.
+                // When both sides would get an odd count, one needle is added on each side so
+                // each side stays even, e.g. left 3 and right 5 become left 4 and right 6. If
+                // only one side is odd, nothing changes here.
                 ++ addNeedlesLeft;
-                -- addNeedlesRight;
+                ++ addNeedlesRight;
             }
 
             var isWidthDoesNotFitting = addNeedlesRight > 0 || addNeedlesLeft > 0;
@@ -339,6 +339,8 @@ namespace Phx.Components.Business {
                     if((int)designState.NrOfNeedles + addNossss > holdingMaxNeedles)
                     {
                         isFillable = false;
+                        addNeedlesLeft = 0;
+                        addNeedlesRight = 0;
                     }
 
                     if(isFillable)
