@@ -380,7 +380,7 @@ namespace Phx.Components.Business
                                                     // offsets, e.g. the cell two columns right of the
                                                     // anchor must have X offset 2; any mismatch rejects
                                                     // the anchor.
-                                                    if (offSetYLocal[columnIndex + i] != i ||
+                                                    if (offSetYLocal[columnIndex + j - searchingModuleOffsetX] != i ||
                                                         offSetXLocal[columnIndex + j - searchingModuleOffsetX] != j)
                                                     {
                                                         valid = false;
