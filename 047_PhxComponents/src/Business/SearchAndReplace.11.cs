@@ -155,7 +155,7 @@ namespace Phx.Components.Business
                                                 var repKex = repRow.GetOrDefault<INeedleDataKeOffsetX>(NeedleDataKind.KeOffsetX);
                                                 for (var x = xPos; x < size.Width; x++)
                                                 {
-                                                    if (repKey[needleIndex + y] != y ||
+                                                    if (repKey[needleIndex + x - xPos] != y ||
                                                         repKex[needleIndex + x - xPos] != x)
                                                     {
                                                         isMatching = false;
