@@ -186,9 +186,9 @@ namespace Phx.Components.Business
                     if(IsPatternElement) 
                     {
                         // Iterates over the search row's length but indexes the searched slice. If
-                        // the slice is shorter, this throws before SequenceEqual can reject the
-                        // match.
-                        for(var i = 0; i < frontColorBufferMine.Count; i++)
+                        // the slice is shorter, the loop stops at its end and SequenceEqual rejects
+                        // the match.
+                        for(var i = 0; i < frontColorBufferMine.Count && i < frontColorBuffer.Length && i < rearColorBuffer.Length; i++)
                         {
                             // In a pattern element, key 0 acts as a wildcard. Copying the searched
                             // value in makes that position compare equal.
@@ -366,10 +366,10 @@ namespace Phx.Components.Business
                     var selectionRowBuffer = stateCache.Selections[yInPe].Skip(xPos).Take(testLength).ToArray();
 
                     // Every stitch in the window must be selected. If the row ends before
-                    // testLength, indexing past the shorter slice throws.
+                    // testLength, the window does not match.
                     for(var i = 0; i < testLength; i++)
                     {
-                        if(!selectionRowBuffer[i])
+                        if(i >= selectionRowBuffer.Length || !selectionRowBuffer[i])
                         {
                             return false;
                         }
