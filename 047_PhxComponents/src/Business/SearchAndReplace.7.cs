@@ -218,9 +218,9 @@ namespace Phx.Components.Business
                         x => x.Kind == NeedleDataKind.FormFlags);
                     if (shapeFlag != null)
                     {
-                        // Values are added, not OR-ed. For example, 4 followed by 8 gives 12, and
-                        // adding 4 twice gives 8. The replace list uses OR instead.
-                        shapeFlag.ValueFront += needleDataValue;
+                        // Values are OR-ed, as in the replace list. For example, 4 followed by 8
+                        // gives 12, and adding 4 twice gives 4.
+                        shapeFlag.ValueFront |= needleDataValue;
                         // Every change follows the same order: update the search position, drop
                         // the cached exchange results, then recompute this item with true.
                         this.SelectionHandler.UpdateSearchPosition();
@@ -496,6 +496,8 @@ namespace Phx.Components.Business
                             exchangeConstraint.ControlData = newControlData;
                             this.CurrentStatus.ExchangeListControlData.Add(exchangeConstraint);
                             this.SelectionHandler.UpdateSearchPosition();
+                            this.CurrentStatus.ExchangeCache.ResetExchangeCache();
+                            this.UpdateExchangeHits();
                             // Marks the merge as done, so the shared tail below does not add the
                             // entry a second time.
                             isMergeAlreadyExecuted = true;
