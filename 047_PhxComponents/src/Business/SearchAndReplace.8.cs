@@ -800,7 +800,7 @@ namespace Phx.Components.Business
             {
                 if (search_result[i].Cast<bool>().Contains(true))
                 {
-                    for (int j = 0; j < search_result[i].Length; j++)
+                    for (int j = 0; j < search_result[i].Length - 1; j++)
                     {
                         if (search_result[i][j])
                         {
