@@ -1082,8 +1082,8 @@ namespace Phx.Components.Business.SelectionService
                 }
             }
             // For a line-dependent mark, the mirror is taken through its owning line, and the
-            // first mark of the mirrored line is selected. If that line has no marks,
-            // FirstOrDefault stores a null entry.
+            // first mark of the mirrored line is selected. If that line has no marks, the
+            // selection is left empty.
             if (SelectedLineDependentShapeMarkViewModels.SelectedItems.Count() == 1)
             {
                 ITableItemShapeLineViewModel selectedShapeLineVisionViewModel = SelectedLineDependentShapeMarkViewModels.SelectedItems.First().TableItemShapeLineViewModel;
@@ -1095,13 +1095,13 @@ namespace Phx.Components.Business.SelectionService
                         ITableItemShapeLineViewModel mirroredShapeLineVisionViewModel = shapingGrading.SingleShapeBusiness.GetMirroredOverOriginShapeLine(selectedShapeLineVisionViewModel);
                         // This call assumes a mirrored line exists. canNavigateMirrored is only
                         // true when the lookup returned one.
-                        SelectedLineDependentShapeMarkViewModels.SelectedItems = new[] { mirroredShapeLineVisionViewModel.TableItemShapeMarkCollection.FirstOrDefault() };
+                        SelectedLineDependentShapeMarkViewModels.SelectedItems = mirroredShapeLineVisionViewModel.TableItemShapeMarkCollection.Take(1).ToList();
                     }
                     var shapingLineShape = ApplicationService.ShapeService.ShapingBase as IShapingLineShape;
                     if (shapingLineShape != null)
                     {
                         ITableItemShapeLineViewModel mirroredShapeLineVisionViewModel = shapingLineShape.SingleShapeBusiness.GetMirroredOverOriginShapeLineLis(selectedShapeLineVisionViewModel);
-                        SelectedLineDependentShapeMarkViewModels.SelectedItems = new[] { mirroredShapeLineVisionViewModel.TableItemShapeMarkCollection.FirstOrDefault() };
+                        SelectedLineDependentShapeMarkViewModels.SelectedItems = mirroredShapeLineVisionViewModel.TableItemShapeMarkCollection.Take(1).ToList();
                     }
                 }
             }
