@@ -204,6 +204,7 @@ namespace Phx.Components.Business
                 {
                     _ = listMainLines.Add(itemVm.GetMainLine());
                 }
+                _ = listMainLines.Remove(null);
                 foreach (ITableItemShapeLineViewModel mainLineVm in listMainLines.ToArray())
                 {
                     // Main lines that are already UserDefined are skipped to avoid a needless
