@@ -758,6 +758,7 @@ namespace Phx.Components.Business
             var newLineKey = BasicShapeLineFcts.InsertMainLineUnmirrored(shapeLineTable.DataTable, shapeElementDataViewModel.ShapeElementData, lastAddedLine.Key, false, LineLocation.RightHalf, false);
             if (newLineKey.Key == Key16.Empty.Key)
             {
+                Shaping.IgnoreUpdate = originalIgnoreUpdateState;
                 return;
             }
 
@@ -956,11 +957,10 @@ namespace Phx.Components.Business
                     soFarX += Math.Abs(subLine.LineSizeXInStitches);
                     soFarY += Math.Abs(subLine.LineSizeYInStitches);
                     // Percent of the total run covered so far, rounded half away from zero.
-                    // Example: soFarX 3 of stepsXInTotal 8 gives 37.5, stored as 38; with no X
-                    // travel the division is by zero and yields a non-finite value before the
-                    // cast.
-                    var resultingX = (int)Math.Round(100.0 * soFarX / stepsXInTotal, MidpointRounding.AwayFromZero);
-                    var resultingY = (int)Math.Round(100.0 * soFarY / stepYInTotal, MidpointRounding.AwayFromZero);
+                    // Example: soFarX 3 of stepsXInTotal 8 gives 37.5, stored as 38; with no
+                    // travel in a direction the percent for it is taken as 0.
+                    var resultingX = stepsXInTotal == 0 ? 0 : (int)Math.Round(100.0 * soFarX / stepsXInTotal, MidpointRounding.AwayFromZero);
+                    var resultingY = stepYInTotal == 0 ? 0 : (int)Math.Round(100.0 * soFarY / stepYInTotal, MidpointRounding.AwayFromZero);
                     var position = new Position<int>(mainLine.LineSteppingXInStitches < 0 ? resultingX : 100 - resultingX,
                         mainLine.LineSteppingYInStitches > 0 ? resultingY : 100 - resultingY);
                     // Consecutive sub lines that round to the same percent point add nothing to
@@ -982,10 +982,12 @@ namespace Phx.Components.Business
                 }
             }
             // Drop the anchor point added before the loop and the final point, so only interior
-            // base points remain; with fewer than two points this throws, so the caller relies on
-            // the main line having sub lines.
+            // base points remain; with fewer than two points no base points remain.
             steps.Remove(steps.First());
-            steps.Remove(steps.Last());
+            if (steps.Count > 0)
+            {
+                steps.Remove(steps.Last());
+            }
 
             mainLine.CurveParameterForMainLine.PredefinedStepsBasePoints = steps.ToArray();
         }
