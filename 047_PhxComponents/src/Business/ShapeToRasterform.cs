@@ -78,10 +78,9 @@ internal class ShapeToRasterform : IShapeToRasterform
                     var locationY = item.LeftBottomFormLocation.Y;
 
                     // When the form has a start element, the form is moved up by the start height.
-                    // Because ?? binds looser than +, a missing FormInfoCenter makes the whole Y
-                    // value 0, not locationY.
+                    // A missing FormInfoCenter adds no start height, so the Y value stays locationY.
                     var locationBottom = startData is { StartElementKeyOrId.IsEmpty: false }
-                        ? new Position<int>(locationX, locationY + rasteredFormData.FormInfoCenter?.HeightOfStart ?? 0)
+                        ? new Position<int>(locationX, locationY + (rasteredFormData.FormInfoCenter?.HeightOfStart ?? 0))
                         : new Position<int>(item.LeftBottomFormLocation.X, item.LeftBottomFormLocation.Y)
                         ;
                     ConvertPendingFormWithCreateRasterform(singlePattern.DesignState, item.SingleShape, formBorderColor, locationBottom, formMarks, singlePattern.KnittingTechnology == KnittingTechnology.OneXOne, Key16.Empty, singlePattern.PatternProject, foldOutJags);
