@@ -323,10 +323,11 @@ namespace Phx.Components.Business
 
                 moduleCollectionOfProject.AddModule(newDrawing);
                 usedKey = newDrawing.Key.UnFlaggedKey;
+                drawing = newDrawing;
             }
 
-            // The region is created on the original drawing and not on the clone. When a clone was
-            // made, the returned key refers to the clone, which may not have that region yet.
+            // The region is created on the drawing that the returned key refers to. When a clone
+            // was made, that is the clone and not the original drawing.
             var targetRegion = GetMirrorRegionKind(key.ModuleRegionKind);
             var mirroredDrawingKeKey = new KeKey16(usedKey, targetRegion);
             // When the region already exists, the existing mirror is reused and not built again.
