@@ -247,24 +247,24 @@ namespace Phx.Components.Business
                                 // Edge start and edge end trade places, because the left edge of a
                                 // form becomes its right edge. The else keeps a needle carrying
                                 // only one of them from being swapped twice.
-                                if (itemFormState[i].HasFlag(FormFlags.FormEdgeStart))
+                                if (itemFormState[i].HasFlag(FormFlags.FormEdgeStart) && !itemFormState[i].HasFlag(FormFlags.FormEdgeEnd))
                                 {
                                     itemFormState[i] -= FormFlags.FormEdgeStart;
                                     itemFormState[i] |= FormFlags.FormEdgeEnd;
                                 }
-                                else if (itemFormState[i].HasFlag(FormFlags.FormEdgeEnd))
+                                else if (itemFormState[i].HasFlag(FormFlags.FormEdgeEnd) && !itemFormState[i].HasFlag(FormFlags.FormEdgeStart))
                                 {
                                     itemFormState[i] -= FormFlags.FormEdgeEnd;
                                     itemFormState[i] |= FormFlags.FormEdgeStart;
                                 }
                                 // Vile edge flags follow the same swap rule as the form edge
                                 // flags, and are also handled exclusively.
-                                if (itemFormState[i].HasFlag(FormFlags.VileEdgeStart))
+                                if (itemFormState[i].HasFlag(FormFlags.VileEdgeStart) && !itemFormState[i].HasFlag(FormFlags.VileEdgeEnd))
                                 {
                                     itemFormState[i] -= FormFlags.VileEdgeStart;
                                     itemFormState[i] |= FormFlags.VileEdgeEnd;
                                 }
-                                else if (itemFormState[i].HasFlag(FormFlags.VileEdgeEnd))
+                                else if (itemFormState[i].HasFlag(FormFlags.VileEdgeEnd) && !itemFormState[i].HasFlag(FormFlags.VileEdgeStart))
                                 {
                                     itemFormState[i] -= FormFlags.VileEdgeEnd;
                                     itemFormState[i] |= FormFlags.VileEdgeStart;
