@@ -75,8 +75,8 @@ namespace Phx.Components.Business
             {
                 // mirror to the fixed point
                 var mirrorAxis = fixedOnAxisTargetPositions.First().GetRefPositionInfoBaseVm(sourceShapeElementDataViewModel.SingleShapeDataViewModel.ShapeSizeDataViewModel).AbsolutePositionInCm.ToPosition();
-                YAxis = mirrorAxis.GetAngledDistanceToVerticalAxis(rotationAngle);
-                XAxis = mirrorAxis.GetAngledDistanceToHorizontalAxis(rotationAngle);
+                YAxis = mirrorAxis.GetAngledDistanceToHorizontalAxis(rotationAngle);
+                XAxis = mirrorAxis.GetAngledDistanceToVerticalAxis(rotationAngle);
             }
             else
             {
