@@ -281,6 +281,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
             {
                 range.EndYInCm = startCm.Value;
                 range.StartYInCm = range.EndYInCm - singleShapeDataViewModel.StitchDensityTo * range.HeightInStitches / range.StitchDensity.Rows;
+                startCm = range.StartYInCm;
             }
 
             return newResult;
@@ -305,8 +306,9 @@ namespace Phx.Components.Business.SingleShapeBusiness
 
             foreach (var gkr in result)
             {
-                // We want tu leave out stitches above the placement area
-                gkr.StartYInCm = GetAbsoluteCmPositionYForStitchPosition(gkr.FirstSpecificRow + 1, stitchDensityAreas);
+                // Like the areas, a range starts at the row before FirstSpecificRow, so its cm span
+                // covers the full first row, as its stitch stepping does.
+                gkr.StartYInCm = GetAbsoluteCmPositionYForStitchPosition(gkr.FirstSpecificRow - 1, stitchDensityAreas);
                 gkr.EndYInCm = GetAbsoluteCmPositionYForStitchPosition(gkr.LastSpecificRow, stitchDensityAreas);
             }
         }
@@ -409,9 +411,9 @@ namespace Phx.Components.Business.SingleShapeBusiness
                             {
                                 keys.Add(Key16.Empty);
                                 yCm.Add(GR.StartYInCm - oldCmPos);
-                                // The cm lead-in stepping is measured, but oldCmPos is not
-                                // advanced here. The following range stepping is therefore
-                                // measured from the earlier cm boundary.
+                                // Both running totals advance to the start of this range after
+                                // the lead-in stepping.
+                                oldCmPos = GR.StartYInCm;
                                 ySt.Add(GR.FirstSpecificRow - 1 - oldStPos);
                                 oldStPos = GR.FirstSpecificRow - 1;
                             }
