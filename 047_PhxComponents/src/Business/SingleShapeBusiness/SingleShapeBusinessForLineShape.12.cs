@@ -364,7 +364,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 
 							foreach (var subLine in singleShapeLine.SubTableItemShapeLineCollection.OrderBy(sl => sl.SortIndex))
 							{
-								shapeLineParameter = Shaping.ShapeLineBusinessInternal.GetShapeLineParameter(singleShapeLine);
+								shapeLineParameter = Shaping.ShapeLineBusinessInternal.GetShapeLineParameter(subLine);
 								BasicShapeLineFcts.UpdateLineFunctionCom(SingleShapeDataViewModel.SingleShape, element.ShapeElementData,
 									singleShapeLine.SingleShapeDataViewModel.TableShapeLineViewModel.DataTable, subLine.Key, isClockwiseForMainLine, shapeLineParameter);
 
