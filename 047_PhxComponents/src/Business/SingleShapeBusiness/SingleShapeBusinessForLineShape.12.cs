@@ -224,9 +224,6 @@ namespace Phx.Components.Business.SingleShapeBusiness
 
 								singleShapeLine.DataItem.AbsolutePositionInStitches = new(absoluteStitchesX, absoluteStitchesY);
 
-								// Monitoring points at shape line
-								MonitoringShapePoints(singleShapeLine);
-
 								// Fix absolute position for input type "VL and HL of shape lines"
 								if (singleShapeDataViewModel.ShapeInputType != ShapeInputType.Stitches)
 								{
@@ -418,6 +415,13 @@ namespace Phx.Components.Business.SingleShapeBusiness
 								GetAbsoluteCmPositionXForStitchPosition(singleShapeLine.AbsolutePositionYInStitches,
 								singleShapeLine.AbsolutePositionXInStitches, knittingRanges),
 								GetAbsoluteCmPositionYForStitchPosition(singleShapeLine.AbsolutePositionYInStitches, knittingRanges));
+
+							// Monitoring points at shape line; the target point needs the knitting ranges
+							// for its cm position.
+							if (!singleShapeLine.IsCompletionLine)
+							{
+								MonitoringShapePoints(singleShapeLine, knittingRanges);
+							}
 
 							// The running position is re-based on the main line's own end, so
 							// sub-line rounding errors do not carry over into the next line.

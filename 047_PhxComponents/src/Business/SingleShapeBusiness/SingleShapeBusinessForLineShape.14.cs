@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Phx.Components.Business.Base;
 using Phx.Components.ViewModelFactory.PatternProject;
@@ -318,7 +319,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
         /// For preset-stepping main lines, flags a line whose stepping does not reach its end, and
         /// records the remaining deviation and the point it should have reached.
         /// </summary>
-        private void MonitoringShapePoints(ITableItemShapeLineViewModel mainLine)
+        private void MonitoringShapePoints(ITableItemShapeLineViewModel mainLine, IList<GradingCalculationKnittingRanges> knittingRanges)
         {
             if (mainLine.ShapeCurveTypeForMainLine == ShapeCurveType.PresetStepping)
             {
@@ -340,7 +341,9 @@ namespace Phx.Components.Business.SingleShapeBusiness
                             mainLine.LineSteppingRemainingXInStitches,
                             mainLine.ShapeElementDataViewModel.IsIncreasing,
                             mainLine.LineLocationForMainLine);
-                    mainLine.TargetPositionInCm = new(x, y);
+                    // Converted like the line's own cm position, so both points share one scale.
+                    mainLine.TargetPositionInCm = new(GetAbsoluteCmPositionXForStitchPosition(y, x, knittingRanges),
+                        GetAbsoluteCmPositionYForStitchPosition(y, knittingRanges));
                 }
             }
         }
