@@ -61,7 +61,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                     // tail pointer moves to its last sub-line.
                     if (combineMainLine.Key.Key == targetMainLine.Key.Key)
                     {
-                        combineMainLine.ShapeCurveTypeForMainLine = ShapeCurveType.Undefined;
+                        combineMainLine.ShapeCurveTypeForMainLine = ShapeCurveType.UserDefined;
 
                         if ((bool)mirrored && parentMirroredMainLine != null)
                         {
@@ -241,18 +241,17 @@ namespace Phx.Components.Business.SingleShapeBusiness
                     ITableItemShapeLineViewModel mirroredCombineMainLine = combineMainLine.ShapeLineMirroredViewModel;
                     ITableItemShapeLineViewModel parentMirroredLine = null;
 
-                    if (mirroredCombineMainLine != null && parentMirroredMainLine != null)
+                    if (mirrored && mirroredCombineMainLine != null && parentMirroredMainLine != null)
                     {
-                        // The mirrored remainder is read from the mirrored target line, not from
-                        // mirroredCombineMainLine.
-                        if (parentMirroredMainLine.LineSteppingRemainingXInStitches != 0)
+                        // The mirrored remainder is read from mirroredCombineMainLine.
+                        if (mirroredCombineMainLine.LineSteppingRemainingXInStitches != 0)
                         {
-                            mLineSteppingXInStitches = parentMirroredMainLine.LineSteppingRemainingXInStitches;
+                            mLineSteppingXInStitches = mirroredCombineMainLine.LineSteppingRemainingXInStitches;
                         }
 
-                        if (parentMirroredMainLine.LineSteppingRemainingYInStitches != 0)
+                        if (mirroredCombineMainLine.LineSteppingRemainingYInStitches != 0)
                         {
-                            mLineSteppingYInStitches = parentMirroredMainLine.LineSteppingRemainingYInStitches;
+                            mLineSteppingYInStitches = mirroredCombineMainLine.LineSteppingRemainingYInStitches;
                         }
 
                         // This assumes the InsertSubLine above created a mirrored sub-line as the
@@ -472,10 +471,10 @@ namespace Phx.Components.Business.SingleShapeBusiness
                         currentSizeY += Math.Abs(baseLine.LineSizeYInStitches);
 
                         // Each cumulative size becomes a rounded percentage of the base size. For
-                        // example, 3 of 8 stitches gives 38. A base size of zero gives a division
-                        // by zero here, which yields NaN or infinity before the cast to int.
-                        int baseSizeXPercent = (int)Math.Round(100.0 * currentSizeX / baseSizeX, MidpointRounding.AwayFromZero);
-                        int baseSizeYPercent = (int)Math.Round(100.0 * currentSizeY / baseSizeY, MidpointRounding.AwayFromZero);
+                        // example, 3 of 8 stitches gives 38. A base size of zero gives a
+                        // percentage of zero.
+                        int baseSizeXPercent = baseSizeX == 0 ? 0 : (int)Math.Round(100.0 * currentSizeX / baseSizeX, MidpointRounding.AwayFromZero);
+                        int baseSizeYPercent = baseSizeY == 0 ? 0 : (int)Math.Round(100.0 * currentSizeY / baseSizeY, MidpointRounding.AwayFromZero);
 
                         Position<int> position = new(totalSizeInStitchesX < 0 ? baseSizeXPercent : 100 - baseSizeXPercent,
                             totalSizeInStitchesY > 0 ? baseSizeYPercent : 100 - baseSizeYPercent);
