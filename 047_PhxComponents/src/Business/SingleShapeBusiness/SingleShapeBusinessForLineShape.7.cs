@@ -492,7 +492,7 @@ internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase
                             if (subLine.IsHandKnittingSuppressFirstYForSubLine)
                             {
                                 // 前
-                                int lineSteppingYInStitchesForAddedSubLine = (int)subLine.LineHandKnittingYInCourses * 2;
+                                int lineSteppingYInStitchesForAddedSubLine = (int)(subLine.LineHandKnittingYInCourses * 2);
                                 // Passing false here places the inserted line differently from the
                                 // true used in the conversions to stitches and steps.
                                 Shaping.ShapeLineBusiness.InsertSubLine
@@ -518,7 +518,7 @@ internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase
                         if (mainLine.IsHandKnittingSuppressFirstYForSubLine)
                         {
                             // 前
-                            int lineSteppingYInStitchesForAddedSubLine = (int)mainLine.LineHandKnittingYInCourses * 2;
+                            int lineSteppingYInStitchesForAddedSubLine = (int)(mainLine.LineHandKnittingYInCourses * 2);
                             // A main line without sub-lines gets a new main line at the same
                             // location instead of a sub-line.
                             Shaping.ShapeLineBusiness.InsertMainLine
