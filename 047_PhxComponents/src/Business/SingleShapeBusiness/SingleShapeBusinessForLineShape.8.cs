@@ -106,10 +106,9 @@ internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase
 
                             if (subShapeLine.IsHandKnittingSuppressFirstYForSubLine)
                             {
-                                // The cast binds before the multiplication, so fractional courses
-                                // are truncated first: 3.5 courses gives 3 * 2 = 6 stitches, not
-                                // 7.
-                                var stitches = (int)subShapeLine.LineHandKnittingYInCourses * 2;
+                                // The courses are doubled before the cast, so fractional courses
+                                // are kept: 3.5 courses gives 7 stitches.
+                                var stitches = (int)(subShapeLine.LineHandKnittingYInCourses * 2);
                                 this.Shaping.ShapeLineBusiness.InsertSubLine(subShapeLine, false, isMirrored, 0, stitches, 1);
                             }
                         }
@@ -120,7 +119,7 @@ internal partial class SingleShapeBusinessForLineShape : SingleShapeBusinessBase
 
                         if (sl.IsHandKnittingSuppressFirstYForSubLine)
                         {
-                            var stitches = (int)sl.LineHandKnittingYInCourses * 2;
+                            var stitches = (int)(sl.LineHandKnittingYInCourses * 2);
 
                             // An extra main line is inserted ahead of the line whose first Y step
                             // is suppressed, carrying that step as stitches with no X offset.
