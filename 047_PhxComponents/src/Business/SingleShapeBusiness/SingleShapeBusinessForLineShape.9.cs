@@ -165,7 +165,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 
                                 if (shapeLine.ShapeLineMirroredViewModel != null && shapeElement.ShapeElementAnchorViewModel.HorizontalGradingPointKey.Key == shapeLine.ShapeLineMirroredViewModel.GradingPointKey.Key)
                                 {
-                                    shapeElement.ShapeElementAnchorViewModel.HorizontalOffsetInStitches -= deltaInStitchesX;
+                                    shapeElement.ShapeElementAnchorViewModel.HorizontalOffsetInStitches -= deltaX;
                                 }
                             }
 
