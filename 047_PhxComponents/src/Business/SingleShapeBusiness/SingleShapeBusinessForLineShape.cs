@@ -183,13 +183,16 @@ namespace Phx.Components.Business.SingleShapeBusiness
 				
 				if (sourceMainLine.SubTableItemShapeLineCollection.Any())
 				{
+					List<ITableItemShapeLineViewModel> insertedSubLines = new List<ITableItemShapeLineViewModel>();
 					foreach (ITableItemShapeLineViewModel sourceSubLine in sourceMainLine.SubTableItemShapeLineCollection.OrderBy(sl => sl.SortIndex))
 					{
-						// If a sub-line cannot be inserted, the rest of this source is skipped and
-						// the source is neither emptied nor removed.
+						// If a sub-line cannot be inserted, the segments already copied from this
+						// source are removed again, the source is neither emptied nor removed and
+						// the merge stops.
 						if (!Shaping.ShapeLineBusiness.InsertSubLine(targetSubLine, true, mirrored))
 						{
 							complete = false;
+							Shaping.ShapeLineBusiness.Remove(insertedSubLines);
 							break;
 						}
 						else
@@ -197,6 +200,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
 							// The newly inserted sub-line is the last one by sort index and
 							// becomes the copy target.
 							targetSubLine = targetMainLine.SubTableItemShapeLineCollection.OrderBy(sl => sl.SortIndex).Last();
+							insertedSubLines.Add(targetSubLine);
 						}
 
 						Key16 tempKey16 = targetSubLine.ShapeLineMirroredKey;
@@ -249,6 +253,10 @@ namespace Phx.Components.Business.SingleShapeBusiness
 						// All segments now live on the target, so the source's sub-lines are
 						// removed.
 						Shaping.ShapeLineBusiness.Remove(sourceMainLine.SubTableItemShapeLineCollection);
+					}
+					else
+					{
+						break;
 					}
 				}
 				else
