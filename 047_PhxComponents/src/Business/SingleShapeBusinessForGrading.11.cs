@@ -159,8 +159,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 		// group handling below.
 		if (currentCalculationDepth == MeasurementsCalculationDepth.FixedAndMatchingDistance)
         {
-			if (!HelpingMethods.EqualPosition(diffDistanceV, 0d, SingleShapeDataViewModel.ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.StitchDensityTo 
-				/ SingleShapeDataViewModel.FabricPieceViewModel.StitchDensityPatternViewModel!.Rows))
+			if (!HelpingMethods.EqualPosition(diffDistanceV, 0d, halfRow * 2))
 			{
 				return true;
 			}
