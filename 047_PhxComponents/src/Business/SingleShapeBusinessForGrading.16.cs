@@ -385,7 +385,7 @@ namespace Phx.Components.Business
                                     {
                                         autoCalc = true;
                                     }
-                                    else if (mirrored != null && BasicShapeLineFcts.GetPreviousLineCom(dataTable, shapeElementData, mirrored.Key, true).Key == mirrored.Key.Key)
+                                    else if (mirrored != null && prevShapeLineKey.Key == mirrored.Key.Key)
                                     {
                                         autoCalc = true;
                                     }
