@@ -32,11 +32,11 @@ namespace Phx.Components.Business
 
             // Rows this area spans, rescaled by its own row density, then turned back into one
             // step height. Example: 10 cm at 40 rows per 10 cm with StitchDensityTo 10 gives 40
-            // rows and a step of 10 * 40 / 40 = 10.
+            // rows and a step of 40 * 10 / 40 = 10.
             int rowsInArea = (int)Math.Round(subLineArea.HeightInCm * subLineArea.StitchDensity.Rows / stitchDensityTo, MidpointRounding.AwayFromZero);
-            // If the area height rounds to zero rows, this divides by zero and yields infinity,
-            // which pushes nextPosition far away so the area does not count as last.
-            double stepHeight = stitchDensityTo * subLineArea.StitchDensity.Rows / rowsInArea;
+            // If the area height rounds to zero rows, the step is zero and nextPosition stays at
+            // previousPosition.
+            double stepHeight = rowsInArea * stitchDensityTo / subLineArea.StitchDensity.Rows;
             double nextPosition = previousPosition + stepHeight;
 
             // An area also counts as last when the distance left to the end of the final area
