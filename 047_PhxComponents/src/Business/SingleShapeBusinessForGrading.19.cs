@@ -65,6 +65,7 @@ namespace Phx.Components.Business
                     {
                         resultPosY = currentPosY + (stitchDensityTo * heightBaseStitches / intersectionHeightLine.StitchDensity!.Rows);
                         resultPosX = (stitchDensityTo * lengthBaseStitches / intersectionHeightLine.StitchDensity!.Needles);
+                        heightBaseStitches = 0;
                         break;
                     }
 
@@ -98,6 +99,7 @@ namespace Phx.Components.Business
                     {
                         resultPosY = currentPosY + (stitchDensityTo * heightBaseStitches / intersectionHeightLine.StitchDensity!.Rows);
                         resultPosX = (stitchDensityTo * lengthBaseStitches / intersectionHeightLine.StitchDensity!.Needles);
+                        heightBaseStitches = 0;
                         break;
                     }
 
