@@ -620,7 +620,7 @@ namespace Phx.Components.Business
 
             foreach (GradingCalculationKnittingRanges currentKnittingRange in result)
             {
-                currentKnittingRange.StartYInCm = GetAbsoluteCmPositionYForStitchPosition(currentKnittingRange.FirstSpecificRow + 1, stitchDensityAreas);
+                currentKnittingRange.StartYInCm = GetAbsoluteCmPositionYForStitchPosition(currentKnittingRange.FirstSpecificRow - 1, stitchDensityAreas);
                 currentKnittingRange.EndYInCm = GetAbsoluteCmPositionYForStitchPosition(currentKnittingRange.LastSpecificRow, stitchDensityAreas);
             }
         }
