@@ -255,7 +255,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
             // still end the loop as the highest line.
             if (mainLine.LineSizeYInStitches != 0)
             {
-                if (currentStitchDensityKey.Key == Key16.Empty.Key)
+                if (currentStitchDensityKey.Key == Key16.Empty.Key && (mainLine.StitchDensityKey.Key != Key16.Empty.Key))
                 {
                     currentStitchDensityKey = mainLine.StitchDensityKey;
                     knittingRange.StitchDensity = SingleShapeDataViewModel.FabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableStitchDensityViewModel.Items.First(itm => currentStitchDensityKey.Key == itm.DataItem.Key);
