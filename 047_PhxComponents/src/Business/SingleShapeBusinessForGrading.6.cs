@@ -222,10 +222,9 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                         };
                         actualRowNumber += numberOfAdditionalRows;
                         newItem.IsRangeStartOfKnittingRangePlacementData = false;
-                        // This is checked before currPos moves. It tests whether the full band
-                        // height from the old position would reach actPos, and if so no later band
-                        // is taken.
-                        bool isLastItem = currPos + knittingRangeArea.Value.HeightInCm >= actPos;
+                        // This is checked before currPos moves. It tests whether the band itself
+                        // reaches actPos, and if so no later band is taken.
+                        bool isLastItem = knittingRangeArea.Value.EndYInCm >= actPos;
                         currPos = newItem.EndYInCm;
                         result.Add(newItem);
                         if (isLastItem)
