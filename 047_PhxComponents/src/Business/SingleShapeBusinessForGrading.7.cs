@@ -103,7 +103,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 				if(!HelpingMethods.EqualPosition(Math.Abs(gpDistanceToXAxis), Math.Abs(gp3DistanceToXAxis)))
 				{
 					// The source's own axis distance is the base that the copied offset is added
-					// to, so the moved point lands on the far side of the source.
+					// to or, for the nearer point, taken from, so the moved point mirrors its partner.
 					var minDistance = gpCurrent.DataItem.TargetPositionInCm.GetAngledDistanceToVerticalAxis(angle);
 					// The point farther from the axis is moved first to match the nearer one's
 					// offset, and the nearer one is moved only when the farther one is fixed.
@@ -116,7 +116,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 						}
 						else if(!gp.IsAbsolutePositionXFixedAllSizes)
 						{
-							gp.DataItem.SetHorizontalTargetPosAgainstVerticalAxis(Math.Abs(gp3DistanceToXAxis) + minDistance, angle, false, false);
+							gp.DataItem.SetHorizontalTargetPosAgainstVerticalAxis(minDistance - Math.Abs(gp3DistanceToXAxis), angle, false, false);
 							result = true;
 						}
 					}
@@ -129,7 +129,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 						}
 						else if(!gp3.IsAbsolutePositionXFixedAllSizes)
 						{
-							gp3.DataItem.SetHorizontalTargetPosAgainstVerticalAxis(Math.Abs(gpDistanceToXAxis) + minDistance, angle, false, false);
+							gp3.DataItem.SetHorizontalTargetPosAgainstVerticalAxis(minDistance - Math.Abs(gpDistanceToXAxis), angle, false, false);
 							result = true;
 						}
 					}
@@ -154,7 +154,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 						}
 						else if(!gp.IsAbsolutePositionYFixedAllSizes)
 						{
-							gp.DataItem.SetVerticalTargetPosAgainstHorizontalAxis(Math.Abs(gp3DistanceToYAxis) + minDistance, angle, false, false);
+							gp.DataItem.SetVerticalTargetPosAgainstHorizontalAxis(minDistance - Math.Abs(gp3DistanceToYAxis), angle, false, false);
 							result = true;
 						}
 					}
@@ -167,7 +167,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 						}
 						else if(!gp3.IsAbsolutePositionYFixedAllSizes)
 						{
-							gp3.DataItem.SetVerticalTargetPosAgainstHorizontalAxis(Math.Abs(gpDistanceToYAxis) + minDistance, angle, false, false);
+							gp3.DataItem.SetVerticalTargetPosAgainstHorizontalAxis(minDistance - Math.Abs(gpDistanceToYAxis), angle, false, false);
 							result = true;
 						}
 					}
@@ -185,25 +185,25 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 			// mark form of each point, and exactly one of them applies.
 			if(gp.IsShapeMark && gp3.IsShapeMark)
 			{
-				result2 = HandleDependingPosition(null, null, gpShapeMark1, gpShapeMark2, horizontal, dependingGps, gpSource);
+				result2 |= HandleDependingPosition(null, null, gpShapeMark1, gpShapeMark2, horizontal, dependingGps, gpSource);
 			}
 
 			if(!gp.IsShapeMark && !gp3.IsShapeMark)
 			{
-				result2 = HandleDependingPosition(gpShapeLine1, gpShapeLine2, null, null, horizontal, dependingGps, gpSource);
+				result2 |= HandleDependingPosition(gpShapeLine1, gpShapeLine2, null, null, horizontal, dependingGps, gpSource);
 			}
 
 			if(!gp.IsShapeMark && gp3.IsShapeMark)
 			{
-				result2 = HandleDependingPosition(gpShapeLine1, null, null, gpShapeMark2, horizontal, dependingGps, gpSource);
+				result2 |= HandleDependingPosition(gpShapeLine1, null, null, gpShapeMark2, horizontal, dependingGps, gpSource);
 			}
 
 			if(gp.IsShapeMark && !gp3.IsShapeMark)
 			{
-				result2 = HandleDependingPosition(null, gpShapeLine2, gpShapeMark1, null, horizontal, dependingGps, gpSource);
+				result2 |= HandleDependingPosition(null, gpShapeLine2, gpShapeMark1, null, horizontal, dependingGps, gpSource);
 			}
 		}
-		// result2 keeps only the outcome of the last dependency handled, while result collects
+		// result2 collects the outcome of every dependency handled, while result collects
 		// every direct move.
 		return result || result2;
 	}
@@ -486,27 +486,27 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
 
 			if(sourceGradingPointInfo.IsShapeMark && dependingGradingPointInfo.IsShapeMark)
 			{
-				// Each matching dependency overwrites result, so the return value reflects only
-				// the last dependency handled.
-				result = HandleDependingPosition(null, null, gpSourceShapeMark, gpDependingShapeMark,
+				// Each matching dependency adds to result, so the return value reflects every
+				// dependency handled.
+				result |= HandleDependingPosition(null, null, gpSourceShapeMark, gpDependingShapeMark,
 					horizontal, dependingGps);
 			}
 
 			if(!sourceGradingPointInfo.IsShapeMark && !dependingGradingPointInfo.IsShapeMark)
 			{
-				result = HandleDependingPosition(gpSourceShapeLine, gpDependingShapeLine, null, null, horizontal,
+				result |= HandleDependingPosition(gpSourceShapeLine, gpDependingShapeLine, null, null, horizontal,
 					dependingGps);
 			}
 
 			if(!sourceGradingPointInfo.IsShapeMark && dependingGradingPointInfo.IsShapeMark)
 			{
-				result = HandleDependingPosition(gpSourceShapeLine, null, null, gpDependingShapeMark, horizontal,
+				result |= HandleDependingPosition(gpSourceShapeLine, null, null, gpDependingShapeMark, horizontal,
 					dependingGps);
 			}
 
 			if(sourceGradingPointInfo.IsShapeMark && !dependingGradingPointInfo.IsShapeMark)
 			{
-				result = HandleDependingPosition(null, gpDependingShapeLine, gpSourceShapeMark, null, horizontal,
+				result |= HandleDependingPosition(null, gpDependingShapeLine, gpSourceShapeMark, null, horizontal,
 					dependingGps);
 			}
 		}
