@@ -580,7 +580,7 @@ namespace Phx.Components.Business
 
             // After the loop has ended, iterations is 15 or 16, depending on whether the All stage
             // set it.
-            if (iterations < 15)
+            if (iterations > 15)
             {
                 return false;
             }
