@@ -139,9 +139,8 @@ internal abstract class SteppingInfoBusinessBase : ISteppingInfoBusinessBase, IS
 
         foreach (var freeMarkTableItem in singleShapeDataViewModel.FreeTableItemShapeMarkCollection.Where(mti => mti.ShapeMarkKind == ShapeMarkKind.Free))
         {
-            // First throws if a free mark points to a grading point that the fabric piece does not
-            // have.
-            var freeMarkGp = fabricpieceVm.GetGradingPoints().First(gp => gp.Key.Key == freeMarkTableItem.GradingPointKey.Key);
+            // A free mark that points to a grading point the fabric piece does not have is skipped.
+            var freeMarkGp = fabricpieceVm.GetGradingPoints().FirstOrDefault(gp => gp.Key.Key == freeMarkTableItem.GradingPointKey.Key);
             if (freeMarkGp != null && false /* freeMarkGp.OriginKind == OriginKind.Normal (other version) */)
             {
                 if (freeMarkTableItem.KnittingElement.Id != Guid.Empty)
@@ -724,6 +723,13 @@ internal abstract class SteppingInfoBusinessBase : ISteppingInfoBusinessBase, IS
             {
                 if (lines[key].LineLocationForMainLine == lineMax.LineLocationForMainLine)
                 {
+                    // Summing stops at the first main line after the highest line; sub items of
+                    // that highest line are still counted.
+                    if (doNotUseNextLinePosition && lines[key].IsSubItem == false)
+                    {
+                        break;
+                    }
+
                     var stitchDensitityKey = lines[key].StitchDensityKey;
                     // Only upward-stepping lines that have a density add to the height.
                     if (lines[key].LineSteppingYInStitches > 0 && stitchDensitityKey.Key != Key16.Empty.Key)
@@ -744,13 +750,6 @@ internal abstract class SteppingInfoBusinessBase : ISteppingInfoBusinessBase, IS
                             convert_vanish_to_pattern += lines[key].LineSizeYInCm;
                             vanish = true;
                         }
-                    }
-
-                    // Summing stops at the first main line after the highest line; sub items of
-                    // that highest line are still counted.
-                    if (doNotUseNextLinePosition && lines[key].IsSubItem == false)
-                    {
-                        break;
                     }
 
                     if (key.Key == lineMax.Key.Key)
