@@ -100,7 +100,7 @@ namespace Phx.Components.Business
 
                         symbolIds[this.rightConnectionColumn + insertPos] = symbolIds[this.rightConnectionColumn];
                         colorsFront[this.rightConnectionColumn + insertPos] = colorsFront[this.rightConnectionColumn];
-                        colorsRear[this.rightConnectionColumn + insertPos] = colorsFront[this.rightConnectionColumn];
+                        colorsRear[this.rightConnectionColumn + insertPos] = colorsRear[this.rightConnectionColumn];
 
                         row.Set(NeedleDataKind.SymbolId, symbolIds);
                         row.Set(NeedleDataKind.ColorIndexFront, colorsFront);
