@@ -152,8 +152,7 @@ namespace Phx.Components.Business
                 _shapingBusiness.SingleShapeBusiness.SetIgnore(true);
 
                 // Each stepping yields exactly one new single shape. When it has no base element,
-                // the stepping is skipped, and SetIgnore(true) stays set until a later stepping
-                // resets it.
+                // the stepping is skipped and SetIgnore is reset.
                 var singleShapeViewModel = _shapingBusiness.FabricPieceBusiness.CreateNewSingleShapeForLineShape(_parameter.ShapeInputType, Data.PatternData.Shape.ShapeInputUnit.cm, _shapeSizeVm, false);
                 if (singleShapeViewModel.BaseShapeElementDataViewModel != null)
                 {
@@ -458,6 +457,10 @@ namespace Phx.Components.Business
 
                         _singleShapeList.Add(singleShapeCreationData);
                     }
+                }
+                else
+                {
+                    _shapingBusiness.SingleShapeBusiness.SetIgnore(false);
                 }
             }
         }
