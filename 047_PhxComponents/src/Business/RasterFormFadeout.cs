@@ -2012,7 +2012,7 @@ namespace Phx.Components.Business
                     stopCol = offsetX + stateWidth;
                 }
 
-                if (startRow < 0 || startRow > stateData.NrOfRows)
+                if (startRow < 0 || startRow >= stateData.NrOfRows)
                 {
                     if (startRow < 0)
                     {
