@@ -2669,7 +2669,7 @@ namespace Phx.Components.Business
                 stopCol = offsetX + stateWidth;
             }
 
-            if (startRow < 0 || startRow > stateData.NrOfRows)
+            if (startRow < 0 || startRow >= stateData.NrOfRows)
             {
                 if (startRow < 0)
                 {
