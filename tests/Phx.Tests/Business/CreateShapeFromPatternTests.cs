@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Phx.Components.Business;
@@ -73,5 +75,40 @@ namespace Phx.Tests.Business
             Assert.Equal(0, pieces[3]);
             Assert.Equal((ushort)((ushort)Info("InsideShape") | (ushort)Info("Hole")), Convert.ToUInt16(shapeInfo.GetValue(7 + 3)));
         }
+
+        [Fact]
+        public void ConcaveHoleKeepsItsStepInsteadOfTracingItsBoundingBox()
+        {
+            // 7 x 6 with the frame, piece 1 in columns 1-5 and rows 1-4; an L-shaped hole: row 1
+            // columns 2-4, rows 2-3 column 2 only.
+            var pieces = new byte[42];
+            var shapeInfo = Array.CreateInstance(InfoType, 42);
+            for (int y = 1; y <= 4; y++)
+                for (int x = 1; x <= 5; x++)
+                    pieces[y * 7 + x] = 1;
+            foreach (var i in new[] { 7 + 2, 7 + 3, 7 + 4, 14 + 2, 21 + 2 })
+                shapeInfo.SetValue(Info("Hole"), i);
+            var creator = Create(7, 6, shapeInfo, pieces);
+            var used = Array.CreateInstance(InfoType, 1);
+            used.SetValue(Info("Hole"), 0);
+            Set(creator, "_usedShapeElementTypes", used);
+            Set(creator, "_shapeElementDependentSeparationHashSet", new HashSet<int>());
+            Set(creator, "_parameter", Activator.CreateInstance(Creator.Assembly.GetType("Phx.Components.Business.CreateShapeFromPatternParameter")!, true)!);
+            var listType = typeof(List<>).MakeGenericType(Creator.Assembly.GetType("Phx.Components.Business.BorderDataExchangeRange")!);
+
+            var elements = (IEnumerable)Call(creator, "GetShapeElements", (byte)1, Activator.CreateInstance(listType)!);
+
+            int stepsDown = 0;
+            foreach (var element in elements)
+                foreach (var side in new[] { "LeftElementFormDataSteps", "RightElementFormDataSteps" })
+                    foreach (var line in (IEnumerable)Field(element, side))
+                        if ((int)Field(Field(line, "StepWithFormData"), "StepY") < 0)
+                            stepsDown++;
+            // The outline follows the notch of the L back down; the bounding box never steps down.
+            Assert.NotEqual(0, stepsDown);
+        }
+
+        private static object Field(object target, string name) =>
+            target.GetType().GetField(name)!.GetValue(target)!;
     }
 }
