@@ -109,7 +109,7 @@ namespace Phx.Components.Business
             var rightFabricPieceViewModel = startRightGp.FabricPieceViewModel;
             // Updates are suppressed while the new piece, its origin point and both sides' points
             // are built. They are only switched back on, to None rather than to the earlier value,
-            // just before the final update loop. Every early return below leaves them suppressed.
+            // just before the final update loop, or before the early return below.
             Shaping.IgnoreUpdate = Ignore.CalculationAndRasterize;
 
             var tableFabricPieceCollection = leftFabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableFabricPieceViewModel.DataTable;
@@ -163,6 +163,7 @@ namespace Phx.Components.Business
             var fabricPieceViewModel = leftFabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableFabricPieceViewModel.Items.FirstOrDefault(fp => fp.Key.Key == newFabricPiece.Key.Key);
             if (fabricPieceViewModel == null)
             {
+                Shaping.IgnoreUpdate = Ignore.None;
                 return null;
             }
             var gpTable = (fabricPieceViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel.DataTable as ITableRefBase<ITableItemRefGradingPoint>);
