@@ -97,6 +97,7 @@ namespace Phx.Components.Business
       ITableItemFabricPieceViewModel newFabricPieceViewModel = shapeCollectionViewModel.GradingDataViewModel.TableFabricPieceViewModel.Items.FirstOrDefault((fp) => fp.Key.Key == newFabricPiece.Key.Key);
       if (newFabricPieceViewModel == null)
       {
+        Shaping.IgnoreUpdate = Ignore.None;
         return null;// This exit should never be used.
       }
       //
