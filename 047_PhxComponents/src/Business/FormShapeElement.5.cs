@@ -331,7 +331,7 @@ internal partial class FormShapeElement
             else
             {
                 ushort num6 = (ushort)((num4 - num3 + 1) * 2);
-                num3 = (ushort)(num4 - num6 + 1);
+                num3 = num4 - num6 + 1;
             }
         }
         num3 = Math.Max(0, num3);
@@ -590,7 +590,7 @@ internal partial class FormShapeElement
             else
             {
                 ushort num5 = (ushort)((num3 - num2 + 1) * 2);
-                num2 = (ushort)(num3 - num5 + 1);
+                num2 = num3 - num5 + 1;
             }
         }
         num2 = Math.Max(0, num2);
