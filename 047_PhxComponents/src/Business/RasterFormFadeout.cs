@@ -731,7 +731,7 @@ namespace Phx.Components.Business
                 else
                 {
                     var diff = (ushort)((stopCol - startCol + 1) * 2);
-                    startCol = (ushort)(stopCol - diff + 1);
+                    startCol = stopCol - diff + 1;
                 }
             }
 
@@ -877,7 +877,7 @@ namespace Phx.Components.Business
                 else
                 {
                     var diff = (ushort)((stopCol - startCol + 1) * 2);
-                    startCol = (ushort)(stopCol - diff + 1);
+                    startCol = stopCol - diff + 1;
                 }
             }
 
@@ -1009,7 +1009,7 @@ namespace Phx.Components.Business
             else
             {
                 var diff = (ushort)((stopCol - startCol + 1) * 2);
-                startCol = (ushort)(stopCol - diff + 1);
+                startCol = stopCol - diff + 1;
             }
 
             // Always ensure startCol <= stopCol before clamping to valid bounds
@@ -1162,7 +1162,7 @@ namespace Phx.Components.Business
                 else
                 {
                     var diff = (ushort)((stopCol - startCol + 1) * 2);
-                    startCol = (ushort)(stopCol - diff + 1);
+                    startCol = stopCol - diff + 1;
                 }
             }
 
