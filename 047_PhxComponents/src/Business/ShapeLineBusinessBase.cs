@@ -165,7 +165,10 @@ namespace Phx.Components.Business
             if (this.Shaping is IShapingLineShape thisLs)
             {
                 ITableItemShapeLineViewModel firstMainLine = shapeLinesVms.First().GetMainLine();
-                thisLs.ShapeLineBusiness.CalculateCurve(firstMainLine, ShapeCurveType.UserDefined);
+                if (firstMainLine != null)
+                {
+                    thisLs.ShapeLineBusiness.CalculateCurve(firstMainLine, ShapeCurveType.UserDefined);
+                }
             }
             ISingleShapeData singleShape = shapeLinesVms.First().ShapeElementDataViewModel.SingleShapeDataViewModel.SingleShape;
             IShapeElementData shapeElement = shapeLinesVms.First().ShapeElementDataViewModel.ShapeElementData;
