@@ -84,16 +84,19 @@ namespace Phx.Components.Business.SingleShapeBusiness
                         if (mirrored && subLines.Length != mirroredSubLines.Length)
                             continue;
 
+                        List<ITableItemShapeLineViewModel> insertedSubLines = new();
                         for (int i = 0; i < subLines.Length; i++)
                         {
                             ITableItemShapeLineViewModel subLine = subLines[i];
 
                             // When the insert fails, combine is cleared so the source sub-lines
                             // are not removed and the source line is not deleted. Sub-lines
-                            // inserted before the failure stay on the target.
+                            // inserted before the failure are removed from the target again and
+                            // the merge stops.
                             if (!Shaping.ShapeLineBusiness.InsertSubLine(parentMainLine, true, mirrored))
                             {
                                 combine = false;
+                                Shaping.ShapeLineBusiness.Remove(insertedSubLines);
 
                                 break;
                             }
@@ -101,6 +104,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                             // The newly inserted sub-line is taken as the last one by SortIndex on
                             // the target, and it becomes the new tail.
                             parentMainLine = targetMainLine.SubTableItemShapeLineCollection.OrderBy(sl => sl.SortIndex).Last();
+                            insertedSubLines.Add(parentMainLine);
 
                             // The deep copy overwrites the whole data item, including its link to
                             // the mirrored line. The new line's own mirrored key is saved here and
@@ -167,6 +171,10 @@ namespace Phx.Components.Business.SingleShapeBusiness
                         if (combine)
                         {
                             Shaping.ShapeLineBusiness.Remove(combineMainLine.SubTableItemShapeLineCollection);
+                        }
+                        else
+                        {
+                            break;
                         }
                     }
                 }
