@@ -647,7 +647,7 @@ namespace Phx.Components.Business
             {
                 IRowData rowByIndex = patternElement.StateData.GetRowByIndex(startRow);
                 int copyDistance = verticalDistance;
-                int count = 0 < distanceWidth ? width + distanceWidth : width;
+                int count = Math.Min(0 < distanceWidth ? width + distanceWidth : width, patternElement.StateData.NrOfNeedles - column);
                 while (0 < copyDistance)
                 {
                     IRowData targetRow = patternElement.StateData.GetRowByIndex(startRow - copyDistance);
