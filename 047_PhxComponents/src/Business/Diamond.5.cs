@@ -369,6 +369,9 @@ namespace Phx.Components.Business
                     modWidth += distanceWidth;
                 }
 
+                // Like CopyData's runs, the copy is cut at the row's end.
+                modWidth = Math.Min(modWidth, patternElement.StateData.NrOfNeedles - column);
+
                 // Die erste Zeile auslesen
                 IRowData firstRow = patternElement.StateData.GetRowByIndex(currentRow);
 
@@ -735,6 +738,9 @@ namespace Phx.Components.Business
                 {
                     modWidth += distanceWidth;
                 }
+
+                // Like CopyData's runs, the copy is cut at the row's end.
+                modWidth = Math.Min(modWidth, patternElement.StateData.NrOfNeedles - column);
 
                 // Die erste Zeile auslesen
                 IRowData firstRow = patternElement.StateData.GetRowByIndex(currentRow);
