@@ -364,7 +364,7 @@ namespace Phx.Components.Business {
                             designState.InsertNeedles(endNeedleIndex, addNeedlesRight, true, false);
                             if(isKw)
                             {
-                                DependencyInjectionFactory.GetInstance<IOrderManagement>().SetKwColumnData(designState, endNeedleIndex, addNeedlesRight);
+                                DependencyInjectionFactory.GetInstance<IOrderManagement>().SetKwColumnData(designState, endNeedleIndex + 1, addNeedlesRight);
                             }
                         }
 
