@@ -152,7 +152,7 @@ namespace Phx.Components.Business
                                             errorMessagesKwStart.Add(new ErrorMessageInfo
                                             {
                                                 Message = new RST_KwStartCannotInsertSegmentOutsidePatternMessage($"{startInsert.InsertSegment.RepeatSegmentKind.ToString()} LEFT", errorFrom + 1, errorTo + 1, targetStateData, new List<string>(), null),
-                                                Range = new PhxSpan<int>(0, errorTo - errorFrom - 1)
+                                                Range = new PhxSpan<int>(0, errorTo + 1)
                                             });
                                         }
                                     }
