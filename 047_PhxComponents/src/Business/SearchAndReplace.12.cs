@@ -236,7 +236,7 @@ namespace Phx.Components.Business
                     // Ist Suchmuster ein Musterelemnt, dann Nadelaktionen bei NeedleAction (0) ignorieren                          
                     if(IsPatternElement) 
                     {
-                        for(var i = 0; i < frontNeedleActionBufferMine.Count; i++)
+                        for(var i = 0; i < frontNeedleActionBufferMine.Count && i < frontNeedleActionBuffer.Length && i < rearNeedleActionBuffer.Length; i++)
                         {
                             // Action 0 is a wildcard in a pattern element. Its X/Y offsets become
                             // wildcards too, but only where they are also 0.
