@@ -38,5 +38,35 @@ namespace Phx.Tests.Business
 
             Assert.Equal(new[] { "10,2,3,4", "18,1,3,2" }, ranges);
         }
+
+        private sealed class StartOutsideShape : IRepeatSegment
+        {
+            public RepeatSegmentKind RepeatSegmentKind => RepeatSegmentKind.StartSegment;
+            public int StartPosition => 3;
+            public int EndPosition => 6;
+            public int Count => 4;
+            public RepeatDirection RepeatDirection => RepeatDirection.LeftToRight;
+            public int CntExcessWidth => 0;
+            public ShapeStatus ShapeStatus => ShapeStatus.OutsideShape;
+            public int InsideShapeIndex => 0;
+            public int Number => 1;
+            public int RepeatIndex { get; set; }
+        }
+
+        [Fact]
+        public void GapWithOnlyAStartSegment_GetsTheStartSegmentAtItsLeftEnd()
+        {
+            // The gap between the shapes runs from needle 20 to 29; without a repetition segment
+            // only the start segment is placed there.
+            var compute = typeof(IReplaceStart).Assembly.GetType("Phx.Components.Business.ReplaceStart")!
+                .GetMethod("ComputeRepeatRangesForAlternativeEndSegments", BindingFlags.NonPublic | BindingFlags.Static)!;
+
+            var ranges = ((IEnumerable)compute.Invoke(null, new object?[] { null, new IRepeatSegment[] { new StartOutsideShape() }, new[] { new PhxSpan<int>(10, 10), new PhxSpan<int>(30, 10) }, false })!)
+                .Cast<object>()
+                .Select(range => string.Join(",", new[] { "ToPosPattern", "CountInsert", "FromPosKe", "Length" }.Select(name => range.GetType().GetProperty(name)!.GetValue(range))))
+                .ToArray();
+
+            Assert.Equal(new[] { "20,1,3,4" }, ranges);
+        }
     }
 }
