@@ -55,6 +55,36 @@ namespace Phx.Tests.Business
             Assert.Equal(new[] { "00", "00", "00" }, Bits(parser.ResultNeedleArea));
         }
 
+        [Theory]
+        [InlineData(false)] // colours of a pattern element, where key 0 matches any colour
+        [InlineData(true)]  // selection, where every stitch of the window must be selected
+        public void NeedleDataCache_WindowPastTheRowEnd_DoesNotMatch(bool inSelection)
+        {
+            // A search row of 4 stitches tested at needle 8 of a 10-needle row has only 2 left.
+            var search = Cache(inSelection, 4);
+            var state = Cache(inSelection, 10);
+
+            var equals = search.GetType().GetMethod("Equals", new[] { search.GetType(), typeof(int), typeof(int), typeof(int) })!;
+
+            Assert.False((bool)equals.Invoke(search, new object[] { state, 0, 8, 4 })!);
+        }
+
+        private static object Cache(bool inSelection, int width)
+        {
+            var type = typeof(ISearchQueryBuilder).Assembly.GetType("Phx.Components.Business.SearchAndReplace+NeedleDataCache")!;
+            var options = new PatternElementOptions { IsOptionColor = !inSelection };
+            var cache = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { options, inSelection, true }, null)!;
+            void Add(string list, Array row) => ((IList)type.GetProperty(list, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(cache)!).Add(row);
+            if (inSelection)
+                Add("Selections", Enumerable.Repeat(true, width).ToArray());
+            else
+            {
+                Add("ColorFront", new Key16[width]);
+                Add("ColorRear", new Key16[width]);
+            }
+            return cache;
+        }
+
         private static ISearchQueryParser Parser(params IRowData[] rows)
         {
             var parser = Create<ISearchQueryParser>("SearchQueryParser");
