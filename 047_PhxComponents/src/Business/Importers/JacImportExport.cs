@@ -533,7 +533,7 @@ namespace Phx.Components.Business.Importers
                     if (nrOfNeedles <= rowLength)
                     {
                         var line = new string(outbuffer, 0, nrOfNeedles);
-                        sw.Write(rowNr + " " + line + "\n");
+                        sw.Write(Math.Max(rowNr, 0) + " " + line + "\n");
                     }
                     else
                     {
