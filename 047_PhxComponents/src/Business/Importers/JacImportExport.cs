@@ -170,6 +170,10 @@ namespace Phx.Components.Business.Importers
         {
             // current project of pattern editor should be replaced with new patterns
             IPatternCollection patternCollection = DependencyInjectionFactory.GetInstance<IMcJacImportExport>().ImportMcJacToPattern(fileName);
+            if (patternCollection == null)
+            {
+                return null;
+            }
 
             // convenience: if single jac file is selected via pattern editor, knit elements should be already immediately available
             IDesignStateData designState = patternCollection.Orders.First().SinglePatterns.First().DesignState;
@@ -218,6 +222,11 @@ namespace Phx.Components.Business.Importers
 
                 return jacPatternElement.StateData;
             });
+            if (state == null)
+            {
+                ApplicationConfiguration.IsDataChangeEventEnabled = isDataChangeEventEnabled;
+                return null;
+            }
 
             // jac state import requires the nadel leck element as default and empty symbol
             jacPatternElement.StateData.DefaultNeedleData.DefaultSymbolIdValue = (SymbolId)2846;
