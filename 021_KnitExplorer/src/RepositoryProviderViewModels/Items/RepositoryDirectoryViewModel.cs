@@ -1130,9 +1130,14 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items;
 
             currentItemName = Path.GetFileNameWithoutExtension(currentItemName);
 
-            // The importer's result is added without a separate load check. Any errors go through
-            // FileReport, which is reset above.
+            // A file that cannot be read gives no element; its errors go through FileReport, which
+            // is reset above.
             var patternElementData = importer.ImportJacToPatternElement(importFileName);
+            if (patternElementData == null)
+            {
+                DragDropUtils.ShowFileError(importFileName, FileReport.Errors, true);
+                return false;
+            }
 
             return this.AddImportedPatternElement(patternElementData, currentItemName, out importedItemVm);
         }
