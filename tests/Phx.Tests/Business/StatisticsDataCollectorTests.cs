@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Phx.Components.Business;
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Xunit;
 
@@ -65,6 +66,19 @@ namespace Phx.Tests.Business
       Assert.Equal(new[] { (int)PresserFootTypeKind.Undefined }, items.Keys);
 
       DataCleaner.CleanupPresserFootData(items);
+      Assert.Empty(items);
+    }
+
+    // A row naming a racking correction that the table does not list is left out of the count,
+    // and the collection goes on.
+    [Fact]
+    public void RackingCorrection_KeyNotInTheTable_IsNotCounted()
+    {
+      var row = DispatchProxy.Create<IRowData, Row>();
+      ((Row)(object)row).ControlData[ControlDataKind.RackingCorrection] = new ControlDataRackingCorrection(new Key16(4));
+      var items = new Dictionary<Key16, IStatisticTableBaseItem>();
+
+      DataCollector.CollectRackingCorrections(row, items);
       Assert.Empty(items);
     }
   }
