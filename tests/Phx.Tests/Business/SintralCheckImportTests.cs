@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Phx.Components.Business.Importers;
+using Phx.Components.Data.PatternData.Pattern;
+using Phx.Components.Data.PatternData.PatternProject;
+using ApplicationSettings = Phx.Components.Infrastructure.ApplicationSettings;
 using Xunit;
 
 namespace Phx.Tests.Business
@@ -30,6 +34,36 @@ namespace Phx.Tests.Business
       }
       finally
       {
+        File.Delete(file);
+      }
+    }
+
+    // A pattern to import into whose project answers nothing: the import takes only its collection.
+    public class NoAnswers : DispatchProxy
+    {
+      protected override object Invoke(MethodInfo targetMethod, object[] args) =>
+        targetMethod.Name == "get_PatternProject" ? Create<IPatternProjectData, NoAnswers>() : null;
+    }
+
+    // An import that stops on a malformed number leaves the application's change events as they
+    // were before it.
+    [Fact]
+    public void ImportSimX_MalformedNumber_RestoresTheChangeEvents()
+    {
+      var importer = DependencyInjectionFactory.GetInstance<ISintralCheckImport>();
+      string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".simx");
+      bool enabled = ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled;
+      try
+      {
+        File.WriteAllText(file, "<simulation><head><simRows>twelve</simRows></head></simulation>");
+        ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled = true;
+        var pattern = DispatchProxy.Create<ISinglePatternData, NoAnswers>();
+        Assert.Throws<FormatException>(() => importer.ImportSimX(file, new List<ImportOptionEnum>(), pattern));
+        Assert.True(ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled);
+      }
+      finally
+      {
+        ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled = enabled;
         File.Delete(file);
       }
     }
