@@ -108,6 +108,19 @@ namespace Phx.Tests.UploadToPatternShop
       Assert.False(DependencyInjectionFactory.GetInstance<IPatternShop>().CheckUserExists(User, "wrong"));
     }
 
+    [Fact]
+    public void ShopNotReachable_LoginIsRefused()
+    {
+      var listener = new TcpListener(IPAddress.Parse(address), 0);
+      listener.Start();
+      int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+      listener.Stop();
+      ConfigurationManager.AppSettings["PatternShop.BaseUri"] = $"http://{address}:{port}/api";
+      Login(User, Password);
+
+      Assert.False(DependencyInjectionFactory.GetInstance<IPatternShop>().CheckUserExists(User, Password));
+    }
+
     private string StartShop()
     {
       var listener = new TcpListener(IPAddress.Parse(address), 0);
