@@ -147,6 +147,7 @@ namespace Phx.Components.Business
                     }
 
                     // Upload return of product files file to Download section of product (zip include)
+                    fileDictionary.Clear();
                     UploadMedia(new List<FileInfo> { file });
 
                     var uniqueIdentifier = productId.UniqueIdentifier;
@@ -163,9 +164,8 @@ namespace Phx.Components.Business
                     else if (file.Extension.Contains("jpg") || file.Extension.Contains("jpeg") || file.Extension.Contains("png"))
                     {
                         var mediaId = Guid.NewGuid().ToString("N");
-                        // The dictionary is cleared after each successful PATCH, so its first
-                        // entry is the file uploaded just above. After an early return it is not
-                        // cleared, and a later call would read the stale entry first.
+                        // The dictionary is cleared before each upload, so its first entry is the
+                        // file uploaded just above.
                         var productMediaId = fileDictionary.First().Value;
                         data += $"{{\"media\":[{{\"mediaId\":\"{productMediaId}\",\"productId\":\"{uniqueIdentifier}\",\"position\":1}}]}}";
                     }
