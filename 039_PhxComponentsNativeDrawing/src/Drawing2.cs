@@ -931,13 +931,13 @@ namespace Phx.Components.Native.Drawing
             // With a temporary grasper at the end, the second-to-last entry is the real
             // predecessor. Adjusting against the last one would compare the temporary grasper with
             // itself. Without a temporary grasper, the newest committed grasper is the
-            // predecessor.
+            // predecessor. A lone temporary grasper has none and is not adjusted.
             if (isTemporaryGrasperAdded && graspers.Count > 1)
             {
                 var lastP = graspers[graspers.Count - 2];
                 position = UpdateGrasperPositionAccordingOptions(position, lastP);
             }
-            else if (graspers.Count > 0)
+            else if (graspers.Count > 0 && !isTemporaryGrasperAdded)
             {
                 var lastP = graspers[graspers.Count - 1];
                 position = UpdateGrasperPositionAccordingOptions(position, lastP);
