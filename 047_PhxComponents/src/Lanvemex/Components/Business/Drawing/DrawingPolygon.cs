@@ -497,7 +497,7 @@ namespace Phx.Components.Business.Drawing
                             lineType,
                             YFactor,
                             SizeOfDrawingElement,
-                            new SteppingPresetParam());
+                            SteppingPresetParameter ?? new SteppingPresetParam());
                     }
                     else
                     {
@@ -508,7 +508,7 @@ namespace Phx.Components.Business.Drawing
                             lineType,
                             YFactor,
                             SizeOfDrawingElement,
-                            new SteppingPresetParam());
+                            SteppingPresetParameter ?? new SteppingPresetParam());
                     }
                 }
                 // Parity is always measured from Count - 2, whatever reference the snapping above
@@ -551,7 +551,7 @@ namespace Phx.Components.Business.Drawing
                             lineType,
                             YFactor,
                             SizeOfDrawingElement,
-                            new SteppingPresetParam());
+                            SteppingPresetParameter ?? new SteppingPresetParam());
                     }
                     else
                     {
@@ -561,7 +561,7 @@ namespace Phx.Components.Business.Drawing
                             lineType, 
                             YFactor, 
                             SizeOfDrawingElement, 
-                            new SteppingPresetParam());
+                            SteppingPresetParameter ?? new SteppingPresetParam());
                     }
                 }
                 position = CalculatePositionWithParity(this[Count - 2], position);
@@ -602,7 +602,7 @@ namespace Phx.Components.Business.Drawing
                         lineType, 
                         YFactor, 
                         SizeOfDrawingElement,
-                        new SteppingPresetParam());
+                        SteppingPresetParameter ?? new SteppingPresetParam());
                 }
                 position = CalculatePositionWithParity(this[indexOfPrevGrasper], position);
             }
