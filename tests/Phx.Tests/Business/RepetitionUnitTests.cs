@@ -42,5 +42,15 @@ namespace Phx.Tests.Business
       Assert.False(withoutSecondRepeat.CalculateTargetPositions(2));
       Assert.Empty(withoutSecondRepeat.TargetRepeat2Positions);
     }
+
+    [Fact]
+    public void UnitOfTheTwoRepeatRanges_PlacesTheRepeatsFromTheFirstRepeatRange()
+    {
+      var unit = new RepetitionUnit(new Rectangle(4, 0, 6, 2), new Rectangle(10, 0, 6, 2));
+
+      Assert.True(unit.CalculateTargetPositions(2));
+      Assert.Equal(new Position<int>(4, 0), unit.TargetRepeat1Position);
+      Assert.Equal(new[] { new Position<int>(10, 0), new Position<int>(16, 0) }, unit.TargetRepeat2Positions);
+    }
   }
 }
