@@ -215,7 +215,7 @@ namespace Phx.Components.Business.Importers.M1Import
                         // end falls below its start is removed.
                         int lastCol = ke.StateData.NrOfNeedles - 1;
                         if (cycleData.m1YTo > lastCol)
-                           cycleData.m1YTo -= cycleData.m1YTo - lastCol;
+                           cycleData.m1YTo = lastCol;
                         if (cycleData.m1YTo >= cycleData.m1YFrom)
                         {
                            metaData.columnCycles[colKey] = new ValueTuple<ITableItemRefColumnCycle, ImportedKnittingElementMetaData.AdditionalM1CycleData>(entry.Item1, cycleData);
