@@ -74,8 +74,10 @@ namespace Phx.Components.Business.Drawing
         public static Dictionary<int, List<PhxSpan<int>>> FillingAreaWithElements(Dictionary<int, List<PhxSpan<int>>> source, Position<int> startPosition, Dimension<int> sizeKe, Dimension<int> keOffset, Dimension<int> keGap, ref List<Position<int>> overlaidPositions, ref Dictionary<Position<int>, bool[,]> overlaidPositionsWithMask,
                                                                       ContentAlignment alignment, HalfGaugeType rowHalfGaugeType = HalfGaugeType.None, HalfGaugeType columnHalfGaugeType = HalfGaugeType.None)
         {
-            // The default start position is resolved before the half gauge shift, so the shift
-            // applies to the resolved start.
+            // find first rastered element at the beginning of the offset of the strecking area
+            // (needed to calculate elementoffset by modoulo because the offset for example is the
+            // width of the area). The default start position is resolved before the half gauge
+            // shift, so the shift applies to the resolved start.
             if (startPosition.X == -1 && startPosition.Y == -1 && source.Count > 0)
             {
                 int firstX = int.MaxValue;
@@ -286,15 +288,6 @@ namespace Phx.Components.Business.Drawing
                 // For left alignment the column offset is always mirrored, so an offset of 0
                 // becomes a full pitch and then drops out through the modulo below.
                 keOffset.Width = dataElementSize.Width - keOffset.Width;
-            }
-
-            // find first rastered element at the beginning of the offset of the strecking area
-            // (needed to calculate elementoffset by modoulo because the offset for example is the
-            // width of the area)
-            if (startPosition.X == -1 && startPosition.Y == -1)
-            {
-                startPosition.X = min_x;
-                startPosition.Y = min_y;
             }
 
             // startMod is the phase of the element grid within one pitch. The Left and Bottom
