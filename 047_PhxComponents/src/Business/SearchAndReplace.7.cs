@@ -495,9 +495,6 @@ namespace Phx.Components.Business
                             IControlDataBase newControlData = newControlDataCollectionClampRw as IControlDataBase;
                             exchangeConstraint.ControlData = newControlData;
                             this.CurrentStatus.ExchangeListControlData.Add(exchangeConstraint);
-                            this.SelectionHandler.UpdateSearchPosition();
-                            this.CurrentStatus.ExchangeCache.ResetExchangeCache();
-                            this.UpdateExchangeHits();
                             // Marks the merge as done, so the shared tail below does not add the
                             // entry a second time.
                             isMergeAlreadyExecuted = true;
@@ -514,16 +511,17 @@ namespace Phx.Components.Business
                 }
             }
 
-            // The shared tail sets the control data, appends the entry, resets the exchange cache
-            // and recounts the hits.
+            // The shared tail sets the control data and appends the entry unless a merge did,
+            // then resets the exchange cache and recounts the hits.
             if (!isMergeAlreadyExecuted)
             {
                 exchangeConstraint.ControlData = controlData;
                 this.CurrentStatus.ExchangeListControlData.Add(exchangeConstraint);
-                this.SelectionHandler.UpdateSearchPosition();
-                this.CurrentStatus.ExchangeCache.ResetExchangeCache();
-                this.UpdateExchangeHits();
             }
+
+            this.SelectionHandler.UpdateSearchPosition();
+            this.CurrentStatus.ExchangeCache.ResetExchangeCache();
+            this.UpdateExchangeHits();
         }
 
         /// <summary>
