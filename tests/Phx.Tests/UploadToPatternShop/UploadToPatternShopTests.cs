@@ -111,22 +111,27 @@ namespace Phx.Tests.UploadToPatternShop
     [Fact]
     public void ShopNotReachable_LoginIsRefused()
     {
-      var listener = new TcpListener(IPAddress.Parse(address), 0);
-      listener.Start();
-      int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-      listener.Stop();
-      ConfigurationManager.AppSettings["PatternShop.BaseUri"] = $"http://{address}:{port}/api";
+      ConfigurationManager.AppSettings["PatternShop.BaseUri"] = $"http://{address}:{FreePort()}/api";
       Login(User, Password);
 
       Assert.False(DependencyInjectionFactory.GetInstance<IPatternShop>().CheckUserExists(User, Password));
     }
 
-    private string StartShop()
+    /// <summary>
+    /// A port on this test's loopback address that nothing listens on yet.
+    /// </summary>
+    private int FreePort()
     {
       var listener = new TcpListener(IPAddress.Parse(address), 0);
       listener.Start();
       int port = ((IPEndPoint)listener.LocalEndpoint).Port;
       listener.Stop();
+      return port;
+    }
+
+    private string StartShop()
+    {
+      int port = FreePort();
 
       var start = new ProcessStartInfo("/usr/bin/python3") { RedirectStandardOutput = true, RedirectStandardError = true };
       foreach (string arg in new[]
