@@ -94,8 +94,8 @@ namespace Phx.Components.Business
                 }
             }
 
-            // Stays -1 when there is no pending form or no rastered form. It is compared with the
-            // start height after the conversion.
+            // Stays -1 when there is no pending form and is 0 when there is no rastered form. It
+            // is compared with the start height after the conversion.
             var addModuleHeight = -1;
 
             var pendingForm = singlePattern.PendingForms.FirstOrDefault();
@@ -106,7 +106,7 @@ namespace Phx.Components.Business
                 // The anchor column is taken in the old column numbering and rescaled after the
                 // needles have changed.
                 pendingColumnIndex = pendingForm.ColumnIndexOfAnchor;
-                addModuleHeight = pendingForm.RasteredForm?.FormInfoCenter.HeightOfStart ?? -1;
+                addModuleHeight = pendingForm.RasteredForm?.FormInfoCenter.HeightOfStart ?? 0;
             }
 
             foreach (var keyKind in allKEs)
@@ -191,7 +191,8 @@ namespace Phx.Components.Business
                     var regionizedModuleDataOld = moduleRegionHost.GetRegionizedModule(keInfo.regionKind);
                     var regionizedModuleDataNew = moduleRegionHost.GetRegionizedModule(keInfo.regionKindNew);
                     keInfo.hotspotOffsetXDesign = regionizedModuleDataOld.GetHotspotOffsetXDesign();
-                    keInfo.hotspotOffsetXDesignNew = regionizedModuleDataNew.GetHotspotOffsetXDesign();
+                    if (regionizedModuleDataNew != null)
+                        keInfo.hotspotOffsetXDesignNew = regionizedModuleDataNew.GetHotspotOffsetXDesign();
 
                     // The entry is recorded before the target region is checked. A missing region
                     // ends the method below.
@@ -340,7 +341,10 @@ namespace Phx.Components.Business
                     var max = GetMaxInsideWidthOfRange(designState, firstRowOfRegion, lastRowOfRegion);
                     // An empty inside range leaves nothing to convert.
                     if (max.Count == 0)
+                    {
+                        updateService.UnlockUpdate();
                         return false;
+                    }
 
                     firstColumnInside = max.Start;
                     // The inside range is inclusive. Start 10 and Count 20 give columns 10..29.
@@ -350,7 +354,10 @@ namespace Phx.Components.Business
                     // Do it again ..
                     max = GetMaxInsideWidthOfRange(designState, firstRowOfRegion, lastRowOfRegion);
                     if (max.Count == 0)
+                    {
+                        updateService.UnlockUpdate();
                         return false;
+                    }
 
                     firstColumnInside = max.Start;
                     lastColumnInside = max.Start + (max.Count - 1);
@@ -365,7 +372,10 @@ namespace Phx.Components.Business
 
                     var max = GetMaxInsideWidthOfRange(designState, firstRowOfRegion, lastRowOfRegion);
                     if (max.Count == 0)
+                    {
+                        updateService.UnlockUpdate();
                         return false;
+                    }
 
                     // Shift visible part
                     ShiftData(designState, firstRowOfRegion, lastRowOfRegion, technic_ratio, shapeToPattern);
@@ -499,7 +509,7 @@ namespace Phx.Components.Business
                     // at row 0 by the difference. For example, an old height of 4 and a new height
                     // of 6 insert 2 rows. These rows are flagged so the key scan treats them as
                     // start rows.
-                    var newAddModuleHeight = pendingForm.RasteredForm.FormInfoCenter.HeightOfStart;
+                    var newAddModuleHeight = pendingForm.RasteredForm?.FormInfoCenter.HeightOfStart ?? 0;
                     if (addModuleHeight < newAddModuleHeight)
                     {
                         var rows = new IRowData[newAddModuleHeight - addModuleHeight];
