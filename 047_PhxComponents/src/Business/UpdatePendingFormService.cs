@@ -80,9 +80,10 @@ namespace Phx.Components.Business
         {
             lock (singleShapeListeners)
             {
-                // Only the first item for the shape is decremented. Returning while a count is
-                // still above zero keeps the listener and item alive for the other users.
-                var rasterizeItem = rasterizeItems.FirstOrDefault(rasterizeItem => rasterizeItem.SingleShape == singleShape);
+                // Only the first item for the shape registered for this technique is decremented.
+                // Returning while a count is still above zero keeps the listener and item alive
+                // for the other users.
+                var rasterizeItem = rasterizeItems.FirstOrDefault(rasterizeItem => rasterizeItem.SingleShape == singleShape && (is1x1Technic ? rasterizeItem.Is1x1Technic : rasterizeItem.IsAllNeedles));
                 if (rasterizeItem != null)
                 {
                     if (is1x1Technic)
@@ -273,22 +274,25 @@ namespace Phx.Components.Business
         }
 
         /// <summary>
-        /// Runs without the listener lock and reads the shared item list. The bool from the event
+        /// Runs under the listener lock and reads the shared item list. The bool from the event
         /// sets whether the rasterize is forced.
         /// </summary>
         private void OnChangeDetected(object? sender, (Shapes.ISingleShapeData, bool) data)
         {
-            var item = rasterizeItems.FirstOrDefault(a => a.SingleShape == data.Item1);
-            if (item != null)
+            lock (singleShapeListeners)
             {
-                item.IsForced = data.Item2;
-                item.Trigger();
+                var item = rasterizeItems.FirstOrDefault(a => a.SingleShape == data.Item1);
+                if (item != null)
+                {
+                    item.IsForced = data.Item2;
+                    item.Trigger();
+                }
             }
         }
 
         private void CancelRasterize(Shapes.ISingleShapeData singleShape)
         {
-            var item = rasterizeItems.FirstOrDefault(a => a.SingleShape == singleShape);
+            var item = rasterizeItems.FirstOrDefault(a => a.SingleShape == singleShape && a.Is1x1Technic is false && a.IsAllNeedles is false);
             if (item != null)
             {
                 rasterizeItems.Remove(item);
