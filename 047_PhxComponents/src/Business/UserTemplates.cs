@@ -920,9 +920,10 @@ namespace Phx.Components.Business
             (int machineId, byte gaugeId, byte needleHookGaugeId) = GetMachineAndGaugeFromSetupTemplate(filenameTemplate);
             // Two firmware collections are built for the same machine. The "Scanned" one stays
             // pure firmware and is passed as templateData. The "Editable" one receives each
-            // template table for comparison. Both use IPatternCollection, even for Kw projects.
-            IPatternCollection temporaryTableDataScannedPattern = DependencyInjectionFactory.GetInstance<IPatternCollection>();
-            IPatternCollection temporaryTableDataEditablePattern = DependencyInjectionFactory.GetInstance<IPatternCollection>();
+            // template table for comparison. Both use the Kw collection type for Kw projects.
+            bool isKwProject = patternProjectData.ProjectKind == PatternProjectKind.PatternKw;
+            IPatternCollection temporaryTableDataScannedPattern = isKwProject ? DependencyInjectionFactory.GetInstance<IPatternCollectionKw>() : DependencyInjectionFactory.GetInstance<IPatternCollection>();
+            IPatternCollection temporaryTableDataEditablePattern = isKwProject ? DependencyInjectionFactory.GetInstance<IPatternCollectionKw>() : DependencyInjectionFactory.GetInstance<IPatternCollection>();
             ITemplateManager templateManager = DependencyInjectionFactory.GetInstance<ITemplateManager>();
 
             temporaryTableDataScannedPattern.MachineData.Read(machineId, gaugeId, needleHookGaugeId);
@@ -1716,6 +1717,7 @@ namespace Phx.Components.Business
                     }
                 }
             }
+            module.Cleanup();
         }
 
         /// <summary>
