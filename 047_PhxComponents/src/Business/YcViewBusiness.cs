@@ -398,6 +398,9 @@ namespace Phx.Components.Business
 
             // The loop runs over a snapshot, because entries are created and removed while it
             // runs.
+            // The original data of every entry is kept, so an exchange copies the data as it was
+            // before the loop and not data that has already been overwritten.
+            var originalColorParameters = patternProject.TableColorParameter.ToDictionary(item => item.Key, item => item.PhxClone());
             foreach (var colorParameter in patternProject.TableColorParameter.ToList())
             {
                 var colorParameterColor = GetChangedOrOriginalColorKey(colorParameter.Key, sourceYcColor,
@@ -408,12 +411,12 @@ namespace Phx.Components.Business
                     {
                         var copyOfOriginalColorParameter = patternProject.TableColorParameter.CreateItem(
                             colorParameterColor);
-                        colorParameter.CopyTo(copyOfOriginalColorParameter);
+                        originalColorParameters[colorParameter.Key].CopyTo(copyOfOriginalColorParameter);
                         
                     }
                     else
                     {
-                        colorParameter.CopyTo(patternProject.TableColorParameter[colorParameterColor]);
+                        originalColorParameters[colorParameter.Key].CopyTo(patternProject.TableColorParameter[colorParameterColor]);
 
                     }
                     // On an exchange, both color parameters have to stay. On a move, the source
