@@ -232,7 +232,7 @@ namespace Cps.Scripting
                 imageToPatternElement.MaxColor = maxColors;
 
             // The file name is wrapped in an absolute Uri, so a relative path throws. Any status
-            // other than Ok skips the import and still returns true.
+            // other than Ok skips the import and returns false.
             var status = imageToPatternElement.LoadImage(new Uri(imageFileName));
             if (status == Phx.Components.Business.ImageToPatternElementResult.Success)
             {
@@ -283,6 +283,8 @@ namespace Cps.Scripting
                 else
                     return false;
             }
+            else
+                return false;
             return true;
         }
 
