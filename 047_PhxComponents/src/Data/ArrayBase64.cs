@@ -51,7 +51,7 @@ namespace Phx.Components.Data
 						{
 							// Each element takes exactly 2 bytes; 300 becomes 0x2C, 0x01 on a
 							// little-endian machine.
-							var bytes = BitConverter.GetBytes((ushort)data.GetValue(i));
+							var bytes = BitConverter.GetBytes(ToUInt16Bits(data.GetValue(i)));
 							stream.Write(bytes, 0, 2);
 						}
 						break;
@@ -60,7 +60,7 @@ namespace Phx.Components.Data
 					case "FKey32":
 						for (int i = 0; i < data.Length; i++)
 						{
-							var bytes = BitConverter.GetBytes((int)data.GetValue(i));
+							var bytes = BitConverter.GetBytes(ToInt32Bits(data.GetValue(i)));
 							stream.Write(bytes, 0, 4);
 						}
 						break;
@@ -124,7 +124,7 @@ namespace Phx.Components.Data
 					case "KeKey16":
 						for (int i = 0; i < data.Length; i++)
 						{
-							var bytes = BitConverter.GetBytes((ushort)data.GetValue(i));
+							var bytes = BitConverter.GetBytes(ToUInt16Bits(data.GetValue(i)));
 							stream.Write(bytes, 0, 2);
 						}
 						break;
@@ -133,7 +133,7 @@ namespace Phx.Components.Data
 					case "FKey32":
 						for (int i = 0; i < data.Length; i++)
 						{
-							var bytes = BitConverter.GetBytes((int)data.GetValue(i));
+							var bytes = BitConverter.GetBytes(ToInt32Bits(data.GetValue(i)));
 							stream.Write(bytes, 0, 4);
 						}
 						break;
@@ -389,6 +389,28 @@ namespace Phx.Components.Data
 				}
 			}
 			return null;
+		}
+
+		// Gives the 16 raw bits of a 16-bit value, enum or key struct.
+		private static ushort ToUInt16Bits(object value)
+		{
+			unchecked
+			{
+				if (value is Key16) return (ushort)((Key16)value).Key;
+				if (value is JKey16) return (ushort)((JKey16)value).Key;
+				if (value is KeKey16) return (ushort)((KeKey16)value).Key;
+				return (ushort)Convert.ToInt64(value);
+			}
+		}
+
+		// Gives the 32 raw bits of a 32-bit value, enum or key struct.
+		private static int ToInt32Bits(object value)
+		{
+			unchecked
+			{
+				if (value is FKey32) return (int)((FKey32)value).Key;
+				return (int)Convert.ToInt64(value);
+			}
 		}
 	}
 }
