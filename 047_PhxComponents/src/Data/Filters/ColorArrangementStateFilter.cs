@@ -50,7 +50,7 @@ class ColorArrangementStateFilter : StateFilter<IColorArrangementStateData>, ICo
 				// row, the search view shows rows 0–1 and the executing view shows rows from 2 on.
 				int areaRows = SourceState.Rows.Take(3).Any(a => a.IsAlternativeExcessWidthRow()) ? 2 : 1;
 				if (onlySearchArea) {
-					for (int i = 0; i <= areaRows; i++) // check one more for search areas as they contain one more row for general information
+					for (int i = 0; i <= areaRows && i < completeRowFilterInfo.Length; i++) // check one more for search areas as they contain one more row for general information
 					{
 						completeRowFilterInfo[i] = true;
 					}
