@@ -80,7 +80,7 @@ class DesignStateFilter : StateFilter<IDesignStateData>, IDesignStateFilter
 	{
 		bool atLeastOneChanged = false;
 		if (msg == null || msg.Kind.HasFlag(StateDataChangedMessage.ChangeKind.SizeChanged)) {
-			if (completeColumnFilterInfo.Length != SourceState.NrOfNeedles) {
+			if (completeColumnFilterInfo == null || completeColumnFilterInfo.Length != SourceState.NrOfNeedles) {
 				completeColumnFilterInfo = new bool[SourceState.NrOfNeedles];
 				atLeastOneChanged = true;
 				for (int i = 0; i < SourceState.NrOfNeedles; i++) {
