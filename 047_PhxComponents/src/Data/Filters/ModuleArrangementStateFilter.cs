@@ -44,7 +44,7 @@ class ModuleArrangementStateFilter : StateFilter<IModuleArrangementStateData>, I
 				completeRowFilterInfo = new bool[SourceState.NrOfRows];
 				atLeastOneChanged = true;
 				if (onlySearchArea) {
-					for (int i = 0; i < 3; i++) {
+					for (int i = 0; i < Math.Min(3, completeRowFilterInfo.Length); i++) {
 						completeRowFilterInfo[i] = true;
 					}
 				} else {
