@@ -226,8 +226,9 @@ namespace Phx.Components.Data
                                        dkWithGaugeIds[dkId].Add(item.TrimStart('g'));
                                    });
                                }
-                               else if(int.TryParse(item, out currentDkId))
+                               else if(int.TryParse(item, out var parsedDkId))
                                {
+                                   currentDkId = parsedDkId;
                                    dkWithGaugeIds[currentDkId] = null;
                                }
                            });
