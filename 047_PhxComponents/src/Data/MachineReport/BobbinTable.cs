@@ -134,9 +134,9 @@ namespace Phx.Components.Data.MachineReport
                     // Check table for "AssignedYarnColorcolor
                     ITableItemRefYarnToColorAssignment yarnColorItem;
                     // Thread count is taken only when the assignment exists, has a non-zero yarn
-                    // key and the main-index query finds no entry; otherwise it keeps its default.
+                    // key and the main-index query finds no other entry; otherwise it keeps its default.
                     if (patternYca.TryGetValue(yarnKey, out yarnColorItem) &&
-                        (!(from e in patternYca where e.MainIndex == yarnColorItem.MainIndex select e).Any()) &&
+                        (!(from e in patternYca where !ReferenceEquals(e, yarnColorItem) && e.MainIndex == yarnColorItem.MainIndex select e).Any()) &&
                         yarnColorItem.YarnKey.Key != 0)
                     {
                         ITableItemRefYarn yarnItem;
