@@ -19,13 +19,13 @@ namespace Phx.Components.Data.MachineReport
 
         public DateTime DateAndTime()
         {
-            // Date formats cover US style (month/day/year with slashes) and dotted day.month.year,
-            // each with one- or two-digit hour. Fill writes the date as yyyy-MM-dd, which none of
-            // these match, so a freshly filled header parses only to the default value.
+            // Date formats cover US style (month/day/year with slashes), dotted day.month.year
+            // and the yyyy-MM-dd layout that Fill writes, each with one- or two-digit hour.
             string[] dateFormats = new []
             {
                 "M/d/yyyy H:mm", "M/d/yyyy HH:mm", "MM/dd/yyyy H:mm", "MM/dd/yyyy HH:mm",
-                "d.M.yyyy H:mm", "d.M.yyyy HH:mm", "dd.MM.yyyy H:mm", "dd.MM.yyyy HH:mm"
+                "d.M.yyyy H:mm", "d.M.yyyy HH:mm", "dd.MM.yyyy H:mm", "dd.MM.yyyy HH:mm",
+                "yyyy-MM-dd H:mm", "yyyy-MM-dd HH:mm"
             };
             // The first format that parses wins, so order matters when a string fits more than
             // one. For "1/2/2024 9:05" the first entry reads it as 2 January.
