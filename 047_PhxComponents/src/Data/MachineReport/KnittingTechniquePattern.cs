@@ -65,8 +65,8 @@ namespace Phx.Components.Data.MachineReport
             foreach (KnittingTechniquePatternEnum item in table)
             {
                 // Only 1x1 needs a custom name because an identifier cannot start with a digit.
-                // Every other value is written by its enum name. On reading, "1x1" does not parse
-                // back through Enum.TryParse.
+                // Every other value is written by its enum name. On reading, "1x1" is mapped
+                // back explicitly because it does not parse through Enum.TryParse.
                 string itemString = item switch
                 {
                     KnittingTechniquePatternEnum.Technique_1x1 => "1x1",
@@ -78,20 +78,26 @@ namespace Phx.Components.Data.MachineReport
 
         public void ReadXml(XmlReader reader)
         {
-            while (reader.Read())
+            bool advance = true;
+            while ((!advance && !reader.EOF) || reader.Read())
             {
+                advance = true;
                 XmlNodeType nType = reader.NodeType;
                 if (nType == XmlNodeType.EndElement && string.Compare(reader.Name, "knittingTechnique", StringComparison.InvariantCultureIgnoreCase) == 0)
                     break;
                 // Empty elements are skipped. ReadElementContentAsString moves past the end tag,
-                // so the following Read lands after the item.
+                // so the next loop pass handles the current node without another Read.
                 if (nType == XmlNodeType.Element && !reader.IsEmptyElement)
                 {
                     if (string.Compare("knittingTechniqueItem", reader.Name, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
                         // Unknown item text is dropped without notice. Only unknown element names
                         // are logged.
-                        if(Enum.TryParse(reader.ReadElementContentAsString(), out KnittingTechniquePatternEnum tecno))
+                        string itemText = reader.ReadElementContentAsString();
+                        advance = false;
+                        if (itemText == "1x1")
+                            table.Add(KnittingTechniquePatternEnum.Technique_1x1);
+                        else if(Enum.TryParse(itemText, out KnittingTechniquePatternEnum tecno))
                             table.Add(tecno);
                     }
                     else
