@@ -70,7 +70,7 @@ namespace Phx.Components.Data.MachineReport
             
             // Always written. A null UseFeedWheel gives an empty element, which ReadXml skips, so
             // the property stays null on reading.
-            yarnItem.Add(new XElement("useFeedWheel", UseFeedWheel.ToString().ToLower() ));
+            yarnItem.Add(new XElement("useFeedWheel", UseFeedWheel == null ? null : UseFeedWheel.ToString().ToLower() ));
             // The feed wheel details are written only when UseFeedWheel is true. With false or
             // null they are dropped even if they are set.
             if (UseFeedWheel == true)
