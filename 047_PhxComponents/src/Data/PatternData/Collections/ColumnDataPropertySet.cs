@@ -105,10 +105,8 @@ namespace Phx.Components.Data.PatternData.Collections
                 return false;
             }
 
-            // The bits are cleared before compaction; values equal to the item are skipped while
-            // the survivors are shifted down in order.
-            this.mask = this.mask & ~item;
-
+            // Values equal to the item are skipped while the survivors are shifted down in order;
+            // the bits are cleared only after a stored match was found.
             Int32 n = 0;
 
             for (Int32 i = 0; i < this.count; i++)
@@ -119,6 +117,13 @@ namespace Phx.Components.Data.PatternData.Collections
                     n++;
                 }
             }
+
+            if (n == this.count)
+            {
+                return false;
+            }
+
+            this.mask = this.mask & ~item;
 
             // The count drops by one, since Add never stores the same value twice.
             this.count -= 1;
