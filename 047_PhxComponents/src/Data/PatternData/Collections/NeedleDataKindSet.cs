@@ -102,9 +102,9 @@ namespace Phx.Components.Data.PatternData.Collections
                 return false;
             }
 
-            // The bits are cleared, then the remaining entries are compacted toward the front in
+            // The mask is rebuilt from the remaining entries, which are compacted toward the front in
             // their original order.
-            this.mask = this.mask & ~item;
+            this.mask = 0;
 
             Int32 n = 0;
 
@@ -113,14 +113,16 @@ namespace Phx.Components.Data.PatternData.Collections
                 if (this.values[i] != item)
                 {
                     this.values[n] = this.values[i];
+                    this.mask = this.mask | this.values[i];
                     n++;
                 }
             }
 
-            // A single matching entry is removed, because Add never stores the same value twice.
-            this.count -= 1;
+            // At most one matching entry is removed, because Add never stores the same value twice.
+            Boolean removed = n != this.count;
+            this.count = n;
 
-            return true;
+            return removed;
         }
 
         #endregion
