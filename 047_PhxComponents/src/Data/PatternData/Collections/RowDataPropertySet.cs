@@ -102,10 +102,8 @@ namespace Phx.Components.Data.PatternData.Collections
                 return false;
             }
 
-            // The bits are cleared first; then matching entries are dropped and the rest shift
-            // down, keeping their order.
-            this.mask = this.mask & ~item;
-
+            // Matching entries are dropped and the rest shift down, keeping their order; the bits
+            // are cleared only after a stored match was found.
             Int32 n = 0;
 
             for (Int32 i = 0; i < this.count; i++)
@@ -116,6 +114,13 @@ namespace Phx.Components.Data.PatternData.Collections
                     n++;
                 }
             }
+
+            if (n == this.count)
+            {
+                return false;
+            }
+
+            this.mask = this.mask & ~item;
 
             // Exactly one stored entry equals the item, because Add refuses repeats.
             this.count -= 1;
