@@ -102,10 +102,8 @@ namespace Phx.Components.Data.PatternData.Collections
                 return false;
             }
 
-            // The item's bits are removed from the mask; the loop then packs the remaining entries
-            // to the front in order.
-            this.mask = this.mask & ~item;
-
+            // The loop packs the remaining entries to the front in order; the item's bits are then
+            // removed from the mask.
             Int32 n = 0;
 
             for (Int32 i = 0; i < this.count; i++)
@@ -116,6 +114,13 @@ namespace Phx.Components.Data.PatternData.Collections
                     n++;
                 }
             }
+
+            if (n == this.count)
+            {
+                return false;
+            }
+
+            this.mask = this.mask & ~item;
 
             // Only one entry can match, because duplicates are never stored.
             this.count -= 1;
