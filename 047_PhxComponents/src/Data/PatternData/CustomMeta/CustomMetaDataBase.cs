@@ -51,7 +51,7 @@ namespace Phx.Components.Data.PatternData.CustomMeta
             {
                 lock (this.customData)
                 {
-                    return this.customData; 
+                    return new Dictionary<String, CustomMetaDataItem>(this.customData); 
                 }
             }
         }
