@@ -65,7 +65,6 @@ namespace Phx.Components.Data.PatternData
 			enc.QualityLevel = 100;
 
             using MemoryStream ms = new();
-            enc.Frames.Add(BitmapFrame.Create(source));
             enc.Save(ms);
             return ms.ToArray();
         }
