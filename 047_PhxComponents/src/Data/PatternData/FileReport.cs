@@ -300,8 +300,7 @@ namespace Phx.Components.Data.PatternData
       bool fReport = false;
 
       // The output is XAML markup for a FlowDocument, meant to be parsed by the caller. Item and
-      // Tag are inserted without escaping, so a value containing '<' or '&' would make the markup
-      // unparsable.
+      // Tag are escaped before insertion, so a value containing '<' or '&' stays plain text.
       sb.AppendLine ("  <FlowDocument x:Key=\"Sample\" FontFamily=\"Calibri\" FontSize=\"14\" TextAlignment=\"Left\"");
       sb.AppendLine ("    xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"");
       sb.AppendLine ("    xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\">");
@@ -317,7 +316,7 @@ namespace Phx.Components.Data.PatternData
           sb.AppendLine ("  <Paragraph FontSize=\"13\">");
           // Each entry becomes one paragraph of the form "*   Item   Tag   Type". Text is not
           // included here, unlike in ErrorItem.ToString.
-          sb.AppendLine ($"{"* "}   {item.Item}   {item.Tag}   {item.TypeOfError}   ");
+          sb.AppendLine ($"{"* "}   {System.Security.SecurityElement.Escape (item.Item)}   {System.Security.SecurityElement.Escape (item.Tag)}   {item.TypeOfError}   ");
           sb.AppendLine ("  </Paragraph>");
           fReport = true;
         }
@@ -331,7 +330,7 @@ namespace Phx.Components.Data.PatternData
         foreach (var item in Warnings)
         {
           sb.AppendLine ("  <Paragraph FontSize=\"13\">");
-          sb.AppendLine ($"{"* "}   {item.Item}   {item.Tag}   {item.TypeOfWarning}   ");
+          sb.AppendLine ($"{"* "}   {System.Security.SecurityElement.Escape (item.Item)}   {System.Security.SecurityElement.Escape (item.Tag)}   {item.TypeOfWarning}   ");
           sb.AppendLine ("  </Paragraph>");
           fReport = true;
         }
