@@ -228,12 +228,13 @@ internal class ColorArrangementCollection : IColorArrangementCollection, IDataCo
       patternProject.UsedInformation.RemoveChild(original.UsedInformation);
       // The flag is set around CopyTo so the property changes it makes on the original are treated
       // as a copy, not as user edits.
+      bool wasLoadingOrCloningActive = IoStatus.IsLoadingOrCloningActive;
       IoStatus.IsLoadingOrCloningActive = true;
       // The data is copied into the existing instance instead of swapping the dictionary entry, so
       // every holder of the original reference sees the new values.
       ca.CopyTo(original);
       patternProject.UsedInformation.AddChild(original.UsedInformation);
-      IoStatus.IsLoadingOrCloningActive = false;
+      IoStatus.IsLoadingOrCloningActive = wasLoadingOrCloningActive;
     }
 
     // determine all single patterns and state data objects with the color 
