@@ -1181,9 +1181,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 metaBlock.LastProcessor = last.Processor;
                 metaBlock.LastTimestamp = last.Timestamp;
                 metaBlock.LastVersion = last.Version;
-                // The last entry's modification overwrites FirstModification. LastModification is
-                // never set here.
-                metaBlock.FirstModification = last.Modification;
+                metaBlock.LastModification = last.Modification;
             }
 
             void createThumbnail()
