@@ -219,6 +219,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
 			// The left value is the minimum over rows, not the trim of any single row. This keeps
 			// every column that some row needs, and callers use it as the drawing offset.
+			if (minHidingLeftColumnCount == int.MaxValue)
+			{
+				minHidingLeftColumnCount = 0;
+				minHidingRightColumnCount = 0;
+			}
+
 			hidingColumnsLeftAndRight = (minHidingLeftColumnCount, minHidingRightColumnCount);
 
 			// The drawable width is the needle count minus the smallest left trim and the smallest
@@ -1503,6 +1509,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 						else
 						{
 							startRangeMark = false;
+							lastRangeMarkVal = 0;
 						}
 
 						hasRangeMarks = true;
