@@ -202,10 +202,11 @@ internal class ModuleArrangementCollection : IModuleArrangementCollection
       // The flag is set so that CopyTo and AddChild run as a silent bulk copy. The instance
       // already held in the dictionary is kept, so references to it stay valid and take on the new
       // content.
+      bool wasLoadingOrCloningActive = IoStatus.IsLoadingOrCloningActive;
       IoStatus.IsLoadingOrCloningActive = true;
       ma.CopyTo(oldMa);
       this.patternProject.UsedInformation.AddChild(oldMa.UsedInformation);
-      IoStatus.IsLoadingOrCloningActive = false;
+      IoStatus.IsLoadingOrCloningActive = wasLoadingOrCloningActive;
     }
 
     // be aware that interactive editing will also be flagged as modified here
