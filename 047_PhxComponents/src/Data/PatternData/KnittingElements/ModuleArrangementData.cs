@@ -685,6 +685,8 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
         // Every return after this point clears the flag again so later edits are tracked.
         IoStatus.IsLoadingOrCloningActive = true;
 
+        try
+        {
         if (!this.patternProject.Load(YDocument.Load(xmlFileName).Root))
         {
             IoStatus.IsLoadingOrCloningActive = false;
@@ -736,8 +738,11 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
                 this.metaData.FilePath = File.ReadAllText(modFileName);
             }
         }
-
-        IoStatus.IsLoadingOrCloningActive = false;
+        }
+        finally
+        {
+            IoStatus.IsLoadingOrCloningActive = false;
+        }
 
         return true;
     }
