@@ -376,8 +376,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             target.IsFromDb = this.isFromDb;
             target.ValidOfVersion = this.validOfVersion;
             target.IsHiddenCps = this.isHiddenCps;
-            target.isHiddenCpsDesign = this.isHiddenCpsDesign;
-            target.isHiddenCpsLite = this.isHiddenCpsLite;
+            target.IsHiddenCpsDesign = this.isHiddenCpsDesign;
+            target.IsHiddenCpsLite = this.isHiddenCpsLite;
 
             target.Description = this.description;
             target.SortIndexForToolWindowsInProject = this.sortIndexForToolWindowsInProject;
