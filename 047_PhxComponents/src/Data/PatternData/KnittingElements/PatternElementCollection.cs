@@ -252,6 +252,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 // Content is copied into the existing instance so references held elsewhere stay
                 // valid; the flag suppresses undo recording and notifications triggered during the
                 // copy.
+                var wasLoadingOrCloningActive = IoStatus.IsLoadingOrCloningActive;
                 IoStatus.IsLoadingOrCloningActive = true;
                 // The sortIndex of the element should not change, so we save it before replacing the elements
                 var sortIndexForToolWindowsInProject = oldPatternElement.MetaData.SortIndexForToolWindowsInProject;
@@ -259,7 +260,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 oldPatternElement.MetaData.SortIndexForToolWindowsInProject = sortIndexForToolWindowsInProject;
 
                 patternProject.UsedInformation.AddChild(oldPatternElement.UsedInformation);
-                IoStatus.IsLoadingOrCloningActive = false;
+                IoStatus.IsLoadingOrCloningActive = wasLoadingOrCloningActive;
             }
 
             // When replacing while a load or clone is active, no modified flag or event is raised.
