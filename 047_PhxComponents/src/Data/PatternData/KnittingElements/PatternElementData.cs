@@ -1488,9 +1488,9 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
       result.LastProcessor = lastModification.Processor;
       result.LastTimestamp = lastModification.Timestamp;
       result.LastVersion = lastModification.Version;
-      // The last history entry overwrites FirstModification, so the metablock carries the latest
-      // modification kind in that field and LastModification stays unset.
-      result.FirstModification = lastModification.Modification;
+      // The last history entry fills the Last fields, so the metablock carries the latest
+      // modification kind in LastModification.
+      result.LastModification = lastModification.Modification;
     }
 
     // Generated thumbnails prefer a form-provided image; otherwise a 1000 by 1000 render is made
