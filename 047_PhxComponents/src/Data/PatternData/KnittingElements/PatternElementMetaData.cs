@@ -530,6 +530,8 @@ target.Description = description;
 target.KnittingTechnology = knittingTechnology;
 target.Source = source;
 target.SourceStateKind = sourceStateKind;
+target.SourcePatternProjectId = sourcePatternProjectId;
+target.IsCreatedWithForcedCopyOfAllControlData = isCreatedWithForcedCopyOfAllControlData;
 target.LoadedSchemaVersion = loadedSchemaVersion;
 target.IsHiddenCps = isHiddenCps;
 // These two fields are written directly. They create no undo step or event on the target.
@@ -627,6 +629,9 @@ SourcePatternProjectId = processType == ProcessType.Undo ? ((IDataTaskRef<Guid>)
 break;
 case PatternElementMetaDataProperties.SortIndexForToolWindowsInProject:
 SortIndexForToolWindowsInProject = processType == ProcessType.Undo ? ((IDataTaskRef<ushort>)dataTaskRef).OldValue : ((IDataTaskRef<ushort>)dataTaskRef).NewValue;
+break;
+case PatternElementMetaDataProperties.ValidOfVersion:
+ValidOfVersion = processType == ProcessType.Undo ? ((IDataTaskRef<int>)dataTaskRef).OldValue : ((IDataTaskRef<int>)dataTaskRef).NewValue;
 break;
 default:
 // This is reached for enum members that have no case above.
