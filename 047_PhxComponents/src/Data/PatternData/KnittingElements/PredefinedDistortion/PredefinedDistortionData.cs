@@ -451,10 +451,10 @@ namespace Phx.Components.Data.PatternData.KnittingElements.PredefinedDistortion
                     targetNode.SetAttributeValue("a3", this.TranslationOffset);
 
                     // Height and width come from the array shape, not from MatrixSize; width is
-                    // read from row 0, so every row is taken to be as long as the first and at
-                    // least one row must exist.
-                    var height = this.NeedleActions.Length;
-                    var width = this.NeedleActions[0].Length;
+                    // read from row 0, so every row is taken to be as long as the first; with no
+                    // rows both are 0.
+                    var height = this.NeedleActions?.Length ?? 0;
+                    var width = height > 0 ? this.NeedleActions[0].Length : 0;
 
                     targetNode.SetAttributeValue("a4", height);
                     targetNode.SetAttributeValue("a5", width);
