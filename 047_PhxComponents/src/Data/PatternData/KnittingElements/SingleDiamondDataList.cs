@@ -381,6 +381,9 @@ namespace Phx.Components.Data.PatternData.KnittingElements
             {
                 for (int row = 0; row < newItems.Count; row++)
                 {
+                    // do a manual event subscription
+                    ((SingleDiamondData)newItems[row]).Changed += OnSingleDiamondDataChanged;
+
                     singleDiamondDataList[row].Insert(columnIndex, newItems[row]);
                 }
 
@@ -395,6 +398,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
             lock (singleDiamondDataList)
             {
+                foreach (ISingleDiamondData singleDiamondData in newItems)
+                {
+                    // do a manual event subscription
+                    ((SingleDiamondData)singleDiamondData).Changed += OnSingleDiamondDataChanged;
+                }
+
                 singleDiamondDataList.Insert(rowIndex, newItems as List<ISingleDiamondData>);
             }
 
