@@ -159,6 +159,10 @@ namespace Phx.Components.Data.PatternData.Machine
                                         Type = Convert.ToString(reader.Value);
                                         break;
 
+                                    case "Comment":
+                                        Comment = Convert.ToString(reader.Value);
+                                        break;
+
                                     default:
                                         throw new ArgumentException($"JsonTag {actProperty} not valid: Line {reader.LineNumber}");
                                 }
