@@ -1918,11 +1918,10 @@ internal class MachineData : IMachineData
 
                     break;
                 }
-            // An unknown version is reported as an error, but the switch falls through to the
-            // final return.
+            // An unknown version is reported as an error and the load fails.
             default:
                 FileReportWriter.AddError(node.Name.LocalName, "VersionAttribute", FileReport.ErrorType.VersionUnsupported, false);
-                break;
+                return false;
         }
         return true;
     }
