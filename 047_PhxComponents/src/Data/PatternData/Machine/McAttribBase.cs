@@ -372,9 +372,10 @@ namespace Phx.Components.Data.PatternData.Machine
 
             switch (dataTaskRef.Property)
             {
-                // IsClientMachine has no case, so replaying a task recorded for it throws
-                // ArgumentOutOfRangeException.
+                // A value with no case here throws ArgumentOutOfRangeException.
                 case McBaseProperties.HasClientData: HasClientData = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue; break;
+                case McBaseProperties.IsClientMachine: IsClientMachine = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue; break;
+                case McBaseProperties.NameServerId: NameServerId = processType == ProcessType.Undo ? ((IDataTaskRef<int>)dataTaskRef).OldValue : ((IDataTaskRef<int>)dataTaskRef).NewValue; break;
                 case McBaseProperties.TypeName: TypeName = processType == ProcessType.Undo ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue; break;
                 case McBaseProperties.ClientMcId: ClientMcId = processType == ProcessType.Undo ? ((IDataTaskRef<int>)dataTaskRef).OldValue : ((IDataTaskRef<int>)dataTaskRef).NewValue; break;
                 case McBaseProperties.McOsVersion: McOsVersion = processType == ProcessType.Undo ? ((IDataTaskRef<string>)dataTaskRef).OldValue : ((IDataTaskRef<string>)dataTaskRef).NewValue; break;
