@@ -401,15 +401,15 @@ internal class McAttribCamFunction : IMcAttribCamFunction, IDataContractRef, IDa
             var dataChanged = false;
             foreach (var camFunction in camFunctions)
             {
-                // The undo entry and the event are recorded before the removal is attempted, so
-                // functions that were not present still get a task and an event; only the modified
-                // flag depends on an actual removal.
-                AddTransactionTask(new KeyValuePair<int, SysFunction>(key, camFunction), new KeyValuePair<int, SysFunction>(),
-                                   CamFunctionProperties.RemoveCamFunction);
-                dataChangedEvent.FireEvent(this, new EventArgs<CamFunctionProperties>(CamFunctionProperties.RemoveCamFunction));
-                // The removal is placed first in the expression so it always runs; putting
-                // dataChanged first would short-circuit every removal after the first success.
-                dataChanged = mc.RemoveCamFunction(camFunction) || dataChanged;
+                // The undo entry and the event are recorded only for functions that were actually
+                // removed.
+                if (mc.RemoveCamFunction(camFunction))
+                {
+                    AddTransactionTask(new KeyValuePair<int, SysFunction>(key, camFunction), new KeyValuePair<int, SysFunction>(),
+                                       CamFunctionProperties.RemoveCamFunction);
+                    dataChangedEvent.FireEvent(this, new EventArgs<CamFunctionProperties>(CamFunctionProperties.RemoveCamFunction));
+                    dataChanged = true;
+                }
             }
 
             if (dataChanged)
@@ -855,8 +855,8 @@ internal class McAttribCamFunction : IMcAttribCamFunction, IDataContractRef, IDa
 
         public void CopyTo(ClientMcData target)
         {
-            // Creates a new dictionary, but the item objects are shared between source and target.
-            target.camFunctions = new Dictionary<int, McAttribCamFunctionItem>(camFunctions);
+            // Creates a new dictionary with cloned items, so source and target do not share items.
+            target.camFunctions = camFunctions.ToDictionary(c => c.Key, c => c.Value.PhxClone());
         }
 
         public void Clear()
