@@ -375,8 +375,8 @@ namespace Phx.Components.Data.PatternData.Machine
       RemoveCamModification( systemNumber, needleBed, CarriageDirection.RightToLeft, camModification );
     }
     /// <summary>
-    /// Records an undo step and raises an event for every requested modification, even ones that
-    /// are not present. The modified flag is set only if at least one was really removed.
+    /// Records an undo step and raises an event for every modification that was really removed.
+    /// The modified flag is set only if at least one was really removed.
     /// </summary>
     public void RemoveCamModification( KnittingSystem systemNumber, NeedleBed needleBed, CarriageDirection carriageDirection, IEnumerable<CamModification> camModifications )
     {
@@ -388,10 +388,13 @@ namespace Phx.Components.Data.PatternData.Machine
 
         foreach ( var camModification in camModifications )
         {
+          if ( !data.RemoveCamModification( camModification ) )
+            continue;
+
           AddTransactionTask( new KeyValuePair<int, CamModification>( key, camModification ), default, CamModificationProperties.RemoveCamModification );
           dataChangedEvent.FireEvent( this, new EventArgs<CamModificationProperties>( CamModificationProperties.RemoveCamModification ) );
 
-          hasChanged = data.RemoveCamModification( camModification ) | hasChanged;
+          hasChanged = true;
         }
 
         if ( hasChanged )
@@ -523,7 +526,7 @@ namespace Phx.Components.Data.PatternData.Machine
     }
 
     /// <summary>
-    /// Deep-copies the supported items but shares the user items with the target. The target must
+    /// Deep-copies the supported items and the user items into the target. The target must
     /// be a McAttribCamModification, or the cast throws.
     /// </summary>
     public void CopyTo( IMcAttribCamModification destination )
@@ -696,9 +699,8 @@ namespace Phx.Components.Data.PatternData.Machine
 
       public void CopyTo( ClientMcData target )
       {
-        // This copies the dictionary, but the item objects are shared, so changing an item changes
-        // it in both places.
-        target.camModifications                                          = new Dictionary<int, McAttribCamModificationItem>( camModifications );
+        // This copies the dictionary and clones each item, so the target is independent.
+        target.camModifications                                          = camModifications.ToDictionary( kvp => kvp.Key, kvp => kvp.Value.PhxClone() );
         target.UseDevore1SystemModificatedSystemsForStandardKnitting     = UseDevore1SystemModificatedSystemsForStandardKnitting;
         target.UseFlexPlyModificatedSystemsForStandardKnitting           = UseFlexPlyModificatedSystemsForStandardKnitting;
       }
