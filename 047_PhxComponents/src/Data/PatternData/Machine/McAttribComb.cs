@@ -213,6 +213,10 @@ namespace Phx.Components.Data.PatternData.Machine
                     return false;
                 case 1:
                     #region Version 1
+                    // The version attribute alone marks stored client data; a missing value means
+                    // the user's setting was false.
+                    clientData.isEnabled = false;
+                    HasClientData = true;
                     for (XmlKind kind = node.AttribIteratorXmlKindFirst(); kind != (XmlKind)(-1); kind = node.AttribIteratorXmlKindNext())
                     {
                         switch (kind)
