@@ -226,7 +226,7 @@ namespace Phx.Components.Data.PatternData.Machine
                     case FeedWheelProperties.Type:
                         if (processType == ProcessType.Undo)
                         {
-                            var valueRemove = ((IDataTaskRef<Tuple<FeedWheelType, FeedWheelSide>>)dataTaskRef).OldValue;
+                            var valueRemove = ((IDataTaskRef<Tuple<FeedWheelType, FeedWheelSide>>)dataTaskRef).NewValue;
                             // A Type task always stands for an added entry, so undo removes it and
                             // redo adds it again; redo throws if the key already exists.
                             clientData._usedTypes.Remove(valueRemove.Item1);
@@ -339,9 +339,9 @@ namespace Phx.Components.Data.PatternData.Machine
 
             public void CopyTo(ClientMcData target)
             {
-                // Both CopyTo methods hand over the same collection instance, not a copy, so
-                // source and destination share it afterwards.
-                target._usedTypes = _usedTypes;
+                // Both CopyTo methods hand over a copy of the collection, so source and
+                // destination do not share it afterwards.
+                target._usedTypes = new Dictionary<FeedWheelType, FeedWheelSide>(_usedTypes);
             }
         }
         
@@ -352,7 +352,7 @@ namespace Phx.Components.Data.PatternData.Machine
 
             public void CopyTo(DalranixMcData target)
             {
-                target._supportedTypes = _supportedTypes;
+                target._supportedTypes = new List<FeedWheelType>(_supportedTypes);
             }
         }
         #endregion
