@@ -624,8 +624,8 @@ namespace Phx.Components.Data.PatternData.Machine
           target.possibleTypesFront[i] = new List<PresserFootTypeId>( this.possibleTypesFront[i] );
           target.possibleTypesRear[i] = new List<PresserFootTypeId>( this.possibleTypesRear[i] );
         }
-        // Items are rebuilt through McAttribPresserFootItem.CopyTo, which leaves
-        // AllowedOperationsOfPresserFoot null on the copy.
+        // Items are rebuilt through McAttribPresserFootItem.CopyTo, which also copies
+        // AllowedOperationsOfPresserFoot.
         foreach ( var available in this.availableTypes )
         {
           var item = new McAttribPresserFootItem();

@@ -25,7 +25,7 @@ namespace Phx.Components.Data.PatternData.Machine
     public bool UsableAsKnittingIn => ( UsableMask & PresserFootUsableMask.UsableAsKnittingIn ) != 0;
     public string Comment { get; set; }
     /// <summary>
-    /// Throws if AllowedOperationsOfPresserFoot is null, as on an item filled by CopyTo.
+    /// Throws if AllowedOperationsOfPresserFoot is null.
     /// </summary>
     public bool GetIfFunctionIsPossible( AllowedOperations operation )
       => AllowedOperationsOfPresserFoot[operation];
@@ -41,8 +41,10 @@ namespace Phx.Components.Data.PatternData.Machine
       if ( destination == null ) return;
       McAttribPresserFootItem target = (McAttribPresserFootItem)destination;
 
-      // AllowedOperationsOfPresserFoot is not copied, so GetIfFunctionIsPossible throws on the
-      // target unless the dictionary is set separately.
+      // AllowedOperationsOfPresserFoot is copied into a new dictionary of the target.
+      target.AllowedOperationsOfPresserFoot = this.AllowedOperationsOfPresserFoot == null
+        ? null
+        : new Dictionary<AllowedOperations, bool>( this.AllowedOperationsOfPresserFoot );
       target.TypeID = this.TypeID;
       target.DeltaA = this.DeltaA;
       target.DeltaB = this.DeltaB;
