@@ -240,8 +240,8 @@ namespace Phx.Components.Data.PatternData.Machine
                 return;
 
             McAttribStitchLength target = (McAttribStitchLength)destination;
-            // Items are added to the target's list, which is not cleared first, so copying twice
-            // doubles the entries.
+            // The target's list is cleared first, so it ends up holding only this table's entries.
+            target.stitchCamItems.Clear();
             foreach (StitchCamItem item in stitchCamItems)
             {
                 // New items are built so that the target does not share entries with this table.
