@@ -423,15 +423,20 @@ namespace Phx.Components.Data.PatternData.Machine
 				{
 					case XmlKind.VersionAttribute:
 						continue;
+					case XmlKind.a0:
 					case XmlKind.AttribIntarsiaYarnCarrierDriveType:
 						{
 							var valueString = string.Empty;
 							IntarsiaYarnCarrierDriveType value;
 
-							// The parsed drive type is only validated and then discarded; loading
-							// never changes the current state.
+							// A valid drive type is taken as client data; an invalid one is reported.
 							if (node.AttribIteratorValue(out valueString) == false || !Enum.TryParse(valueString, out value))
 								FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue, false);
+							else
+							{
+								clientData.intarsiaYarnCarrierDriveType = value;
+								hasClientData = true;
+							}
 
 							break;
 						}
