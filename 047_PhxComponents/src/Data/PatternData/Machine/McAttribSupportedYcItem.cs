@@ -56,9 +56,9 @@ namespace Phx.Components.Data.PatternData.Machine
 			item.SwivelArea = this.SwivelArea;
 			item.SwivelAreaOffsetKnit = this.SwivelAreaOffsetKnit;
 			item.SwivelAreaOffsetSplit = this.SwivelAreaOffsetSplit;
-			// Throws when AvailableOnRails is null. Copying YcTypeId is skipped because it is
+			// A null AvailableOnRails is copied as null. Copying YcTypeId is skipped because it is
 			// obsolete.
-			item.AvailableOnRails = new System.Collections.Generic.List<int>(this.AvailableOnRails);
+			item.AvailableOnRails = this.AvailableOnRails == null ? null : new System.Collections.Generic.List<int>(this.AvailableOnRails);
 		}
 	}
 }
