@@ -68,7 +68,7 @@ namespace Phx.Components.Data.PatternData.Machine
         /// </summary>
         public bool IsAsynchron
         {
-            get => dalranixData.isAsynchron && clientData.isEnabled;
+            get => clientData.isAsychron && clientData.isEnabled;
             set
             {
                 if (dalranixData.isAsynchronPossible == false)
@@ -80,9 +80,9 @@ namespace Phx.Components.Data.PatternData.Machine
 
                 // The undo step is recorded before the field changes so it carries the previous
                 // value; the event fires last so handlers see the new state.
+                HasClientData = true;
                 this.AddTransactionTask(clientData.isAsychron, value, TandemProperties.IsAsychron);
                 clientData.isAsychron = value;
-                HasClientData = true;
                 dataChangedEvent.FireEvent(this, new EventArgs<TandemProperties>(TandemProperties.IsAsychron));
             }
         }
@@ -97,9 +97,9 @@ namespace Phx.Components.Data.PatternData.Machine
                 if (HasClientData && clientData.isEnabled == value)
                     return;
 
+                HasClientData = true;
                 this.AddTransactionTask(clientData.isEnabled, value, TandemProperties.IsEnabled);
                 clientData.isEnabled = value;
-                HasClientData = true;
                 dataChangedEvent.FireEvent(this, new EventArgs<TandemProperties>(TandemProperties.IsEnabled));
             }
         }
@@ -120,9 +120,9 @@ namespace Phx.Components.Data.PatternData.Machine
                 if (HasClientData && clientData.couplingWidth == value)
                     return;
 
+                HasClientData = true;
                 this.AddTransactionTask(clientData.couplingWidth, value, TandemProperties.CouplingWidth);
                 clientData.couplingWidth = value;
-                HasClientData = true;
                 dataChangedEvent.FireEvent(this, new EventArgs<TandemProperties>(TandemProperties.CouplingWidth));
             }
         }
