@@ -13,7 +13,7 @@ internal static class McAttribUtil
         return ycTypeName switch
         {
             "Norm1" or "Norm1_Coarse" or "Norm1b_Coarse" => YcType.Normal,
-            "Intarsia1" or "Int1_Var2" or "Int1_Var3" or "Int1_Var4" or "Int1_Coarse" => YcType.Intarsia1,
+            "Int1" or "Intarsia1" or "Int1_Var2" or "Int1_Var3" or "Int1_Var4" or "Int1_Coarse" => YcType.Intarsia1,
             "Int2" => YcType.Intarsia2,
             "PlatingDoubleArms" => YcType.PlatingDoubleArms,
             "PlatingDoubleEylet" => YcType.PlatingDoubleEylet,
@@ -70,7 +70,7 @@ internal static class McAttribUtil
             16000 => YcType.AutarcTypT,
             19000 => YcType.Normal,
             19001 => YcType.Normal,
-            20000 => YcType.UPlusMinus,
+            20000 => YcType.BMSUPlusMinus,
             21000 => YcType.AutarcWarpHole,
             21001 => YcType.AutarcWarp1Inch,
             21002 => YcType.AutarcWarp2Inch,
