@@ -31,6 +31,8 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
     public McAttribYarnMeasuring(JsonMcDbReader jsonMcDb)
     {
         JsonStixx? jsonStixx = jsonMcDb.Stollmachine.Stixx;
+        if (jsonStixx is null)
+            return;
 
         dalranixData.stixxOption = jsonStixx.Option;
         // Any type text other than the three known ones maps to McSTIXXUndefined, so a mistyped
