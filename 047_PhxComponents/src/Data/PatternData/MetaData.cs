@@ -91,9 +91,9 @@ namespace Phx.Components.Data.PatternData
             {
                 lock (customData)
                 {
-                    // Returns the live dictionary, so enumerating it later happens outside this
-                    // lock.
-                    return customData;
+                    // Returns a snapshot taken under this lock, so later enumeration does not touch
+                    // the live dictionary.
+                    return new List<KeyValuePair<string, CustomMetaDataItem>>(customData);
                 }
             }
         }
@@ -104,26 +104,29 @@ namespace Phx.Components.Data.PatternData
         /// <returns><c>true</c> if meta data removed, <c>false</c> if not</returns>
         public bool RemoveMetaData(string key)
         {
-            // The check and the removal here are not under the metadata lock used by SetMetaData.
-            if (!metaData.ContainsKey(key))
+            // The check and the removal here are under the metadata lock used by SetMetaData.
+            lock (metaData)
             {
-                return false;
-            }
+                if (!metaData.ContainsKey(key))
+                {
+                    return false;
+                }
 
-            if (ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled)
-            {
-                metaData.Remove(key);
-                // The change event carries an empty property name, so handlers cannot tell which
-                // key was removed.
-                changedEvent.FireEvent(this, new MetaDataChangedEvent(this, MetaDataChangedEvent.ChangeKind.Changed,
-                    new MetaDataEncapsulatedProperty(string.Empty)));
-            }
-            else
-            {
-                metaData.Remove(key);
-            }
+                if (ApplicationSettings.ApplicationConfiguration.IsDataChangeEventEnabled)
+                {
+                    metaData.Remove(key);
+                    // The change event carries an empty property name, so handlers cannot tell which
+                    // key was removed.
+                    changedEvent.FireEvent(this, new MetaDataChangedEvent(this, MetaDataChangedEvent.ChangeKind.Changed,
+                        new MetaDataEncapsulatedProperty(string.Empty)));
+                }
+                else
+                {
+                    metaData.Remove(key);
+                }
 
-            return true;
+                return true;
+            }
         }
 
         /// <summary>
@@ -167,7 +170,7 @@ namespace Phx.Components.Data.PatternData
                 }
 
                 // if key allready exist and have the same value, then skip setting
-                if (metaData.ContainsKey(key.ToString()) && metaData[key.ToString()].Equals(value))
+                if (metaData.ContainsKey(key.ToString()) && Equals(metaData[key.ToString()], value))
                 {
                     // Skipping an unchanged value also suppresses the change event.
                     return;
