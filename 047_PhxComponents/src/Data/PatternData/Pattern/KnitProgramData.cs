@@ -278,6 +278,16 @@ namespace Phx.Components.Data.PatternData.Pattern
                 File.Copy(patternProjectData.WorkingDirectory + ConfigExchangeFileName, patternProjectData.WorkingDirectory + targetItem.ConfigExchangeFileName, true);
             }
 
+            if (IsAsconCorrectionFileExist)
+            {
+                File.Copy(patternProjectData.WorkingDirectory + AsconCorrectionFileName, patternProjectData.WorkingDirectory + targetItem.AsconCorrectionFileName, true);
+            }
+
+            if (IsAsconMasterPieceFileExist)
+            {
+                File.Copy(patternProjectData.WorkingDirectory + AsconMasterPieceFileName, patternProjectData.WorkingDirectory + targetItem.AsconMasterPieceFileName, true);
+            }
+
             // The flags are set through the target's setters, so the target fires Changed events.
             // Setting out of date to true there also marks its check out of date.
             targetItem.IsKnitProgramOutOfDate = isKnitProgramOutOfDate;
@@ -285,6 +295,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             #region CPS-179
             targetItem.IsKnitProgramSintralChecked = isKnitProgramSintralChecked;
             targetItem.IsKnitProgramSintralCheckErrorFree = isKnitProgramSintralCheckErrorFree;
+            targetItem.IsKnitProgramSintralCheckOutOfDate = isKnitProgramSintralCheckOutOfDate;
             targetItem.DoExtractSetupFile = doExtractSetupFile;
             #endregion CPS-179
         }
