@@ -85,6 +85,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                             usedInformation.AddChild(designState.UsedInformation);
                             return designState;
                         }
+                        designState = null;
                     }
                 }
                 else
@@ -102,6 +103,7 @@ namespace Phx.Components.Data.PatternData.Pattern
                         }
                         else
                         {
+                            designState = null;
                             IsDesignStateExisting = true;
                         }
                     }
