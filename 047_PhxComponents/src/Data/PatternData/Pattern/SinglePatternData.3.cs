@@ -126,10 +126,11 @@ namespace Phx.Components.Data.PatternData.Pattern
 					{
 						var fRd = fds.GetRowByIndex(row);
 						var rRd = retVal.GetRowByIndex(row);
-						// The finishing row is read without a null check here. This relies on the
-						// same row index having passed the copy loop above.
+						// Rows without finishing data are skipped here, as in the copy loop
+						// above.
 						var targetRow = rRd;
-						if (targetRow != null)
+						if (targetRow != null
+						    && fRd != null)
 						{
 							// Transparency, 'display transparency map' needs to be created.
 							var td = rRd.GetOrDefault<INeedleDataTransparency>(NeedleDataKind.Transparency).GetWriteable();
