@@ -318,7 +318,7 @@ namespace Phx.Components.Data.PatternData.Pattern
             this.CountOfPiecesToKnit = singlePatternPendingForm.SingleShape.TableItemFabricPiece.CountOfPiecesToKnit;
             // The task is recorded before the event fires, so undo can detach this form through
             // Process.
-            AddTransactionTask<IPendingFormData>(oldValue: null, singlePatternPendingForm, PendingFormsChangeType.Added);
+            AddTransactionTask(oldValue: (PendingFormData)null, singlePatternPendingForm, PendingFormsChangeType.Added);
             FirePendingFormItemsCollectionChangedEvent(PendingFormsChangeType.Added, singlePatternPendingForm);
             if (ApplicationConfiguration.IsDataChangeEventEnabled)
             {
