@@ -237,10 +237,10 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
             // has been changed.
             if (true /* PatternProject.ProjectKind != PatternProjectKind.Needle: other version, no such kind here */ && HasModifiedStartInDesignState())
             {
-                // Rows below the first pending form's bottom edge are saved before rasterizing, so
+                // Rows below the lowest pending form's bottom edge are saved before rasterizing, so
                 // they can be put back after the start is removed; if the form sits at row 0 the
                 // loop copies nothing.
-                int minRowIndex = pendingForms.First().LeftBottomFormLocation.Y;
+                int minRowIndex = pendingForms.Min(f => f.LeftBottomFormLocation.Y);
                 List<IRowData> rows = new();
                 for (int i = 0; i < minRowIndex; ++i)
                 {
