@@ -302,7 +302,6 @@ namespace Phx.Components.Data.PatternData.PatternProject {
                     targetNode.Add(tableSfoInit.Save(schema, new YElement("k9")));
                     targetNode.Add(tableYarnMeasureWheel.Save(schema, new YElement("q1")));
                     targetNode.Add(tableYarnMeasureNp.Save(schema, new YElement("q2")));
-                    targetNode.Add(tableYarnMeasureNp.Save(schema, new YElement("q2")));
                     targetNode.Add(tableFournisseurIndex.Save(schema, new YElement("q3")));
                     targetNode.Add(tableNeedleBedDistance.Save(schema, new YElement("q4")));
                     targetNode.Add(TableYcli.Save(schema, new YElement("q5")));
@@ -343,11 +342,13 @@ namespace Phx.Components.Data.PatternData.PatternProject {
             // user edits. It is lowered again once Load returns.
             IoStatus.IsLoadingOrCloningActive = true;
 
-            bool returnValue = Load(node);
+            try {
+                bool returnValue = Load(node);
 
-            IoStatus.IsLoadingOrCloningActive = false;
-
-            return returnValue;
+                return returnValue;
+            } finally {
+                IoStatus.IsLoadingOrCloningActive = false;
+            }
         }
 
         #endregion Methods
