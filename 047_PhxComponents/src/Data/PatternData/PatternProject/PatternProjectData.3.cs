@@ -22,10 +22,10 @@ internal partial class PatternProjectData : IPatternProjectData {
     public bool Load (YElement node) {
 
         bool ret;
-        // Only the schema attribute case fills this. The fileSchema comparisons in each version
-        // read it, so they see a real value only when the schema attribute came earlier in the
-        // attribute order.
-        string readFileSchema = string.Empty;
+        // This starts as the newest schema and only the schema attribute case overwrites it. The
+        // fileSchema comparisons in each version read it, so they see the file's value only when
+        // the schema attribute came earlier in the attribute order.
+        string readFileSchema = new StorageSchema ().LatestSchemaVersion;
         // Each case of the switch below covers one format version. A section that is added to one
         // version has to be added to every later version too, or files of those versions will
         // report it as ignored.
@@ -4415,7 +4415,7 @@ internal partial class PatternProjectData : IPatternProjectData {
                                             return false;
                                         }
                                         // Unlike the version cases, the number comparison here
-                                        // runs only when a schema value has already been read.
+                                        // is skipped when the schema value is empty.
                                         if (!string.IsNullOrEmpty (readFileSchema)) {
                                             double attributeBuffer = double.Parse (readFileSchema , NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
                                             double maximumSchemaVersion = double.Parse (new StorageSchema ().LatestSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
