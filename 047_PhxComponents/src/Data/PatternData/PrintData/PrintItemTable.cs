@@ -83,11 +83,13 @@ namespace Phx.Components.Data.PatternData.PrintData
 
     public void RemoveColumn ( )
     {
-      // The new array is all zeros, so every column width is reset. An empty array throws an
+      // The last column width and the last cell of each row are dropped. An empty array throws an
       // overflow here.
-      this.columnWidthPositions = new double[ this.columnWidthPositions.Length - 1 ];
+      double[] positions = new double[ this.columnWidthPositions.Length - 1 ];
+      System.Array.Copy ( ( Array ) this.columnWidthPositions, ( Array ) positions, positions.Length );
+      this.columnWidthPositions = positions;
       foreach ( List<byte[]> list in this.content )
-        list.RemoveAt ( 0 );
+        list.RemoveAt ( list.Count - 1 );
     }
 
     public void AddRow ( )
@@ -105,9 +107,11 @@ namespace Phx.Components.Data.PatternData.PrintData
 
     public void RemoveRow ( )
     {
-      // Row heights are reset to zero, and the first content row is removed.
-      this.rowHeightPositions = new double[ this.rowHeightPositions.Length - 1 ];
-      this.content.RemoveAt ( 0 );
+      // The last row height and the last content row are removed.
+      double[] positions = new double[ this.rowHeightPositions.Length - 1 ];
+      System.Array.Copy ( ( Array ) this.rowHeightPositions, ( Array ) positions, positions.Length );
+      this.rowHeightPositions = positions;
+      this.content.RemoveAt ( this.content.Count - 1 );
     }
 
     /// <summary>
@@ -166,7 +170,7 @@ namespace Phx.Components.Data.PatternData.PrintData
           {
             YElement rowElement = new YElement ( "e0" );
             foreach ( byte[] cellContent in rowContent )
-              rowElement.Add ( ( object ) new YElement ( "e1", ( object ) System.Convert.ToBase64String ( cellContent ) ) );
+              rowElement.Add ( ( object ) new YElement ( "e1", ( object ) System.Convert.ToBase64String ( cellContent ?? new byte[0] ) ) );
             targetNode.Add ( ( object ) rowElement );
           }
           if ( targetNode.HasAttributes || targetNode.HasElements )
