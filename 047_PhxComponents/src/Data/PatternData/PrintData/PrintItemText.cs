@@ -81,6 +81,7 @@ namespace Phx.Components.Data.PatternData.PrintData
       targetNode.Add ( (object) base.Save ( schema, new YElement ( "b" ) ) );
       if ( !targetNode.HasAttributes && !targetNode.HasElements )
         return (YElement) null;
+      targetNode.SetAttributeValue ( "v", ( object ) version );
       return targetNode;
     }
 
