@@ -89,7 +89,7 @@ namespace Phx.Components.Data.PatternData.Shape
 		{
 			get
 			{
-				if (items.TryGetValue(key, out var imagePoolItem))
+				if (items.TryGetValue(key, out var imagePoolItem) && imagePoolItem.ImageAsByteStream != null)
 				{
 					// A new image is decoded on each access; nothing is cached.
 					var decoder = new PngBitmapDecoder(new MemoryStream(imagePoolItem.ImageAsByteStream), BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
@@ -204,6 +204,7 @@ namespace Phx.Components.Data.PatternData.Shape
 					case 2: 
 						foreach(var item in items) 
 						{
+							if (item.Value.ImageAsByteStream == null) continue;
 							var imageNode = new YElement("n0");
 							imageNode.SetAttributeValue("k0", item.Key.Key);
 							imageNode.SetAttributeValue("k1", System.Convert.ToBase64String(item.Value.ImageAsByteStream));
