@@ -910,10 +910,10 @@ namespace Phx.Components.Data.PatternData.Shape
                                     }
 
                                     var ss = new StorageSchema();
-                                    // This parses schemaVersion, which is set only by the "schema"
-                                    // attribute. If "mssv" comes before "schema", the string is
-                                    // still empty and the parse throws.
-                                    var requestedVersionValue = double.Parse(schemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
+                                    // "mssv" holds a software version such as "1.0.0", checked
+                                    // above. Here the file's schema version is compared with the
+                                    // newest one; it is known only once "schema" has been read.
+                                    var requestedVersionValue = schemaVersion.Length == 0 ? 0 : double.Parse(schemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
                                     var latestSchemaVersionValue = double.Parse(ss.LatestSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
                                     if (requestedVersionValue > latestSchemaVersionValue)
                                     {
@@ -1020,15 +1020,9 @@ namespace Phx.Components.Data.PatternData.Shape
                                             foreach (var currentEntry in currentShapeTable)
                                             {
                                                 var newEntry = currentEntry.PhxClone();
-                                                // Existing rows are updated through a clone, so in
-                                                // that branch the copy does not reach the table
-                                                // entry. Only newly created rows receive the loaded
-                                                // values.
-                                                if (shapeTable.TryGetValue(newEntry.Key, out var existingEntry))
-                                                {
-                                                    existingEntry = existingEntry.PhxClone();
-                                                }
-                                                else
+                                                // Existing rows receive the loaded values directly.
+                                                // Missing rows are created first.
+                                                if (!shapeTable.TryGetValue(newEntry.Key, out var existingEntry))
                                                 {
                                                     existingEntry = shapeTable.CreateItem();
                                                     existingEntry.Key = newEntry.Key;
@@ -1165,7 +1159,7 @@ namespace Phx.Components.Data.PatternData.Shape
                                     }
 
                                     var ss = new StorageSchema();
-                                    var requestedVersionValue = double.Parse(schemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
+                                    var requestedVersionValue = schemaVersion.Length == 0 ? 0 : double.Parse(schemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
                                     var latestSchemaVersionValue = double.Parse(ss.LatestSchemaVersion, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo);
                                     if (requestedVersionValue > latestSchemaVersionValue)
                                     {
@@ -1280,11 +1274,7 @@ namespace Phx.Components.Data.PatternData.Shape
                                             foreach (var currentEntry in currentShapeTable)
                                             {
                                                 var newEntry = currentEntry.PhxClone();
-                                                if (shapeTable.TryGetValue(newEntry.Key, out var existingEntry))
-                                                {
-                                                    existingEntry = existingEntry.PhxClone();
-                                                }
-                                                else
+                                                if (!shapeTable.TryGetValue(newEntry.Key, out var existingEntry))
                                                 {
                                                     existingEntry = shapeTable.CreateItem();
                                                     existingEntry.Key = newEntry.Key;
@@ -1397,11 +1387,21 @@ namespace Phx.Components.Data.PatternData.Shape
             // 100 px at 32 bpp gives 100 × 4 = 400 bytes.
             int stride = width * ((srs.Format.BitsPerPixel + 7) / 8);
             IntPtr ptr = Marshal.AllocHGlobal(height * stride);
-            srs.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), ptr, height * stride, stride);
-            // The Bitmap wraps the unmanaged buffer without copying it, so the buffer must stay
-            // allocated as long as the bitmap is used. The pixel format is fixed at 32bpp PArgb
-            // whatever the source format is.
-            Bitmap bmp = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, ptr);
+            Bitmap bmp;
+            try
+            {
+                srs.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), ptr, height * stride, stride);
+                // The wrapping Bitmap reads the unmanaged buffer as 32bpp PArgb whatever the source
+                // format is. A managed copy is returned, so the buffer can be released here.
+                using (var wrapper = new Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, ptr))
+                {
+                    bmp = new Bitmap(wrapper);
+                }
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptr);
+            }
             return bmp;
         }
 
@@ -1500,7 +1500,10 @@ namespace Phx.Components.Data.PatternData.Shape
                 int y = 0, x = 0;
                 foreach (var bitmapImage in images)
                 {
-                    g.DrawImage(BitmapSourceToBitmap(bitmapImage), x * width, y * width, width, width);
+                    using (var sourceBitmap = BitmapSourceToBitmap(bitmapImage))
+                    {
+                        g.DrawImage(sourceBitmap, x * width, y * width, width, width);
+                    }
 
                     x++;
                     if (x >= ipr.x)
