@@ -512,7 +512,7 @@ internal class ShapeSizeData : IShapeSizeData, IDataContractRef, IDataContract, 
         var targetBackgroundImages = targetSize.TableBackgroundImage;
         // Existing background images of the target are removed first so the copy replaces them
         // rather than merging.
-        foreach (var key in targetBackgroundImages.Select(tableItemRefBackgroundImage => tableItemRefBackgroundImage.Key))
+        foreach (var key in targetBackgroundImages.Select(tableItemRefBackgroundImage => tableItemRefBackgroundImage.Key).ToList())
         {
             targetBackgroundImages.Remove(key);
         }
