@@ -484,7 +484,7 @@ namespace Phx.Components.Data.PatternData.State
                             case XmlKind.n4:
                                 if (node.AttribIteratorValue(out string attributeValueBase64) == false)
                                 {
-                                    FileReportWriter.AddError(node.Name.LocalName, attribName, FileReport.ErrorType.InvalidValue, false);
+                                    FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue, false);
                                     break;
                                 }
                                 // Invalid Base64 makes FromBase64String throw a FormatException.
