@@ -199,6 +199,10 @@ namespace Phx.Components.Data.PatternData.State
 			{
 				return ControlDataKind.KwLayer;
 			}
+			if (typeof(T) == typeof(IControlDataColumnKwLayer))
+			{
+				return ControlDataKind.ColumnKwLayer;
+			}
 			if (typeof(T) == typeof(IControlDataIntarsiaBinding))
 			{
 				return ControlDataKind.IntarsiaBinding;
