@@ -10,12 +10,12 @@ namespace Phx.Components.Data.PatternData.State
         #endregion
 
         /// <summary>
-        /// These auto-properties hide the base IsAuto and IsTransparent. They are separate from the
-        /// isAuto and isTransparent fields that Load fills, so reads through this type do not see
+        /// These properties hide the base IsAuto and IsTransparent. They read and write the
+        /// isAuto and isTransparent fields that Load fills, so reads through this type see
         /// loaded values.
         /// </summary>
-        public bool IsAuto { get; set; }
-        public bool IsTransparent { get; set; }
+        public bool IsAuto { get { return isAuto; } set { isAuto = value; } }
+        public bool IsTransparent { get { return isTransparent; } set { isTransparent = value; } }
 
         #region Functions
         public override void Reset()
