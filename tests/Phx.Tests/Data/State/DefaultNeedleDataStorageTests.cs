@@ -80,6 +80,15 @@ namespace Phx.Tests.Data.State
     }
 
     [Fact]
+    public void AVersion4Node_ReadsTheNarrowingAndWarpColourKeysIntoTheirOwnValues()
+    {
+      var loaded = new DefaultNeedleData(0);
+      Assert.True(loaded.Load(YElement.Parse("<DefaultNeedleData v=\"4\" u4=\"5\" u5=\"6\" />")));
+      Assert.Equal(5u, (uint)loaded.DefaultRasterFormKeyValue.Key);
+      Assert.Equal(6u, (uint)loaded.DefaultWarpYcColorKeyValue.Key);
+    }
+
+    [Fact]
     public void ANodeWithoutVersion_IsRefused()
     {
       Assert.False(new DefaultNeedleData(4).Load(YElement.Parse("<DefaultNeedleData n0=\"4\" />")));

@@ -471,14 +471,12 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterNarrowingKeyValue:
-                    if (!node.AttribIteratorValue(out defaultWarpYcColorKeyValue))
+                    if (!node.AttribIteratorValue(out defaultRasterNarrowingKeyValue))
                         FileReportWriter.AddError(node.Name.LocalName, nset,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpYcColorKeyValue:
-                    string value13;
-                    if (!node.AttribIteratorValue(out value13) ||
-                        !Enum.TryParse(value13, out defaultWarpRotationValue))
+                    if (!node.AttribIteratorValue(out defaultWarpYcColorKeyValue))
                         FileReportWriter.AddError(node.Name.LocalName, nset,
                             FileReport.ErrorType.InvalidValue);
                     break;
