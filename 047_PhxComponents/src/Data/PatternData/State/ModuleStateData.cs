@@ -857,11 +857,10 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 					rows = list;
 					if (list4.Any())
 					{
-						// List.Reverse changes the stored list in place, so a later redo walks
-						// these regions in reversed order. Redo only removes them by reference, so
-						// the order does not matter there.
-						list4.Reverse();
-						foreach (var (index, item) in list4)
+						// The stored list is walked in reverse without changing it, so every undo
+						// sees the same order. Redo only removes them by reference, so the order
+						// does not matter there.
+						foreach (var (index, item) in list4.AsEnumerable().Reverse())
 						{
 							regions.Insert(index, item);
 						}
