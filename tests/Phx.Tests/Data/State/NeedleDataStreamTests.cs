@@ -30,5 +30,13 @@ namespace Phx.Tests.Data.State
       Assert.Equal(8, new NeedleDataSourceRow(new uint[] { 1, 2 }, 0).ToStream(CompressionKind.None).Length);
       Assert.Equal(3, new NeedleDataNeedleActionFront(3, NeedleActionId.Tuck, NeedleActionId.Not).ToStream(CompressionKind.None).Length);
     }
+
+    [Fact]
+    public void AnEmptyRow_WritesNoBytes_AndHoldsNoValues()
+    {
+      var empty = new NeedleDataSourceRow(new uint[0], 0);
+      Assert.Empty(empty.ToStream(CompressionKind.None));
+      Assert.False(empty.Contains(0));
+    }
   }
 }

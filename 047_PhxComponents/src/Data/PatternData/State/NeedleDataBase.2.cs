@@ -658,7 +658,7 @@ namespace Phx.Components.Data.PatternData.State
                 if (i > 0) //copy old data between delete positions
                 {
                     sourceStart = spansDelete[i - 1].Start + spansDelete[i - 1].Count - rackingValue;
-                    int count = spansDelete[i].Start - sourceStart;
+                    int count = spansDelete[i].Start - rackingValue - sourceStart;
                     Array.Copy(this.data, sourceStart, newData, destinationStart, count);
                     destinationStart += count;
                 }
@@ -704,17 +704,19 @@ namespace Phx.Components.Data.PatternData.State
 
             // The scratch buffer covers the moved block plus the gap it crosses, and it is written
             // back over that whole region. Example: src 2, dest 5, count 2 copies data[2..3] to
-            // the end of a length-5 buffer and then writes all 5 back from index 2. The positions
-            // that were not copied in come back as default(T), not their old values.
+            // the end of a length-5 buffer and then writes all 5 back from index 2. The crossed
+            // gap is copied into the rest of the buffer first, so its needles shift by count.
             var newRange = new T[count + Math.Abs(srcPos - destPos)];
             if (srcPos < destPos)
             {
+                Array.Copy(this.data, srcPos + count, newRange, 0, Math.Abs(srcPos - destPos));
                 Array.Copy(this.data, srcPos, newRange, Math.Abs(srcPos - destPos), count);
                 Array.Copy(newRange, 0, this.data, srcPos, count + Math.Abs(srcPos - destPos));
             }
             else
             {
                 Array.Copy(this.data, srcPos, newRange, 0, count);
+                Array.Copy(this.data, destPos, newRange, count, Math.Abs(srcPos - destPos));
                 Array.Copy(newRange, 0, this.data, destPos, count + Math.Abs(srcPos - destPos));
             }
             occurrences = null;
@@ -789,12 +791,15 @@ namespace Phx.Components.Data.PatternData.State
 
             // Each element type is copied byte for byte from pinned memory. The byte count per
             // element is fixed for each case: Key16, KeKey16 and JKey16 all use sizeof(Key16). Any
-            // type not listed throws NotImplementedException.
+            // type not listed throws NotImplementedException unless the row is empty.
             switch (data)
             {
+                case Array emptyData when emptyData.Length == 0:
+                    byteArray = new byte[0];
+                    break;
                 case ushort[] ushortData:
-                    // Taking the address of element 0 throws on an empty array, so ToStream needs
-                    // at least one needle for every type except byte[].
+                    // Taking the address of element 0 throws on an empty array, so empty rows are
+                    // handled by the case above.
                     fixed (ushort* pointer = &ushortData[0])
                     {
                         byteArray = new byte[2 * ushortData.Length];
@@ -1102,12 +1107,14 @@ namespace Phx.Components.Data.PatternData.State
 
         /// <summary>
         /// Rebuilds the distinct-value set with one full pass; it only calls Add when a value
-        /// differs from its predecessor, so a run of equal needles costs one comparison each. It
-        /// reads data[0] first, so it needs at least one element.
+        /// differs from its predecessor, so a run of equal needles costs one comparison each. An
+        /// empty row gives an empty set.
         /// </summary>
         protected void UpdateOccurances()
         {
             this.occurrences = new HashSet<T>();
+            if (this.data.Length == 0)
+            { return; }
             // Seeding with the first element means a row such as [3,3,5,3] adds 3, then 5, then 3
             // again, which the HashSet ignores.
             var last = this.data[0];
@@ -1164,14 +1171,15 @@ namespace Phx.Components.Data.PatternData.State
         /// <inheritdoc />
         internal override void Resize(int nrOfNeedles)
         {
-            // Extra needles are default(T), not defaultValue. Occurrences and the modified flag
-            // are left as they were.
+            // Extra needles are default(T), not defaultValue. Occurrences are rebuilt on the next
+            // read and the modified flag is left as it was.
             var newData = new T[nrOfNeedles];
 
             Array.Copy(this.data, 0, newData, 0, Math.Min(nrOfNeedles, this.data.Length));
 
             this.data = newData;
             this.dataLength = newData.Length;
+            occurrences = null;
         }
 
         #endregion
