@@ -34,6 +34,7 @@ namespace Phx.Tests.Data.State
         NeedleDataConverter.CreateAlternateNeedleActionDescriptionId(NeedleActionId.Stitch, NeedleActionId.Tuck));
       Assert.Equal(AlternateNeedleActionDescriptionId.Invalid,
         NeedleDataConverter.CreateAlternateNeedleActionDescriptionId(NeedleActionId.LoopSinking, NeedleActionId.Tuck));
+      Assert.Equal(SymbolId.Undefined, NeedleDataConverter.CreateSymbolId((NeedleActionId)255, (NeedleActionId)255));
     }
 
     [Fact]

@@ -8,7 +8,7 @@ namespace Phx.Components.Data.PatternData.State
   /// </summary>
   public static partial class NeedleDataConverter
   {
-    static readonly SymbolDefinition[] symbolIdConverterArray = new SymbolDefinition[65535];
+    static readonly SymbolDefinition[] symbolIdConverterArray = new SymbolDefinition[65536];
     static readonly SymbolId defaultId;
 
     static NeedleDataConverter()
