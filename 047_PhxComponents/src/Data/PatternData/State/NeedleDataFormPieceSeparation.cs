@@ -75,7 +75,7 @@ internal sealed class NeedleDataFormPieceSeparation : NeedleDataBase<FormPieceSe
 
     #region - - NeedleDataType - -
 
-    public override Type NeedleDataType => typeof(ExpandFlags);
+    public override Type NeedleDataType => typeof(FormPieceSeparationFlags);
 
     #endregion - - NeedleDataType - -
 
