@@ -58,6 +58,6 @@ namespace Phx.Components.Data.PatternData.State
             return this[position] == defaultValue;
         }
 
-        public override Type NeedleDataType => typeof(PatternData.FormFlags);
+        public override Type NeedleDataType => typeof(PatternData.OldFormFlags);
     }
 }
