@@ -205,7 +205,7 @@ namespace Phx.Components.Data.PatternData.State
         }
         else if (evidenceMessages.Where(messageData => !ReferenceEquals(messageData, evidenceMessageToRemove)).Any())
         {
-          evidenceMessagesOfExpandedStatesNew.Add((stateId, evidenceMessages));
+          evidenceMessagesOfExpandedStatesNew.Add((stateId, evidenceMessages.Where(messageData => !ReferenceEquals(messageData, evidenceMessageToRemove)).ToArray()));
         }
       }
 
