@@ -29,16 +29,15 @@ namespace Phx.Components.Data.PatternData.State
         // A missing racking value counts as zero. Example: fromPosition 5 with racking 3 gives 2,
         // and count stays the same.
         updatedPosition -= cf ?? 0;
-        // A start that would fall below zero is clamped to needle 0. Example: fromPosition 2 with
-        // racking 4 gives -2, clamped to 0, and the count is left as it was.
-        updatedPosition = Math.Max(0, updatedPosition);
-        // The count shrinks only when the shifted start moves to the right of fromPosition.
-        // Example: fromPosition 2 with racking -4 gives 6, so the count drops by 4 and the end of
-        // the range stays the same.
-        if (updatedPosition > fromPosition)
+        // The shifted range is clipped to the row's needles. Example: fromPosition 2 with racking 4
+        // gives -2, clamped to 0, and the count drops by 2. With racking -4 the start is 6 and the
+        // count drops only where the range would pass the last needle.
+        if (updatedPosition < 0)
         {
-          updatedCount = count - (updatedPosition - fromPosition);
+          updatedCount = count + updatedPosition;
+          updatedPosition = 0;
         }
+        updatedCount = Math.Max(0, Math.Min(updatedCount, parentState.NrOfNeedles - updatedPosition));
       }
 
       // Duplicate kinds in the array just fill the same range again. An empty array leaves the row
