@@ -706,6 +706,11 @@ namespace Phx.Components.Data.PatternData.State {
 							break;
 						}
 
+						case NeedleDataKind.WaitFactor4BackSide: {
+							saveTagName = "q5";
+							break;
+						}
+
 						case NeedleDataKind.WaitFactor5BackSide: {
 							saveTagName = "q6";
 							break;
