@@ -112,7 +112,7 @@ namespace Phx.Components.Data.PatternData.State {
                 var O1 = this.GetOrDefault<NeedleDataBase<T>>(b.kind);
 
 
-                var writeable = CopyAreaHelper<T>(O1, a.fromNeedle, a.countNeedle);
+                var writeable = CopyAreaHelper<T>(O1, a.fromNeedleRear, a.countNeedleRear);
                 T dv = (T)a.targetRow.State.DefaultNeedleData.GetDefaultValue(b.kind);
                 Read = NeedleDataBase<T>.Create(b.kind, writeable, dv);
             }
