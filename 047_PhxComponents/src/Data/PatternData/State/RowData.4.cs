@@ -180,7 +180,7 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
 					}
 					case NeedleDataKind.StitchLengthSecondRear:
 					{
-						StitchLengthSecondKind emptyValue = copyNeedleData ? ((NeedleDataBase<StitchLengthSecondKind>)tensorWrapper).GetAt(startRacked) : defaultData.EmptyStitchLengthSecondFrontValue;
+						StitchLengthSecondKind emptyValue = copyNeedleData ? ((NeedleDataBase<StitchLengthSecondKind>)tensorWrapper).GetAt(startRacked) : defaultData.EmptyStitchLengthSecondRearValue;
 						((NeedleDataBase<StitchLengthSecondKind>)tensorWrapper).Insert(insertStartRacked, count, emptyValue);
 						break;
 					}
