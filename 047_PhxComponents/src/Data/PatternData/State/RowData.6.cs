@@ -451,8 +451,8 @@ namespace Phx.Components.Data.PatternData.State
                 }
 
                 NeedleDataBase needleData = (NeedleDataBase)this.GetOrDefault(needleKind).GetWriteable();
-                // The same offset is passed for every kind here, whatever its bed.
-                needleData.Remove(spansDelete, offset);
+                // Rear-bed data gets the racking offset, all other kinds get 0.
+                needleData.Remove(spansDelete, needleData.IsRear ? offset : 0);
                 this.usedNeedleData[needleKind] = needleData;
             }
 
