@@ -370,7 +370,7 @@ namespace Phx.Components.Data.PatternData.State
 				}
 			}
 
-			isVisualSymbolBufferDirty = true;
+			targetRow.isVisualSymbolBufferDirty = true;
 		}
 
 		/// <summary>
