@@ -300,7 +300,7 @@ namespace Phx.Components.Data.PatternData.State
             // When the row continues the previous visual row, it keeps that row's number.
             // Otherwise numbering starts one higher. For example, previous 4 and row 4 start at 4,
             // while previous 4 and row 6 start at 5.
-            if (previousVisualRowNumber != rows[fromRowIndex].VisualRowNumber)
+            if (fromRowIndex > 0 && previousVisualRowNumber != rows[fromRowIndex].VisualRowNumber)
             {
                 nextVisualRowNumber++;
             }
@@ -319,8 +319,7 @@ namespace Phx.Components.Data.PatternData.State
         }
 
         /// <summary>
-        /// Renumbers every row, with the first visual row getting number 1 or 2 depending on its
-        /// stored value.
+        /// Renumbers every row, with the first visual row getting number 1.
         /// </summary>
         public override void UpdateVisualRowNumbers()
         {
