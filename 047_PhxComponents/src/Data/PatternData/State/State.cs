@@ -68,9 +68,11 @@ namespace Phx.Components.Data.PatternData.State
         /// <filterpriority>2</filterpriority>
         public override int GetHashCode()
         {
-            // This is the reference hash, so two pairs that are Equal can still hash differently.
-            // Hashed collections keyed by value will not find equal pairs.
-            return base.GetHashCode();
+            // Combines both ids, so pairs that are Equal always hash the same.
+            unchecked
+            {
+                return (Front.GetHashCode() * 397) ^ Rear.GetHashCode();
+            }
         }
 
         /// <summary>
