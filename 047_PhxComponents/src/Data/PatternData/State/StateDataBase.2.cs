@@ -845,7 +845,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
         // module's top-left corner.
         var n = columnIndex - offsetXArr[columnIndex];
         var p = rowIndex - offsetYArr[columnIndex];
-        return (n, p, n + module.StateData.NrOfNeedles, module.StateData.NrOfDesignRows);
+        return (n, p, n + module.StateData.NrOfNeedles, p + module.StateData.NrOfDesignRows);
     }
 
     /// <summary>
@@ -872,6 +872,7 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                 row.RowId = nextRowId++;
                 row.RowNumber = rowNumber++;
             }
+            rowsById = rows.ToDictionary(row => row.RowId);
         }
 
         // update nextRowUid
