@@ -123,8 +123,12 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 							break;
 						case XmlKind.ROW:
 							// Versions 1 and 2 have one ROW element per row, filled in file order.
-							// More ROW elements than NR_OF_ROWS would index past the allocated
-							// rows.
+							// More ROW elements than NR_OF_ROWS are reported and fail the load.
+							if (rowIndex >= rows.Count)
+							{
+								FileReportWriter.AddError(node.Name.LocalName, memberElement.Name.LocalName, ErrorType.InvalidValue, true);
+								return false;
+							}
 							if (!rows[rowIndex++].Load(memberElement))
 							{
 								return false;
@@ -313,6 +317,11 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 							}
 							break;
 						case XmlKind.ROW:
+							if (rowIndex >= rows.Count)
+							{
+								FileReportWriter.AddError(node.Name.LocalName, memberElement.Name.LocalName, ErrorType.InvalidValue, true);
+								return false;
+							}
 							if (!rows[rowIndex++].Load(memberElement))
 							{
 								return false;
@@ -519,6 +528,11 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 						case XmlKind.ROW:
 						{
 							var rowNodes = memberElement.Elements().ToArray();
+							if (rowNodes.Length > rows.Count)
+							{
+								FileReportWriter.AddError(node.Name.LocalName, memberElement.Name.LocalName, ErrorType.InvalidValue, true);
+								return false;
+							}
 							// Version 3 and later store all rows under one ROW element. Child i
 							// loads into rows[i] in parallel, so the row count from NR_OF_ROWS
 							// must be at least the child count or indexing runs past the end.
@@ -732,6 +746,11 @@ internal abstract partial class StateDataBase : IStateDataBase, IFilter<IRowData
 						case XmlKind.n6:
 						{
 							var rowNodes = memberElement.ElementsAsArray();
+							if (rowNodes.Length > rows.Count)
+							{
+								FileReportWriter.AddError(node.Name.LocalName, memberElement.Name.LocalName, ErrorType.InvalidValue, true);
+								return false;
+							}
 							var result = Parallel.For(0, rowNodes.Length,
 
 								(i, state) =>
