@@ -467,9 +467,9 @@ namespace Phx.Components.Data.PatternData.State;
                transactionElement.Type = TransactionModification.Inserted;
                transactionElement.Reference = this;
                transactionElement.Parameters.Add(TransactionChangedTopic.Rows);
-               // The undo record stores the row object in the slot where the other row-insert
-               // records keep the row index.
-               transactionElement.Parameters.Add(row);
+               // The undo record stores the row index in the same slot as the other row-insert
+               // records.
+               transactionElement.Parameters.Add(index);
                transactionElement.Parameters.Add(1);
                transactionElement.Parameters.Add(false);
                transactionElement.Parameters.Add(new IRowData[] { rowData });
@@ -802,7 +802,7 @@ namespace Phx.Components.Data.PatternData.State;
                      {
                         // Copy needles from the start position to the new right edge
                         // Move needles from the right edge to the start position
-                        var newStartIndex = rowsOccupied[i].Start + count + needleCount;
+                        var newStartIndex = rowsOccupied[i].Start + count;
                         var newCount = count;
                         newRange.Add(i, [new PhxSpan<int>(newStartIndex, newCount)]);
 
@@ -1037,6 +1037,11 @@ namespace Phx.Components.Data.PatternData.State;
          {
             for (var col = (int)rectangle.Left; col < (int)rectangle.Right; col++)
             {
+               if (!columnsOccupied.ContainsKey(col))
+               {
+                  continue;
+               }
+
                var start = columnsOccupied[col].Start;
                var count = columnsOccupied[col].Count;
                if (direction == StateDirection.Up)
