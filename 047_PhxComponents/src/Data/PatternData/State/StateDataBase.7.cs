@@ -82,9 +82,9 @@ namespace Phx.Components.Data.PatternData.State {
             var idxList = new List<int>(indexes);
             idxList.Sort();
             List<IColumnData> selectedCd = new List<IColumnData>();
-            // The columns are collected in descending index order, so the overload above sees a
-            // list that starts at the highest index.
-            for (int i = idxList.Count - 1; i >= 0; i--) {
+            // The columns are collected in ascending index order, so the overload above sees a
+            // list that starts at the lowest index.
+            for (int i = 0; i < idxList.Count; i++) {
                 selectedCd.Add(columns[idxList[i]]);
             }
             this.RemoveNeedles(selectedCd, considerRacking);
@@ -357,6 +357,7 @@ namespace Phx.Components.Data.PatternData.State {
                             break;
                         }
                     }
+                    break;
                 }
                 else if (span.Start + span.Count == xinsert) {
                     span.Count++;
@@ -370,6 +371,7 @@ namespace Phx.Components.Data.PatternData.State {
                             break;
                         }
                     }
+                    break;
                 }
                 else if (span.Start - 1 > xinsert) {
                     var newSpan = new PhxSpan<int> {
