@@ -121,6 +121,9 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                                 int position1 = (int)taskItem.Parameters[1];
                                 int amount1 = (int)taskItem.Parameters[2];
                                 bool after1 = (bool)taskItem.Parameters[3];
+                                // InsertNeedles records copyNeedleData in Parameters[4] and
+                                // considerRacking in Parameters[5]; removing the needles again
+                                // takes the racking flag.
                                 bool appendingNeedles = (bool)taskItem.Parameters[5];
                                 List<ColumnData> removedColumns = new();
                                 // Same after offset as for rows. The columns were inserted
@@ -540,9 +543,8 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                                 int position1 = (int)taskItem.Parameters[1];
                                 int amount1 = (int)taskItem.Parameters[2];
                                 bool after1 = (bool)taskItem.Parameters[3];
-                                // Here appendingNeedles is Parameters[4], whereas the undo path
-                                // reads it from Parameters[5]. The recorded parameter layout must
-                                // match both reads.
+                                // Parameters[4] is the copyNeedleData flag and Parameters[5] the
+                                // considerRacking flag, in the order InsertNeedles takes them.
                                 bool appendingNeedles = (bool)taskItem.Parameters[4];
                                 bool isUserInitiated = (bool)taskItem.Parameters[5];
                                 ColumnData[] insertedColumns = (ColumnData[])taskItem.Parameters[6];
@@ -711,11 +713,11 @@ internal abstract partial class StateDataBase : IStateDataBase, IDataContractRef
                                 bool appendingNeedles = (bool)taskItem.Parameters[6];
                                 IColumnData[] objCollumnsAdded = (IColumnData[])taskItem.Parameters[7];
                                 // The columns are inserted as originalNeedleCount × totalCount
-                                // consecutive slots, starting at the index in Parameters[1].
+                                // consecutive slots, starting at the index in Parameters[3].
                                 int totalCount2 = originalNeedleCount * totalCount;
                                 for (int i = 0; i < totalCount2; i++)
                                 {
-                                    int position2 = number + i;
+                                    int position2 = position1 + i;
                                     columns.Insert(position2, objCollumnsAdded[i] as ColumnData);
                                 }
 
