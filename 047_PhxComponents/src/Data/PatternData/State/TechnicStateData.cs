@@ -351,10 +351,10 @@ internal partial class TechnicStateData : SinglePatternStateDataBase, ITechnicSt
             }
 
             // Check if rear action shows higher priority than current from front (except to float)
-            if (prio < CopyPriority.Outside)
+            if (prio < CopyPriority.StitchFront)
             {
-                // The rear action is only considered below Outside. An Outside front column
-                // therefore keeps its priority whatever the rear does.
+                // The rear action is only considered below StitchFront. A front stitch or Outside
+                // column therefore keeps its priority whatever the rear does.
                 var rear = front + reducedCombHookShift;
                 // With no shift, rear equals front and is always in range. With a shift, columns
                 // whose rear index falls outside the needle bed skip the rear check.
