@@ -98,7 +98,8 @@ namespace Phx.Components.Data.PatternData
                     !this.IsAnyControlDataChanged &&
                     !this.IsAnyNeedleRangeChanged &&
                     !this.IsAnySystemModificationChanged &&
-                    this.IsAnyLocalTableChanged &&
+                    !this.IsAnyLocalTableChanged &&
+                    !this.IsAnyTransparencyInfoChanged &&
                     this.IsCommentChanged));
             }
         }
