@@ -1940,6 +1940,8 @@ namespace Phx.Components.Data.PatternData.Tables
                 case 7:
                     {
                         this.InitDefaults();
+                        // Save omits an empty jacquard fade-out filling, so an absent attribute means empty here.
+                        this.fadeOutJacquardFillingKnittingElementKeyOrId = KeKey16.Empty;
                         for (XmlKind xmlKind = node.AttribIteratorXmlKindFirst(); xmlKind != XmlKind.None; xmlKind = node.AttribIteratorXmlKindNext())
                         {
                             switch (xmlKind)
