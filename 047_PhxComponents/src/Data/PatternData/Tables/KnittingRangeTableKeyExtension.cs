@@ -63,6 +63,11 @@ namespace Phx.Components.Data.PatternData.Tables
 				throw new ArgumentOutOfRangeException($"subNumber must be in range from 0 to {MaxSubNumber}.");
 			}
 
+			if (mainNumber * 100 + subNumber > ushort.MaxValue)
+			{
+				throw new ArgumentOutOfRangeException($"mainNumber * 100 + subNumber must not exceed {ushort.MaxValue}.");
+			}
+
 			// The key is main * 100 + sub, cast to ushort. It round-trips only while the result is
 			// at most 65535, which means main numbers up to 655. Example: main 12 with sub 4 gives
 			// 1204.
