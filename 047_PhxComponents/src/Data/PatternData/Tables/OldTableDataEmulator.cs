@@ -306,16 +306,21 @@ namespace Phx.Components.Data.PatternData.Tables
                         if (attrTable.Value != "RangeAttribute" && attrTable.Value != "Order") FileReportWriter.AddError(node.Name.LocalName, attrTable.Value, FileReport.ErrorType.InvalidTable);
                     }
 
-                    // Elements are loaded concurrently and in no fixed order. This is why the
+                    // Elements other than Yc2 are loaded concurrently and in no fixed order. This is why the
                     // first pass must create every referenced table: here the dictionary is only
                     // read. state.Stop() ends the loop after a failure, IsCompleted is then false,
                     // and the method returns false. Tables already loaded by other iterations keep
                     // their data.
-                    var parallelLoopResult = Parallel.ForEach(node.Elements(), (element, state) =>
+                    var parallelLoopResult = Parallel.ForEach(node.Elements().Where(e => e.Attribute("d1")?.Value != "Yc2"), (element, state) =>
                      {
                          if (LoadEntry(element) == false) state.Stop();
                      });
-                    return parallelLoopResult.IsCompleted;
+                    if (!parallelLoopResult.IsCompleted) return false;
+                    foreach (var element in node.Elements().Where(e => e.Attribute("d1")?.Value == "Yc2"))
+                    {
+                        if (LoadEntry(element) == false) return false;
+                    }
+                    return true;
 
                 // An unsupported version is reported, but the method still returns true with
                 // nothing loaded.
@@ -344,7 +349,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 }
                 else
                 {
-                    var table = (TableRefBase)tablesRef[kind];
+                    var table = (TableRefBase)(tablesRef.TryGetValue(kind, out var found) ? found : null);
                     // A null table counts as success. Only an explicit false from Load fails the
                     // whole load.
                     if (table?.Load(element, overwriteExisting) == false) return false;
@@ -363,19 +368,28 @@ namespace Phx.Components.Data.PatternData.Tables
                         if (kind == TableKind.StitchLength)
                         {
                             var table = (TableRefStitchLength)tablesRef[kind];
-                            if (gaugeId != null)
+                            lock (table)
                             {
-                                if (table.LoadTemplate(element, gaugeId.Value, overwriteExisting) == false) return false;
-                            }
-                            else if (table.Load(element, overwriteExisting) == false)
-                            {
-                                return false;
+                                if (gaugeId != null)
+                                {
+                                    if (table.LoadTemplate(element, gaugeId.Value, overwriteExisting) == false) return false;
+                                }
+                                else if (table.Load(element, overwriteExisting) == false)
+                                {
+                                    return false;
+                                }
                             }
                         }
                         else
                         {
-                            var table = (TableRefBase)tablesRef[kind];
-                            if (table?.Load(element, overwriteExisting) == false) return false;
+                            var table = (TableRefBase)(tablesRef.TryGetValue(kind, out var found) ? found : null);
+                            if (table != null)
+                            {
+                                lock (table)
+                                {
+                                    if (table.Load(element, overwriteExisting) == false) return false;
+                                }
+                            }
                         }
                     }
                     else if (attrTable.Value == "RangeAttribute")
