@@ -130,6 +130,7 @@ namespace Phx.Components.Data.PatternData.Tables
             if (values[kind].Add(key))
             {
                 AddTransactionTask(default(KeyValuePair<TableKind, Key16>), new KeyValuePair<TableKind, Key16>(kind, key), SintralUsedTableKeysDataChangeType.Added);
+                modifyParent?.SetModified();
             }
         }
 
