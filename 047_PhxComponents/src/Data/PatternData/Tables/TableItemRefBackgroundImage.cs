@@ -381,7 +381,7 @@ internal class TableItemRefBackgroundImage : TableItemRefBase, ITableItemRefBack
                
                 #region write attributes
 
-                // Each attribute is written only when it differs from its zero or empty value. A
+                // Each attribute is written only when it differs from its initial value. A
                 // missing attribute therefore leaves the field's initializer value in place on
                 // load.
                 if (imageKey.Key != 0)
@@ -395,17 +395,17 @@ internal class TableItemRefBackgroundImage : TableItemRefBase, ITableItemRefBack
                     targetNode.SetAttributeValue("t1", position);
                 }
 
-                if (!scaleX.Equals(default(double)))
+                if (!scaleX.Equals(1d))
                 {
                     targetNode.SetAttributeValue("t2", scaleX);
                 }
 
-                if (!scaleY.Equals(default(double)))
+                if (!scaleY.Equals(1d))
                 {
                     targetNode.SetAttributeValue("t3", scaleY);
                 }
 
-                if (!opacity.Equals(default(double)))
+                if (!opacity.Equals(1d))
                 {
                     targetNode.SetAttributeValue("t4", opacity);
                 }
