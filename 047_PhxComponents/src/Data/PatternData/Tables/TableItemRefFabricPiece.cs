@@ -2459,6 +2459,10 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 UpdateModuleUsed(KeKey16.Empty, fillKnittingElementOrNeedleAction, this);
             }
+            if (fillPatternElement.IsKey && fillPatternElement.Key.Key != 0)
+            {
+                usedInformation.AddPatternElementReference(fillPatternElement.Key, this);
+            }
             if (stitchDensityPatternKey.Key != Key16.Empty.Key)
             {
                 // Both stitch density keys register against the same table kind. A piece using one
