@@ -336,8 +336,8 @@ namespace Phx.Components.Data.PatternData.Tables
         {
             case 1:
 
-                // Each attribute is omitted when it holds its default, so Load must leave the
-                // field at its initial value when the attribute is absent; changing a field
+                // Each attribute is omitted when it holds its default, so Load must give the
+                // field that default when the attribute is absent; changing a field
                 // initializer changes what old files mean.
                 if (itemColor != DataColor.Empty) targetNode.SetAttributeValue("t0", itemColor.ToHex());
                 // Left is the field default, so only other directions are stored.
@@ -402,6 +402,9 @@ namespace Phx.Components.Data.PatternData.Tables
     {
         XmlKind attributeName;
 
+        // Save omits an empty colour, so a missing colour attribute means DataColor.Empty.
+        itemColor = DataColor.Empty;
+
         for (attributeName = node.AttribIteratorXmlKindFirst(); attributeName != XmlKind.NotSet; attributeName = node.AttribIteratorXmlKindNext())
         {
             switch(attributeName)
@@ -418,8 +421,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         try
                         {
                             // The DataColor constructor signals a malformed colour string by
-                            // throwing; the error is reported and the colour keeps its previous
-                            // value.
+                            // throwing; the error is reported and the colour stays empty.
                             itemColor = new DataColor(slValue);
                         }
                         catch (Exception)
