@@ -33,10 +33,11 @@ internal class TableItemRefFournisseurIndex : TableItemRefBase, ITableItemRefFou
         CopyTo((TableItemRefFournisseurIndex)item, withKey);
     }
 
-    public void CopyTo(TableItemRefFormPiece target, bool withKey = false)
+    public void CopyTo(TableItemRefFournisseurIndex target, bool withKey = false)
     {
         base.CopyTo(target, withKey);
-        target.ItemColor = itemColor;
+        target.SfoiIndex = SfoiIndex;
+        target.itemColor = itemColor;
     }
 
     public override ITableItemRefBase PhxCloneIntern()
