@@ -218,11 +218,15 @@ internal class TableItemRefGradingPointGrouping : TableItemRefBase, ITableItemRe
                         break;
 
                     case XmlKind.s0:
-                        // The keys are parsed straight into the field; a missing or unparsable s0
+                        // The keys are stored only when parsed; a missing or unparsable s0
                         // is reported without stopping the load.
-                        if (!node.AttribIteratorValue(out string? tempGradingPointKeys) || !tempGradingPointKeys.TryParse(',', out gradingPointKeys))
+                        if (!node.AttribIteratorValue(out string? tempGradingPointKeys) || !tempGradingPointKeys.TryParse(',', out Key16[] parsedGradingPointKeys))
                         {
                             FileReportWriter.AddError(node.Name.LocalName, attributeEnumerator, FileReport.ErrorType.InvalidValue);
+                        }
+                        else
+                        {
+                            gradingPointKeys = parsedGradingPointKeys;
                         }
                         break;
 
