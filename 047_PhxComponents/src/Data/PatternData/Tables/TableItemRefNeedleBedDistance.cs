@@ -279,8 +279,9 @@ internal class TableItemRefNeedleBedDistance : TableItemRefBase, ITableItemRefNe
         switch(schema[StorageDataIdentifier.dataset361]) {
             case 1:
                 // Attributes are written only when they differ from their defaults: empty colour,
-                // empty text, zero or false. Load leaves absent attributes at their current
-                // values, which gives the same result for a new row.
+                // empty text, zero or false. Load starts the colour from empty and leaves other
+                // absent attributes at their current values, which gives the same result for a
+                // new row.
                 if(this.itemColor  != DataColor.Empty) {
                     targetNode.SetAttributeValue("t0", itemColor.ToHex());
                 }
@@ -330,6 +331,7 @@ internal class TableItemRefNeedleBedDistance : TableItemRefBase, ITableItemRefNe
             case 1:
                 XmlKind attributeType;
                 String value;
+                this.itemColor = DataColor.Empty;
                 for(attributeType = node.AttribIteratorXmlKindFirst(); attributeType != XmlKind.None; attributeType = node.AttribIteratorXmlKindNext()) {
                     switch(attributeType) {
                         // The version was already handled by the outer switch, so it is skipped
@@ -340,8 +342,7 @@ internal class TableItemRefNeedleBedDistance : TableItemRefBase, ITableItemRefNe
                             if(node.AttribIteratorValue(out value)) {
                                 try {
                                     // A colour that cannot be parsed is reported as an error and
-                                    // loading goes on. The colour then keeps its earlier value,
-                                    // which is the random default for a new row.
+                                    // loading goes on. The colour then stays empty.
                                     this.itemColor = new DataColor(value);
                                 }
                                 catch(Exception) {
