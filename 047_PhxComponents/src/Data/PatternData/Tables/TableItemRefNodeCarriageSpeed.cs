@@ -203,11 +203,6 @@ internal class TableItemRefNodeCarriageSpeed : TableItemRefNodeBase, ITableItemR
             return false;
         }
 
-        if (description == null && otherCasted.Description != null)
-        {
-            return false;
-        }
-
         return true;
     }
 
