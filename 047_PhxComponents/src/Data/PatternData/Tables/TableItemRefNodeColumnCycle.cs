@@ -244,7 +244,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 return true;
             }
 
-            if ((value != null) && (string.CompareOrdinal(sizeModificationText, mainNode.sizeModificationText) != 0))
+            if ((sizeModificationText != null) && (string.CompareOrdinal(sizeModificationText, mainNode.sizeModificationText) != 0))
             {
                 return true;
             }
