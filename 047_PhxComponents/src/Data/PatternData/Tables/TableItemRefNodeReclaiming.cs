@@ -274,7 +274,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 return false;
             }
 
-            if (IsDifferentToMainNode(otherTableItem))
+            if (withDescription ? IsDifferentToMainNode(otherTableItem) : (value != null && value != otherTableItem.value))
             {
                 return false;
             }
