@@ -139,7 +139,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 {
                     AddTransactionTask(this.isAutomaticPlatingColor, value, TableItemRefPlatingColorProperties.IsAutomaticPlatingColor);
                     // Marks design states of order and test-pattern projects that use this item's
-                    // key as a Colour table, so their watermarks are refreshed. It depends on
+                    // key as a plating-colour table, so their watermarks are refreshed. It depends on
                     // this.Key, not on the new value.
                     TriggerDesignStatesWatermarks();
                     this.isAutomaticPlatingColor = value;
@@ -972,10 +972,8 @@ namespace Phx.Components.Data.PatternData.Tables
             target.IsIkatPlating = isIkatPlating;
             target.PresserFootType = presserFootType;
             target.Description = this.description;
-            // Writes the field directly, not through IsAutomaticPlatingColor. No undo entry,
-            // watermark trigger, SetModified or change event happens for this flag, although every
-            // other value here goes through its setter.
-            target.isAutomaticPlatingColor = this.isAutomaticPlatingColor;
+            // Goes through IsAutomaticPlatingColor like every other value here.
+            target.IsAutomaticPlatingColor = this.isAutomaticPlatingColor;
         }
 
 
@@ -1055,9 +1053,9 @@ namespace Phx.Components.Data.PatternData.Tables
                         {
                             foreach (Pattern.SinglePatternData pattern in item.SinglePatterns)
                             {
-                                // Only patterns that use this item's key as a Colour table are
+                                // Only patterns that use this item's key as a plating-colour table are
                                 // marked; other single patterns keep their design state.
-                                if (pattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.Color, this.Key))
+                                if (pattern.DesignState.UsedInformation.IsTableKeyUsed(TableKind.PlatingColor, this.Key))
                                 {
                                     pattern.DesignState.SetModified();
                                 }
