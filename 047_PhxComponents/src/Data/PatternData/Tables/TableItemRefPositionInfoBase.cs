@@ -335,7 +335,7 @@ internal abstract class TableItemRefPositionInfoBase : TableItemRefBase, ITableI
 		{
 			targetItem.GradingPointKey = this.gradingPointKey;
 			targetItem.AbsolutePositionInCm = this.absolutePositionInCm;
-			targetItem.AbsolutePositionInternalInCm = this.absolutePositionInCm;
+			targetItem.AbsolutePositionInternalInCm = this.absolutePositionInternalInCm;
 			targetItem.LastAbsolutePositionInCm = this.lastAbsolutePositionInCm;
 			targetItem.TargetPositionInCm = this.targetPositionInCm;
 			targetItem.AbsolutePositionInStitches = this.absolutePositionInStitches;
