@@ -487,6 +487,9 @@ namespace Phx.Components.Data.PatternData.Tables
                         // Assigning through the property records a new transaction task as well.
                         this.FournisseurGroup = processType == ProcessType.Undo ? ((IDataTaskRef<Key16>)dataTaskRef).OldValue : ((IDataTaskRef<Key16>)dataTaskRef).NewValue;
                         break;
+                    case TableItemRefSfoInitProperties.IsUsed:
+                        this.IsUsed = processType == ProcessType.Undo ? ((IDataTaskRef<bool>)dataTaskRef).OldValue : ((IDataTaskRef<bool>)dataTaskRef).NewValue;
+                        break;
                     default:
                         // No other property of this enum is handled here; any other value throws.
                         throw new ArgumentOutOfRangeException();
