@@ -791,7 +791,7 @@ namespace Phx.Components.Data.PatternData.Tables
 							// When no m2 attribute exists, right alignment is forced. This goes
 							// through the Alignment setter, so it records a transaction and fires
 							// the change event during loading.
-							if (!node.Attributes().Any(n => n.Name.Equals("m2")))
+							if (!node.Attributes().Any(n => n.Name.LocalName == "m2"))
 							{
 								Alignment = ShapeSideAnchor.RightBottom; //force  right aligmednet
 							}
