@@ -844,11 +844,6 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
                     }
 
-                    if (this.itemType == TableItemTakeDownAuxiliaryType.Direct)
-                    {
-                        this.ItemType = TableItemTakeDownAuxiliaryType.Index;
-                    }
-
                     break;
 
                 default:
