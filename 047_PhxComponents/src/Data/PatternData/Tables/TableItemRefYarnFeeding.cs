@@ -446,10 +446,9 @@ namespace Phx.Components.Data.PatternData.Tables
                     break;
 
                 case TableItemRefYcReportProperties.FKEBackStrength:
-                    // The task is read as IDataTaskRef<Int16> while the property is Int16?, so the
-                    // generic argument stored by AddTransactionTask decides whether this cast
-                    // succeeds.
-                    this.FKEBackStrength = processType == ProcessType.Undo ? ((Phx.Components.Data.IDataTaskRef<Int16>)dataTaskRef).OldValue : ((Phx.Components.Data.IDataTaskRef<Int16>)dataTaskRef).NewValue;
+                    // The task is read as IDataTaskRef<Int16?>, matching the generic argument
+                    // stored by AddTransactionTask for the Int16? property.
+                    this.FKEBackStrength = processType == ProcessType.Undo ? ((Phx.Components.Data.IDataTaskRef<Int16?>)dataTaskRef).OldValue : ((Phx.Components.Data.IDataTaskRef<Int16?>)dataTaskRef).NewValue;
                     break;
 
                 case TableItemRefYcReportProperties.BrakeValue:
@@ -457,15 +456,15 @@ namespace Phx.Components.Data.PatternData.Tables
                     break;
 
                 case TableItemRefYcReportProperties.BrakeBackWay:
-                    // Read as IDataTaskRef<Int16> although BrakeBackWay is Int16?; the stored
-                    // generic argument decides whether this cast succeeds.
-                    this.BrakeBackWay = processType == ProcessType.Undo ? ((Phx.Components.Data.IDataTaskRef<Int16>)dataTaskRef).OldValue : ((Phx.Components.Data.IDataTaskRef<Int16>)dataTaskRef).NewValue;
+                    // Read as IDataTaskRef<Int16?>, matching the Int16? type of BrakeBackWay as
+                    // stored by AddTransactionTask.
+                    this.BrakeBackWay = processType == ProcessType.Undo ? ((Phx.Components.Data.IDataTaskRef<Int16?>)dataTaskRef).OldValue : ((Phx.Components.Data.IDataTaskRef<Int16?>)dataTaskRef).NewValue;
                     break;
 
                 case TableItemRefYcReportProperties.BrakeBackStrength:
-                    // Read as IDataTaskRef<Double> although BrakeBackStrength is Double?; the
-                    // stored generic argument decides whether this cast succeeds.
-                    this.BrakeBackStrength = processType == ProcessType.Undo ? ((Phx.Components.Data.IDataTaskRef<Double>)dataTaskRef).OldValue : ((Phx.Components.Data.IDataTaskRef<Double>)dataTaskRef).NewValue;
+                    // Read as IDataTaskRef<Double?>, matching the Double? type of
+                    // BrakeBackStrength as stored by AddTransactionTask.
+                    this.BrakeBackStrength = processType == ProcessType.Undo ? ((Phx.Components.Data.IDataTaskRef<Double?>)dataTaskRef).OldValue : ((Phx.Components.Data.IDataTaskRef<Double?>)dataTaskRef).NewValue;
                     break;
 
                 case TableItemRefYcReportProperties.YarnKey:
