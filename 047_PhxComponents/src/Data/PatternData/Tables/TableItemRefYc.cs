@@ -1314,12 +1314,12 @@ namespace Phx.Components.Data.PatternData.Tables
                     if (this.yarnMeasureWheelNumber != 0)
                         targetNode.SetAttributeValue("t5", this.yarnMeasureWheelNumber);
 
-                    // The comparison is with 145, not with the field's start value of 0. A width
-                    // of 145 is therefore never written, while a width of 0 is.
-                    if (this.engagingWidthLeft != 145)
+                    // The comparison is with the field's start value of 0, so only a width of 0
+                    // is left out.
+                    if (this.engagingWidthLeft != 0)
                         targetNode.SetAttributeValue("t6", this.engagingWidthLeft);
 
-                    if (this.engagingWidthRight != 145)
+                    if (this.engagingWidthRight != 0)
                         targetNode.SetAttributeValue("t7", this.engagingWidthRight);
 
                     if (this.nccValue != 0)
@@ -1427,10 +1427,10 @@ namespace Phx.Components.Data.PatternData.Tables
                     if (this.yarnMeasureWheelNumber != 0)
                         targetNode.SetAttributeValue("t5", this.yarnMeasureWheelNumber);
 
-                    if (this.engagingWidthLeft != 145)
+                    if (this.engagingWidthLeft != 0)
                         targetNode.SetAttributeValue("t6", this.engagingWidthLeft);
 
-                    if (this.engagingWidthRight != 145)
+                    if (this.engagingWidthRight != 0)
                         targetNode.SetAttributeValue("t7", this.engagingWidthRight);
 
                     if (this.nccValue != 0)
