@@ -709,8 +709,8 @@ namespace Phx.Components.Data.PatternData.Tables
                   return false;
                 }
 
-                // The node created here has no parent until it is stored below; Relocate is not
-                // called on it.
+                // The node created here has no parent until it is stored below, where it is
+                // relocated to this item.
                 var nodeYdi = (TableItemRefNodeYdi)this.CreateNode(key);
                 if (!nodeYdi.Load(element))
                 {
@@ -720,6 +720,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 // The indexer is used rather than AddNode, so loading records no undo step, fires
                 // no events and does not mark the table modified, and a duplicate key in the file
                 // silently replaces the earlier node.
+                nodeYdi.Relocate(this);
                 this.nodes[nodeYdi.SinglePatternKey] = nodeYdi;
                 break;
               case XmlKind.Element_pb:
