@@ -142,7 +142,7 @@ internal class TableRefColorParameter : TableRefBase<ITableItemRefColorParameter
     bool ITableRefColorParameter.RemoveEmpty(ITableItemRefColorParameter item)
     {
         // Removes without the usage release done by the Remove override.
-        return Remove(item.Key, false);
+        return base.Remove(item.Key, false);
     }
 
     /// <summary>
