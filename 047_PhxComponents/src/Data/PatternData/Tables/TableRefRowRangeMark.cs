@@ -37,7 +37,7 @@ namespace Phx.Components.Data.PatternData.Tables
     [CanBeNull]
     internal ModuleData Module
     {
-      get { return (ModuleData) Presenter; }
+      get { return Presenter as ModuleData; }
     }
 
     IColorArrangementData ITableRefRowRangeMark.ColorArrangement
@@ -48,7 +48,7 @@ namespace Phx.Components.Data.PatternData.Tables
     [CanBeNull]
     internal ColorArrangementData ColorArrangement
     {
-      get { return (ColorArrangementData) Presenter; }
+      get { return Presenter as ColorArrangementData; }
     }
 
     IPatternElementData ITableRefRowRangeMark.PatternElement
@@ -59,7 +59,7 @@ namespace Phx.Components.Data.PatternData.Tables
     [CanBeNull]
     internal PatternElementData PatternElement
     {
-      get { return (PatternElementData) Presenter; }
+      get { return Presenter as PatternElementData; }
     }
 
     #endregion
