@@ -554,9 +554,8 @@ namespace Phx.Components.Data.PatternData.Tables
         }
 
         /// <summary>
-        /// Releases the uses recorded by AddToUsedInformation. Stitch length borders are not
-        /// released here, and the owner passed is this table rather than the item, except for
-        /// knitting ranges.
+        /// Releases the uses recorded by AddToUsedInformation. The owner passed is this table
+        /// rather than the item, except for stitch length borders and knitting ranges.
         /// </summary>
         internal void RemoveFromUsedInformation(ITableItemRefShapeLine item)
         {
@@ -566,6 +565,16 @@ namespace Phx.Components.Data.PatternData.Tables
                 {
                     UpdateModuleUsed(item.BindOffKnittingElement.Value, UnionKeKeyOrId.Empty, this);
                 }
+            }
+
+            if ((item.StitchLengthBorderKeyFront != null) && (item.StitchLengthBorderKeyFront.Value.Key > 0))
+            {
+                this.UpdateTableUsed(item.StitchLengthBorderKeyFront.Value, Key16.Empty, TableKind.StitchLength, item);
+            }
+
+            if ((item.StitchLengthBorderKeyRear != null) && (item.StitchLengthBorderKeyRear.Value.Key > 0))
+            {
+                this.UpdateTableUsed(item.StitchLengthBorderKeyRear.Value, Key16.Empty, TableKind.StitchLength, item);
             }
 
             if (item.FadeOut.FillingKnittingElementKeyOrId.HasValue)
