@@ -45,7 +45,7 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 lock (items)
                 {
-                    return items.Values.Cast<TableItemRefShapeMark>();
+                    return items.Values.Cast<TableItemRefShapeMark>().ToList();
                 }
             }
         }
