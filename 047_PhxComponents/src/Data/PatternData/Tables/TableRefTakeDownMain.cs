@@ -193,13 +193,13 @@ internal class TableRefTakeDownMain(
             {
                 if (elementKind is System.Xml.Linq.XmlKind.TableItemTableTakedown)
                 {
-                    // The flag attributes are read from node through its attribute iterator.
-                    for (System.Xml.Linq.XmlKind kind = node.AttribIteratorXmlKindFirst(); kind != System.Xml.Linq.XmlKind.None; kind = node.AttribIteratorXmlKindNext())
+                    // The flag attributes are read from elementNode through its attribute iterator.
+                    for (System.Xml.Linq.XmlKind kind = elementNode.AttribIteratorXmlKindFirst(); kind != System.Xml.Linq.XmlKind.None; kind = elementNode.AttribIteratorXmlKindNext())
                     {
                         switch (kind)
                         {
                             case System.Xml.Linq.XmlKind.AttributeTableTakedownTable0:
-                                if (!node.AttribIteratorValue(out isShowWMFData))
+                                if (!elementNode.AttribIteratorValue(out isShowWMFData))
                                 {
                                     // A bad flag value is reported without failing the load. The
                                     // field is left as the iterator returned it.
@@ -208,7 +208,7 @@ internal class TableRefTakeDownMain(
                                 break;
 
                             case System.Xml.Linq.XmlKind.AttributeTableTakedownTable1:
-                                if (!node.AttribIteratorValue(out isShowWBFData))
+                                if (!elementNode.AttribIteratorValue(out isShowWBFData))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                 }
