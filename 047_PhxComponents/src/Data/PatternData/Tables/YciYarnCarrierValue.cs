@@ -104,7 +104,7 @@ namespace Phx.Components.Data.PatternData.Tables
                 // carrier 5 gives cam (5 + 3) / 4 = 2 and 5 % 4 = 1, so 'A', and the name is "2A".
                 // Carrier 8 gives cam 11 / 4 = 2 and 8 % 4 = 0, so 'D', and the name is "2D".
                 var cam = (ushort)((yarnCarrierNumber + 3) / 4);
-                var boardIndex = yarnCarrierNumber % 4 switch
+                var boardIndex = (yarnCarrierNumber % 4) switch
                 {
                     1 => 'A',
                     2 => 'B',
