@@ -476,7 +476,11 @@ namespace Phx.Components.Data.PatternData.UsedFlags
           //einmal den Eintrag suchen und löschen falls gefunden
           peEntries.Remove(key);
 
-          FirePatternElementChangedEvent(key, false);
+          //jetzt nachsehen ob Nachbars Objekt diesen Eintrag hat
+          if (!IsPatternElementUsed(key))
+          {
+            FirePatternElementChangedEvent(key, false);
+          }
         }
       }
     }
@@ -1383,6 +1387,14 @@ namespace Phx.Components.Data.PatternData.UsedFlags
         }
       }
 
+      foreach (var pair in child.GetAllUsedMa())
+      {
+        if (!IsModuleArrangementUsed(pair.Key))
+        {
+          FireModuleArrangementChangedEvent(pair.Key, true);
+        }
+      }
+
       foreach (var pair in child.GetAllUsedPe())
       {
         if (!IsPatternElementUsed(pair.Key))
@@ -1468,6 +1480,14 @@ namespace Phx.Components.Data.PatternData.UsedFlags
         if (!IsColorArrangementUsed(pair.Key))
         {
           FireColorArrangementChangedEvent(pair.Key, false);
+        }
+      }
+
+      foreach (var pair in child.GetAllUsedMa())
+      {
+        if (!IsModuleArrangementUsed(pair.Key))
+        {
+          FireModuleArrangementChangedEvent(pair.Key, false);
         }
       }
 
