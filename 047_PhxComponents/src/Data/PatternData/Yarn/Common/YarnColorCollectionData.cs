@@ -104,9 +104,9 @@ public class YarnColorCollectionData : IYarnColorCollectionData, IDataContractRe
             throw new ArgumentOutOfRangeException();
         }
         break;
-      // For "Added", undo removes the recorded instance itself and redo inserts a fresh clone of
-      // it. "Removed" mirrors this, so redo removes and undo inserts a clone. A clone keeps the
-      // recorded task value apart from the live list.
+      // For "Added", undo removes the recorded instance itself and redo inserts that same instance
+      // again. "Removed" mirrors this, so redo removes and undo inserts it again. Reusing the
+      // instance keeps later undo and redo steps pointing at the item in the live list.
       case YarnColorCollectionDataColorCombinationsCollectionChangeType colorCombinationsCollectionDataArticleDataColorCombinationsCollectionChangeType:
         switch (colorCombinationsCollectionDataArticleDataColorCombinationsCollectionChangeType) {
           case YarnColorCollectionDataColorCombinationsCollectionChangeType.Added:
@@ -114,7 +114,7 @@ public class YarnColorCollectionData : IYarnColorCollectionData, IDataContractRe
               if (processType == ProcessType.Undo) {
                 RemoveYarnColorCombinationData(addElementTaskRefYarnColorCombinationData.NewValue);
               } else {
-                AddYarnColorCombinationData(addElementTaskRefYarnColorCombinationData.NewValue.PhxClone());
+                AddYarnColorCombinationData(addElementTaskRefYarnColorCombinationData.NewValue);
               }
             }
             break;
@@ -123,7 +123,7 @@ public class YarnColorCollectionData : IYarnColorCollectionData, IDataContractRe
               if (processType == ProcessType.Redo) {
                 RemoveYarnColorCombinationData(removeElementTaskRefYarnColorCombinationData.OldValue);
               } else {
-                AddYarnColorCombinationData(removeElementTaskRefYarnColorCombinationData.OldValue.PhxClone());
+                AddYarnColorCombinationData(removeElementTaskRefYarnColorCombinationData.OldValue);
               }
             }
             break;
