@@ -161,8 +161,8 @@ namespace Phx.Components.Data.PatternData.Yarn.Common
                     referencePoints.Remove(elementToRemove);
                 }
             }
-            // The removed instance is stored as the old value, and undo re-adds a clone of it
-            // rather than this same instance.
+            // The removed instance is stored as the old value, and undo re-adds this same
+            // instance.
             this.AddTransactionTask(elementToRemove, null, YarnTextureColorReferenceDataReferencePointsCollectionChangeType.Removed);
             FireReferencePointsCollectionChangedEvent(YarnTextureColorReferenceDataReferencePointsCollectionChangeType.Removed, elementToRemove);
             elementToRemove.ResetParent();
@@ -292,11 +292,9 @@ namespace Phx.Components.Data.PatternData.Yarn.Common
                                 }
                                 else
                                 {
-                                    // Redo adds a clone, not the recorded instance, so that
-                                    // instance is never inserted twice. Later undo of this redo
-                                    // removes the original instance, which is no longer in the
-                                    // list.
-                                    AddYarnTextureColorReferencePointData(((IDataTaskRef<YarnTextureColorReferencePointData>)dataTaskRef).NewValue.PhxClone());
+                                    // Redo adds the recorded instance again, so a later undo of
+                                    // this redo removes that same instance from the list.
+                                    AddYarnTextureColorReferencePointData(((IDataTaskRef<YarnTextureColorReferencePointData>)dataTaskRef).NewValue);
                                 }
                             }
                             break;
@@ -306,14 +304,14 @@ namespace Phx.Components.Data.PatternData.Yarn.Common
                             if ((dataTaskRef as IDataTaskRef<YarnTextureColorReferencePointData>)?.OldValue != null)
                             {
                                 // For a removal the directions are reversed: Redo removes again,
-                                // while Undo restores a clone of the removed point.
+                                // while Undo restores the removed point.
                                 if (processType == ProcessType.Redo)
                                 {
                                     RemoveYarnTextureColorReferencePointData(((IDataTaskRef<YarnTextureColorReferencePointData>)dataTaskRef).OldValue);
                                 }
                                 else
                                 {
-                                    AddYarnTextureColorReferencePointData(((IDataTaskRef<YarnTextureColorReferencePointData>)dataTaskRef).OldValue.PhxClone());
+                                    AddYarnTextureColorReferencePointData(((IDataTaskRef<YarnTextureColorReferencePointData>)dataTaskRef).OldValue);
                                 }
                             }
                             break;
