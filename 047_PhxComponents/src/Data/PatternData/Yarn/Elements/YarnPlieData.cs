@@ -136,12 +136,9 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
                                 }
                                 else
                                 {
-                                    // A clone is added on redo, not the stored instance, so the
-                                    // object held in the task never becomes owned again. Undo of
-                                    // this "Added" task removes the exact stored instance; after a
-                                    // redo put a clone in its place, that instance is no longer in
-                                    // the list.
-                                    AddPlieStartParameterData(newElementTaskRef.NewValue.PhxClone());
+                                    // The stored instance is added on redo, so a later undo of
+                                    // this "Added" task finds and removes that same instance.
+                                    AddPlieStartParameterData(newElementTaskRef.NewValue);
                                 }
                             }
                         }
@@ -157,9 +154,9 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
                                 }
                                 else
                                 {
-                                    // Undo of a removal also adds a clone, so the removed instance
-                                    // stays detached.
-                                    AddPlieStartParameterData(removedElementTaskRef.OldValue.PhxClone());
+                                    // Undo of a removal adds the stored instance back, so a later
+                                    // redo removes that same instance.
+                                    AddPlieStartParameterData(removedElementTaskRef.OldValue);
                                 }
                             }
                         }
