@@ -858,27 +858,27 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
                 switch ((YarnTextureDataColorReferencesCollectionChangeType)dataTaskRef.Property)
                 {
                     case YarnTextureDataColorReferencesCollectionChangeType.Added:
-                        // For an Added entry, undo removes the recorded instance and redo adds a
-                        // clone of it. After a redo, the list therefore holds a different object
-                        // than the one stored in the entry. Entries with a null NewValue, or of
+                        // For an Added entry, undo removes the recorded instance and redo adds the
+                        // same instance back. After a redo, the list therefore holds the object
+                        // stored in the entry. Entries with a null NewValue, or of
                         // another generic type, are skipped.
                         if (dataTaskRef is IDataTaskRef<YarnTextureColorReferenceData> && ((IDataTaskRef<YarnTextureColorReferenceData>)dataTaskRef).NewValue != null)
                         {
                             if (processType == ProcessType.Undo)
                                 RemoveYarnTextureColorReferenceData(((IDataTaskRef<YarnTextureColorReferenceData>)dataTaskRef).NewValue);
                             else
-                                AddYarnTextureColorReferenceData(((IDataTaskRef<YarnTextureColorReferenceData>)dataTaskRef).NewValue.PhxClone());
+                                AddYarnTextureColorReferenceData(((IDataTaskRef<YarnTextureColorReferenceData>)dataTaskRef).NewValue);
                         }
                         break;
                     case YarnTextureDataColorReferencesCollectionChangeType.Removed:
                         // Removed is the mirror of Added: redo removes the recorded instance, and
-                        // undo restores a clone of it.
+                        // undo restores that same instance.
                         if (dataTaskRef is IDataTaskRef<YarnTextureColorReferenceData> && ((IDataTaskRef<YarnTextureColorReferenceData>)dataTaskRef).OldValue != null)
                         {
                             if (processType == ProcessType.Redo)
                                 RemoveYarnTextureColorReferenceData(((IDataTaskRef<YarnTextureColorReferenceData>)dataTaskRef).OldValue);
                             else
-                                AddYarnTextureColorReferenceData(((IDataTaskRef<YarnTextureColorReferenceData>)dataTaskRef).OldValue.PhxClone());
+                                AddYarnTextureColorReferenceData(((IDataTaskRef<YarnTextureColorReferenceData>)dataTaskRef).OldValue);
                         }
                         break;
                     default:
@@ -990,8 +990,15 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
             // outer one's loading state early.
             bool isInLoadingOrCloningState = IoStatus.IsLoadingOrCloningActive;
             if (!isInLoadingOrCloningState) IoStatus.IsLoadingOrCloningActive = true;
-            bool result = Load(YDocument.Load(stream).Root);
-            if (!isInLoadingOrCloningState) IoStatus.IsLoadingOrCloningActive = false;
+            bool result;
+            try
+            {
+                result = Load(YDocument.Load(stream).Root);
+            }
+            finally
+            {
+                if (!isInLoadingOrCloningState) IoStatus.IsLoadingOrCloningActive = false;
+            }
 
             return result;
         }
