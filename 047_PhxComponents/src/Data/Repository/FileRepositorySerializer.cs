@@ -363,6 +363,9 @@ internal class FileRepositorySerializer : RepositorySerializerBase
             return;
         }
 
+        lockMutex.WaitOne();
+        try
+        {
         var indexDoc = LoadIndex();
         if (indexDoc?.Root == null)
         {
@@ -390,6 +393,11 @@ internal class FileRepositorySerializer : RepositorySerializerBase
 
             indexDoc.Root.Add(xelem);
             SaveIndex(indexDoc);
+        }
+        }
+        finally
+        {
+            lockMutex.ReleaseMutex();
         }
     }
 
@@ -476,6 +484,9 @@ internal class FileRepositorySerializer : RepositorySerializerBase
             return;
         }
 
+        lockMutex.WaitOne();
+        try
+        {
         var indexDoc = LoadIndex();
 
         if (indexDoc?.Root == null)
@@ -516,6 +527,11 @@ internal class FileRepositorySerializer : RepositorySerializerBase
         FireResponseEvent(response2);
 
         SaveIndex(indexDoc);
+        }
+        finally
+        {
+            lockMutex.ReleaseMutex();
+        }
     }
 
     public override void HandleCommandRemoveIndex([NotNull] Telegram commandTelegram)
@@ -542,6 +558,9 @@ internal class FileRepositorySerializer : RepositorySerializerBase
             return;
         }
 
+        lockMutex.WaitOne();
+        try
+        {
         var indexDoc = LoadIndex();
 
         if (indexDoc?.Root == null)
@@ -576,6 +595,11 @@ internal class FileRepositorySerializer : RepositorySerializerBase
         FireResponseEvent(response2);
 
         SaveIndex(indexDoc);
+        }
+        finally
+        {
+            lockMutex.ReleaseMutex();
+        }
     }
 
     public override void HandleCommandAddElement([NotNull] Telegram commandTelegram)
