@@ -133,7 +133,10 @@ namespace Phx.Components.Data.Repository
                     // Removed before reading, so responses arriving later for this label find no
                     // entry and are dropped.
                     this.responseEvents.TryRemove(commandTelegram.Label, out item);
-                    var response = item?.ReceivedTelegrams[0];
+                    var response = item?.ReceivedTelegrams.FirstOrDefault() ?? new Telegram(TelegramResponse.Error, commandTelegram.Label)
+                    {
+                        [ErrorParameter.Reason] = "TelegramLoadFailed"
+                    };
                     item?.Dispose();
                     return response;
                 }
