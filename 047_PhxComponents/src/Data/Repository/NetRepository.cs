@@ -83,7 +83,7 @@ namespace Phx.Components.Data.Repository
             this.serializer = serializer;
 
             var statusRequest = new Telegram(TelegramCommand.GetRepositoryStatus, Guid.NewGuid());
-            if (string.IsNullOrEmpty(authentification))
+            if (!string.IsNullOrEmpty(authentification))
             {
                 statusRequest[CommandParameter.Authentification] = authentification;
             }
@@ -421,6 +421,10 @@ namespace Phx.Components.Data.Repository
                     var responseTask = this.shadowRepository.ExecuteSingle(addCommandTelegram);
                     responseTask.Wait();
                     stopwatch.Stop();
+                    if (responseTask.Result.Response != TelegramResponse.Ok)
+                    {
+                        return false;
+                    }
                 }
 
                 // Both counters take the server's number, so the next transaction update starts
