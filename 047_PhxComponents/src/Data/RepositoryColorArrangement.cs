@@ -142,7 +142,10 @@ namespace Phx.Components.Data
                     }
 
                     // Set CA with renamed MetaData
-                    this.SetColorArrangementData(ca);
+                    if (ca != null)
+                    {
+                        this.SetColorArrangementData(ca);
+                    }
 
                     // with share repository - update share
                     if (isShare)
@@ -573,9 +576,9 @@ namespace Phx.Components.Data
                     return RepositoryProviderResult.NoColorArrangement;
                 }
 
-                // The path is taken from the loaded content's metadata, not from the share path of
-                // this item.
-                string shareCurrentPath = ca.MetaData.FilePath;
+                // The path is taken from the share path of this item, not from the loaded content's
+                // metadata.
+                string shareCurrentPath = this.Provider.ShareRepository.ShareRootDirectory + this.shareFilePath;
                 if (!this.Provider.IsSynchonizeInProgress)
                 {
                     if (this.Provider.IsShareOffline)
