@@ -135,7 +135,8 @@ namespace Phx.Components.Data
 				// to the caller.
 				try
 				{
-					File.SetAttributes(filePath, FileAttributes.ReadOnly);
+					var attributes = File.GetAttributes(filePath);
+					File.SetAttributes(filePath, value ? attributes | FileAttributes.ReadOnly : attributes & ~FileAttributes.ReadOnly);
 				}
 				catch (UnauthorizedAccessException) { return RepositoryProviderResult.AccessDenied; }
 				catch (ArgumentException) { return RepositoryProviderResult.InvalidName; }
@@ -554,8 +555,12 @@ namespace Phx.Components.Data
 			// local values stay as they were.
 			var reset = taskRead.Result.FirstOrDefault(tg => tg[RepositoryItemProperties.ItemId].Equals(ItemId.ToString()));
 			if (reset != null)
+			{
 				if (uint.TryParse(reset[RepositoryItemProperties.SortDescription], out var ui32))
 					sortDescription = ui32;
+				if (uint.TryParse(reset[RepositoryItemProperties.MetaData], out var meta))
+					metaData = meta;
+			}
 		}
 
 		/// <summary>Lädt alle gespeicherten Eigenschaften des Items erneut aus dem Repository</summary>
@@ -719,9 +724,8 @@ namespace Phx.Components.Data
 					if (common.SortDescription != sortDescription)
 					{
 						common.SortDescription = sortDescription;
-						// HasCustomData is set on this instance, even when the changed common item
-						// is the other one.
-						HasCustomData = true;
+						// HasCustomData is set on the common item, even when it is the other one.
+						common.HasCustomData = true;
 					}
 				}
 
@@ -730,7 +734,7 @@ namespace Phx.Components.Data
 					// MetaData is taken from the customer item as a whole, unlike the sort
 					// description, which is merged part by part.
 					common.MetaData = customer.MetaData;
-					HasCustomData = true;
+					common.HasCustomData = true;
 				}
 			}
 
@@ -766,10 +770,9 @@ namespace Phx.Components.Data
 			using (var memStream = new MemoryStream())
 				if (deserializedModule.SaveAsFileStream(storageSchema, memStream, true, Infrastructure.ApplicationSettings.ApplicationKind != Infrastructure.ApplicationKind.BoardPattern))
 				{
-					// Rewinding does not affect GetBuffer, which returns the whole underlying
-					// array.
+					// Rewinding does not affect ToArray, which copies only the written bytes.
 					memStream.Seek(0L, SeekOrigin.Begin); // rewind memory stream for reading
-					return Convert.ToBase64String(memStream.GetBuffer());
+					return Convert.ToBase64String(memStream.ToArray());
 				}
 
 			// An empty string means the save failed; callers cannot tell it from empty data.
@@ -784,7 +787,7 @@ namespace Phx.Components.Data
 				if (deserializedCa.SaveAsFileStream(storageSchema, memStream, true, Infrastructure.ApplicationSettings.ApplicationKind != Infrastructure.ApplicationKind.BoardPattern))
 				{
 					memStream.Seek(0L, SeekOrigin.Begin); // rewind memory stream for reading
-					return Convert.ToBase64String(memStream.GetBuffer());
+					return Convert.ToBase64String(memStream.ToArray());
 				}
 
 			return string.Empty;
@@ -798,7 +801,7 @@ namespace Phx.Components.Data
 				if (deserializedYarnTexture.SaveAsFileStream(storageSchema, memStream, true, Infrastructure.ApplicationSettings.ApplicationKind != Infrastructure.ApplicationKind.BoardPattern))
 				{
 					memStream.Seek(0L, SeekOrigin.Begin); // rewind memory stream for reading
-					return Convert.ToBase64String(memStream.GetBuffer());
+					return Convert.ToBase64String(memStream.ToArray());
 				}
 
 			return string.Empty;
@@ -812,7 +815,7 @@ namespace Phx.Components.Data
 				if (deserializedKa.SaveAsFileStream(storageSchema, memStream, true, Infrastructure.ApplicationSettings.ApplicationKind != Infrastructure.ApplicationKind.BoardPattern))
 				{
 					memStream.Seek(0L, SeekOrigin.Begin); // rewind memory stream for reading
-					return Convert.ToBase64String(memStream.GetBuffer());
+					return Convert.ToBase64String(memStream.ToArray());
 				}
 
 			return string.Empty;
@@ -826,7 +829,7 @@ namespace Phx.Components.Data
 				if (deserializedPatternElement.SaveAsFileStream(storageSchema, memStream, true, Infrastructure.ApplicationSettings.ApplicationKind != Infrastructure.ApplicationKind.BoardPattern))
 				{
 					memStream.Seek(0L, SeekOrigin.Begin); // rewind memory stream for reading
-					return Convert.ToBase64String(memStream.GetBuffer());
+					return Convert.ToBase64String(memStream.ToArray());
 				}
 
 			return string.Empty;
@@ -840,7 +843,7 @@ namespace Phx.Components.Data
 				if (deserializedShape.SaveAsFileStream(storageSchema, memStream, true, Infrastructure.ApplicationSettings.ApplicationKind != Infrastructure.ApplicationKind.BoardPattern))
 				{
 					memStream.Seek(0L, SeekOrigin.Begin); // rewind memory stream for reading
-					return Convert.ToBase64String(memStream.GetBuffer());
+					return Convert.ToBase64String(memStream.ToArray());
 				}
 
 			return string.Empty;
@@ -855,7 +858,7 @@ namespace Phx.Components.Data
 				if (((PatternData.Shape.IShapeCollection)deserializedShape).SaveAsFileStream(storageSchema, memStream, true, Infrastructure.ApplicationSettings.ApplicationKind != Infrastructure.ApplicationKind.BoardPattern))
 				{
 					memStream.Seek(0L, SeekOrigin.Begin); // rewind memory stream for reading
-					return Convert.ToBase64String(memStream.GetBuffer());
+					return Convert.ToBase64String(memStream.ToArray());
 				}
 
 			return string.Empty;
@@ -869,7 +872,7 @@ namespace Phx.Components.Data
 				if (deserializedMachine.SaveAsFileStream(storageSchema, memStream, true))
 				{
 					memStream.Seek(0L, SeekOrigin.Begin); // rewind memory stream for reading
-					return Convert.ToBase64String(memStream.GetBuffer());
+					return Convert.ToBase64String(memStream.ToArray());
 				}
 
 			return string.Empty;
