@@ -155,7 +155,7 @@ namespace Phx.Components.Data
 					// The cache is filled only after the index accepts the item, so the cache
 					// never holds entries the index rejected. The indexer assignment also
 					// overwrites an existing key.
-					children[rci.ItemId]   = rci;
+					lock (children) { children[rci.ItemId]   = rci; }
 					repositoryItem = rci;
 					// Other parts are told after the cache is updated, so a listener that reads
 					// this folder already finds the new item.
@@ -1319,7 +1319,7 @@ namespace Phx.Components.Data
 	{
 		/// <summary>
 		/// Cache of the direct children, keyed by ItemId. Every access goes through lock(children).
-		/// The Add methods write to it without the lock.
+		/// Most Add methods write to it without the lock.
 		/// </summary>
 		private readonly Dictionary<Guid, RepositoryItemBase> children 
 			= new Dictionary<Guid, RepositoryItemBase>();
