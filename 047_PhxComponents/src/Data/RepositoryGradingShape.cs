@@ -128,9 +128,12 @@ namespace Phx.Components.Data
                         // take grading shape from repository
                         GetShapeData(out shapeCollectionGrading);
                     }
-                    // SetShapeData runs on every successful rename, so the stored content keeps
-                    // the same name as the metadata. Its own result is not returned.
-                    SetShapeData(shapeCollectionGrading);
+                    // SetShapeData runs on every successful rename that has shape data, so the stored
+                    // content keeps the same name as the metadata. Its own result is not returned.
+                    if (shapeCollectionGrading != null)
+                    {
+                        SetShapeData(shapeCollectionGrading);
+                    }
 
                     // Update share structure after DCFiles content.
                     if (isChangingShareElement == true)
