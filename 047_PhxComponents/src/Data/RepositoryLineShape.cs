@@ -141,7 +141,10 @@ namespace Phx.Components.Data
                     {
                         GetShapeData(out shapeCollection);
                     }
-                    SetShapeData(shapeCollection);
+                    if (shapeCollection != null)
+                    {
+                        SetShapeData(shapeCollection);
+                    }
 
                     if (isShare)
                     {
