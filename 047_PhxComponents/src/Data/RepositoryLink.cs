@@ -56,7 +56,7 @@ namespace Phx.Components.Data
                 if (string.IsNullOrEmpty(base.Name))
                 {
                     // bei Firmware-Links: falls der Name des Links nicht gesetzt ist, Namen des verlinkten Objektes (ohne Versionsangabe) zurückgeben
-                    if (IsFirmware)
+                    if (IsFirmware && this.TargetItem != null)
                         return this.TargetItem.Name;
                     
                     // falls das verlinkte Objekt nicht (mehr) vorhanden ist: eigenen (leeren) Namen zurückgeben
