@@ -44,6 +44,19 @@ namespace Phx.Tests.Data
     }
 
     [Fact]
+    public void Writing_SignedUnsignedAndKeyValues_GivesTheMachineByteOrder()
+    {
+      string words = Convert.ToBase64String(new byte[] { 0xFF, 0xFF, 0x2C, 0x01 });
+      string longs = Convert.ToBase64String(new byte[] { 0x01, 0x00, 0x00, 0x80 });
+
+      Assert.Equal(words, ArrayBase64.ToBase64(new short[] { -1, 300 }, false));
+      Assert.Equal(words, ArrayBase64.ToBase64((Array)new short[] { -1, 300 }, false));
+      Assert.Equal(words, ArrayBase64.ToBase64(new[] { new Key16 { Key = ushort.MaxValue }, new Key16 { Key = 300 } }, false));
+      Assert.Equal(longs, ArrayBase64.ToBase64(new uint[] { 0x80000001 }, false));
+      Assert.Equal(longs, ArrayBase64.ToBase64((Array)new[] { new FKey32 { Key = 0x80000001 } }, false));
+    }
+
+    [Fact]
     public void Reading_TakesTheHexForm_DropsAnOddByte_AndGivesNullForNoText()
     {
       Assert.Equal(new ushort[] { 0x0201 }, ArrayBase64.FromBase64<ushort>("{01,02}", false));
