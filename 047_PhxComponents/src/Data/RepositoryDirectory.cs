@@ -258,7 +258,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					dir.Directory          = this;
-					children[dir.ItemId]   = dir;
+					lock (children) { children[dir.ItemId]   = dir; }
 					repositoryItem = dir;
 					SendBroadcast(command, RepositoryItemType.Directory);
 					return RepositoryProviderResult.Ok;
@@ -439,7 +439,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					rci.Directory          = this;
-					children[rci.ItemId] = rci;
+					lock (children) { children[rci.ItemId] = rci; }
 					repositoryItem = rci;
 					SendBroadcast(command, RepositoryItemType.GradingShape);
 					if (IsSharePath)
@@ -544,7 +544,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					rci.Directory          = this;
-					children[rci.ItemId]   = rci;
+					lock (children) { children[rci.ItemId]   = rci; }
 					repositoryItem = rci;
 					SendBroadcast(command, RepositoryItemType.LineShape);
 					if (IsSharePath)
@@ -600,7 +600,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					repositoryLink.Directory           = this;
-					children[repositoryLink.ItemId] = repositoryLink;
+					lock (children) { children[repositoryLink.ItemId] = repositoryLink; }
 					repositoryItem = repositoryLink;
 					SendBroadcast(command, RepositoryItemType.Link);
 					return RepositoryProviderResult.Ok;
@@ -707,7 +707,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					rci.Directory          = this;
-					children[rci.ItemId]   = rci;
+					lock (children) { children[rci.ItemId]   = rci; }
 					repositoryItem = rci;
 					SendBroadcast(command, RepositoryItemType.Machine);
 					if (IsSharePath)
@@ -812,7 +812,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					rci.Directory          = this;
-					children[rci.ItemId]   = rci;
+					lock (children) { children[rci.ItemId]   = rci; }
 					repositoryItem = rci;
 					// Modules are broadcast as KnittingElement, not with a module type of their
 					// own.
@@ -919,7 +919,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					rci.Directory          = this;
-					children[rci.ItemId]   = rci;
+					lock (children) { children[rci.ItemId]   = rci; }
 					repositoryItem = rci;
 					SendBroadcast(command, RepositoryItemType.ModuleArrangement);
 					if (IsSharePath)
@@ -975,7 +975,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					repositoryNeedleAction.Directory           = this;
-					children[repositoryNeedleAction.ItemId] = repositoryNeedleAction;
+					lock (children) { children[repositoryNeedleAction.ItemId] = repositoryNeedleAction; }
 					repositoryItem = repositoryNeedleAction;
 					SendBroadcast(command, RepositoryItemType.NeedleAction);
 					return RepositoryProviderResult.Ok;
@@ -1082,7 +1082,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					rci.Directory          = this;
-					children[rci.ItemId]   = rci;
+					lock (children) { children[rci.ItemId]   = rci; }
 					repositoryItem = rci;
 					SendBroadcast(command, RepositoryItemType.PatternElement);
 					if (IsSharePath)
@@ -1187,7 +1187,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					rci.Directory          = this;
-					children[rci.ItemId]   = rci;
+					lock (children) { children[rci.ItemId]   = rci; }
 					repositoryItem = rci;
 					SendBroadcast(command, RepositoryItemType.YarnTexture);
 					if (IsSharePath)
@@ -1295,7 +1295,7 @@ namespace Phx.Components.Data
 				if (response.Response.Value == Repository.TelegramResponse.Ok)
 				{
 					rci.Directory          = this;
-					children[rci.ItemId]   = rci;
+					lock (children) { children[rci.ItemId]   = rci; }
 					repositoryItem = rci;
 					SendBroadcast(command, RepositoryItemType.YarnType);
 					if (IsSharePath)
@@ -1319,7 +1319,6 @@ namespace Phx.Components.Data
 	{
 		/// <summary>
 		/// Cache of the direct children, keyed by ItemId. Every access goes through lock(children).
-		/// Most Add methods write to it without the lock.
 		/// </summary>
 		private readonly Dictionary<Guid, RepositoryItemBase> children 
 			= new Dictionary<Guid, RepositoryItemBase>();
