@@ -146,7 +146,10 @@ namespace Phx.Components.Data
                         }
                         // The result of SetModuleData is not checked. The rename reports Ok once
                         // the metadata telegram succeeded.
-                        SetModuleData(moduleData);
+                        if (moduleData != null)
+                        {
+                            SetModuleData(moduleData);
+                        }
 
                         return RepositoryProviderResult.Ok;
                     }
