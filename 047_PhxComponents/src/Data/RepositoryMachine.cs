@@ -163,7 +163,8 @@ namespace Phx.Components.Data
                             GetMachineData(out machineData);
                         // Writing the data back stores the renamed TypeName in the content as well
                         // as in the metadata.
-                        SetMachineData(machineData); 
+                        if (machineData != null)
+                            SetMachineData(machineData); 
 
                         if (isShare)
                         {
