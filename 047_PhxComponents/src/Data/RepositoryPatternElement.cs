@@ -279,7 +279,10 @@ namespace Phx.Components.Data
 
                     // The result is ignored. The rename counts as Ok even if writing the pattern
                     // data fails.
-                    SetPatternElementData(patternElementData);
+                    if (patternElementData != null)
+                    {
+                        SetPatternElementData(patternElementData);
+                    }
 
                     if (isShareRepository)
                     {
