@@ -142,7 +142,8 @@ internal class RepositoryYarnTexture : RepositoryItemBase, IRepositoryYarnTextur
                 // ImportMetaData puts the new name into it.
                 if (yarnTexture == null)
                     GetYarnTextureData(out yarnTexture);
-                SetYarnTextureData(yarnTexture);
+                if (yarnTexture != null)
+                    SetYarnTextureData(yarnTexture);
 
                 if (isShare)
                 {
