@@ -161,7 +161,10 @@ namespace Phx.Components.Data
 
                         // This writes the content with the new name. On a share it also writes the
                         // share file.
-                        SetYarnTypeData(yarnType);  // Save YarnTypeData with new name
+                        if (yarnType != null)
+                        {
+                            SetYarnTypeData(yarnType);  // Save YarnTypeData with new name
+                        }
 
                         if (shareRepositoryAccess)
                         {
