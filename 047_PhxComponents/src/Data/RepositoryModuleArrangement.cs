@@ -174,7 +174,10 @@ namespace Phx.Components.Data
           }
           // Writes content and metadata again so the name inside the stored content matches the
           // indexed name. On a share entry this also rewrites the share file.
-          this.SetModuleArrangementData(currentMA);
+          if (currentMA != null)
+          {
+            this.SetModuleArrangementData(currentMA);
+          }
 
           // Update ShareDirectory - nur wenn im Sharebereich
           if (isShare)
