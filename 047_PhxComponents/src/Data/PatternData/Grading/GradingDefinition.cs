@@ -284,8 +284,9 @@ internal class GradingDefinition : IGradingDefinition
                 if (this.image1AsData != null)
                 {
                     using (var ms = new MemoryStream(this.image1AsData))
+                    using (var image = Image.FromStream(ms))
                     {
-                        result = (Bitmap)Image.FromStream(ms);
+                        result = new Bitmap(image);
                     }
                 }
                 else
@@ -350,8 +351,9 @@ internal class GradingDefinition : IGradingDefinition
                 if (this.image2AsData != null)
                 {
                     using (var ms = new MemoryStream(this.image2AsData))
+                    using (var image = Image.FromStream(ms))
                     {
-                        result = (Bitmap)Image.FromStream(ms);
+                        result = new Bitmap(image);
                     }
                 }
                 else
@@ -410,8 +412,9 @@ internal class GradingDefinition : IGradingDefinition
                 if (this.imageCompanyLogoAsData != null)
                 {
                     using (var ms = new MemoryStream(this.ImageCompanyLogoAsData!))
+                    using (var image = Image.FromStream(ms))
                     {
-                        result = (Bitmap)Image.FromStream(ms);
+                        result = new Bitmap(image);
                     }
                 }
                 else
@@ -609,8 +612,8 @@ internal class GradingDefinition : IGradingDefinition
                 {
                     int x, y, imageWidth, imageHeight;
 
-                    // A portrait image is fitted to the height and centred horizontally. For
-                    // example, 200 x 400 becomes 100 x 200, drawn at x = (300 - 100) / 2 = 100.
+                    // An image narrower than 3:2 is fitted to the height and centred horizontally.
+                    // For example, 200 x 400 becomes 100 x 200, drawn at x = (300 - 100) / 2 = 100.
                     if (origBitmap.Height * MAX_IMAGE_WIDTH > origBitmap.Width * MAX_IMAGE_HEIGHT)
                     {
                         imageWidth = origBitmap.Width * MAX_IMAGE_HEIGHT / origBitmap.Height;
