@@ -34,5 +34,26 @@ namespace Phx.Tests.Data
       Assert.Empty(set);
       Assert.True(set.Add(NeedleDataKind.SymbolId));
     }
+
+    [Fact]
+    public void FlagSets_RemovingACombinationOfStoredFlags_ChangesNothing()
+    {
+      var needles = new NeedleDataKindSet { NeedleDataKind.KeKey, NeedleDataKind.SymbolId };
+      Assert.False(needles.Remove(NeedleDataKind.KeKey | NeedleDataKind.SymbolId));
+      Assert.Equal(new[] { NeedleDataKind.KeKey, NeedleDataKind.SymbolId }, needles.ToArray());
+
+      var rows = new RowDataPropertySet { RowDataProperty.RowId, RowDataProperty.RowKind };
+      Assert.False(rows.Remove(RowDataProperty.RowId | RowDataProperty.RowKind));
+      Assert.Equal(new[] { RowDataProperty.RowId, RowDataProperty.RowKind }, rows.ToArray());
+      Assert.True(rows.Contains(RowDataProperty.RowKind));
+
+      var columns = new ColumnDataPropertySet { ColumnDataProperty.ColumnId, ColumnDataProperty.ColumnNumber };
+      Assert.False(columns.Remove(ColumnDataProperty.ColumnId | ColumnDataProperty.ColumnNumber));
+      Assert.Equal(new[] { ColumnDataProperty.ColumnId, ColumnDataProperty.ColumnNumber }, columns.ToArray());
+
+      var selections = new SelectionKindSet { SelectionKind.Selection, SelectionKind.SearchHit };
+      Assert.False(selections.Remove(SelectionKind.Selection | SelectionKind.SearchHit));
+      Assert.Equal(new[] { SelectionKind.Selection, SelectionKind.SearchHit }, selections.ToArray());
+    }
   }
 }
