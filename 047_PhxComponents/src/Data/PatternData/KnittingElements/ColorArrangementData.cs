@@ -790,10 +790,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 return false;
             }
 
-            // The loading flag suppresses undo tasks and modified marking. It is cleared on
-            // failure here, but an exception thrown during load leaves it set.
+            // The loading flag suppresses undo tasks and modified marking. It is cleared again on
+            // every way out, an exception thrown during load included.
             IoStatus.IsLoadingOrCloningActive = true;
 
+            try
+            {
             if (!patternProject.Load(YDocument.Load(projectInfoPathname).Root))
             {
                 IoStatus.IsLoadingOrCloningActive = false;
@@ -839,8 +841,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 if (File.Exists(recPathname))
                     metaData.FilePath = File.ReadAllText(recPathname);
             }
-
-            IoStatus.IsLoadingOrCloningActive = false;
+            }
+            finally
+            {
+                IoStatus.IsLoadingOrCloningActive = false;
+            }
 
             return true;
         }
@@ -866,6 +871,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
                     IoStatus.IsLoadingOrCloningActive = true;
 
+                    try
+                    {
                     if (!patternProject.Load(YDocument.Load(projectEntrySteam).Root))
                     {
                         IoStatus.IsLoadingOrCloningActive = false;
@@ -873,7 +880,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     }
 
                     stateData.UpdateUsedInformation();
-                    IoStatus.IsLoadingOrCloningActive = false;
+                    }
+                    finally
+                    {
+                        IoStatus.IsLoadingOrCloningActive = false;
+                    }
                 }
 
                 return true;
