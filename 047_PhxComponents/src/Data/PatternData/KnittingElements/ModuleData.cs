@@ -1166,6 +1166,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
 
       IoStatus.IsLoadingOrCloningActive = true;
 
+      try
+      {
       if (!PatternProject.Load(YDocument.Load(fileNameInWorkspace).Root))
       {
         IoStatus.IsLoadingOrCloningActive = false;
@@ -1208,8 +1210,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           metaData.FilePath = File.ReadAllText(autoSaveFileNameFile);
         }
       }
-      
-      IoStatus.IsLoadingOrCloningActive = false;
+      }
+      finally
+      {
+        IoStatus.IsLoadingOrCloningActive = false;
+      }
       return true;
     }
 
@@ -1234,6 +1239,8 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           var str= entry.Open();
           IoStatus.IsLoadingOrCloningActive = true;
 
+          try
+          {
           if (!PatternProject.Load(YDocument.Load(str).Root))
           {
             IoStatus.IsLoadingOrCloningActive = false;
@@ -1241,7 +1248,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
           }
 
           stateData.UpdateUsedInformation();
-          IoStatus.IsLoadingOrCloningActive = false;
+          }
+          finally
+          {
+            IoStatus.IsLoadingOrCloningActive = false;
+          }
         }
         return true; 
       } 
