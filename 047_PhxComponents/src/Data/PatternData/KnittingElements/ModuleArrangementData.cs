@@ -757,6 +757,8 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
 
         IoStatus.IsLoadingOrCloningActive = true;
 
+        try
+        {
         stream.Seek(0, SeekOrigin.Begin);
         using (var archive = new ZipArchive(stream))
         {
@@ -773,8 +775,11 @@ internal class ModuleArrangementData : IModuleArrangementData, ICleanup
                 this.stateData.UpdateUsedInformation();
             }
         }
-
-        IoStatus.IsLoadingOrCloningActive = false;
+        }
+        finally
+        {
+            IoStatus.IsLoadingOrCloningActive = false;
+        }
 
         return true;
     }
