@@ -346,9 +346,11 @@ namespace Phx.Components.Data.PatternData.Pattern
                 }
 
                 using( MemoryStream? ms = new MemoryStream( this.ImageCompanyLogoAsData ) )
+                using( Image img = Image.FromStream( ms ) )
                 {
-                    // The bitmap is returned after its source stream is disposed.
-                    return (Bitmap)Image.FromStream( ms );
+                    // A copy is returned, because an image read from a stream needs that stream
+                    // open for its whole life.
+                    return new Bitmap( img );
                 }
             }
 
@@ -486,8 +488,9 @@ namespace Phx.Components.Data.PatternData.Pattern
                 }
 
                 using( MemoryStream? ms = new MemoryStream( this.image1AsData ) )
+                using( Image img = Image.FromStream( ms ) )
                 {
-                    return (Bitmap)Image.FromStream( ms );
+                    return new Bitmap( img );
                 }
             }
 
@@ -549,8 +552,9 @@ namespace Phx.Components.Data.PatternData.Pattern
                 }
 
                 using( MemoryStream? ms = new MemoryStream( this.image2AsData ) )
+                using( Image img = Image.FromStream( ms ) )
                 {
-                    return (Bitmap)Image.FromStream( ms );
+                    return new Bitmap( img );
                 }
             }
 
