@@ -121,7 +121,7 @@ public class YarnColorCombinationData : IYarnColorCombinationData, IDataContract
 
   /// <summary>
   /// Property tasks are replayed through the setters. Color list tasks follow the same scheme as
-  /// the parent collection: the recorded instance is removed, and a clone is added back.
+  /// the parent collection: the recorded instance is removed and added back.
   /// </summary>
   public void Process(IDataTaskRef dataTaskRef, ProcessType processType) {
     switch (dataTaskRef.Property) {
@@ -150,7 +150,7 @@ public class YarnColorCombinationData : IYarnColorCombinationData, IDataContract
               if (processType == ProcessType.Undo) {
                 RemoveYarnColorData(addElementTaskRefYarnColorData.NewValue);
               } else {
-                AddYarnColorData(addElementTaskRefYarnColorData.NewValue.PhxClone());
+                AddYarnColorData(addElementTaskRefYarnColorData.NewValue);
               }
             }
             break;
@@ -159,7 +159,7 @@ public class YarnColorCombinationData : IYarnColorCombinationData, IDataContract
               if (processType == ProcessType.Redo) {
                 RemoveYarnColorData(removeElementTaskRefYarnColorData.OldValue);
               } else {
-                AddYarnColorData(removeElementTaskRefYarnColorData.OldValue.PhxClone());
+                AddYarnColorData(removeElementTaskRefYarnColorData.OldValue);
               }
             }
             break;
