@@ -272,7 +272,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
 
         /// <summary>
         /// Replays one recorded change through the public setters (undo: old value, redo: new
-        /// value). A removed or added ply comes back as a clone of the recorded one.
+        /// value). A removed or added ply comes back as the recorded instance.
         /// </summary>
         public override void Process(IDataTaskRef dataTaskRef, ProcessType processType)
         {
@@ -329,7 +329,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
                             if (processType == ProcessType.Undo)
                                 RemoveYarnPlieData(plieRef.NewValue);
                             else
-                                AddYarnPlieData(plieRef.NewValue.PhxClone());
+                                AddYarnPlieData(plieRef.NewValue);
                             break;
                         case YarnTypeDataPliesCollectionChangeType.Removed:
                             if (plieRef.OldValue == null)
@@ -337,7 +337,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
                             if (processType == ProcessType.Redo)
                                 RemoveYarnPlieData(plieRef.OldValue);
                             else
-                                AddYarnPlieData(plieRef.OldValue.PhxClone());
+                                AddYarnPlieData(plieRef.OldValue);
                             break;
                         default:
                             throw new ArgumentOutOfRangeException();
