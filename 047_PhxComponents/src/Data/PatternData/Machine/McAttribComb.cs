@@ -68,12 +68,12 @@ namespace Phx.Components.Data.PatternData.Machine
                 // The undo task and the change event go out before the field changes, so the task
                 // carries the old value and handlers still read the old state. Before the first
                 // user setting, the same value is still recorded so that HasClientData becomes
-                // true.
+                // true. HasClientData is set first, so undo, which replays newest first, resets
+                // it after restoring the value.
+                HasClientData = true;
                 this.AddTransactionTask(clientData.isEnabled, value, CombProperties.IsEnabled);
                 dataChangedEvent.FireEvent(this, new EventArgs<CombProperties>(CombProperties.IsEnabled));
                 clientData.isEnabled = value;
-                
-                HasClientData = true;
             }
         }
 
