@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
@@ -74,6 +75,36 @@ namespace Phx.Tests.Data.DataProject
       Assert.False(bool.Parse(saved.Attribute("a0").Value));
 
       Assert.False(new McAttribAuxTakeDown().Load(YElement.Parse("<AuxTakeDown a0=\"true\" />")));
+    }
+
+    [Fact]
+    public void IntarsiaDriveTypeAndAnOffComb_ComeBackFromTheirSavedNodes()
+    {
+      var schema = new FirstVersionSchema();
+      var written = new McAttribSupportedYc { IntarsiaYarnCarrierDriveType = IntarsiaYarnCarrierDriveType.IntarsiaYarnCarrierDriveType2 };
+      YElement node = written.Save(schema, new YElement("SupportedYc"));
+
+      var read = new McAttribSupportedYc();
+      Assert.True(read.Load(YElement.Parse(node.ToString())));
+      Assert.Equal(IntarsiaYarnCarrierDriveType.IntarsiaYarnCarrierDriveType2, read.IntarsiaYarnCarrierDriveType);
+
+      // An off comb is saved as the version alone; reading it back keeps the choice to save.
+      var comb = new McAttribComb();
+      Assert.True(comb.Load(YElement.Parse("<Comb v=\"1\" />")));
+      Assert.False(comb.IsEnabled);
+      Assert.NotNull(comb.Save(schema, new YElement("Comb")));
+    }
+
+    [Fact]
+    public void MachineBaseSteps_AreReplayedByUndoAndRedo()
+    {
+      var attrib = (McAttribBase)new McAttrib(null).BaseData;
+      attrib.Process(new DataTaskRef<int>(attrib, -1, 5, McBaseProperties.NameServerId), ProcessType.Redo);
+      Assert.Equal(5, attrib.NameServerId);
+      Assert.True(attrib.IsClientMachine);
+
+      attrib.Process(new DataTaskRef<bool>(attrib, false, true, McBaseProperties.IsClientMachine), ProcessType.Undo);
+      Assert.False(attrib.IsClientMachine);
     }
 
     [Fact]
