@@ -1,4 +1,6 @@
 using System.IO;
+using System.Xml.Linq;
+using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.PrintData;
 using Xunit;
 
@@ -39,6 +41,31 @@ namespace Phx.Tests.Data
 
       LoadLayout("<Layout v=\"2\" schema=\"6.4\" a0=\"A4\" />", out loaded);
       Assert.False(loaded);
+    }
+
+    [Fact]
+    public void TableColumnAndRow_AreRemovedAtTheEnd_AndEmptyCellsSave()
+    {
+      var layout = DependencyInjectionFactory.GetInstance<ICustomerLayout>();
+      layout.Create("A4");
+      IPrintItemTableRw table = new PrintItems(layout).CreateNewTable();
+      table.AddColumn();
+      table.AddColumn();
+      table.AddRow();
+      table.ColumnWidthPositions[0] = 40.0;
+      table.RowHeightPositions[0] = 20.0;
+      byte[] firstCell = { 1 };
+      table.SetContent(0, 0, firstCell);
+
+      var schema = new StorageSchema();
+      schema.LoadLatestSchema();
+      Assert.NotNull(table.Save(schema, new YElement("Table")));
+
+      table.RemoveColumn();
+      table.RemoveRow();
+      Assert.Equal(new[] { 40.0 }, table.ColumnWidthPositions);
+      Assert.Equal(new[] { 20.0 }, table.RowHeightPositions);
+      Assert.Same(firstCell, table.GetContent(0, 0));
     }
 
     [Fact]
