@@ -117,9 +117,9 @@ namespace Phx.Components.Data.PatternData.Machine
 
                 // The transaction task is added before the field changes so it captures the old
                 // value for undo.
+                this.HasClientData = true;
                 this.AddTransactionTask(this.clientData.isEnabled, value, AuxTakeDownProperties.IsEnabled);
                 this.clientData.isEnabled = value;
-                this.HasClientData = true;
                 this.dataChangedEvent.FireEvent(this, new EventArgs<AuxTakeDownProperties>(AuxTakeDownProperties.IsEnabled));
             }
         }
