@@ -117,12 +117,12 @@ namespace Phx.Components.Data.PatternData.Machine
                 if (this.hasClientData && this.clientData.isEnabled == value)
                     return;
 
+                this.HasClientData = true;
                 this.AddTransactionTask(this.clientData.isEnabled, value, BandTakeDownProperties.IsEnabled);
                 // Here the event fires before the field changes, so handlers reading IsEnabled
                 // during the event still see the old value.
                 this.dataChangedEvent.FireEvent(this, new EventArgs<BandTakeDownProperties>(BandTakeDownProperties.IsEnabled));
                 this.clientData.isEnabled = value;
-                this.HasClientData = true;
             }
         }
 
