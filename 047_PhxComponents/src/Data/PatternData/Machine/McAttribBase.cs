@@ -110,6 +110,7 @@ namespace Phx.Components.Data.PatternData.Machine
                     return;
                 }
 
+                HasClientData = true;
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.TypeName, value, McBaseProperties.TypeName);
                 // Handlers run before the new value is stored, so a handler that reads TypeName
@@ -117,7 +118,6 @@ namespace Phx.Components.Data.PatternData.Machine
                 dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.TypeName));
 
                 clientData.TypeName = value;
-                HasClientData = true;
             }
         }
 
@@ -134,13 +134,13 @@ namespace Phx.Components.Data.PatternData.Machine
                     return;
                 }
 
+                HasClientData = true;
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.FileName, value, McBaseProperties.FileName);
                 // Handlers see the old value; it is stored only after the event.
                 dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.FileName));
 
                 clientData.FileName = value;
-                HasClientData = true;
             }
         }
 
@@ -154,13 +154,13 @@ namespace Phx.Components.Data.PatternData.Machine
                     return;
                 }
 
+                HasClientData = true;
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.FileNameConfigurationTemplate, value, McBaseProperties.FileNameConfigurationTemplate);
                 // Handlers see the old value; it is stored only after the event.
                 dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.FileNameConfigurationTemplate));
 
                 clientData.FileNameConfigurationTemplate = value;
-                HasClientData = true;
             }
         }
 
@@ -174,13 +174,13 @@ namespace Phx.Components.Data.PatternData.Machine
                     return;
                 }
 
+                HasClientData = true;
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.FileNameKwConfigurationTemplate, value, McBaseProperties.FileNameKwConfigurationTemplate);
                 // Handlers see the old value; it is stored only after the event.
                 dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.FileNameKwConfigurationTemplate));
 
                 clientData.FileNameKwConfigurationTemplate = value;
-                HasClientData = true;
             }
         }
 
@@ -209,13 +209,13 @@ namespace Phx.Components.Data.PatternData.Machine
                     return;
                 }
 
+                HasClientData = true;
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.ClientMcId, value, McBaseProperties.ClientMcId);
                 // Handlers see the old value; it is stored only after the event.
                 dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.ClientMcId));
 
                 clientData.ClientMcId = value;
-                HasClientData = true;
             }
         }
 
@@ -229,13 +229,13 @@ namespace Phx.Components.Data.PatternData.Machine
                     return;
                 }
 
+                HasClientData = true;
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.McOsVersion, value, McBaseProperties.McOsVersion);
                 // Handlers see the old value; it is stored only after the event.
                 dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.McOsVersion));
 
                 clientData.McOsVersion = value;
-                HasClientData = true;
             }
         }
 
@@ -249,13 +249,13 @@ namespace Phx.Components.Data.PatternData.Machine
                     return;
                 }
 
+                HasClientData = true;
                 // ReSharper disable once ExplicitCallerInfoArgument
                 AddTransactionTask(clientData.NameServerId, value, McBaseProperties.NameServerId);
                 // Handlers see the old value; it is stored only after the event.
                 dataChangedEvent.FireEvent(this, new EventArgs<McBaseProperties>(McBaseProperties.NameServerId));
 
                 clientData.NameServerId = value;
-                HasClientData = true;
             }
         }
 
