@@ -191,9 +191,9 @@ namespace Phx.Components.Data.PatternData.Machine
                 if (hasClientData && clientData.usedConfigId == value)
                     return;
                 // The undo record is written before the field changes so it holds the old ID.
+                HasClientData = true;
                 AddTransactionTask(clientData.usedConfigId, value, ClampProperties.UsedConfigId);
                 clientData.usedConfigId = value;
-                HasClientData = true;
                 dataChangedEvent.FireEvent(this, new EventArgs<ClampProperties>(ClampProperties.UsedConfigId));
             }
         }
