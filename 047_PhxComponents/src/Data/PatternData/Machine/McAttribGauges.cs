@@ -127,12 +127,10 @@ namespace Phx.Components.Data.PatternData.Machine
 
                 // The undo task records the old value before the field changes; undo sends it back
                 // through this setter via Process.
+                HasClientData = true;
                 this.AddTransactionTask(oldValue:(byte)_clientData.gaugeId, newValue:value, property: GaugeProperties.GaugeId);
 
                 _clientData.gaugeId = value;
-                // HasClientData is set after the value, so its own undo task comes second in the
-                // transaction.
-                HasClientData = true;
 
                 _dataChangedEvent.FireEvent(this, new EventArgs<GaugeProperties>(GaugeProperties.GaugeId));
             }
@@ -160,10 +158,10 @@ namespace Phx.Components.Data.PatternData.Machine
             {
                 if (HasClientData && _clientData.needleHookGaugeId == value) return;
 
+                HasClientData = true;
                 this.AddTransactionTask(oldValue:_clientData.needleHookGaugeId, newValue:value, property:GaugeProperties.NeedleHookGaugeId);
 
                 _clientData.needleHookGaugeId = value;
-                HasClientData = true;
 
                 _dataChangedEvent.FireEvent(this, new EventArgs<GaugeProperties>(GaugeProperties.NeedleHookGaugeId));
             }
