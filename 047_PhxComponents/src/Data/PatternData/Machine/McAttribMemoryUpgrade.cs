@@ -75,6 +75,7 @@ namespace Phx.Components.Data.PatternData.Machine
             {
                 if (hasClientData && _clientMcData.usedUpgradeId == value) return;
 
+                HasClientData = true;
                 this.AddTransactionTask(oldValue:_clientMcData.usedUpgradeId, newValue:value, property: MemoryUpgradeProperties.UsedUpgradeId);
 
                 // Here the event fires before the field changes, so handlers that read MemoryID
@@ -82,7 +83,6 @@ namespace Phx.Components.Data.PatternData.Machine
                 _dataChangedEvent.FireEvent(this, new EventArgs<MemoryUpgradeProperties>(MemoryUpgradeProperties.UsedUpgradeId));
 
                 _clientMcData.usedUpgradeId = value;
-                HasClientData = true;
             }
         }
         
