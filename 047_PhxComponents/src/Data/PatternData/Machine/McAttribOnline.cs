@@ -58,12 +58,10 @@ namespace Phx.Components.Data.PatternData.Machine
 
                 // The task has to capture the old value before the field is overwritten, otherwise
                 // undo would restore the new value.
+                this.HasClientData = true;
                 this.AddTransactionTask(this.clientData.Type, value, OnlineProperties.Type);
 
                 this.clientData.Type = value;
-                // This is set after the value, so an undo recorded in the same transaction clears
-                // the flag after the value has been restored.
-                this.HasClientData = true;
 
                 this.dataChangedEvent.FireEvent(this, new EventArgs<OnlineProperties>(OnlineProperties.Type));
             }
@@ -77,10 +75,10 @@ namespace Phx.Components.Data.PatternData.Machine
                 if (this.HasClientData && this.clientData.NetworkName == value)
                     return;
 
+                this.HasClientData = true;
                 this.AddTransactionTask(this.clientData.NetworkName, value, OnlineProperties.NetworkName);
 
                 this.clientData.NetworkName = value;
-                this.HasClientData = true;
 
                 this.dataChangedEvent.FireEvent(this, new EventArgs<OnlineProperties>(OnlineProperties.NetworkName));
             }
@@ -94,10 +92,10 @@ namespace Phx.Components.Data.PatternData.Machine
                 if (this.HasClientData && this.clientData.IpAddr == value)
                     return;
 
+                this.HasClientData = true;
                 this.AddTransactionTask(this.clientData.IpAddr, value, OnlineProperties.IpAddr);
 
                 this.clientData.IpAddr = value;
-                this.HasClientData = true;
 
                 this.dataChangedEvent.FireEvent(this, new EventArgs<OnlineProperties>(OnlineProperties.IpAddr));
             }
@@ -112,10 +110,10 @@ namespace Phx.Components.Data.PatternData.Machine
                 if (this.HasClientData && this.clientData.SelanNumber == value)
                     return;
 
+                this.HasClientData = true;
                 this.AddTransactionTask(this.clientData.SelanNumber, value, OnlineProperties.SelanNumber);
 
                 this.clientData.SelanNumber = value;
-                this.HasClientData = true;
 
                 this.dataChangedEvent.FireEvent(this, new EventArgs<OnlineProperties>(OnlineProperties.SelanNumber));
             }
