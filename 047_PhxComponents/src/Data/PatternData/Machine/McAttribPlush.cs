@@ -66,10 +66,10 @@ namespace Phx.Components.Data.PatternData.Machine
                 if (this.HasClientData && this.clientData.isEnabled == value)
                     return;
 
+                this.HasClientData = true;
                 this.AddTransactionTask(this.clientData.isEnabled, value, PlushProperties.IsEnabled);
 
                 this.clientData.isEnabled = value;
-                this.HasClientData = true;
 
                 this.dataChangedEvent.FireEvent(this, new EventArgs<PlushProperties>(PlushProperties.IsEnabled));
             }
