@@ -212,10 +212,10 @@ namespace Phx.Components.Data.PatternData.Machine
           return;
 
         // The old array is recorded before the swap so undo can restore it through Process.
+        HasClientData = true;
         AddTransactionTask( clientData.mountedTypesFront, value, PresserFootProperties.MountedTypesFront );
 
         clientData.mountedTypesFront = value;
-        HasClientData = true;
 
         dataChangedEvent.FireEvent( this, new EventArgs<PresserFootProperties>( PresserFootProperties.MountedTypesFront ) );
       }
@@ -228,10 +228,10 @@ namespace Phx.Components.Data.PatternData.Machine
         if ( HasClientData && clientData.mountedTypesRear == value )
           return;
 
+        HasClientData = true;
         AddTransactionTask( clientData.mountedTypesRear, value, PresserFootProperties.MountedTypesRear );
 
         clientData.mountedTypesRear = value;
-        HasClientData = true;
 
         dataChangedEvent.FireEvent( this, new EventArgs<PresserFootProperties>( PresserFootProperties.MountedTypesRear ) );
       }
