@@ -73,11 +73,11 @@ namespace Phx.Components.Data.PatternData.Machine
                     return;
 
                 // The old value is recorded before the field changes so that undo can restore it.
+                HasClientData = true;
                 AddTransactionTask(clientData.type, value, SetupProperties.Type);
                 clientData.type = value;
                 // Setting HasClientData adds its own undo task and event, so one edit on a fresh
                 // instance adds two tasks and fires two events.
-                HasClientData = true;
                 dataChangedEvent.FireEvent(this, new EventArgs<SetupProperties>(SetupProperties.Type));
             }
         }
