@@ -148,6 +148,7 @@ namespace Phx.Components.Data.PatternData.Machine
 				if (HasClientData && clientData.possibleYcTypes == value)
 					return;
 
+				HasClientData = true;
 				AddTransactionTask(
 					clientData.possibleYcTypes,
 					value,
@@ -156,8 +157,6 @@ namespace Phx.Components.Data.PatternData.Machine
 				clientData.possibleYcTypes = value;
 
 				dataChangedEvent.FireEvent(this, new EventArgs<SupportedYcProperties>(SupportedYcProperties.PossibleYarnCarrierTypes));
-				// HasClientData is set after the event fires, so handlers still see the old flag.
-				HasClientData = true;
 			}
 		}
 
@@ -207,6 +206,7 @@ namespace Phx.Components.Data.PatternData.Machine
 				if (HasClientData && clientData.intarsiaYarnCarrierDriveType == value)
 					return;
 
+				HasClientData = true;
 				AddTransactionTask(
 					clientData.intarsiaYarnCarrierDriveType,
 					value,
@@ -215,7 +215,6 @@ namespace Phx.Components.Data.PatternData.Machine
 				clientData.intarsiaYarnCarrierDriveType = value;
 
 				dataChangedEvent.FireEvent(this, new EventArgs<SupportedYcProperties>(SupportedYcProperties.IntarsiaYarnCarrierDriveType));
-				HasClientData = true;
 			}
 		}
 
