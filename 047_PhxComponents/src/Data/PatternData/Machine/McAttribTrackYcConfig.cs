@@ -116,10 +116,10 @@ namespace Phx.Components.Data.PatternData.Machine
                 if (HasClientData && clientData.usedConfigId == value)
                     return;
 
+                HasClientData = true;
                 this.AddTransactionTask(clientData.usedConfigId, value, TrackYcConfigProperties.UsedConfigId);
                 dataChangedEvent.FireEvent(this, new EventArgs<TrackYcConfigProperties>(TrackYcConfigProperties.UsedConfigId));
                 clientData.usedConfigId = value;
-                HasClientData = true;
             }
         }
 
