@@ -69,10 +69,10 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
             // The undo task takes the old value, so it must be added before the field is
             // overwritten. Listeners are notified before the new value is stored, so a handler
             // that reads the property still sees the old value.
+            HasClientData = true;
             AddTransactionTask(clientData.stixxOption, value, YarnMeasuringProperties.StixxOption);
             dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.StixxOption));
             clientData.stixxOption = value;
-            HasClientData = true;
         }
     }
 
@@ -88,10 +88,10 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
                 return;
             if (HasClientData && clientData.stixxTypeId == value)
                 return;
+            HasClientData = true;
             AddTransactionTask(clientData.stixxTypeId, value, YarnMeasuringProperties.StixxTypeId);
             dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.StixxTypeId));
             clientData.stixxTypeId = value;
-            HasClientData = true;
         }
     }
 
@@ -102,10 +102,10 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
         {
             if (HasClientData && clientData.fournisseurTypeId == value)
                 return;
+            HasClientData = true;
             AddTransactionTask(clientData.fournisseurTypeId, value, YarnMeasuringProperties.FournisseurTypeId);
             dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.FournisseurTypeId));
             clientData.fournisseurTypeId = value;
-            HasClientData = true;
         }
     }
 
@@ -116,10 +116,10 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
         {
             if (HasClientData && clientData.yarnMeasuringMountingTypeId == value)
                 return;
+            HasClientData = true;
             AddTransactionTask(clientData.yarnMeasuringMountingTypeId, value, YarnMeasuringProperties.YarnMeasuringMountingTypeId);
             dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.YarnMeasuringMountingTypeId));
             clientData.yarnMeasuringMountingTypeId = value;
-            HasClientData = true;
         }
     }
 
