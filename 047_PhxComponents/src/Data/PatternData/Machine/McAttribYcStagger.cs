@@ -89,11 +89,10 @@ namespace Phx.Components.Data.PatternData.Machine
                 }
                 // The undo task and event are raised before the field changes, so handlers still
                 // read the old value through YDF.
+                HasClientData = true;
                 AddTransactionTask(clientData.ydf, value, YcStaggerProperties.YDF);
                 dataChangedEvent.FireEvent(this, new EventArgs<YcStaggerProperties>(YcStaggerProperties.YDF));
                 clientData.ydf = value;
-                // Set after the value so that its own undo task is recorded after the YDF task.
-                HasClientData = true;
             }
         }
 
@@ -154,13 +153,13 @@ namespace Phx.Components.Data.PatternData.Machine
             McAttribYcStaggerItem element = clientData.ycStaggerList.First(e => e.TrackNumber == track);
             // The track is stored in the tuple so Process can apply undo and redo to the right
             // track.
+            HasClientData = true;
             AddTransactionTask(new Tuple<int, int, int>(track, element.NormalLeft, element.NormalRight),
                 new Tuple<int, int, int>(track, left, right), YcStaggerProperties.YcStagger);
             // Fired before the item changes, so handlers see the old values.
             dataChangedEvent.FireEvent(this, new EventArgs<YcStaggerProperties>(YcStaggerProperties.YcStagger));
             element.NormalLeft = left;
             element.NormalRight = right;
-            HasClientData = true;
         }
 
         /// <summary>
@@ -195,6 +194,7 @@ namespace Phx.Components.Data.PatternData.Machine
             }
 
             McAttribYcStaggerItem element = clientData.ycStaggerList.First(e => e.TrackNumber == track);
+            HasClientData = true;
             AddTransactionTask(new Tuple<int, int, int>(track, element.ClampLeft, element.ClampRight),
                 new Tuple<int, int, int>(track, left, right), YcStaggerProperties.YcStaggerClamp);
             // Raises the YcStagger event kind, not YcStaggerClamp, so listeners cannot tell a
@@ -202,7 +202,6 @@ namespace Phx.Components.Data.PatternData.Machine
             dataChangedEvent.FireEvent(this, new EventArgs<YcStaggerProperties>(YcStaggerProperties.YcStagger));
             element.ClampLeft = left;
             element.ClampRight = right;
-            HasClientData = true;
         }
 
         /// <summary>
@@ -237,13 +236,13 @@ namespace Phx.Components.Data.PatternData.Machine
             }
 
             McAttribYcStaggerItem element = clientData.ycStaggerList.First(e => e.TrackNumber == track);
+            HasClientData = true;
             AddTransactionTask(new Tuple<int, int, int>(track, element.KawLeft, element.KawRight),
                 new Tuple<int, int, int>(track, left, right), YcStaggerProperties.YcStaggerKaw);
             // Raises the YcStagger event kind for Knit and Wear changes too.
             dataChangedEvent.FireEvent(this, new EventArgs<YcStaggerProperties>(YcStaggerProperties.YcStagger));
             element.KawLeft = left;
             element.KawRight = right;
-            HasClientData = true;
         }
 
         /// <summary>
