@@ -980,14 +980,15 @@ namespace Phx.Components.Data.PatternData.State
                     effectiveNeedleIndex -= rackingValue.Value.Value;
                 }
 
-                effectiveNeedleIndex = Math.Max(0, effectiveNeedleIndex);
-                // The clamped start can only exceed needleIndex when racking is negative. For
-                // example, needleIndex 5 with racking -2 gives start 7 and count - 2. A positive
-                // racking never trims the count.
-                if (effectiveNeedleIndex > needleIndex)
+                // The shifted range is clipped to the row's needles. For example, needleIndex 2
+                // with racking 4 gives start 0 and count - 2; needleIndex 5 with racking -2 gives
+                // start 7 and trims the count only where the range would pass the last needle.
+                if (effectiveNeedleIndex < 0)
                 {
-                    effectiveCount = count - (effectiveNeedleIndex - needleIndex);
+                    effectiveCount = count + effectiveNeedleIndex;
+                    effectiveNeedleIndex = 0;
                 }
+                effectiveCount = Math.Max(0, Math.Min(effectiveCount, this.State.NrOfNeedles - effectiveNeedleIndex));
             }
 
             foreach ( NeedleDataKind item in needleDataKinds )
