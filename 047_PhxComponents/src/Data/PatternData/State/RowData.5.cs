@@ -241,7 +241,7 @@ namespace Phx.Components.Data.PatternData.State
 
                                     case NeedleDataKind.StitchLengthSecondRear:
                                     {
-                                        var data = copyNeedleData ? stitchLenSecond.GetAt(srcVirtIndex) : defaultData.EmptyStitchLengthSecondFrontValue;
+                                        var data = copyNeedleData ? stitchLenSecond.GetAt(srcVirtIndex) : defaultData.EmptyStitchLengthSecondRearValue;
                                         stitchLenSecond.Insert(tgtVirtIndex, count, data);
                                         break;
                                     }
