@@ -120,7 +120,7 @@ namespace Phx.Components.Data.PatternData.State {
                             ((NeedleDataBase<StitchLengthSecondKind>)data).Insert(position, count, defaults.DefaultStitchLengthSecondFrontValue);
                             break;
                         case NeedleDataKind.StitchLengthSecondRear:
-                            ((NeedleDataBase<StitchLengthSecondKind>)data).Insert(positionRear, count, defaults.DefaultStitchLengthSecondFrontValue);
+                            ((NeedleDataBase<StitchLengthSecondKind>)data).Insert(positionRear, count, defaults.DefaultStitchLengthSecondRearValue);
                             break;
                         case NeedleDataKind.NeedleAllocationFront:
                             ((NeedleDataBase<NeedleAllocationId>)data).Insert(position, count, defaults.DefaultNeedleAllocationValue);
