@@ -153,10 +153,8 @@ internal partial class RowData : IRowData, IDataContractRef, IDataContract
                     ((NeedleDataBase<StitchLengthSecondKind>)array).Insert(spans, defaultNeedleData.DefaultStitchLengthSecondFrontValue);
                     break;
 
-                // The rear kind is filled with the front default value,
-                // DefaultStitchLengthSecondFrontValue.
                 case NeedleDataKind.StitchLengthSecondRear:
-                    ((NeedleDataBase<StitchLengthSecondKind>)array).Insert(rearSpans, defaultNeedleData.DefaultStitchLengthSecondFrontValue);
+                    ((NeedleDataBase<StitchLengthSecondKind>)array).Insert(rearSpans, defaultNeedleData.DefaultStitchLengthSecondRearValue);
                     break;
 
                 case NeedleDataKind.NeedleAllocationFront:
