@@ -96,7 +96,7 @@ namespace Phx.Components.Data.PatternData.State
 						break;
 					case NeedleDataKind.StitchLengthSecondRear:
 						var n18 = (NeedleDataStitchLengthSecondRear)writeable;
-						n18.Insert(insertSpans, def.DefaultStitchLengthSecondFrontValue);
+						n18.Insert(insertSpans, def.DefaultStitchLengthSecondRearValue);
 						break;
 					// other version: case NeedleDataKind.NeedleAllocation: (no such kind here)
 						// var n19 = (NeedleDataNeedleAllocation)writeable;
