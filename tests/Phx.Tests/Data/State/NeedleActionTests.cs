@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Phx.Components.Data.PatternData.State;
 using Xunit;
 
@@ -50,6 +51,15 @@ namespace Phx.Tests.Data.State
       Assert.False(NeedleActionIds.TryParse("Tuck:Stitch:Not", out back));
       Assert.False(NeedleActionIds.TryParse("Tuck:Nothing", out back));
       Assert.False(NeedleActionIds.TryParse("", out back));
+    }
+
+    [Fact]
+    public void EqualPairs_AreOneKeyInAHashSet()
+    {
+      var set = new HashSet<NeedleActionIds> { new NeedleActionIds(NeedleActionId.Stitch, NeedleActionId.Tuck) };
+
+      Assert.Contains(new NeedleActionIds(NeedleActionId.Stitch, NeedleActionId.Tuck), set);
+      Assert.False(set.Add(new NeedleActionIds(NeedleActionId.Stitch, NeedleActionId.Tuck)));
     }
   }
 }
