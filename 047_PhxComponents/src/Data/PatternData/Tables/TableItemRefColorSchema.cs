@@ -392,8 +392,9 @@ namespace Phx.Components.Data.PatternData.Tables
                                 break;
 
                             case XmlKind.t3:
-                                if (node.AttribIteratorValue(out string s3) && s3.TryParse(',', out schemaItemKeysNotCombinable))
+                                if (node.AttribIteratorValue(out string s3) && s3.TryParse(',', out Key16[] keysNotCombinable))
                                 {
+                                    schemaItemKeysNotCombinable = keysNotCombinable;
                                 }
                                 else
                                 {
@@ -463,8 +464,9 @@ namespace Phx.Components.Data.PatternData.Tables
                                 break;
 
                             case XmlKind.t3:
-                                if (node.AttribIteratorValue(out string s3) && s3.TryParse(',', out schemaItemKeysNotCombinable))
+                                if (node.AttribIteratorValue(out string s3) && s3.TryParse(',', out Key16[] keysNotCombinable))
                                 {
+                                    schemaItemKeysNotCombinable = keysNotCombinable;
                                 }
                                 else
                                 {
