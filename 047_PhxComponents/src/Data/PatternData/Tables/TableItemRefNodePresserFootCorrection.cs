@@ -276,8 +276,6 @@ namespace Phx.Components.Data.PatternData.Tables
 
             if (IsDifferentToMainNode(otherNodePresserFootCorrection, false)) return false;
 
-            if (description == null && otherNodePresserFootCorrection.description != null) return false;
-
             return true;
         }
 
