@@ -40,14 +40,14 @@ namespace Phx.Components.Data.PatternData.Tables
 		#region Key allocation
 
 		/// <summary>
-		/// Returns the lowest main key (sub 0) not yet in the table, trying main numbers 1 to 65534
-		/// in order. With mains 1 and 2 present it returns main 3, sub 0. Returns Key16.Empty when
-		/// every main number is taken.
+		/// Returns the lowest main key (sub 0) not yet in the table, trying main numbers 1 to 655
+		/// (the largest whose key fits into 16 bits) in order. With mains 1 and 2 present it
+		/// returns main 3, sub 0. Returns Key16.Empty when every main number is taken.
 		/// </summary>
 		public Key16 GetNextFreeMainKey()
 		{
 			var result = Key16.Empty;
-			for (var main = (ushort)1; main < 65535; main++)
+			for (var main = (ushort)1; main <= 655; main++)
 			{
 					if(this.ContainsKey(result = result.CreateKnittingRangeKey(main, 0)) == false)
 						return result;
