@@ -31,7 +31,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
     IModuleData ITableRefRowRangeMark.Module
     {
-      get { return (ModuleData) Presenter; }
+      get { return Presenter as ModuleData; }
     }
 
     [CanBeNull]
@@ -42,7 +42,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
     IColorArrangementData ITableRefRowRangeMark.ColorArrangement
     {
-      get { return (ColorArrangementData) Presenter; }
+      get { return Presenter as ColorArrangementData; }
     }
 
     [CanBeNull]
@@ -53,7 +53,7 @@ namespace Phx.Components.Data.PatternData.Tables
 
     IPatternElementData ITableRefRowRangeMark.PatternElement
     {
-      get { return (PatternElementData) Presenter; }
+      get { return Presenter as PatternElementData; }
     }
 
     [CanBeNull]
