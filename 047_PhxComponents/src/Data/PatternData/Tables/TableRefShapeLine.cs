@@ -216,9 +216,9 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 lock (items)
                 {
-                    // The lock covers only the building of the lazy sequence. Enumeration happens
-                    // later, after the lock has been released.
-                    return items.Values.Cast<TableItemRefShapeLine>();
+                    // A copy is taken under the lock, so it can be enumerated after the lock is
+                    // released.
+                    return items.Values.Cast<TableItemRefShapeLine>().ToList();
                 }
             }
         }
