@@ -44,12 +44,11 @@ namespace Phx.Components.Data.PatternData.Tables
 		{
 			get
 			{
-				// The lock covers only building the lazy query. Enumerating it later runs unlocked
-				// over the live values. The cast throws if an item is not a
-				// TableItemRefFabricPiece.
+				// A copy is taken under the lock, so it can be enumerated after the lock is
+				// released. The cast throws if an item is not a TableItemRefFabricPiece.
 				lock (items)
 				{
-					return items.Values.Cast<TableItemRefFabricPiece>();
+					return items.Values.Cast<TableItemRefFabricPiece>().ToList();
 				}
 			}
 		}
