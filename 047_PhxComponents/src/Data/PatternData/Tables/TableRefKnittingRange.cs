@@ -88,14 +88,14 @@ namespace Phx.Components.Data.PatternData.Tables
 
 		/// <summary>
 		/// Exposes the entries as the concrete item type. Every stored entry must be a
-		/// TableItemRefKnittingRange, or the Cast throws while enumerating.
+		/// TableItemRefKnittingRange, or the Cast throws. A copy is taken under the lock.
 		/// </summary>
 		public System.Collections.Generic.IEnumerable<TableItemRefKnittingRange> Items
 		{
 			get
 			{
 				lock (items)
-					return items.Values.Cast<TableItemRefKnittingRange>();
+					return items.Values.Cast<TableItemRefKnittingRange>().ToList();
 			}
 		}
 
