@@ -83,9 +83,9 @@ internal class TableRefColorParameter : TableRefBase<ITableItemRefColorParameter
         {
             lock (items)
             {
-                // The lock covers only building the query. The cast sequence is enumerated after
-                // the lock has been released.
-                return items.Values.Cast<TableItemRefColorParameter>();
+                // A copy is taken under the lock, so it can be enumerated after the lock is
+                // released.
+                return items.Values.Cast<TableItemRefColorParameter>().ToList();
             }
         }
     }
