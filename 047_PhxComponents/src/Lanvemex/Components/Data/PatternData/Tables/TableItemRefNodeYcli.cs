@@ -158,6 +158,11 @@ internal class TableItemRefNodeYcli(TableItemRefYcli tableItemYcli, Key16 single
         // Descriptions are compared by their translated text, so different GIDs with the same text
         // count as equal. A null description on this node skips the check.
         if (description != null && string.CompareOrdinal(TranslationManager.GetTextByGID(description), TranslationManager.GetTextByGID(otherNodeYcli.description)) != 0) return true;
+        return AreValuesDifferent(otherNodeYcli);
+    }
+
+    private bool AreValuesDifferent(TableItemRefNodeYcli otherNodeYcli)
+    {
         // Equal counts plus every key present with an equal value means both dictionaries hold the
         // same carrier set.
         if (values.Count != otherNodeYcli.values.Count) return true;
@@ -224,7 +229,7 @@ internal class TableItemRefNodeYcli(TableItemRefYcli tableItemYcli, Key16 single
     private bool IsEqualInternal(ITableItemRefNodeBase other, bool withDescription)
     {
         if (other is not TableItemRefNodeYcli otherNode) return false;
-        if (IsDifferentToMainNode(otherNode)) return false;
+        if (withDescription ? IsDifferentToMainNode(otherNode) : AreValuesDifferent(otherNode)) return false;
 
         if (withDescription && !TableItemCompareExtension.CompareDescriptions(Description, otherNode.Description)) return false;
 
