@@ -436,8 +436,7 @@ public static class ConvertTable2ControlData
             case ControlDataKind.Fournisseur:
             {
                 // Only a Fournisseur with the Key instruction refers to the index table. The
-                // forward conversion sets just the key, not the instruction, so an item converted
-                // there does not resolve here unless the instruction is already Key.
+                // forward conversion sets the key, and with it the Key instruction.
                 if (controlData is IControlDataFournisseur fournisseur
                     && fournisseur.Instruction == FournisseurInstructionKind.Key
                     && fournisseur.Key.HasValue
