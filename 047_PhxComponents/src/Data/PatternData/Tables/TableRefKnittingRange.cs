@@ -47,7 +47,7 @@ namespace Phx.Components.Data.PatternData.Tables
 		public Key16 GetNextFreeMainKey()
 		{
 			var result = Key16.Empty;
-			for (var main = (ushort)1; main <= 655; main++)
+			for (var main = (ushort)1; main <= ushort.MaxValue / 100; main++)
 			{
 					if(this.ContainsKey(result = result.CreateKnittingRangeKey(main, 0)) == false)
 						return result;
