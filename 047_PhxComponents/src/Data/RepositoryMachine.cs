@@ -161,6 +161,10 @@ namespace Phx.Components.Data
                         // reused.
                         if (machineData == null)
                             GetMachineData(out machineData);
+                        // The share path is updated only after the repository accepted the
+                        // rename, and newFileFam is only filled on the share path.
+                        if (isShare)
+                            SetShareFilePath(newFileFam);
                         // Writing the data back stores the renamed TypeName in the content as well
                         // as in the metadata.
                         if (machineData != null)
@@ -168,9 +172,6 @@ namespace Phx.Components.Data
 
                         if (isShare)
                         {
-                            // The share path is updated only after the repository accepted the
-                            // rename, and newFileFam is only filled on the share path.
-                            SetShareFilePath(newFileFam);
                             Provider.UpdateSynchonizeShareRepository();
                         }
 
@@ -993,7 +994,7 @@ namespace Phx.Components.Data
                                 this.dkNo = dkNo;
                             break;
                         case RepositoryMachineProperties.NBWidth:
-                            if (double.TryParse(telegram[RepositoryMachineProperties.NBWidth], out double nbWidth))
+                            if (double.TryParse(telegram[RepositoryMachineProperties.NBWidth], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double nbWidth))
                                 this.nbWidth = nbWidth;
                             break;
                         case RepositoryMachineProperties.DalranixMachineID:
@@ -1029,7 +1030,7 @@ namespace Phx.Components.Data
                                 this.sysCount = sysCount;
                             break;
                         case RepositoryMachineProperties.SysDistance:
-                            if (double.TryParse(telegram[RepositoryMachineProperties.SysDistance], out double sysDistance))
+                            if (double.TryParse(telegram[RepositoryMachineProperties.SysDistance], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double sysDistance))
                                 this.sysDistance = sysDistance;
                             break;
                         case RepositoryMachineProperties.Tandem:
@@ -1296,6 +1297,8 @@ namespace Phx.Components.Data
             // under it.
             if (updateData)
             {
+                if (isInitializedMetaData == false)
+                    await LoadMetaDataAsync();
                 this.ipAddressOfLastCheck = this.ipAddress;
                 // The cast to ushort keeps only the low 16 bits, so an onlineId of 65536 becomes 0
                 // and the machine is reported as NotConfigured.
