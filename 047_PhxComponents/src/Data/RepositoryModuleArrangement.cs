@@ -571,7 +571,7 @@ namespace Phx.Components.Data
           }
 
           // remove sha file
-          string shaFilepath = ma.MetaData.FilePath;
+          string shaFilepath = this.Provider.ShareRepository.ShareRootDirectory + this.shareFilePath;
           try
           {
             File.Delete(shaFilepath);
