@@ -140,8 +140,8 @@ internal class RepositoryYarnTexture : RepositoryItemBase, IRepositoryYarnTextur
 
                 // Without a share copy the content is read back from the repository, and
                 // ImportMetaData puts the new name into it.
-                if (yarnTexture == null)
-                    GetYarnTextureData(out yarnTexture);
+                if (yarnTexture == null && GetYarnTextureData(out yarnTexture) != RepositoryProviderResult.Ok)
+                    yarnTexture = null;
                 if (yarnTexture != null)
                     SetYarnTextureData(yarnTexture);
 
@@ -377,9 +377,9 @@ internal class RepositoryYarnTexture : RepositoryItemBase, IRepositoryYarnTextur
                 ParentId = newTargetDirectory.ItemId,
                 SortDescription = sortDescription
             };
-            // SetYarnTextureData looks the id up through the provider first and returns
-            // NoYarnTexture if no item is found for it.
-            var result = repositoryYarnTexture.SetYarnTextureData(yarnTexture);
+            // The element was removed from the old repository above, so it is added as a new
+            // element to the target repository; the share file has already been written.
+            var result = repositoryYarnTexture.SetYarnTextureInRepository(yarnTexture, true);
             if (result != RepositoryProviderResult.Ok)
             {
                 return result;
