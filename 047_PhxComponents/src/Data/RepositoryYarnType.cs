@@ -156,7 +156,10 @@ namespace Phx.Components.Data
                         // it is saved.
                         if (yarnType == null)
                         {
-                            GetYarnTypeData(out yarnType); // Reload YarnTypeData in case of concurrent access
+                            if (GetYarnTypeData(out yarnType) != RepositoryProviderResult.Ok) // Reload YarnTypeData in case of concurrent access
+                            {
+                                yarnType = null;
+                            }
                         }
 
                         // This writes the content with the new name. On a share it also writes the
