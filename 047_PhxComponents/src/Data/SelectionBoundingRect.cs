@@ -47,7 +47,7 @@ namespace Phx.Components.Data
 
             // Rows and columns come from rows[0].State rather than from the array, so the
             // rectangle covers every row of that state.
-            return GetBoundingRectOfSelectionInState(rows[0].State, rows, rows[0].State.Columns);
+            return GetBoundingRectOfSelectionInState(rows[0].State, rows[0].State.Rows, rows[0].State.Columns);
         }
 
         /// <summary>
@@ -78,8 +78,7 @@ namespace Phx.Components.Data
             if (rows.Count < 1) { return Rectangle.Empty; }
 
             // Start at the extreme values so the first selected hit sets both ends. If nothing is
-            // selected they stay extreme, and the width and height computed below become
-            // meaningless.
+            // selected they stay extreme, and Rectangle.Empty is returned.
             int startColumn = int.MaxValue;
             int endColumn = int.MinValue;
             int startRow = int.MaxValue;
@@ -125,6 +124,8 @@ namespace Phx.Components.Data
                 }
             }
 
+            if (startColumn > endColumn || startRow > endRow) { return Rectangle.Empty; }
+
             // Width and height are inclusive counts, e.g. columns 3..7 give width 5.
             return new Rectangle(startColumn, startRow, endColumn - startColumn + 1, endRow - startRow + 1);
         }
@@ -153,7 +154,7 @@ namespace Phx.Components.Data
             if (StateData.IsNeedleColumnSelected)
             {
                 startRow = 0;
-                endRow = StateData.NrOfRows - 1;
+                endRow = filteredRows.Count - 1;
 
                 // Here the column position is the index within the filtered list, not ColumnIndex,
                 // so the rectangle is in filtered-view coordinates.
@@ -175,9 +176,8 @@ namespace Phx.Components.Data
                 if (row.IsRowSelected)
                 {
                     startColumn = 0;
-                    // The full width is still NrOfNeedles of the unfiltered state even though the
-                    // columns are filtered.
-                    endColumn = StateData.NrOfNeedles - 1;
+                    // The full width is the number of filtered columns.
+                    endColumn = filteredColumns.Count - 1;
                     startRow = Math.Min(rowIndex, startRow);
                     endRow = Math.Max(rowIndex, endRow);
                 }
