@@ -47,7 +47,7 @@ public class TaskBlock : IDisposable
         // into a sealed batch task.
         get
         {
-            if (this.tm.Current == null || this.tm.Current.IsSealed)
+            if (this.tm == null || this.tm.Current == null || this.tm.Current.IsSealed)
             {
                 return null;
             }
