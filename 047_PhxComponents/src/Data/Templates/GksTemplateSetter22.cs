@@ -680,11 +680,11 @@ namespace Phx.Components.Data.Templates
                         shapeLine.LineSteppingXInStitches = 0;
                         shapeLine.LineSteppingYInStitches = 0;
                         shapeLine.SteppingFactor = 0;
-                        // Both stitch and cm sizes are set, -26 stitches for -12.0 cm here; the
-                        // later piece 52 lines use the same -26 stitches for -8.0 cm.
+                        // Both stitch and cm sizes are set, -26 stitches for -8.0 cm here, as
+                        // on the later piece 52 lines.
                         shapeLine.LineSizeXInStitches = -26;
                         shapeLine.LineSizeYInStitches = 0;
-                        shapeLine.LineSizeXInCm = -12.0;
+                        shapeLine.LineSizeXInCm = -8.0;
                         shapeLine.LineSizeYInCm = 0.0;
                         shapeLine.SteppingFactorHandKnitting = 0;
                         shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.WithoutFunction;
@@ -704,10 +704,10 @@ namespace Phx.Components.Data.Templates
                         shapeLine.LineSteppingXInStitches = 0;
                         shapeLine.LineSteppingYInStitches = 0;
                         shapeLine.SteppingFactor = 0;
-                        shapeLine.LineSizeXInStitches = 0;
-                        shapeLine.LineSizeYInStitches = -26;
-                        shapeLine.LineSizeXInCm = 0.0;
-                        shapeLine.LineSizeYInCm = -8.0;
+                        shapeLine.LineSizeXInStitches = -26;
+                        shapeLine.LineSizeYInStitches = 0;
+                        shapeLine.LineSizeXInCm = -8.0;
+                        shapeLine.LineSizeYInCm = 0.0;
                         shapeLine.SteppingFactorHandKnitting = 0;
                         shapeLine.ShapeLineFunctionType = ShapeLineFunctionType.WithoutFunction;
                         shapeLine.Key = Key16.Parse("36600");
