@@ -131,10 +131,10 @@ namespace Phx.Components.Data.Templates
             tableItemDimensioning.IsHorizontal = true;
             tableItemDimensioning.FabricPieceKey = Key16.Parse("64");
             tableItemDimensioning.ShapeTypeControlId = Guid.Parse("c55d49dd-62f5-4963-80cb-562d9f50f73d");
-            tableItemDimensioning.Key = Key16.Parse("18864");
-            // Same formula as the rule above but on piece 64; the distinct key keeps AddOrSet from
+            tableItemDimensioning.Key = Key16.Parse("18764");
+            // Same formula as the 18763 rule but on piece 64; the distinct key keeps AddOrSet from
             // replacing that rule.
-            tableItemDimensioning.FormulaKey = Key16.Parse("18800");
+            tableItemDimensioning.FormulaKey = Key16.Parse("18700");
 
             var sizeData4 = tableItemDimensioning.CreateSizeSpecificDimensioningData();
             sizeData4.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
@@ -161,8 +161,23 @@ namespace Phx.Components.Data.Templates
             dimensioningItem10.Offset = 10;
             tableItemDimensioning.AddConcreteDimensioningData(dimensioningItem10);
 
+            tableDimensioning.AddOrSet(tableItemDimensioning);
+
+            tableItemDimensioning = tableDimensioning.CreateItem();
+            tableItemDimensioning.IsHorizontal = true;
+            tableItemDimensioning.FabricPieceKey = Key16.Parse("64");
+            tableItemDimensioning.ShapeTypeControlId = Guid.Parse("c55d49dd-62f5-4963-80cb-562d9f50f73d");
+            tableItemDimensioning.Key = Key16.Parse("18864");
+            // Same formula as the 18863 rule but on piece 64; the distinct key keeps AddOrSet from
+            // replacing that rule.
+            tableItemDimensioning.FormulaKey = Key16.Parse("18800");
+
+            var sizeData5 = tableItemDimensioning.CreateSizeSpecificDimensioningData();
+            sizeData5.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
+            tableItemDimensioning.AddSizeSpecificDimensioningData(sizeData5);
+
             // The fourth segment also starts at 14305, like the third. It mirrors 13305-13307 on
-            // piece 63, but here it belongs to the same rule as the three segments above.
+            // piece 63 and belongs to the 18864 rule, apart from the three segments above.
             var dimensioningItem11 = tableItemDimensioning.CreateConcreteDimensioningData();
             dimensioningItem11.StartGradingPointKey = Key16.Parse("14305");
             dimensioningItem11.EndGradingPointKey = Key16.Parse("14307");
