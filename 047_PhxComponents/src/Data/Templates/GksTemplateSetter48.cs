@@ -662,12 +662,14 @@ public sealed class GksTemplateSetter48: IGksTemplateSetter
 			item3.IsBase = true;
 			item3.Id = System.Guid.Parse( "6010c7e4-e9b8-4079-98f4-7ae8c32312a8" );
 		}
-		// This requires the size to already hold a shape for piece 51. The result is used without
-		// a null check, so a size newly created just above, with no shapes, would fail here.
+		// The piece 51 lines are added only when the size already holds a shape for piece 51. A
+		// size newly created just above has no shapes, so this part is skipped for it.
 		ISingleShapeData singleShapeData1 = item3.SingleShapes
 			.FirstOrDefault( siSh => siSh.FabricPieceKey.Key == 51U );
-		IShapeElementData baseShapeElement1 = singleShapeData1.BaseShapeElement;
+		IShapeElementData baseShapeElement1 = singleShapeData1?.BaseShapeElement;
 		Key16 baseShapeLineKey;
+		if ( baseShapeElement1 != null )
+		{
 		// Line keys at even hundreds (a multiple of 200) are right-half lines, and odd hundreds
 		// are left-half lines. This picks the first right-half line as the anchor for inserting
 		// the new left-half lines. If no key qualifies, FirstOrDefault yields the default Key16.
@@ -760,10 +762,13 @@ public sealed class GksTemplateSetter48: IGksTemplateSetter
 		itemRefShapeLine.Key = Key16.Parse( "36600" );
 		itemRefShapeLine.ItemColor = new DataColor( "#ff8c632b" );
 		tableShapeLine1.AddOrSet( itemRefShapeLine );
+		}
 		ISingleShapeData singleShapeData2 = item3.SingleShapes
 			.FirstOrDefault( siSh => siSh.FabricPieceKey.Key == 52U );
-		// Piece 52 has the same precondition as piece 51: its shape must already exist in the
-		// size, because the result is used without a check.
+		// Piece 52 is handled like piece 51: its lines are added only when its shape already
+		// exists in the size.
+		if ( singleShapeData2 != null )
+		{
 		IShapeElementData baseShapeElement2 = singleShapeData2.BaseShapeElement;
 		baseShapeLineKey = baseShapeElement2.ShapeLineKeys
 			.FirstOrDefault( k => ( int )k.Key % 200 == 0 );
@@ -920,6 +925,7 @@ public sealed class GksTemplateSetter48: IGksTemplateSetter
 		itemRefShapeLine.Key = Key16.Parse( "36200" );
 		itemRefShapeLine.ItemColor = new DataColor( "#ff8c632b" );
 		tableShapeLine2.AddOrSet( itemRefShapeLine );
+		}
 		// Pieces 65 and 66 are created empty under the base size. Each gets a fresh base element,
 		// its canvas size, grading input, and the fabric piece key that links it to the tables
 		// above.
