@@ -124,7 +124,7 @@ namespace Phx.Components.Data.Templates
 
 				// Dimension driven by measurement 5700, the same measurement that feeds the
 				// formula above. Its two concrete spans share start point 2344 and end at the
-				// mirrored pair 2364 and 2362, each with factor 1.0 and offset 6.0.
+				// mirrored pair 2364 and 2363, each with factor 1.0 and offset 6.0.
 				ITableItemRefDimensioning itemHorGRefF52VMeaG2363_2364 = table.CreateItem();
 				itemHorGRefF52VMeaG2363_2364.FabricPieceKey = Key16.Parse("52");
 				itemHorGRefF52VMeaG2363_2364.ShapeTypeControlId = Guid.Parse("c7f2d339-b3a8-4122-9e8e-b33a28f7b109");
@@ -148,7 +148,7 @@ namespace Phx.Components.Data.Templates
 				IConcreteDimensioningData concreteDimensioningData2 = itemHorGRefF52VMeaG2363_2364.CreateConcreteDimensioningData();
 				{
 					concreteDimensioningData2.StartGradingPointKey = Key16.Parse("2344");
-					concreteDimensioningData2.EndGradingPointKey = Key16.Parse("2362");
+					concreteDimensioningData2.EndGradingPointKey = Key16.Parse("2363");
 					concreteDimensioningData2.Factor = 1.0;
 					concreteDimensioningData2.Offset = 6.0;
 				}//<<
