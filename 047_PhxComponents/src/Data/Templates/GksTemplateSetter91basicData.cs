@@ -1167,9 +1167,9 @@ namespace Phx.Components.Data.Templates
     item_bf9016fb_0148_3d27_bbc8_83d9d2abb7e0.LineSteppingYInStitches = 0;
     item_bf9016fb_0148_3d27_bbc8_83d9d2abb7e0.LineSizeXInStitches = 54;
     item_bf9016fb_0148_3d27_bbc8_83d9d2abb7e0.LineSizeYInStitches = 0;
-    // 54 stitches are given as 17.85 cm on the left line but 18 cm on the right line 30200, so the
-    // two halves are not equal in cm even though their stitch counts are.
-    item_bf9016fb_0148_3d27_bbc8_83d9d2abb7e0.LineSizeXInCm = 17.85;
+    // 54 stitches are given as 18 cm on the left line, as on the right line 30200, so the two
+    // halves are equal in cm as well as in stitch count.
+    item_bf9016fb_0148_3d27_bbc8_83d9d2abb7e0.LineSizeXInCm = 18;
     item_bf9016fb_0148_3d27_bbc8_83d9d2abb7e0.LineSizeYInCm = 0;
     item_bf9016fb_0148_3d27_bbc8_83d9d2abb7e0.SteppingFactorHandKnitting = 0;
     item_bf9016fb_0148_3d27_bbc8_83d9d2abb7e0.IsDynamicLineFunction = true;
@@ -1243,9 +1243,9 @@ namespace Phx.Components.Data.Templates
     item_71c9a375_2dd6_3c91_a056_d53c2ead0ded.LineSteppingYInStitches = 0;
     item_71c9a375_2dd6_3c91_a056_d53c2ead0ded.LineSizeXInStitches = -54;
     item_71c9a375_2dd6_3c91_a056_d53c2ead0ded.LineSizeYInStitches = 0;
-    // The return line mirrors the left top line at -17.85 cm, while its right-half counterpart
-    // uses -18 cm.
-    item_71c9a375_2dd6_3c91_a056_d53c2ead0ded.LineSizeXInCm = -17.85;
+    // The return line mirrors the left top line at -18 cm, as its right-half counterpart
+    // does.
+    item_71c9a375_2dd6_3c91_a056_d53c2ead0ded.LineSizeXInCm = -18;
     item_71c9a375_2dd6_3c91_a056_d53c2ead0ded.LineSizeYInCm = 0;
     item_71c9a375_2dd6_3c91_a056_d53c2ead0ded.SteppingFactorHandKnitting = 0;
     item_71c9a375_2dd6_3c91_a056_d53c2ead0ded.IsDynamicLineFunction = true;
