@@ -1631,10 +1631,9 @@ namespace Phx.Components.Data.Templates
             line.LineSteppingYInStitches = new int?(0);
             line.LineSizeXInStitches = new int?(-78);
             line.LineSizeYInStitches = new int?(0);
-            // Unlike every other line, this one does not keep the stitch and cm sizes at the same
-            // rate: -78 stitches with -32.3 cm, and 0 rows with 3.0 cm.
-            line.LineSizeXInCm = new double?(-32.3);
-            line.LineSizeYInCm = new double?(3.0);
+            // -78 stitches at 4.6 stitches per cm is -16.9565 cm, and 0 rows is 0.0 cm.
+            line.LineSizeXInCm = new double?(-16.9565217391304);
+            line.LineSizeYInCm = new double?(0.0);
             line.GradingPointKey = Key16.Parse("22322");
             line.StitchDensityKey = new Key16?(Key16.Parse("1"));
             line.IsGoreKnitting = new bool?(true);
