@@ -470,10 +470,10 @@ public sealed class GksTemplateSetter69 : IGksTemplateSetter
             dimensioning.IsHorizontal = true;
             dimensioning.FabricPieceKey = Key16.Parse("64");
             dimensioning.ShapeTypeControlId = Guid.Parse("c55d49dd-62f5-4963-80cb-562d9f50f73d");
-            dimensioning.Key = Key16.Parse("18864");
-            // This uses the same formula key 18800 as the piece 63 line above. The item keys still
-            // differ (18863 and 18864) because the piece digits differ.
-            dimensioning.FormulaKey = Key16.Parse("18800");
+            dimensioning.Key = Key16.Parse("18764");
+            // This uses the same formula key 18700 as the piece 63 line 18763. The item keys still
+            // differ (18763 and 18764) because the piece digits differ.
+            dimensioning.FormulaKey = Key16.Parse("18700");
 
             ISizeSpecificDimensioningData dimensioningValue;
             dimensioningValue = dimensioning.CreateSizeSpecificDimensioningData();
@@ -506,8 +506,21 @@ public sealed class GksTemplateSetter69 : IGksTemplateSetter
             concreteDimensioningData.Offset = 10;
             dimensioning.AddConcreteDimensioningData(concreteDimensioningData);
 
-            // Point 14305 starts two segments on this line: 14305 to 14306 and 14305 to 14307. The
-            // 14305 to 14307 pair is the one that piece 63 keeps as its own line, 18863.
+            dimensioningTable.AddOrSet(dimensioning);
+
+            dimensioning = dimensioningTable.CreateItem();
+            dimensioning.IsHorizontal = true;
+            dimensioning.FabricPieceKey = Key16.Parse("64");
+            dimensioning.ShapeTypeControlId = Guid.Parse("c55d49dd-62f5-4963-80cb-562d9f50f73d");
+            dimensioning.Key = Key16.Parse("18864");
+            dimensioning.FormulaKey = Key16.Parse("18800");
+
+            dimensioningValue = dimensioning.CreateSizeSpecificDimensioningData();
+            dimensioningValue.ShapeSizeId = new Guid("6010c7e4-e9b8-4079-98f4-7ae8c32312a8");
+            dimensioning.AddSizeSpecificDimensioningData(dimensioningValue);
+
+            // Point 14305 starts two segments: 14305 to 14306 on line 18764 and 14305 to 14307 on
+            // line 18864, just as piece 63 keeps 13305 to 13307 as its own line, 18863.
             concreteDimensioningData = dimensioning.CreateConcreteDimensioningData();
             concreteDimensioningData.StartGradingPointKey = Key16.Parse("14305");
             concreteDimensioningData.EndGradingPointKey = Key16.Parse("14307");
