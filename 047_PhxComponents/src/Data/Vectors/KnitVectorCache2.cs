@@ -66,7 +66,7 @@ namespace Phx.Components.Data.Vectors
 				}
 
 				Brush renderBrush;
-				if (_verticalVectorDisplacement.ContainsKey(renderHeight))
+				if (_verticalVectorDisplacement.ContainsKey(zoomValue))
 				{
 					renderBrush = CreateSymbolBrush(Color.FromArgb(iColor[3], iColor[2], iColor[1], iColor[0]), symbolId, currentVariants, _verticalVectorDisplacement[zoomValue]);
 				}
@@ -170,7 +170,7 @@ namespace Phx.Components.Data.Vectors
 		private static readonly Geometry borderStitchLengthFrontGeometry = Geometry.Parse("M0,0l20,40 0,20z L0,0z").Clone();
 		private static readonly Geometry borderStitchLengthRearGeometry = Geometry.Parse("M0,0L19,19 0,38 0,0z").Clone();
 		private static readonly Geometry frontNotSunkenGeometry = Geometry.Parse("M0,30H12V34A8,8 0 0 1,4 42H0M8,30H12L40,2c4,-4 9,3 1.1,12z").Clone();
-		private static readonly Geometry rearNotSunkenGeometry = Geometry.Parse("M0,30H2A8,8 0 0 1,10 38V40H0M12,0H40V26c0,4 -7,9 -12,1sL12,0z").Clone();
+		private static readonly Geometry rearNotSunkenGeometry = Geometry.Parse("M0,30H2A8,8 0 0 1,10 38V40H0M12,0H40V26c0,4 -7,9 -12,1L12,0z").Clone();
 		private static readonly Geometry frontDevoreGeometry = Geometry.Parse("M0,30H12A8,8 0 0 1,4 38V40H0M30,10A8,8 0 0,1,22 22H20A8,8 0 0 1,12 30V28A8,8 0 0 1,20 20H22A8,8 0 0 1,30 12Z").Clone();
 		private static readonly Geometry rearDevoreGeometry = Geometry.Parse("M0,30H2A8,8 0 0 1,10 38V40H0M20,10A8,8 0 0,1,28 18V20A8,8 0 0 1,20 28H18A8,8 0 0 1,10 20V18A8,8 0 0 1,18 10Z").Clone();
 
