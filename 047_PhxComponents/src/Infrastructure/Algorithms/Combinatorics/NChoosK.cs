@@ -21,12 +21,10 @@ namespace Phx.Components.Infrastructure.Algorithms.Combinatorics
             if (k > n)
                 return null;
 
-            // Computes n!/(n-k)! and then divides by k!, e.g. n = 5, k = 2 gives 20 / 2 = 10 rows.
+            // Computes n choose k step by step as C(n, i + 1) = C(n, i) * (n - i) / (i + 1), e.g. n = 5, k = 2 gives 10 rows.
             int possibleCombinations = 1;
             for (int i = 0; i < k; i++)
-                possibleCombinations *= (n - i);
-            for (int i = 2; i <= k; i++)
-                possibleCombinations /= i;
+                possibleCombinations = (int)((long)possibleCombinations * (n - i) / (i + 1));
 
             int[][] result = new int[possibleCombinations][];
             int index = 0;
