@@ -428,7 +428,7 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
                         found = true;
 
                         // interpolate linear
-                        if (System.Math.Abs(dy) > 0.0001)
+                        if (System.Math.Abs(dx) > 0.0001)
                         {
                             yPositions[i] = (float)y0 + (i - (float)x0) * (float)dy / (float)dx;
                         }
