@@ -452,14 +452,14 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines {
             }
 
             /// <summary>
-            /// Slope ties are resolved by cross products; an overflow makes the slopes compare
-            /// equal.
+            /// Slope ties are resolved by cross products, taken in long so that they cannot
+            /// overflow.
             /// </summary>
             public int Cmp_slopes(TaggedIntLineSegment2d<int> s1, TaggedIntLineSegment2d<int> s2) {
                 try {
                     checked {
-                        var lhs = s1.Dy * s2.Dx;
-                        var rhs = s2.Dy * s1.Dx;
+                        var lhs = (long)(s1.Dy) * s2.Dx;
+                        var rhs = (long)(s2.Dy) * s1.Dx;
                         if (lhs < rhs) return -1;
                         if (lhs > rhs) return 1;
                         else return 0;
