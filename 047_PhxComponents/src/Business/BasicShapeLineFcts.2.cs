@@ -68,13 +68,6 @@ namespace Phx.Components.Business
           }
         }
             }
-            else
-            {
-        foreach (var newLine in newLinesForGroupDecomposing)
-        {
-          shapeLineTable.Add(newLine);
-        }
-      }
 
       var affectedLines = GetAffectedMainLines(lines).ToList(); //affacted lines stellen die veränderten hauptlinie dar.
       // Only new main lines are updated on their own here; new sub lines are covered through their

@@ -403,7 +403,7 @@ namespace Phx.Components.Business
             int first = shapeLineKeys.IndexOf(lines[0]);
             for (int i = 0; i < lines.Count; i++)
             {
-                if (shapeLineKeys[first + i].Key != lines[i].Key)
+                if (first + i >= shapeLineKeys.Count || shapeLineKeys[first + i].Key != lines[i].Key)
                 {
                     return false;
                 }
@@ -540,6 +540,7 @@ namespace Phx.Components.Business
                         // copy all values in one step
                         generatedLines.Add(generatedSubLine);
                         shapeLineTable[groupLineKey].CopyTo(generatedSubLine, false);
+                        shapeLineTable.Add(generatedSubLine);
                         // The insert position advances after each copy, so the order repeats. For
                         // example, group A,B with factor 3 becomes A,B,A,B,A,B.
                         insertPosKey = generatedSubLine.Key;
