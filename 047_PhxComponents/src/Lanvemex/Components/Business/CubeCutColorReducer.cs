@@ -96,8 +96,8 @@ namespace Phx.Components.Business
 				}
 			}
 
-			// Between 164 and 255 cubes neither branch runs and the returned map is empty.
-			if (cubes.Count <= 163)
+			// With fewer than 256 cubes each color is mapped to the nearest color in the palette.
+			else
 			{
 				List<Color> tempColorPalette = new List<Color>();
 				for (int i = 0; i < cubes.Count; i++)
