@@ -221,8 +221,8 @@ namespace Phx.Components.Business
                     // (2 _ _)
                     //	 1 _ _
                     //	  _ _ _
-                    else if ((currentSingleDiamond.ColorCenterLeftFirst.Key == leftNextSingleDiamond.ColorRightLowerFirst.Key) ||
-                        (currentSingleDiamond.ColorCenterLeftSecond.Key == leftNextSingleDiamond.ColorRightLowerSecond.Key))
+                    else if ((currentSingleDiamond.ColorCenterLeftFirst.Key == leftNextSingleDiamond?.ColorRightLowerFirst.Key) ||
+                        (currentSingleDiamond.ColorCenterLeftSecond.Key == leftNextSingleDiamond?.ColorRightLowerSecond.Key))
                     {
                         if ((currentSingleDiamond2 != null) && (currentSingleDiamond2.ColorLeftLowerFirst.Key != 0) && (currentSingleDiamond2.ColorLeftLowerSecond.Key != 0))
                         {
@@ -303,7 +303,7 @@ namespace Phx.Components.Business
                             }
                         }
 
-                        if ((leftNextSingleDiamond.ColorRightLowerFirst.Key == 0 && leftNextSingleDiamond.ColorRightLowerSecond.Key == 0) ||
+                        if ((leftNextSingleDiamond?.ColorRightLowerFirst.Key == 0 && leftNextSingleDiamond?.ColorRightLowerSecond.Key == 0) ||
                             (leftNextNextSingleDiamond?.ColorRightUpperFirst.Key == 0 && leftNextNextSingleDiamond?.ColorRightUpperSecond.Key == 0))
                         {
                             if ((currentSingleDiamond3 != null) && (currentSingleDiamond3.ColorLeftUpperFirst.Key != 0) && (currentSingleDiamond3.ColorLeftUpperSecond.Key != 0))
@@ -412,8 +412,8 @@ namespace Phx.Components.Business
                     // _ _ (3
                     //	 _ _ _ 
                     //	  _ _ 1
-                    else if ((currentSingleDiamond.ColorCenterRightFirst.Key == rightNextSingleDiamond.ColorLeftLowerFirst.Key) ||
-                        (currentSingleDiamond.ColorCenterRightSecond.Key == rightNextSingleDiamond.ColorLeftLowerSecond.Key))
+                    else if ((currentSingleDiamond.ColorCenterRightFirst.Key == rightNextSingleDiamond?.ColorLeftLowerFirst.Key) ||
+                        (currentSingleDiamond.ColorCenterRightSecond.Key == rightNextSingleDiamond?.ColorLeftLowerSecond.Key))
                     {
                         if ((currentSingleDiamond2 != null) && (currentSingleDiamond2.ColorRightLowerFirst.Key != 0) && (currentSingleDiamond2.ColorRightLowerSecond.Key != 0))
                         {
@@ -438,7 +438,7 @@ namespace Phx.Components.Business
                         // neighbour. An empty right neighbour makes this cell's own right colours
                         // the source. Otherwise, an empty own right side makes the right neighbour
                         // the source.
-                        if (rightNextSingleDiamond.ColorLeftLowerFirst.Key == 0 && rightNextSingleDiamond.ColorLeftLowerSecond.Key == 0 ||
+                        if (rightNextSingleDiamond?.ColorLeftLowerFirst.Key == 0 && rightNextSingleDiamond?.ColorLeftLowerSecond.Key == 0 ||
                             rightNextNextSingleDiamond?.ColorLeftUpperFirst.Key == 0 && rightNextNextSingleDiamond?.ColorLeftUpperSecond.Key == 0)
                         {
                             if ((currentSingleDiamond3 != null) && (currentSingleDiamond3.ColorRightUpperFirst.Key != 0) && (currentSingleDiamond3.ColorRightUpperSecond.Key != 0))
