@@ -173,11 +173,29 @@ namespace Phx.Components.Business.Drawing
                         var drawingDirection = this.DrawingDirection;
                         var gp = this.graspers.Count > 0 ? this.graspers[0] : new Position<int>(0, 0);
 
-                        // Unlike the other paths, a circle always starts here at its bottom-left
-                        // bounding corner, whatever the drawing direction.
+                        // A circle's fill starts at the bounding-box corner opposite its drawing
+                        // direction, not at its first grasper.
                         if (this is DrawingCircle)
                         {
-                            gp = new Position<int>(this.HitPointsBoundingLeft, this.HitPointsBoundingBottom);
+                            if (this.DrawingDirection == ContentAlignment.BottomLeft)
+                            {
+                                gp = new Position<int>(this.HitPointsBoundingRight, this.HitPointsBoundingTop);
+                            }
+
+                            if (this.DrawingDirection == ContentAlignment.BottomRight)
+                            {
+                                gp = new Position<int>(this.HitPointsBoundingLeft, this.HitPointsBoundingTop);
+                            }
+
+                            if (this.DrawingDirection == ContentAlignment.TopLeft)
+                            {
+                                gp = new Position<int>(this.HitPointsBoundingRight, this.HitPointsBoundingBottom);
+                            }
+
+                            if (this.DrawingDirection == ContentAlignment.TopRight)
+                            {
+                                gp = new Position<int>(this.HitPointsBoundingLeft, this.HitPointsBoundingBottom);
+                            }
                         }
 
                         if (this.AbsolutFillingStartPoint != Position<int>.Empty)
@@ -636,9 +654,21 @@ namespace Phx.Components.Business.Drawing
                         list.Add(new LanvemexSpan<int> { Start = span.Start, Count = span.Count + this.WidthOfDrawingElement - 1 });
                     }
 
-                    // The copied row is assigned, not merged, so it replaces any list already
-                    // stored for that row key.
-                    result[y + i] = list;
+                    // The copied row is merged into any list already stored for that row key.
+                    if (result.TryGetValue(y + i, out var existing))
+                    {
+                        foreach (var copied in list)
+                        {
+                            for (var x = copied.Start; x < copied.Start + copied.Count; x++)
+                            {
+                                SpanRenderer.InsertInSpan(existing, x);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        result[y + i] = list;
+                    }
                 }
             }
 
