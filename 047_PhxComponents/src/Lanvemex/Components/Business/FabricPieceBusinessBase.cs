@@ -283,9 +283,10 @@ namespace Phx.Components.Business
             var gradingPointTable = sourceFabricPiece.ShapeCollectionViewModel.GradingDataViewModel.TableGradingPointViewModel;
             foreach (var controlDimensioning in sourceFabricPiece.ShapeCollectionViewModel.GradingDataViewModel.TableControlDimensioningViewModel.Items.ToList())
             {
-                // Only control dimensionings whose start point was copied are recreated. The start
-                // and end points are looked up by their new keys.
-                if (!oldNewKeyPairs.Keys.Contains(controlDimensioning.StartGradingPointKey))
+                // Only control dimensionings whose start and end points were copied are recreated.
+                // The start and end points are looked up by their new keys.
+                if (!oldNewKeyPairs.Keys.Contains(controlDimensioning.StartGradingPointKey) ||
+                    !oldNewKeyPairs.Keys.Contains(controlDimensioning.EndGradingPointKey))
                 {
                     continue;
                 }
@@ -423,8 +424,9 @@ namespace Phx.Components.Business
                     ITableItemGradingPointViewModel mirroredtargetGp;
                     if (gpDepedency.KindMirrorGradingPointMirrored.HasValue)
                     {
-                        mirroredTargetGpKey = existingNewGpKeyPairs[gpDepedency.KindMirrorGradingPointMirrored.Value];
-                        mirroredtargetGp = gradingPointTable.Items.FirstOrDefault(itm => itm.Key.Equals(mirroredTargetGpKey));
+                        mirroredtargetGp = existingNewGpKeyPairs.TryGetValue(gpDepedency.KindMirrorGradingPointMirrored.Value, out mirroredTargetGpKey)
+                            ? gradingPointTable.Items.FirstOrDefault(itm => itm.Key.Equals(mirroredTargetGpKey))
+                            : null;
 
                         if (mirroredtargetGp is null)
                         {
