@@ -398,8 +398,13 @@ internal class FormAllocationTable
    return false;
   }
 
-  // Localizing may yield a host whose module Id differs from the requested GUID, so the cache is
-  // checked again under that Id.
+  // Localizing may yield a host whose module Id differs from the requested GUID, so the requested
+  // GUID is linked to that Id and the cache is checked again under it.
+  if (host.Module.Id != guid)
+  {
+   dbLinks[guid] = host.Module.Id;
+  }
+
   guid = host.Module.Id;
 
   if (modules.ContainsKey(guid))
