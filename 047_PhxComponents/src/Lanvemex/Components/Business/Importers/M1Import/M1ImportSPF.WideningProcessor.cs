@@ -357,10 +357,10 @@ namespace Phx.Components.Business.Importers.M1Import {
                         X = m1ModuleDataRowEnd.MetaData.attributes.attribCycleX.GetValueOrDefault(0),
                         Y = m1ModuleDataRowEnd.MetaData.attributes.attribCycleY.GetValueOrDefault(0) };
 
-                m1ModuleDataRowStart.Anchor = anchorBorder;
+                m1ModuleDataRowEnd.Anchor = anchorBorder;
                 if(endGap > 0) {
                     m1ModuleDataRowEnd.ModuleInsertPositionX = 0;
-                    m1ModuleDataRowStart.LeftDeltaX = endGap;
+                    m1ModuleDataRowEnd.LeftDeltaX = endGap;
                 } else {
                     m1ModuleDataRowEnd.ModuleInsertPositionX = endGap;
                     m1ModuleDataRowEnd.LeftDeltaX = 0;
@@ -370,7 +370,7 @@ namespace Phx.Components.Business.Importers.M1Import {
                 m1ModuleDataRowEnd.InsertPositionYInKnitRow = cycleStart.Y + cycleRepeatA.Y + cycleEnd.Y;
                 m1ModuleDataRowRepeatB.Anchor = anchorBorder;
                 if(endGap > 0) {
-                    m1ModuleDataRowRepeatB.ModuleInsertPositionX = m1ModuleDataRowEnd.ModuleInsertPositionX + m1ModuleDataRowEnd.X + cycleEnd.X - endGap - m1ModuleDataRowRepeatA.X;
+                    m1ModuleDataRowRepeatB.ModuleInsertPositionX = m1ModuleDataRowEnd.ModuleInsertPositionX + m1ModuleDataRowEnd.X + cycleEnd.X - endGap - m1ModuleDataRowRepeatB.X;
                 } else {
                     m1ModuleDataRowRepeatB.ModuleInsertPositionX = m1ModuleDataRowEnd.ModuleInsertPositionX + m1ModuleDataRowEnd.X+ cycleEnd.X - m1ModuleDataRowRepeatB.X;
 
