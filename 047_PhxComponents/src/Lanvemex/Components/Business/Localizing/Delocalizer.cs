@@ -161,6 +161,7 @@ namespace Phx.Components.Business.Localizing
             IPatternElementData targetPatternElement,
             IFormDataTablePresenter sourceRasterFormDataTablePresenter)
         {
+            _mappingPatternElementKey.Clear();
             ExportFormDataTablesOfStateData(
                 sourcePatternElement,
                 targetPatternElement,
@@ -187,8 +188,8 @@ namespace Phx.Components.Business.Localizing
 
             // Pattern elements the localizer stored under a new key leave stale fadeout references
             // in the form border colors; they are rewritten here. The map lives on the instance
-            // and is never cleared, so mappings from earlier calls on the same Delocalizer are
-            // applied as well.
+            // and is cleared at the start of each call, so only mappings from this call are
+            // applied.
             if (_mappingPatternElementKey.Any())
             {
                 var formBorderColorItemsOfFadeoutPatternElementKey =
@@ -1517,9 +1518,12 @@ namespace Phx.Components.Business.Localizing
                 if (tableItemShapeMark.KnittingElement.IsKey)
                 {
                     var host = sourceKeCollection.GetModuleRegionHost(tableItemShapeMark.KnittingElement.Key);
-                    ExportKnittingElementAndImportNewTarget(
-                        host,
-                        targetKeCollection);
+                    if (host != null)
+                    {
+                        ExportKnittingElementAndImportNewTarget(
+                            host,
+                            targetKeCollection);
+                    }
                 }
 
                 if (tableItemShapeMark.PatternElement.Key.Key != 0)
