@@ -442,9 +442,9 @@ namespace Phx.Components.Business.Localizing
 						break;
 				}
 
-				// Records where the colour ended up; the return value stays the original key.
+				// Records where the colour ended up and returns that key.
 				_mappingColorKey[key] = tableItemColor.Key;
-				return key;
+				return tableItemColor.Key;
 			}
 
 			// The key is free in the target, so the cloned colour is added under its own key.
