@@ -163,7 +163,7 @@ namespace Phx.Components.Business.Localizing
 				//in case of no selected shapesize use the first 
 				if(sourceShapeCollection.Grading.SelectedShapeSize == null || !targetTableItemControlDimensioning.SizeSpecificControlDimensioningDataCollection.Any(sizeSpecificControlDimensioningData => sizeSpecificControlDimensioningData.ShapeSizeId.Equals(sourceShapeCollection.Grading.SelectedShapeSize.Id)))
                 {
-					sourceSizeSpecificControlDimensionings = targetTableItemControlDimensioning.SizeSpecificControlDimensioningDataCollection.First();
+					sourceSizeSpecificControlDimensionings = targetTableItemControlDimensioning.SizeSpecificControlDimensioningDataCollection.FirstOrDefault();
                 } else
                 {
 				    sourceSizeSpecificControlDimensionings = targetTableItemControlDimensioning.SizeSpecificControlDimensioningDataCollection.FirstOrDefault(d => d.ShapeSizeId.Equals(sourceShapeCollection.Grading.SelectedShapeSize.Id));
@@ -336,7 +336,7 @@ namespace Phx.Components.Business.Localizing
                         oldKeyText.Append("]");
 
                         StringBuilder newKeyText = new StringBuilder();
-                        newKeyText.Append("[M");
+                        newKeyText.Append("[\u0001M");
                         newKeyText.Append(localizedMeasurementKey.ToString());
                         newKeyText.Append("]");
 
@@ -344,6 +344,8 @@ namespace Phx.Components.Business.Localizing
                     }
                 }
             }
+
+            newTableItemFormula.FormulaExpression = newTableItemFormula.FormulaExpression.Replace("[\u0001M", "[M");
 
             // The formula references are read after the measurement rewrite. Only "[F...]" tokens
             // are affected by this loop.
