@@ -489,19 +489,20 @@ namespace Phx.Components.Business {
                                                                  double thresholdValue) {
             var peerGroup = new List<PixelInformation>();
             // Stops one short of the end because each step looks at the next entry; the last entry
-            // is never added, so nine slots give at most eight members.
+            // is added after the loop when no jump is found.
             for(int index = 0; index < pixelInformation.Count - 1; index++) {
+                peerGroup.Add(pixelInformation[index]);
                 // The list is sorted ascending, so this gap is never negative.
                 double result = pixelInformation[index + 1].Difference - pixelInformation[index].Difference;
                 // The threshold is cut to an integer first: 12.9 acts as 12, and any value below 1
-                // makes a gap of 0 count as a jump, giving an empty group.
+                // makes a gap of 0 count as a jump, giving a group of one.
                 if(System.Math.Abs(result) >= (int)thresholdValue) {
-                    // Every entry from the one before the jump onward is left out, so the group
+                    // Every entry after the jump is left out, so the group
                     // ends at the first large step in distance.
                     return peerGroup;
                 }
-                peerGroup.Add(pixelInformation[index]);
             }
+            peerGroup.Add(pixelInformation[pixelInformation.Count - 1]);
             return peerGroup;
         }
 
