@@ -107,9 +107,9 @@ namespace Phx.Components.Business
                         var jPart = jConstruction.ToString();
                         this.Construction = JsonConvert.DeserializeObject<Construction>(jPart, new Newtonsoft.Json.Converters.StringEnumConverter());
                     }
-                    // Devices is also read only from an array. It uses no enum converter, unlike
+                    // Devices is read from an array or an object. It uses no enum converter, unlike
                     // construction and material_type.
-                    if (sourceJObject.TryGetValue("devices", out var jDevices) && jDevices.Type == JTokenType.Array)
+                    if (sourceJObject.TryGetValue("devices", out var jDevices) && (jDevices.Type == JTokenType.Array || jDevices.Type == JTokenType.Object))
                     {
                         var jPart = jDevices.ToString();
                         this.Devices = JsonConvert.DeserializeObject<Devices>(jPart);
