@@ -82,7 +82,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                                             if (shapeLine.LineSizeYInStitches > 0)
                                             {
                                                 //ユーザ設定を尊重するために、0列目は指定しない
-                                                if (subLinesOrg.Last().LineSteppingXInStitches == 0 && subLinesMirrored.Last().LineSteppingXInStitches == 0)
+                                                if (subLinesMirrored.Length > 0 && subLinesOrg.Last().LineSteppingXInStitches == 0 && subLinesMirrored.Last().LineSteppingXInStitches == 0)
                                                 {
                                                     // When the main line has a positive height, the last
                                                     // sub-lines are paired, but only if both have zero X
@@ -95,7 +95,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                                             else
                                             {
                                                 //ユーザ設定を尊重するために、0列目は指定しない
-                                                if (subLinesOrg.First().LineSteppingXInStitches == 0 && subLinesMirrored.First().LineSteppingXInStitches == 0)
+                                                if (subLinesMirrored.Length > 0 && subLinesOrg.First().LineSteppingXInStitches == 0 && subLinesMirrored.First().LineSteppingXInStitches == 0)
                                                 {
                                                     // For zero or negative height, the first sub-lines
                                                     // are paired under the same zero X stepping rule on
