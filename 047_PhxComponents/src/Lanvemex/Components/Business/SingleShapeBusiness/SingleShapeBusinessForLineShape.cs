@@ -57,12 +57,15 @@ namespace Phx.Components.Business.SingleShapeBusiness {
             var keyNewRight = singleShapeBusiness.ShapeLineBusiness.InsertMainLine(destShapeLine.ShapeElementDataViewModel, destShapeLine, true, destShapeLine.LineLocationForMainLine);
 
             // Looks up the line that InsertMainLine returned a key for; a failed insert yields no
-            // view model, so the method stops here with the update suppression still set.
+            // view model, so the method restores the original line and the update state and stops.
             var newToRightPlaceShapeLineVm = this.SingleShapeDataViewModel.GetShapeLineItemViewModel(this.SingleShapeDataViewModel.TableShapeLineViewModel.DataTable[keyNewRight]);
 
             // newToRightPlaceShapeLineVm can be NULL, because the insertMainLine method can fail.
             if (newToRightPlaceShapeLineVm == null)
             {
+                this.MoveShapeLinePoint(destShapeLine, -offsetToEndPointLinearX, -offsetToEndPointLinearY);
+                this.Shaping.IgnoreUpdate = Ignore.None;
+                this.UpdateSingeShapeForLineShape(this.SingleShapeDataViewModel);
                 return;
             }
 
