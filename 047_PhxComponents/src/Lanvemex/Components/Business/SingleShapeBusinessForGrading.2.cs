@@ -98,6 +98,7 @@ namespace Phx.Components.Business
                     {
                         mrsd.GradingPointKey = mgpp.Key;
                     }
+                    mrsd.MarkContentKind = markContentKind;
                     // This copies the stitch offset from the mark created above, negating X. It
                     // relies on the earlier SetAndMoveTargetPoint and stitch-coordinate steps
                     // having already filled in rsd's stitch offset, so it must stay after them.
@@ -241,7 +242,7 @@ namespace Phx.Components.Business
                 }
 
                 var mirrorLine = Shaping.GradingPointBusinessInternal.GetGradingLineCalculatorInfo(mgp, masterShapeLine.SingleShapeDataViewModel);
-                if (mirrorLine.IsShapeMark)
+                if (mirrorLine == null || mirrorLine.IsShapeMark)
                 {
                     return null;
                 }
@@ -280,6 +281,10 @@ namespace Phx.Components.Business
                 // RightHalf line. Otherwise no mirror is searched.
                 if (shape.ShapeLinesRef.All(sl => true /* sl.LineLocationForMainLine != LineLocation.WholeShapeLine (other version) */) || shape.ShapeLinesRef.All(sl => sl.LineLocationForMainLine != LineLocation.RightHalf))
                 {//Für gespiegelte oder rechte HalbShapeLines müssen die Linien in der rechten spalte angeordnet sein
+                    return null;
+                }
+                if (originGradingPoint == null)
+                {
                     return null;
                 }
                 // The mirror is found through the OnOrigin dependency whose mirror axis is the
