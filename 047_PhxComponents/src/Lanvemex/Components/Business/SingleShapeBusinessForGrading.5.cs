@@ -243,22 +243,22 @@ namespace Phx.Components.Business
                     {
                         if (horizontal)
                         {
-                            shapeElementChanged = SetMirrowedXInternal(dependingMark);
+                            shapeElementChanged |= SetMirrowedXInternal(dependingMark);
                         }
                         else
                         {
-                            shapeElementChanged = SetMirrowedYInternal(dependingMark);
+                            shapeElementChanged |= SetMirrowedYInternal(dependingMark);
                         }
                     }
                     else
                     {
                         if (horizontal)
                         {
-                            shapeElementChanged = SetMirrowedXInternal(dependingLine);
+                            shapeElementChanged |= SetMirrowedXInternal(dependingLine);
                         }
                         else
                         {
-                            shapeElementChanged = SetMirrowedYInternal(dependingLine);
+                            shapeElementChanged |= SetMirrowedYInternal(dependingLine);
                         }
                     }
                 }
