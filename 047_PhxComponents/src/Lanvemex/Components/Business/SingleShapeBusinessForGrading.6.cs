@@ -122,7 +122,7 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
                  // position; the relative passes overwrite these absolute values later.
                  var shapeMarkList =
                      SingleShapeDataViewModel.FreeTableItemShapeMarkCollection
-                     .Where(sm => sm.TableItemGradingPointViewModel.OriginKind == OriginKind.None)
+                     .Where(sm => sm.TableItemGradingPointViewModel != null && sm.TableItemGradingPointViewModel.OriginKind == OriginKind.None)
                      .ToList(); // used to update relative relative values of independant shape markers for fair isle setMarker and moveFirstAfterColorChange
                  foreach (var shapeMark in shapeMarkList)
                  {
