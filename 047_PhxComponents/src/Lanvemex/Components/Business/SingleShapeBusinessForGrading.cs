@@ -201,10 +201,10 @@ internal partial class SingleShapeBusinessForGrading : SingleShapeBusinessBase, 
             // give 3 cm.
             var xValue = isCurrent
                 ? mainLineItemRef.LineLocationForMainLine == LineLocation.LeftHalf ? -offsetLinearX : offsetLinearX
-                : destShapeLine.LineSizeXInCm * offsetFactorX;
+                : shapeLineVm.LineSizeXInCm * offsetFactorX;
             var yValue = isCurrent
                 ? offsetLinearY
-                : destShapeLine.LineSizeYInCm * offsetFactorY;
+                : shapeLineVm.LineSizeYInCm * offsetFactorY;
 
             var precedingLineKey = BasicShapeLineFcts.GetPreviousLineCom(dataTable, element.ShapeElementData, mainLineItemRef.Key);
             // The mirrored line just inserted is skipped so that it never serves as the reference
