@@ -496,7 +496,7 @@ namespace Phx.Components.Business
     {
         public TextureAndNumber_0d5()
         {
-            this.Constant = 0;
+            this.Constant = 0.5;
         }
     }
     /// <summary>
