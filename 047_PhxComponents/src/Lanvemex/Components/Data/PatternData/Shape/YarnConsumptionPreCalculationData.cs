@@ -124,10 +124,10 @@ namespace Phx.Components.Data.PatternData.Shape
         /// <param name="percentValue">The value to add</param>
         public void Add(Key16 yarnKey, double percentValue)
         {
-            // The old value is the default pair, so undo takes the removal path in Process even
-            // when Add overwrote an existing share. The earlier value is then lost on undo.
+            // The old value is the existing pair, or the default pair when the yarn is absent, so
+            // undo restores an overwritten share and otherwise takes the removal path in Process.
             this.AddTransactionTask(
-                default(KeyValuePair<Key16, double>),
+                this.percentOfYarns.FirstOrDefault(a => a.Key.Key == yarnKey.Key),
                 new KeyValuePair<Key16, double>(yarnKey, percentValue),
                 YarnConsumptionPreCalculationProperties.YarnNumbersAndValues);
 
