@@ -167,12 +167,16 @@ namespace Phx.Components.Data.PatternData.State
         }
 
         /// <summary>
-        /// MemberwiseClone copies the array reference, so the clone shares the defaults array and
-        /// the state with this instance.
+        /// The clone gets its own defaults array holding copies of this instance's entries, and
+        /// shares the state with this instance.
         /// </summary>
         public object Clone()
         {
-            return MemberwiseClone();
+            var clone = new DefaultControlDataOfState();
+            clone.InitFrom(this);
+            clone.IsInitialized = this.IsInitialized;
+            clone.state = this.state;
+            return clone;
         }
 
         [ThreadSafe]
@@ -311,15 +315,15 @@ namespace Phx.Components.Data.PatternData.State
                     var cycles = controlDataCycles.GetWriteable();
 
                     bool differences = false;
-                    // Keys are removed from the object being enumerated; whether that is allowed
-                    // depends on how Keys is built.
+                    // Keys are removed from the writeable copy, not from the object being
+                    // enumerated.
                     foreach (Key16 key16 in controlDataCycles.Keys)
                     {
                         // Every key is validated here, including those whose value is 0, unlike
                         // the single-key branches.
                         if (!patternProjectData.TableCycle.ContainsKey(key16))
                         {
-                            controlDataCycles.Remove(key16);
+                            cycles.Remove(key16);
                             differences = true;
                         }
                     }
@@ -343,7 +347,7 @@ namespace Phx.Components.Data.PatternData.State
                     {
                         if (!patternProjectData.TableCycle.ContainsKey(key16))
                         {
-                            controlDataColumnCycles.Remove(key16);
+                            ptr1.Remove(key16);
                             differences = true;
                         }
                     }
@@ -413,7 +417,7 @@ namespace Phx.Components.Data.PatternData.State
                         // used for the two cycle kinds.
                         if (!patternProjectData.TableCycle.ContainsKey(key16))
                         {
-                            controlDataSintralPrint.Remove(key16);
+                            ptr1.Remove(key16);
                             differences = true;
                         }
                     }
