@@ -242,10 +242,9 @@ namespace Phx.Components.Data.PatternData.State
                 case 2:
                     targetNode.Add(SaveWithOrWithoutContent(schema, new YElement("b"), false));
                     targetNode.Add(usedInformation.Save(schema, new YElement("n2")));
-                    // Content is rewritten when it was changed in memory, or when the target
-                    // schema differs from the loaded one, so the temporary file always matches the
-                    // schema being saved.
-                    if (IsContentLoaded && IsContentModified || schema.SchemaVersion != PatternProject.MetaData.LoadedSchemaVersion)
+                    // Content in memory is rewritten when it was changed, or when the target
+                    // schema differs from the loaded one.
+                    if (IsContentLoaded && (IsContentModified || schema.SchemaVersion != PatternProject.MetaData.LoadedSchemaVersion))
                     {
                         SaveContent(schema);
                     }
