@@ -196,10 +196,10 @@ namespace Phx.Components.Data.PatternData.Tables
         return false;
       }
 
-      // Only colour and name are compared. Two pieces that differ only in CaFormPiece or base data
-      // count as equal.
+      // Colour, name and CaFormPiece are compared; the key is not, as equality is by value.
       return tableItemRef.ItemColor == this.itemColor &&
-             tableItemRef.Name == Name;
+             tableItemRef.Name == Name &&
+             tableItemRef.CaFormPiece == this.caFormPiece;
     }
 
     /// <summary>
