@@ -108,8 +108,11 @@ namespace Phx.Components.Data.PatternData.Tables
 		[ThreadSafe]
 		public bool ContainsKey(Key16? key)
 		{
-			// This overload reads the dictionary without taking the lock.
-			return key.HasValue && items.ContainsKey(key.Value);
+			// This overload reads the dictionary under the lock.
+			lock (items)
+			{
+				return key.HasValue && items.ContainsKey(key.Value);
+			}
 		}
 
 		// Methoden für die Datenhaltung.
