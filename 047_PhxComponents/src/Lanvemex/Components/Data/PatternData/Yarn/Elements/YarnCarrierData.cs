@@ -312,14 +312,17 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
             IoStatus.IsLoadingOrCloningActive = true;
          }
 
-         var state = this.Load(YDocument.Load(stream).Root);
-
-         if (!isLoadingOrCloningActive)
+         try
          {
-            IoStatus.IsLoadingOrCloningActive = false;
+            return this.Load(YDocument.Load(stream).Root);
          }
-
-         return state;
+         finally
+         {
+            if (!isLoadingOrCloningActive)
+            {
+               IoStatus.IsLoadingOrCloningActive = false;
+            }
+         }
       }
 
       private void CopyYarnWithColorGuidsCollection(YarnCarrierData target)
