@@ -998,7 +998,7 @@ shapeLine.ShapeCurveTypeForMainLine = ShapeCurveType.AngularInsideForm;
 shapeLine.LineSteppingXInStitches = 0;
 shapeLine.LineSteppingYInStitches = 3;
 shapeLine.LineSizeXInStitches = 0;
-shapeLine.LineSizeYInStitches = 6;
+shapeLine.LineSizeYInStitches = 3;
 shapeLine.LineSizeXInCm = 0.0d;
 shapeLine.LineSizeYInCm = 1.0d;
 shapeLine.SteppingFactorHandKnitting = 0;
@@ -1200,7 +1200,7 @@ shapeLine.ShapeCurveTypeForMainLine = ShapeCurveType.AngularInsideForm;
 shapeLine.LineSteppingXInStitches = 0;
 shapeLine.LineSteppingYInStitches = 3;
 shapeLine.LineSizeXInStitches = 0;
-// On piece 64 this line is 3 stitches high, while the matching line on piece 63 uses 6 for the
+// On piece 64 this line is 3 stitches high, the same as the matching line on piece 63 for the
 // same 1 cm.
 shapeLine.LineSizeYInStitches = 3;
 shapeLine.LineSizeXInCm = 0.0d;
