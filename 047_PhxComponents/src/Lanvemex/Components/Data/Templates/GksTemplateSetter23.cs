@@ -340,12 +340,12 @@ namespace Phx.Components.Data.Templates
             var refDimensioning18265Con = refDimensioning.CreateConcreteDimensioningData();
             // Points 15305/15306 and 15307/15308 are both measured with offset 1.5.
             refDimensioning18265Con.StartGradingPointKey=Key16.Parse("15305");
-            refDimensioning18265Con.EndGradingPointKey=Key16.Parse("15307");
+            refDimensioning18265Con.EndGradingPointKey=Key16.Parse("15306");
             refDimensioning18265Con.Factor=1;
             refDimensioning18265Con.Offset=1.5;
             refDimensioning.AddConcreteDimensioningData(refDimensioning18265Con);
             var refDimensioning18265Con2 = refDimensioning.CreateConcreteDimensioningData();
-            refDimensioning18265Con2.StartGradingPointKey = Key16.Parse("15306");
+            refDimensioning18265Con2.StartGradingPointKey = Key16.Parse("15307");
             refDimensioning18265Con2.EndGradingPointKey = Key16.Parse("15308");
             refDimensioning18265Con2.Factor = 1;
             refDimensioning18265Con2.Offset = 1.5;
