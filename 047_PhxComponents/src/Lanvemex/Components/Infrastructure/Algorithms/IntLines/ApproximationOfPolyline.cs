@@ -13,6 +13,7 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
             internal short lastLine;
             internal HeapElement next;
             internal HeapElement prev;
+            internal ReachedPosition[][] positions;
 
             /// <summary>
             /// An element with lastLine short.MinValue is the start state, which has no incoming
@@ -148,10 +149,9 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
         }
 
         /// <summary>
-        /// This field is static, so every instance shares one grid. Creating a second instance
-        /// rebuilds it, and any Run or GetResult of an earlier instance then reads the new grid.
+        /// Each instance owns its grid, which Init builds.
         /// </summary>
-        private static ReachedPosition[][] positions;
+        private ReachedPosition[][] positions;
         private bool inputError = false;
         private Heap heap;
         private int destX, destY;
@@ -561,7 +561,7 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
             this.CalculateXAndYPositions(out lineXatRow, out lineYatCol);
             // Grid rows are y and columns are x, so the sizes are sy by sx. This matches the
             // tables lineXatRow and lineYatCol.
-            ApproximationOfPolyline.positions = new ReachedPosition[sy][];
+            this.positions = new ReachedPosition[sy][];
             heap = new Heap();
 
             for (ushort i = 0; i < sy; i++) {
@@ -577,6 +577,7 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
             startElement.row = 0;
             startElement.col = 0;
             startElement.lastLine = short.MinValue;
+            startElement.positions = positions;
 
             positions[0][0].heapElements[0] = startElement;
             heap.Add(startElement);
@@ -675,6 +676,7 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
                             start.row = newRow;
                             start.col = newCol;
                             start.lastLine = line;
+                            start.positions = positions;
 
                             heap.Add(start);
                         }
