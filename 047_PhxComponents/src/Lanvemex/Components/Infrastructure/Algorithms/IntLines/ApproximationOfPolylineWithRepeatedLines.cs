@@ -9,9 +9,10 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
     {
         /// <summary>
         /// This is static so that HeapElement.Cost can read it. As a result, all instances share
-        /// one grid, and only the most recently initialised instance is consistent with it.
+        /// one grid slot, so each instance points it at its own grid before searching or reading results.
         /// </summary>
         private static ReachedPosition[][] positions;
+        private ReachedPosition[][] instancePositions;
         private Heap heap;
 
         public ApproximationOfPolylineWithRepeatedLines(Phx.Infrastructure.Graphics.FloatVector2d[] points, Phx.Infrastructure.Graphics.IntVector2d[] validLines, int maxNumLines)
@@ -453,7 +454,7 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
             // There is one grid cell per reachable integer position. Cells start as null and get a
             // ReachedPosition only when a step first lands on them, which keeps memory small on
             // sparse grids.
-            positions = new ReachedPosition[sy][];
+            positions = instancePositions = new ReachedPosition[sy][];
             heap = new Heap();
 
             for (ushort y = 0; y < sy; y++)
@@ -491,6 +492,7 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
         {
             long numOperations = 0;
 
+            positions = instancePositions;
             int sy = positions.Length;
             int sx = positions[0].Length;
             HeapElement h = heap.RemoveSmallest();
@@ -640,6 +642,7 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
         {
             res = null;
             approximationError = 65535;
+            positions = instancePositions;
 
             ushort bestX;
             ushort bestY;
