@@ -375,8 +375,8 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
             {
                 // checked makes an overflowing slope product throw instead of wrapping round and
                 // reversing the order.
-                long a = checked(s1.Dy * s2.Dx);
-                long b = checked(s2.Dy * s1.Dx);
+                long a = checked(((long)s1.Dy) * s2.Dx);
+                long b = checked(((long)s2.Dy) * s1.Dx);
                 if (a < b)
                     return -1;
                 if (a > b)
