@@ -187,8 +187,8 @@ namespace Phx.Components.Technic {
         public bool CheckNeedleActionInSystem(ITechnicStateData state, int fromRowIndex = -1,
             int toRowIndex = -1) {
             List<EvidenceMessage> ignoreList = new List<EvidenceMessage>();
-            // Runs the system count check and discards its messages.
-            return CheckSystemCount(state, ref ignoreList, fromRowIndex, toRowIndex);
+            // Runs the needle action check and discards its messages.
+            return CheckNeedleActionInSystem(state, ref ignoreList, fromRowIndex, toRowIndex);
         }
     }
 }
