@@ -430,6 +430,10 @@ namespace Phx.Components.Technic
 				// Start is the first rotating needle inside the colour's span, and that needle's
 				// rotation selects Move.
 				var warpRotStart = Array.FindIndex(warp, colorStart, num,e => (UInt16)e != (UInt16)WarpRotationKind.NoRotation);
+				if (warpRotStart < 0)
+				{
+					continue;
+				}
 
 				element.Add(new XAttribute("Start", warpRotStart));
 				element.Add(new XAttribute("Num", num));
