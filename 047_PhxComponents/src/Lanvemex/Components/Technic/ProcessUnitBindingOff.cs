@@ -169,13 +169,12 @@ namespace Phx.Components.Technic
                                 }
 
 
-                                // -1 never matches a VisualRowNumber, so the first row below the
-                                // old row can only pass the loop test through the transfer or
-                                // empty-action checks.
+                                // The first row below the old row is compared with the visual row
+                                // of the old row; -1 is used when there is no following row.
                                 int visualRowNo;
                                 if (nextRow != null)
                                 {
-                                    visualRowNo = nextRow.VisualRowNumber;
+                                    visualRowNo = row.VisualRowNumber;
                                 }
                                 else
                                 {
@@ -234,10 +233,11 @@ namespace Phx.Components.Technic
 
 
             // A range is dropped when another range on the same row starts at or before it and
-            // ends at or after it. Two identical ranges both mark each other, so both are removed.
+            // ends at or after it. Of two identical ranges only the first is removed.
             foreach (RangeInfo range in bindingOffRanges)
             {
                 if (bindingOffRanges.Any(i => !ReferenceEquals(i, range)
+                                              && i.IsValid
                                               && i.Row.RowId == range.Row.RowId
                                               && i.FromNeedle <= range.FromNeedle
                                               && !(range.ToNeedle > i.ToNeedle)))
