@@ -129,7 +129,9 @@ namespace Phx.Components.Technic
                     {
                         firstFreeColorIndex++;
                     }
-                    while (isMagazinIndexUsed[firstFreeColorIndex - FirstMagazinColorIndex]);
+                    while (firstFreeColorIndex <= LastMagazinColorIndex && isMagazinIndexUsed[firstFreeColorIndex - FirstMagazinColorIndex]);
+                    if (firstFreeColorIndex > LastMagazinColorIndex)
+                        break;
                     fdfMagazinIndexArray[i] = firstFreeColorIndex;
                 }
             }
