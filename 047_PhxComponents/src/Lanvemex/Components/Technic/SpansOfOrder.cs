@@ -563,7 +563,7 @@ class SpansOfOrder
 
     /// <summary>
     /// Compares only the pattern count and each pattern's spans. When the counts differ and doThrow
-    /// is false, the loop still indexes y2 by yNative's count.
+    /// is false, only the patterns present in both are compared.
     /// </summary>
     internal static void Chk4Differences(SpansOfOrder yNative, SpansOfOrder y2, bool doThrow, ref bool identical)
     {
@@ -571,7 +571,7 @@ class SpansOfOrder
         {
             DebugSupport.HandleDifference(doThrow, ref identical);
         }
-        int nativeCount = yNative.SpansOfSinglePattern.GetLength(0);
+        int nativeCount = Math.Min(yNative.SpansOfSinglePattern.GetLength(0), y2.SpansOfSinglePattern.GetLength(0));
 
         for (int spansIndex = 0; spansIndex < nativeCount; spansIndex++)
         {
@@ -1125,8 +1125,13 @@ class SpansOfOrder
                 else
                 {
                     // patternIndicesOfMostLeftColor can still be -1 here when the sorted area was
-                    // never seen in any row; indexing the pattern array with it would throw.
-                    CalculateNumberOfYcAreasLeftAndRightOfGivenArea(patternIndicesOfMostLeftColor[yaIndex], rowIndicesOfMostLeftColor[yaIndex], a, out int leftCount, out int rightCount);
+                    // never seen in any row; then both counts stay 0.
+                    int leftCount = 0;
+                    int rightCount = 0;
+                    if (patternIndicesOfMostLeftColor[yaIndex] >= 0)
+                    {
+                        CalculateNumberOfYcAreasLeftAndRightOfGivenArea(patternIndicesOfMostLeftColor[yaIndex], rowIndicesOfMostLeftColor[yaIndex], a, out leftCount, out rightCount);
+                    }
                     bool expectedLeftSide = a.partNumber == 1;
                     if (leftCount == rightCount)
                     {
