@@ -137,7 +137,7 @@ namespace Phx.Components.Technic
             FDFTrackAssignmentCalculation.TrackAssignmentStatusMessageID t;
             if (maskOfSmalerElements == null)
             {
-                this.maskOfSmalerElements = null;
+                this.maskOfSmalerElements = new uint[32];
             }
             else
             {
@@ -191,7 +191,7 @@ namespace Phx.Components.Technic
             for (int i = 0; i < 32; i++)
             {
                 mustBeTogether[i] |= 1U << i;
-                if (this.fixedTracks[i] >= 0)
+                if (this.fixedTracks != null && this.fixedTracks[i] >= 0)
                 { // if fixed track
                     for (int j = 0; j < 32; j++)
                     {
@@ -674,9 +674,9 @@ namespace Phx.Components.Technic
                 }
             }
 
-            // Only positions 0 to 2 are checked for side rules. A side preference is ignored when
+            // All four positions are checked for side rules. A side preference is ignored when
             // its own conflict flag is set.
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 4; i++)
             {
                 if (set[i] < unaryRestrictions.Length)
                 {
