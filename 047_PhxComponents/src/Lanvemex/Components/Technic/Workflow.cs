@@ -183,9 +183,10 @@ namespace Phx.Components.Technic
             // <Workflow Name="filename">
 
             XElement rootNode = new XElement("Workflow");
-            // No Version attribute is written here, and Load(XElement, bool) rejects a node
-            // without one.
+            // A Version attribute is written here, since Load(XElement, bool) rejects a node
+            // without one or with a value below 2.
             rootNode.Add(new YAttribute("Name", Name));
+            rootNode.Add(new XAttribute("Version", Math.Max(Version, 2)));
 
             // expand aktions
 
