@@ -202,7 +202,7 @@ namespace Phx.Components.Technic
             for (int i = 0; i < count; i++)
             {
                 allCombinationWidths[i] = designColors[i].CalculateAllCombinations();
-                allCombinationPerDesignColorIndex *= allCombinationWidths[i];
+                allCombinationPerDesignColorIndex = (int)System.Math.Min((long)allCombinationPerDesignColorIndex * allCombinationWidths[i], 1025L);
             }
 
             // Dont calculate more than 1024 since we are going to have to many colors that need solving
