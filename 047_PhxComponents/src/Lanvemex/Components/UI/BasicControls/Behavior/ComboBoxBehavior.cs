@@ -95,7 +95,9 @@ namespace Phx.Components.UI.BasicControls.Behavior
             // Removing before adding keeps a single subscription however often the property
             // changes.
             obj.DropDownClosed -= OnDropDownClosed;
-            obj.DropDownClosed += OnDropDownClosed;
+            if ((bool) e.NewValue) obj.DropDownClosed += OnDropDownClosed;
+            obj.Loaded -= OnLoaded;
+            obj.Loaded += OnLoaded;
             obj.Unloaded -= OnUnloaded;
             obj.Unloaded += OnUnloaded;
         }
@@ -105,6 +107,8 @@ namespace Phx.Components.UI.BasicControls.Behavior
             if (d is not FrameworkElement obj) return;
             obj.PreviewMouseLeftButtonDown -= OnDirectOpenMouseLeftButtonDown;
             obj.PreviewMouseLeftButtonDown += OnDirectOpenMouseLeftButtonDown;
+            obj.Loaded -= OnLoaded;
+            obj.Loaded += OnLoaded;
             obj.Unloaded -= OnUnloaded;
             obj.Unloaded += OnUnloaded;
         }
@@ -140,7 +144,9 @@ namespace Phx.Components.UI.BasicControls.Behavior
         {
             if (d is not ComboBox obj) return;
             obj.SelectionChanged -= OnSelectionChanged;
-            obj.SelectionChanged += OnSelectionChanged;
+            if ((bool) e.NewValue) obj.SelectionChanged += OnSelectionChanged;
+            obj.Loaded -= OnLoaded;
+            obj.Loaded += OnLoaded;
             obj.Unloaded -= OnUnloaded;
             obj.Unloaded += OnUnloaded;
         }
@@ -154,13 +160,26 @@ namespace Phx.Components.UI.BasicControls.Behavior
 
         private static void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            // Removes every handler, whichever property added it; removing one that was never
+            // Removes every handler but Loaded, whichever property added it; removing one that was never
             // added has no effect.
             if (sender is not ComboBox combo) return;
             combo.DropDownClosed -= OnDropDownClosed;
             combo.PreviewMouseLeftButtonDown -= OnDirectOpenMouseLeftButtonDown;
             combo.SelectionChanged -= OnSelectionChanged;
             combo.Unloaded -= OnUnloaded;
+        }
+
+        private static void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (sender is not ComboBox combo) return;
+            combo.DropDownClosed -= OnDropDownClosed;
+            if (GetDirectClose(combo)) combo.DropDownClosed += OnDropDownClosed;
+            combo.PreviewMouseLeftButtonDown -= OnDirectOpenMouseLeftButtonDown;
+            if (GetDirectOpen(combo)) combo.PreviewMouseLeftButtonDown += OnDirectOpenMouseLeftButtonDown;
+            combo.SelectionChanged -= OnSelectionChanged;
+            if (GetIgnoreSelectionChanged(combo)) combo.SelectionChanged += OnSelectionChanged;
+            combo.Unloaded -= OnUnloaded;
+            combo.Unloaded += OnUnloaded;
         }
 
         #endregion
