@@ -26,6 +26,7 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Controls
             WeakEventManager<UIElement, EventArgs>.AddHandler(this, nameof(MouseLeave), UpdateIcon);
             WeakEventManager<CheckAbleIcon, EventArgs>.AddHandler(this, nameof(Checked), UpdateIcon);
             WeakEventManager<CheckAbleIcon, EventArgs>.AddHandler(this, nameof(Unchecked), UpdateIcon);
+            WeakEventManager<CheckAbleIcon, EventArgs>.AddHandler(this, nameof(Indeterminate), UpdateIcon);
             WeakEventManager<CheckAbleIcon, EventArgs>.AddHandler(this, nameof(Selected), UpdateIcon);
 
             // Sets Icon once from the default IconResource so the first render already has a
