@@ -447,6 +447,8 @@ namespace Phx.Components.UI.BasicControls.Controls
 
             updateSubject = new System.Reactive.Subjects.Subject<bool>();
 
+            UpdateMarkerControlReference(MarkerControlReference, MarkerControlReference);
+
             // Throttle emits on a timer thread, so drawing is marshalled back to the UI dispatcher
             // before touching visuals.
             updateSubcription = updateSubject.Throttle(refreshDelay).Subscribe(
@@ -640,7 +642,7 @@ namespace Phx.Components.UI.BasicControls.Controls
 
             // Calculate the minimum step
             // minStep corresponds to a multiple of MajorStepValues multiplied by 10^n
-            var minStepValue = ((MinPixelSize * SubStepNumber) / size) * (MaxValue - Offset);
+            var minStepValue = ((MinPixelSize * SubStepNumber) / size) * MaxValue;
 
             // The span is split into a power of ten and a mantissa in [1,10); 100 gives powerOfTen
             // 2 and mantissa 1.
@@ -654,7 +656,7 @@ namespace Phx.Components.UI.BasicControls.Controls
 
             // Pixels per major step: 400 * 200 / 1000 = 80, so each sub step is 8 px, at least
             // MinPixelSize.
-            var pixelSize = size * majorStepValue / (MaxValue - Offset);
+            var pixelSize = size * majorStepValue / MaxValue;
 
             return (pixelSize, majorStepValue);
         }
