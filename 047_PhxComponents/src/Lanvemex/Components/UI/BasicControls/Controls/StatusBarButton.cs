@@ -261,10 +261,9 @@ namespace Phx.Components.UI.BasicControls.Controls
 			var visual = new DrawingVisual();
 			using (DrawingContext context = visual.RenderOpen())
 			{
-				// The brush fills a 16×16 rectangle in device-independent units; at DPI above 96
-				// that covers more than 16 pixels, so only part of the fill fits in the 16×16
-				// bitmap.
-				context.DrawRectangle(drawingBrush, null, new Rect(0, 0, ICON_SIZE, ICON_SIZE));
+				// The brush fills a rectangle scaled by the DPI, so that it covers exactly the
+				// 16×16 pixels of the bitmap.
+				context.DrawRectangle(drawingBrush, null, new Rect(0, 0, ICON_SIZE * 96.0 / ScreenInformation.RawDpiX, ICON_SIZE * 96.0 / ScreenInformation.RawDpiY));
 			}
 			bitmap.Render(visual);
 			return bitmap;
