@@ -45,8 +45,8 @@ namespace Phx.Components.UI.BasicControls.Controls
         #region Fields
 
         /// <summary>
-        /// Looked up only when the matching command changes and only while still null. Once found,
-        /// it is kept. If the lookup yields null, the next change of that command retries it.
+        /// Looked up when the matching command changes and on mouse up, only while still null. Once found,
+        /// it is kept. If the lookup yields null, the next change of that command or mouse up retries it.
         /// </summary>
         private Border buttonApply;
         private Border buttonClose;
@@ -104,6 +104,11 @@ namespace Phx.Components.UI.BasicControls.Controls
                 // Only the nearest Border above the clicked element is compared with the two
                 // parts.
                 var border = sender.FindVisualParent<Border>();
+
+                if (buttonApply == null)
+                    buttonApply = this.FindNearestChild<Border>(ButtonApplyName);
+                if (buttonClose == null)
+                    buttonClose = this.FindNearestChild<Border>(ButtonCloseName);
 
                 if (Equals(border, buttonApply))
                 {
