@@ -99,6 +99,11 @@ public static class Basic
             R = polyline[r];
 
             FindNearestPointOnLine(L, R, q, out p, out t);
+            if (t > 1.0f) //corner vertex between this segment and the next is the nearest
+            {
+                p = R;
+                t = 1.0f;
+            }
         }
 
         if (t < 0.0f) //first point is the nearest
@@ -114,6 +119,11 @@ public static class Basic
             L = polyline[l];
             R = polyline[r];
             FindNearestPointOnLine(L, R, q, out p, out t);
+            if (t < 0.0f) //corner vertex between this segment and the previous is the nearest
+            {
+                p = L;
+                t = 0.0f;
+            }
         }
 
         if (t > 1.0f)
