@@ -348,9 +348,9 @@ public static class CalculateIntersections
 
         public int Cmp_slopes(IntLineSegment2d s1, IntLineSegment2d s2)
         {
-            // This is checked, so an int overflow throws rather than giving a wrong order.
-            var det1 = checked(s1.Dy * s2.Dx);
-            var det2 = checked(s2.Dy * s1.Dx);
+            // The products are widened to long so that they cannot overflow.
+            var det1 = (long)s1.Dy * s2.Dx;
+            var det2 = (long)s2.Dy * s1.Dx;
 
             if (det1 < det2)
                 return -1;
