@@ -226,8 +226,8 @@ namespace Phx.Infrastructure.Algorithms
             /// </summary>
             public int Cmp_slopes(TaggedIntLineSegment2d<int> s1, TaggedIntLineSegment2d<int> s2)
             {
-                long l = checked(s1.Dy * s2.Dx);
-                long r = checked(s2.Dy * s1.Dx);
+                long l = checked((long)s1.Dy * (long)s2.Dx);
+                long r = checked((long)s2.Dy * (long)s1.Dx);
                 if (l < r) { return -1; }
                 if (l > r) { return 1; }
                 return 0;
@@ -464,8 +464,8 @@ namespace Phx.Infrastructure.Algorithms
             f_structure.Insert(last_point_of_pq, last_seg);
             var s0 = f_structure.Value(f_structure.FindMin());
 
-            // The largest ID so far, used as the multiplier in Pair.
-            numIntLineSegments = last_seg.ID_Number;
+            // Larger than any ID the sweep can create, used as the multiplier in Pair.
+            numIntLineSegments = int.MaxValue;
 
             while (!x_structure.IsEmpty())
             {
