@@ -148,6 +148,7 @@ namespace Phx.Infrastructure.Datastructures
 			// The new element is pushed onto the front of the insertion list, so FirstItem returns
 			// the element inserted last.
 			ElementID x = new ElementID(k, info, this.nodeList);
+			this.nodeList = x;
 
 			if (minPtr == null)
 			{
