@@ -482,7 +482,6 @@ namespace Phx.Infrastructure.Datastructures
                 {
                     r.Backward = q;
                 }
-                ++j;
             }
 
             q.Backward = p;
@@ -676,7 +675,7 @@ namespace Phx.Infrastructure.Datastructures
         {
             // Index is zero-based; header position 0 is skipped by adding one. At each level, jump
             // while the remaining distance still covers the gap.
-            if (index > this.count)
+            if (index >= this.count)
             {
                 return null;
             }
