@@ -94,7 +94,7 @@ namespace Phx.Infrastructure.Graphics
                 inter = (RatVector2d)End();
                 return true;
             }
-            long n = checked((long)(d.X * s1.d.Y) - (long)(d.Y * s1.d.X));
+            long n = checked((long)d.X * (long)s1.d.Y - (long)d.Y * (long)s1.d.X);
             // a and s are each line's constant term x1*y2 - x2*y1, with the sign flipped, used by
             // the determinant formula below.
             long a = checked(-(long)X1 * (long)Y2 + (long)X2 * (long)Y1);
