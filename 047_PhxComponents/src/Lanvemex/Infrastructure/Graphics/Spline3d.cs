@@ -130,6 +130,8 @@ namespace Phx.Infrastructure.Graphics
         {
             int i = (int)Math.Floor(t);
 
+            if (i == NumPoints - 1)
+                i--;
             return BeziersSplines[i].CurvePoint(t - i);
         }
 
@@ -137,6 +139,8 @@ namespace Phx.Infrastructure.Graphics
         {
             int i = (int)Math.Floor(t);
 
+            if (i == NumPoints - 1)
+                i--;
             return BeziersSplines[i].CurvePoint((float)(t - i));
         }
     }
