@@ -212,11 +212,12 @@ namespace Phx.Infrastructure.Graphics
 			catch(OverflowException e)
 			{
 				Console.WriteLine("Method Intersection_of_lines(): CHECKED and CAUGHT:  " + e.ToString());
+				retval = false;
 			}
 			inter = (RatVector2d)Start;
 			t1 = 0.0f;
 			t2 = 0.0f;
-			// retval is never changed, so the overflow path returns true.
+			// retval is cleared in the catch, so the overflow path returns false.
 			return retval;
 		}
 
