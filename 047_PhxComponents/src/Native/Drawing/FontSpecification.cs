@@ -80,9 +80,8 @@ namespace Phx.Components.Native.Drawing
             showPreview = true;
             this.previewFont = previewFont;
             previewFontStyle = string.Empty;
-            // The style table is rebuilt only when the preview family differs from the current
-            // family.
-            if (font != this.previewFont)
+            // The style table is rebuilt only when it does not already hold the preview family.
+            if (fontSpecificationDictionary.Values.FirstOrDefault()?.FontFamily != this.previewFont)
             {
                 SetFont(this.previewFont);
             }
