@@ -607,7 +607,12 @@ namespace Phx {
             if (!visionCache.ContainsKey(interfaceId)) {
                 Assembly assembly;
 
-                if (!loadedAssemblies.TryGetValue(bindingDefinition.Assembly, out assembly)) {
+                bool assemblyCached;
+                lock (loadedAssemblies) {
+                    assemblyCached = loadedAssemblies.TryGetValue(bindingDefinition.Assembly, out assembly);
+                }
+
+                if (!assemblyCached) {
                     // Strips the extension at the last dot before qualifying, e.g.
                     // "Sample.Business.dll" gives "Sample.Business". If the name has no dot,
                     // including the empty name stored for a missing assembly attribute,
@@ -625,7 +630,9 @@ namespace Phx {
                     assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(_asm => _asm.FullName == assemblyFullQualifier);
 
                     if (assembly != null) {
-                        loadedAssemblies[bindingDefinition.Assembly] = assembly;
+                        lock (loadedAssemblies) {
+                            loadedAssemblies[bindingDefinition.Assembly] = assembly;
+                        }
                     }
                     else {
                         try {
@@ -644,7 +651,9 @@ namespace Phx {
                                 if (assembly.FullName.IndexOf(assemblyFullQualifier, StringComparison.OrdinalIgnoreCase) != 0) {
                                     throw new VersionNotFoundException(assemblyFullQualifier);
                                 }
-                                loadedAssemblies[bindingDefinition.Assembly] = assembly;
+                                lock (loadedAssemblies) {
+                                    loadedAssemblies[bindingDefinition.Assembly] = assembly;
+                                }
 
                                 if (traceSwitch.Enabled) {
                                     Trace.TraceInformation("Dependency Injection loaded {0}", assembly.FullName);
