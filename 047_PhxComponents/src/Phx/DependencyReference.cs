@@ -32,9 +32,9 @@ namespace Phx
             {
                 if (singletonInstance != null)
                 {
-                    // While a singleton is bound, this replaces it with a new instance instead of
-                    // clearing it, so later calls still get a shared object.
-                    singletonInstance = Activator.CreateInstance(implType);
+                    // While a singleton is bound, this clears it, so later calls get a fresh
+                    // instance per call.
+                    singletonInstance = null;
                 }
             }
         }
