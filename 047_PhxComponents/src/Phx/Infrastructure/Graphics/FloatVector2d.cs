@@ -99,9 +99,10 @@ namespace Phx.Infrastructure.Graphics
         {
             fixed (float* xp = &X, yp = &Y)
             {
-                // Hashes the raw bit patterns of X and Y combined by XOR, so (a, b) and (b, a)
-                // hash alike.
-                return (*(int*)xp) ^ (*(int*)yp);
+                // Hashes the bit patterns of X and Y, with negative zero read as zero, combined
+                // by XOR, so (a, b) and (b, a) hash alike.
+                float x = *xp == 0f ? 0f : *xp, y = *yp == 0f ? 0f : *yp;
+                return (*(int*)&x) ^ (*(int*)&y);
             }
         }
 
