@@ -400,11 +400,10 @@ namespace Phx.Infrastructure.Numbers
             exponent = (int)(bits >> 52 & 0x7ffL);
             long mantissa = bits & 0xfffffffffffffL;
             exponent = exponent - 1022;
-            // A zero mantissa field, as with an exact power of two, gives 0 with exponent 0.
+            // A zero mantissa field, as with an exact power of two, gives a significand of 0.5.
             if (mantissa == 0)
             {
-                exponent = 0;
-                return 0;
+                return d < 0 ? -0.5 : 0.5;
             }
             bits &= unchecked((long)0x800FFFFFFFFFFFFFL);
             // Keeps sign and mantissa and sets the exponent field to that of 0.5, giving the
