@@ -411,7 +411,7 @@ internal partial class AllRegionRecolor : IAllRegionsRecolor, IDisposable
           var tcItemMachine = tableTechnicColorMachine[tcItemOrder.Key];
           if (tcItemMachine.AssignedYarnCarrierKey.Key != tcItemOrder.AssignedYarnCarrierKey.Key && tcItemMachine.AssignedYarnCarrierKey.Key != Key16.Empty.Key)
           {
-            var ycItemMachine = ycTableMachine[tcItemOrder.AssignedYarnCarrierKey];
+            var ycItemMachine = ycTableMachine[tcItemMachine.AssignedYarnCarrierKey];
             var basePositionIsLeft = ycItemMachine.BasePosition == Tables.BasePosition.Left ||
               ycItemMachine.BasePosition == Tables.BasePosition.L || ycItemMachine.BasePosition == Tables.BasePosition.LL ||
               ycItemMachine.BasePosition == Tables.BasePosition.LLL || ycItemMachine.BasePosition == Tables.BasePosition.LLLL;
