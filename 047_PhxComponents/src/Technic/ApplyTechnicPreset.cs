@@ -76,10 +76,12 @@ public class ApplyTechnicPreset : IApplyTechnicPreset
       }
     }
 
-    // Used colours without a machine preset get their old carrier back.
+    // Used colours without a machine preset get their old carrier back, unless another colour holds it now.
     foreach (var oldTcItemKey in unusedAreasOld_ToBeUpdated.ToArray())
     {
-      if (technicColorsMachine[oldTcItemKey].AssignedYarnCarrierKey.Key == Key16.Empty.Key)
+      var oldYcKey = mappingFromTcItemsOrder_ToYcItemsOrder[oldTcItemKey].AssignedYarnCarrierKey;
+      if (technicColorsMachine[oldTcItemKey].AssignedYarnCarrierKey.Key == Key16.Empty.Key
+        && (oldYcKey.Key == Key16.Empty.Key || technicColorItemsOrder.FirstOrDefault(item => item.AssignedYarnCarrierKey.Key == oldYcKey.Key) == null))
       {
         technicColorItemsOrder[oldTcItemKey].AssignedYarnCarrierKey = mappingFromTcItemsOrder_ToYcItemsOrder[oldTcItemKey].AssignedYarnCarrierKey;
         unusedAreasOld_ToBeUpdated.Remove(oldTcItemKey);
