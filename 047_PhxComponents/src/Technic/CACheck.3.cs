@@ -950,9 +950,10 @@ namespace Phx.Components.Technic
                     usedColorsInRepeatRepeat.Add(usedColorKey);
                 }
 
-                if (usedSearchColorsInSegment.Count > 1)
+                HashSet<Key16> usedColorsInSegment = colorFronts.Skip(span.Start).Take(span.Count).Where(k => k.Key != Key16.Empty.Key).ToHashSet();
+                if (usedColorsInSegment.Count > 1)
                 {
-                    if (usedSearchColorsInSegment.Any(color => placeHolderColorUsed.Contains(color)))
+                    if (usedColorsInSegment.Any(color => placeHolderColorUsed.Contains(color)))
                     {
                         uint columnId = ColorArrangement.StateData.GetColumnByIndex(span.Start).ColumnId;
                         uint endColumnId = ColorArrangement.StateData.GetColumnByIndex(span.Start + span.Count - 1).ColumnId;
