@@ -387,7 +387,7 @@ namespace Phx.Components.Technic
                   caRow2KeOffsetY[caPos] = 0;
                   // Assumes mcJacArray covers this module key; FindAndSaveMcJacModules sizes the
                   // array to the largest module key plus one.
-                  caRow2DefaultSymbols[caPos] = mcJacArray[caColor.McJacKeKey!.Value.Key].mcJacSymbol;
+                  caRow2DefaultSymbols[caPos] = mcJacArray[caColor.McJacKeKey!.Value.UnFlaggedKey.Key].mcJacSymbol;
                   foundMcJac = true;
                 }
 
@@ -830,7 +830,7 @@ namespace Phx.Components.Technic
               //check whether the searchColor has already a McJacKeKey assigned
               KeKey16? searchColorKeKey = mcJacArray[needleKeKeys[actCurPos].UnFlaggedKey.Key].mcJacKe != null ? needleKeKeys[actCurPos] : null;
               IEnumerable<Key16> colorsMcJacVisRow = GetColorsOfVisRow(needleKeKeys[actCurPos], needleKeOffsetY[actCurPos], out bool isMultigauge, out int visRows);
-              List<Key16> colorsMcRowAsList = colorsMcJacVisRow.ToList();
+              List<Key16> colorsMcRowAsList = colorsMcJacVisRow?.ToList() ?? new List<Key16>();
 
               caSearchColorInfo = GetSearchColorInfo(needleColors[actCurPos], JKey16.Empty, searchColorKeKey, ksIndex, row.RowIndex, currentLayer);
 
