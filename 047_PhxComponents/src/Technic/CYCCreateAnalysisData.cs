@@ -130,8 +130,8 @@ namespace Phx.Components.Technic
 				this.ProcessRowPhase1(row, rowInfo);
 			}
 
-			// Called with the last row's info, so only that row's bed count decides whether beds 2
-			// and 3 are flushed.
+			// Called with the last row's info. Every bed of the skyline is flushed, whatever that
+			// row's bed count.
 			this.SaveSkyline(rowInfo);
 
 			#region Phase 2
@@ -151,12 +151,12 @@ namespace Phx.Components.Technic
 		}
 
 		/// <summary>
-		/// Reuses existing arrays on a second run and only clears the loop lists. The row-end
+		/// Reuses existing arrays of matching size on a second run and only clears the loop lists. The row-end
 		/// sentinels are linked to each other only when they are first created.
 		/// </summary>
 		private void InitSkylineAndStorage()
 		{
-			if (this.skyline == null)
+			if (this.skyline == null || this.skyline[0].Length != this.NumCols)
 			{
 				this.skyline = new CYCKnittingElementList[4][];
 
@@ -184,7 +184,7 @@ namespace Phx.Components.Technic
 			// The sentinels are shared by both phases. ProcessRowPhase1 unlinks the first one and
 			// relinks it, so the wiring here only holds for rows without elements.
 			bool needToConnect = false;
-			if (this.FirstInRow == null)
+			if (this.FirstInRow == null || this.FirstInRow.Length != this.NumRows)
 			{
 				needToConnect = true;
 				this.FirstInRow = new CYCKnittingElement[this.NumRows];
@@ -195,7 +195,7 @@ namespace Phx.Components.Technic
 				}
 			}
 
-			if (this.LastInRow == null)
+			if (this.LastInRow == null || this.LastInRow.Length != this.NumRows)
 			{
 				needToConnect = true;
 				this.LastInRow = new CYCKnittingElement[this.NumRows];
@@ -215,17 +215,17 @@ namespace Phx.Components.Technic
 				}
 			}
 
-			if (this.CDInRow == null)
+			if (this.CDInRow == null || this.CDInRow.Length != this.NumRows)
 			{
 				this.CDInRow = new CYCCarriageDirection[this.NumRows];
 			}
 
-			if (this.RackingAmountOfRowLeft == null)
+			if (this.RackingAmountOfRowLeft == null || this.RackingAmountOfRowLeft.Length != this.NumRows)
 			{
 				this.RackingAmountOfRowLeft = new CYCRackingDifference[this.NumRows][];
 			}
 
-			if (this.RackingAmountOfRowRight == null)
+			if (this.RackingAmountOfRowRight == null || this.RackingAmountOfRowRight.Length != this.NumRows)
 			{
 				this.RackingAmountOfRowRight = new CYCRackingDifference[this.NumRows][];
 			}
@@ -354,12 +354,12 @@ namespace Phx.Components.Technic
 				bedCols[2]--;
 				bedCols[3]--;
 
-				// Moving left, the beds switch back to left racking when the left position falls
-				// before the middle. Otherwise they are parked at -1, which the caller skips as no
+				// Moving left, the beds switch back to left racking when the left position reaches
+				// the middle. Otherwise they are parked at -1, which the caller skips as no
 				// needle.
 				if (contains4Bed && rackingValue == rackingValueRight && bedCols[(int)CYCBed.B3] <= this.NumCols / 2)
 				{
-					if (col + rackingValueLeft[(int)CYCBed.B3].Amount < this.NumCols / 2)
+					if (col + rackingValueLeft[(int)CYCBed.B3].Amount <= this.NumCols / 2)
 					{
 						bedCols[(int)CYCBed.B3] = col + rackingValueLeft[(int)CYCBed.B3].Amount;
 						bedCols[(int)CYCBed.B4] = col + rackingValueLeft[(int)CYCBed.B4].Amount;
@@ -402,7 +402,7 @@ namespace Phx.Components.Technic
 
 			for (int col = 0; col < this.NumCols; col++)
 			{
-				for (int bed = 0; bed < numAllBeds; bed++)
+				for (int bed = 0; bed < this.skyline.Length; bed++)
 				{
 					CYCKnittingElementList[] loop = this.skyline[bed];
 
@@ -828,6 +828,11 @@ namespace Phx.Components.Technic
 									{
 										this.skyline[knittingBed][curCol].AddFirst(createdKEs[idx]);
 									}
+								}
+
+								if (colOtherBed < 0 || colOtherBed >= this.skyline[otherBed].Length)
+								{
+									continue;
 								}
 
 								if (this.transferToFrontOfList[otherBed] == true)
