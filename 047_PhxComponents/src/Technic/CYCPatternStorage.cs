@@ -184,7 +184,7 @@ namespace Phx.Components.Technic
 			row.RackDiff[1].Amount = -racking_F_ValueRegion.Value ?? 0;
 			row.RackDiff[2].Amount = -racking_B_ValueRegion.Value ?? 0;
 
-			CYCRackingDifference[] first = new CYCRackingDifference[this.NumBeds];
+			CYCRackingDifference[] first = new CYCRackingDifference[beds];
 			// second shares the same array as first until a split racking is found. Until then
 			// both halves of the row use the same racking values.
 			CYCRackingDifference[] second = first;
@@ -298,6 +298,7 @@ namespace Phx.Components.Technic
 					{
 						if (cycNa == CYCNeedleAction.Masche) na[col] = CYCNeedleAction.NotSunkenStitch;
 						else if (cycNa == CYCNeedleAction.Fang) na[col] = CYCNeedleAction.NotSunkenTuck;
+						else na[col] = cycNa;
 					}
 					else if (cycNa == CYCNeedleAction.Fang && configData.KnitTuckWithNonLoopSunkenTuck)
 						na[col] = CYCNeedleAction.NotSunkenTuck;
@@ -514,9 +515,9 @@ namespace Phx.Components.Technic
 					{
 						// Each carrier key is filled only the first time it is seen. Later
 						// movements of the same carrier do not change its entry.
-						if (fdfInited[fdfMovement.YcColorKey.Key] == false)
+						if (fdfInited[(byte)fdfMovement.YcColorKey.Key] == false)
 						{
-							ushort fdfKey = fdfMovement.YcColorKey.Key;
+							ushort fdfKey = (byte)fdfMovement.YcColorKey.Key;
 							fdfInited[fdfKey] = true;
 							byte r = colTable[fdfMovement.YcColorKey].ItemColor.Red;
 							byte g = colTable[fdfMovement.YcColorKey].ItemColor.Green;
