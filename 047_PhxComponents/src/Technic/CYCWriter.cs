@@ -176,7 +176,7 @@ namespace Phx.Components.Technic
 
                     // Determine the end span. Something right of the current may have moved left so we need to check that.
 
-                    int endCol                   = stateData.NrOfNeedles;
+                    int endCol                   = stateData.NrOfNeedles - 1;
                     if (rowIndex < sortedCycSpan.Count - 1)
                     {
                         // Half the gap to the right neighbour, inclusive: RightCol 30 and next
@@ -289,6 +289,7 @@ namespace Phx.Components.Technic
                 // The old number of the first row is kept for comparison before later rows are
                 // overwritten.
                 int rowNumber = stateData.GetRowByIndex(0).VisualRowNumber;
+                stateData.GetRowByIndex(0).VisualRowNumber = visualRowIndex;
 
                 for (int i = 1; i < stateData.NrOfRows; ++i)
                 {
