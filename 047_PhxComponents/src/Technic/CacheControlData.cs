@@ -137,10 +137,10 @@ namespace Phx.Components.Technic
         }
 
         {
-            // Only when copying used data alone, a null or transparent source slot leaves the
+            // A null source slot, or a transparent one when copying used data alone, leaves the
             // target slot unchanged.
-            if (doCopyOnlyUsedData &&
-                ((srcCacheData.ControlDataBaseRws[(int)controlDataKind] == null) ||
+            if ((srcCacheData.ControlDataBaseRws[(int)controlDataKind] == null) ||
+                (doCopyOnlyUsedData &&
                  srcCacheData.ControlDataBaseRws[(int)controlDataKind].IsTransparent))
             {
                 continue;
@@ -231,8 +231,7 @@ namespace Phx.Components.Technic
             }
             else
             {
-                // Other kinds overwrite the target with a clone; with used-only copying off, a
-                // null source slot throws here.
+                // Other kinds overwrite the target with a clone of the source slot.
                 this.ControlDataBaseRws[(int)controlDataKind] = srcCacheData.ControlDataBaseRws[(int)controlDataKind].PhxClone();
             }
         }
