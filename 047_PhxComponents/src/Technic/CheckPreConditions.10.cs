@@ -244,7 +244,7 @@ public partial class CheckPreConditions : ICheckPreConditions
 				var activeOnNextPosition=dataFront[p+1].Key!=0 || dataRear[p+1].Key!=0;
 				// start and end - outer part of pattern
 				if (p==0 & activeOnCurrentPosition) start = p; // extra case for start at needle 0
-				else if (p==state.NrOfNeedles-2 & activeOnNextPosition) {end=state.NrOfNeedles-1; colorSpans.Add(new Tuple<int,int>(start, end)); } // extra case for end at needle NrOfNeedles-1
+				else if (p==state.NrOfNeedles-2 & activeOnNextPosition) {if (!activeOnCurrentPosition) start = p+1; end=state.NrOfNeedles-1; colorSpans.Add(new Tuple<int,int>(start, end)); } // extra case for end at needle NrOfNeedles-1
 				else if (!activeOnCurrentPosition & activeOnNextPosition) start = p+1; // start of color span
 				else if (activeOnCurrentPosition && !activeOnNextPosition) { { end = p; colorSpans.Add(new Tuple<int,int>(start, end)); }} // end of color span
 			}
