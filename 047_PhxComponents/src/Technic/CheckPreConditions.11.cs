@@ -167,11 +167,11 @@ namespace Phx.Components.Technic
                     continue;
 
                 // A take-movement-takeover system function decides the beds: Both sets front and
-                // rear. Without a system function, the option falls back to the beds the row
-                // actually uses.
+                // rear. Without a takeover system function, the option falls back to the beds the
+                // row actually uses.
                 bool isNlstFrontOnly = false;
                 bool isNlstRearOnly = false;
-                if (sysFunction.HasValue)
+                if (checkNlst)
                 {
                     isNlstFrontOnly = false /* sysFunction.Value == SystemFunctionKind.TakeMovementTakeoverFront: other version */
                         || false /* sysFunction.Value == SystemFunctionKind.TakeMovementTakeoverBoth: other version */;
