@@ -203,6 +203,7 @@ namespace Phx.Components.Technic
             // Rows are walked backwards from toRowIndex down to fromRowIndex, never below 0. Each
             // lookBack entry holds the VisualRowNumber of the nearest later row that knitted or
             // tucked that needle, or NotInProcess while nothing is being tracked.
+            this.CorrectRowRangeIndexes(state, ref fromRowIndex, ref toRowIndex);
             for (int currowIndex = toRowIndex; currowIndex >= 0 && currowIndex >= fromRowIndex; currowIndex--)
             {
                 var curRow = state.GetRowByIndex(currowIndex);
@@ -292,7 +293,7 @@ namespace Phx.Components.Technic
                                             lookBackRear[n] = lookBackFront[i];
                                         }
 
-                                        lookBackFront[n] = NotInProcess;
+                                        lookBackFront[i] = NotInProcess;
                                     }
                                 }
                             }
@@ -507,7 +508,7 @@ namespace Phx.Components.Technic
                     var ycsRow = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                     if (ycsRow.Count == 0)
                     {
-                        return false;
+                        continue;
                     }
 
                     for (var i = 0; i < ycsRow.Count; i++) //YCP nur bei COL -begrenzt
