@@ -425,11 +425,15 @@ namespace Phx.Components.Technic
                         errorPositions.Add((row.RowIndex, slotIndex));
                     }
 
-                    var groupedPinPositions = MakePinPositionsToSpans(errorPositions);
-                    var queryList = CreateQueriesForSpans(state, groupedPinPositions);
-                    errorList.Add(new PRE_WarpDifferentWarpActionInRowMessage(state, queryList, MakePinPositionsForMessage(state, groupedPinPositions)));
                     success = true;
                 }
+            }
+
+            if (success)
+            {
+                var groupedPinPositions = MakePinPositionsToSpans(errorPositions);
+                var queryList = CreateQueriesForSpans(state, groupedPinPositions);
+                errorList.Add(new PRE_WarpDifferentWarpActionInRowMessage(state, queryList, MakePinPositionsForMessage(state, groupedPinPositions)));
             }
 
             return success;
