@@ -195,6 +195,8 @@ public partial class CheckPreConditions : ICheckPreConditions
     {
         CorrectRowRangeIndexes(state, ref fromRowIndex, ref toRowIndex);
 
+        bool error = false;
+
         ITableRefYc tableYc;
 
         if (state.StateKind == StateKind.Technic)
@@ -255,15 +257,15 @@ public partial class CheckPreConditions : ICheckPreConditions
                             var searchRow = searchSyntaxGenerator.SearchRowByIndex(currentRow.RowIndex);
 
                             errorList.Add(new PRE_InitialYCPosWrongForCarriageDirectionMessage(currentRow.RowNumber, yarnCarrier.YcColorKey.Key, state, searchRow, posAtUsedYcInRow));
+                            error = true;
                         }
                     }
                 }
             }
         }
 
-        // This returns true whenever the list holds any message, including messages the caller
-        // added before this call.
-        return errorList != null && errorList.Any();
+        // This returns true only when this check added a message to the list.
+        return error;
     }
 
     public bool CheckIfInitialYcPosWrongForCarriageDirection(ITechnicStateData state, int fromRowIndex = -1, int toRowIndex = -1)
