@@ -308,7 +308,7 @@ namespace Phx.Components.Technic
 
             // Tandem is checked first and returns at once, so the system checks below are not
             // reached.
-            if (machine.Attrib.Tandem.IsEnabled && machine.Attrib.Gauges.NeedleCount < state.NrOfNeedles)
+            if (machine.Attrib.Tandem.IsEnabled && machine.Attrib.Tandem.NeedleCount < state.NrOfNeedles)
             {
                 errorList.Add(new PRE_PatternConflictsWithNeedleBedWidthMessage(machine.Attrib.Tandem.NeedleCount, null));
                 return true;
