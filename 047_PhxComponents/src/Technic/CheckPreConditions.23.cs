@@ -48,9 +48,9 @@ namespace Phx.Components.Technic
 				if (!sharedMethods.IsDesignColorValid(state, activeDesignColor, out var olsoLocationIsFront))
 				{
 					// Without an error list, the first invalid colour ends the check and returns
-					// false.
+					// true.
 					if(errorList == null)
-						return false;
+						return true;
 
 					// Colours flagged with olsoLocationIsFront are all gathered into one racking
 					// message. Every other invalid colour gets a message of its own.
