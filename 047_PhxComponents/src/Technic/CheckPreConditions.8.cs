@@ -81,6 +81,7 @@ namespace Phx.Components.Technic
             if (_machineData.IsControlDataAvailable(ControlDataKind.Ydi)) datakinds.Add(ControlDataKind.Ydi);
             if (_machineData.IsControlDataAvailable(ControlDataKind.Ypi)) datakinds.Add(ControlDataKind.Ypi);
             if (_machineData.IsControlDataAvailable(ControlDataKind.PresserFootCorrection)) datakinds.Add(ControlDataKind.PresserFootCorrection);
+            if (_machineData.IsControlDataAvailable(ControlDataKind.RackingCorrection)) datakinds.Add(ControlDataKind.RackingCorrection);
 
             // Problems are grouped by the translated table name, so every row with the same table
             // ends up in one message. Two kinds whose translations are equal would be merged into
