@@ -89,6 +89,7 @@ namespace Phx.Components.Technic
 
             List<(uint? PieceId, uint RowId, ControlDataKind? ErrorField)> pins = new List<(uint? PieceId, uint RowId, ControlDataKind? ErrorField)>();
 
+            CorrectRowRangeIndexes(state, ref fromRowIndex, ref toRowIndex);
             // Get the row where the start pattern ends.
             // Hanging Stitches should not be checked in the start pattern.
             IRowData lastRowOfStart = GetLastRowOfStart(state);
