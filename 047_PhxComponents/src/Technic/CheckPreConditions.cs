@@ -134,6 +134,10 @@ namespace Phx.Components.Technic
         {
 
             IMachineData machineData = state.FindMachineData();
+            if (machineData == null)
+            {
+                return false;
+            }
             bool isDevore = machineData.Attrib.CamModification.HasAnyDevoreOneSystemModificationFront || machineData.Attrib.CamModification.HasAnyDevoreOneSystemModificationRear;
             bool isPlatingUsed = machineData.Attrib.CamModification.HasAnyFlexPlySystemModification;
 
