@@ -73,13 +73,16 @@ public class CollectedRowData : ICollectedRowData
         this.storedYc = new Dictionary<int, CollectedYC[]>();
         this.storedYd = new Dictionary<int, CollectedYD[]>();
 
-        // Cache entries are only created when absent and only overwritten where the table has a
-        // value. Values from an earlier Initialize can therefore remain, and a missing position
-        // stays 0.
+        // Cache entries are only created when absent or grown when too short, and only
+        // overwritten where the table has a value. Values from an earlier Initialize can
+        // therefore remain, and a missing position stays 0.
         foreach(ITableItemRefYdi ydItem in this.tableYdi)
         {
-            if (!this.ydiCache.ContainsKey(ydItem.Key))
-                this.ydiCache[ydItem.Key] = new YdCacheValue[this.trackCount + 1];
+            if (!this.ydiCache.TryGetValue(ydItem.Key, out var ydArr) || ydArr.Length < this.trackCount + 1)
+            {
+                Array.Resize(ref ydArr, this.trackCount + 1);
+                this.ydiCache[ydItem.Key] = ydArr;
+            }
 
             for (byte tc = 1; tc <= this.trackCount; tc++)
             {
@@ -98,8 +101,11 @@ public class CollectedRowData : ICollectedRowData
 
         foreach(ITableItemRefYci yci in this.tableYci)
         {
-            if (!this.yciCache.ContainsKey(yci.Key))
-                this.yciCache[yci.Key] = new YcCacheValue[(ushort)(MaxYcPerTrack * this.trackCount) + 1];
+            if (!this.yciCache.TryGetValue(yci.Key, out var ycArr) || ycArr.Length < (ushort)(MaxYcPerTrack * this.trackCount) + 1)
+            {
+                Array.Resize(ref ycArr, (ushort)(MaxYcPerTrack * this.trackCount) + 1);
+                this.yciCache[yci.Key] = ycArr;
+            }
 
             for (var tc = 0; tc < trackCount; tc++)
             {
