@@ -41,8 +41,7 @@ namespace Phx.Components.Technic {
         }
 
         /// <summary>
-        /// Only OK and the four MsOk values count as success. Plating is not listed, so it returns
-        /// false like the error kinds do.
+        /// Only OK, Plating and the four MsOk values count as success. All error kinds return false.
         /// </summary>
         internal static bool IsOk(this ColorKind kind) {
             switch (kind) {
@@ -51,6 +50,7 @@ namespace Phx.Components.Technic {
                 case ColorKind.MsOkYarnColor:
                 case ColorKind.MsOkPlatingYarnColors:
                 case ColorKind.MsOkPlatingYcColors:
+                case ColorKind.Plating:
                     return true;
                 default:
                     // error:
@@ -98,7 +98,7 @@ namespace Phx.Components.Technic {
 
                 case TableColorTypes.PlatingYcColor:
                     // Without a RecolorSlimState, ptColorKeys stays null and the plating branch
-                    // runs on it anyway. NumberOfValidColors would then enumerate a null array.
+                    // returns without checking any members.
                     if (order.RecolorSlimState != null) {
                         ptColorKeys = order.RecolorSlimState.TablePlatingYarnCarrierRecolor[colorKey].NonZeroYcColorKeys.ToArray(); // OK
                     } // else: not available anyway
@@ -221,6 +221,9 @@ namespace Phx.Components.Technic {
                 //         check Plating color
                 // ====================================
 
+                if (ptColorKeys == null) {
+                    return ColorKind.OK; // member colors not available, nothing to check
+                }
                 int numberOfMembers = NumberOfValidColors(ptColorKeys);
                 // A plating colour needs 1 to 8 non-empty members.
                 if (numberOfMembers < 1 || numberOfMembers > 8) {
@@ -515,8 +518,8 @@ namespace Phx.Components.Technic {
             return true;
         }
         private static bool ContainsOnlyValidPlatingColorMembers(Key16[] colorKeys) {
-            // The loop starts at index 1, so the type of the first member is never checked here.
-            for (int i = 1; i < colorKeys.Length; ++i) {
+            // Every member, including the first, has its type checked here.
+            for (int i = 0; i < colorKeys.Length; ++i) {
                 ushort untestedColorKey = colorKeys[i].Key;
                 if (untestedColorKey != Key16.Empty.Key) {
                     TableColorTypes tableType = ((Key16)untestedColorKey).GetTableColorType();
