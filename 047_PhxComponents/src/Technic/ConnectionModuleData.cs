@@ -205,7 +205,7 @@ namespace Phx.Components.Technic
                             // The symbol counts as being on the left side when it is strictly
                             // nearer to the first active needle than to the last. A tie, or an
                             // empty row (first > last), gives right.
-                            bool isLeft = (Math.Abs(n - first) < Math.Abs(n - last));
+                            bool isLeft = first <= last && (Math.Abs(n - first) < Math.Abs(n - last));
 
                             UInt16 ikfColor = colorFront[n].Key;
                             UInt16 index;
@@ -575,7 +575,7 @@ namespace Phx.Components.Technic
                                             {
                                                 index = 1;
                                             }
-                                            if (index == lastUsedIndex)
+                                            if (index == lastUsedIndex && isInside[index])
                                             {
                                                 break;
                                             }
