@@ -21,6 +21,8 @@ namespace Phx.Components.Technic
         int[] stateTable; // mapping from state number to state code
         int[] inverseStateTable; // mapping from state code to state number
         int[] reachableStatesOfRow; // Bitvector with bit for each colors combination.
+        CarriageDirectionForExpand[] directionsOfLastPass; // Directions used by the last forward pass.
+        bool fixedColorsOfLastPass; // Whether the last forward pass used the fixed colours.
 
         internal LinkedList<SolutionRowInfo[]> AllSolutions; // Combinations that fullfill all rules.
 
@@ -127,6 +129,7 @@ namespace Phx.Components.Technic
         void CalculateAllResolutions(int rKnit, int stateIndex, Stack<SolutionRowInfo> tempSolution)
         {
             bool[] b = { false, true };
+            CarriageDirectionForExpand[] carriageDirectionsForExpand = directionsOfLastPass;
 
             if (rKnit < 0)
             {
@@ -150,8 +153,9 @@ namespace Phx.Components.Technic
                         {
                             for (int color = 0; color < numColors; color++)
                             {
-                                if (!inOutConnectionsDefined || color == incomingConnectionColor[rDesign] - 1 ||
-                                    color == outgoingConnectionColor[rDesign] - 1)
+                                if (fixedColorsOfLastPass ? (colorToUse[rDesign] == 0 || colorToUse[rDesign] == color + 1) :
+                                    (!inOutConnectionsDefined || color == incomingConnectionColor[rDesign] - 1 ||
+                                    color == outgoingConnectionColor[rDesign] - 1))
                                 {
                                     // Only the current state is tested, because the loop bounds
                                     // allow just stateIndex.
@@ -227,6 +231,8 @@ namespace Phx.Components.Technic
             {
                 carriageDirectionsForExpand = carriageDirections2;
             }
+            directionsOfLastPass = carriageDirectionsForExpand;
+            fixedColorsOfLastPass = useFixedColors;
             reachableStatesOfRow = new int[numKnitRows + 1]; // Combination of all states.
             // Bit 0 is state 0, in which every colour is outside.
             reachableStatesOfRow[0] = 1; // No color inside
