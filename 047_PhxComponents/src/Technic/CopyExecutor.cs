@@ -491,7 +491,10 @@ namespace Phx.Components.Technic
                     // The span is recorded under its source index, not under the expanded row it
                     // belongs to. A span whose RowNumber has no mapping gives -1 here.
                     int destRow = expandedRowIndex[span.RowNumber];
-                    spansToClear[destRow].Add(clearSpan);
+                    if (destRow >= 0)
+                    {
+                        spansToClear[destRow].Add(clearSpan);
+                    }
                 }
             }
         }
@@ -578,13 +581,17 @@ namespace Phx.Components.Technic
                 for (int i = 0; i < allControlDataKinds.Length; i++)
                 {
                     ControlDataKind kind = allControlDataKinds[i];
-                    // Default control data is not buffered, so its slot is not filled by this
+                    // Default control data is not buffered, so its slot is cleared by this
                     // read.
                     if (!destRow.IsDefault(kind)) // only allocate buffer if the data isn't default.
                     {
                         // A writable copy is taken so that changes stay in the buffer until
                         // WriteRow.
                         controlData[i] = destRow.GetOrDefault(kind).GetWriteable();
+                    }
+                    else
+                    {
+                        controlData[i] = null;
                     }
                 }
 
@@ -1686,8 +1693,8 @@ namespace Phx.Components.Technic
             /// <param name="sourceRow"></param>
             internal void ReadRow(IRowData sourceRow, long needleDataMask)
             {
-                // Slots filled by an earlier read are not reset here. A kind that is default in
-                // this row keeps the value left from the previous read.
+                // A kind that is default in this row has its slot cleared, so no value is left
+                // from a previous read.
                 for (int i = 0; i < allControlDataKinds.Length; i++)
                 {
                     ControlDataKind kind = allControlDataKinds[i];
@@ -1696,6 +1703,10 @@ namespace Phx.Components.Technic
                         // No writable copy is made here. CopyControlData makes one for the
                         // destination when it copies.
                         controlData[i] = sourceRow.GetOrDefault(kind);
+                    }
+                    else
+                    {
+                        controlData[i] = null;
                     }
                 }
 
