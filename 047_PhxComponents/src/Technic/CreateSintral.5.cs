@@ -446,11 +446,11 @@ namespace Phx.Components.Technic
                 for (int ms = 5; ms <= 8; ms++)
                 {
                     int sinCmdBegin = sinCmd.IndexOf($"<LF>IF#69={ms}");
-                    int sinCmdEnd = sinCmd.IndexOf($"MS={ms}");
+                    int sinCmdEnd = sinCmdBegin == -1 ? -1 : sinCmd.IndexOf($"MS={ms}", sinCmdBegin);
                     if (sinCmdBegin != -1 && sinCmdEnd != -1)
                     {
-                        // A "MS=n" that comes before its "<LF>IF#69=n" makes the count negative,
-                        // and String.Remove then throws ArgumentOutOfRangeException.
+                        // "MS=n" is searched only after its "<LF>IF#69=n", so the count is never
+                        // negative.
                         sinCmd = sinCmd.Remove(sinCmdBegin, sinCmdEnd - sinCmdBegin + 4);
                     }
                 }
