@@ -388,12 +388,12 @@ internal partial class CreateSintral : ICreateSintral
 
             foreach (Key16 slKey in sli)
             {
-                // Key 0 takes the row value; here the PTS entry is left at 0 rather than set to
-                // the row setting.
+                // Key 0 takes the row value, including the row power tension setting.
                 if (slKey.Key == 0)
                 {
                     npValueArr[startUnitNeedle] = npValue;
                     mmValueArr[startUnitNeedle] = mmValue;
+                    ptsValueArr[startUnitNeedle] = (byte)ptsValue;
                 }
                 else
                 {
