@@ -131,8 +131,12 @@ namespace Phx.Components.Technic
 						WarpRotationKind[] rot = warpRotation.ToArray();
 						// This searches only this colour's span, from its first to its last
 						// needle. If no needle in that span rotates, the result is -1, and
-						// rot[firstCamming] below would go out of range.
+						// nothing is written for this colour.
 						int firstCamming = Array.FindIndex(rot, indexStart, numWarps, e => e != WarpRotationKind.NoRotation);
+						if(firstCamming < 0)
+						{
+							continue;
+						}
 
 						xml_Wca.Add(new XAttribute("Start", firstCamming));
 						xml_Wca.Add(new XAttribute("Num", numWarps));
@@ -711,8 +715,23 @@ namespace Phx.Components.Technic
 				}
 			}
 
-			// Rows still in rowList after the loop belong to the last stroke and are not
-			// renumbered here.
+			// Rows still in rowList after the loop belong to the last stroke and get the next
+			// number here.
+			if(rowList.Count > 0)
+			{
+				renumStroke++;
+
+				foreach(IRowData rowInOldStroke in rowList)
+				{
+					IControlDataStrokeNumberRw strokeNumber = rowInOldStroke.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber).GetWriteable();
+					if(strokeNumber.Number != renumStroke)
+					{
+						renumbering = true;
+						strokeNumber.SetNumber(renumStroke);
+						rowInOldStroke.Set(ControlDataKind.StrokeNumber, strokeNumber);
+					}
+				}
+			}
 			return renumbering;
 		}
 		#endregion
