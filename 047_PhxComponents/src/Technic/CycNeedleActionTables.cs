@@ -116,11 +116,9 @@ namespace Phx.Components.Technic
                 maxMask = Math.Max(maxMask, mask);
             }
             validSysFunctionMasks = validMasksFromMachine.ToArray();
-            // The cache is indexed by the raw mask, so its size comes from the largest machine
-            // mask. For example, Tuck|Stitch gives 1|32 = 33 and a cache of 66 slots. With no
-            // combinations, maxMask is 0 and the size is clamped to 1, so only mask 0 can be
-            // looked up.
-            int sysFuncCacheSize = Math.Max(1, maxMask * 2); // ensure that the size is > 0
+            // The cache is indexed by the raw mask, so its size covers every ushort value,
+            // including masks with bits that no machine combination contains.
+            int sysFuncCacheSize = ushort.MaxValue + 1; // every ushort mask is a valid index
             sysFunctionCache = new sysFunctionCacheValue[sysFuncCacheSize];
         }
 
