@@ -545,9 +545,9 @@ namespace Phx.Components.Technic
 
         internal int FdfPosAfterNic32(int index)
         {
-            // Throws IndexOutOfRange when index is past the arrays; int.MinValue is returned only
-            // when there are no movements at all.
-            if (this.FdfMovement == null)
+            // Throws IndexOutOfRange when index is past the arrays; int.MinValue is returned when
+            // there are no movements at all or the movement at index is null.
+            if (this.FdfMovement == null || this.FdfMovement[index] == null)
             {
                 return int.MinValue;
             }
@@ -559,7 +559,7 @@ namespace Phx.Components.Technic
 
         internal int FdfPosBeforeNic32(int index)
         {
-            if (this.FdfMovement == null)
+            if (this.FdfMovement == null || this.FdfMovement[index] == null)
             {
                 return int.MinValue;
             }
