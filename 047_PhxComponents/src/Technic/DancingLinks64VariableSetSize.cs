@@ -29,6 +29,7 @@ namespace Phx.Components.Technic
         internal uint[] bitCount;
         internal ulong countZeroMask;
         System.Collections.BitArray alreadyChecked;
+        System.Collections.BitArray[] alreadyCheckedAtDepth;
 
         // internal data in output from statistics
         internal long[] searchTreeNodeCount;
@@ -71,10 +72,11 @@ namespace Phx.Components.Technic
             // avoid too large arrays
             if (numberOfBitsToCover < 28)
             {
-                // One bit per possible covered mask, so memory is 2^numberOfBitsToCover bits; at
-                // 27 bits that is 16 MiB. For larger problems the memo is skipped and states may
-                // be revisited.
+                // One bit per possible covered mask for each depth reached, so memory is
+                // 2^numberOfBitsToCover bits per depth; at 27 bits that is 16 MiB each. For larger
+                // problems the memo is skipped and states may be revisited.
                 alreadyChecked = new System.Collections.BitArray(1 << numberOfBitsToCover);
+                alreadyCheckedAtDepth = new System.Collections.BitArray[numberOfSetsToChoose];
             }
         }
 
@@ -132,9 +134,9 @@ namespace Phx.Components.Technic
                 return false;
             }
 
-            // The memo is keyed only by coveredMask; the depth is not part of the key. The cast to
+            // The memo is keyed by coveredMask within a separate array for each depth. The cast to
             // int is valid because the array exists only for fewer than 28 bits.
-            if (alreadyChecked != null && alreadyChecked[(int)coveredMask])
+            if (alreadyChecked != null && MemoFor(numSetsInCover)[(int)coveredMask])
             {
                 return false;
             }
@@ -290,9 +292,22 @@ namespace Phx.Components.Technic
 
             if (alreadyChecked != null)
             {
-                alreadyChecked[(int)coveredMask] = true;
+                MemoFor(numSetsInCover)[(int)coveredMask] = true;
             }
             return false;
+        }
+
+        private System.Collections.BitArray MemoFor(int depth)
+        {
+            if (depth == 0)
+            {
+                return alreadyChecked;
+            }
+            if (alreadyCheckedAtDepth[depth] == null)
+            {
+                alreadyCheckedAtDepth[depth] = new System.Collections.BitArray(alreadyChecked.Length);
+            }
+            return alreadyCheckedAtDepth[depth];
         }
 
         internal class DancingSet
