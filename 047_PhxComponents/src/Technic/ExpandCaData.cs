@@ -144,15 +144,21 @@ namespace Phx.Components.Technic
 
             private int srcUsedMinPosWithKnitData;
             /// <summary>
-            /// Unlike SrcUsedMinPos this has no sentinel check, so while it still holds
-            /// int.MaxValue a positive InsertColumnCntLeft makes the getter overflow and wrap to a
-            /// negative number.
+            /// Like SrcUsedMinPos, the int.MaxValue sentinel is returned unshifted, so an empty
+            /// range stays recognisable after columns are inserted.
             /// </summary>
             public int SrcUsedMinPosWithKnitData
             {
                 get
                 {
-                    return srcUsedMinPosWithKnitData + InsertColumnCntLeft;
+                    if (srcUsedMinPosWithKnitData != int.MaxValue)
+                    {
+                        return srcUsedMinPosWithKnitData + InsertColumnCntLeft;
+                    }
+                    else
+                    {
+                        return srcUsedMinPosWithKnitData;
+                    }
                 }
                 set
                 {
