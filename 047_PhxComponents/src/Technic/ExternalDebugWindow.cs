@@ -146,7 +146,7 @@ namespace Phx.Components.Technic
 					for ( int i = 0; i < message.Length; i++ )
 					{
 						// Stop when the max atom string length (255) is hit
-						if ( i >= 255 )
+						if ( sb.Length + ( message[i] == '\n' ? 2 : 1 ) > 255 )
 						{
 							break;
 						}
@@ -215,6 +215,12 @@ namespace Phx.Components.Technic
 					string header = prefix + String.Format( "Item {0} ", c++ );
 
 					OutputDebugString( header );
+
+					if ( child == null )
+					{
+						OutputDebugString( "null\n" );
+						continue;
+					}
 
 					// Each level of nesting adds two spaces. Collections of collections recurse
 					// without a depth limit.
