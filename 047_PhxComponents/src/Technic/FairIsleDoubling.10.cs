@@ -105,6 +105,7 @@ namespace Phx.Components.Technic
 					rangeMark = this.rangeMark,
 					ke = this.ke,
 					steppingRow = this.steppingRow,
+					markRow = this.markRow,
 					shapeRangesMarkRow = this.shapeRangesMarkRow,
 					shapeRangesSteppingRow = this.shapeRangesSteppingRow,
 					singleRangeInfoIndex = this.singleRangeInfoIndex,
