@@ -335,8 +335,8 @@ namespace Phx.Components.Technic
 
 			/// <summary>
 			/// For a left side the larger position of the two layers is returned, otherwise the
-			/// smaller. A layer without a position counts as -1, so on the right side a missing
-			/// layer yields -1.
+			/// smaller. A layer without a position counts as -1 and is ignored when the other
+			/// layer has a position.
 			/// </summary>
 			public int GetFirstSymbolPosition()
 			{
@@ -352,6 +352,11 @@ namespace Phx.Components.Technic
 				var posL1 = rangeInfoOfPatternL1?.shapeBorderOptions?.FirstOrDefault()?.position ?? -1;
 
 				if (order.HasValue && order.Value)
+				{
+					return Math.Max(posL0, posL1);
+				}
+
+				if (posL0 < 0 || posL1 < 0)
 				{
 					return Math.Max(posL0, posL1);
 				}
