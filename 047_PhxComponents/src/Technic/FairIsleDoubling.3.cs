@@ -234,12 +234,12 @@ namespace Phx.Components.Technic
             NeedleDataKind kind = AllNeedleDataKinds; // other version: NeedleDataKind.Src | NeedleDataKind.Loop | NeedleDataKind.Lower | NeedleDataKind.All
 
             // Walks both row lists in step: k indexes the kept side's inserted rows, l the removed
-            // side's. The loop stops as soon as either list runs out, so rows left over on the
-            // removed side after the kept side ends are not copied here.
-            while (l < deleteInsertedRowInfoCount && k < insertRowInfoCount)
+            // side's. The loop runs until the removed side's list runs out, so rows left over on
+            // the removed side after the kept side ends are appended.
+            while (l < deleteInsertedRowInfoCount)
             {
-                // The loop condition already keeps k below insertRowInfoCount, so actInserted is
-                // never null on entry and the append branch below is not reached from this loop.
+                // Once k reaches insertRowInfoCount, actInserted is null and the append branch
+                // below copies the remaining removed-side rows.
                 InsertRowInfo actInserted = k < insertRowInfoCount ? insertedMergedRowInfos.ElementAt(k) : null;
                 InsertRowInfo deleteInserted = deleteInsertedMergedRowInfos.ElementAt(l);
 
@@ -301,7 +301,8 @@ namespace Phx.Components.Technic
                         // rowBeforeInPattern is set again because rows inserted earlier in this
                         // loop can change which row now comes before this one.
                         actInserted.rowBeforeInPattern = actInserted.rowInPattern.State.GetPreviousRow(actInserted.rowInPattern);
-                        info.insertedMergedLeftRightRowInfos.Add(actInserted);
+                        if (!info.insertedMergedLeftRightRowInfos.Contains(actInserted))
+                            info.insertedMergedLeftRightRowInfos.Add(actInserted);
                     }
                     else
                     {
@@ -353,7 +354,7 @@ namespace Phx.Components.Technic
                             if (k >= insertRowInfoCount)
                             {
                                 // Leaving here goes back to the while condition. k now equals the
-                                // count, so the loop ends and this removed-side row is dropped.
+                                // count, so the append branch copies this removed-side row.
                                 continue;
                             }
                             actInserted = insertedMergedRowInfos.ElementAt(k);
