@@ -499,7 +499,7 @@ namespace Phx.Components.Technic
                                     if ((infoBefore.rackValueKe < 0 && valueKeBefore > 0) ||
                                         (infoBefore.rackValueKe > 0 && valueKeBefore < 0))
                                     {
-                                        keBefore = infoBefore.rackValueKe;
+                                        keBefore = valueKeBefore;
                                     }
                                     if (keAfter != 0 || keBefore != 0)
                                     {
