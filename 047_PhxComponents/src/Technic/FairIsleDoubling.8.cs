@@ -41,9 +41,9 @@ public partial class FairIsleDoubling:IFairIsleDoubling
             HashSet<Data.KeKey16> formModuleInFairIsle = new HashSet<Data.KeKey16>();
             Data.PatternData.Shape.ShapeSteppingDirection? oldSteeringDirection = null;
             UInt64 couterOverlapChanges = 0;
-            // The upper bound is inclusive, so the needle at Start + Count, one past the span, is
-            // checked too. The border scans below use the same bounds.
-            for (int i = entry.span.Start; i <= entry.span.Start + entry.span.Count; i++)
+            // The upper bound is exclusive, so only needles inside the span are checked. The
+            // border scans below use the same bounds.
+            for (int i = entry.span.Start; i < entry.span.Start + entry.span.Count; i++)
             {
                 if (keylist[i].Key != 0)
                 {
@@ -123,7 +123,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
             // The left border is scanned from the right end toward Start. The first option found
             // is therefore the outermost on the right, and the collection range below depends on
             // that order.
-            for (int i = entry.span.Start + entry.span.Count; i >= entry.span.Start; i--)
+            for (int i = entry.span.Start + entry.span.Count - 1; i >= entry.span.Start; i--)
             {
                 if (keylist[i].Key != 0)
                 {
@@ -232,7 +232,7 @@ public partial class FairIsleDoubling:IFairIsleDoubling
             internalIndex = 0;
             // The right border is scanned from Start upward. Its options are ascending, mirroring
             // the left side.
-            for (int i = entry.span.Start; i <= entry.span.Start + entry.span.Count; i++)
+            for (int i = entry.span.Start; i < entry.span.Start + entry.span.Count; i++)
             {
                 if (keylist[i].Key != 0)
                 {
