@@ -272,8 +272,8 @@ namespace Phx.Components.Technic
                 // check for needle distance errors
                 if (errorFound)
                 {
-                    // The needle index is mapped with the mark row's RowNumber.
-                    Position<uint> posToGetInSearch = GetPatternState().GetPositionIdsAtIndex(markDistancePos, this.actMarkRow.RowNumber);
+                    // The needle index is mapped with the mark row's RowIndex.
+                    Position<uint> posToGetInSearch = GetPatternState().GetPositionIdsAtIndex(markDistancePos, this.actMarkRow.RowIndex);
                     var positionsToSearch = new List<string>();
                     positionsToSearch.Add(
                         this.searchSyntaxGenerator.SearchPointById(posToGetInSearch.X, posToGetInSearch.Y));
@@ -477,9 +477,10 @@ namespace Phx.Components.Technic
             // if right and widening, use max possible racking
             if (!infoOfRange.isLeft && 0 < Math.Abs(maxRacking) && infoOfRange.isWidening)
             {
-                // On the right side, the room left is the needle count of the gauge minus
-                // startPos. For example, 200 needles and startPos 196 allow at most 4.
-                int maxPossibleDistance = machineData.Attrib.Gauges.NeedleCount - infoOfRange.startPos;
+                // On the right side, the room left is the needle count of the gauge minus the
+                // range's right end (startPos + spanCount). For example, 200 needles and a right
+                // end of 196 allow at most 4.
+                int maxPossibleDistance = machineData.Attrib.Gauges.NeedleCount - (infoOfRange.startPos + infoOfRange.spanCount);
 
                 if (maxPossibleDistance < maxRacking)
                 {
