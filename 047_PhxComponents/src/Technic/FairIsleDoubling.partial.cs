@@ -536,7 +536,7 @@ namespace Phx.Components.Technic
                                 var offset = this.GetFirstTransferPositionInSpan(rowInfo.rowInPattern, startShapeIndex, countNeedles, usedL0);
                                 // A negative offset means there is no transfer position within the
                                 // span, so nothing is copied for this row.
-                                if (0 <= offset)
+                                if ((0 <= offset) && (varInsertedNextRowInfoL0 != null))
                                 {
                                     int indexNowPosition = position;
                                     // The width runs inclusively from the found offset to the
@@ -1106,7 +1106,7 @@ namespace Phx.Components.Technic
                                 // 挿入始点チェック
                                 var offset = this.GetFirstTransferPositionInSpan(rowInfo.rowInPattern, startShapeIndex, countNeedles, usedL0);
 
-                                if (0 <= offset)
+                                if ((0 <= offset) && (varInsertedCheckInfoOfL1 != null))
                                 {
                                     int indexNowPosition = position;
                                     int capacityNeedles = Math.Abs(indexNowPosition - offset) + 1;
@@ -1306,6 +1306,13 @@ namespace Phx.Components.Technic
                 {
                     nextL0 = true;
                     nextL1 = false;
+                }
+
+                // Aレイヤが全行挿入済みならBレイヤへ渡す
+                if (nextL0 && (indexListL0 >= countInsertedPatternRowInfoL0))
+                {
+                    nextL0 = false;
+                    nextL1 = true;
                 }
             }
         }
