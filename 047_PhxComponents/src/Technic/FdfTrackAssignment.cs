@@ -575,7 +575,7 @@ namespace Phx.Components.Technic
         /// <summary>
         /// For every marked set with numOnes2 bits in word range [minSet, maxSet], marks its
         /// disjoint unions with each entry of p1. Threads running this on split ranges still write
-        /// words outside their own range, so set and test of a bit are not atomic between threads.
+        /// words outside their own range, so each bit is set and tested in one atomic step.
         /// </summary>
         private void CombineSubsetsFromAll(int c1, UInt32[] p1, UInt32 minSet, UInt32 maxSet, int numOnes2, out int cout, out long collisions)
         {
@@ -609,9 +609,8 @@ namespace Phx.Components.Technic
                             UInt32 lexicographicIndex = e >> 5;
                             int iW = (int)e & 0x1F;
 
-                            if ((pAllSets[lexicographicIndex] & (1U << iW)) == 0)
+                            if ((Interlocked.Or(ref pAllSets[lexicographicIndex], 1U << iW) & (1U << iW)) == 0)
                             {
-                                pAllSets[lexicographicIndex] |= (1U << iW);
                                 cout++;
                             }
                             else
@@ -822,9 +821,9 @@ namespace Phx.Components.Technic
                                 if ((mustBeBelow[i] & (1 << j)) != 0)
                                 {
                                     // A set that must be below a fixed set can be at most one
-                                    // level lower. If several fixed sets constrain j, the last one
-                                    // processed wins.
-                                    highestPossible[j] = lift[i] - 1;
+                                    // level lower. If several fixed sets constrain j, the tightest
+                                    // limit is kept.
+                                    highestPossible[j] = Math.Min(highestPossible[j], lift[i] - 1);
                                 }
                             }
                         }
@@ -938,28 +937,28 @@ namespace Phx.Components.Technic
             var watch = Stopwatch.StartNew();
 
             UInt32 setlow = 0;
-            for (int iFirst = 11; iFirst < 32; iFirst++)
+            for (int iFirst = 7; iFirst < 32; iFirst++)
             {
                 UInt32 maskFirst = (UInt32)1 << iFirst;
-                for (int iSecond = 10; iSecond < iFirst; iSecond++)
+                for (int iSecond = 6; iSecond < iFirst; iSecond++)
                 {
                     UInt32 maskSecond = maskFirst | (uint)1 << iSecond;
-                    for (int iThird = 9; iThird < iSecond; iThird++)
+                    for (int iThird = 5; iThird < iSecond; iThird++)
                     {
                         uint maskThird = maskSecond | (uint)1 << iThird;
-                        for (int iFourth = 8; iFourth < iThird; iFourth++)
+                        for (int iFourth = 4; iFourth < iThird; iFourth++)
                         {
                             uint maskFourth = maskThird | (uint)1 << iFourth;
-                            for (int iFifth = 7; iFifth < iFourth; iFifth++)
+                            for (int iFifth = 3; iFifth < iFourth; iFifth++)
                             {
                                 uint maskFifth = maskFourth | (uint)1 << iFifth;
-                                for (int iSixth = 6; iSixth < iFifth; iSixth++)
+                                for (int iSixth = 2; iSixth < iFifth; iSixth++)
                                 {
                                     uint maskSecond6 = maskFifth | (uint)1 << iSixth;
-                                    for (int iSventh = 5; iSventh < iSixth; iSventh++)
+                                    for (int iSventh = 1; iSventh < iSixth; iSventh++)
                                     {
                                         uint maskSventh = maskSecond6 | (uint)1 << iSventh;
-                                        for (int iEight = 4; iEight < iSventh; iEight++)
+                                        for (int iEight = 0; iEight < iSventh; iEight++)
                                         {
                                             uint maskEight = maskSventh | (uint)1 << iEight;
 
