@@ -180,7 +180,7 @@ namespace Phx.Components.Technic
 
             // allSmallerMasks[k] collects the positions whose predecessors all lie in layers below
             // k; layer 0 holds positions with no smaller element.
-            ulong[] allSmallerMasks = new ulong[numPositions];
+            ulong[] allSmallerMasks = new ulong[numPositions + 1];
             allSmallerMasks[0] = 0;
 
             bool[] coordesPlaced = new bool[scores.Length];
@@ -369,10 +369,9 @@ namespace Phx.Components.Technic
                         {
                             if ((combatability[track] & (1 << otherTrack)) != 0)
                             {
-                                // Dependents of a pinned track must sit below its slot; each
-                                // pinned track overwrites the earlier bound, so the last pinned
-                                // track in loop order decides it.
-                                supremum[otherTrack] = (prefixedTracks[track] - 1);
+                                // Dependents of a pinned track must sit below its slot; with
+                                // several pinned tracks the tightest bound is kept.
+                                supremum[otherTrack] = Math.Min(supremum[otherTrack], prefixedTracks[track] - 1);
                             }
                         }
                     }
@@ -459,11 +458,11 @@ namespace Phx.Components.Technic
                     int sortedTrackByWeightIndex = 0;
                     for (int i = 0; i < sortedTrackIndex.Length; i++)
                     {
-                        if (!coordesPlaced[sortedTrackIndex[i]])
+                        if (!trackPlaced[sortedTrackIndex[i]])
                         {
                             // This skips slots already taken by fixed tracks. The arrays are
                             // indexed by scores.Length, so scores must have one entry per track.
-                            for (; trackPlaced[sortedTrackByWeight[sortedTrackByWeightIndex]]; sortedTrackByWeightIndex++)
+                            for (; coordesPlaced[sortedTrackByWeight[sortedTrackByWeightIndex]]; sortedTrackByWeightIndex++)
                             { }
                             apriorTracks[sortedTrackByWeight[sortedTrackByWeightIndex]] = sortedTrackIndex[i];
                             sortedTrackByWeightIndex++;
