@@ -1522,10 +1522,11 @@ namespace Phx.Components.Technic
 
             if (rmItem.FromNeedle < rect.Left)
             {
+                rect.Width += rect.X - rmItem.FromNeedle;
                 rect.X = rmItem.FromNeedle;
             }
 
-            if (rect.Right < rmItem.ToNeedle)
+            if (rect.Right <= rmItem.ToNeedle)
             {
                 // Width is recomputed from the current X, so an earlier left extension is kept.
                 rect.Width = rmItem.ToNeedle - rect.X + 1;
@@ -1634,6 +1635,7 @@ namespace Phx.Components.Technic
 				// end span.
 				SpanSRE span = new SpanSRE() { StartSpan = new PhxSpan<int>(-1, -1), RepeatSpan = new PhxSpan<int>(0, keVRow.VisualRowTileWidth), EndSpan = new PhxSpan<int>(-1, -1) };
 				keVRow.SpansSRE = new List<SpanSRE>() { span };
+				this.keTileVRowList.Clear();
 				this.keTileVRowList.Add(keVRow);
 			}
 
