@@ -93,9 +93,9 @@ namespace Phx.Components.Technic
                                     {
                                         if ((set & (1 << thirdBit)) != 0)
                                         {
-                                            for (int fourthBit = secondBit + 1; fourthBit < 32; fourthBit++)
+                                            for (int fourthBit = 0; fourthBit < 32; fourthBit++)
                                             {
-                                                if (fourthBit != firstBit)
+                                                if (fourthBit != firstBit && fourthBit != secondBit && fourthBit != thirdBit)
                                                 {
                                                     if ((set & (1 << fourthBit)) != 0)
                                                     {
