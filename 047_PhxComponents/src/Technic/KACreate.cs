@@ -147,6 +147,8 @@ namespace Phx.Components.Technic
                 return null;
 
             KArr = CreateEmptyKnittingArrangement(SrcState.FindModuleArrangementDataPresenter());
+            hSetNaColor.Clear();
+            coloumnUidList.Clear();
             InsertStructureKEsToKA(KArr, selectedRows, isWithNaColor);
             InsertFormKEsToKA(KArr, selectedRows);
 
@@ -238,7 +240,7 @@ namespace Phx.Components.Technic
         private void ComputeKaArrData(IList<IRowData> rowsList)
         {
             // Rebuilt on every call. hSetNaColor and coloumnUidList are fields and are not cleared
-            // here, so they accumulate across calls on the same instance.
+            // here; Create clears them before each build.
             aMVRowList = new List<List<MVR>>(rowsList.Count);
             var currRowIndex = 0;
             var colCount = SrcState.NrOfNeedles;
@@ -523,6 +525,8 @@ namespace Phx.Components.Technic
                 {
                     var xxx = kArr.StateData.Rows[InitialMaRowCount - 1]?.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
                     xxx?.SetValue(0);
+                    if (xxx != null)
+                        kArr.StateData.Rows[InitialMaRowCount - 1]?.Set(ControlDataKind.RackingRearValue, xxx);
                 }
                 int orgColCount = kArr.StateData.NrOfNeedles;
                 col = orgColCount;
@@ -751,7 +755,7 @@ namespace Phx.Components.Technic
                     }
                 }
             }
-            List<int> coloumnInts = new List<int>();
+            List<uint> coloumnUids = new List<uint>();
             foreach (var datas in charRowDatas)
             {
                 var isSegemnet = iKarr.GetSegments();
@@ -801,7 +805,7 @@ namespace Phx.Components.Technic
                                     {
                                         iKaCU.InsertStructureModulToArr(maKey,
                                        iKeMaData.KeElemData, 0, realSeg.XStart, true, true, null, 0, -1, false, false, false, (int)ddd.RowId);
-                                        coloumnInts.Add(realSeg.XStart);
+                                        coloumnUids.Add(GetColumnUid(iKarr.KA, realSeg.XStart));
                                     }
                                     else
                                     {
@@ -813,7 +817,7 @@ namespace Phx.Components.Technic
                                         }
                                         iKaCU.InsertStructureModulToArr(maKey,
                                       iKeMaData.KeElemData, 0, coloumn, true, true, null, 0, -1, false, false, false, (int)ddd.RowId);
-                                        coloumnInts.Add(coloumn);
+                                        coloumnUids.Add(GetColumnUid(iKarr.KA, coloumn));
                                     }
 
                                 }
@@ -824,11 +828,11 @@ namespace Phx.Components.Technic
 
                                     if (-1 == coloumn)
                                     {
-                                        coloumnInts.Add(iKarr.KA.StateData.NrOfNeedles - 1);
+                                        coloumnUids.Add(GetColumnUid(iKarr.KA, iKarr.KA.StateData.NrOfNeedles - 1));
                                     }
                                     else
                                     {
-                                        coloumnInts.Add(coloumn);
+                                        coloumnUids.Add(GetColumnUid(iKarr.KA, coloumn));
                                         // Without segments each further row moves one column
                                         // right. The -1 case is not advanced, because each call
                                         // appends at the end.
@@ -849,18 +853,18 @@ namespace Phx.Components.Technic
                           iKeMaData.KeElemData, 0, coloumn, true, true, null, 0, -1, false, false, false, -1);
                             if (-1 == coloumn)
                             {
-                                coloumnInts.Add(iKarr.KA.StateData.NrOfNeedles - 1);
+                                coloumnUids.Add(GetColumnUid(iKarr.KA, iKarr.KA.StateData.NrOfNeedles - 1));
                             }
                             else
                             {
-                                coloumnInts.Add(coloumn);
+                                coloumnUids.Add(GetColumnUid(iKarr.KA, coloumn));
                             }
                         }
                     }
                 }
             }
 
-            FinishingNaColorSegment(coloumnInts);
+            FinishingNaColorSegment(coloumnUids.Select(u => iKarr.KA.StateData.GetColumnByUid(u).ColumnIndex).ToList());
 
             return true;
         }
@@ -868,6 +872,11 @@ namespace Phx.Components.Technic
 
 
 
+
+        private static uint GetColumnUid(IModuleArrangementData ka, int index)
+        {
+            return ka.StateData.GetColumnByIndex(index == -1 ? ka.StateData.NrOfNeedles - 1 : index).ColumnId;
+        }
 
         #region Properties
 
