@@ -119,7 +119,7 @@ namespace Phx.Components.Technic
             // Any missing input or a column outside the row makes the method return false with all
             // outputs left exactly as they were.
             if (kaSearchAttributs.KaSearchRowData == null || kaSearchAttributs.KaRepeatRowData == null || kaSearchAttributs.KaAttributRowData == null ||
-                (kaSearchAttributs.Column < 0) || (kaSearchAttributs.Column > kaSearchAttributs.KaSearchRowData.State.NrOfNeedles) ||
+                (kaSearchAttributs.Column < 0) || (kaSearchAttributs.Column >= kaSearchAttributs.KaSearchRowData.State.NrOfNeedles) ||
                 kaSearchAttributs.KeKey == null || kaSearchAttributs.SrcRow == null || (((kaSearchAttributs.LengthNarrowingWidening != 0) && kaSearchAttributs.LineKeyBottomLength == null) ||
                 (kaSearchAttributs.AFrontRw == null) || (kaSearchAttributs.ARearRw == null) || (kaSearchAttributs.AColorFrontRw == null) || (kaSearchAttributs.AColorRearRw == null) || (kaSearchAttributs.ARowLayerRw == null)))
             {
@@ -296,12 +296,13 @@ namespace Phx.Components.Technic
                 {
                     if (kaSearchAttributs.KeKey[repeatStartColumn].Key != kaSearchAttributs.ModKey.Key ||
                         kaSearchAttributs.SrcRow[repeatStartColumn] != kaSearchAttributs.VisualRow ||
-                        formFlagsIn != formFlags[repeatStartColumn] || altFormFlagsIn != altFormFlags[repeatStartColumn] ||
+                        (formFlags != null && formFlagsIn != formFlags[repeatStartColumn]) ||
+                        (altFormFlags != null && altFormFlagsIn != altFormFlags[repeatStartColumn]) ||
                         (symbolId != symbolIdRw[repeatStartColumn] &&
                          (SymbolId.MasternadelReversLeft == symbolIdRw[repeatStartColumn] ||
                           SymbolId.MasternadelReversRight == symbolIdRw[repeatStartColumn])) ||
-                        fadeOutKeyIn != fadeoutKey[repeatStartColumn].Key ||
-                        lineKeyIn != lineKeyRw[repeatStartColumn].Key ||
+                        (fadeoutKey != null && fadeOutKeyIn != fadeoutKey[repeatStartColumn].Key) ||
+                        (lineKeyRw != null && lineKeyIn != lineKeyRw[repeatStartColumn].Key) ||
                         (KwLayer.L0L1 != iLayer && iLayer != kaSearchAttributs.ARowLayerRw[repeatStartColumn]) ||
                         (kaSearchAttributs.LengthNarrowingWidening != 0 &&
                          kaSearchAttributs.LengthNarrowingWidening != kaSearchAttributs.LineKeyBottomLength[repeatStartColumn].Key) ||
