@@ -382,7 +382,8 @@ namespace Phx.Components.Technic
                             // i_missing counts the remainder positions still to be enabled; the
                             // matches are consumed until it reaches zero.
                             int i_missing = restWdt;
-                            if (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection)
+                            if (((ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.Edge == kaFMS.FormModKeyKind */) ||
+                                (ShapeEntryDirection.ToLeft == kaFMS.EntryDirection && false /* other version: ModuleTypes.LowDepthAreaEdge == kaFMS.FormModKeyKind */)))
                             {
                                 // ToLeft takes matches from the rightmost first, and only those at
                                 // or left of temp; a partly used match keeps its right end by
