@@ -1161,8 +1161,8 @@ public partial class KACreateUtil : IKACreateUtil
             var removeMarginKByPatternRepatRow = false;
 
             // On the first search row, empty colour needles inside the margins are removed as
-            // columns. Indexes are removed in ascending order, so each removal shifts the ones
-            // after it. This also forces the range lists to be rebuilt.
+            // columns. Indexes are removed in descending order, so no removal shifts the ones
+            // still to be removed. This also forces the range lists to be rebuilt.
             var iRow1 = module.StateData.Rows.FirstOrDefault(r => r.IsSearchRow());
             if (iRow1 != null)
             {
@@ -1179,7 +1179,7 @@ public partial class KACreateUtil : IKACreateUtil
                                   return false;
                               }).ToList().Any() && neList.Any())
                 {
-                    neList.ForEach(i =>
+                    neList.OrderByDescending(i => i).ToList().ForEach(i =>
                                    {
                                        module.StateData.RemoveNeedles(i, 1);
                                    });
