@@ -273,7 +273,7 @@ namespace Phx.Components.Technic
                             laststart = endx - endTile.Count; //myEnd tile?
                         }
                         needleIndexTileVRow = needleIndexPat;
-                        while (needleIndexTileVRow <= laststart)
+                        while ((needleIndexTileVRow + repeatTile.Count - 1) <= laststart)
                         {
                             for (int i = 0; ((i < repeatTile.Count) && ((repeatTile.Start + i) < lengthArrayTileVRow)); i++)
                             {
