@@ -715,7 +715,7 @@ namespace Phx.Components.Technic
 								visualRowNumber = (uint)(srcState.GetRowByUid(previousUidRow)?.VisualRowNumber).Value;
 								bool outFirst = false;
 								IRowData nextRowFromPos = rowColDataCache.GetNextRowUidFromPos(previousUidRow, iCalcRows.NX, false, outFirst, true, 1, out _, FormFlags.None, ExpandFlags.None, KwLayer.L0L1);
-								if (uint.MaxValue != nextRowFromPos.RowId && nextRowFromPos.RowIndex < endRowIndex)
+								if (nextRowFromPos != null && uint.MaxValue != nextRowFromPos.RowId && nextRowFromPos.RowIndex < endRowIndex)
 								{
 									endRowIndex = nextRowFromPos.RowIndex;
 								}
