@@ -249,7 +249,7 @@ namespace Phx.Components.Technic
       }
 
       // set all other transparent
-      IList<IRowData> aRowRangeAll = null;
+      IList<IRowData> aRowRangeAll = new List<IRowData>();
       foreach (var rowData in rowRange)
       {
         // With bIgnoreNaNotRows, a row stays opaque only if every needle in the span is empty or
@@ -337,8 +337,7 @@ namespace Phx.Components.Technic
       var groupInserted = false;
       if (considerGroup)
       {
-        // This dereferences KETile, and aRowRangeAll below, without null checks. Group mode
-        // therefore expects a tile and at least one collected row.
+        // This dereferences KETile without a null check. Group mode therefore expects a tile.
         if (insts.KETile.AttribValues.Group != null)
         {
           ik.HasIgnoreTransparentAreaForRowComparison = true;
@@ -663,7 +662,7 @@ namespace Phx.Components.Technic
         var kaStateDataPreviousRow = statePat.GetRowByIndex(nInsertKnitRow - 1);
         // When inserting before row 0 there is no previous row, so shape and control data are
         // copied from the following row instead.
-        kaStateDataPreviousRow ??= statePat.GetRowByIndex(nInsertKnitRow + 1);
+        kaStateDataPreviousRow ??= statePat.GetRowByIndex(nInsertKnitRow + nBodyCount);
         this.CopyShapeAndControlData(statePat, kaStateDataPreviousRow, 0, iCol, rows, n64CopyMask, pRefRowSL, false, isKAStockingStartup);
         insertRow = nInsertKnitRow;
       }
