@@ -425,7 +425,7 @@ namespace Phx.Components.Technic
           else
           {
             nkaIRowData = SrcState.GetRowByIndex(nRowIndexSrc);
-            nRowUidSrc = ir_Src.RowId;
+            nRowUidSrc = nkaIRowData.RowId;
           }
 
           // KA
@@ -604,7 +604,7 @@ namespace Phx.Components.Technic
           else
           {
             nkaIRowData = SrcState.GetRowByIndex(nRowIndexSrc);
-            nRowUidSrc = ir_Src.RowId;
+            nRowUidSrc = nkaIRowData.RowId;
           }
 
           // KA
