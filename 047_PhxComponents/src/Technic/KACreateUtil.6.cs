@@ -331,9 +331,9 @@ namespace Phx.Components.Technic
                 for (int it = 0; it < aEnablePositions.Length; it++)
                     aEnablePositions[it] = false;
 
-                // Rows 0 to 2 of the mask do not contribute to the union of positions enabled in
-                // any row. The buffer only grows and is cleared before each use.
-                for (int ikel = 3; ikel < pbEnablePosition.Length; ikel++)
+                // Every row of the mask contributes to the union of positions enabled in any
+                // row. The buffer only grows and is cleared before each use.
+                for (int ikel = 0; ikel < pbEnablePosition.Length; ikel++)
                     for (int jkel = 0; jkel < pbEnablePosition[ikel].Length; jkel++)
                         if (pbEnablePosition[ikel][jkel])
                             aEnablePositions[jkel] = true;
