@@ -173,17 +173,17 @@ namespace Phx.Components.Technic
                     }
                 }
 
-                // Unlike GetColorValue, this loop indexes the source and the buffers by the same
-                // absolute needle i. It stops at nSize, which is a length, not an end index.
-                for (int i = nx; i < nSize; i++)
+                // As in GetColorValue, the buffers hold the colours relative to nx; the loop runs
+                // over the range from nx to nx + nSize.
+                for (int i = nx; i < nx + nSize; i++)
                 {
-                    if (Key16.Empty.Key != arrCol[i].Key && Key16.Empty.Key == aColor[iFront][i].Key)
+                    if (Key16.Empty.Key != arrCol[i].Key && Key16.Empty.Key == aColor[iFront][i - nx].Key)
                     {
-                        aColor[iFront][i] = arrCol[i];
+                        aColor[iFront][i - nx] = arrCol[i];
                     }
-                    if (Key16.Empty.Key != arrRearCol[i].Key && Key16.Empty.Key == aColor[iRear][i].Key)
+                    if (Key16.Empty.Key != arrRearCol[i].Key && Key16.Empty.Key == aColor[iRear][i - nx].Key)
                     {
-                        aColor[iRear][i] = arrRearCol[i];
+                        aColor[iRear][i - nx] = arrRearCol[i];
                     }
                 }
             }
@@ -205,12 +205,13 @@ namespace Phx.Components.Technic
             iRD.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).TryGetInternalBuffer(out Key16[] col);
             iRD.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).TryGetInternalBuffer(out Key16[] colRear);
 
-            // Both colour buffers are read without a null check. The loop is also limited by the
+            // Without both colour buffers there is no colour to report. The loop is also limited by the
             // shorter buffer.
+            if (col == null || colRear == null) return false;
             int nSizeMin = Math.Min(col.Length, colRear.Length);
-            // The condition i <= nx + nSize includes one position past the width. The upper bound
+            // The condition i < nx + nSize stays within the width. The upper bound
             // against nSizeMin keeps this inside the buffers.
-            for (int i = nx; ((i <= nx + nSize) && (i < nSizeMin)); i++)
+            for (int i = nx; ((i < nx + nSize) && (i < nSizeMin)); i++)
             {
                 if (pBEnablePositionRow != null && !((0 <= i - nx) && (i - nx < pBEnablePositionRow.Length) && pBEnablePositionRow[i - nx])) continue;
 
