@@ -88,6 +88,7 @@ namespace Phx.Components.Technic
         private int nLastVisualRow;
 
         private bool initWorkDataDone;
+        private bool globalStartRowsRegistered;
 
         private bool bInsertRowControlData;
         private bool bUseModulColor; // Module benutzen Farben (sonst AbfallModule)
@@ -278,6 +279,7 @@ namespace Phx.Components.Technic
             }
 
             initWorkDataDone = true;
+            globalStartRowsRegistered = false;
 
             // One slot per visual row plus one, all set to -1, meaning "no global arrangement
             // cached yet". Rebuilding it on every call drops the cache from earlier ranges.
@@ -422,9 +424,9 @@ namespace Phx.Components.Technic
             int i;
             int count;
             // Achtung, hier muesste auch eine Pruefung auf Global erfolgen !
-            if (0 == ModArrGlob_1)
+            if (0 == ModArrGlob_1 || !globalStartRowsRegistered)
             { // Muss nur einmal durchlaufen werden
-                if (-1 == GetFirstGlobalKnitArrNr()) { return 0; }
+                if (-1 == GetFirstGlobalKnitArrNr()) { return -1; }
                 count = aKAArrangementList.Count;
                 for (i = ModArrGlob_1; i < count; i++)
                 {
@@ -435,6 +437,7 @@ namespace Phx.Components.Technic
                         aGlobalVisualRowStart[aKAArrangementList[i].MaxVisualRow] = i;
                     }
                 }
+                globalStartRowsRegistered = true;
             }
 
             // Rows at or past the cache length fall through and return 0, the same value as "not
