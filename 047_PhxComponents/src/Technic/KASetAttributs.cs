@@ -139,10 +139,10 @@ public class KASetAttributs {
 		}
 
 		// The colour table must reach the highest row index of any range. It is sized as the
-		// larger total span count plus the larger first start, which covers contiguous ranges.
-		// Example: search spans (2,3) and (5,4) give 7 + 2 = 9 entries for indices 0..8.
-		Int32 nMaxHist = Math.Max(searchRowRanges!.Sum(s => s.Span.Count),
-					repeatRowRanges!.Sum(s => s.Span.Count));
+		// highest range end of either list plus the larger first start as spare entries.
+		// Example: search spans (2,3) and (5,4) end at 9, giving 9 + 2 = 11 entries.
+		Int32 nMaxHist = Math.Max(searchRowRanges!.Select(s => s.Span.Start + s.Span.Count).DefaultIfEmpty(0).Max(),
+					repeatRowRanges!.Select(s => s.Span.Start + s.Span.Count).DefaultIfEmpty(0).Max());
 		var firstSearch = searchRowRanges!.FirstOrDefault();
 		Int32 nFirstSearchRowRangeStart = firstSearch != null ? firstSearch.Span.Start : 0;
 		var firstRepeat = repeatRowRanges!.FirstOrDefault();
