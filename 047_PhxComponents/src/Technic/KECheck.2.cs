@@ -380,10 +380,9 @@ namespace Phx.Components.Technic
                                         if (keSymbolId[posFront] == SymbolId.ConnectionPointTypeA
                                             || keSymbolId[posFront] == SymbolId.ConnectionPointTypeC)
                                         {
-                                            // Finds the first point with this range key, whether
-                                            // open or already closed. A closed one found here gets
-                                            // its second point overwritten.
-                                            actCpInfo = cpInfoList.Find(p => p.RangeKey == cpRangePosKey);
+                                            // Finds the open point with this range key. Points
+                                            // that are already closed are not taken again.
+                                            actCpInfo = cpInfoList.Find(p => p.RangeKey == cpRangePosKey && p.SecondPoint.Y == 0);
 
                                             // No point yet for this key: the symbol opens a new
                                             // one.
@@ -680,8 +679,8 @@ namespace Phx.Components.Technic
                                                 if (actCpInfo.IsLeftOut)
                                                 {
                                                     // Scans from the needle next to the closing cp down
-                                                    // to the tile's left edge.
-                                                    for (int posX = actCpInfo.SecondPoint.X - 1; posX >= actKeTile.FromNeedle; posX--)
+                                                    // to the start of its needle range.
+                                                    for (int posX = actCpInfo.SecondPoint.X - 1; posX >= needlePositionTable[rangeIndex].FromNeedle; posX--)
                                                     {
                                                         if (!keNeedleActionFront[posX].IsDontCare()
                                                             || !keNeedleActionRear[posX - searchAttributOffset].IsDontCare())
@@ -724,8 +723,8 @@ namespace Phx.Components.Technic
                                                 else
                                                 {
                                                     // Scans from the needle next to the closing cp up to
-                                                    // the tile's right edge.
-                                                    for (int posX = actCpInfo.SecondPoint.X + 1; posX <= actKeTile.ToNeedle; posX++)
+                                                    // the last needle of its needle range.
+                                                    for (int posX = actCpInfo.SecondPoint.X + 1; posX <= needlePositionTable[rangeIndex].ToNeedle; posX++)
                                                     {
                                                         if (!keNeedleActionFront[posX].IsDontCare()
                                                             || !keNeedleActionRear[posX - searchAttributOffset].IsDontCare())
