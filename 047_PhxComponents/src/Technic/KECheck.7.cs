@@ -479,7 +479,7 @@ namespace Phx.Components.Technic
                                             invalidSymbolInRepeatRow = true;
                                             returnValue = false;
                                         }
-                                        else
+                                        else if (symbolIdCache[pos] != SymbolId.Clear)
                                         {
                                             symbolFoundInRepeatRow.Add(symbolIdCache[pos]);
                                         }
