@@ -195,13 +195,15 @@ namespace Phx.Components.Technic
 
             IRowData ike = null;
             int KeIpos = -1;
+            int KeIposX = -1;
             foreach (IKEIPositions ikei in KEIPosInsert)
             {
-                // Skips negative source positions and repeated entries for the same source row,
-                // since consecutive entries with the same Y would give the same visibility result.
-                if (ikei.XYFrom.Y >= 0 && ikei.XYFrom.X >= 0 && KeIpos != ikei.XYFrom.Y)
+                // Skips negative source positions and repeated entries for the same source row and
+                // start needle, since such consecutive entries would give the same visibility result.
+                if (ikei.XYFrom.Y >= 0 && ikei.XYFrom.X >= 0 && (KeIpos != ikei.XYFrom.Y || KeIposX != ikei.XYFrom.X))
                 {
                     KeIpos = ikei.XYFrom.Y;
+                    KeIposX = ikei.XYFrom.X;
                     ike = KEStateData.GetRowByIndex(ikei.XYFrom.Y);
                     if (ike != null)
                     {
