@@ -165,7 +165,7 @@ internal partial class KEInsert : IKEInsert {
             var infoDest = CalculateKeRowInfoData(rowPackB, destStateData, false);
 
             // 挿入先と挿入元とで前段目レイジの差異値を算出し、裏側の書き込み位置をレイジ分だけ相対移動させる
-            tagMemAdrs -= (infoDest?.RackDifference[0] + infoSrc?.RackDifference[0]) ?? 0;
+            tagMemAdrs -= (infoDest?.RackDifference[0] - infoSrc?.RackDifference[0]) ?? 0;
         }
 
         INeedleDataProtectionFlag? destKeyInsertSupportNeedleData = null;
@@ -600,7 +600,8 @@ internal partial class KEInsert : IKEInsert {
             for (int x = 0; x < spanLength; x++) {
                 bool skipthispixel = false;
                 if (destKeyInsertSupportNeedleData != null) {
-                    if (destKeyInsertSupportNeedleData[xTo + mTgtSrc] != 0)
+                    if (xTo + mTgtSrc >= 0 && xTo + mTgtSrc < lastIndexDest
+                        && destKeyInsertSupportNeedleData[xTo + mTgtSrc] != 0)
                         skipthispixel = true;
                 }
 
