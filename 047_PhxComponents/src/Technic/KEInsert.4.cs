@@ -15,9 +15,9 @@ namespace Phx.Components.Technic
 			if (rowData == null)
 				return;
 
-			// Clamps the count so the whole-row test does not overshoot the row end. Example: with
+			// Clamps the count so the whole-row test and the fills do not overshoot the row end. Example: with
 			// 100 needles, nxFrom 90 and nCount 20, nrCount is 10.
-			var nrCount = Math.Min(rowData.State.NrOfNeedles - nxFrom, nCount);
+			var nrCount = nCount = Math.Min(rowData.State.NrOfNeedles - nxFrom, nCount);
 			// Whole-row test: true only when nxFrom is 0 and the clamped count covers every
 			// needle.
 			bool bAll = nrCount == rowData.State.NrOfNeedles;
@@ -49,7 +49,7 @@ namespace Phx.Components.Technic
 									continue;
 
 								var val = bEmpty ? defaultData.GetEmptyValue(dataKind) : defaultData.GetDefaultValue(dataKind);
-								// The fill loops use the unclamped nCount, not nrCount.
+								// The fill loops use nCount, clamped to the row end like nrCount.
 								for (int n = nxFrom; n < nxFrom + nCount; n++)
 									nRanges[n] = (NeedleRangeMark)val;
 								rowData.Set(dataKind, nRanges);
