@@ -604,7 +604,7 @@ namespace Phx.Components.Technic
                                 else
                                 {
                                     // wenn nicht compatible vorsematisch bei nächstem Element preüfen bwz. nach unten bis die KE Zeile gefunden wurde
-                                    keIndexFirst = keRowItem.FindIndex((item) => (item.UidRow == firstKEKUidRow));
+                                    keIndexFirst = Math.Max(0, keRowItem.FindIndex((item) => (item.UidRow == firstKEKUidRow)));
                                     for (; keIndexFirst < keRowInfoValuesCount; keIndexFirst++)
                                     {
                                         curKERowInfo = keRowItem.ElementAt(keIndexFirst);
