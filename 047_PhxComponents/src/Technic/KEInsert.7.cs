@@ -541,7 +541,7 @@ namespace Phx.Components.Technic
                     bool l_lowerShouldInst = false;
                     // we cannot move top to bottom, we need to insert a (source)row, but we should be careful about inserting to much times
                     if (destRID.IsKeRackingOrderBigger(l_RIDker, l_KeRowPrevUsed, l_DestRowPreviousUsed) ||
-                        (IsColorAlignment && -1 != assignVec.FindIndex(0, (i => i < keRow1 && i.Equals((long)destRID.IRowData.RowId)))))
+                        (IsColorAlignment && -1 != assignVec.FindIndex(0, keRow1, (i => i.Equals((long)destRID.IRowData.RowId)))))
                     {
                         int visRow;
                         long uidRow;
@@ -578,6 +578,8 @@ namespace Phx.Components.Technic
                             }));
                             insertedRowList.AddRange(newRows);
                         }
+                        if (null == newRows)
+                            return countInserted;
 
                         countInserted++;
                         // The new row takes the visual row number of the destination row, so it
@@ -656,6 +658,8 @@ namespace Phx.Components.Technic
                             }
                             insertedRowList.AddRange(rowsNew);
                         }
+                        if (null == rowsNew)
+                            return countInserted;
 
                         // If a new row lands below the lower border, it becomes the new lower
                         // border, so later searches stop above it.
