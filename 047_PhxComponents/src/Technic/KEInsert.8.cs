@@ -184,12 +184,16 @@ namespace Phx.Components.Technic
                                 });
                                 this.insertedRowList.AddRange(addInsertedRows);
                             }
+                            else
+                            {
+                                rowInfoDataDestPrev = rowInfoDataDest;
+                                ++idest; continue;
+                            }
 
                             insertedRowsCount += 1;
 
-                            // addInsertedRows is dereferenced here even though the call above may
-                            // return null, so a null return ends in a NullReferenceException
-                            // rather than a skipped insert.
+                            // A null return from the call above skips this destination row, so
+                            // addInsertedRows is set from here on.
                             addInsertedRows[0].VisualRowNumber = destVisRow;
 
                             this.InsertNewRowsDeligate?.Invoke(addInsertedRows);
@@ -262,6 +266,11 @@ namespace Phx.Components.Technic
                                 // i.Remove(ControlDataKind.KuechenEntriesDestinations);
                             });
                             this.insertedRowList.AddRange(addInsertedRows);
+                        }
+                        else
+                        {
+                            rowInfoDataKEPrev = rowInfoDataKE;
+                            ++ike; continue;
                         }
                         // When a row is inserted above the upper border, the border moves to the
                         // new row so later passes treat it as the new limit.
