@@ -484,7 +484,7 @@ internal class RepositoryYarnTexture : RepositoryItemBase, IRepositoryYarnTextur
                 ParentId = newTargetDirectory.ItemId,
                 SortDescription = sortDescription
             };
-            var result = repositoryYarnTexture.SetYarnTextureData(yarnTexture);
+            var result = repositoryYarnTexture.SetYarnTextureInRepository(yarnTexture, true);
             if (result != RepositoryProviderResult.Ok)
             {
                 return result;
