@@ -437,7 +437,7 @@ namespace Phx.Components.Data
 
                 // If saving the content fails, the move stops here. The share file and the removal
                 // from the old repository are not undone.
-                var setYarnTypeResult = newRepositoryYarnType.SetYarnTypeData(clonedYarnTypeData);
+                var setYarnTypeResult = newRepositoryYarnType.SetYarnTypeInRepository(clonedYarnTypeData, true);
                 if (setYarnTypeResult != RepositoryProviderResult.Ok)
                 {
                     return setYarnTypeResult;
@@ -574,7 +574,7 @@ namespace Phx.Components.Data
                     SortDescription = this.sortDescription
                 };
 
-                var setYarnTypeResult = newRepositoryYarnType.SetYarnTypeData(clonedYarnTypeData);
+                var setYarnTypeResult = newRepositoryYarnType.SetYarnTypeInRepository(clonedYarnTypeData, true);
                 if (setYarnTypeResult != RepositoryProviderResult.Ok)
                 {
                     return setYarnTypeResult;
