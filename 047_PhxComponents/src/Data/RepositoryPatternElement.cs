@@ -644,9 +644,9 @@ namespace Phx.Components.Data
                     ParentId = newTargetDirectory.ItemId,
                     SortDescription = sortDescription
                 };
-                // SetPatternElementData on the new entry writes to the share file and the share
-                // repository content.
-                var result = repositoryPatternElement.SetPatternElementData(peTarget);
+                // The element was removed from its repository above, so it is added as a new
+                // element to the target repository; the share file has already been written.
+                var result = repositoryPatternElement.SetPatternElementInRepository(peTarget, true);
                 if (result != RepositoryProviderResult.Ok)
                 {
                     return result;
@@ -804,7 +804,7 @@ namespace Phx.Components.Data
                     ParentId = newTargetDirectory.ItemId,
                     SortDescription = sortDescription
                 };
-                var result = repositoryPatternElement.SetPatternElementData(peTarget);
+                var result = repositoryPatternElement.SetPatternElementInRepository(peTarget, true);
                 if (result != RepositoryProviderResult.Ok)
                 {
                     return result;
