@@ -442,9 +442,7 @@ namespace Phx.Components.Data
                     if (Provider.IsShareSynchonizeRequired && !Provider.IsSynchonizeInProgress)
                         return RepositoryProviderResult.Offline_OutOfSync;
 
-                    // The path deleted comes from the module's stored FilePath, not from
-                    // shareFilePath.
-                    string sourcePath = moduleData.MetaData.FilePath;
+                    string sourcePath = Provider.ShareRepository.ShareRootDirectory + shareFilePath;
 
                     try
                     {
