@@ -734,7 +734,7 @@ namespace Phx.Components.Data
                     }
 
                     // Ziel File-Name.
-                    var shareFileName = peTarget.MetaData.FilePath;
+                    var shareFileName = Provider.ShareRepository.ShareRootDirectory + shareFilePath;
                     try
                     {
                         // The share file is deleted before the element is removed from the share
