@@ -435,9 +435,7 @@ internal class RepositoryYarnTexture : RepositoryItemBase, IRepositoryYarnTextur
                     return RepositoryProviderResult.Offline_OutOfSync;
                 }
 
-                // The file to delete comes from the metadata of the cloned texture, not from the
-                // share root plus shareFilePath as in the other branches.
-                var Oldfile = yarnTexture.MetaData.FilePath;
+                var Oldfile = Provider.ShareRepository.ShareRootDirectory + shareFilePath;
                 try
                 {
                     File.Delete(Oldfile); // Original löschen
