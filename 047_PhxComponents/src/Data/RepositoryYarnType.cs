@@ -517,7 +517,7 @@ namespace Phx.Components.Data
                         return RepositoryProviderResult.Offline_OutOfSync;
                     }
 
-                    string oldShareFilePath = clonedYarnTypeData.MetaData.FilePath;
+                    string oldShareFilePath = Provider.ShareRepository.ShareRootDirectory + this.shareFilePath;
 
                     try
                     {
