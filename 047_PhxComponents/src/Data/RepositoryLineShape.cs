@@ -450,10 +450,9 @@ namespace Phx.Components.Data
                         return RepositoryProviderResult.Offline_OutOfSync;
                     }
 
-                    // The file path stored in the shape metadata is taken as the share file to
-                    // delete, and the path is cleared so the local copy does not point to the
-                    // share.
-                    string shareFile = shapeCollection.MetaData.FilePath;
+                    // The share file is deleted, and the path is cleared so the local copy does not
+                    // point to the share.
+                    string shareFile = Provider.ShareRepository.ShareRootDirectory + shareFilePath;
 
                     try { 
                         File.Delete(shareFile);
