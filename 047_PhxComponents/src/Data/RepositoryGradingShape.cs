@@ -475,10 +475,9 @@ namespace Phx.Components.Data
                         return RepositoryProviderResult.Offline_OutOfSync;
                     }
 
-                    // The file path comes from the shape's own metadata, not from shareFilePath.
-                    // It is cleared once the file is deleted, so the copy stored in the custom
-                    // repository holds no share path.
-                    string fileName = gradingShapeToMove.MetaData.FilePath;
+                    // The file path is cleared once the file is deleted, so the copy stored in the
+                    // custom repository holds no share path.
+                    string fileName = Provider.ShareRepository.ShareRootDirectory + shareFilePath;
                     try
                     {
                         // remove grading from share
