@@ -194,6 +194,8 @@ namespace Phx.Components.Data
                 }
             }
 
+            if (startColumn > endColumn || startRow > endRow) { return Rectangle.Empty; }
+
             return new Rectangle(startColumn, startRow, endColumn - startColumn + 1, endRow - startRow + 1);
         }
     }
