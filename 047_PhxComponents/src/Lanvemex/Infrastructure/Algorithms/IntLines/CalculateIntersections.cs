@@ -71,15 +71,16 @@ public static class CalculateIntersections
 
         var endPoint = new IntVector2d(maxXYBounds, maxXYBounds);
         // A zero-length segment at the top corner is the last event. It keeps FindMin defined
-        // after all real starts are consumed. Its ID number, taken as the last one assigned before
-        // the loop, bounds the IDs that Pair combines.
+        // after all real starts are consumed.
         var dummySeg = new IntLineSegment2d(endPoint, endPoint, ref ctr);
 
         eventQueue.Insert(endPoint, dummySeg);
 
         var nextEvent = eventQueue.Value(eventQueue.FindMin());
 
-        int numIntLineSegments = dummySeg.ID_Number();
+        // Larger than any ID, also those of the segments queued during the sweep, so the Pair
+        // keys stay distinct.
+        int numIntLineSegments = int.MaxValue;
 
         while (!x_structure.IsEmpty())
         {
