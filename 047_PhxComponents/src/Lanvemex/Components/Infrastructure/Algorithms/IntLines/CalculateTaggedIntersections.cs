@@ -134,9 +134,9 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
             TaggedIntLineSegment2d<int> s_event = m_starts.Value(m_starts.FindMin());
 
 
-            // NID_min is the ID of the last segment created before the sweep, so it exceeds every
-            // ID given to an input segment and keeps the Pair keys of input pairs distinct.
-            int NID_min = seg.ID_Number;
+            // NID_min exceeds every ID, also those of the segments queued during the sweep, so it
+            // keeps the Pair keys of all pairs distinct.
+            int NID_min = int.MaxValue;
             int counter = 0;
 
             while (!x_structure.IsEmpty())
