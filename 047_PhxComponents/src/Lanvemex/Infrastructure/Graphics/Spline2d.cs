@@ -121,12 +121,14 @@ namespace Phx.Infrastructure.Graphics
 
         /// <summary>
         /// The integer part of t selects the segment and the fraction is the parameter within it; t
-        /// must lie in [0, NumPoints - 1).
+        /// must lie in [0, NumPoints - 1].
         /// </summary>
         public FloatVector2d CurvePoint(float t)
         {
             int i = (int)Math.Floor(t);
 
+            if (i == NumPoints - 1)
+                i--;
             return BeziersSplines[i].CurvePoint(t - i);
         }
 
@@ -134,6 +136,8 @@ namespace Phx.Infrastructure.Graphics
         {
             int i = (int)Math.Floor(t);
 
+            if (i == NumPoints - 1)
+                i--;
             return BeziersSplines[i].CurvePoint((float)(t - i));
         }
     }
