@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Phx.Components.Infrastructure.Algorithms.Combinatorics;
 using Phx.Components.Technic;
 using Xunit;
 
@@ -66,6 +67,15 @@ namespace Phx.Tests.Technic
                 Assert.Equal((uint)i, index.HighWordTable[set >> 16] + index.LowWordTable[set & 0xFFFF]);
                 Assert.True(seen.Add(set));
             }
+        }
+
+        [Fact]
+        public void Sets_of_12_tracks_out_of_13_are_all_listed()
+        {
+            int[][] sets = NChoosK.AllPossibleCombinations(13, 12);
+
+            Assert.Equal(13, sets.Length);
+            Assert.Equal(Enumerable.Range(1, 12), sets[12]);
         }
     }
 }
