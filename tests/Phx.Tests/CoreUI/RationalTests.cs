@@ -79,5 +79,12 @@ namespace Phx.Tests.CoreUI
       Assert.Equal(3, new Rational(7, 2).ToInt32(null));
       Assert.Equal(-3, new Rational(-7, 2).ToInt32(null));
     }
+
+    [Fact]
+    public void BigRational_FromAPowerOfTwoDouble_KeepsItsValue()
+    {
+      Assert.True(new BigRational(1.0) == new BigRational(1));
+      Assert.True(new BigRational(-0.5) == new BigRational(-1, 2));
+    }
   }
 }
