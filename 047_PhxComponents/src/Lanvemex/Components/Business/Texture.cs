@@ -489,7 +489,7 @@ namespace Phx.Components.Business
     {
         public TextureAndNumber_0d7()
         {
-            this.Constant = 0.5;
+            this.Constant = 0.7;
         }
     }
     public class TextureAndNumber_0d5 : TextureAndNumber
