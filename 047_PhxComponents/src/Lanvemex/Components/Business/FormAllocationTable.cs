@@ -448,6 +448,12 @@ internal class FormAllocationTable
    return false;
   }
 
+  // As for modules, the requested GUID is linked to the Id of the localized element.
+  if (patternElement.Id != guid)
+  {
+   dbLinks[guid] = patternElement.Id;
+  }
+
   guid = patternElement.Id;
 
   if (patternElements.ContainsKey(guid))
