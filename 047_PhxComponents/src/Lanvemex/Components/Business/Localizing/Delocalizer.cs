@@ -1802,10 +1802,12 @@ namespace Phx.Components.Business.Localizing
                     {
                         var host = sourceTableKnittingRange.GradingData.PatternProject.ModuleCollection
                             .GetModuleRegionHost(tableItemRefKnittingRange.FillId.Key);
-
-                        ExportKnittingElementAndImportNewTarget(
-                            host,
-                            targetTableKnittingRange.GradingData.PatternProject.ModuleCollection);
+                        if (host != null)
+                        {
+                            ExportKnittingElementAndImportNewTarget(
+                                host,
+                                targetTableKnittingRange.GradingData.PatternProject.ModuleCollection);
+                        }
                     }
 
                     if (tableItemRefKnittingRange.FillPatternElementKeyOrId.IsKey)
