@@ -367,7 +367,7 @@ namespace Phx.Components.Business.Localizing
                         oldKeyText.Append("]");
 
                         StringBuilder newKeyText = new StringBuilder();
-                        newKeyText.Append("[F");
+                        newKeyText.Append("[\u0001F");
                         newKeyText.Append(localizedFormulaKey.ToString());
                         newKeyText.Append("]");
 
@@ -375,6 +375,8 @@ namespace Phx.Components.Business.Localizing
                     }
                 }
             }
+
+            newTableItemFormula.FormulaExpression = newTableItemFormula.FormulaExpression.Replace("[\u0001F", "[F");
 
             // newKey is still the source key here. A new key is taken only if the target already
             // uses it.
