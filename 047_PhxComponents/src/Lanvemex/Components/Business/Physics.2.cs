@@ -100,9 +100,8 @@ namespace Phx.Components.Business
                             }
                         }
                     }
-                    // Construction is read only when the token is an array. An object-shaped
-                    // "construction" is skipped silently.
-                    if (sourceJObject.TryGetValue("construction", out var jConstruction) && jConstruction.Type == JTokenType.Array)
+                    // Construction is read from an array or an object, as Save writes it.
+                    if (sourceJObject.TryGetValue("construction", out var jConstruction) && (jConstruction.Type == JTokenType.Array || jConstruction.Type == JTokenType.Object))
                     {
                         var jPart = jConstruction.ToString();
                         this.Construction = JsonConvert.DeserializeObject<Construction>(jPart, new Newtonsoft.Json.Converters.StringEnumConverter());
@@ -114,7 +113,7 @@ namespace Phx.Components.Business
                         var jPart = jDevices.ToString();
                         this.Devices = JsonConvert.DeserializeObject<Devices>(jPart);
                     }
-                    if (sourceJObject.TryGetValue("material_type", out var jMaterial_types) && jMaterial_types.Type == JTokenType.Array)
+                    if (sourceJObject.TryGetValue("material_type", out var jMaterial_types) && (jMaterial_types.Type == JTokenType.Array || jMaterial_types.Type == JTokenType.Object))
                     {
                         var jPart = jMaterial_types.ToString();
                         this.Material_type = JsonConvert.DeserializeObject<Material_type>(jPart, new Newtonsoft.Json.Converters.StringEnumConverter());
