@@ -48,5 +48,15 @@ namespace Phx.Tests.Business
       Assert.Null(saved["physics"]);
       Assert.Null(saved["side"]);
     }
+
+    [Fact]
+    public void Physics_Schema11_LoadsTheDevicesConstructionAndMaterialTypeItSaved()
+    {
+      var physics = new Physics { Devices = new Devices { Fab = "f-3" }, Construction = new Construction { Name = "rib" }, Material_type = new Material_type { Name = "yarn" } };
+      var loaded = new Physics();
+
+      Assert.True(loaded.Load("1.1", JObject.Parse(physics.Save("1.1", new JObject()).ToString())));
+      Assert.Equal(("f-3", "rib", "yarn"), (loaded.Devices?.Fab, loaded.Construction?.Name, loaded.Material_type?.Name));
+    }
   }
 }
