@@ -148,8 +148,8 @@ internal class TableItemRefNodeYcli(TableItemRefYcli tableItemYcli, Key16 single
                      .ToList())
             otherNodeYcli.RemoveValue(keyValuePair.Key);
 
-        // The target receives the same value instances, not copies.
-        foreach (KeyValuePair<byte, YcliYarnCarrierValue> yarnCarrierValue in values) otherNodeYcli.SetValue(yarnCarrierValue.Value);
+        // The target receives copies created by and belonging to the target.
+        foreach (KeyValuePair<byte, YcliYarnCarrierValue> yarnCarrierValue in values) yarnCarrierValue.Value.CopyTo(otherNodeYcli.CreateValue(yarnCarrierValue.Key));
     }
 
     public bool IsDifferentToMainNode(ITableItemRefNodeBase mainNodeBase)
@@ -280,6 +280,16 @@ internal class TableItemRefNodeYcli(TableItemRefYcli tableItemYcli, Key16 single
                                 SetValue(((IDataTaskRef<YcliYarnCarrierValue>)dataTaskRef).OldValue);
                             else
                                 RemoveValue(((IDataTaskRef<YcliYarnCarrierValue>)dataTaskRef).OldValue.YarnCarrierNumber);
+                            return;
+                        }
+
+                        break;
+                    case YarnCarrierCollectionChangeType.Exchanged:
+                        if (((IDataTaskRef<YcliYarnCarrierValue>)dataTaskRef).OldValue != null && ((IDataTaskRef<YcliYarnCarrierValue>)dataTaskRef).NewValue != null)
+                        {
+                            SetValue(processType == ProcessType.Undo
+                                ? ((IDataTaskRef<YcliYarnCarrierValue>)dataTaskRef).OldValue
+                                : ((IDataTaskRef<YcliYarnCarrierValue>)dataTaskRef).NewValue);
                             return;
                         }
 
