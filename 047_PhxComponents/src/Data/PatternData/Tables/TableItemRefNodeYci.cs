@@ -148,8 +148,8 @@ internal class TableItemRefNodeYci(TableItemRefYci tableItemYci, Key16 singlePat
                      .ToList())
             otherNodeYci.RemoveValue(keyValuePair.Key);
 
-        // The target receives the same value instances, not copies.
-        foreach (KeyValuePair<byte, YciYarnCarrierValue> yarnCarrierValue in values) otherNodeYci.SetValue(yarnCarrierValue.Value);
+        // The target receives copies created by and belonging to the target.
+        foreach (KeyValuePair<byte, YciYarnCarrierValue> yarnCarrierValue in values) yarnCarrierValue.Value.CopyTo(otherNodeYci.CreateValue(yarnCarrierValue.Key));
     }
 
     public bool IsDifferentToMainNode(ITableItemRefNodeBase mainNodeBase)
@@ -280,6 +280,16 @@ internal class TableItemRefNodeYci(TableItemRefYci tableItemYci, Key16 singlePat
                                 SetValue(((IDataTaskRef<YciYarnCarrierValue>)dataTaskRef).OldValue);
                             else
                                 RemoveValue(((IDataTaskRef<YciYarnCarrierValue>)dataTaskRef).OldValue.YarnCarrierNumber);
+                            return;
+                        }
+
+                        break;
+                    case YarnCarrierCollectionChangeType.Exchanged:
+                        if (((IDataTaskRef<YciYarnCarrierValue>)dataTaskRef).OldValue != null && ((IDataTaskRef<YciYarnCarrierValue>)dataTaskRef).NewValue != null)
+                        {
+                            SetValue(processType == ProcessType.Undo
+                                ? ((IDataTaskRef<YciYarnCarrierValue>)dataTaskRef).OldValue
+                                : ((IDataTaskRef<YciYarnCarrierValue>)dataTaskRef).NewValue);
                             return;
                         }
 
