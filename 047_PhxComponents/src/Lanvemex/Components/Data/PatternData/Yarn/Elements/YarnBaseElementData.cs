@@ -304,7 +304,7 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
          }
 
          // The flag is cleared afterwards only if this call set it, so nested loads leave it set
-         // for the outer caller. It is not reset if Load throws.
+         // for the outer caller. It is also cleared when the file cannot be parsed.
          bool isLoadingOrCloningActive = IoStatus.IsLoadingOrCloningActive;
 
          if (!isLoadingOrCloningActive)
@@ -312,14 +312,17 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
             IoStatus.IsLoadingOrCloningActive = true;
          }
 
-         bool state = this.Load(YDocument.Load(filename).Root);
-
-         if (!isLoadingOrCloningActive)
+         try
          {
-            IoStatus.IsLoadingOrCloningActive = false;
+            return this.Load(YDocument.Load(filename).Root);
          }
-
-         return state;
+         finally
+         {
+            if (!isLoadingOrCloningActive)
+            {
+               IoStatus.IsLoadingOrCloningActive = false;
+            }
+         }
       }
 
       #endregion
