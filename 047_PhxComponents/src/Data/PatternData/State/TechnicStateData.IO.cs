@@ -98,10 +98,9 @@ internal partial class TechnicStateData
             // temporary file through SaveContent.
             targetNode.Add(this.SaveWithOrWithoutContent(schema, new YElement("b"), false));
             targetNode.Add(this.usedInformation.Save(schema, new YElement("n2")));
-            // Content is rewritten when loaded edits are pending, or when saving with a schema
-            // other than the one the project was loaded with, so that the file follows the target
-            // schema.
-            if (this.IsContentLoaded && this.IsContentModified || (schema.SchemaVersion != PatternProject.MetaData.LoadedSchemaVersion))
+            // Content in memory is rewritten when it was changed, or when saving with a schema
+            // other than the one the project was loaded with.
+            if (this.IsContentLoaded && (this.IsContentModified || schema.SchemaVersion != PatternProject.MetaData.LoadedSchemaVersion))
             {
                 this.SaveContent(schema);
             }
