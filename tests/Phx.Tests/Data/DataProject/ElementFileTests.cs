@@ -1,6 +1,9 @@
+using System;
 using System.IO;
+using System.Text;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.KnittingElements;
+using Phx.Components.Data.PatternData.Yarn.Elements;
 using Phx.Components.Infrastructure;
 using Xunit;
 
@@ -10,6 +13,8 @@ namespace Phx.Tests.Data.DataProject
   /// Element files as other program instances see them: the meta block the Explorer info tips
   /// read, and the repository files that another instance may hold open while they are read.
   /// </summary>
+  // Alone: the loading flag is one for the whole process.
+  [Collection(nameof(Technic.PaletteMapperTests))]
   public class ElementFileTests
   {
     [Fact]
@@ -32,6 +37,15 @@ namespace Phx.Tests.Data.DataProject
       Assert.Equal("rib start", read.Description);
 
       Assert.Equal(ModuleTypes.DrawingModule, new FileMetaBlock.KnittingElementMetaBlock().Type);
+    }
+
+    [Fact]
+    public void YarnCarrierFileThatIsNoXml_FailsToLoad_AndLeavesTheProgramOutOfTheLoadingState()
+    {
+      using var stream = new MemoryStream(Encoding.UTF8.GetBytes("<YarnCarrier"));
+
+      Assert.ThrowsAny<Exception>(() => new YarnCarrierData().LoadFromFileStream(stream));
+      Assert.False(IoStatus.IsLoadingOrCloningActive);
     }
 
     [Fact]
