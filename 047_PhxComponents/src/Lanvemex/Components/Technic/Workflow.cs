@@ -185,7 +185,7 @@ namespace Phx.Components.Technic
             XElement rootNode = new XElement("Workflow");
             // A Version attribute is written here, since Load(XElement, bool) rejects a node
             // without one or with a value below 2.
-            rootNode.Add(new YAttribute("Name", Name));
+            rootNode.Add(new XAttribute("Name", Name));
             rootNode.Add(new XAttribute("Version", Math.Max(Version, 2)));
 
             // expand aktions
