@@ -30,5 +30,15 @@ namespace Phx.Tests.Technic
             Assert.Throws<InvalidOperationException>(() => new Workflow(processing).Load(Workflow("2", "IProcessUnitNoSuchUnit"), false));
             Assert.Empty(processing.AutoTechnicProcess.ProcessUnits);
         }
+
+        [Fact]
+        public void SavedWorkflow_LoadsAgain()
+        {
+            var processing = new TechnicalProcessing();
+
+            var reloaded = new Workflow(processing);
+            Assert.True(reloaded.Load(new Workflow(processing) { Name = "W" }.Save(), false));
+            Assert.Equal("W", reloaded.Name);
+        }
     }
 }
