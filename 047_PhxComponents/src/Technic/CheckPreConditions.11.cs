@@ -85,6 +85,7 @@ namespace Phx.Components.Technic
             }
 
             bool useNlstByOption = state.SinglePattern.Configuration.KnitTuckWithNonLoopSunkenTuck;
+            bool error = false;
             IEnumerable<IRowData> rows = state.GetRowRange(fromRowIndex, toRowIndex);
             foreach (IRowData row in rows)
             {
@@ -270,12 +271,11 @@ namespace Phx.Components.Technic
                     string systemName = Enum.GetName(typeof(IControlDataEnums.KnittingSystem), systemInstruction.Value);
                     string needleBedId = camFrontMissing ? "v" : "^";
                     errorList.Add(new PRE_NoSysForNoneLoopSunkenTuckMessage(systemName, needleBedId, positionId));
+                    error = true;
                 }
             }
 
-            // The result also reflects errors already in the list before this call, since the list
-            // is not cleared.
-            return errorList.Count > 0;
+            return error;
         }
 
 

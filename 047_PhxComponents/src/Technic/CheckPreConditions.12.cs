@@ -590,9 +590,7 @@ namespace Phx.Components.Technic
                 errorList.Add(msg);
             }
 
-            // Counts every entry in errorList, including ones the caller added before. A non-empty
-            // incoming list therefore yields true even without a conflict found here.
-            return errorList.Count > 0;
+            return foundRRStitchConflict;
         }
 
         public bool CheckS0WithNeedleAction(ITechnicStateData state, int fromRowIndex = -1, int toRowIndex = -1)

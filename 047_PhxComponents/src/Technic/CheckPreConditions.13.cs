@@ -438,11 +438,9 @@ namespace Phx.Components.Technic
                 }
             }
 
-            // The result reflects every message in errorList, including ones the caller added
-            // before this call.
             if (!pins.Any())
             {
-                return errorList.Count > 0;
+                return false;
             }
 
             //sort pin-coordinates by needle-number
@@ -456,7 +454,7 @@ namespace Phx.Components.Technic
             var stitchLongTime = new PRE_StitchLongTimeMessage(coordinates);
             errorList.Add(stitchLongTime);
 
-            return errorList.Count > 0;
+            return true;
         }
 
         /// <summary>

@@ -214,9 +214,7 @@ namespace Phx.Components.Technic
                 errorList.Add(msg);
             }
 
-            // This is true when the list holds any message at all, including ones added before
-            // this call.
-            return errorList.Count > 0;
+            return errorPositions.Any();
         }
 
         /// <summary>
@@ -298,7 +296,7 @@ namespace Phx.Components.Technic
                 errorList.Add(new PRE_MachineStopTimeMessage(overMaxTime, maxTime, state, rowSearch, firstPosition));
             }
 
-            return errorList.Count > 0;
+            return overMaxRowIndexList.Count > 0;
         }
 
         public bool CheckMultiGaugeColor(ITechnicStateData state, ref List<EvidenceMessage> errorList, int fromRowIndex = -1, int toRowIndex = -1)

@@ -197,6 +197,7 @@ namespace Phx.Components.Technic
                 return false;
             }
 
+            bool error = false;
             foreach (var row in state.GetRowRange(fromRowIndex, toRowIndex))
             {
                 int l1 = 0;
@@ -252,12 +253,11 @@ namespace Phx.Components.Technic
 
                     string findQuery = searchSyntaxGenerator.SearchRowByIndex(row.RowIndex);
                     errorList.Add(new PRE_ClampCollectionOpenCloseMessage(invalidClamps, state, findQuery, p));
+                    error = true;
                 }
 
             }
-            // The result reflects the whole list, so messages already in a list passed in by the
-            // caller also make this return true.
-            return errorList.Count > 0;
+            return error;
         }
 
         /// <summary>
