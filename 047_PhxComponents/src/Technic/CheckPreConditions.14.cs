@@ -23,8 +23,7 @@ namespace Phx.Components.Technic
             // overlapping yarn change.
             var rowsIndexAndControlDataPosition = new List<(int rowIndex, int pinPosistion)>();
 
-            // Both bounds compare directly with RowIndex. With the default -1 for the end, no row
-            // passes, so callers must give an explicit range.
+            CorrectRowRangeIndexes(state, ref fromRowIndex, ref toRowIndex);
             foreach (var rowData in state.Rows.Where(row => row.RowIndex >= fromRowIndex).Where(row => row.RowIndex <= toRowIndex))
             {
                 INeedleDataNeedleActionFront needleActionsFront = rowData.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
