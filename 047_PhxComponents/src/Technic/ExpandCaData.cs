@@ -168,13 +168,20 @@ namespace Phx.Components.Technic
 
             private int srcUsedMaxPosWithKnitData;
             /// <summary>
-            /// Reading int.MinValue back with a negative InsertColumnCntLeft wraps the same way.
+            /// Like SrcUsedMaxPos, the int.MinValue sentinel is returned unshifted.
             /// </summary>
             public int SrcUsedMaxPosWithKnitData
             {
                 get
                 {
-                    return srcUsedMaxPosWithKnitData + InsertColumnCntLeft;
+                    if (srcUsedMaxPosWithKnitData != int.MinValue)
+                    {
+                        return srcUsedMaxPosWithKnitData + InsertColumnCntLeft;
+                    }
+                    else
+                    {
+                        return srcUsedMaxPosWithKnitData;
+                    }
                 }
                 set
                 {
