@@ -77,5 +77,48 @@ namespace Phx.Tests.Technic
             Assert.Equal(13, sets.Length);
             Assert.Equal(Enumerable.Range(1, 12), sets[12]);
         }
+
+        // The ordering reads the track layout of the last coverage call, which keeps it even when
+        // no cover is found.
+        private static FdfTrackAssignmentDLX Dlx(int tracks, int positionsPerTrack)
+        {
+            var dlx = new FdfTrackAssignmentDLX();
+            dlx.FindCoverage64(new Valid4ElementSets64(tracks * positionsPerTrack, 0, tracks, positionsPerTrack, new bool[tracks * positionsPerTrack], 0), out _);
+            return dlx;
+        }
+
+        [Fact]
+        public void Carriers_each_above_the_last_are_stacked_one_track_each()
+        {
+            ulong[] below = { 0, 1, 2, 4 };
+            bool found = Dlx(4, 1).FindLegalOrderOfTracks(below, null, null, new ulong[] { 8, 4, 2, 1 }, new int[4], out ulong[] ordered, 4, 0);
+
+            Assert.True(found);
+            Assert.Equal(new ulong[] { 1, 2, 4, 8 }, ordered);
+        }
+
+        [Fact]
+        public void A_track_below_two_fixed_tracks_keeps_the_lower_bound()
+        {
+            // Carriers 0 and 3 must both lie below carrier 1, fixed to track 1; carrier 0 also
+            // below carrier 2, fixed to track 3. Only one of them fits under track 1.
+            ulong[] below = { 0, 1 | 8, 1, 0 };
+            bool found = Dlx(4, 1).FindLegalOrderOfTracks(below, new[] { -1, 1, 3, -1 }, null, new ulong[] { 1, 2, 4, 8 }, new int[4], out _, 4, 0);
+
+            Assert.False(found);
+        }
+
+        [Fact]
+        public void Past_ten_tracks_a_fixed_track_keeps_its_place_and_every_track_comes_once()
+        {
+            ulong[] coverage = Enumerable.Range(0, 11).Select(i => 1UL << i).ToArray();
+            int[] fixedTracks = Enumerable.Repeat(-1, 11).ToArray();
+            fixedTracks[0] = 5;
+            bool found = Dlx(11, 1).FindLegalOrderOfTracks(new ulong[11], fixedTracks, null, coverage, Enumerable.Range(1, 11).ToArray(), out ulong[] ordered, 11, 0);
+
+            Assert.True(found);
+            Assert.Equal(1UL, ordered[5]);
+            Assert.Equal(coverage, ordered.OrderBy(c => c));
+        }
     }
 }
