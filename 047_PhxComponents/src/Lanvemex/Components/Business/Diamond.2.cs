@@ -249,15 +249,14 @@ internal partial class Diamond : IDiamond
                     verDiamondOffset = distY;
                 }
 
-                // The target is the first row of the next band, which lies distY rows past the end
+                // The source is the first row of the next band, which lies distY rows past the end
                 // of the previous band. On the first repeat verDiamondOffset is 0, so nothing is
                 // copied.
                 IRowData row = patternElement.StateData.GetRowByIndex(rowIndex + verDiamondOffset);
                 if (0 < verDiamondOffset)
                 {
-                    // Each pass overwrites all needles of the target row, farthest source row
-                    // first. The last pass, from the row just before the target, decides the final
-                    // content.
+                    // CopyNeedles copies from this row into the row it is given, so each pass
+                    // fills one of the distY gap rows before the band with the band's first row.
                     for (int offset = verDiamondOffset; 0 < offset; --offset)
                     {
                         IRowData copyFromRow = patternElement.StateData.GetRowByIndex(row.RowIndex - offset);
