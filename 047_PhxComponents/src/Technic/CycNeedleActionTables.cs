@@ -74,7 +74,6 @@ namespace Phx.Components.Technic
             // entry becomes one bitmask in validSysFunctionMasks.
             var functionCombinations = machine.Attrib.SystemFunction.SysFuncCombinations;
             List<ushort> validMasksFromMachine = new List<ushort>();
-            int maxMask = 0;
             foreach (var maskFuncs in functionCombinations)
             {
                 int mask = 0;
@@ -113,12 +112,11 @@ namespace Phx.Components.Technic
                 // Duplicate combinations are kept as separate entries. This is harmless, because
                 // matching only needs one hit.
                 validMasksFromMachine.Add((ushort)mask);
-                maxMask = Math.Max(maxMask, mask);
             }
             validSysFunctionMasks = validMasksFromMachine.ToArray();
             // The cache is indexed by the raw mask, so its size covers every ushort value,
             // including masks with bits that no machine combination contains.
-            int sysFuncCacheSize = ushort.MaxValue + 1; // every ushort mask is a valid index
+            int sysFuncCacheSize = ushort.MaxValue + 1;
             sysFunctionCache = new sysFunctionCacheValue[sysFuncCacheSize];
         }
 
