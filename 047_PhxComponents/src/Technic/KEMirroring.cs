@@ -342,6 +342,7 @@ namespace Phx.Components.Technic
 				// removal above.
 				if (kwMirroredRegionData == null)
 				{
+					this.determineDesignSym.Determine(false, false);
 					return;
 				}
 
@@ -1028,9 +1029,14 @@ namespace Phx.Components.Technic
 							}
 							else
 							{
-								// Non-design rows on Kw are only reversed, without the pair
-								// correction that design rows and the other data kinds get.
-								needleData.Reverse(0, keWidth);
+								// Non-design rows on Kw get the same pair correction as design
+								// rows and the other data kinds.
+								needleData.Reverse();
+
+								for (int index = 0; index < keWidth; index += 2)
+								{
+									needleData.Reverse(index, 2);
+								}
 							}
 
 							row.Set(needleDataKind, needleData);
