@@ -147,6 +147,7 @@ namespace Phx.Components.Technic
           {
             foundKe = true;
             keKeys[ni] = newKey;
+            row.Set(NeedleDataKind.KeKey, keKeys);
 
             // The offsets of the last matched needle are kept past the loop because the control
             // data step below uses keOffsetY.
@@ -161,6 +162,7 @@ namespace Phx.Components.Technic
               if (niDiffs.Count > 0)
               {
                 SetNeedleData(niDiffs, row, ni);
+                keKeys = row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).GetWriteable();
               }
             } //  if (diffListNd.Count > 0)
           } //  if (matchKe) --> match
@@ -203,39 +205,38 @@ namespace Phx.Components.Technic
       var oldGuid = oldKe.Id;
       var newGuid = newKe.Id;
 
-      // The checks form an else-if chain, so per table entry only the first field that refers to
-      // oldGuid is rewritten.
+      // Every field of a table entry that refers to oldGuid is rewritten.
       foreach (var item in patternProject.TableColorParameter)
       {
         if (item.KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement == new UnionKeKeyOrId(oldGuid))
         {
           item.KnitIn.BindingOrKnotAtColorFieldBeginKnittingElement = new UnionKeKeyOrId(newGuid);
         }
-        else if (item.KnitOut.BindingOrKnotAtColorFieldEndKnittingElement == new UnionKeKeyOrId(oldGuid))
+        if (item.KnitOut.BindingOrKnotAtColorFieldEndKnittingElement == new UnionKeKeyOrId(oldGuid))
         {
           item.KnitOut.BindingOrKnotAtColorFieldEndKnittingElement = new UnionKeKeyOrId(newGuid);
         }
-        else if (item.IntarsiaBinding.LeftBindingKnittingElement == new UnionKeKeyOrId(oldGuid))
+        if (item.IntarsiaBinding.LeftBindingKnittingElement == new UnionKeKeyOrId(oldGuid))
         {
           item.IntarsiaBinding.LeftBindingKnittingElement = new UnionKeKeyOrId(newGuid);
         }
-        else if (item.IntarsiaBinding.RightBindingKnittingElement == new UnionKeKeyOrId(oldGuid))
+        if (item.IntarsiaBinding.RightBindingKnittingElement == new UnionKeKeyOrId(oldGuid))
         {
           item.IntarsiaBinding.RightBindingKnittingElement = new UnionKeKeyOrId(newGuid);
         }
-        else if (item.BorderProcessing.LeftCorrectingKnittingElement == new UnionKeKeyOrId(oldGuid))
+        if (item.BorderProcessing.LeftCorrectingKnittingElement == new UnionKeKeyOrId(oldGuid))
         {
           item.BorderProcessing.LeftCorrectingKnittingElement = new UnionKeKeyOrId(newGuid);
         }
-        else if (item.BorderProcessing.RightCorrectingKnittingElement == new UnionKeKeyOrId(oldGuid))
+        if (item.BorderProcessing.RightCorrectingKnittingElement == new UnionKeKeyOrId(oldGuid))
         {
           item.BorderProcessing.RightCorrectingKnittingElement = new UnionKeKeyOrId(newGuid);
         }
-        else if (item.KnitIn.KnittingElement == new UnionKeKeyOrId(oldGuid))
+        if (item.KnitIn.KnittingElement == new UnionKeKeyOrId(oldGuid))
         {
           item.KnitIn.KnittingElement = new UnionKeKeyOrId(newGuid);
         }
-        else if (item.KnitOut.KnittingElement == new UnionKeKeyOrId(oldGuid))
+        if (item.KnitOut.KnittingElement == new UnionKeKeyOrId(oldGuid))
         {
           item.KnitOut.KnittingElement = new UnionKeKeyOrId(newGuid);
         }
@@ -261,15 +262,14 @@ namespace Phx.Components.Technic
         configs.Add(patternProject.PatternCollection.PatternConfiguration);
       }
 
-      // Within each chain only the first matching field is rewritten. The comb-thread pair and the
-      // rest are separate chains, so one of each can change.
+      // Every field of a configuration that refers to oldGuid is rewritten.
       foreach (var config in configs)
       {
         if (config.CombThreadOnePartKe.Id == oldGuid)
         {
           config.CombThreadOnePartKe = new UnionKeKeyOrId(newGuid);
         }
-        else if (config.CombThreadTwoPartsKe.Id == oldGuid)
+        if (config.CombThreadTwoPartsKe.Id == oldGuid)
         {
           config.CombThreadTwoPartsKe = new UnionKeKeyOrId(newGuid);
         }
@@ -278,39 +278,39 @@ namespace Phx.Components.Technic
         {
           config.KnittingPieceTransitionKe = new UnionKeKeyOrId(newGuid);
         }
-        else if (config.KnittingPieceTransitionKe2Pieces.Id == oldGuid)
+        if (config.KnittingPieceTransitionKe2Pieces.Id == oldGuid)
         {
           config.KnittingPieceTransitionKe2Pieces = new UnionKeKeyOrId(newGuid);
         }
-        else if (config.KnitInBetweenPartsKe.Id == oldGuid)
+        if (config.KnitInBetweenPartsKe.Id == oldGuid)
         {
           config.KnitInBetweenPartsKe = new UnionKeKeyOrId(newGuid);
         }
-        else if (config.KnitInOnePartKe.Id == oldGuid)
+        if (config.KnitInOnePartKe.Id == oldGuid)
         {
           config.KnitInOnePartKe = new UnionKeKeyOrId(newGuid);
         }
-        else if (config.KnitInTwoPartsKe.Id == oldGuid)
+        if (config.KnitInTwoPartsKe.Id == oldGuid)
         {
           config.KnitInTwoPartsKe = new UnionKeKeyOrId(newGuid);
         }
-        else if (config.KnitYgHomeKe.Id == oldGuid)
+        if (config.KnitYgHomeKe.Id == oldGuid)
         {
           config.KnitYgHomeKe = new UnionKeKeyOrId(newGuid);
         }
-        else if (config.ProtectionRowKnotKe.Id == oldGuid)
+        if (config.ProtectionRowKnotKe.Id == oldGuid)
         {
           config.ProtectionRowKnotKe = new UnionKeKeyOrId(newGuid);
         }
-        else if (config.ProtectionRowWithCombKe.Id == oldGuid)
+        if (config.ProtectionRowWithCombKe.Id == oldGuid)
         {
           config.ProtectionRowWithCombKe = new UnionKeKeyOrId(newGuid);
         }
-        else if (config.ProtectionRowWithoutCombKe.Id == oldGuid)
+        if (config.ProtectionRowWithoutCombKe.Id == oldGuid)
         {
           config.ProtectionRowWithoutCombKe = new UnionKeKeyOrId(newGuid);
         }
-        else if (config.YgForOpenNeckKe.Id == oldGuid)
+        if (config.YgForOpenNeckKe.Id == oldGuid)
         {
           config.YgForOpenNeckKe = new UnionKeKeyOrId(newGuid);
         }
@@ -1254,7 +1254,7 @@ namespace Phx.Components.Technic
             break;
 
           case NeedleDataKind.StitchLengthSecondRear:
-            var stLinRearS = destRow.GetOrDefault<INeedleDataStitchLengthSecondFront>(diffInfoAtNeedle.ndKind).GetWriteable();
+            var stLinRearS = destRow.GetOrDefault<INeedleDataStitchLengthSecondRear>(diffInfoAtNeedle.ndKind).GetWriteable();
             stLinRearS[xPos] = (StitchLengthSecondKind)(byte)diffInfoAtNeedle.value;
             destRow.Set(diffInfoAtNeedle.ndKind, stLinRearS);
             break;
