@@ -227,8 +227,12 @@ namespace Phx.Components.Technic
             {
                 this.CalcLineState(tileNumber);
             }
-            // Assumes module data and a valid technical row id; a row left at -1 is not guarded
-            // here.
+            // Visual rows without a technical row, such as skipped flow control slots, are never
+            // search rows.
+            if (VisualRowTechnicRowId[tileNumber][vRow] < 0)
+            {
+                return false;
+            }
             return KeElemData.StateData.GetRowByIndex(VisualRowTechnicRowId[tileNumber][vRow]).IsSearchRow();
         }
 
@@ -376,10 +380,8 @@ namespace Phx.Components.Technic
                         {
                             if (currTile != null)
                             {
-                                // Uses the largest tile and adds 3 per tile for the flow control
-                                // rows, so the result grows with the number of tiles.
-                                this.NumberVisualRows = Math.Max(this.NumberVisualRows, this.ik.GetVisualRowCount(currTile, true));
-                                this.NumberVisualRows += 3;
+                                // Uses the largest tile plus 3 for the flow control rows.
+                                this.NumberVisualRows = Math.Max(this.NumberVisualRows, this.ik.GetVisualRowCount(currTile, true) + 3);
                             }
                         }
                     }
@@ -656,6 +658,11 @@ namespace Phx.Components.Technic
             // tile with three rows or fewer has no execute row.
             if (this._visualRowTechnicRowId[tileNumber].Length <= 3)
                 return 0;
+
+            if (this.KeVisualRowState[tileNumber][3] == null)
+            {
+                this.CalcLineState(tileNumber);
+            }
 
             int rowId = this._visualRowTechnicRowId[tileNumber][3];
             if (-1 == rowId)
@@ -1207,7 +1214,7 @@ namespace Phx.Components.Technic
                 }
                 int technicalRowId = keTileData[tileRowIndex].RowIndex;
                 // design only
-                IList<IRowData> visRowRange = this.KEInsert.GetVisRowRange(KeElemData.StateData, keTile, technicalRowId, rowDataType, out int lastTechnicRowId);
+                IList<IRowData> visRowRange = this.KEInsert.GetVisRowRange(KeElemData == null ? KaElemData.StateData : KeElemData.StateData, keTile, technicalRowId, rowDataType, out int lastTechnicRowId);
 
                 // Rows beyond the allocated visual row count are still walked but not stored.
                 if (visRowIndex < this._visualRowTechnicRowId[tileNumber].Length)
