@@ -399,7 +399,7 @@ namespace Phx.Components.Technic
 							endSpanStart = realVRowColKe;
 							endSpanCount += range.Span.Count - diff;
 						}
-						else if (endSpanStart + range.Span.Count > realVRowColKe + realVRowLength)
+						else if (range.Span.Start + range.Span.Count > realVRowColKe + realVRowLength)
 						{
 							// die Range geht über die Grenze der KE hinaus
 							int diff = 0;
