@@ -224,10 +224,12 @@ namespace Phx.Components.Technic
                 {
                     int rPos = hp.Key;
                     int maxKeHeight = 1; // the max needle action (count) height of a element of a the span (line OR column)
-                    // Keys outside the rows array, including negative ones, produce no insert.
-                    if (rPos < rows.Length && 0 <= rPos)
+                    // Negative keys produce no insert; outside technic mode, neither do keys
+                    // beyond the rows array.
+                    if ((insert.IsTechnicMode || rPos < rows.Length) && 0 <= rPos)
                     {
-                        rPos = rows[rPos].RowIndex;
+                        if (!insert.IsTechnicMode)
+                            rPos = rows[rPos].RowIndex;
                         if (insert.IsTechnicMode && 0 <= rPos)
                         {
                             // In technic mode the remapped key is a UID, so it is turned back into
@@ -296,12 +298,15 @@ namespace Phx.Components.Technic
                         }
                         else
                         {
-                            // Unlike the design path, there is no guard against a zero width here.
-                            int countElementsOfLine = hitSpan.Count / drawingSizeOfKnittingElement.Width;
-                            countElementsOfLine += (0 < hitSpan.Count % drawingSizeOfKnittingElement.Width)
-                                ? 1
-                                : 0; // add 1 if rest of division
-                            maxKeHeight = Math.Max(maxKeHeight, countElementsOfLine);
+                            // As in the design path, a zero width keeps the default height.
+                            if (0 < drawingSizeOfKnittingElement.Width)
+                            {
+                                int countElementsOfLine = hitSpan.Count / drawingSizeOfKnittingElement.Width;
+                                countElementsOfLine += (0 < hitSpan.Count % drawingSizeOfKnittingElement.Width)
+                                    ? 1
+                                    : 0; // add 1 if rest of division
+                                maxKeHeight = Math.Max(maxKeHeight, countElementsOfLine);
+                            }
                             insert.InsertTo(kEIStruct, maxKeHeight, dataKindMask, args.IsActiveDrawing, args.Edging);
                         }
                     }
