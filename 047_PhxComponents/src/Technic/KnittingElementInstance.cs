@@ -40,8 +40,13 @@ namespace Phx.Components.Technic
         public override bool Equals(object obj)
         {
             // Two instances are equal when their first spans share source row index and span
-            // start; the list must not be empty, since First() throws on an empty list, on either
-            // side.
+            // start; an instance whose list is empty, on either side, equals only itself.
+            if (obj is KnittingElementInstance other
+                && (PatternSpanUnitList.Count == 0 || other.PatternSpanUnitList.Count == 0))
+            {
+                return ReferenceEquals(this, other);
+            }
+
             if (obj is not KnittingElementInstance second
                 || PatternSpanUnitList.First().SrcRowIndex != second.PatternSpanUnitList.First().SrcRowIndex
                 || PatternSpanUnitList.First().Span.Start != second.PatternSpanUnitList.First().Span.Start)
@@ -53,17 +58,17 @@ namespace Phx.Components.Technic
         }
 
         /// <summary>
-        /// The hash is taken from the list reference while Equals compares first-span values, so
-        /// equal instances with different lists can hash differently.
+        /// The hash is taken from the first span's source row index and span start, the same
+        /// values that Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            if (PatternSpanUnitList is null)
+            if (PatternSpanUnitList is null || PatternSpanUnitList.Count == 0)
             {
                 return 0;
             }
 
-            return PatternSpanUnitList.GetHashCode();
+            return HashCode.Combine(PatternSpanUnitList.First().SrcRowIndex, PatternSpanUnitList.First().Span.Start);
         }
     }
 }
