@@ -187,6 +187,41 @@ namespace Phx.Components.Technic
                     }
                 }
 
+                if (pcd1.rightLinks.Count != pcd2.rightLinks.Count) {
+                    return false;
+                }
+
+                for (int i = 0; i < pcd1.rightLinks.Count; i++) {
+                    SpanLink r1 = pcd1.rightLinks[i];
+                    SpanLink r2 = pcd2.rightLinks[i];
+                    if (r1.typ != r2.typ) {
+                        return false;
+                    }
+                    if (r1.uncoolnessFactor != r2.uncoolnessFactor) {
+                        return false;
+                    }
+
+                    if (r1.Edge != null && r2.Edge != null) {
+                        if (r1.Edge.UserData.Cost != r2.Edge.UserData.Cost) {
+                            return false;
+                        }
+                    } else if (r1.Edge != null != (r2.Edge != null)) {
+                        return false;
+                    }
+
+                    if (r1.directKnitInEdge != null && r2.directKnitInEdge != null) {
+                        if (r1.directKnitInEdge.Cost != r2.directKnitInEdge.Cost) {
+                            return false;
+                        }
+                    } else if (r1.directKnitInEdge != null != (r2.directKnitInEdge != null)) {
+                        return false;
+                    }
+
+                    if (r1.Flow != r2.Flow) {
+                        return false;
+                    }
+                }
+
                 return true;
             }
 
