@@ -359,8 +359,9 @@ internal class MACheck: IMACheck
                         if ((ushort)symbolIdsCache![i] != 0 && SymbolId.EmptyNeedle != symbolIdsCache[i])
                         {
                             // Search-row symbols found outside the search row are reported as
-                            // InvalidSymbolInRow.
-                            if (allowedSymbolsInSearchRowMa.Any(a => (a.FromSymbol <= (ushort)symbolIdsCache[i]) && (!(a.ToSymbol < (ushort)symbolIdsCache[i]))))
+                            // InvalidSymbolInRow, unless they are attribute symbols in the attribute row.
+                            if (allowedSymbolsInSearchRowMa.Any(a => (a.FromSymbol <= (ushort)symbolIdsCache[i]) && (!(a.ToSymbol < (ushort)symbolIdsCache[i])))
+                                && !(rowData.IsAttributeRow() && allowedSymbolsInAttribRow.Any(a => (a.FromSymbol <= (ushort)symbolIdsCache[i]) && (!(a.ToSymbol < (ushort)symbolIdsCache[i])))))
                             {
                                 (uint? columnId, uint rowId, ControlDataKind? controlDataKind) pinPosition = (ModuleArrangement.StateData.GetColumnByIndex(i).ColumnId, rowData.RowId, null);
                                 var selectionQuery = searchSyntaxGenerator.SearchPointById(ModuleArrangement.StateData.GetColumnByIndex(i).ColumnId, rowData.RowId);
