@@ -192,7 +192,7 @@ public sealed class PRE_DuplicateIndexInCycleTablesMessage : EvidenceMessage
 
       BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
 
-      DevelopmentMessage = "In den Tabellen Reihenrapport und Spaltenrapport wird der Index {1} mehrfach verwendet.";
+      DevelopmentMessage = "In den Tabellen Reihenrapport und Spaltenrapport wird der Index {0} mehrfach verwendet.";
    }
 
    /// <summary>
@@ -211,7 +211,7 @@ public sealed class PRE_DuplicateIndexInCycleTablesMessage : EvidenceMessage
          BackReferencePins.PinPositions.Clear();
       }
 
-      DevelopmentMessage = "In den Tabellen Reihenrapport und Spaltenrapport wird der Index {1} mehrfach verwendet.";
+      DevelopmentMessage = "In den Tabellen Reihenrapport und Spaltenrapport wird der Index {0} mehrfach verwendet.";
    }
 
    /// <summary>
