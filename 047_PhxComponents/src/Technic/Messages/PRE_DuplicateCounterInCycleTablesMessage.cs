@@ -22,7 +22,7 @@ namespace Phx.Components.Technic.Messages
             this.AddParameter("Counter", Counter.ToString());
             this.Counter = Counter;
             this.BackReferencePins.PinPositions.Add((pinPosition.X, pinPosition.Y, null));
-            DevelopmentMessage = "In den Tabellen Reihenrapport und Spaltenrapport wird der Zähler {1} mehrfach verwendet.";
+            DevelopmentMessage = "In den Tabellen Reihenrapport und Spaltenrapport wird der Zähler {0} mehrfach verwendet.";
         }
         public PRE_DuplicateCounterInCycleTablesMessage(string Counter, IEnumerable<(uint? X, uint Y, ControlDataKind? controlData)>? pinPositions) : base(Infrastructure.EvidenceMessageKind.PRE, (Enum)CheckPreConditionsMessageKind.PRE_DuplicateCounterInCycleTables, true)
         {
@@ -38,7 +38,7 @@ namespace Phx.Components.Technic.Messages
             {
                 this.BackReferencePins.PinPositions.Clear();
             }
-            DevelopmentMessage = "In den Tabellen Reihenrapport und Spaltenrapport wird der Zähler {1} mehrfach verwendet.";
+            DevelopmentMessage = "In den Tabellen Reihenrapport und Spaltenrapport wird der Zähler {0} mehrfach verwendet.";
         }
         #region Properties
         public string Counter { get; private set; }
