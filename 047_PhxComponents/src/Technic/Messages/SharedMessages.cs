@@ -26,7 +26,7 @@ namespace Phx.Components.Technic.Messages
             // nullable's Value.
             if (pinPosition != null)
                 this.BackReferencePins.PinPositions.Add(new(pinPosition.Value.X, pinPosition.Value.Y, default(ControlDataKind?)));
-            this.DevelopmentMessage = "The yarn carrier knitting with color {1} has different start knitting conditions";
+            this.DevelopmentMessage = "The yarn carrier knitting with color {0} has different start knitting conditions";
             // Held weakly so that the message does not keep the context object alive. Once the
             // context has been collected, TryGetTarget fails for consumers.
             this.Context = new System.WeakReference<object>(context);
@@ -43,7 +43,7 @@ namespace Phx.Components.Technic.Messages
             this.AddParameter("MainColor", MainColor.ToString());
             this.MainColor = MainColor;
             this.BackReferencePins.PinPositions.Add(new(pinPosition.X, pinPosition.Y, default(ControlDataKind?)));
-            this.DevelopmentMessage = "The yarn carrier knitting with color {1} has different start knitting conditions";
+            this.DevelopmentMessage = "The yarn carrier knitting with color {0} has different start knitting conditions";
             this.Context = new System.WeakReference<object>(context);
             // Queries are appended in enumeration order, and duplicates are kept.
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
@@ -57,7 +57,7 @@ namespace Phx.Components.Technic.Messages
         {
             this.AddParameter("MainColor", MainColor.ToString());
             this.MainColor = MainColor;
-            this.DevelopmentMessage = "The yarn carrier knitting with color {1} has different start knitting conditions";
+            this.DevelopmentMessage = "The yarn carrier knitting with color {0} has different start knitting conditions";
             this.Context = new System.WeakReference<object>(context);
             selectionQueryList.ForEach(this.BackReferenceStateSelections.SelectionQueries.Add);
             if (pinPositions != null)
