@@ -360,7 +360,7 @@ namespace Phx.Components.Technic {
                         if (actionFront == ActionId.Knit)
                            GetNeighbors((byte)Neighbor.LeftNeighbor, i, ref lastActionNeighbor, ref rightStateNeighbor, ref rightActionNeighbor, ref lastSwitchIndex, ref lastBedIndex, ref lastColorId, colorFront[i]);
                         else
-                           rightActionNeighbor[(byte)Neighbor.LeftNeighbor, i] = NoNeighbor;
+                           lastActionNeighbor[(byte)Neighbor.LeftNeighbor, i] = NoNeighbor;
                      }
                      if (i - distanceFrontToRear >= 0 && i - distanceFrontToRear < nrOfNeedles) {
                         if (actionRear == ActionId.Knit)
@@ -478,7 +478,7 @@ namespace Phx.Components.Technic {
                               if (deliveringAsRearFallers)
                                  toActionNeedleAllocationFront[needleIdx] = lastFrontNeedleAllocation[needleIdx];
                               else
-                                 toActionNeedleAllocationFront[needleIdx] = allocationForKnittingActions[(byte)baseAllocationArray[(byte)lastFrontNeedleAllocation[needleIdx]]];
+                                 toActionNeedleAllocationFront[needleIdx] = (NeedleAllocationId)((byte)allocationForKnittingActions[(byte)baseAllocationArray[(byte)lastFrontNeedleAllocation[needleIdx]]] | (byte)rowLayerToAllocationLayer[(byte)toActionRowLayer[needleIdx]]);
                               break;
                            case NeedleActionBaseType.KnittingStitch:
                            case NeedleActionBaseType.KnittingSplit:
