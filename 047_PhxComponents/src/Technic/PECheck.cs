@@ -24,6 +24,8 @@ namespace Phx.Components.Technic
                 return false;
                 }
  
+            messages.Clear();
+
             // Short-circuit: if the repetition check fails, needle actions and symbols are not
             // checked.
             var result = CheckRepetition() && CheckNeedleActionsAndSymbols();
