@@ -185,14 +185,14 @@ namespace Phx.Components.Technic
                                         for (int i = 0; i < modulesEncirclingRecs.Count; i++)
                                         {
                                             int[] existingRec = modulesEncirclingRecs[i];
-                                            // The overlap test asks whether an edge of the stored
-                                            // rectangle lies within the new one, in X and in Y.
+                                            // The overlap test asks whether the ranges of the stored
+                                            // and the new rectangle intersect, in X and in Y.
                                             // Example: stored needles 3..8, new needles 5..6:
-                                            // neither 3 nor 8 lies in 5..6, so this is not counted
+                                            // the ranges share 5..6, so this is counted
                                             // as an X overlap.
-                                            if (((existingRec[(int)RecPos.StartX] >= recNrs[(int)RecPos.StartX]) && (existingRec[(int)RecPos.StartX] <= recNrs[(int)RecPos.EndX])) || ((existingRec[(int)RecPos.EndX] >= recNrs[(int)RecPos.StartX]) && (existingRec[(int)RecPos.EndX] <= recNrs[(int)RecPos.EndX]))) //Überschneidung in X
+                                            if ((existingRec[(int)RecPos.StartX] <= recNrs[(int)RecPos.EndX]) && (existingRec[(int)RecPos.EndX] >= recNrs[(int)RecPos.StartX])) //Überschneidung in X
                                             {
-                                                if (((existingRec[(int)RecPos.StartY] >= recNrs[(int)RecPos.StartY]) && (existingRec[(int)RecPos.StartY] <= recNrs[(int)RecPos.EndY])) || ((existingRec[(int)RecPos.EndY] >= recNrs[(int)RecPos.StartY]) && (existingRec[(int)RecPos.EndY] <= recNrs[(int)RecPos.EndY]))) //Überschneidung in Y
+                                                if ((existingRec[(int)RecPos.StartY] <= recNrs[(int)RecPos.EndY]) && (existingRec[(int)RecPos.EndY] >= recNrs[(int)RecPos.StartY])) //Überschneidung in Y
                                                 {
                                                     recExists = true;
                                                     recListIndex = i;
@@ -439,7 +439,7 @@ namespace Phx.Components.Technic
                 bool couldRts = false;
                 for (int i = 0; i < keKeys.Length; i++)
                 {
-                    if (keKeys[i].Key != KeKey16.Empty.Key)
+                    if (mirrorAtVerticalAxis && keKeys[i].Key != KeKey16.Empty.Key)
                     {
                         var module = newPattern.PatternProject.ModuleCollection.GetModuleRegionHost(keKeys[i].UnFlaggedKey)?.Module;
                         if(module  != null)
