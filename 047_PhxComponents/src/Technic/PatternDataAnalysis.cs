@@ -161,14 +161,21 @@ namespace Phx.Components.Technic
 
             // Rear positions are shifted by the rear racking value so that both beds are measured
             // in front-bed needle positions. With no racking value set, the shift is zero.
-            rearFirst -= mod;
-            rearLast -= mod;
+            if (rearFirst != int.MaxValue)
+            {
+                rearFirst -= mod;
+                rearLast -= mod;
+            }
 
             firstCastOut = Math.Min(firstCastOut, rearFirst);
             lastCastOut = Math.Max(lastCastOut, rearLast);
 
             // Example: front cast-out needles at 3 to 7 and rear at 5 to 10 with racking 2 give
             // rear 3 to 8, so the width is 8 - 3 + 1 = 6.
+            if (firstCastOut > lastCastOut)
+            {
+                return 0;
+            }
             return lastCastOut - firstCastOut + 1;
         }
     }
