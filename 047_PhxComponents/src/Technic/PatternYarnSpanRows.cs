@@ -305,12 +305,12 @@ namespace Phx.Components.Technic
         /// </summary>
         public int CompareTo(FourBedRackingDescriptor other)
         {
-            // Fields are compared by reference; two distinct objects with equal values fall
-            // through to the subtraction, which then returns 0 and moves on to the next field.
-            if (RearRackingValue != other.RearRackingValue) return RearRackingValue.Value.GetValueOrDefault() - other.RearRackingValue.Value.GetValueOrDefault();
-            if (AdditionalFrontValue != other.AdditionalFrontValue) return AdditionalFrontValue.Value.GetValueOrDefault() - other.AdditionalFrontValue.Value.GetValueOrDefault();
-            if (AdditionalRearValue != other.AdditionalRearValue) return AdditionalRearValue.Value.GetValueOrDefault() - other.AdditionalRearValue.Value.GetValueOrDefault();
-            if (RearRackingType != other.RearRackingType) return (int)RearRackingType.RackingType.GetValueOrDefault() - (int)other.RearRackingType.RackingType.GetValueOrDefault();
+            // Fields are compared by reference first; two distinct objects with equal values
+            // then move on to the next field.
+            if (RearRackingValue != other.RearRackingValue && RearRackingValue.Value.GetValueOrDefault() != other.RearRackingValue.Value.GetValueOrDefault()) return RearRackingValue.Value.GetValueOrDefault() - other.RearRackingValue.Value.GetValueOrDefault();
+            if (AdditionalFrontValue != other.AdditionalFrontValue && AdditionalFrontValue.Value.GetValueOrDefault() != other.AdditionalFrontValue.Value.GetValueOrDefault()) return AdditionalFrontValue.Value.GetValueOrDefault() - other.AdditionalFrontValue.Value.GetValueOrDefault();
+            if (AdditionalRearValue != other.AdditionalRearValue && AdditionalRearValue.Value.GetValueOrDefault() != other.AdditionalRearValue.Value.GetValueOrDefault()) return AdditionalRearValue.Value.GetValueOrDefault() - other.AdditionalRearValue.Value.GetValueOrDefault();
+            if (RearRackingType != other.RearRackingType && (int)RearRackingType.RackingType.GetValueOrDefault() != (int)other.RearRackingType.RackingType.GetValueOrDefault()) return (int)RearRackingType.RackingType.GetValueOrDefault() - (int)other.RearRackingType.RackingType.GetValueOrDefault();
             return 0;
         }
     }
