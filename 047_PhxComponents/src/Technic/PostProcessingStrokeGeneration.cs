@@ -187,8 +187,8 @@ internal static class PostProcessingStrokeGeneration
 
         foreach (var row in globAccessor.State.Rows)
         {
-            // A new stroke group starts when the stroke number rises above the group's first row,
-            // or at the last row. Rows with no stroke number never start a group.
+            // A new stroke group starts when the stroke number rises above the group's first row.
+            // Rows with no stroke number never start a group.
             var strokenr = row.GetOrDefault<IControlDataStrokeNumber>(ControlDataKind.StrokeNumber).Number;
 
             // nr is taken from the current row and nrr from the group's first row. Both become
@@ -197,9 +197,8 @@ internal static class PostProcessingStrokeGeneration
             strokenr = strokeRow.Number;
             int? nrr = strokenr == null ? null : (int)(strokenr ?? 0);
 
-            // When the last row also raises the stroke number, the flush covers only rows before
-            // it, and the last row is never applied.
-            if ((nr > nrr && nr != null && nrr != null) || row.RowIndex == rowTo)
+            // The group that holds the last row is flushed after the loop.
+            if (nr > nrr && nr != null && nrr != null)
             {
                 // The collected group is flushed before this row's flags are read, so a row that
                 // starts a group counts toward the next group, not the one being applied.
@@ -271,6 +270,8 @@ internal static class PostProcessingStrokeGeneration
 
             rackingToRow = row.RowIndex;
         }
+
+        FixRackingApply(rackingFromRow, rackingToRow, globAccessor, problemRowIds, rrpossibleTD, rrpossibleTransfer, isRRHaveTransfer, nadel, racking, nadelWithRacking, autoRow1, tdRrrowBefore);
 
         // All rows that were forced to Racking are reported together in one error message.
         if (problemRowIds.Count > 0)
