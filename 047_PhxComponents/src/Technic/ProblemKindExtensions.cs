@@ -37,6 +37,7 @@ namespace Phx.Components.Technic
 
 
             ProblemKind[] values = (ProblemKind[])Enum.GetValues(typeof(ProblemKind));
+            int[] flagScore = (int[])problemScore.Clone();
 
             for (int i = 0; i < problemScore.Length; i++)
             {
@@ -46,7 +47,7 @@ namespace Phx.Components.Technic
                     // Flags not given a score above add 0, and a zero flag value always matches
                     // but adds only its own entry.
                     if ((i & (int)flag) == (int)flag)
-                        totalScore += problemScore[(int)flag];
+                        totalScore += flagScore[(int)flag];
                 }
                 problemScore[i] = totalScore;
             }
