@@ -189,10 +189,8 @@ namespace Phx.Components.Technic
                     {
                         var rowInState = State.GetRowByIndex(actStateMarkRow);
 
-                        // Mirror of the forward search. Unlike the forward branch, nothing checks
-                        // for null here, so when no earlier knitting row exists, the insertion is
-                        // still added with rowInState null. ComputeRackingForRow then reads
-                        // insertInfo.rowInState, which is also null.
+                        // Mirror of the forward search. When no earlier knitting row exists, this
+                        // template row is dropped.
                         while ((rowInState = State.GetPreviousRow(rowInState)) != null)
                         {
                             actStateMarkRow--;
@@ -200,6 +198,11 @@ namespace Phx.Components.Technic
                             {
                                 break;
                             }
+                        }
+
+                        if (rowInState == null)
+                        {
+                            continue;
                         }
 
                         var insertInfo = new RangeInsertInfo
@@ -214,10 +217,9 @@ namespace Phx.Components.Technic
                         };
 
                         // Going backwards starts from RefColorIndex - 1, which can be negative.
-                        // With 3 colours and RefColorIndex 0, -1 % 3 is -1 in C#, and Math.Abs
-                        // makes it 1, not 2, so the backward cycle is not a mirror of the forward
-                        // one.
-                        var i = Math.Abs(colorInRow % actRangeInfo.Colors.Count);
+                        // With 3 colours and RefColorIndex 0, the index wraps round to 2, so the
+                        // backward cycle mirrors the forward one.
+                        var i = ((colorInRow % actRangeInfo.Colors.Count) + actRangeInfo.Colors.Count) % actRangeInfo.Colors.Count;
                         insertInfo.color = actRangeInfo.Colors[i];
                         insertInfo.ycolor = actRangeInfo.Ycolors[i];
                         insertInfo.isInserted = false;
