@@ -99,6 +99,7 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
 			{
 				continue;
 			}
+			stateRowIndex++;
 			RangeInsertInfo insertInfo = new RangeInsertInfo
 			{
 				keTile = actKeTile,
