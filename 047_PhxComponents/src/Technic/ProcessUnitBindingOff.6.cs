@@ -83,8 +83,8 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                 entry.RangeMarkRanges.Any(r => false /* other version: r.RangeMark == NeedleRangeMark.RightFreeElectionRange */)).ToList();
             // First() throws if no tile row carries a right free election mark, so a tile reaching
             // this point must have one.
-            int lengthRightFreeElection = rightFreeElections.First().RangeMarkRanges.First().ToNeedle -
-                rightFreeElections.First().RangeMarkRanges.First().FromNeedle + 1;
+            int lengthRightFreeElection = rightFreeElections.First().RangeMarkRanges.First(r => false /* other version: r.RangeMark == NeedleRangeMark.RightFreeElectionRange */).ToNeedle -
+                rightFreeElections.First().RangeMarkRanges.First(r => false /* other version: r.RangeMark == NeedleRangeMark.RightFreeElectionRange */).FromNeedle + 1;
 
             List<KeTile.RowData> leftFreeElections = actKeTile.RowList.Where(entry => entry.RangeMarkRanges != null &&
                 entry.RangeMarkRanges.Any(r => false /* other version: r.RangeMark == NeedleRangeMark.LeftFreeElectionRange */)).ToList();
@@ -103,25 +103,25 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                 rightFreeElections.Any(rowData => rowData.SymbolId == SymbolId.BindOff);
 
             int firstId = leftFreeElections.FirstOrDefault()?.RowIndex ?? 0;
-            int lastId = leftFreeElections.LastOrDefault()?.RowIndex ?? 0;
+            int lastId = leftFreeElections.LastOrDefault()?.RowIndex ?? -1;
             // Sums racking over the tile rows between the first and last row carrying this mark,
-            // leaving out flat and inflat entries. A mark with no rows gives firstId = lastId = 0,
-            // so only row 0 entries are summed.
+            // leaving out flat and inflat entries. A mark with no rows gives an empty row range,
+            // so nothing is summed.
             int leftFreeFlatValue = keRacking.Where(i => firstId <= i.rowIndex && i.rowIndex <= lastId &&
                 true /* other version: i.max != RackingMax.inflat */ && true /* other version: i.max != RackingMax.flat */).Sum(s => s.value);
 
             firstId = middlePointAppendMarkRanges.FirstOrDefault()?.RowIndex ?? 0;
-            lastId = middlePointAppendMarkRanges.LastOrDefault()?.RowIndex ?? 0;
+            lastId = middlePointAppendMarkRanges.LastOrDefault()?.RowIndex ?? -1;
             int middlePointAppendFlatValue = keRacking.Where(i => firstId <= i.rowIndex && i.rowIndex <= lastId &&
                 true /* other version: i.max != RackingMax.inflat */ && true /* other version: i.max != RackingMax.flat */).Sum(s => s.value);
 
             firstId = bodyMarkRanges.FirstOrDefault()?.RowIndex ?? 0;
-            lastId = bodyMarkRanges.LastOrDefault()?.RowIndex ?? 0;
+            lastId = bodyMarkRanges.LastOrDefault()?.RowIndex ?? -1;
             int bodyMarkFlatValue = keRacking.Where(i => firstId <= i.rowIndex && i.rowIndex <= lastId &&
                 true /* other version: i.max != RackingMax.inflat */ && true /* other version: i.max != RackingMax.flat */).Sum(s => s.value);
 
             firstId = rightFreeElections.FirstOrDefault()?.RowIndex ?? 0;
-            lastId = rightFreeElections.LastOrDefault()?.RowIndex ?? 0;
+            lastId = rightFreeElections.LastOrDefault()?.RowIndex ?? -1;
             int rightFreeFlatValue = keRacking.Where(i => firstId <= i.rowIndex && i.rowIndex <= lastId &&
                 true /* other version: i.max != RackingMax.inflat */ && true /* other version: i.max != RackingMax.flat */).Sum(s => s.value);
 
