@@ -190,16 +190,20 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                     var rowRangeS = new PhxSpan<int>();
                     rowRangeS = default;
                     var sourceSymbolId = pd.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
+                    rowRangeS.Start = repeatRowRange.Span.Start;
+                    rowRangeS.Count = repeatRowRange.Span.Count;
                     for (var i = repeatRowRange.Span.Start; i < repeatRowRange.Span.Start + repeatRowRange.Span.Count; i++)
                     {
-                        rowRangeS.Start = repeatRowRange.Span.Start;
-                        rowRangeS.Count = repeatRowRange.Span.Count;
                         // Needles carrying the binding-off symbol are trimmed off the copy of the
                         // repeat range, so they are never repeated into the row.
                         if (sourceSymbolId[i] == SymbolId.ktBindingOff)
                         {
                             rowRangeS.Start++;
                             rowRangeS.Count--;
+                        }
+                        else
+                        {
+                            break;
                         }
                     }
 
@@ -209,9 +213,13 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
                         {
                             rowRangeS.Count--;
                         }
+                        else
+                        {
+                            break;
+                        }
                     }
                     var newRepeatRowRange = new RepeatRowRange(rowRangeS, repeatRowRange.Symbol);
-                    if (repeatRowRange.Span.Count > 0)
+                    if (rowRangeS.Count > 0)
                     {
                         listForrepeatRowRange.Add(newRepeatRowRange);
                     }
