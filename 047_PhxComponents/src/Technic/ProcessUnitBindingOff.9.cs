@@ -377,7 +377,7 @@ namespace Phx.Components.Technic
 							{
 								throw new Exception(string.Format("{0} should be used!", ycolorIndex));
 							}
-							this.tableYcRef[ycolorIndex].AssignedYarnColor = ycolorIndex;
+							this.tableYcRef[ycolorIndex].AssignedYarnColor = colorIndex;
 						}
 					}
 					if (ycolorIndex.Key == 0)
