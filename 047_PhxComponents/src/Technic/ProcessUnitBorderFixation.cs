@@ -754,10 +754,8 @@ namespace Phx.Components.Technic
                     if (i < cr.fromRow.RowIndex || i > cr.toRow.RowIndex)
                         continue;
 
-                    // Only the first cycle covering the row is used, because of the break. Its
-                    // length in rows is stored.
+                    // The shortest cycle covering the row is used. Its length in rows is stored.
                     minCycleRange = Math.Min(minCycleRange, cr.toRow.RowIndex - cr.fromRow.RowIndex + 1);
-                    break;
                 }
 
                 var insideShapeSpans = row.GetInsideShapeSpans().ToArray();
@@ -1296,7 +1294,7 @@ namespace Phx.Components.Technic
 
                 foreach (var yc in listSortedByIndex)
                 {
-                    if (ycDict[yc.colorId].regionizedKeRight.Key.Key == keKey.Key || ycDict[yc.colorId].regionizedKeLeft.Key.Key == keKey.Key)
+                    if (ycDict[yc.colorId].regionizedKeRight?.Key.Key == keKey.Key || ycDict[yc.colorId].regionizedKeLeft?.Key.Key == keKey.Key)
                     {
                         yc.bi.rowCount = 1;
                         yc.bi.forceFixation = false;
@@ -1323,7 +1321,7 @@ namespace Phx.Components.Technic
 
                 foreach (var yc in listSortedByIndex)
                 {
-                    if (ycDict[yc.colorId].regionizedKeRight.Key.Key == keKey.Key || ycDict[yc.colorId].regionizedKeLeft.Key.Key == keKey.Key)
+                    if (ycDict[yc.colorId].regionizedKeRight?.Key.Key == keKey.Key || ycDict[yc.colorId].regionizedKeLeft?.Key.Key == keKey.Key)
                     {
                         yc.bi.rowCount = 1;
                         yc.bi.forceFixation = false;
@@ -1341,7 +1339,7 @@ namespace Phx.Components.Technic
             {
                 // Get all yc with the same module
                 foreach (var yc in listSortedByIndex)
-                    if (ycDict[yc.colorId].regionizedKeRight.Key.Key == keKey.Key || ycDict[yc.colorId].regionizedKeLeft.Key.Key == keKey.Key)
+                    if (ycDict[yc.colorId].regionizedKeRight?.Key.Key == keKey.Key || ycDict[yc.colorId].regionizedKeLeft?.Key.Key == keKey.Key)
                         ycWithSameModule.Add(yc);
             }
             else
@@ -1353,7 +1351,7 @@ namespace Phx.Components.Technic
                 {
                     // Get all yc with the same plating yc
                     foreach (var yc in listSortedByIndex)
-                        if (ycDict[yc.colorId].regionizedKeRight.Key.Key == keKey.Key || ycDict[yc.colorId].regionizedKeLeft.Key.Key == keKey.Key)
+                        if (ycDict[yc.colorId].regionizedKeRight?.Key.Key == keKey.Key || ycDict[yc.colorId].regionizedKeLeft?.Key.Key == keKey.Key)
                             if (yc.bi.controlData.UsedYcPlatingColorKey.Key == firstYc.bi.controlData.UsedYcPlatingColorKey.Key)
                                 ycWithSameModule.Add(yc);
                 }
