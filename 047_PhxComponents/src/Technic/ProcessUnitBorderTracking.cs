@@ -596,6 +596,11 @@ namespace Phx.Components.Technic
 
 							rowToInsertYc = FindRowForTracking(rowToInsertYc);
 
+							if (rowToInsertYc == null)
+							{
+								continue;
+							}
+
 							// Rows less than two apart leave no room for an extra row, so no row
 							// is inserted there, though the search still runs.
 							var rowTooClose = rowToInsertYc.RowIndex - lastOverrunCalculatedRow.RowIndex < 2;
