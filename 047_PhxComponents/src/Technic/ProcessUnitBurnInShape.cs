@@ -191,7 +191,7 @@ namespace Phx.Components.Technic
                         {
                             pending.RasteredForm = formForRaster;
                         }
-                        else
+                        else if (PatternProject.ShapeCollection != null)
                         {
                             pending.RasteredForm.StateData.Watermark = PatternProject.ShapeCollection.ModificationWatermark;
                         }
@@ -634,7 +634,7 @@ namespace Phx.Components.Technic
                 System.Diagnostics.Trace.WriteLine($"MTS: Area {pieceArea.Start} - {pieceArea.End}");
             }
 
-            if (pieceAreas.Length != fabricPieceCount)
+            if (pieceAreas.Any(area => area.End < 0))
             {
                 if (pairStarts.ContainsKey(fabricPieceCount))
                 {
