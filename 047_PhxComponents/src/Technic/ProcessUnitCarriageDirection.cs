@@ -1069,25 +1069,25 @@ namespace Phx.Components.Technic
                                     isSet = true;
                                 }
                             }
-
-                            // Once the search comes back to the item last worked without a fit,
-                            // the item after it is taken without checking its direction.
-                            if (isSet || (tmpColorItem != msColorInfo.LastSingleColorItemWorked))
-                                continue;
-                            tmpColorItem = GetNextSingleItem(tmpColorItem, msColorInfo.ColorItems);
-                            actUsedMainYcColors.AddRange(
-                                msColorInfo.ColorItems[tmpColorItem].SingleColors.Select(c =>
-                                    c.YcMainColorKey));
-                            ushort actUsedMainColor = msColorInfo.ColorItems[tmpColorItem].SingleColors.First()
-                                .YcMainColorKey;
-                            actYcRange = CurrentSrcDataRow.YcRangesOfRow.FirstOrDefault(ycr =>
-                                ycr.SingleMainYcColor == actUsedMainColor);
-                            calcDirOfFdf = !msColorInfo.ColorItems[tmpColorItem].IsUsed;
-                            carDir = CalculateCarDirOfYarnCarrier(actYcRange, out isForcedDirection, out isOppositeYarnDirectionInModule, out matching, calcDirOfFdf);
-                            msColorInfo.ColorItems[tmpColorItem].IsUsed = true;
-                            msColorInfo.LastSingleColorItemWorked = tmpColorItem;
-                            isSet = true;
                         }
+
+                        // Once the search comes back to the item last worked without a fit,
+                        // the item after it is taken without checking its direction.
+                        if (isSet || (tmpColorItem != msColorInfo.LastSingleColorItemWorked))
+                            continue;
+                        tmpColorItem = GetNextSingleItem(tmpColorItem, msColorInfo.ColorItems);
+                        actUsedMainYcColors.AddRange(
+                            msColorInfo.ColorItems[tmpColorItem].SingleColors.Select(c =>
+                                c.YcMainColorKey));
+                        ushort actUsedMainColor = msColorInfo.ColorItems[tmpColorItem].SingleColors.First()
+                            .YcMainColorKey;
+                        actYcRange = CurrentSrcDataRow.YcRangesOfRow.FirstOrDefault(ycr =>
+                            ycr.SingleMainYcColor == actUsedMainColor);
+                        calcDirOfFdf = !msColorInfo.ColorItems[tmpColorItem].IsUsed;
+                        carDir = CalculateCarDirOfYarnCarrier(actYcRange, out isForcedDirection, out isOppositeYarnDirectionInModule, out matching, calcDirOfFdf);
+                        msColorInfo.ColorItems[tmpColorItem].IsUsed = true;
+                        msColorInfo.LastSingleColorItemWorked = tmpColorItem;
+                        isSet = true;
                     }
                 }
                 else
@@ -1978,10 +1978,10 @@ namespace Phx.Components.Technic
                         {
                             if (isMsColor)
                             {
-                                dataPerFabricPiece.actDirections[i].Item2 = carDirections.First();
+                                dataPerFabricPiece.actDirections[i].Item2 = possibilities.First();
                             }
 
-                            dataPerFabricPiece.actDirections[i].Item1 = carDirections.First();
+                            dataPerFabricPiece.actDirections[i].Item1 = possibilities.First();
                         }
                         else
                         {
