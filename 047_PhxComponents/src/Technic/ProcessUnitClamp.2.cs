@@ -156,9 +156,8 @@ namespace Phx.Components.Technic
                 this.cycles.Add(item);
             }
             int count = knitRows.Count;
-            // With fewer than 20 knit rows only section3 is assigned, covering every knit row;
-            // section1 and section2 keep whatever values they already held. The section loop below
-            // still reads section2.From and section1.From, so both must be non-null by this point.
+            // With fewer than 20 knit rows section3 covers every knit row; section1 and section2
+            // cover the same rows, so the section loop below puts every knit row in section 3.
             if (count < 20)
             {
                 this.section3 = new ProcessUnitClamp.RowRange
@@ -166,6 +165,8 @@ namespace Phx.Components.Technic
                     From = knitRows.First<IRowData>(),
                     To = knitRows.Last<IRowData>()
                 };
+                this.section1 = new ProcessUnitClamp.RowRange { From = this.section3.From, To = this.section3.To };
+                this.section2 = new ProcessUnitClamp.RowRange { From = this.section3.From, To = this.section3.To };
             }
             else
             {
