@@ -235,7 +235,7 @@ namespace Phx.Components.Technic
                     }
                 }
                 // The collection-clamp path stops here, so none of the clamp row handling or
-                // messages below run, except the SenBorder conflict data gathered above.
+                // messages below run; the SenBorder conflicts gathered above are reported here.
                 sharedMethods.ComputeYcRangesOfRows(0, State.NrOfRows - 1);
 
                 overrunCalculator.Init(State);
@@ -245,6 +245,12 @@ namespace Phx.Components.Technic
                 {
                     optimizeYd.Init(State);
                     optimizeYd.Start();
+                }
+
+                if (senBorderConflictList.Any())
+                {
+                    var message = new CLP_SenBorderConflictMessage(State, senBorderConflictList, senBorderConflictPinPositions);
+                    AddMessage(message);
                 }
 
                 sw.Stop();
