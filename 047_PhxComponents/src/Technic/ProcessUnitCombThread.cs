@@ -374,7 +374,7 @@ public partial class ProcessUnitCombThread : ProcessUnitTechnicBase, IProcessUni
             {
                 if (State.MultiFabricPieceCount > 1)
                 {
-                    Configuration.ReplaceKeIdToKey(ConfigurationProperties.CombThreadTwoPartsKe, newKe);
+                    Configuration.ReplaceKeIdToKey(ConfigurationProperties.KnittingPieceTransitionKe2Pieces, newKe);
                 }
                 else
                 {
