@@ -115,18 +115,20 @@ namespace Phx.Components.Technic
                 // affect the entry directly after a merge.
                 if (rowD != null && rowC != null)
                 {                    
-                    // If this entry's target is the previous target, it is redirected to the
-                    // removed source row. That row must still pass the cast-off check, or the
+                    // If this entry's target is the removed source row, it is redirected to the
+                    // previous target. That row must still pass the cast-off check, or the
                     // entry is skipped.
-                    if (entry.rowTrg.RowId == rowC.RowId)
+                    if (entry.rowTrg.RowId == rowD.RowId)
                     {
-                        entry.rowTrg = rowD;
+                        entry.rowTrg = rowC;
                         if (!IsPossibleCastOffRow4CombineCastOffAndTransfer(entry.rowTrg))
                         {
                             rowC = null;
                             rowD = null;
                             continue;
                         }
+                        naFrontTrg = entry.rowTrg.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
+                        naRearTrg = entry.rowTrg.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                     }
                     rowC = null;
                     rowD = null;
