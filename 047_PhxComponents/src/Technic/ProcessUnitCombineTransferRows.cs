@@ -116,11 +116,11 @@ namespace Phx.Components.Technic
 						if (needleActionOnRearExists && needleActionRearBuffer[sourceRearIndex] != NeedleActionId.Not)
 						{
 							needleActionRear[sourceRearIndex] = needleActionRearBuffer[sourceRearIndex];
-							// The KE values are indexed by the front position i even for rear
-							// actions, matching how the front branch above stores them.
-							keKey[i] = keKeyBuffer[i];
-							keOffsetX[i] = keOffsetXBuffer[i];
-							keOffsetY[i] = keOffsetYBuffer[i];
+							// The KE values of rear actions are indexed by the racked rear
+							// position, like the rear action itself.
+							keKey[sourceRearIndex] = keKeyBuffer[sourceRearIndex];
+							keOffsetX[sourceRearIndex] = keOffsetXBuffer[sourceRearIndex];
+							keOffsetY[sourceRearIndex] = keOffsetYBuffer[sourceRearIndex];
 						}
 					}
 				}
