@@ -156,7 +156,7 @@ namespace Phx.Components.Technic
                 }
             }
 
-            // These locals get the Abweiser-to-Axially substitution and feed only MostUsedKind.
+            // These locals get the Abweiser-to-Axially substitution and feed the most-used kinds.
             var mostUsedKindRear = presserFootConfiguration.PresserFootTypeConversion.ConvertEnumToPresserFootTypeKind(presserFootConfiguration.MostUsedTypeRear);
 
             var mostUsedKindFront = presserFootConfiguration.PresserFootTypeConversion.ConvertEnumToPresserFootTypeKind(presserFootConfiguration.MostUsedTypeFront);
@@ -168,10 +168,10 @@ namespace Phx.Components.Technic
 
             // set the  mosty used  settings for each position
             presserFootConfiguration.MostUsedKind = mostUsedKindRear != PresserFootTypeKind.Undef ? mostUsedKindRear : mostUsedKindFront;
-            // MostUsedKindRear and MostUsedKindFront are converted again from the raw ids, so
-            // unlike MostUsedKind they can still hold an Abweiser kind.
-            presserFootConfiguration.MostUsedKindRear = presserFootConfiguration.PresserFootTypeConversion.ConvertEnumToPresserFootTypeKind(presserFootConfiguration.MostUsedTypeRear);
-            presserFootConfiguration.MostUsedKindFront = presserFootConfiguration.PresserFootTypeConversion.ConvertEnumToPresserFootTypeKind(presserFootConfiguration.MostUsedTypeFront);
+            // MostUsedKindRear and MostUsedKindFront take the substituted locals, so like
+            // MostUsedKind they never hold an Abweiser kind.
+            presserFootConfiguration.MostUsedKindRear = mostUsedKindRear;
+            presserFootConfiguration.MostUsedKindFront = mostUsedKindFront;
 
             return presserFootConfiguration;
         }
@@ -718,7 +718,7 @@ namespace Phx.Components.Technic
                         // An existing defined type is kept, and the plating colour fills it only
                         // when undefined. A row that already had a manual type can therefore
                         // conflict with its second plating key but not its first.
-                        if (pressFoot.PresserFootType == PresserFootTypeKind.Undef) pressFoot.SetPresserFootType(platingColorInfo[colorIndex]);
+                        if (pressFoot.PresserFootType == null || pressFoot.PresserFootType == PresserFootTypeKind.Undef) pressFoot.SetPresserFootType(platingColorInfo[colorIndex]);
 
                         firstKeyFound = true;
                         row.Set(ControlDataKind.PresserFootW, pressFoot);
