@@ -634,7 +634,8 @@ namespace Phx.Components.Technic
             if (!caClone.CachesOfControlData[caRowIndex].ControlDataBaseRws[(int)ControlDataKind.RackingRearValue].IsTransparent)
             {
                 CacheDestRowData.ControlDataCache.ControlDataBaseRws[(int)ControlDataKind.RackingRearValue] =
-                    caClone.CachesOfControlData[caRowIndex].ControlDataBaseRws[(int)ControlDataKind.RackingRearValue];
+                    ((IControlDataRackingRearValue)caClone.CachesOfControlData[caRowIndex].ControlDataBaseRws[(int)ControlDataKind.RackingRearValue])
+                        .PhxClone().GetWriteable();
 
                 var relationInstruction = ((IControlDataRackingRearValueRw)caClone.CachesOfControlData[caRowIndex].ControlDataBaseRws[(int)ControlDataKind.RackingRearValue]).RackingRelationInstruction;
                 // A relative step is turned into an absolute value; previous racking 2 with step 3
