@@ -427,6 +427,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                         break;
                     }
                     else if (correctKnitArea.BorderLeft.IsShapeTransfer &&
+                             caKnitPosData.Count != 0 &&
                              caKnitPosData.First().SrcKnitAreaBorderLeftPos >= 0)
                     {
                         borderInfo.CalculatedPos = caKnitPosData.First().SrcKnitAreaBorderLeftPos;
@@ -446,6 +447,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                         break;
                     }
                     else if (correctKnitArea.BorderRight.IsShapeTransfer &&
+                             caKnitPosData.Count != 0 &&
                              caKnitPosData.Last().SrcKnitAreaBorderRightPos >= 0)
                     {
                         borderInfo.CalculatedPos = caKnitPosData.Last().SrcKnitAreaBorderRightPos;
