@@ -210,7 +210,7 @@ namespace Phx.Components.Technic
                     {
                         var leftBorder = knitAreaItem.BorderLeft.GetCalculatedPos(0);
 
-                        if (previousItemRightBorder > leftBorder)
+                        if (previousItemRightBorder >= leftBorder)
                         {
                             var prevKnitAreaItem = knitAreaItems[i - 1];
 
