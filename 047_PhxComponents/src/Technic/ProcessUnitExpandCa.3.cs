@@ -487,6 +487,11 @@ namespace Phx.Components.Technic
                                                         int s = colorSearchSegment.GetCntColorColumns(rangeLeft.SingleSearchColor, CaSegment.ColorColumnKind.SimpleRepetitionLeft, 0, null);
                                                         f = knitPosItem2.SrcColorFromPos;
                                                         t = Math.Min(knitPosItem2.SrcColorToPos, knitPosItem2.SrcColorFromPos + s - 1);
+                                                        if (noCaDataFound)
+                                                        {
+                                                            searchColorLeftPos = Math.Min(searchColorLeftPos, f);
+                                                            searchColorRightPos = Math.Max(searchColorRightPos, t);
+                                                        }
                                                         if (noCaDataFound == false)
                                                         {
                                                             f1 = rangeLeft.CaColumnStart;
