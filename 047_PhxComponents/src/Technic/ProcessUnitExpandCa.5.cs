@@ -71,9 +71,9 @@ namespace Phx.Components.Technic
               shiftMultiplePieceCaPos = referenzPositions[caSegment.CaMultiPieceNumber - 1].pieceStart;
             }            
             // With a single piece the piece start stays 0 and the phase is measured from needle 0.
-            // The % keeps the sign of its left operand, so a pattern position left of the piece
-            // start gives a negative phase here.
-            shiftMultiplePieceCaPos = (patternPosMin - shiftMultiplePieceCaPos + GetCntMovePositionsForDockings(patternPosMin, knitAreaBorderLeft, knitAreaBorderRight, shapeFlagsCache)  - InsertColumnCntLeft) % (caPosMax - caPosMin + 1);
+            // The % keeps the sign of its left operand, so the width is added and the result
+            // reduced again; a pattern position left of the piece start still gives a phase >= 0.
+            shiftMultiplePieceCaPos = ((patternPosMin - shiftMultiplePieceCaPos + GetCntMovePositionsForDockings(patternPosMin, knitAreaBorderLeft, knitAreaBorderRight, shapeFlagsCache)  - InsertColumnCntLeft) % (caPosMax - caPosMin + 1) + (caPosMax - caPosMin + 1)) % (caPosMax - caPosMin + 1);
           } else if (caKindOfColumns == SymbolId.CaColumnHoldingForKnitPieceEnd ||
                 caKindOfColumns == SymbolId.CaColumnHoldingForAddJacPieceEnd ||
                 caKindOfColumns == SymbolId.PaColumnHoldingForKnitPieceEndColSwap)
