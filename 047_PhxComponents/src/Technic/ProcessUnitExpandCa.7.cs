@@ -273,7 +273,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
 		// No column was placed: both ends are still -1 only when nothing matched, and in that case
 		// nothing is evaluated.
-		if (orEndPos < orStartPos)
+		if (orStartPos == -1 || orEndPos < orStartPos)
 		{
 			return;
 		}
