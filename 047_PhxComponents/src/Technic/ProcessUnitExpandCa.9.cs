@@ -27,11 +27,10 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
 
         uint startRowId = actualRow.RowId;
         int startRowIndex = actualRow.RowIndex;
-        int relevantRefRowCnt = 0;
+        int relevantRefRowCnt = (int)caClone.CaData.NumberDesignRowsForStart;
 
         // Pattern rows are counted only when the arrangement sets no fixed start row count.
-        // Otherwise relevantRefRowCnt stays 0, so any positive number of outside rows fails the
-        // check below.
+        // Otherwise relevantRefRowCnt takes the fixed start row count.
         if (caClone.CaData.NumberDesignRowsForStart == 0)
         {
             int i = 0;
@@ -246,8 +245,7 @@ public partial class ProcessUnitExpandCa : ProcessUnitExpandedBase, IProcessUnit
                     // A non-integer result is not an error at first. rapportOrEmpty is cleared,
                     // and the outcome is decided after the column loop.
                     rapportOrEmpty = false;
-                    anzRepetitions = int.MinValue;
-                    break;
+                    continue;
                 }
 
                 // Each reference column of one rapport can give its own count. When a later column
