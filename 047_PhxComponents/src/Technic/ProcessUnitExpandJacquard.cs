@@ -467,7 +467,7 @@ namespace Phx.Components.Technic
 								IRowData cRow = designRows.FirstOrDefault(r => r.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)[(lastInsideKeNeedle)].GetColorKeyMainNumber() == leftBorderColor);
 								if (cRow != null)
 								{
-									ShiftRowRange(rackingRow, cRow, (lastInsideKeNeedle) + 1, cn - (lastInsideKeNeedle), false);
+									ShiftRowRange(rackingRow, cRow, (lastInsideKeNeedle) + 1, cn - (lastInsideKeNeedle + 1), false);
 
 									colorFound = true;
 								}
