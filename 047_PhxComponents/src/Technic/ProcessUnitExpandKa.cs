@@ -1325,6 +1325,7 @@ namespace Phx.Components.Technic
                         iPerIFKAD.IsStartDoubling = aInf.isStartDoubling;
                     }
 
+                    int nCountAll = aInf.nCount;
                     if (null != iPerIFKAD && 0 < aInf.nCount)
                     {
                         iPerIFKAD.PositionFromKa = nXMAPosition;
@@ -1403,7 +1404,7 @@ namespace Phx.Components.Technic
                     if (null != iPerIFKAD && 0 < aInf.nRest)
                     {
                         // The remainder starts directly after the full repeats inserted above.
-                        aInf.PosTo += aInf.nCount * (aInf.ModSizex - DontCare);
+                        aInf.PosTo += nCountAll * (aInf.ModSizex - DontCare);
                         iPerIFKAD.DeletePositionTo = aInf.PosTo;
                         
                         iPerIFKAD.DeleteLength = aInf.nRest;
@@ -1484,7 +1485,7 @@ namespace Phx.Components.Technic
                 {
                     iKaRW = aInf.Row;
                     //Change offset
-                    if (-3 != aInf.Tka.XStart)
+                    if (null == aInf.Tka || -3 != aInf.Tka.XStart)
                     {
                         continue;;
                     }
@@ -1969,9 +1970,9 @@ namespace Phx.Components.Technic
                             {
                                 posSrcA.X = usXOffsetSX; 
                                 // The remainder is placed after the full repeats. The step here is
-                                // AllWidthN, while the repeat length above is AllWidthN -
+                                // the repeat length above, AllWidthN -
                                 // nDCaresSy.
-                                posDstA.X = nxTmp + AllWidthN * nAllSearchLen;
+                                posDstA.X = nxTmp + (AllWidthN - nDCaresSy) * nAllSearchLen;
                                 iKeRel.InsertTo(keData.KeElemData.StateData, StateDataBase, posSrcA, posDstA, nLen, 1, ssMa);
                             }
                         }
@@ -1988,7 +1989,7 @@ namespace Phx.Components.Technic
                             if (0 < nLen)       
                             {
                                 posSrcA.X = usXOffsetSX; 
-                                posDstA.X = nxTmp + AllWidthN * nAllSearchLen;
+                                posDstA.X = nxTmp + (AllWidthN - nDCaresSy) * nAllSearchLen;
                                 iKe.InsertTo(keData.KeElemData.StateData, StateDataBase, posSrcA, posDstA, nLen, 1, ssMa);
                             }
                         }
