@@ -299,13 +299,13 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                         PhxSpan<int> origSpan = nActOfOrig.GetNextRange(NeedleActionId.Stitch, origStart);
                         while (origSpan.Start != -1)
                         {
-                            // For a negative offset this keeps the span start unchanged; for a
-                            // positive one it also keeps span.Start, because Start >= Start -
-                            // offset.
-                            origStartNeedle2 = Math.Max(origSpan.Start, origSpan.Start - origStartNeedle1);
-                            // Each stitch span is shortened by |offset|, so a span no longer than
-                            // the offset gives a count of zero or less.
-                            cntNeeded = Math.Min(origSpan.Count, origSpan.Count - Math.Abs(origStartNeedle1));
+                            // The span start is shifted by the same offset as the needle actions
+                            // (left for a positive offset, right for a negative one), clamped to
+                            // needle 0.
+                            origStartNeedle2 = Math.Max(0, origSpan.Start - origStartNeedle1);
+                            // The shifted span is cut where the copied needle actions end; a span
+                            // shifted wholly out of the row gives a count of zero or less.
+                            cntNeeded = Math.Min(origSpan.Start + origSpan.Count - origStartNeedle1, nActOfOrig.Length) - origStartNeedle2;
 
                             ((INeedleDataColorIndexRw)nColorCisRw).Fill(origStartNeedle2,
                                                                         cntNeeded, 
