@@ -283,7 +283,7 @@ namespace Phx.Components.Technic
                     break;
                 }
 
-                if (newYarnCarriers.Any())
+                if (inPatternCleanedSomething && newYarnCarriers.Any())
                 {
                     var oldYcColors = (IControlDataYcsRw)processRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).PhxClone();
                     // The inserted row keeps only the carriers that lay in weft yarn.
