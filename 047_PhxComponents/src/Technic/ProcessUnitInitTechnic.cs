@@ -781,9 +781,8 @@ namespace Phx.Components.Technic
         {
           if (supportedControlDataKinds.Contains(kind))
           {
-            // The instance from the source row is adjusted and set on the technic row directly,
-            // not cloned.
-            IControlDataBaseRw writeableCopy = (IControlDataBaseRw)expandRow.GetOrDefault(kind);
+            // A copy of the source row instance is adjusted and set on the technic row.
+            IControlDataBaseRw writeableCopy = (IControlDataBaseRw)expandRow.GetOrDefault(kind).PhxClone();
             if (kind == ControlDataKind.Ycs)
             {
               // Carrier color positions are shifted by the destination start so they point at the
@@ -1069,6 +1068,8 @@ namespace Phx.Components.Technic
           // Every other single pattern of the order has its expanded state registered while all
           // regions are recolored; the tokens are disposed afterwards. The Wait call blocks this
           // thread for each pattern in turn.
+          try
+          {
           foreach (ISinglePatternData singlePattern in this.Order.SinglePatterns)
           {
             if (singlePattern != this.SinglePattern)
@@ -1099,8 +1100,7 @@ namespace Phx.Components.Technic
           }
           catch (Exception ex)
           {
-            // A thread abort counts as cancellation and returns at once. The registration tokens
-            // are not disposed on this path.
+            // A thread abort counts as cancellation and returns at once.
             if (ex is System.Threading.ThreadAbortException)
             {
               // cancel was requested.
@@ -1112,11 +1112,12 @@ namespace Phx.Components.Technic
             isYcStateOfPatternValid = false;
           }
 
-          foreach (ISinglePatternData singlePattern in this.Order.SinglePatterns)
+          }
+          finally
           {
-            if (singlePattern != this.SinglePattern)
+            foreach (IUpdateExpandedStateRegisterToken token in usedTokenMap.Values)
             {
-              usedTokenMap[singlePattern].Dispose();
+              token.Dispose();
             }
           }
 
