@@ -21,9 +21,6 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
       var firstColorYC = fromLeftEdge ? colorsYC.Find(e => e.Key > 0) : colorsYC.FindLast(e => e.Key > 0);
       var firstColorDP = fromLeftEdge ? colorsDP.Find(e => e.Key > 0) : colorsDP.FindLast(e => e.Key > 0);
 
-      firstColorYC = row.GetOrDefault<INeedleDataYcDefinitionColorKeyFront>(NeedleDataKind.YcDefinitionColorKeyFront).ToList().Find(e => e.Key > 0);
-      firstColorDP = row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).ToList().Find(e => e.Key > 0);
-
       if (isNext)
       {
          // The search starts at the neighbouring row, not at the given row, and skips rows that
@@ -239,7 +236,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
 
          if (pos + length >= State.NrOfNeedles)
          {
-            length -= pos;
+            length = State.NrOfNeedles - pos;
          }
 
          var correctedPos = pos;
