@@ -391,7 +391,7 @@ namespace Phx.Components.Technic
             {
                 foreach (var item in tilesOfKePictures)
                 {
-                    var jacquardRow = item.RowList.First(e => e.SymbolId == SymbolId.JacquardPic);
+                    var jacquardRow = item.RowList.FirstOrDefault(e => e.SymbolId == SymbolId.JacquardPic);
                     if (jacquardRow != null)
                     {
                         var jacquardKeys = transitionModule.StateData.GetRowByIndex(jacquardRow.RowIndex).GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId).ToList();
