@@ -367,7 +367,7 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             diffTransition = jsSide != prevJsSide;
             if (isBelow)
                {
-               var intarsiaKey = jKey16?.NetPickupIntarsiaKnittingElement;
+               var intarsiaKey = intersectionAtPos?.NetPickupIntarsiaKnittingElement;
                UnionKeKeyOrId intarsiaKeBelow = intarsiaKey ?? Configuration.JacquardIntarsiaStartKe;
                noIntips = intarsiaKeJKey16 != intarsiaKeBelow;
                }
@@ -462,7 +462,9 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             jrInfo.JacKey = new JKey16 { Key = intersection[fromPos].Key };
             jrInfo.Row = row;
             jrInfo.IsWholeWidth = false;
-            jrInfo.PictureSide = tableJacquard[new Key16(jrInfo.JacKey.Key)].PictureSide;
+            jrInfo.PictureSide = tableJacquard.ContainsKey(new Key16(jrInfo.JacKey.Key))
+                                    ? tableJacquard[new Key16(jrInfo.JacKey.Key)].PictureSide
+                                    : JacquardPictureSide.Front;
             // A range is whole width only when it exactly matches one inside-shape span; such
             // ranges get no neighbour keys.
             var isRowInserted = rowInsertedSections.Any(e => e.Start == jrInfo.PosFrom && e.Start + e.Count - 1 == jrInfo.PosTo);
@@ -497,7 +499,9 @@ public partial class ProcessUnitInsertJacquardTransition : ProcessUnitTechnicBas
             jrInfo.JacKey = new JKey16 { Key = intersection[fromPos].Key };
             jrInfo.Row = row;
             jrInfo.IsWholeWidth = false;
-            jrInfo.PictureSide = tableJacquard[new Key16(jrInfo.JacKey.Key)].PictureSide;
+            jrInfo.PictureSide = tableJacquard.ContainsKey(new Key16(jrInfo.JacKey.Key))
+                                    ? tableJacquard[new Key16(jrInfo.JacKey.Key)].PictureSide
+                                    : JacquardPictureSide.Front;
             var isRowInserted = rowInsertedSections.Any(e => e.Start == jrInfo.PosFrom && e.Start + e.Count - 1 == jrInfo.PosTo);
             if (isRowInserted)
                {
