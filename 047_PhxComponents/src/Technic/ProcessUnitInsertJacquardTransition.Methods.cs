@@ -355,11 +355,11 @@ namespace Phx.Components.Technic
             {
                 bool found = false;
                 // Search downward from the given row to row 0 first, and search upward only when
-                // no row below holds the design colour.
+                // no knitted row below holds the design colour.
                 for (int xx = row.RowIndex; xx >= 0; xx--)
                 {
                     var visualRow = State.GetRowByIndex(xx);
-                    found = visualRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)
+                    found = visualRow.IsKnitRow && visualRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)
                         .Occurrences.Any(color => color.Key == designColorKey.Key);
                     if (visualRow.IsKnitRow && found)
                     {
