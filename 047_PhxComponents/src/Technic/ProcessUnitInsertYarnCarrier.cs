@@ -174,9 +174,9 @@ namespace Phx.Components.Technic
                 // the problem here is that the range direction is always null for these cases
                 if (!ycRangeInfo.Direction.HasValue)
                 {
-                    // A range without a direction that holds a multi-system colour is skipped, and
-                    // no carrier is set for it.
-                    if (ycRangeInfo.UsedColors.Any(uc => ((Key16)uc.YcDefinitionColor).GetTableColorType() == TableColorTypes.MultiSystemYcColor))
+                    // A range without a direction whose colours are all multi-system colours is
+                    // skipped, and no carrier is set for it.
+                    if (ycRangeInfo.UsedColors.All(uc => ((Key16)uc.YcDefinitionColor).GetTableColorType() == TableColorTypes.MultiSystemYcColor))
                         continue;
                 }
 
