@@ -276,6 +276,12 @@ namespace Phx.Components.Technic
 						// Uses the pattern row at target as it stands after the preceding
 						// matching; a lock marked AfterFix below the anchor cannot take an
 						// inserted yarn/fix row.
+						if (target < 0)
+						{
+							errorCode = ErrorCode.WeftYarnAndWeftFixRowsProblem;
+							return null;
+						}
+
 						LockInstructionKind? lockRearrK = State.GetRowByIndex(target).GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction;
 						if (lockRearrK == LockInstructionKind.AfterFix)
 						{
@@ -463,6 +469,12 @@ namespace Phx.Components.Technic
 					}
 					else if ((SymbolId)item.Value == SymbolId.MatchingYarnAndFixRows)
 					{
+						if (target >= State.NrOfRows)
+						{
+							errorCode = ErrorCode.WeftYarnAndWeftFixRowsProblem;
+							return null;
+						}
+
 						LockInstructionKind? lockRearrK = State.GetRowByIndex(target).GetOrDefault<IControlDataLockRearrangeRow>(ControlDataKind.LockRearrangeRow).LockInstruction;
 						// Above the anchor the blocking lock is BeforeFix, the mirror of the
 						// downward pass.
