@@ -94,10 +94,10 @@ namespace Phx.Components.Technic
                   }
                }
 
-               // The upper bound is inclusive, so one position past countInsert * length is also
-               // written. With X = 10, countInsert = 2 and length = 3, positions 10 through 16 get
-               // the binding value, seven in all.
-               for (int posRowIndex = destPos.X; posRowIndex <= (destPos.X + (insert.countInsert * insert.length)); posRowIndex++)
+               // The upper bound is exclusive, so exactly countInsert * length positions are
+               // written. With X = 10, countInsert = 2 and length = 3, positions 10 through 15 get
+               // the binding value, six in all.
+               for (int posRowIndex = destPos.X; posRowIndex < (destPos.X + (insert.countInsert * insert.length)); posRowIndex++)
                {
                   knInsertionRw[posRowIndex] = writeBindingValue;
                }
