@@ -137,7 +137,7 @@ namespace Phx.Components.Technic
                 ErrorMessageCreatePatternElementFailed errorMessage =
                     new ErrorMessageCreatePatternElementFailed
                     {
-                        keName = actBorderRange.feedKe.MetaData.Name, errorspan = range, errorRowIndex = referenceRow.RowIndex, searchAttribs = ""
+                        keName = actBorderRange.feedKe.MetaData.Name, errorspan = range, errorRowIndex = referenceRow?.RowIndex ?? default, searchAttribs = ""
                     };
                 switch (errorCode)
                 {
@@ -246,15 +246,15 @@ namespace Phx.Components.Technic
                                 if (positions.Any(position => position))
                                 {
                                     // This counts the leading run of true positions. Example:
-                                    // [T,T,F,F,T] gives 5 - 3 = 2. A single leading true, or a
-                                    // leading false, gives 1 and is then treated as 0.
+                                    // [T,T,F,F,T] gives 5 - 3 = 2. A leading false gives 0, and a
+                                    // single leading true gives 1 and is then treated as 0.
                                     int noOfLeftPosition = positions.Length -
-                                                           positions.Skip(1).SkipWhile(position => position).Count();
+                                                           positions.SkipWhile(position => position).Count();
                                     noOfLeftPosition = noOfLeftPosition > 1 ? noOfLeftPosition : 0;
                                     // This does the same from the right end. Example: [T,F,F,T,T]
                                     // gives 2 on this side.
                                     int noOfRightPosition = positions.Length -
-                                                            positions.Reverse().Skip(1).SkipWhile(position => position).Count();
+                                                            positions.Reverse().SkipWhile(position => position).Count();
                                     noOfRightPosition = noOfRightPosition > 1 ? noOfRightPosition : 0;
 
                                     // If the matched runs at both ends cover the whole span,
