@@ -396,9 +396,8 @@ namespace Phx.Components.Technic
 						}
 
 						var otherneedles = false;
-						// The element buffer is read from index 0 for every range, not from
-						// fromPosKe.
-						var posInKe = 0;
+						// The element buffer is read from fromPosKe for every range.
+						var posInKe = insertedRange.fromPosKe;
 						for (var i = insertedRange.toPosState; i < insertedRange.toPosState + insertedRange.length; i++)
 						{
 							// Each acting element needle needs a selection-B needle without action
