@@ -124,6 +124,7 @@ namespace Phx.Components.Technic
 			Key16 colorIndex = colorIndexList[i];
 
 			List<SearchAndRepeatRowInfo> resultList = new List<SearchAndRepeatRowInfo>();
+			bool stopped = false;
 			for (int j = i + 1; j < area.Start + area.Count; j++)
 			{
 				if (colorIndexList[j].Key == colorIndex.Key && symbolList[j] == symbol && outsideList[j] == outside)
@@ -145,13 +146,28 @@ namespace Phx.Components.Technic
 
 					// A Stop needle ends the scan, and the segment it starts is not added.
 					if (symbolList[j] == SymbolId.Stop)
+					{
+						stopped = true;
 						break;
+					}
 
 					i = j;
 					colorIndex = colorIndexList[j];
 					symbol = symbolList[j];
 					outside = outsideList[j];
 				}
+			}
+
+			if (!stopped)
+			{
+				resultList.Add(new SearchAndRepeatRowInfo()
+				{
+					fromPosKe = i,
+					length = area.Start + area.Count - i,
+					symbol = symbol,
+					colorIndex = colorIndex,
+					outside = (outside == SymbolId.Outside)
+				});
 			}
 
 			int shapeRangeindex = 0;
