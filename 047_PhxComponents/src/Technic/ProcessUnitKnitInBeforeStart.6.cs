@@ -36,6 +36,7 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
     // fixed before Count, because the end check uses the new Start.
     if (rangeSpan.Start < shapeSpan.Start)
     {
+      rangeSpan.Count -= shapeSpan.Start - rangeSpan.Start;
       rangeSpan.Start = shapeSpan.Start;
     }
     if (rangeSpan.Start + rangeSpan.Count > shapeSpan.Start + shapeSpan.Count)
