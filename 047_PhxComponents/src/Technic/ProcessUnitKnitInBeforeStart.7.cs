@@ -242,11 +242,11 @@ namespace Phx.Components.Technic
 
                     if (!hasOneYcOnTrackRight)
                     {
-                        // The last entry's length is subtracted twice: once in the anchor and once
-                        // here. Example: last 4, width 36 moves back 32 from the anchor.
-                        sitelineY -= extensionWidthRight - srListForShapeRange.Last().length;
+                        // Slots 3 and 2 together span extensionWidthRight and end where slot 4
+                        // begins. Example: third entry 4, width 36 moves back 32 from the anchor.
+                        sitelineY -= extensionWidthRight - srListForShapeRange.ElementAt(2).length;
                         returnArray[3].Start = sitelineY;
-                        returnArray[3].Count = extensionWidthRight - srListForShapeRange.Last().length;
+                        returnArray[3].Count = extensionWidthRight - srListForShapeRange.ElementAt(2).length;
                         sitelineY -= srListForShapeRange.ElementAt(2).length;
                         returnArray[2].Start = sitelineY;
                         returnArray[2].Count = srListForShapeRange.ElementAt(2).length;
