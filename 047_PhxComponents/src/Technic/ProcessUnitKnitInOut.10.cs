@@ -94,7 +94,7 @@ namespace Phx.Components.Technic
             }
 
             var distance = 0;
-            if (isKnot)
+            if (isKnot && markingLine >= 0)
             {
                 if (insertInfo.side == PuSide.Left)
                 {
@@ -144,9 +144,10 @@ namespace Phx.Components.Technic
 
                 // Each range uses up part of the remaining insert. Only the length of the entry
                 // added last is taken off.
+                var countBefore = actInsertRangesOfKe.Count;
                 bool isNewRow =
                     ComputeInsertInfoForRangeKW(rowFromKe, actInsertRange, searchRowRange, actInsertRangesOfKe, insertInfo);
-                if (actInsertRangesOfKe.Any())
+                if (actInsertRangesOfKe.Count > countBefore)
                 {
                     // When the entry was placed at the end of the remaining insert (isNewRow
                     // false), the start stays and only the count shrinks.
@@ -353,11 +354,11 @@ namespace Phx.Components.Technic
                 var insertStart = insertRange.Start;
                 var insertCount = insertRange.Count;
                 // lenStart is how many whole repeats fit from the insert start to the end of the
-                // needle bed. toFit is only positive when the insert start is greater than
-                // lenStart times the range length. Otherwise the insert starts straight away with
-                // whole repeats.
+                // needle bed. toFit is what remains of those needles after the whole repeats, never
+                // more than the insert; it is taken from the end of the range, so the whole
+                // repeats end flush with the end of the needle bed.
                 var lenStart = ((int)State.NrOfNeedles - insertStart) / rangeFromKe.Span.Count;
-                var toFit = insertStart - lenStart * rangeFromKe.Span.Count;
+                var toFit = Math.Min((int)State.NrOfNeedles - insertStart - lenStart * rangeFromKe.Span.Count, insertCount);
                 if (toFit > 0)
                 {
                     var insertFrom = new InsertInfo
@@ -367,7 +368,7 @@ namespace Phx.Components.Technic
                         countInsert = 1,
                         length = toFit,
                         toPosState = insertRange.Start,
-                        fromPosKe = rangeFromKe.Span.Start + toFit
+                        fromPosKe = rangeFromKe.Span.Start + rangeFromKe.Span.Count - toFit
                     };
                     actInsertRangesOfKe.Add(insertFrom);
                     insertStart = insertStart + toFit;
