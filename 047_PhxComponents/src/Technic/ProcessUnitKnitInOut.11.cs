@@ -282,28 +282,34 @@ namespace Phx.Components.Technic
       if (currTile == null)
       {
         rangeInfo = GetRangeInfoOfRowFromMetaDataForKnots(rowForKnot);
-        fullRange = GetRangeWithoutBinding(rowForKnot.colorFieldRefRow, rangeInfo.span);
+        // Without range info the position is pinned on the knot's row alone.
+        uint? pinColumn = null;
+        if (rangeInfo != null)
+        {
+          fullRange = GetRangeWithoutBinding(rowForKnot.colorFieldRefRow, rangeInfo.span);
 
-        if (rowForKnot.refPos > 0)
-        {
-          compareRange.Start = rowForKnot.refPos;
-        }
-        else
-        {
-          compareRange.Start = side == AttribSide.LeftSide
-            ? fullRange.Start
-            : fullRange.Start + fullRange.Count - 1;
+          if (rowForKnot.refPos > 0)
+          {
+            compareRange.Start = rowForKnot.refPos;
+          }
+          else
+          {
+            compareRange.Start = side == AttribSide.LeftSide
+              ? fullRange.Start
+              : fullRange.Start + fullRange.Count - 1;
+          }
+          pinColumn = State.GetColumnByIndex(compareRange.Start).ColumnId;
         }
         rangeInfo = GetRangeInfoOfRowFromMetaDataForKnots(rowForKnot, true);
 
-        (uint? id, uint y, ControlDataKind? dataKind) pinPosition = (State.GetColumnByIndex(compareRange.Start).ColumnId, rangeInfo.refRow.RowId, null);
+        (uint? id, uint y, ControlDataKind? dataKind) pinPosition = (pinColumn, rangeInfo?.refRow.RowId ?? rowForKnot.row.RowId, null);
         if (noTilePinPositions.ContainsKey(regionizedKe.MetaData.Name) == false)
         {
           noTilePinPositions[regionizedKe.MetaData.Name] = new List<(uint?, uint, ControlDataKind?)>();
           noTileList[regionizedKe.MetaData.Name] = new List<string>();
         }
         noTilePinPositions[regionizedKe.MetaData.Name].Add(pinPosition);
-        noTileList[regionizedKe.MetaData.Name].Add(searchSyntaxGenerator.SearchRowById(rangeInfo.refRow.RowId));
+        noTileList[regionizedKe.MetaData.Name].Add(searchSyntaxGenerator.SearchRowById(pinPosition.y));
         return;
       }
 
