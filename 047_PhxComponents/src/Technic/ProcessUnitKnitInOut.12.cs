@@ -106,7 +106,7 @@ namespace Phx.Components.Technic
 						if (vRowIndex > vRowIndexOrg)
 						{
 							var orgRange = visualRowRanges.ElementAt(vRowIndexOrg + 1);
-							var nextYcRow = FindNextYcInPattern(State.GetRowByIndex(orgRange.To), insertInfo.tableItemYc.Key);
+							var nextYcRow = FindNextYcInPattern(State.GetRowByIndex(orgRange.From), insertInfo.tableItemYc.Key);
 							if (nextYcRow != null && nextYcRow.RowIndex <= i)
 							{
 								return null;
