@@ -198,9 +198,8 @@ namespace Phx.Components.Technic
 
             for (int pos = start; pos <= end; ++pos)
             {
-                // On the rear bed, pos is already a rear index, so the racking offset is applied
-                // again here. For example, pos 12 with racking 2 writes rear needle 10.
-                int rearPos = pos - rearRacking;
+                // On the rear bed, pos is already a rear index, so no racking offset is applied.
+                int rearPos = pos;
                 if (frontBed)
                 {
                     needleActionFront[pos] = NeedleActionId.Stitch;
@@ -219,8 +218,10 @@ namespace Phx.Components.Technic
                 }
             }
 
-            // The colour and yarn carrier definition arrays are written back to the row after the
-            // loop.
+            // The needle action, colour and yarn carrier definition arrays are written back to the
+            // row after the loop.
+            row.Set(NeedleDataKind.NeedleActionFront, needleActionFront);
+            row.Set(NeedleDataKind.NeedleActionRear, needleActionRear);
             row.Set(NeedleDataKind.ColorIndexFront, colorIndexFront);
             row.Set(NeedleDataKind.ColorIndexRear, colorIndexRear);
             row.Set(NeedleDataKind.YcDefinitionColorKeyFront, ycDefinitionColorKeyFront);
@@ -255,9 +256,9 @@ namespace Phx.Components.Technic
                 List<PhxSpan<int>> shapeSpans = row.GetInsideShapeSpans().ToList();
                 // Without shape spans the whole bed is scanned from needle 0.
                 int startPos = shapeSpans.Count > 0 ? shapeSpans.First().Start : 0;
-                int endPos = shapeSpans.Count > 0 ? shapeSpans.Last().Start + shapeSpans.Last().Count - 1 : State.NrOfNeedles;
+                int endPos = shapeSpans.Count > 0 ? shapeSpans.Last().Start + shapeSpans.Last().Count - 1 : State.NrOfNeedles - 1;
 
-                for (int posFront = startPos; posFront < endPos; ++posFront)
+                for (int posFront = startPos; posFront <= endPos; ++posFront)
                 {
                     if (colorFront[posFront].Key != Key16.Empty.Key)
                     {
@@ -288,7 +289,7 @@ namespace Phx.Components.Technic
 
                 // Rear needles are shifted by the row's racking, so the front range maps to rear
                 // indices. Indices that fall off the bed are skipped, not clamped.
-                for (int posRear = startPos - rearRacking; posRear < endPos - rearRacking; ++posRear)
+                for (int posRear = startPos - rearRacking; posRear <= endPos - rearRacking; ++posRear)
                 {
                     if (posRear < 0 || posRear >= State.NrOfNeedles)
                         continue;
