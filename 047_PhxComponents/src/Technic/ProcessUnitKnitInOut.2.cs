@@ -220,6 +220,11 @@ namespace Phx.Components.Technic
 								}
 							}
 
+							if (insideShapeSpans.Count > 0)
+							{
+								colorField0.endsOnBorder = false;
+							}
+
 							foreach (PhxSpan<int> span in insideShapeSpans)
 							{
 								// beginsOnBorder is set only on the field's first row. The border
@@ -245,13 +250,13 @@ namespace Phx.Components.Technic
 
 								if (leftToRight == true)
 								{
-									// endsOnBorder is overwritten for every inside-shape span, so
-									// only the last span in the list decides the value.
-									colorField0.endsOnBorder = (bool)(span.Start + span.Count == yarnColor.Span.Start + yarnColor.Span.Count);
+									// endsOnBorder is true for this row if any inside-shape span
+									// in the list matches.
+									colorField0.endsOnBorder |= (bool)(span.Start + span.Count == yarnColor.Span.Start + yarnColor.Span.Count);
 								}
 								else
 								{
-									colorField0.endsOnBorder = (bool)(span.Start == (yarnColor.Span.Start));
+									colorField0.endsOnBorder |= (bool)(span.Start == (yarnColor.Span.Start));
 								}
 							}
 						}
