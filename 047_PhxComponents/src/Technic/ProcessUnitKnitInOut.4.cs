@@ -499,8 +499,12 @@ public partial class ProcessUnitKnitInOut
 							else
 							{
 								var dir = row.GetOrDefault<PatternData.State.IControlDataCarriageDirection>(PatternData.State.ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
-								// The carriage direction is assumed set on every row reaching
-								// here; unlike the later branch it is not checked for null.
+								// Rows without a carriage direction get no knit-in, as in the
+								// later branch.
+								if (dir == null)
+								{
+									continue;
+								}
 								var direction = dir!.Value;
 								var baseposList = new KnitRangeInfo()
 								{
@@ -536,7 +540,7 @@ public partial class ProcessUnitKnitInOut
 								{
 									// Knit-to-interspace carriers move toward a neighboring shape
 									// span when one exists on the side they come from.
-									if (leftToRigth && currentShapeSpanIndex > 1 ||
+									if (leftToRigth && currentShapeSpanIndex > 0 ||
 									    !leftToRigth && currentShapeSpanIndex < shapeEdges.Length - 1)
 									{
 										baseposList.directionToMove = leftToRigth
@@ -667,6 +671,10 @@ public partial class ProcessUnitKnitInOut
 				var rangesListWithSpans = ycColorRanges.Where(yc => yc.Direction != null).ToList();
 				foreach (var ycRangeInfo in rangesListWithSpans)
 				{
+					if (!prevMovementDict.ContainsKey(ycRangeInfo.SingleMainYcColor))
+					{
+						continue;
+					}
 					if (sharedMethods.IsDirectionLeftToRight(ycRangeInfo.Direction) == true)
 					{
 						prevMovementDict[ycRangeInfo.SingleMainYcColor].ycSpan = ycRangeInfo.Span;
