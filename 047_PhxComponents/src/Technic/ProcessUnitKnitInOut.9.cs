@@ -755,6 +755,7 @@ namespace Phx.Components.Technic
 			int needleOffset = 0;
 
 			bool matchingTileFound = false;
+			var partRanges = new List<InsertInfo>();
 			
 			for (int i = 0; i < kwParts.Count; i++)
 			{		
@@ -765,6 +766,7 @@ namespace Phx.Components.Technic
 					
 				infoKW.insertRangesOfKe.Clear();
 				ComputeInsertRangesKW(insertInfo, infoKW.insertRangesOfKe, false);
+				partRanges.AddRange(infoKW.insertRangesOfKe);
 			
 				// The flag accumulates over the parts. Once one tile has symbol 2531, the later
 				// parts are matched as well.
@@ -888,20 +890,27 @@ namespace Phx.Components.Technic
 			
 			}
 
-			// combinedPe is null when no tile had symbol 2531, and NrOfNeedles then throws. This
-			// line relies on matchingTileFound being true.
+			// combinedPe is null when no tile had symbol 2531. The ranges of every part, each
+			// computed from its own tile, are then taken from the knitting element instead.
 			var k1 = new InsertInfo
 			{
 				countInsert    = 1,
 				fromPosKe      = 0,
-				length = combinedPe.StateData.NrOfNeedles,
+				length = combinedPe?.StateData.NrOfNeedles ?? originalSpan.Count,
 				toPosState     = originalSpan.Start,
 				designColor    = insertInfo.designColor,
 				ycDefinitionColor = insertInfo.ycDefinitionColor
 			};
 			
 			infoKW.insertRangesOfKe.Clear();
-			infoKW.insertRangesOfKe.Add(k1);
+			if (combinedPe != null)
+			{
+				infoKW.insertRangesOfKe.Add(k1);
+			}
+			else
+			{
+				infoKW.insertRangesOfKe.AddRange(partRanges);
+			}
 
 			if (matchingTileFound)
 			{
