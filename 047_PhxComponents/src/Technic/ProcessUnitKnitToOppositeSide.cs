@@ -969,11 +969,11 @@ namespace Phx.Components.Technic
                 var actualPos = spanInPattern.Start;
                 var countToAdabpt = spanInPattern.Count;
                 
-                // Measured from the needle count of the state. rest_3_4_RestFromFirstPos is the
-                // start position minus whole range widths fitted into the needles to its right,
-                // and it is used as the leading partial width.
+                // Measured from the needle count of the state. rest_3_4_RestFromFirstPos is what
+                // remains of the needles to its right after whole range widths, never more than
+                // the span, and it is used as the leading partial width.
                 var e_RestFromFirstPos = (State.NrOfNeedles - actualPos) / rangeFromKe.Span.Count;
-                var rest_3_4_RestFromFirstPos = actualPos - e_RestFromFirstPos * rangeFromKe.Span.Count;
+                var rest_3_4_RestFromFirstPos = Math.Min((State.NrOfNeedles - actualPos) - e_RestFromFirstPos * rangeFromKe.Span.Count, spanInPattern.Count);
 
                 if (rest_3_4_RestFromFirstPos > 0)
                 {
@@ -981,7 +981,7 @@ namespace Phx.Components.Technic
                     ri.countInsert = 1;
                     ri.length = rest_3_4_RestFromFirstPos;
                     ri.toPosState = spanInPattern.Start;
-                    ri.fromPosKe = rangeFromKe.Span.Start + rest_3_4_RestFromFirstPos;
+                    ri.fromPosKe = rangeFromKe.Span.Start + rangeFromKe.Span.Count - rest_3_4_RestFromFirstPos;
                     insertRangesOfKe.Add(ri);
 
                     actualPos = actualPos + rest_3_4_RestFromFirstPos;
@@ -1175,9 +1175,9 @@ namespace Phx.Components.Technic
                     {
                         if (ycList[j].track == ycList[i].track && ycList[j].left == ycList[i].left)
                         {
-                            // The condition both requires and excludes ycList[j].isknitInOpposite,
-                            // so it cannot be true and no blocked-track message is added here.
-                            if (!ycList[j].inner && ycList[j].isknitInOpposite && ycList[i].inner && !ycList[j].isknitInOpposite)
+                            // An outer carrier that also knits to the opposite side is blocked by
+                            // the inner one on the same track.
+                            if (!ycList[j].inner && ycList[j].isknitInOpposite && ycList[i].inner)
                             {
                                 string outer = ycList[j].track.ToString() + ycList[j].basePos.ToString();
                                 string inner = ycList[i].track.ToString() + ycList[i].basePos.ToString();
