@@ -313,7 +313,7 @@ namespace Phx.Components.Technic
                                             }
                                         }
 
-                                        if (colToChange.IsHomePosLeftSetByProcessUnit)
+                                        if (prevColToChange.IsHomePosLeftSetByProcessUnit)
                                         {
                                             if (prevColToChange.HomePosLeft.Value != modifiedHLHomePos)
                                             {
@@ -353,7 +353,7 @@ namespace Phx.Components.Technic
                                             }
                                         }
 
-                                        if (colToChange.IsHomePosRightSetByProcessUnit)
+                                        if (prevColToChange.IsHomePosRightSetByProcessUnit)
                                         {
                                             if (prevColToChange.HomePosRight.Value != modifiedHROffset)
                                             {
@@ -643,7 +643,7 @@ namespace Phx.Components.Technic
                                             if (isAdfMachine)
                                             {
                                                 double rightBorder = converter.NeedleRangeToNic32(machineAttrib.Gauges.NeedleCount - 1 - shapeRight) + defaultRangeStartNic32;
-                                                if (tracksBlockedLeft[yc.Track - 1])
+                                                if (tracksBlockedRight[yc.Track - 1])
                                                 {
                                                     double minPosNic32 = rightBorder + (yc.Track - 1) * inBetweenClampPosNic32 - yc.CabinetWidth;
                                                     if (ydPosNic32 >= minPosNic32)
@@ -1944,7 +1944,7 @@ namespace Phx.Components.Technic
                             foreach (var item in FindAllYcOnBorder(rowIndex, Border.right, fabricPieceNumber))
                             {
                                 var yc = tableYc[item.thisYcColorKey];
-                                if (tracksBlockedLeft[yc.Track - 1])
+                                if (tracksBlockedRight[yc.Track - 1])
                                 {
                                     double minPosNic32 = rightBorder + (yc.Track - 1) * inBetweenClampPosNic32 - yc.CabinetWidth;
 
@@ -2774,9 +2774,9 @@ namespace Phx.Components.Technic
 
             foreach (BorderInfo item in toProcess.OrderBy(x => x.knitInRowIndex).ThenByDescending(y => y.knitOutRowIndex))
             {
-                // The condition tests the return row, but the state is restored to the row before
-                // knit-out.
-                if (item.knitInRowIndex > 1)
+                // The state is restored to the row before knit-out, or to row 0 when the carrier
+                // knits out in the first row.
+                if (item.knitOutRowIndex > 0)
                 {
                     overrunCalculator.RestoreState(item.knitOutRowIndex - 1);
                 }
