@@ -860,11 +860,11 @@ namespace Phx.Components.Technic
                     ycData.HL = Math.Min(yc.GetLeftHomePosition(this.SinglePattern), ycOnTrack[yc.Track] - indexOnTrack);
                 }
 
-                if (yc.GetLeftHomePosition(this.SinglePattern) == 0) {
+                if (yc.GetRightHomePosition(this.SinglePattern) == 0) {
                     ycData.HR = indexOnTrack + 1;
                 }
                 else {
-                    ycData.HR = Math.Min(yc.GetLeftHomePosition(this.SinglePattern), indexOnTrack + 1);
+                    ycData.HR = Math.Min(yc.GetRightHomePosition(this.SinglePattern), indexOnTrack + 1);
                 }
 
                 bool basePosLeft = yc.BasePosition >= BasePosition.L && yc.BasePosition <= BasePosition.LLLL;
@@ -1184,15 +1184,15 @@ namespace Phx.Components.Technic
                         {
                             case CarriageDirection.RightToLeft:
                                 carriageDirection = CarriageDirection.LeftToRight;
-                                // The enum names and the processing order are inverted here.
-                                // RightToLeft keeps the control data order and sets LeftToRight =
-                                // true on the yarn carrier further down. Every use of rowDirection
-                                // in this method follows the same inverted reading.
-                                orderedControlData = controlData;
+                                // The enum names are read inverted throughout this method. The
+                                // order follows the new direction, as in the explicit branches
+                                // below: RightToLeft keeps the control data order and LeftToRight
+                                // reverses it.
+                                orderedControlData = controlData.Reverse();
                                 break;
                             case CarriageDirection.LeftToRight:
                                 carriageDirection = CarriageDirection.RightToLeft;
-                                orderedControlData = controlData.Reverse();
+                                orderedControlData = controlData;
                                 break;
 
                             default:
@@ -2698,7 +2698,7 @@ namespace Phx.Components.Technic
                             // The aux front index is the binding needle shifted by the aux front
                             // racking and back by the rear racking. For example, needle 10 with
                             // racking 3 and 1 gives 12.
-                            if (IsAuxReceiveAction(needleActionRear[auxFrontIndex]) && auxFrontIndex >= 0 && auxFrontIndex < State.NrOfNeedles)
+                            if (auxFrontIndex >= 0 && auxFrontIndex < State.NrOfNeedles && IsAuxReceiveAction(needleActionRear[auxFrontIndex]))
                             {
                                 metaData = new YcBindingMetaData { onRearBed = true, needlePos = auxFrontIndex, rightOfNeedle = rightOfNeedle, bindingPosMovedByTransfer = true };
                                 bindingDict[colorId] = metaData;
@@ -2708,7 +2708,7 @@ namespace Phx.Components.Technic
                         {
                             int auxRearIndex = metaData.needlePos + fwdRackingAuxRear;
 
-                            if (IsAuxReceiveAction(needleActionFront[auxRearIndex]) && auxRearIndex >= 0 && auxRearIndex < State.NrOfNeedles)
+                            if (auxRearIndex >= 0 && auxRearIndex < State.NrOfNeedles && IsAuxReceiveAction(needleActionFront[auxRearIndex]))
                             {
                                 metaData = new YcBindingMetaData { onRearBed = false, needlePos = auxRearIndex, rightOfNeedle = rightOfNeedle, bindingPosMovedByTransfer = true };
                                 bindingDict[colorId] = metaData;
