@@ -436,7 +436,6 @@ namespace Phx.Components.Technic
 						int j1 = 0;
 						// Inserted rows start at the old last-row index, which now holds the first
 						// inserted row; the index is incremented once per technical element row.
-						lastTechnicalRowIndex++;
 						foreach (IRowData tileRow in _regionizedKe.StateData.Rows)
 						{
 							if (tileRow.IsTechnicalRow)
