@@ -212,16 +212,16 @@ namespace Phx.Components.Technic
             // each loop stops at the first row that breaks the rules, so the span is always
             // contiguous.
             result = new PhxSpan<int>(currentRowIndex, 1);
-            // Tracks whether the row just below the examined one starts a CA, so two start rows in
-            // a row end the upward walk.
+            // Tracks whether the row just below the examined one starts a CA, so a non-start row
+            // above a start row ends the upward walk.
             bool wasStart = caControlData.IsStart;
             for (int index = currentRowIndex - 1; index >= 0; --index)
             {
                 IRowData rowByIndex = State.GetRowByIndex(index);
                 IControlDataCA controlData = rowByIndex.GetOrDefault<IControlDataCA>(ControlDataKind.CA);
                 // The upward walk stops at an automatic row, an invalid key, a different CA key,
-                // or a start row that directly follows another start row.
-                if (controlData.IsAuto || !controlData.Key.IsKeyValid() || controlData.Key.Value.Key != caKey.Key || controlData.IsStart && wasStart)
+                // or a non-start row directly above a start row.
+                if (controlData.IsAuto || !controlData.Key.IsKeyValid() || controlData.Key.Value.Key != caKey.Key || !controlData.IsStart && wasStart)
                 {
                     break;
                 }
