@@ -120,7 +120,8 @@ namespace Phx.Components.Technic
             transferMasks = new List<(uint rowId, TransferMask rowTransferMask)>();
 
             // Start the transfer check process
-            if (CheckTransfers(fromRowIndex, toRowIndex))
+            if (CheckTransfers(fromRowIndex, toRowIndex)
+                && !satErrorMessages.ContainsKey(ProcessUnitSortAdditionalTransferMessageKind.SAT_TransferDownWithoutTransferUp))
             {
                 ChangeTransferSequence(fromRowIndex, toRowIndex);
             }
@@ -174,11 +175,13 @@ namespace Phx.Components.Technic
                 {
                     // A transfer-up without a completion row stops the whole check. The result is
                     // then false, so the messages are reported and nothing is reordered.
-                    if (this.SearchNextPossibleRow(row, actTransferMask, out _, out result) == false)
+                    if (this.SearchNextPossibleRow(row, actTransferMask, out _, out bool doChangeRow) == false)
                     {
                         result = false;
                         break;
                     }
+
+                    result |= doChangeRow;
                 }
                 else if ((actTransferMask & TransferMask.TransferDownAuxFrontToRear) != 0 || (actTransferMask & TransferMask.TransferDownAuxRearToFront) != 0)
                 {
@@ -1045,11 +1048,10 @@ namespace Phx.Components.Technic
 
                     for (int indexPos = 0; indexPos < cntFrontForCheck; ++indexPos)
                     {
-                        // Only indices below the match count are tested here, not the matched
-                        // positions themselves.
-                        if (NeedleActionIdExtensionInData.IsEmptyOrNANot(naFrontOuter[indexPos]) == false
-                            && naFrontOuter[indexPos] != (NeedleActionId)66
-                            && naFrontOuter[indexPos] != (NeedleActionId)69)
+                        // The matched positions themselves are tested here.
+                        if (NeedleActionIdExtensionInData.IsEmptyOrNANot(naFrontOuter[arFrontForCheck[indexPos]]) == false
+                            && naFrontOuter[arFrontForCheck[indexPos]] != (NeedleActionId)66
+                            && naFrontOuter[arFrontForCheck[indexPos]] != (NeedleActionId)69)
                         {
                             isDownUpMessage = true;
                             isFoundNextRow = false;
@@ -1059,9 +1061,9 @@ namespace Phx.Components.Technic
 
                     for (int indexPos = 0; indexPos < cntRearForCheck; ++indexPos)
                     {
-                        if (NeedleActionIdExtensionInData.IsEmptyOrNANot(naRearOuter[indexPos]) == false
-                            && naRearOuter[indexPos] != (NeedleActionId)66
-                            && naRearOuter[indexPos] != (NeedleActionId)69)
+                        if (NeedleActionIdExtensionInData.IsEmptyOrNANot(naRearOuter[arRearForCheck[indexPos]]) == false
+                            && naRearOuter[arRearForCheck[indexPos]] != (NeedleActionId)66
+                            && naRearOuter[arRearForCheck[indexPos]] != (NeedleActionId)69)
                         {
                             isDownUpMessage = true;
                             isFoundNextRow = false;
@@ -1342,6 +1344,33 @@ namespace Phx.Components.Technic
                                 coll = true;
                                 break;
                             }
+                        }
+                    }
+                    else
+                    {
+                        // Overlapping spans have no facing edges, so their needles are tested
+                        // pairwise.
+                        for (int pos1 = spanRanges1[i].Start; pos1 < spanRanges1[i].Start + spanRanges1[i].Count && !coll; pos1++)
+                        {
+                            for (int pos2 = spanRanges2[indexRow].Start; pos2 < spanRanges2[indexRow].Start + spanRanges2[indexRow].Count; pos2++)
+                            {
+                                if (this.IsCollisionTransferBlock(needleBed1, pos1, rackingValue1, needleBed2, pos2, rackingValue2))
+                                {
+                                    coll = true;
+                                    break;
+                                }
+                            }
+                        }
+
+                        if (coll)
+                        {
+                            break;
+                        }
+
+                        // A span that also reaches the next span of list 1 is handed over to it.
+                        if ((i + 1) < spanRanges1.Count && (spanRanges2[indexRow].Start + spanRanges2[indexRow].Count - 1) >= spanRanges1[i + 1].Start)
+                        {
+                            break;
                         }
                     }
                 }
@@ -1888,7 +1917,7 @@ namespace Phx.Components.Technic
             }
 
             // The caller advances its row index by one when this returns true.
-            return isEqualRacking;
+            return isEqualRacking && changedSequence;
         }
     }
 }
