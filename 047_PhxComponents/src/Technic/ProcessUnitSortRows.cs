@@ -295,7 +295,7 @@ namespace Phx.Components.Technic {
 
             for (Int32 iIntarsiaRow = intarsiaAreaSpan.Start; iIntarsiaRow < intarsiaAreaSpan.Start + intarsiaAreaSpan.Count; iIntarsiaRow++)
             {
-              for (Int32 iBindedSpan = 1; iBindedSpan < this.srcDataRowList[iIntarsiaRow].BindedPatternSpanList.Count; iBindedSpan++)
+              for (Int32 iBindedSpan = 1; iBindedSpan < this.srcDataRowList[iIntarsiaRow].BindedPatternSpanList.Count; )
               {
                 SrcAndDestDataRow newIntarsiaDataRow = new SrcAndDestDataRow(this.srcDataRowList[iIntarsiaRow].OriginalRowIndex) {IsInsertedRow = true, OriginalVisRowNumber = this.srcDataRowList[iIntarsiaRow].OriginalVisRowNumber, 
                   NdKeKey = (INeedleDataKeKey)this.srcDataRowList[iIntarsiaRow].NdKeKey.PhxClone(), NdKeOffsetY = (INeedleDataKeOffsetY)this.srcDataRowList[iIntarsiaRow].NdKeOffsetY.PhxClone(), NdFormModuleKey = (INeedleDataFormModuleKey)this.srcDataRowList[iIntarsiaRow].NdFormModuleKey.PhxClone(),
