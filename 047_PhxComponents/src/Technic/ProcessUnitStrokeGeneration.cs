@@ -3283,6 +3283,12 @@ namespace Phx.Components.Technic {
             {
                 return;
             }
+            // if starting pos is below the buffer, start at 0 and shorten the count
+            if (startPos < 0)
+            {
+                count += startPos;
+                startPos = 0;
+            }
             // if ending pos to far over, cap to end of buffer
             if (startPos + count - 1 >= bufferLength)
             {
@@ -3346,18 +3352,18 @@ namespace Phx.Components.Technic {
             }
             else
             {
-                for (var i = length - 1; i >= rackingPosRearNeedleBedNeedles; i--)
+                for (var i = length - 1; i >= -rackingPosRearNeedleBedNeedles; i--)
                 {
                     needleAction[i] =
-                        needleAction[i - rackingPosRearNeedleBedNeedles];
+                        needleAction[i + rackingPosRearNeedleBedNeedles];
                     colors[i] =
-                        colors[i - rackingPosRearNeedleBedNeedles];
+                        colors[i + rackingPosRearNeedleBedNeedles];
                     ycDefinitionColorKeys[i] =
-                        ycDefinitionColorKeys[i - rackingPosRearNeedleBedNeedles];
+                        ycDefinitionColorKeys[i + rackingPosRearNeedleBedNeedles];
                     stitchLengthIndex[i] =
-                        stitchLengthIndex[i - rackingPosRearNeedleBedNeedles];
+                        stitchLengthIndex[i + rackingPosRearNeedleBedNeedles];
                     stitchLengthSecond[i] =
-                        stitchLengthSecond[i - rackingPosRearNeedleBedNeedles];
+                        stitchLengthSecond[i + rackingPosRearNeedleBedNeedles];
                 }
             }
 
