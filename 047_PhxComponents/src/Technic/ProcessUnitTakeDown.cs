@@ -454,14 +454,18 @@ namespace Phx.Components.Technic
                 return 0;
             }
 
-            // If the row has no spans, left stays at Int32.MaxValue, and the cast of right - left
-            // + 1 gives a wrapped value rather than 0.
+            // If the row has no spans, left stays at Int32.MaxValue and the row counts 0 needles.
             int left = Int32.MaxValue;
             int right = 0;
             foreach (var span in row.GetInsideShapeSpans())
             {
                 right = System.Math.Max(right, span.Start + span.Count - 1);
                 left = System.Math.Min(left, span.Start);
+            }
+
+            if (left == Int32.MaxValue)
+            {
+                return 0;
             }
 
             // The width is inclusive. A span starting at 5 with count 10 ends at 14, giving 10
