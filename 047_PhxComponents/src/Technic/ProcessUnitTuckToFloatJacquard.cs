@@ -54,6 +54,7 @@ public class ProcessUnitTuckToFloatJacquard : ProcessUnitTechnicBase
 
         allocCalc = DependencyInjectionFactory.GetInstance<INeedleAllocationCalculator>();
         mcAttrib = State.FindMachineData()?.Attrib;
+        if (mcAttrib == null) return;
 
         // Needle allocation is computed for all rows, not only the requested range, because
         // InsertTuck and IsTuckAllowed read the allocation buffers of each affected row.
