@@ -349,7 +349,7 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 					isFrontKnit = actionFront == NeedleActionId.KSWithLoweringSide || actionFront == NeedleActionId.KSWithoutLoweringSide || actionFront == NeedleActionId.KBKKfs;
 					isRearKnit = actionRear == NeedleActionId.KSWithLoweringSide || actionRear == NeedleActionId.KSWithoutLoweringSide || actionRear == NeedleActionId.KBKKfs;
 				}
-				if ((!isWeftInlay && (!isFrontKnit || !isRearKnit)) || (isWeftInlay && (!actionFront.IsEmptyOrNANot() || !actionRear.IsEmptyOrNANot())))
+				if ((!isWeftInlay && (isFrontKnit || isRearKnit)) || (isWeftInlay && (!actionFront.IsEmptyOrNANot() || !actionRear.IsEmptyOrNANot())))
 				{
 					minDeleteFixPosInActWeftRow = ((minDeleteFixPosInActWeftRow != -1) ? Math.Min(minDeleteFixPosInActWeftRow, pos) : pos);
 					maxDeleteFixPosInActWeftRow = ((maxDeleteFixPosInActWeftRow != -1) ? Math.Max(maxDeleteFixPosInActWeftRow, pos) : pos);
@@ -946,9 +946,9 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 				// the kernel as it stands.
 				keInsert.IsRelativeRacking = row.rowInPattern.IsKnitRow;
 				keInsert.InsertTo(infoForInsert.srcState, base.State, srcPos, destPos, range.length, range.countInsert, insertMask, false, false, EdgingType.Exact, false);
-				// The upper bound is inclusive, so the needle right after the inserted block is
-				// marked as well.
-				for (int i = destPos.X; i <= destPos.X + range.countInsert * range.length; i++)
+				// The upper bound is exclusive, so only the needles of the inserted block are
+				// marked.
+				for (int i = destPos.X; i < destPos.X + range.countInsert * range.length; i++)
 				{
 					technicInsertion[i] = 1;
 				}
@@ -967,7 +967,7 @@ public class ProcessUnitWeftYarnFixation : ProcessUnitTechnicBase, IProcessUnitW
 					ycColorKeyRear = row.rowInPattern.GetOrDefault<INeedleDataYcDefinitionColorKeyRear>(NeedleDataKind.YcDefinitionColorKeyRear).GetWriteable();
 					racking = row.rowInPattern.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value.GetValueOrDefault();
 				}
-				for (int j = destPos.X; j <= destPos.X + range.countInsert * range.length; j++)
+				for (int j = destPos.X; j < destPos.X + range.countInsert * range.length; j++)
 				{
 					// In shortening rows, needles left free on both beds lose their color and
 					// yarn-carrier keys so they are not knitted with this yarn.
