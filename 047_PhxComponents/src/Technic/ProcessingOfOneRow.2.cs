@@ -184,10 +184,10 @@ namespace Phx.Components.Technic
                                     {
                                         if(state.CurrentStroke != null)
                                         {
-                                            if(state.CurrentStroke.StrokeRows != null)
+                                            if(state.CurrentStroke.StrokeRows != null && state.CurrentStroke.StrokeRows.Any() == true)
                                             {
-                                                // Last() throws if StrokeRows is empty; only null is
-                                                // checked before this call.
+                                                // Last() is only called when StrokeRows is neither
+                                                // null nor empty.
                                                 if(state.CurrentStroke.StrokeRows.Last().CarrDirection == request.CarriageDir)
                                                 {
                                                     processingAndErrorStatus.Status = ProcessingAndErrorState.ProcessingStatus.NotPossible;
