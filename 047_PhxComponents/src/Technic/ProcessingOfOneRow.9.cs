@@ -256,11 +256,11 @@ namespace Phx.Components.Technic
                 {
                     if (carriageDir == CarriageDirection.RightToLeft)
                     {
-                        lastLegalNic32DefinedByTableRight += SysMath.Abs(mcConfig.YcStaticPara[ycToCheck].CorrectionIfYcIsUsedAsWeftNic32);
+                        lastLegalNic32DefinedByTableRight -= SysMath.Abs(mcConfig.YcStaticPara[ycToCheck].CorrectionIfYcIsUsedAsWeftNic32);
                     }
                     else
                     {
-                        lastLegalNic32DefinedByTableLeft -= SysMath.Abs(mcConfig.YcStaticPara[ycToCheck].CorrectionIfYcIsUsedAsWeftNic32);
+                        lastLegalNic32DefinedByTableLeft += SysMath.Abs(mcConfig.YcStaticPara[ycToCheck].CorrectionIfYcIsUsedAsWeftNic32);
                     }
                 }
             }
