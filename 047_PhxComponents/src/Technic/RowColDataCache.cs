@@ -1632,7 +1632,7 @@ namespace Phx.Components.Technic
                 if (searchSetting.SpanLength < 0)
                 {
                     // the direction goes the other way
-                    xStart = column + searchSetting.SpanLength + 1;
+                    xStart = Math.Max(column + searchSetting.SpanLength + 1, 0);
                     xEnd = Math.Min(column + 1, srcState.NrOfNeedles);
                     segmentWidth = -1;
                 }
@@ -1861,6 +1861,7 @@ namespace Phx.Components.Technic
                         }
 
                         xEnd = Math.Min(column + intCntPresettingWidth, srcState.NrOfNeedles);
+                        xStart = Math.Max(column, 0);
                     }
 
                     ++counter;
@@ -2067,6 +2068,7 @@ namespace Phx.Components.Technic
                     }
 
                     xEnd = Math.Min(column + intCntPresettingWidth, srcState.NrOfNeedles);
+                    xStart = Math.Max(column, 0);
                 }
 
                 --counter;
@@ -2520,7 +2522,7 @@ namespace Phx.Components.Technic
             var repairRows = new List<IRowData>();
             // Only rows inside the cached range are visited, because the per-needle arrays exist
             // only there.
-            for (var currentRowIndex = lowerRowIndex; currentRowIndex <= upperRowIndex && currentRowIndex < yUpperRange;
+            for (var currentRowIndex = Math.Max(lowerRowIndex, yLowerRange); currentRowIndex <= upperRowIndex && currentRowIndex < yUpperRange;
                  currentRowIndex++)
             {
                 var uiVisual = aKnitRowIndexVRowLut[currentRowIndex];
