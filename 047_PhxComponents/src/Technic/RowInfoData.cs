@@ -891,8 +891,8 @@ namespace Phx.Components.Technic
                 nDontCaresInBreite = (int)rect.Width;
                 nRowStart = Math.Max(0, (int)rect.Y);
                 nRowEnd = Math.Min(aRowInfoData.Length - 1, (int)(rect.Y + rect.Height - 1));
-                nx = (int)rect.X;
-                nNrOfNeedles = nx + (int)rect.Width;
+                nx = Math.Max(0, (int)rect.X);
+                nNrOfNeedles = Math.Min(nNrOfNeedles, (int)rect.X + (int)rect.Width);
                 nOutSizex = (int)rect.Width;
             }
             for (nRowIndex = nRowStart; nRowIndex <= nRowEnd; nRowIndex++)
