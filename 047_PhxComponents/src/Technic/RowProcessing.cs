@@ -953,6 +953,7 @@ namespace Phx.Components.Technic
         {
             if (isValidMS == false) return true;
             MultiSystemRangeInfo colorInfo = globAccessor.PatternCache.Get(rowIndex).MsInfo;
+            if (colorInfo == null) return true;
             if (colorInfo.indexLastRow == rowIndex)
             {
                 Key16[] yelKeysLeft = colorInfo.YcKeysLastLeft.Select(x => x.ycOrMasterYcFromPlatingColorKey).ToArray();
