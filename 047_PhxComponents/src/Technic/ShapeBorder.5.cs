@@ -460,10 +460,10 @@ namespace Phx.Components.Technic
                                     && !bFirstRow)
                                 {
                                     sPatternFormSpans2Next = sPatternFormSpans1Next;
-                                    // The right search position is moved into the touching
-                                    // neighbour by the width of this span. For example, a
-                                    // neighbour start of 20 and Count 6 give 25.
-                                    posRight = sPatternFormSpans1Next.Span.Start + sMultiHemForms.Span.Count - 1;
+                                    // The right search position is moved to the end of the
+                                    // touching neighbour. For example, a neighbour start of 20
+                                    // and a neighbour Count of 6 give 25.
+                                    posRight = sPatternFormSpans1Next.Span.Start + sPatternFormSpans1Next.Span.Count - 1;
                                 }
                             }
 
