@@ -66,9 +66,9 @@ namespace Phx.Components.Technic
       this._singlePattern = singlePatternObj;
 
       // Negative start indices are clamped to 0 and an end beyond the state is clamped to
-      // NrOfRows, e.g. (-3, 50) on a 40-row state becomes (0, 40).
+      // NrOfRows - 1, e.g. (-3, 50) on a 40-row state becomes (0, 39).
       this._firstTargetRowIndex = (0 <= firstTargetRowIndex) ? firstTargetRowIndex : 0;
-      this._lastTargetRowIndex = (lastTargetRowIndex < this._srcState.NrOfRows) ? lastTargetRowIndex : this._srcState.NrOfRows;
+      this._lastTargetRowIndex = (lastTargetRowIndex < this._srcState.NrOfRows) ? lastTargetRowIndex : this._srcState.NrOfRows - 1;
 
       // Reversed arguments are accepted and swapped, so (12, 5) behaves like (5, 12); every later
       // loop relies on first <= last.
