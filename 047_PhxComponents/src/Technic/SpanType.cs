@@ -140,15 +140,19 @@ namespace Phx.Components.Technic
         }
 
         /// <summary>
-        /// Orders by rear racking value and then by racking type. The checks compare references, so
-        /// two distinct objects holding equal values fall through to the subtraction, which then
-        /// yields 0. RackingCorrection is not part of the ordering.
+        /// Orders by rear racking value and then by racking type. The checks compare references; when
+        /// two distinct value objects hold equal values, the comparison moves on to the racking type.
+        /// RackingCorrection is not part of the ordering.
         /// </summary>
         public int CompareTo(TwoBedRackingDescriptor other)
         {
             if (RearRackingValue != other.RearRackingValue)
             {
-                return (int)RearRackingValue.Value - (int)other.RearRackingValue.Value;
+                int valueDiff = (int)RearRackingValue.Value - (int)other.RearRackingValue.Value;
+                if (valueDiff != 0)
+                {
+                    return valueDiff;
+                }
             }
             if (RearRackingType != other.RearRackingType)
             {
