@@ -662,7 +662,7 @@ namespace Phx.Components.Technic
             {
                 numPartsInSinglePattern = (int)partNumberOfSortedYcArea.Max();
             }
-            if (numPartsInSinglePattern == 0)
+            if (numPartsInSinglePattern <= 0)
             {
                 numPartsInSinglePattern = 1;
             }
