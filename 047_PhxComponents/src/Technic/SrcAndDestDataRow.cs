@@ -136,11 +136,20 @@ namespace Phx.Components.Technic
             // instance.
             destData.BindedPatternSpanList.Add(copySpan);
 
-            // The needle data for the span's needle range is written into the arrays returned by
-            // ToArray on the destination.
-            NdKeKey.CopyTo(destData.NdKeKey.ToArray(), copySpan.Span.Start, copySpan.Span.Count);
-            NdKeOffsetY.CopyTo(destData.NdKeOffsetY.ToArray(), copySpan.Span.Start, copySpan.Span.Count);
-            NdFormModuleKey.CopyTo(destData.NdFormModuleKey.ToArray(), copySpan.Span.Start, copySpan.Span.Count);
+            // The needle data for the span's needle range is written into the writeable needle
+            // data of the destination.
+            var srcKeKey = NdKeKey.ToArray();
+            var srcKeOffsetY = NdKeOffsetY.ToArray();
+            var srcFormModuleKey = NdFormModuleKey.ToArray();
+            var destKeKey = destData.NdKeKey.GetWriteable();
+            var destKeOffsetY = destData.NdKeOffsetY.GetWriteable();
+            var destFormModuleKey = destData.NdFormModuleKey.GetWriteable();
+            for (var n = copySpan.Span.Start; n < copySpan.Span.Start + copySpan.Span.Count; n++)
+            {
+                destKeKey.Fill(n, 1, srcKeKey[n]);
+                destKeOffsetY.Fill(n, 1, srcKeOffsetY[n]);
+                destFormModuleKey.Fill(n, 1, srcFormModuleKey[n]);
+            }
 
             if (MetaDataKnitOutInfo is not null)
             {
