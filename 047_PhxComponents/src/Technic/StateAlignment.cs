@@ -140,7 +140,7 @@ internal partial class StateAlignment : IStateAlignment
     public void RealignState(IDesignStateData state)
     {
         sourceState     = state;
-        columnSelection = sourceState.Columns.Select(a => a.IsColumnSelected).ToArray();
+        columnSelection ??= sourceState.Columns.Select(a => a.IsColumnSelected).ToArray();
         ApplyAlignment(true);
         StateAlignmentType = StateAlignmentType.None;
         AlignmentColors  = new Key16[] { };
