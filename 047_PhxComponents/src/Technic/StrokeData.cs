@@ -639,8 +639,8 @@ namespace Phx.Components.Technic
         {
             int nManoeverart = 0;
             // The speed index is speed/5 - 1, clamped to 0..31 so it always hits one of the 32
-            // table rows. The caller passes (int)CarriageSpeed * 100, and the cast binds before
-            // the multiply: a speed of 1.2 becomes 100, which gives index 19.
+            // table rows. The caller passes the speed times 100, so a speed of 1.2 becomes 120,
+            // which gives index 23.
             int nGeschwindigkeitsart = nLetzteGeschwindigkeit / 5 - 1;
             int nUmkehrzeit = 0;
             if (nGeschwindigkeitsart < 0)
@@ -1403,7 +1403,7 @@ namespace Phx.Components.Technic
                         nextRackingRear = nextRow.RackingRearNeedles.Value;
                     }
                 }
-                int reversalExtension = GetUmkehrverlaengerungDeziNic(Math.Abs(nextRackingRear - lastRackingRear), (int)CarriageSpeed * 100,
+                int reversalExtension = GetUmkehrverlaengerungDeziNic(Math.Abs(nextRackingRear - lastRackingRear), (int)(CarriageSpeed * 100),
                     transferInStroke, splitInStroke, transferInNextRow, splitInNextRow, IsS0Stroke(),
                     gA.McConfigData.MachineData.Attrib.SupportedYc.IsYcTypeAutarc, gA.McConfigData.MachineData.Attrib.System.SysDistance,
                     gA.OptData.nbInfo.needlesPerInch);
@@ -1465,6 +1465,8 @@ namespace Phx.Components.Technic
             {
                 int count = strokeRows.Count;
                 bool knittingRowFound = false;
+                CarriageSpeedKey = Key16.Empty;
+                CarriageSpeed = 0f;
                 for (int i = count - 1; i >= 0; i--)
                 {
                     StrokeRowData sr = strokeRows[i];
