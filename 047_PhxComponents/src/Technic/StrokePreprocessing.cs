@@ -68,7 +68,7 @@ namespace Phx.Components.Technic
                 if (currentKey.GetTableColorType() == TableColorTypes.YarnCarrierColor &&
                     tableYarnCarriers.ContainsKey(currentKey))
                 {
-                    usedYarnCarriersUsable.Add(currentKey, false);
+                    usedYarnCarriersUsable[currentKey] = false;
                 }
             }
 
@@ -1190,6 +1190,8 @@ namespace Phx.Components.Technic
 
             PreOptimizeClampRows(stateData);
 
+            // reset indices
+            toRowIndex = stateData.NrOfRows - 1;
             if (machineData != null && machineData.Attrib.Clamp.UsedConfig.CollectionClamp)
             {
                 // Change NaN Instructions, that make processing of clamp instructions easier
@@ -1676,10 +1678,10 @@ namespace Phx.Components.Technic
                             {
                                 IControlDataYcs currentYcs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
                                 IControlDataYcs lastYcs = lastCandidateRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
-                                bool sameYarnCarriers = true;
-                                // When the carrier counts differ, sameYarnCarriers stays true, so
-                                // such rows still pair up. Only carriers present in one list but
-                                // missing from the other block a pair when the counts match.
+                                bool sameYarnCarriers = currentYcs.Count == lastYcs.Count;
+                                // When the carrier counts differ, sameYarnCarriers is false, so
+                                // such rows never pair up. Carriers present in one list but
+                                // missing from the other also block a pair when the counts match.
                                 if (currentYcs.Count == lastYcs.Count)
                                 {
                                     foreach (IControlDataYc currentRowKey in currentYcs)
@@ -1765,7 +1767,7 @@ namespace Phx.Components.Technic
                             {
                                 if (i > firstClampRow + 1)
                                 {
-                                    clampRowRanges.Add(new Tuple<int, int>(firstClampRow, i));
+                                    clampRowRanges.Add(new Tuple<int, int>(firstClampRow, i - 1));
                                 }
                                 firstClampRow = i;
                             }
@@ -2404,10 +2406,10 @@ namespace Phx.Components.Technic
             {
                 IRowData row = technicState.GetRowByIndex(rowIndex);
                 IControlDataYcs ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs);
-                CarriageDirection? direction = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
                 // Second pass: with no further inserts expected, auto directions at the cycle
                 // borders are filled in.
                 CheckCycleDirection(row, technicState, false, ref nrOfRows);
+                CarriageDirection? direction = row.GetOrDefault<IControlDataCarriageDirection>(ControlDataKind.CarriageDirection).CarriageDirectionInstruction;
                 if (preProcessingAndErrorStatus.Status == ProcessingAndErrorState.ProcessingStatus.Failed)
                 {
                     return;
@@ -3080,7 +3082,7 @@ namespace Phx.Components.Technic
                                         }
                                     }
                                 }
-                                if (o.ToRow < technicState.NrOfRows - 1)
+                                if (o.ToRow < technicState.NrOfRows - 2)
                                 {
                                     IRowData preLastRow = technicState.GetRowByIndex(o.ToRow + 1);
                                     IRowData prePreLastRow = technicState.GetRowByIndex(o.ToRow + 2);
