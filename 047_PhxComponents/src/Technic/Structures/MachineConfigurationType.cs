@@ -22,7 +22,7 @@ public struct MachineConfigurationType
     [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsOKC;
 
-    [System.Runtime.InteropServices.FieldOffset(2)]
+    [System.Runtime.InteropServices.FieldOffset(3)]
     [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
     public bool IsCoarse;
 
