@@ -109,10 +109,13 @@ namespace Phx.Components.Technic
                         int ingoingColorplating = spanColors[0].ExpandedColor.PlatingIndex;
                         // A negative plating index means the member is used directly. Otherwise
                         // its plating sub-member is used.
-                        if (ingoingColorplating >= 0)
+                        if (ingoingColorplating >= mscolorentryMemberCv.MemberColors.Length)
                         {
-                            // Only the lower bound of the plating index is checked here. An index
-                            // past the end of MemberColors throws.
+                            ycIndex = -1;
+                        }
+                        else if (ingoingColorplating >= 0)
+                        {
+                            // An index past the end of MemberColors gives ycIndex -1 above.
                             ycIndex = mscolorentryMemberCv.MemberColors[ingoingColorplating].ColorIndexWithoutSubcolor;
                         }
                         else
