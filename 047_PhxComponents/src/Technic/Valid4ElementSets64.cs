@@ -1261,6 +1261,7 @@ namespace Phx.Components.Technic
                     }
                 }
             }
+            Array.Resize(ref v4DistanceOK, resultIndex);
             CalculateCliques();
             // Each position is weighted by the total size of all cliques it belongs to. For
             // example, a position in cliques of size 3 and 4 gets 7. A set's ScoreFromCliques is
