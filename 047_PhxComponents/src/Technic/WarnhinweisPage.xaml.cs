@@ -12,8 +12,8 @@ namespace Phx.Components.Technic
         /// <summary>
         /// Collects one entry per overlap symbol in the tile's search row and stores them in
         /// tileEx.shapeBorderOptions. Returns false when the tile has no search row, lacks the
-        /// AccMarksFrom or BackingEnd range, or yields fewer than two entries; only the
-        /// missing-mark case adds an error and clears isValid.
+        /// AccMarksFrom or BackingEnd range, or yields fewer than two entries or no entry for one
+        /// of the four marks; only the missing-mark case adds an error and clears isValid.
         /// </summary>
         bool GetShapeBorderOptionsFromTile(KeTileExt tileEx)
         {
@@ -239,8 +239,11 @@ namespace Phx.Components.Technic
             // The range-mark-0 entry carries no overlap symbol of its own, so it takes its side
             // and cover width from the next entry. Since it was added before the loop, it is
             // always first in the list when it exists.
-            listLocal.First().isBelow = listLocal.ElementAt(1).isBelow;
-            listLocal.First().coverWidth = listLocal.ElementAt(1).coverWidth;
+            if (removeItem != null)
+            {
+                listLocal.First().isBelow = listLocal.ElementAt(1).isBelow;
+                listLocal.First().coverWidth = listLocal.ElementAt(1).coverWidth;
+            }
 
             SingelRangeInfoOfTile first = listLocal.Find(entry => false /* other version: entry.rmItem.RangeMark == NeedleRangeMark.AccMarksFrom */);
             SingelRangeInfoOfTile second = listLocal.Find(entry => false /* other version: entry.rmItem.RangeMark == NeedleRangeMark.AccMarksTo */);
@@ -250,7 +253,9 @@ namespace Phx.Components.Technic
             // mark, not from the tile start. Example: AccMarksFrom last seen in row 12 and
             // AccMarksTo first seen in row 15 give an offset of 3. This needs AccMarksFrom,
             // AccMarksTo, Backing and BackingEnd all present with an overlap symbol inside their
-            // range; otherwise Find returns null here.
+            // range; otherwise the method returns false here.
+            if (first == null || second == null || third == null || forth == null)
+                return false;
             second.verticalOffset = second.firstMarkRowIndex - first.lastMarkRowIndex;
             third.verticalOffset = third.firstMarkRowIndex - second.lastMarkRowIndex;
             forth.verticalOffset = forth.firstMarkRowIndex - third.lastMarkRowIndex;
