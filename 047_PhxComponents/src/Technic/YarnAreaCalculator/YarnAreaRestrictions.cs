@@ -235,17 +235,17 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                     if ((i & (int)(UnaryRes.ARightBorderPreferedLevel0)) != 0)
                         unaryCleanupTable[i] = unaryCleanupTable[i] | UnaryRes.PreferenceConflictLevel0;
                 }
-                else if ((i & (int)(UnaryRes.ALeftBorderPreferedLevel1)) != 0)
+                if ((i & (int)(UnaryRes.ALeftBorderPreferedLevel1)) != 0)
                 {
                     if ((i & (int)(UnaryRes.ARightBorderPreferedLevel1)) != 0)
                         unaryCleanupTable[i] = unaryCleanupTable[i] | UnaryRes.PreferenceConflictLevel1;
                 }
-                else if ((i & (int)(UnaryRes.ALeftBorderPreferedLevel2)) != 0)
+                if ((i & (int)(UnaryRes.ALeftBorderPreferedLevel2)) != 0)
                 {
                     if ((i & (int)(UnaryRes.ARightBorderPreferedLevel2)) != 0)
                         unaryCleanupTable[i] = unaryCleanupTable[i] | UnaryRes.PreferenceConflictLevel2;
                 }
-                else if ((i & (int)(UnaryRes.ALeftBorderPreferedLevel3)) != 0)
+                if ((i & (int)(UnaryRes.ALeftBorderPreferedLevel3)) != 0)
                 {
                     if ((i & (int)(UnaryRes.ARightBorderPreferedLevel3)) != 0)
                         unaryCleanupTable[i] = unaryCleanupTable[i] | UnaryRes.PreferenceConflictLevel3;
