@@ -1466,16 +1466,16 @@ namespace Phx.Components.Technic.YarnAreaCalculator
                                                 bool wasAlreadyAssigned = false;
                                                 if (numPartnumbers > 1)
                                                 {
-                                                    // Part half split: with 4 parts, parts 0 and 1
-                                                    // prefer left and parts 2 and 3 prefer right. With
+                                                    // Part half split: with 4 parts, parts 1 and 2
+                                                    // prefer left and parts 3 and 4 prefer right. With
                                                     // an odd count the middle part gets neither, and
                                                     // then the direction rule applies.
-                                                    if (partnumber[ycAreaIndex] < numPartnumbers / 2)
+                                                    if (partnumber[ycAreaIndex] - 1 < numPartnumbers / 2)
                                                     {
                                                         restrictionMatrix.AddRestriction(ycAreaIndex, YarnAreaRestrictions.UnaryRes.ALeftBorderPreferedLevel3);
                                                         wasAlreadyAssigned = true;
                                                     }
-                                                    if (partnumber[ycAreaIndex] >= numPartnumbers - numPartnumbers / 2)
+                                                    if (partnumber[ycAreaIndex] - 1 >= numPartnumbers - numPartnumbers / 2)
                                                     {
                                                         restrictionMatrix.AddRestriction(ycAreaIndex, YarnAreaRestrictions.UnaryRes.ARightBorderPreferedLevel3);
                                                         wasAlreadyAssigned = true;
