@@ -311,7 +311,7 @@ namespace Phx.Components.Technic
                 overrunCalculator.Init(StateData);
                 overrunCalculator.Initialize();
 
-                if (fromRowIndex > 1)
+                if (fromRowIndex > 0)
                 {
                     //calculate the current position of the carriages
                     overrunCalculator.Start(0, fromRowIndex - 1);
@@ -1467,7 +1467,7 @@ namespace Phx.Components.Technic
                             }
                             yarnCarrierItem.UsedYcPlatingColorKey = ycMetaData.UsedYcPlatingColorKey;
                             yarnCarrierItem.UsedDesignColorKey = ycMetaData.UsedDesignColorKey;
-                            yarnCarrierItem.UsedYcPlatingColorKey = ycMetaData.UsedYcPlatingColorKey;
+                            yarnCarrierItem.UsedYcDefinitionColorKey = ycMetaData.UsedYcPlatingColorKey;
                         }
 
                         colorFront.CloseDirectData(true);
