@@ -102,13 +102,12 @@ namespace Phx.Components.Technic
 
                 if (ce is null)
                 {
-                    // The return skips all remaining colors of the span, not just this one.
-                    return true; // UNKNOWN color, should be checked by other checkers.
+                    continue; // UNKNOWN color, should be checked by other checkers.
                 }
 
                 if (!ce.IsYarnCarrier)
                 {
-                    return true; // In this case we are not interested in the span.
+                    continue; // In this case we are not interested in this color.
                 }
 
 
