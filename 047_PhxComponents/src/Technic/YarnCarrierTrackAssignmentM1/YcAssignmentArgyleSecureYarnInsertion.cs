@@ -146,9 +146,8 @@ namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
                                 int visualRow = ls.originalSpan.VisualRowNumber;
 
                                 #region visual row has changed or is first visual row in which a span was found
-                                // A row is evaluated only when the next row's first span appears,
-                                // so the spans of the very last visual row are never passed to the
-                                // callback.
+                                // A row is evaluated when the next row's first span appears; the
+                                // very last visual row is evaluated after the loops.
                                 if (visualRow != visualRowActuallyInvestigated)
                                 {
                                     // A row with fewer than two distinct yc areas cannot be an
@@ -242,6 +241,21 @@ namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
                     } // iterate over all visual rows in a single pattern
                 } // iterate over all single patterns
             }
+            // evaluate the last visual row, which no following row triggers
+            if (allSpanswithinVisualRowAreNoYcAreas && PopCount(ycAreasFoundInVisualRow) >= 2)
+            {
+                LinkedYarnSegmentSpan[] spansToProcess = currVisualRowSpans.ToArray();
+                Array.Sort(spansToProcess, (LinkedYarnSegmentSpan x, LinkedYarnSegmentSpan y) => { return x.LeftColTimes2 - y.LeftColTimes2; });
+                int maxOverLappWidth = 0;
+                if (IterateOverlappsOfSpans(spansToProcess, (LinkedYarnSegmentSpan s1, LinkedYarnSegmentSpan s2, int overlappWidth) =>
+                {
+                    maxOverLappWidth = Math.Max(maxOverLappWidth, overlappWidth);
+                    return maxOverLappWidth <= 4;
+                }))
+                {
+                    processSpansOfVR(currVisualRowSpans, ycAreasFoundInVisualRow);
+                }
+            }
         }
 
         /// <summary>
@@ -292,6 +306,7 @@ namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
                     }
                 } // remove
                 currSpans.RemoveRange(nTempIt, currSpans.Count - nTempIt);
+                currSpans.Add(currSpan);
             } // iterate over ordered spans
 
             return allSpansMatchCondition;
@@ -387,7 +402,11 @@ namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
 
                 for (int nTemp = 0; nTemp < sortedSpans.Length; nTemp++)
                 {
-                    // A negative chosenYcArea makes this index throw.
+                    // Spans without a yc area are skipped.
+                    if (chosenYcArea[nTemp] < 0)
+                    {
+                        continue;
+                    }
                     if (ycAreaUsage[chosenYcArea[nTemp]] == YcAreaUsage.CouldBeIntarsiaDiamond)
                     {
                         ycAreaIndicesDiamonds[itDiamond] = chosenYcArea[nTemp];
@@ -620,10 +639,12 @@ namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
                                             {
                                                 ycAreaIndexPerTrackAndPosition[t, 0] = ycAreaIndex;
                                             }
-                                            // The slot is already written before this check, and a
-                                            // rejected area stays in the grid.
+                                            // The slot is already written before this check, and is
+                                            // cleared again when the area is rejected.
                                             if (!CheckFrontRearRelation(t, ycAreaIndex, ycAreaIndexPerTrackAndPosition, res, ycAreaWhichHaveBeAtFrontTracksAgainstCurrentYcs, numTracks))
                                             {
+                                                ycAreaIndexPerTrackAndPosition[t, 0] = -1;
+                                                ycAreaIndexPerTrackAndPosition[t, ycAreaIndexPerTrackAndPosition.GetLength(1) - 1] = -1;
                                                 continue;
                                             }
                                             ycAssignmentFromM1IntartsiaAlgorithm[ycAreaIndex] = t;
@@ -784,6 +805,7 @@ namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
                             ycAreaIndexPerTrackAndPosition[t, nTemp2] = tempStorage[nTemp2];
                         }
                         ycAssignmentFromM1IntartsiaAlgorithm[ycAreaIndex] = t;
+                        numFreePositionsPerTrack[t] -= 1;
                     }
                 }
             }
