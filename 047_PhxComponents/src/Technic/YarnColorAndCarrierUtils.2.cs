@@ -861,7 +861,7 @@ namespace Phx.Components.Technic
                             spanCalcInfo.cFactoryOfDesignState.GetColor(designColorLeft);
 
                           if (designColorRight > 0 && designColorRight != designColorLeft)
-                            spanCalcInfo.cFactoryOfDesignState.GetColor(designColorLeft);
+                            spanCalcInfo.cFactoryOfDesignState.GetColor(designColorRight);
                         }
                         currentColorRow.Add(nextSpan);
 
@@ -955,6 +955,10 @@ namespace Phx.Components.Technic
               nextSpan.carrDirFromModule = CombinedCarriageDirectionForSpan;
               nextSpan.carrDirFromRow = carriageDirecionFromRow;
               nextSpan.carrDirFromFPTable = directionFromFPTable;
+              nextSpan.IsYCA = rowIsYCACarriageDirection;
+
+              if (rowDoesntFwd)
+                nextSpan.IsYCA |= hasFoundModuleWithAnyDirection;
 
               if (spanCalcInfo.cFactoryOfDesignState != null)
               {
@@ -962,7 +966,7 @@ namespace Phx.Components.Technic
                   spanCalcInfo.cFactoryOfDesignState.GetColor(designColorLeft);
 
                 if (designColorRight > 0 && designColorRight != designColorLeft)
-                  spanCalcInfo.cFactoryOfDesignState.GetColor(designColorLeft);
+                  spanCalcInfo.cFactoryOfDesignState.GetColor(designColorRight);
               }
               currentColorRow.Add(nextSpan);
 
@@ -1418,7 +1422,7 @@ namespace Phx.Components.Technic
         // the last knitted cell exceeds one.
         if (!cellIsKnitted && i - lastColumn > 1)
         {
-          if (firstColumn >= 0)
+          if (firstColumn != int.MinValue)
           {
             int partCount = -1;
             foreach (PartSeparation sep in currentPartRow)
@@ -1623,7 +1627,7 @@ namespace Phx.Components.Technic
           lastNaCol = currentSpanStart;
       }
 
-      int currentNAStart = 0, currentNAEnd = 0;
+      int currentNAStart = fromFrontCol, currentNAEnd = fromFrontCol;
       currentSpanStart++;
       currentSpanEnd++;
 
@@ -2959,6 +2963,7 @@ namespace Phx.Components.Technic
                           var message = new YCA_TechnicOrMagazineOrYCColorUsedUnconnectedInsideRowMessage(span_color_name, null);
 
                           rectangles.ForEach(message.Data.BackReferenceRectangles.Rectangles.Add);
+                          messages.Add(message);
 
                           errorReportedForColor[color] = true;
                         }
@@ -4072,6 +4077,7 @@ namespace Phx.Components.Technic
 
             span.CombinedCarriageDirection = previousCarriageDirs[subColorLessColorIndex];
           }
+          previousRowNr[subColorLessColorIndex] = i;
         }
       }
     }
@@ -4160,7 +4166,8 @@ namespace Phx.Components.Technic
           int kwPartIndex = Math.Max(1, ys.PartNumber);
           int rowIndex = ys.VisualRowNumber;
 
-          colorFilledWithSpans[rowIndex, kwPartIndex * (maxPart + 1) + partIndex] = true;
+          if (rowIndex >= 0)
+            colorFilledWithSpans[rowIndex, kwPartIndex * (maxPart + 1) + partIndex] = true;
         }
       }
 
@@ -4392,8 +4399,8 @@ namespace Phx.Components.Technic
               ITableItemRefYc ycTabelEntry = ycTable[new Key16((ushort)colorIndex)];
               var isKnitInOppositeSide = ycTabelEntry.IsKnitInOppositeSide;
 
-              // For yarn carriers with automatic direction, the knit-out goes away from the base
-              // side: rightward for a left base, or reversed when knit-in is on the opposite side.
+              // For yarn carriers with automatic direction, the knit-out goes to the base side:
+              // leftward for a left base, or reversed when knit-in is on the opposite side.
               if ((ycTabelEntry.BasePosition == BasePosition.L || ycTabelEntry.BasePosition == BasePosition.LL || ycTabelEntry.BasePosition == BasePosition.LLL || ycTabelEntry.BasePosition == BasePosition.LLLL || ycTabelEntry.BasePosition == BasePosition.Left) == isKnitInOppositeSide)
                 knitOutDirection = KnitOutDirection.ToRight;
               else
@@ -4776,7 +4783,7 @@ namespace Phx.Components.Technic
                 {
                   subcolorsToBeChecked.Add(buffer2);
 
-                  int rr = recolorStateIndexes[i];
+                  int rr = recolorStateIndexes != null ? recolorStateIndexes[i] : i;
 
                   BackReferenceRectangle rect = BackReferenceRectangle.ConstructWithStartAndEndPoint((uint)linkSpan.LeftColTimes2 / 2, (uint)rr, (uint)linkSpan.RightColTimes2 / 2, (uint)rr);
 
