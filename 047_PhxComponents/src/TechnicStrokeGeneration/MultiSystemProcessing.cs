@@ -179,9 +179,8 @@ internal class MultiSystemProcessing
 					// durch die letzten (jetzt ggf nicht mehr benoetigte) ersetzen.
 					mergedRange.indexFirstRow = interruptingRange.FromRow;
 					mergedRange.indexLastRow = interruptingRange.ToRow;
-					// Both halves were appended to the list, so skip them as well; this range now
-					// spans only the interrupting rows and has no valid boundaries.
-					resultingRange += 2;
+					// Both halves were appended to the end of the list and are visited later; this
+					// range now spans only the interrupting rows and has no valid boundaries.
 				}
 
 				// The interrupting range covers the first row, so the part up to its last row is
@@ -194,7 +193,6 @@ internal class MultiSystemProcessing
 					msInfo.YcDefinitionColorKey = mergedRange.YcDefinitionColorKey;
 					multiSystemRangeList.Add(msInfo);
 					mergedRange.indexFirstRow = interruptingRange.ToRow + 1;
-					resultingRange++;
 				}
 
 				// The interrupting range starts inside and runs past the last row, so the part
@@ -207,7 +205,6 @@ internal class MultiSystemProcessing
 					msInfo.YcDefinitionColorKey = mergedRange.YcDefinitionColorKey;
 					multiSystemRangeList.Add(msInfo);
 					mergedRange.indexFirstRow = interruptingRange.FromRow;
-					resultingRange++;
 				}
 			}
 		}
@@ -446,8 +443,8 @@ internal class MultiSystemProcessing
 		//outside of foreach loop
 		if (multiSystemRangeList.Any())
 		{
-			// Marks the final range after all splits and removals.
-			multiSystemRangeList.Last().IsLastRange = true;
+			// Marks the range that ends last after all splits and removals.
+			multiSystemRangeList.OrderBy(r => r.indexLastRow).Last().IsLastRange = true;
 		}
 	}
 }
