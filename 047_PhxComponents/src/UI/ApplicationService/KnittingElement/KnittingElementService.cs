@@ -190,11 +190,12 @@ namespace Phx.Components.UI.ApplicationService.KnittingElement
             var localizer = DependencyInjectionFactory.GetInstance<ILocalizer>();
             // The localizer hands back the element that belongs to the project through the out
             // parameter; the name is written on that element, not on the loaded one.
-            localizer.LocalizeYarnElement(csn, yarnElementCollection, out data, true);
-            // The name is made unique against the collection after localization, so the collection
-            // the check reads is the one the element was localized into. The base name is the file
+            // The name is made unique against the collection before localization, so the element's
+            // own entry is not counted. The base name is the file
             // name without extension, set on the loaded object before localizing.
-            data.MetaData.Name = ValidateNameForYarnType(csn.MetaData.Name, yarnElementCollection);
+            var uniqueName = ValidateNameForYarnType(csn.MetaData.Name, yarnElementCollection);
+            localizer.LocalizeYarnElement(csn, yarnElementCollection, out data, true);
+            data.MetaData.Name = uniqueName;
             // Returns null if the localized result is not a yarn type.
             return data as IYarnTypeData;
         }
@@ -214,10 +215,11 @@ namespace Phx.Components.UI.ApplicationService.KnittingElement
             var localizer = DependencyInjectionFactory.GetInstance<ILocalizer>();
             // The localizer hands back the element that belongs to the project through the out
             // parameter; the name is written on that element, not on the loaded one.
+            // Same order as the yarn type import: name from the file, make the name unique among
+            // existing yarn textures, then localize.
+            var uniqueName = ValidateNameForYarnTexture(csn.MetaData.Name, yarnElementCollection);
             localizer.LocalizeYarnElement(csn, yarnElementCollection, out data, true);
-            // Same order as the yarn type import: name from the file, localize, then make the name
-            // unique among existing yarn textures.
-            data.MetaData.Name = ValidateNameForYarnTexture(csn.MetaData.Name, yarnElementCollection);
+            data.MetaData.Name = uniqueName;
             // Returns null if the localized result is not a yarn texture.
             return data as IYarnTextureData;
         }
