@@ -245,7 +245,7 @@ namespace Phx.Components.UI.ApplicationService.Services
         StateData = editPatternElement.StateData,
         PatternElementLocalViewModel = patternElementLocalViewModel,
         Offset = offset,
-        OpenFloating = true,
+        OpenFloating = false,
       };
     }
 
