@@ -390,6 +390,12 @@ namespace Phx.Components.UI.BasicControls.Behavior
         /// </summary>
         private void UnRegister()
         {
+            this.listBox.Loaded -= this.OnListBoxLoaded;
+            if (this.scrollContent == null)
+            {
+                return;
+            }
+
             this.StopSelection();
 
             this.listBox.PreviewMouseLeftButtonDown -= this.OnPreviewMouseLeftButtonDown;
