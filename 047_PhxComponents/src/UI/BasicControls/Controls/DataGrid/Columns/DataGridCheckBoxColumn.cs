@@ -156,7 +156,7 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Columns
       // && binds tighter than ||, so this is (left click over the icon) or a Space key-down;
       // IsMouseOver is only reached when the args are mouse args, so its cast cannot fail.
       if (IsMouseLeftButtonDown(editingEventArgs) && IsMouseOver(checkAbleIcon, editingEventArgs) || IsSpaceKeyDown(editingEventArgs))
-        checkAbleIcon.IsChecked = enteredValue;
+        checkAbleIcon.IsChecked = !enteredValue;
 
       return enteredValue;
     }
