@@ -141,9 +141,9 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Columns
         if (selectedItemBinding != value)
         {
           var b = value as Binding;
-          // OneWay as well: picking an item in the editor does not push it back through this
+          // TwoWay: picking an item in the editor pushes it back through this
           // binding.
-          if (b != null) b.Mode = BindingMode.OneWay;
+          if (b != null) b.Mode = BindingMode.TwoWay;
 
           selectedItemBinding = value;
           CoerceValue(IsReadOnlyProperty);
