@@ -193,8 +193,7 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Controls
             var popupContent = VisualHelperClass.FindVisualParent<Border>(e.OriginalSource as FrameworkElement,
                 PopupContentTemplateName);
 
-            // Capture still held by this button, or lost by the button itself, keeps the drop-down
-            // open.
+            // Capture still held by this button keeps the drop-down open.
             if (Equals(Mouse.Captured, reference))
             {
                 return;
@@ -202,6 +201,17 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Controls
 
             if (Equals(e.OriginalSource, reference))
             {
+                // Capture lost by the button itself closes the drop-down unless it moved into the
+                // popup content or was released by a click inside it.
+                var capturedContent = Mouse.Captured == null ? null : VisualHelperClass.FindVisualParent<Border>(
+                    Mouse.Captured as FrameworkElement, PopupContentTemplateName);
+                var keepOpen = Mouse.Captured == null
+                    ? reference.popupContent != null && reference.popupContent.IsMouseOver
+                    : capturedContent != null && Equals(capturedContent, reference.popupContent);
+                if (!keepOpen)
+                {
+                    reference.Close();
+                }
                 return;
             }
             // Capture lost to an element outside the popup content closes the drop-down.
