@@ -118,8 +118,8 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Controls
         private void ForwardBinding()
         {
             BindingBase binding;
-            // A source property set without a binding clears any binding on Text instead of
-            // copying the value.
+            // A source property set without a binding clears any binding on Text and copies
+            // the value.
             if (IsDefaultValue)
             {
                 binding = GetBinding(DefaultValueTextProperty);
@@ -151,6 +151,7 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid.Controls
             else
             {
                 BindingOperations.ClearBinding(this, TextProperty);
+                Text = IsDefaultValue ? DefaultValueText : ValueText;
             }
         }
         #endregion
