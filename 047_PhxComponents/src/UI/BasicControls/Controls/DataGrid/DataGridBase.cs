@@ -434,15 +434,13 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
                 validator = TextBoxBehavior.Validation(textBox);
             }
 
-            // A null result is validated as an empty string so that the ToString call below cannot
-            // fail.
-            if (value == null)
-                value = string.Empty;
+            // A null result is validated as an empty string but is still written as null.
+            var validationText = value == null ? string.Empty : value.ToString();
 
             var hasError = false;
 
             if (validator != null)
-                hasError = !TextBoxBehavior.IsInputValid(validator, value.ToString());
+                hasError = !TextBoxBehavior.IsInputValid(validator, validationText);
 
             if (!isConverted.HasValue)
                 return;
@@ -1425,6 +1423,8 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
                             RemoveColumn(column);
                     break;
                 case NotifyCollectionChangedAction.Reset:
+                    foreach (var column in columnHash.Values.ToList())
+                        RemoveColumn(column);
                     InitialColumns(this, ColumnsSource);
                     break;
             }
@@ -1551,7 +1551,7 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
         {
             // Searches only rows that have containers. Under virtualization a row out of view
             // returns null.
-            return GetRows().FirstOrDefault(row => row.GetIndex() == index);
+            return GetRows().FirstOrDefault(row => row != null && row.GetIndex() == index);
         }
 
         /// <summary>
