@@ -749,7 +749,8 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
 
                 var dataGridDragDropItem = dataGridRow.Item as IDataGridDragDropItem;
 
-                if (dataGridDragDropItem != null && dargTargetItem.CanDropItem(dataGridDragDropItem))
+                if (dataGridDragDropItem != null &&
+                    (dargTargetItem == null || dargTargetItem.CanDropItem(dataGridDragDropItem)))
                 {
                     // Tells the row whether the drop lands below or above the dragged row, by
                     // comparing row indices.
