@@ -680,8 +680,8 @@ namespace Phx.Components.UI.BasicControls.Controls
             // decrease goes to -StepSize.
             if (valueToChange is null)
             {
-                // With NaN limits the comparison is false, so an empty control with no limits
-                // jumps to NaN rather than to 0.
+                // A limit that is NaN counts as unset, so an empty control with no limits starts
+                // at 0.
                 if (ValueInRange(0, this.Minimum, this.Maximum))
                 {
                     valueToChange = 0d;
@@ -748,7 +748,7 @@ namespace Phx.Components.UI.BasicControls.Controls
 
         private static bool ValueInRange(double value, double minimum, double maximum)
         {
-            return (value >= minimum) && (value <= maximum);
+            return (double.IsNaN(minimum) || value >= minimum) && (double.IsNaN(maximum) || value <= maximum);
         }
 
         private static object CoerceMaximum(DependencyObject element, object basevalue)
@@ -1100,10 +1100,9 @@ namespace Phx.Components.UI.BasicControls.Controls
         /// <summary>
         /// Commits the typed text. Text that parses as a number becomes Value only if the text
         /// box's validator accepts it; otherwise Value falls back to the last accepted value. With
-        /// no validator on the text box, parsed text never updates lastValidValue, so Value is
-        /// reset to the previous accepted value. Empty text becomes null only when CanBeNull is
-        /// set; otherwise the last accepted value is restored, and nothing changes if there is none
-        /// yet.
+        /// no validator on the text box, parsed text is accepted as it is. Empty text becomes null
+        /// only when CanBeNull is set; otherwise the last accepted value is restored, and nothing
+        /// changes if there is none yet.
         /// </summary>
         private void OnPreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs eventArgs)
         {
@@ -1116,6 +1115,11 @@ namespace Phx.Components.UI.BasicControls.Controls
                         this.InternalValue = parsed;
                         this.lastValidValue = this.InternalValue;
                     }
+                }
+                else
+                {
+                    this.InternalValue = parsed;
+                    this.lastValidValue = this.InternalValue;
                 }
 
                 // Runs even when validation failed, so rejected input snaps back to the last
