@@ -249,13 +249,13 @@ namespace Phx.Components.UI.BasicControls.Controls
         /// <param name="e">The event data.</param>
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            // Enter commits and Escape cancels even when the control is not in edit mode; base
-            // handling always runs afterwards.
+            // Enter commits even when the control is not in edit mode, Escape cancels only in edit
+            // mode; base handling always runs afterwards.
             if (e.Key == Key.Enter || e.Key == Key.Return)
             {
                 CommitEditing();
             }
-            else if (e.Key == Key.Escape)
+            else if (e.Key == Key.Escape && IsEditMode)
             {
                 CancelEditing();
             }
@@ -296,9 +296,9 @@ namespace Phx.Components.UI.BasicControls.Controls
             {
                 element.isCanceled = false;
                 // Undoes a change that arrives after a cancel by writing the old value back, which
-                // raises this callback again with the flag already cleared. A null old value makes
-                // ToString throw.
-                element.EditableText = dependencyPropertyChangedEventArgs.OldValue.ToString();
+                // raises this callback again with the flag already cleared. A null old value is
+                // written back as null.
+                element.EditableText = (string)dependencyPropertyChangedEventArgs.OldValue;
             }
         }
 
