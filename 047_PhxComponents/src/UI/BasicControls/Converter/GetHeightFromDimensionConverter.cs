@@ -49,11 +49,11 @@ namespace Phx.Components.UI.BasicControls.Converter
         }
 
         /// <summary>
-        /// Returns null instead of throwing, so a two-way binding does not write back a value.
+        /// Returns Binding.DoNothing instead of throwing, so a two-way binding does not write back a value.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return null;
+            return Binding.DoNothing;
         }
 
         #endregion
