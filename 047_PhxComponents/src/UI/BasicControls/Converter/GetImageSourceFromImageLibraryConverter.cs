@@ -45,6 +45,10 @@ namespace Phx.Components.UI.BasicControls.Converter
                         ///Wenn an preset Stelle die Breite und die Höhe stand, dann auch den Source alls Bitmap generieren.
                         ///Nur so sind sichere verschiedene Breiten und Höhen zu generieren.
                         var brush = ImageLibrary.LoadDrawingBrush(s);
+                        if (brush == null)
+                        {
+                            return null;
+                        }
                         // A non-empty viewbox overrides the size from the name, so the bitmap
                         // matches the drawing's own extent.
                         if (brush.Viewbox != new System.Windows.Rect())
