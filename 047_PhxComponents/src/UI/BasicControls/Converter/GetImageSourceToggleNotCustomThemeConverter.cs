@@ -35,18 +35,17 @@ namespace Phx.Components.UI.BasicControls.Converter
                     int size = 16;
                     // The size is read from the two digits before the "_White" suffix, or else
                     // from the last two characters. "Edit24_White" gives 24 and "Edit24" gives 24.
-                    // Names shorter than 6, or shorter than 8 when ending in "_White", make
-                    // Substring throw.
-                    if (sParameter.Substring(sParameter.Length - 6, 6) == "_White")
+                    // Names too short to hold the two digits keep the default size.
+                    if (sParameter.EndsWith("_White", StringComparison.Ordinal))
                     {
-                        if (int.TryParse(sParameter.Substring(sParameter.Length - 8, 2), out int width))
+                        if (sParameter.Length >= 8 && int.TryParse(sParameter.Substring(sParameter.Length - 8, 2), out int width))
                         {
                             size = width;
                         }
                     }
                     else
                     {
-                        if (int.TryParse(sParameter.Substring(sParameter.Length - 2, 2), out int height))
+                        if (sParameter.Length >= 2 && int.TryParse(sParameter.Substring(sParameter.Length - 2, 2), out int height))
                         {
                             size = height;
                         }
@@ -56,7 +55,7 @@ namespace Phx.Components.UI.BasicControls.Converter
                     if (!isShown)
                     {
                         ///Hier wird dann geprüft ob der String auf _White endet, falls nicht wird "_White" angehängt.
-                        if (sParameter.Substring(sParameter.Length - 6, 6) == "_White")
+                        if (sParameter.EndsWith("_White", StringComparison.Ordinal))
                         {
                             sParameter = sParameter.Remove(sParameter.Length - 6, 6);
                         }
@@ -83,10 +82,10 @@ namespace Phx.Components.UI.BasicControls.Converter
         {
             if (values.Length > 0)
             {
-                // Non-null values are concatenated through ToString and passed as the value with
-                // no parameter.
-                var convertString = values.Where(value => value != null).Aggregate(string.Empty, (current, value) => current + value);
-                return Convert(convertString, null, null, null);
+                // The bool value is passed as the value and the image name value as the parameter.
+                var isShownValue = values.FirstOrDefault(value => value is bool);
+                var imageName = values.FirstOrDefault(value => value is string);
+                return Convert(isShownValue, targetType, imageName, culture);
             }
 
             return null;
