@@ -14,6 +14,10 @@ public class ControlAdorner(UIElement adornedElement) : System.Windows.Documents
 {
     private System.Windows.Controls.Control? child;
 
+    private Transform? appliedTransform;
+
+    private Transform? baseTransform;
+
     /// <summary>
     /// Gets or sets the child.
     /// </summary>
@@ -113,10 +117,15 @@ public class ControlAdorner(UIElement adornedElement) : System.Windows.Documents
             return;
         }
 
-        Transform? tempTransform2 = RenderTransform;
+        if (!ReferenceEquals(RenderTransform, appliedTransform))
+        {
+            baseTransform = RenderTransform;
+        }
+
+        Transform? tempTransform2 = baseTransform;
         // An existing non-identity transform is combined with the offset and flattened into a
-        // single MatrixTransform. Because of this, each arrange pass adds to the transform from
-        // the previous pass.
+        // single MatrixTransform. The transform in place before the adorner positioned itself is
+        // kept as the base, so each arrange pass starts again from that base.
         if (tempTransform2 is null || tempTransform2 == Transform.Identity)
         {
             RenderTransform = (Transform)tempTransform;
@@ -129,5 +138,7 @@ public class ControlAdorner(UIElement adornedElement) : System.Windows.Documents
             // ReSharper disable once RedundantCast
             RenderTransform = (Transform)new MatrixTransform(tempTransformGroup.Value);
         }
+
+        appliedTransform = RenderTransform;
     }
 }
