@@ -167,7 +167,14 @@ namespace Phx.Components.UI.BasicControls.Helpers
                         // Arrays, lists and dictionaries are stepped into only when more segments
                         // follow; a trailing indexed segment returns the collection property
                         // itself.
-                        if (element.GetType().IsArray)
+                        if (element == null)
+                        {
+                            if (i != splittedPropName.Length)
+                            {
+                                hostElement = null;
+                            }
+                        }
+                        else if (element.GetType().IsArray)
                         {
                             if (element is Array elementList)
                             {
