@@ -26,9 +26,8 @@ public class IsStringRule : ValidationRule
 
     public override bool ValidateInput(string text)
     {
-        Regex regex = new Regex(@"[a-zA-Z]");
-
-        return regex.IsMatch(text);
+        // Partial input may still gain a letter later, so any text is accepted while typing.
+        return true;
     }
 
     #endregion
