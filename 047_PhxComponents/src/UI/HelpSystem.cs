@@ -79,6 +79,8 @@ internal class HelpSystem : IHelpSystem
                         return;
                     }
 
+                    try
+                    {
                     // The marker is removed first, so an interrupted extraction is redone next
                     // time.
                     if (File.Exists(ApplicationSettings.Directories.ApplicationHelpDirectory + "_.installed"))
@@ -121,8 +123,12 @@ internal class HelpSystem : IHelpSystem
                     // The marker is written only after every entry is extracted.
                     File.WriteAllText(ApplicationSettings.Directories.ApplicationHelpDirectory + "_.installed", newHelpFileInfo.Length.ToString());
 
-                    mutex.ReleaseMutex();
-                    mutex.Dispose();
+                    }
+                    finally
+                    {
+                        mutex.ReleaseMutex();
+                        mutex.Dispose();
+                    }
                 };
                 // Blocks until the extraction delegate has run in the progress dialog.
                 progress.DoModal(Application.Current.MainWindow);
@@ -165,10 +171,13 @@ internal class HelpSystem : IHelpSystem
                 if (!createdNew)
                     return;
 
+                TaskbarIcon taskbar = null;
+                try
+                {
                 if (File.Exists(ApplicationSettings.Directories.ApplicationHelpDirectory + "_.installed"))
                     File.Delete(ApplicationSettings.Directories.ApplicationHelpDirectory + "_.installed");
 
-                var taskbar = new TaskbarIcon { IconSource = ImageLibrary.LoadBitmap("Resources/Images/Icons/HelpInstall.ico") };
+                taskbar = new TaskbarIcon { IconSource = ImageLibrary.LoadBitmap("Resources/Images/Icons/HelpInstall.ico") };
                 taskbar.ShowBalloonTip(string.Empty, TranslationManager.Translation["HelpSystem_Install_Background"].ToString(),
                     BalloonIcon.Info);
 
@@ -201,11 +210,15 @@ internal class HelpSystem : IHelpSystem
                 }
 
                 File.WriteAllText(ApplicationSettings.Directories.ApplicationHelpDirectory + "_.installed", newHelpFileInfo.Length.ToString());
-                taskbar.HideBalloonTip();
-                taskbar.Dispose();
+                }
+                finally
+                {
+                    taskbar?.HideBalloonTip();
+                    taskbar?.Dispose();
 
-                mutex.ReleaseMutex();
-                mutex.Dispose();
+                    mutex.ReleaseMutex();
+                    mutex.Dispose();
+                }
             }
         }
     }
