@@ -453,7 +453,7 @@ namespace Phx.Components.UI
 
                 content.Children.Add(formBrush);
 
-                DrawingGroup outlineBrush = GetResource(technicOutlineResource);
+                DrawingGroup outlineBrush = string.IsNullOrEmpty(technicOutlineResource) ? null : GetResource(technicOutlineResource);
                 if (outlineBrush != null)
                 {
                     if (isSelected)
