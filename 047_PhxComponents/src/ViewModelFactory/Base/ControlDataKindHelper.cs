@@ -163,8 +163,7 @@ namespace Phx.Components.ViewModelFactory.Base
         public static ControlDataKind ToControlDataKind(this TableKind dataKind)
         {
             // Only kinds that have a data table are mapped here, and every other TableKind maps to
-            // 0. This must stay the inverse of ToTableKind, with one exception:
-            // PresserFootCorrection maps in this direction only, so its round trip gives 0.
+            // 0. This must stay the inverse of ToTableKind.
             switch (dataKind)
             {
                 case TableKind.CarriageSpeed:
@@ -293,8 +292,7 @@ namespace Phx.Components.ViewModelFactory.Base
         /// </summary>
         public static TableKind ToTableKind(this ControlDataKind dataKind)
         {
-            // Kinds without a data table map to 0. PresserFootCorrection also maps to 0 here,
-            // although TableKind.PresserFootCorrection converts to it in the other direction.
+            // Kinds without a data table map to 0.
             switch (dataKind)
             {
                 case ControlDataKind.CarriageSpeed:
@@ -303,6 +301,8 @@ namespace Phx.Components.ViewModelFactory.Base
                     return TableKind.Cycle;
                 case ControlDataKind.RackingCorrection:
                     return TableKind.RackingCorrection;
+                case ControlDataKind.PresserFootCorrection:
+                    return TableKind.PresserFootCorrection;
                 case ControlDataKind.TakeDownAuxiliary:
                     return TableKind.TakeDownAuxiliary;
                 case ControlDataKind.TakeDownMain:
