@@ -80,10 +80,7 @@ public class DefaultPatternElementLocalViewModel : BindingBase, IPatternElementL
 
 	public IStateDataBase StateData
 	{
-		get
-		{
-			return this.StateData;
-		}
+		get;
 	}
 
 	/// <summary>
