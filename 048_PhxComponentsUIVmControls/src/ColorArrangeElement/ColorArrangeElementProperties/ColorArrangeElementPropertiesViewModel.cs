@@ -214,8 +214,13 @@ public class ColorArrangeElementPropertiesViewModel : ViewModelBase, ICleanup
                 stateData = null;
             }
 
+            if (colorArrangementMetaData != null)
+                colorArrangementMetaData.Changed -= OnColorArrangementMetaDataChanged;
+
             colorArrangementData = value;
             colorArrangementMetaData = colorArrangementData.MetaData;
+            if (colorArrangementMetaData != null)
+                colorArrangementMetaData.Changed += OnColorArrangementMetaDataChanged;
 
             stateData = colorArrangementData.StateData;
             stateData.Changed += OnStateDataChanged;
