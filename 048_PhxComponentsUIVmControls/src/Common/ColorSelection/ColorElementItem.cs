@@ -99,8 +99,7 @@ namespace Phx.Components.UI.VmControls.Common.ColorSelection
             get
             {
                 // Index 0 holds the normal brush and index 1 the ghost-mode brush. The cache is
-                // never cleared, so a brush built for the first ActiveItem stays in use after
-                // UpdateActiveItem switches to another item.
+                // cleared when UpdateActiveItem switches to another item.
                 if (!brushCache.ContainsKey(0))
                 {
                     brushCache[0] = TableColorBrushCreator.CreateBrush(ActiveItem, false, false, false, false);
@@ -331,6 +330,7 @@ namespace Phx.Components.UI.VmControls.Common.ColorSelection
             ActiveItem.ItemChanged -= OnColorItemViewModelPropertyChanged;
 
             ActiveItem = newItem;
+            brushCache.Clear();
             if (ActiveItem != null)
             {
                 // Unsubscribing before subscribing keeps a single handler when the new item is
