@@ -75,6 +75,12 @@ public class YarnCarrierColorControlViewModel : ColorBaseViewModel<YarnCarrierCo
         // The unsubscribe mirrors the condition under which Init subscribed.
         if (PatternProjectDataViewModel is not null && IsWithGlobalStatusSynchronized)
             PatternProjectDataViewModel.PatternCollectionViewModel.ConfigurationDataViewModel.ConfigurationChanged -= OnConfigurationChanged;
+        if (PatternProjectDataViewModel is not null && PatternProjectDataViewModel.ProjectKind is PatternProjectKind.Pattern)
+        {
+            var pco = PatternProjectDataViewModel.PatternCollectionViewModel;
+            pco.CurrentSinglePatternChanged -= OnCurrentSinglePatternChanged;
+            pco.MachineDataViewModel.MachineExchanged -= OnMachineExchange;
+        }
         base.Cleanup();
     }
 
