@@ -795,6 +795,7 @@ public class DxfImportToolViewModel : ViewModelBase
             {
                 ResourceString messageBoxContent = this.Translation["DxfImport_MessageBox_FileReadFailed"];
                 PhxMessageBox.Show(messageBoxContent.ToString(), MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
             }
 
             if (Environment.UserName == "devuser1" || Environment.UserName == "devuser2")
