@@ -137,8 +137,8 @@ namespace Phx.Components.UI.VmControls.Common.DxfImport
       this.DxfImportToolViewModel.SaveSuccessful  -= this.DxfImportToolViewModelOnSaveSuccessful;
       this.DxfImportToolViewModel.SaveFailed      -= this.DxfImportToolViewModelOnSaveFailed;
 
-      this.TableLayerViewModel.Cleanup();
-      this.TableShapeElementViewModel.Cleanup();
+      this.TableLayerViewModel?.Cleanup();
+      this.TableShapeElementViewModel?.Cleanup();
 
       this.DxfImportToolViewModel.Cleanup();
 
@@ -324,8 +324,8 @@ namespace Phx.Components.UI.VmControls.Common.DxfImport
     public override void OnLanguageChanged()
     {
       this.OnPropertyChanged(() => this.Translation);
-      this.TableLayerViewModel.OnLanguageChanged();
-      this.TableShapeElementViewModel.OnLanguageChanged();
+      this.TableLayerViewModel?.OnLanguageChanged();
+      this.TableShapeElementViewModel?.OnLanguageChanged();
       base.OnLanguageChanged();
     }
 
@@ -422,8 +422,8 @@ namespace Phx.Components.UI.VmControls.Common.DxfImport
     private void DxfImportToolViewModelOnLoadSuccessful(object sender,EventArgs e)
     {
       // The tables are built only after a successful load, because they read the loaded drawing.
-      // Until then both are null. CheckLayersAndUpdateVisibilityOfVertices, Cleanup,
-      // OnLanguageChanged and UpdateVisibilityOfAllEntities dereference them directly.
+      // Until then both are null. CheckLayersAndUpdateVisibilityOfVertices and
+      // UpdateVisibilityOfAllEntities dereference them directly.
       this.TableLayerViewModel = new TableLayerViewModel(this.DxfImportToolViewModel);
       this.OnPropertyChanged(() => this.TableLayerViewModel);
 
