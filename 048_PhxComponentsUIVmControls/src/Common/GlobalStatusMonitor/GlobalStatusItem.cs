@@ -156,6 +156,7 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusMonitor
                 }
                 else
                 {
+                    children = new List<GlobalStatusItem>();
                     if (HasItems)
                     {
                         // Add a dummy child so the expander shows up (even though we don't know what children we have until we're expanded)
