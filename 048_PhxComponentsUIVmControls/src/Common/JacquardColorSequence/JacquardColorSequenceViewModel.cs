@@ -259,6 +259,11 @@ namespace Phx.Components.UI.VmControls.Common.JacquardColorSequence
             JacquardColorItems.Clear();
             colorSelection.ClearSelectedColorChangedEventHandlers();
             colorSelection.Cleanup();
+            if (CurrentItem2 != null)
+            {
+                CurrentItem2.TableItemChanged -= OnCurrentItemChanged;
+                CurrentItem2.ItemsCollectionChanged -= OnCurrentItemChanged;
+            }
         }
 
         public void Update2(ITableItemRefJacquard jacquardItemViewModel)
