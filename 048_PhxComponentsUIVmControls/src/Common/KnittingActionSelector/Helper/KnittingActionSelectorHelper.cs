@@ -554,23 +554,15 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
                     // selection is cleared.
                     UnionKeKeyOrId parsedKeyOrId = UnionKeKeyOrId.Parse(value.Item1);
                     // An Id selection keeps the current pattern element and color arrangement
-                    // flags. Only a Key selection takes them from the copied tuple, and only to
-                    // set them, never to clear them.
+                    // flags. Only a Key selection takes them from the copied tuple.
                     if (parsedKeyOrId.IsId)
                     {
                         KeyOrId = parsedKeyOrId;
                     }
                     else
                     {
-                        if (value.Item3)
-                        {
-                            isPatternElementSelected = true;
-                        }
-
-                        if (value.Item4)
-                        {
-                            isColorArrangementSelected = true;
-                        }
+                        isPatternElementSelected = value.Item3;
+                        isColorArrangementSelected = value.Item4;
 
                         KeyOrId = parsedKeyOrId;
                     }
@@ -1982,8 +1974,8 @@ namespace Phx.Components.UI.VmControls.Common.KnittingActionSelector.Helper
                             return false;
                         }
 
-                        // The color arrangement flag is not set on this import path.
-                        SetKeyOrIdAfterDrop(new UnionKeKeyOrId(colorArrangementData.Key));
+                        // The color arrangement flag is set on this import path.
+                        SetKeyOrIdAfterDrop(new UnionKeKeyOrId(colorArrangementData.Key), false, true);
                         return true;
                     }
                     else
