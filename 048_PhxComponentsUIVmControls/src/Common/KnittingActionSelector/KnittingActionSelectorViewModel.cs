@@ -501,7 +501,15 @@ public class KnittingActionSelectorViewModel : ViewModelBase, IDropKnittingActio
         if (retVal)
         {
             blockFolderSelectionChanged = true;
-            UpdateBreadcrumb(KeyOrId);
+            KnittingActionBreadcrumbViewModel.SelectedFolderChanged -= OnSelectedFolderChanged;
+            try
+            {
+                UpdateBreadcrumb(KeyOrId);
+            }
+            finally
+            {
+                KnittingActionBreadcrumbViewModel.SelectedFolderChanged += OnSelectedFolderChanged;
+            }
             blockFolderSelectionChanged = false;
             doNotOpenComboBox = false;
             OnPropertyChanged(() => SelectedKnittingActionItemViewModel);
