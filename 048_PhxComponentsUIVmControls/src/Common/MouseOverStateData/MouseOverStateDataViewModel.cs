@@ -1725,6 +1725,7 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
                     // predefined definitions
                     SymbolId = symbolId;
                     NeedleActions = null;
+                    KnittingElementKey = KeKey16.Empty;
                     KnittingElementOffsetX = offsetX;
                     KnittingElementOffsetY = offsetY;
                     SymbolId = symbolId;
@@ -2315,9 +2316,10 @@ namespace Phx.Components.UI.VmControls.Common.MouseOverStateData
 
         private void UpdateYarnCarrierColorItems()
         {
-            // The plating entry is cleared on every call, so it only stays set when this call
-            // finds a plating colour.
+            // The plating and multi-system entries are cleared on every call, so each only stays
+            // set when this call finds a matching colour.
             TableItemPlatingYarnCarrierViewModel = null;
+            TableItemMultiSystemYarnCarrierViewModel = null;
 
             // Yarn carrier details only exist for technic and recolor slim states, and only for a
             // resolved, non-zero colour.
