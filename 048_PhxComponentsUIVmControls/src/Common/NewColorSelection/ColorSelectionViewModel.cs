@@ -1055,7 +1055,7 @@ namespace Phx.Components.UI.VmControls.Common.NewColorSelection
                             sCaption, MessageBoxButton.YesNo, MessageBoxImage.Warning);
 
                         if (result == MessageBoxResult.No)
-                            subItems = subItems.Intersect(usedSubColors).ToList();
+                            subItems = subItems.Except(usedSubColors).ToList();
                     }
                 }
 
