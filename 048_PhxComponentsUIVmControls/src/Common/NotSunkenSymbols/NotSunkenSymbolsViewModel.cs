@@ -47,6 +47,7 @@ namespace Phx.Components.UI.VmControls.Common.NotSunkenSymbols
                 return;
             }
             InitOthers();
+            GsChanged();
         }
         #endregion
 
