@@ -70,10 +70,11 @@ public class RowRangeMarkSelectionViewModel : BindingBase, ICleanup
                 // A new grouper is fetched on every assignment and its groups are rebuilt from the
                 // new module data.
                 rowRangeGrouper = DependencyInjectionFactory.GetInstance<IRowRangeGrouper>();
-                rowRangeGrouper.CreateRowRangeGroups(value);
+                if (value != null)
+                    rowRangeGrouper.CreateRowRangeGroups(value);
 
-                // Dereferences moduleData, so assigning null throws here.
-                RowRangeMarkTable = moduleData.TableRowRangeMark;
+                // A null moduleData leaves the table null, so the groups are cleared below.
+                RowRangeMarkTable = moduleData?.TableRowRangeMark;
 
                 if (rowRangeGrouper != null && RowRangeMarkTable != null)
                 {
