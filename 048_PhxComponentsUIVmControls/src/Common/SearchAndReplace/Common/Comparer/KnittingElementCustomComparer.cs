@@ -56,11 +56,11 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Comparer
                         case KnittingActionSelectionItemType.Default:
                             return 0;
 
-                        // A Default entry goes below Empty and not-found entries, but above every
+                        // A Default entry goes above Empty and not-found entries, and above every
                         // element, folder and move-up entry.
                         case KnittingActionSelectionItemType.Empty:
                         case KnittingActionSelectionItemType.KnittingElementNotFound:
-                            return 1;
+                            return LeftItemToUpper;
 
                         case KnittingActionSelectionItemType.ChangeDirectory:
                         case KnittingActionSelectionItemType.KnittingElement:
@@ -75,8 +75,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Comparer
 
                 // Empty
                 case KnittingActionSelectionItemType.Empty:
-                    // Empty goes below Default and not-found, yet Default also goes below Empty,
-                    // so these pairs give 1 from both sides.
+                    // Empty goes below Default and not-found.
                     switch (rightItemViewModel.Type)
                     {
                         case KnittingActionSelectionItemType.Default:
@@ -99,8 +98,8 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Comparer
 
                 // KnittingElementNotFound
                 case KnittingActionSelectionItemType.KnittingElementNotFound:
-                    // Not-found goes below Default and above Empty, Default likewise goes below
-                    // not-found, and Empty goes below not-found.
+                    // Not-found goes below Default and above Empty, and Empty goes below
+                    // not-found.
                     switch (rightItemViewModel.Type)
                     {
                         case KnittingActionSelectionItemType.Default:
