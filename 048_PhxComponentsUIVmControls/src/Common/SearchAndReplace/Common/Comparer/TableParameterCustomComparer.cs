@@ -41,9 +41,8 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Comparer
             // y TableRef und x eine TableRow TakeDownMainAdditional
             if (y is ITableItemRefBaseViewModel yTableRef && x is IControlDataItemTakeDownMainAdditionalViewModel)
             {
-                // Returns 0 rather than 1 here, so a TakeDownMainAdditional row counts as equal to
-                // a table reference it follows.
-                return 0;
+                // Returns 1 here, so a TakeDownMainAdditional row sorts after a table reference.
+                return 1;
             }
 
             if (x is ITableItemRefBaseViewModel xTableRef && y is IControlDataItemYpiAdditionalViewModel)
@@ -54,7 +53,7 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.Common.Comparer
             // y TableRef und x eine TableRow YpiAdditional
             if (y is ITableItemRefBaseViewModel yTableRef1 && x is IControlDataItemYpiAdditionalViewModel)
             {
-                return 0;
+                return 1;
             }
 
             // Two table references keep the order given by their own CompareTo.
