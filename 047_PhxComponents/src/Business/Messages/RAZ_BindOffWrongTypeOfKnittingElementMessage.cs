@@ -22,7 +22,7 @@ namespace Phx.Components.Business.Messages
             AddParameter("Module", KnittingElement.ToString());
             this.KnittingElement = KnittingElement;
             BackReferencePins.PinPositions.Add(new ValueTuple<uint?, uint, ControlDataKind?>(pinPosition.X, pinPosition.Y, null));
-            DevelopmentMessage = "Wrong type of knitting element for bind off: KE/NA {1}";
+            DevelopmentMessage = "Wrong type of knitting element for bind off: KE/NA {0}";
         }
 
         public RAZ_BindOffWrongTypeOfKnittingElementMessage(string KnittingElement, IEnumerable<ValueTuple<uint?, uint, ControlDataKind?>> pinPositions) : base(EvidenceMessageKind.RAZ, ShapeToFormMessageKind.RAZ_BindOffWrongTypeOfKnittingElement, false)
@@ -38,7 +38,7 @@ namespace Phx.Components.Business.Messages
             {
                 BackReferencePins.PinPositions.Clear();
             }
-            DevelopmentMessage = "Wrong type of knitting element for bind off: KE/NA {1}";
+            DevelopmentMessage = "Wrong type of knitting element for bind off: KE/NA {0}";
         }
 
         public string KnittingElement { get; private set; }
