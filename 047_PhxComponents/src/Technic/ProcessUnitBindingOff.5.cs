@@ -134,8 +134,8 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
 		stateRowIndex = row.RowIndex;
 		colorIndex = actRangeInfo.RefColorIndex - 1;
 		// For rows below the reference, it walks back through the state to the previous row that
-		// knits inside the needle range and counts the rows passed over. stateRow can end up null
-		// when the start is reached.
+		// knits inside the needle range and counts the rows passed over. When the start is
+		// reached without such a row, this tile row is dropped.
 		for (int i = refIndex - 1; i >= 0; i--)
 		{
 			if (list[i].RangeMarkRanges != null || (list[i].SymbolId != SymbolId.BINDING_OFF_BEGIN && list[i].SymbolId != SymbolId.BINDING_OFF_END))
@@ -151,6 +151,10 @@ public partial class ProcessUnitBindingOff : ProcessUnitTechnicBase, IProcessUni
 					break;
 				}
 				skippedRows++;
+			}
+			if (stateRow == null)
+			{
+				continue;
 			}
 			RangeInsertInfo insertInfo = new RangeInsertInfo
 			{
