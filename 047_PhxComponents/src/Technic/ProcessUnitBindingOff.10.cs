@@ -530,8 +530,8 @@ namespace Phx.Components.Technic
                     else
                     {
                         // Otherwise colorIndex wraps around the list. Example: 4 colours and
-                        // colorIndex 6 give index 2.
-                        int mod = Math.Abs((int)colorIndex % actRangeInfo.Colors.Count);
+                        // colorIndex 6 give index 2, and colorIndex -1 gives index 3.
+                        int mod = (((int)colorIndex % actRangeInfo.Colors.Count) + actRangeInfo.Colors.Count) % actRangeInfo.Colors.Count;
                         return new Tuple<Key16, Key16>(actRangeInfo.Colors[mod], actRangeInfo.Ycolors[mod]);
                     }
                 }
