@@ -28,5 +28,21 @@ namespace Phx.Tests.Technic
 
             Assert.Equal((CarriageDirection.RightToLeft, true, CarriageDirection.RightToLeft), (row, changed, left.Direction));
         }
+
+        [Fact]
+        public void TryToGetUniqueCarDir_EachPieceKeepsItsOwnDirectionForTheNextVisualRow()
+        {
+            var unit = (ProcessUnitCarriageDirection)RuntimeHelpers.GetUninitializedObject(typeof(ProcessUnitCarriageDirection));
+            typeof(ProcessUnitCarriageDirection).GetField("sharedMethods", BindingFlags.NonPublic | BindingFlags.Instance)!
+                .SetValue(unit, RuntimeHelpers.GetUninitializedObject(typeof(ProcessUnitSharedMethods)));
+            var first = new CarriageDirectionState.DataPerFabricPiece { FirstRowIndexOfCurrentVNeck = int.MaxValue, supportedInsideShapeSpans = [new PhxSpan<int>(0, 10)] };
+            var second = new CarriageDirectionState.DataPerFabricPiece { FirstRowIndexOfCurrentVNeck = int.MaxValue, supportedInsideShapeSpans = [new PhxSpan<int>(20, 10)] };
+            var left = new YcRangeInfo(65, 0, 4, 1, 0, -1) { Direction = CarriageDirection.LeftToRight };
+            var right = new YcRangeInfo(66, 20, 4, 1, 0, -1) { Direction = CarriageDirection.RightToLeft };
+
+            unit.TryToGetUniqueCarDir([left, right], true, [first, second], out _);
+
+            Assert.Equal((CarriageDirection.LeftToRight, CarriageDirection.RightToLeft), (first.actDirections[0].directionCarrier1, second.actDirections[0].directionCarrier1));
+        }
     }
 }
