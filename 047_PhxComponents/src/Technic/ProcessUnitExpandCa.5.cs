@@ -117,7 +117,7 @@ namespace Phx.Components.Technic
             {
               shiftMultiplePieceCaPos = referenzPositions[caSegment.CaMultiPieceNumber - 1].pieceStart;
             }
-            shiftMultiplePieceCaPos = (patternPosMax + GetCntMovePositionsForDockings(patternPosMax, knitAreaBorderLeft, knitAreaBorderRight, shapeFlagsCache)  - InsertColumnCntLeft  - shiftMultiplePieceCaPos + 1) % (caPosMax - caPosMin + 1);
+            shiftMultiplePieceCaPos = ((patternPosMax + GetCntMovePositionsForDockings(patternPosMax, knitAreaBorderLeft, knitAreaBorderRight, shapeFlagsCache)  - InsertColumnCntLeft  - shiftMultiplePieceCaPos + 1) % (caPosMax - caPosMin + 1) + (caPosMax - caPosMin + 1)) % (caPosMax - caPosMin + 1);
             shiftMultiplePieceCaPos = shiftMultiplePieceCaPos == 0 ? 0 : caPosMax - caPosMin + 1 - shiftMultiplePieceCaPos;
           } else if (caKindOfColumns == SymbolId.CaColumnHoldingForKnitPieceEnd ||
                 caKindOfColumns == SymbolId.CaColumnHoldingForAddJacPieceEnd ||
