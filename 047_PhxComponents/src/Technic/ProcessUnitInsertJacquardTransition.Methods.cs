@@ -221,10 +221,8 @@ namespace Phx.Components.Technic
                 bool found = false;
                 foreach (var visualRow in visualRows)
                 {
-                    // found is overwritten on every row, so after the loop it reflects only the
-                    // last row checked; if the last row matches but is not knitted, row stays the
-                    // caller's row.
-                    found = visualRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.Any(color => color.Key == designColorKey.Key);
+                    // Only a knitted row that holds the design colour counts as found.
+                    found = visualRow.IsKnitRow && visualRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).Occurrences.Any(color => color.Key == designColorKey.Key);
                     if (visualRow.IsKnitRow && found)
                     {
                         row = visualRow;
@@ -374,7 +372,7 @@ namespace Phx.Components.Technic
                     for (int xx = row.RowIndex; xx < State.NrOfRows; xx++)
                     {
                         var visualRow = State.GetRowByIndex(xx);
-                        found = visualRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)
+                        found = visualRow.IsKnitRow && visualRow.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront)
                             .Occurrences.Any(color => color.Key == designColorKey.Key);
                         if (visualRow.IsKnitRow && found)
                         {
