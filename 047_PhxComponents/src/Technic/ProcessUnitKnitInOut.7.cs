@@ -658,7 +658,7 @@ namespace Phx.Components.Technic
                 // space left at the start, outside that, is the first piece.
                 var shiftedReps = (this.State.NrOfNeedles - insertRangeStart) / rangeFromKe.Span.Count;
 
-                var lastEntriesFirstRow = insertRangeStart - (shiftedReps * rangeFromKe.Span.Count);
+                var lastEntriesFirstRow = Math.Min(this.State.NrOfNeedles - insertRangeStart - (shiftedReps * rangeFromKe.Span.Count), insertRangeCount);
 
                 if (lastEntriesFirstRow > 0)
                 {
@@ -669,7 +669,7 @@ namespace Phx.Components.Technic
                         countInsert = 1,
                         length = lastEntriesFirstRow,
                         toPosState = insertRange.Start,
-                        fromPosKe = rangeFromKe.Span.Start + lastEntriesFirstRow,
+                        fromPosKe = rangeFromKe.Span.Start + rangeFromKe.Span.Count - lastEntriesFirstRow,
                     };
                     actInsertRangesOfKe.Add(tmpInfo);
                     insertRangeStart += lastEntriesFirstRow;
