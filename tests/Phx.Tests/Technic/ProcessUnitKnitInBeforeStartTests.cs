@@ -54,6 +54,29 @@ namespace Phx.Tests.Technic
             Assert.Equal(new[] { colour, default, default }, row.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront).ToArray());
         }
 
+        [Fact]
+        public void EndInsert_RangeBeginningBeforeTheShape_EndsWhereTheRangeEnds()
+        {
+            // The range 5..14 is clamped to the shape 10..29 as 10..14; a flush-right end insert of
+            // 4 needles then starts at 11.
+            const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+            var type = typeof(ProcessUnitKnitInBeforeStart);
+            var unit = RuntimeHelpers.GetUninitializedObject(type);
+            var inserts = (System.Collections.IList)Activator.CreateInstance(type.GetField("insertRangeList", Private)!.FieldType)!;
+            type.GetField("insertRangeList", Private)!.SetValue(unit, inserts);
+            var srInfo = Activator.CreateInstance(type.GetNestedType("SearchAndRepeatRowInfo", BindingFlags.NonPublic)!)!;
+            srInfo.GetType().GetField("length")!.SetValue(srInfo, 4);
+            srInfo.GetType().GetField("symbol")!.SetValue(srInfo, SymbolId.End);
+            var insertKind = Enum.ToObject(type.GetNestedType("InsertKind", BindingFlags.NonPublic)!, 1);
+
+            type.GetMethod("ComputeInsertInfoForRange", Private)!.Invoke(unit, new[]
+            {
+                srInfo, new PhxSpan<int>(5, 10), new PhxSpan<int>(10, 20), (byte)0, false, insertKind, false,
+            });
+
+            Assert.Equal(11, inserts[0]!.GetType().GetField("toPosState")!.GetValue(inserts[0]));
+        }
+
         private static IRowData Row(IStateDataBase state, params NeedleActionId[] front)
         {
             state.GetType().GetMethod("CreateStateData")!.Invoke(state, new object[] { front.Length, 1 });
