@@ -152,7 +152,7 @@ namespace Phx.Components.Technic
                     errorspan = insertRangesOfBindingKe.FirstOrDefault() is { } insertRange
                         ? new PhxSpan<int>(insertRange.toPosState, 1)
                         : PhxSpan<int>.Empty,
-                    errorRowIndex = refRow.RowIndex,
+                    errorRowIndex = refRow?.RowIndex ?? default,
                     searchAttribs = "",
                 };
 
