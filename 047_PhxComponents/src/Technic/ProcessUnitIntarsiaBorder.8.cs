@@ -83,7 +83,7 @@ namespace Phx.Components.Technic
 				{
 					keName = actBorderRange.transitionKe.MetaData.Name,
 					errorspan = modifiedTransitionSpan,
-					errorRowIndex = patternRow.RowIndex,
+					errorRowIndex = patternRow?.RowIndex ?? default,
 					searchAttribs = ""
 				};
 				
