@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Phx.Components.Data;
 using Phx.Components.Data.PatternData.State;
 using Phx.Components.Technic;
 using Xunit;
@@ -27,6 +29,18 @@ namespace Phx.Tests.Technic
             // Aux front needle 105 serves 105..106; front needle 107 racked by -1 lands on 106.
             Assert.Equal((true, false, false),
                 (Collides(IControlDataEnums.NeedleBed.AuxFront, 107), Collides(IControlDataEnums.NeedleBed.AuxFront, 108), Collides(IControlDataEnums.NeedleBed.Front, 107)));
+        }
+
+        [Fact]
+        public void IsCollisionTransferBlock_FindsTheCollisionOfOverlappingSpans()
+        {
+            var unit = RuntimeHelpers.GetUninitializedObject(typeof(ProcessUnitSortAdditionalTransfer));
+            var check = typeof(ProcessUnitSortAdditionalTransfer).GetMethod("IsCollisionTransferBlock", BindingFlags.NonPublic | BindingFlags.Instance,
+                [typeof(IControlDataEnums.NeedleBed), typeof(IReadOnlyList<PhxSpan<int>>), typeof(int), typeof(IControlDataEnums.NeedleBed), typeof(IReadOnlyList<PhxSpan<int>>), typeof(int)])!;
+
+            // Front needles 10..14 and rear needles 12..14, both unracked, share needles 12..14.
+            Assert.True((bool)check.Invoke(unit, [IControlDataEnums.NeedleBed.Front, new[] { new PhxSpan<int>(10, 5) }, 0,
+                IControlDataEnums.NeedleBed.Rear, new[] { new PhxSpan<int>(12, 3) }, 0])!);
         }
     }
 }
