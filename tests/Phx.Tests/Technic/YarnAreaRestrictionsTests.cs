@@ -63,5 +63,12 @@ namespace Phx.Tests.Technic
 
             Assert.Equal(U.AMustBeAloneOnTrack, YarnAreaRestrictions.MergeUnaryRestrictions(U.AMustBeAloneOnTrack, 0));
         }
+
+        [Fact]
+        public void A_level_0_preference_does_not_hide_a_conflict_at_level_1()
+        {
+            var merged = YarnAreaRestrictions.MergeUnaryRestrictions(U.ALeftBorderPreferedLevel0 | U.ALeftBorderPreferedLevel1, U.ARightBorderPreferedLevel1);
+            Assert.Equal(U.ALeftBorderPreferedLevel0 | U.ALeftBorderPreferedLevel1 | U.ARightBorderPreferedLevel1 | U.PreferenceConflictLevel1, merged);
+        }
     }
 }
