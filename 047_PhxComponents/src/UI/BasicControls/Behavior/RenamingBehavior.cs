@@ -78,7 +78,8 @@ public static class RenamingBehavior
     private static void CancelEditMode(UIElement element)
     {
         var renamingTextblock = FindRenamingTextBlock(element);
-        renamingTextblock?.CancelEditing();
+        // Outside edit mode there is nothing to cancel, and cancelling would overwrite the text.
+        if (renamingTextblock?.IsEditMode == true) renamingTextblock.CancelEditing();
     }
 
     /// <summary>
