@@ -675,7 +675,7 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
                     if (!(grid.ShowRowHeaderNumbers || grid.ShowRowHeaderNumbersDownward))
                         return;
 
-                    foreach (var rowFromSource in grid.GetRows())
+                    foreach (var rowFromSource in grid.GetRows().Where(row => row != null))
                     {
                         if (grid.ShowRowHeaderNumbers)
                             grid.SetRowHeaderNumber(rowFromSource);
