@@ -99,7 +99,7 @@ namespace Phx.Components.UI.VmControls.Common.ColorSelection
             get
             {
                 // Index 0 holds the normal brush and index 1 the ghost-mode brush. The cache is
-                // cleared when UpdateActiveItem switches to another item.
+                // cleared when the active item is switched or reports a change.
                 if (!brushCache.ContainsKey(0))
                 {
                     brushCache[0] = TableColorBrushCreator.CreateBrush(ActiveItem, false, false, false, false);
@@ -354,6 +354,7 @@ namespace Phx.Components.UI.VmControls.Common.ColorSelection
 
         private void OnColorItemViewModelPropertyChanged(object sender, EventArgs<TableItemRefColorProperties> e)
         {
+            brushCache.Clear();
             OnAllPropertiesChanged();
         }
 
