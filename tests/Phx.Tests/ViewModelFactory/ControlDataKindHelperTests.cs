@@ -10,8 +10,8 @@ namespace Phx.Tests.ViewModelFactory
   {
     /// <summary>
     /// The control data repositories find the table behind a control data kind and back; the
-    /// yarn carrier kinds and the row sintral functions keep their table, presser foot correction
-    /// maps one way only, kinds without a table give 0.
+    /// yarn carrier kinds, the row sintral functions and the presser foot correction keep their
+    /// table, kinds without a table give 0.
     /// </summary>
     [Theory]
     [InlineData(ControlDataKind.Cycles, TableKind.Cycle)]
@@ -19,6 +19,7 @@ namespace Phx.Tests.ViewModelFactory
     [InlineData(ControlDataKind.Ypi, TableKind.Ypi)]
     [InlineData(ControlDataKind.SintralFunction, TableKind.RowSintralFunctionCall)]
     [InlineData(ControlDataKind.RowRangeMarks, TableKind.RowRangeMark)]
+    [InlineData(ControlDataKind.PresserFootCorrection, TableKind.PresserFootCorrection)]
     public void TableKindsRoundTrip(ControlDataKind kind, TableKind table)
     {
       Assert.Equal(table, kind.ToTableKind());
@@ -29,8 +30,6 @@ namespace Phx.Tests.ViewModelFactory
     public void KindsWithoutTableMapToZero()
     {
       Assert.Equal((TableKind)0, ControlDataKind.Stroke.ToTableKind());
-      Assert.Equal((TableKind)0, ControlDataKind.PresserFootCorrection.ToTableKind());
-      Assert.Equal(ControlDataKind.PresserFootCorrection, TableKind.PresserFootCorrection.ToControlDataKind());
       Assert.Equal((ControlDataKind)0, TableKind.Color.ToControlDataKind());
     }
 
