@@ -138,18 +138,9 @@ namespace Phx.Components.Technic
 
             // The needle data for the span's needle range is written into the writeable needle
             // data of the destination.
-            var srcKeKey = NdKeKey.ToArray();
-            var srcKeOffsetY = NdKeOffsetY.ToArray();
-            var srcFormModuleKey = NdFormModuleKey.ToArray();
-            var destKeKey = destData.NdKeKey.GetWriteable();
-            var destKeOffsetY = destData.NdKeOffsetY.GetWriteable();
-            var destFormModuleKey = destData.NdFormModuleKey.GetWriteable();
-            for (var n = copySpan.Span.Start; n < copySpan.Span.Start + copySpan.Span.Count; n++)
-            {
-                destKeKey.Fill(n, 1, srcKeKey[n]);
-                destKeOffsetY.Fill(n, 1, srcKeOffsetY[n]);
-                destFormModuleKey.Fill(n, 1, srcFormModuleKey[n]);
-            }
+            destData.NdKeKey.GetWriteable().CopyFrom(copySpan.Span.Start, NdKeKey, copySpan.Span.Start, copySpan.Span.Count);
+            destData.NdKeOffsetY.GetWriteable().CopyFrom(copySpan.Span.Start, NdKeOffsetY, copySpan.Span.Start, copySpan.Span.Count);
+            destData.NdFormModuleKey.GetWriteable().CopyFrom(copySpan.Span.Start, NdFormModuleKey, copySpan.Span.Start, copySpan.Span.Count);
 
             if (MetaDataKnitOutInfo is not null)
             {
