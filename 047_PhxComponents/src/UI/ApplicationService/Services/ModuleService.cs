@@ -447,7 +447,8 @@ namespace Phx.Components.UI.ApplicationService.Services
         /// </summary>
         public bool UpdateModule(IModuleData moduleData, IPatternProjectData patternProjectData)
         {
-            if (((IRegionizedModuleData)moduleData).ModuleType != ModuleTypes.StartElement)
+            // A Start that is not minimized is refreshed from its own id, like any other element.
+            if (((IRegionizedModuleData)moduleData).ModuleType != ModuleTypes.StartElement || !((IStartModuleData)moduleData).IsMinimizedStart)
             {
                 var savedModule = DependencyInjectionFactory.GetInstance<IRepositoryProvider>().GetItem(moduleData.Id);
                 if (savedModule is IRepositoryLink repositoryLink)
@@ -471,27 +472,8 @@ namespace Phx.Components.UI.ApplicationService.Services
                 //handle update Start modules
                 if (moduleData.MetaData.IsOutOfDate)
                 {
-                    // An out-of-date Start that is not minimized is refreshed from its own id;
-                    // a minimized one goes through the backup collection.
+                    // A minimized Start goes through the backup collection.
                     var startModule = (IStartModuleData)moduleData;
-
-                    if (!startModule.IsMinimizedStart)
-                    {
-                        var savedStartModule = DependencyInjectionFactory.GetInstance<IRepositoryProvider>().GetItem(moduleData.Id);
-                        if (savedStartModule is IRepositoryLink startRepositoryLink)
-                        {
-                            savedStartModule = startRepositoryLink.TargetItem;
-                        }
-                        if ((savedStartModule is IRepositoryModule startRepositoryModule) && (startRepositoryModule.ModuleData != null))
-                        {
-                            TransactionManagerInstance.PauseTransaction();
-                            DependencyInjectionFactory.GetInstance<ILocalizer>().LocalizeKnittingElement(startRepositoryModule.ModuleData, patternProjectData.ModuleCollection, out var localizedStartModule, false);
-                            ((IRegionizedModuleData)localizedStartModule).Key = ((IRegionizedModuleData)moduleData).Key;
-                            TransactionManagerInstance.ResumeTransaction();
-                            return DependencyInjectionFactory.GetInstance<IKeEditorCloseApply>().Apply(localizedStartModule, true, ApplyMode.CloseAndApply);
-                        }
-                        return false;
-                    }
 
                     var module =
                         patternProjectData.ModuleCollectionForLargeBackup.Modules
