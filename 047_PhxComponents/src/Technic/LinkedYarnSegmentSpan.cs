@@ -152,13 +152,18 @@ namespace Phx.Components.Technic
                     return false;
                 }
 
-                if (pcd1.leftLinks.Count != pcd2.leftLinks.Count) {
+                return CompareLinkLists(pcd1.leftLinks, pcd2.leftLinks) && CompareLinkLists(pcd1.rightLinks, pcd2.rightLinks);
+            }
+
+            private static bool CompareLinkLists(List<SpanLink> links1, List<SpanLink> links2)
+            {
+                if (links1.Count != links2.Count) {
                     return false;
                 }
 
-                for (int i = 0; i < pcd1.leftLinks.Count; i++) {
-                    SpanLink l1 = pcd1.leftLinks[i];
-                    SpanLink l2 = pcd2.leftLinks[i];
+                for (int i = 0; i < links1.Count; i++) {
+                    SpanLink l1 = links1[i];
+                    SpanLink l2 = links2[i];
                     if (l1.typ != l2.typ) {
                         return false;
                     }
@@ -183,41 +188,6 @@ namespace Phx.Components.Technic
                     }
 
                     if (l1.Flow != l2.Flow) {
-                        return false;
-                    }
-                }
-
-                if (pcd1.rightLinks.Count != pcd2.rightLinks.Count) {
-                    return false;
-                }
-
-                for (int i = 0; i < pcd1.rightLinks.Count; i++) {
-                    SpanLink r1 = pcd1.rightLinks[i];
-                    SpanLink r2 = pcd2.rightLinks[i];
-                    if (r1.typ != r2.typ) {
-                        return false;
-                    }
-                    if (r1.uncoolnessFactor != r2.uncoolnessFactor) {
-                        return false;
-                    }
-
-                    if (r1.Edge != null && r2.Edge != null) {
-                        if (r1.Edge.UserData.Cost != r2.Edge.UserData.Cost) {
-                            return false;
-                        }
-                    } else if (r1.Edge != null != (r2.Edge != null)) {
-                        return false;
-                    }
-
-                    if (r1.directKnitInEdge != null && r2.directKnitInEdge != null) {
-                        if (r1.directKnitInEdge.Cost != r2.directKnitInEdge.Cost) {
-                            return false;
-                        }
-                    } else if (r1.directKnitInEdge != null != (r2.directKnitInEdge != null)) {
-                        return false;
-                    }
-
-                    if (r1.Flow != r2.Flow) {
                         return false;
                     }
                 }
