@@ -131,6 +131,40 @@ namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
             ulong ycAreasFoundInVisualRow = 0;
 
             List<LinkedYarnSegmentSpan> currVisualRowSpans = new List<LinkedYarnSegmentSpan>();
+
+            // Hands the collected spans of the current visual row to the callback when the row
+            // qualifies (see the summary above).
+            void EvaluateVisualRow()
+            {
+                // A row with fewer than two distinct yc areas cannot be an
+                // intarsia row and is rejected.
+                if (PopCount(ycAreasFoundInVisualRow) < 2)
+                { // no or only one ycArea found
+                    allSpanswithinVisualRowAreNoYcAreas = false;
+                }
+
+                if (allSpanswithinVisualRowAreNoYcAreas)
+                { // check that no two spans overlap by more than 4
+                  // sort spans by left position
+                    LinkedYarnSegmentSpan[] spansToProcess = currVisualRowSpans.ToArray();
+                    // Overlap scanning needs the spans ordered by left edge.
+                    Array.Sort(spansToProcess, (LinkedYarnSegmentSpan x, LinkedYarnSegmentSpan y) => { return x.LeftColTimes2 - y.LeftColTimes2; });
+
+
+                    int maxOverLappWidth = 0;
+                    allSpanswithinVisualRowAreNoYcAreas = IterateOverlappsOfSpans(spansToProcess, (LinkedYarnSegmentSpan s1, LinkedYarnSegmentSpan s2, int overlappWidth) =>
+                    {
+                        maxOverLappWidth = Math.Max(maxOverLappWidth, overlappWidth);
+                        // The limit is in half-columns, so 4 means two full
+                        // needle columns of overlap.
+                        return maxOverLappWidth <= 4;
+                    });
+                }
+                if (allSpanswithinVisualRowAreNoYcAreas && ycAreasFoundInVisualRow != 0)
+                {
+                    processSpansOfVR(currVisualRowSpans, ycAreasFoundInVisualRow);
+                }
+            }
             foreach (var single_pat in s.SpansOfSinglePattern)
             {
                 for (int vr = 0; vr < single_pat.Length; vr++)
@@ -150,34 +184,7 @@ namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
                                 // very last visual row is evaluated after the loops.
                                 if (visualRow != visualRowActuallyInvestigated)
                                 {
-                                    // A row with fewer than two distinct yc areas cannot be an
-                                    // intarsia row and is rejected.
-                                    if (PopCount(ycAreasFoundInVisualRow) < 2)
-                                    { // no or only one ycArea found
-                                        allSpanswithinVisualRowAreNoYcAreas = false;
-                                    }
-
-                                    if (allSpanswithinVisualRowAreNoYcAreas)
-                                    { // check that no two spans overlap by more than 4
-                                      // sort spans by left position
-                                        LinkedYarnSegmentSpan[] spansToProcess = currVisualRowSpans.ToArray();
-                                        // Overlap scanning needs the spans ordered by left edge.
-                                        Array.Sort(spansToProcess, (LinkedYarnSegmentSpan x, LinkedYarnSegmentSpan y) => { return x.LeftColTimes2 - y.LeftColTimes2; });
-
-
-                                        int maxOverLappWidth = 0;
-                                        allSpanswithinVisualRowAreNoYcAreas = IterateOverlappsOfSpans(spansToProcess, (LinkedYarnSegmentSpan s1, LinkedYarnSegmentSpan s2, int overlappWidth) =>
-                                        {
-                                            maxOverLappWidth = Math.Max(maxOverLappWidth, overlappWidth);
-                                            // The limit is in half-columns, so 4 means two full
-                                            // needle columns of overlap.
-                                            return maxOverLappWidth <= 4;
-                                        });
-                                    }
-                                    if (allSpanswithinVisualRowAreNoYcAreas && ycAreasFoundInVisualRow != 0)
-                                    {
-                                        processSpansOfVR(currVisualRowSpans, ycAreasFoundInVisualRow);
-                                    }
+                                    EvaluateVisualRow();
                                     // for each span do the following ...
                                     visualRowActuallyInvestigated = visualRow;
                                     allSpanswithinVisualRowAreNoYcAreas = true;
@@ -242,20 +249,7 @@ namespace Phx.Components.Technic.YarnCarrierTrackAssignmentM1
                 } // iterate over all single patterns
             }
             // evaluate the last visual row, which no following row triggers
-            if (allSpanswithinVisualRowAreNoYcAreas && PopCount(ycAreasFoundInVisualRow) >= 2)
-            {
-                LinkedYarnSegmentSpan[] spansToProcess = currVisualRowSpans.ToArray();
-                Array.Sort(spansToProcess, (LinkedYarnSegmentSpan x, LinkedYarnSegmentSpan y) => { return x.LeftColTimes2 - y.LeftColTimes2; });
-                int maxOverLappWidth = 0;
-                if (IterateOverlappsOfSpans(spansToProcess, (LinkedYarnSegmentSpan s1, LinkedYarnSegmentSpan s2, int overlappWidth) =>
-                {
-                    maxOverLappWidth = Math.Max(maxOverLappWidth, overlappWidth);
-                    return maxOverLappWidth <= 4;
-                }))
-                {
-                    processSpansOfVR(currVisualRowSpans, ycAreasFoundInVisualRow);
-                }
-            }
+            EvaluateVisualRow();
         }
 
         /// <summary>
