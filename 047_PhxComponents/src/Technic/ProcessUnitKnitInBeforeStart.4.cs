@@ -124,10 +124,9 @@ namespace Phx.Components.Technic
 			Key16 colorIndex = colorIndexList[i];
 
 			List<SearchAndRepeatRowInfo> resultList = new List<SearchAndRepeatRowInfo>();
-			bool stopped = false;
-			for (int j = i + 1; j < area.Start + area.Count; j++)
+			for (int j = i + 1; j <= area.Start + area.Count; j++)
 			{
-				if (colorIndexList[j].Key == colorIndex.Key && symbolList[j] == symbol && outsideList[j] == outside)
+				if (j < area.Start + area.Count && colorIndexList[j].Key == colorIndex.Key && symbolList[j] == symbol && outsideList[j] == outside)
 				{
 					continue;
 				}
@@ -144,30 +143,16 @@ namespace Phx.Components.Technic
 
 					resultList.Add(entry);
 
-					// A Stop needle ends the scan, and the segment it starts is not added.
-					if (symbolList[j] == SymbolId.Stop)
-					{
-						stopped = true;
+					// The end of the range closes the last segment. A Stop needle ends the scan, and
+					// the segment it starts is not added.
+					if (j == area.Start + area.Count || symbolList[j] == SymbolId.Stop)
 						break;
-					}
 
 					i = j;
 					colorIndex = colorIndexList[j];
 					symbol = symbolList[j];
 					outside = outsideList[j];
 				}
-			}
-
-			if (!stopped)
-			{
-				resultList.Add(new SearchAndRepeatRowInfo()
-				{
-					fromPosKe = i,
-					length = area.Start + area.Count - i,
-					symbol = symbol,
-					colorIndex = colorIndex,
-					outside = (outside == SymbolId.Outside)
-				});
 			}
 
 			int shapeRangeindex = 0;
