@@ -698,9 +698,17 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
                 }
             }
 
-            // Items without replace fall back to search mode, and the engine keeps that mode for
-            // the items after this one.
-            if (!item.IsReplace)
+            // Each item sets its own mode, so a search-only item does not leave the next items
+            // in search mode: replace items replace, exchange items exchange, the others search.
+            if (item.IsReplace)
+            {
+                searchAndReplace.UpdateWorkingMode(WorkingMode.Replace);
+            }
+            else if (item.IsExchange)
+            {
+                searchAndReplace.UpdateWorkingMode(WorkingMode.Exchange);
+            }
+            else
             {
                 searchAndReplace.UpdateWorkingMode(WorkingMode.Search);
             }
@@ -1406,9 +1414,6 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
             }
         }
 
-        // The list is cleared before the dialog opens, so cancelling still leaves the list empty.
-        this.SearchAndReplaceItems.Clear();
-
         var fileDialog = new CommonOpenFileDialog
         {
             EnsureFileExists = true,
@@ -1425,6 +1430,9 @@ public class TableListSearchAndReplaceControlViewModel : ToolWindowContentViewMo
         {
             return;
         }
+
+        // The list is cleared only after a file was chosen, so cancelling keeps the current list.
+        this.SearchAndReplaceItems.Clear();
 
         Mouse.SetCursor(Cursors.Wait);
 
