@@ -207,9 +207,17 @@ public class SearchAndReplaceKnittingElementItemViewModel : BindingBase, IReposi
                 selectedKnittingTechnologyViewModel = value;
                 UpdateSearchConstraint();
                 // The allowed mirror kinds depend on the technology, so the bound list is
-                // refreshed here. The selected mirror kind is kept as it is, even if it is no
-                // longer in the list.
+                // refreshed here. A selected mirror kind that is no longer in the list is replaced,
+                // preferring None.
                 OnPropertyChanged(() => MirrorKinds);
+                if (value?.Value != null && !MirrorKinds.Contains(SelectedMirrorKindViewModel))
+                {
+                    var mirrorKind = MirrorKinds.FirstOrDefault(itm => itm.Value == MirrorKind.None) ?? MirrorKinds.FirstOrDefault();
+                    if (mirrorKind != null)
+                    {
+                        SelectedMirrorKindViewModel = mirrorKind;
+                    }
+                }
                 OnAutoPropertyChanged();
             }
         }
