@@ -339,6 +339,7 @@ public partial class SearchAndReplacePatternElementOptionViewModel : BindingBase
             viewModel.OnWindowsClosing -= OnDocumentWindowClose;
 
             if(viewModel.StateData != null
+               && SelectedPatternElementLocalViewModel.PatternElementData != null
                && viewModel.StateData.PatternElement.Id == SelectedPatternElementLocalViewModel.PatternElementData.Id)
             {
                 // The edited element replaces the temporary data, and the default item is renamed
@@ -617,6 +618,7 @@ public partial class SearchAndReplacePatternElementOptionViewModel : BindingBase
         DefaultPatternElementLocalViewModel.UpdateThumbnail64X64(null);
         DefaultPatternElementLocalViewModel.UpdateThumbnail128X168(null);
         IsTemporaryPatternElement = false;
+        UpdateSearchAndReplaceBusiness();
     }
     
     private bool ShowTemporaryPatternElementWarning()
