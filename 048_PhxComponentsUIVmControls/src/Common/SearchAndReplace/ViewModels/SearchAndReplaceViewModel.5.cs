@@ -204,12 +204,10 @@ namespace Phx.Components.UI.VmControls.Common.SearchAndReplace.ViewModels
 
                 foreach (var item in invalidKeysForReplacing)
                 {
-                    // Only the first constraint of each invalid kind is removed, so when a kind
-                    // appears twice and is invalid, one entry of that kind stays and its key is
-                    // still returned. If no constraint has the key, FirstOrDefault gives a default
-                    // pair and Remove finds nothing.
-                    var repVal = allConstraints.FirstOrDefault(itm => itm.Key == item);
-                    allConstraints.Remove(repVal);
+                    // Every constraint of each invalid kind is removed, so when a kind appears
+                    // twice and is invalid, no entry of that kind stays and its key is not
+                    // returned. If no constraint has the key, RemoveAll finds nothing.
+                    allConstraints.RemoveAll(itm => itm.Key == item);
                 }
 
                 // Messages are joined with a newline between entries and none after the last, for
