@@ -126,8 +126,9 @@ public partial class SearchOrReplaceOptionViewModel : BindingBase, ICleanup
             {
                     savedConstrViewModel = this.NeedleDataConstraints.FirstOrDefault(
                         itm =>
-                            itm.SelectedCategoryViewModel.DrawingAttribute == drawingAttribute &&
-                            itm.SelectedItem == null);
+                            itm.SelectedCategoryViewModel == null ||
+                            (itm.SelectedCategoryViewModel.DrawingAttribute == drawingAttribute &&
+                             itm.SelectedItem == null));
 
                 if (savedConstrViewModel != null)
                 {
