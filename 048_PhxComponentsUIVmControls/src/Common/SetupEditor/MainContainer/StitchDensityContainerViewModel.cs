@@ -63,9 +63,10 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer
 
         internal override void CommitTableEditBeforeClose()
         {
-            // Passing true commits the cell that is being edited and then its row, so an
+            // The cell that is being edited is committed first and then its row, so an
             // unfinished input is saved before the editor closes.
             TableStitchDensityControlViewModel?.CurrentDataGrid?.CommitEdit(System.Windows.Controls.DataGridEditingUnit.Cell, true);
+            TableStitchDensityControlViewModel?.CurrentDataGrid?.CommitEdit(System.Windows.Controls.DataGridEditingUnit.Row, true);
         }
     }
 }
