@@ -130,9 +130,9 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor.MainContainer {
       public YarnMeasureWheelYarnDataSubContainerViewModel YarnMeasureWheelYarnDataSubContainerViewModel { get; set; }
 
       public sealed override void ChangeLanguage() {
-         // With no pattern collection the items are null and this call throws.
+         // With no pattern collection the items are null and are skipped.
          this.ContainerViewModels.ForEach(itm => {
-            itm.ChangeLanguage();
+            itm?.ChangeLanguage();
          });
 
          this.Name = this.Translation["SetupData_YarnMeasureWheelContainer"].ToString();
