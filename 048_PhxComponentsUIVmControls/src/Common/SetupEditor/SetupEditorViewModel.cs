@@ -965,6 +965,7 @@ namespace Phx.Components.UI.VmControls.Common.SetupEditor
                 return;
             }
             var machineDataViewModel = this.PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel;
+            machineDataViewModel.MachineData.Attrib.FeedWheel.DataChanged -= this.OnFeedWheelOnDataChanged;
             machineDataViewModel.MachineData.Attrib.FeedWheel.DataChanged += this.OnFeedWheelOnDataChanged;
             var isPresserFootType = false /* other version: machineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed2 || machineDataViewModel.MachineData.Attrib.System.PresserFootType == PresserFootType.ElectronicPresserFeed3 */;
             var isNeedleBedAdjustable = machineDataViewModel.MachineData.Attrib.BaseData.IsNeedleBedGapAdjustable;
