@@ -51,22 +51,22 @@ public class YarnMeasureWheelCorrectionSubContainerViewModel : ContainerViewMode
     }
 
     /// <summary>
-    /// Unlike cleanup and commit, the key handlers do not check for null, so they need the wheel
-    /// table to be present.
+    /// Like cleanup and commit, the key handlers check for null, so they also work when the wheel
+    /// table is absent.
     /// </summary>
     public override bool HandleHotKey(KeyEventArgs e)
     {
-        return TableYarnMeasureWheelControlViewModel.HandleHotKey(e);
+        return TableYarnMeasureWheelControlViewModel?.HandleHotKey(e) ?? false;
     }
 
     public override void HandlePreviewKeyUp(KeyEventArgs e)
     {
-        TableYarnMeasureWheelControlViewModel.HandlePreviewKeyUp(e);
+        TableYarnMeasureWheelControlViewModel?.HandlePreviewKeyUp(e);
     }
 
     public override void HandlePreviewKeyDown(KeyEventArgs e)
     {
-        TableYarnMeasureWheelControlViewModel.HandlePreviewKeyDown(e);
+        TableYarnMeasureWheelControlViewModel?.HandlePreviewKeyDown(e);
     }
 
     public override void Cleanup()
