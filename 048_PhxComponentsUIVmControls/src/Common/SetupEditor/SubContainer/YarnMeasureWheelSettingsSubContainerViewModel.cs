@@ -51,21 +51,21 @@ public class YarnMeasureWheelSettingsSubContainerViewModel : ContainerViewModelB
     }
 
     /// <summary>
-    /// The key handlers do not check for null, so they depend on the wheel table being present.
+    /// The key handlers do nothing when the wheel table is not present.
     /// </summary>
     public override bool HandleHotKey(KeyEventArgs e)
     {
-        return TableYarnMeasureWheelControlViewModel.HandleHotKey(e);
+        return TableYarnMeasureWheelControlViewModel?.HandleHotKey(e) ?? false;
     }
 
     public override void HandlePreviewKeyUp(KeyEventArgs e)
     {
-        TableYarnMeasureWheelControlViewModel.HandlePreviewKeyUp(e);
+        TableYarnMeasureWheelControlViewModel?.HandlePreviewKeyUp(e);
     }
 
     public override void HandlePreviewKeyDown(KeyEventArgs e)
     {
-        TableYarnMeasureWheelControlViewModel.HandlePreviewKeyDown(e);
+        TableYarnMeasureWheelControlViewModel?.HandlePreviewKeyDown(e);
     }
 
     public override void Cleanup()
