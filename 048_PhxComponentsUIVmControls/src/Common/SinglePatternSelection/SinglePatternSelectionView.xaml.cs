@@ -63,9 +63,9 @@ namespace Phx.Components.UI.VmControls.Common.SinglePatternSelection
     {
       get
       {
-        // Reads the backing field, so it throws if Items has never been read since the collection
+        // Reads through Items, so the list is built if Items has never been read since the collection
         // was set.
-        return singlePatternItems.Where(item => item.IsSelected).Select(item => item.SinglePatternDataViewModel).ToArray();
+        return Items.Where(item => item.IsSelected).Select(item => item.SinglePatternDataViewModel).ToArray();
       }
     }
 
