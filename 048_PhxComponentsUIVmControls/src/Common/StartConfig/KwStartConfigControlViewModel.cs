@@ -152,7 +152,14 @@ namespace Phx.Components.UI.VmControls.Common.StartConfig
             {
                 if (this.startData != value)
                 {
+                    var oldStartData = this.startData;
                     this.startData = value;
+                    // The first data is subscribed by Init. Later switches move the subscription.
+                    if (oldStartData != null)
+                    {
+                        oldStartData.Changed -= this.OnStartDataViewModelChanged;
+                        this.startData.Changed += this.OnStartDataViewModelChanged;
+                    }
                     // The selectors show the element of the new data. Their SelectionChanged
                     // handlers ignore values already equal to StartData, so no write-back loop
                     // occurs.
