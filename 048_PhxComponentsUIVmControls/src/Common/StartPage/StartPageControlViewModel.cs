@@ -427,9 +427,9 @@ public class StartPageControlViewModel : ViewModelBase
             if (recentFileItem.CanLoad)
             {
                 // Files ending in .sdpf are listed only when the shape grading feature is enabled;
-                // every other extension passes. The extension is taken from the last dot of the
-                // path, so a path with no dot makes LastIndexOf return -1 and Substring throws.
-                if (document.Location.AbsolutePath.Substring(document.Location.AbsolutePath.LastIndexOf('.')).ToLower() != ".sdpf" || Framework.Features.IsFeatureEnabled(FeatureKind.ShapeGrading))
+                // every other extension passes. The extension is taken from the path, and a path
+                // with no extension yields an empty string and passes.
+                if (System.IO.Path.GetExtension(document.Location.AbsolutePath).ToLower() != ".sdpf" || Framework.Features.IsFeatureEnabled(FeatureKind.ShapeGrading))
                 {
                     items.Add(recentFileItem);
                 }
