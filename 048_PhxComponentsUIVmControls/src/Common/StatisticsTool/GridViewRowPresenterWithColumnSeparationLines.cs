@@ -41,6 +41,18 @@ public class GridViewRowPresenterWithColumnSeparationLines : GridViewRowPresente
     public GridViewRowPresenterWithColumnSeparationLines()
     {
         this.Unloaded += new RoutedEventHandler(OnUnloaded);
+        this.Loaded += new RoutedEventHandler(OnLoaded);
+    }
+
+    private void OnLoaded(object sender, RoutedEventArgs e)
+    {
+        if (this.Columns != null)
+        {
+            this.Columns.CollectionChanged -= OnColumnCollectionChanged!;
+            this.Columns.CollectionChanged += OnColumnCollectionChanged!;
+            RemovePropertyHandler();
+            AddPropertyHandler();
+        }
     }
 
     protected override void OnRender(DrawingContext drawingContext)
@@ -136,6 +148,10 @@ public class GridViewRowPresenterWithColumnSeparationLines : GridViewRowPresente
     {
         // Handlers are removed on unload so the columns' events do not keep referencing this
         // presenter.
+        if (this.Columns != null)
+        {
+            this.Columns.CollectionChanged -= OnColumnCollectionChanged!;
+        }
         RemovePropertyHandler();
     }
 
