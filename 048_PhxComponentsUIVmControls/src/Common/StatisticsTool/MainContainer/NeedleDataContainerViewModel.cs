@@ -88,10 +88,13 @@ public class NeedleDataContainerViewModel : BaseContainerViewModel<StatisticsToo
 				activeNeedleDataSubTab = value;
 				switch (value)
 				{
-				// Stitches always selects the needle action instance, never the knitting element
-				// instance.
+				// Stitches selects the needle action instance unless one of the two needle action
+				// instances is already active.
 				case NeedleDataSubTab.Stitches:
-					ActiveViewModel = NeedleActionSubContainerViewModel;
+					if (!(ActiveViewModel is NeedleActionsSubContainerViewModel))
+					{
+						ActiveViewModel = NeedleActionSubContainerViewModel;
+					}
 					break;
 				case NeedleDataSubTab.Colors:
 					ActiveViewModel = ColorSubContainerViewModel;
