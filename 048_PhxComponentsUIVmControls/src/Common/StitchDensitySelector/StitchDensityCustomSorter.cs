@@ -16,17 +16,17 @@ namespace Phx.Components.UI.VmControls.Common.StitchDensitySelector
             // Wrappers without a table item, such as the "create new" entry, sort to the top.
             if (leftItem?.TableItemStitchDensityViewModel == null)
             {
-                return LeftItemToUpper;
+                return rightItem?.TableItemStitchDensityViewModel == null ? 0 : LeftItemToUpper;
             }
             if (rightItem?.TableItemStitchDensityViewModel == null)
             {
                 return LeftItemToLower;
             }
-            // A default or "create new" item on either side puts the left item first, whichever
-            // side it is on.
+            // A default item sorts first; a "create new" item on either side puts the left item
+            // first, whichever side it is on.
             if (leftItem.IsDefaultValue || rightItem.IsDefaultValue) 
             {
-                return LeftItemToUpper;
+                return leftItem.IsDefaultValue == rightItem.IsDefaultValue ? 0 : (leftItem.IsDefaultValue ? LeftItemToUpper : LeftItemToLower);
             }
             if (leftItem.IsCreateNewValue || rightItem.IsCreateNewValue)
             {
