@@ -388,21 +388,21 @@ namespace Phx.Components.UI.VmControls.Common.StitchDensitySelector
         {
             get
             {
-                // Knitting mode shows half of the locally stored height, e.g. 30 is shown as 15; a
-                // selected table item's Rows is not used here.
-                return stitchDensityHeight / 2;
+                // Knitting mode shows half of the effective height, e.g. 30 is shown as 15; a
+                // selected table item's Rows is used when one is selected.
+                return StitchDensityHeight / 2;
             }
 
             set
             {
-                // Stored doubled, so entering 15 stores 30 for the local height.
+                // Stored doubled, so entering 15 stores 30 for the height.
                 double realHeight = value * 2;
 
                 // Compares with StitchDensityHeight, which returns the table item's Rows when one
-                // is selected, while the write always goes to the local field.
+                // is selected, and writes through it so the same target is updated.
                 if (Math.Abs(StitchDensityHeight - realHeight) > double.Epsilon)
                 {
-                    stitchDensityHeight = realHeight;
+                    StitchDensityHeight = realHeight;
                     OnAutoPropertyChanged();
                 }
             }
