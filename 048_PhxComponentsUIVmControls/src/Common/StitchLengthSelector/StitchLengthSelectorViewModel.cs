@@ -246,7 +246,7 @@ namespace Phx.Components.UI.VmControls.Common.StitchLengthSelector
         //=====================================================================
         private void OnStitchLengthCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
         {
-            // Only Add and Remove are mirrored. Reset, Replace and Move leave the wrapper list
+            // Only Add, Remove and Reset are mirrored. Replace and Move leave the wrapper list
             // unchanged.
             switch (e.Action)
             {
@@ -275,6 +275,15 @@ namespace Phx.Components.UI.VmControls.Common.StitchLengthSelector
                             { stitchLengthItems.Remove(wrapperToRemove); }
                         }
                     }
+                    break;
+                case NotifyCollectionChangedAction.Reset:
+                    // Keeps the fixed entries and rebuilds the table rows from the current items.
+                    for (int i = stitchLengthItems.Count - 1; i >= 0; i--)
+                    {
+                        if (!ReferenceEquals(stitchLengthItems[i], defaultItem) && !ReferenceEquals(stitchLengthItems[i], emptyItem))
+                        { stitchLengthItems.RemoveAt(i); }
+                    }
+                    OnStitchLengthCollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, TableStitchLengthViewModel.Items));
                     break;
             }
         }
