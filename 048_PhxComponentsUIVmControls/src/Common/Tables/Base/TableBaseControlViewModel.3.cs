@@ -374,9 +374,21 @@ public abstract partial class
       {
         // A wrapper with a null ItemViewModel is a blank row from the grid; one new table item is
         // created per such row.
-        foreach (var wrapperItem in e.NewItems.OfType<TWrapperItem>().Where(itm => itm.ItemViewModel == null))
+        // The blank rows are replaced after this change event has finished, because the collection
+        // cannot be changed while it raises its own event.
+        var blankWrappers = e.NewItems.OfType<TWrapperItem>().Where(itm => itm.ItemViewModel == null).ToList();
+        if (blankWrappers.Count > 0)
         {
-          OnAddItemCommandExecute();
+          Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+          {
+            foreach (var wrapperItem in blankWrappers)
+            {
+              InternalItems.CollectionChanged -= OnItemsCollectionChanged;
+              InternalItems.Remove(wrapperItem);
+              InternalItems.CollectionChanged += OnItemsCollectionChanged;
+              OnAddItemCommandExecute();
+            }
+          }));
         }
 
         break;
@@ -482,6 +494,7 @@ public abstract partial class
         {
           //Setting this property in case we reach the end of the copied items --> Starting at the beginning again. This is helpful if we copy a single ItemRef multiple times
           var clipboardItem = copyPasteFormat.Items[index];
+          var clipboardIndex = index;
           // Advances to the next clipboard entry and wraps to 0 after the last one, so fewer
           // copied items than targets repeat in order. Example: 2 copied items pasted onto 5 rows
           // fill them as 0,1,0,1,0.
@@ -494,11 +507,10 @@ public abstract partial class
               break;
 
             case WrapperType.SinglePatternItem:
-              // The sub-item branch reads CurrentSinglePatternNode at the index already advanced
-              // above, not at the index of clipboardItem. With 2 entries the first target gets
-              // node 1 and the second gets node 0.
+              // The sub-item branch reads CurrentSinglePatternNode at the index of clipboardItem,
+              // so each target gets the node key that belongs to its clipboard entry.
               CopyItemToSinglePatternItem(clipboardItem, itemToOverwrite,
-                copyPasteFormat.CurrentSinglePatternNode[index]);
+                copyPasteFormat.CurrentSinglePatternNode[clipboardIndex]);
               break;
           }
         }
