@@ -773,7 +773,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
 
         private void OnRemoveItemCommandExecute(IList parameter)
         {
-            List<TWrapperItem> lst = parameter.OfType<TWrapperItem>().ToList();
+            List<TWrapperItem> lst = parameter.OfType<TWrapperItem>().Where(itm => OnRemoveItemCommandCanExecute(new List<TWrapperItem> { itm })).ToList();
             using TransactionUnit transactionUnit = new TransactionUnit(TransactionId.Undefined_pattern_was_modified);
             foreach (TWrapperItem itm in lst)
             {
