@@ -115,7 +115,7 @@ public class TableDataGridBase : DataGridBase
     // actual deletion.
     if (PreviewDeleteItems != null)
     {
-      var itemsView = Items;
+      IEditableCollectionView itemsView = Items;
       var itemsToRemove = SelectedItems;
 
       itemsToRemove = PreviewDeleteItems.Invoke(itemsToRemove, true);
