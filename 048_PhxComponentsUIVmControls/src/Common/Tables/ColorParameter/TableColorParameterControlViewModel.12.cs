@@ -105,19 +105,19 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                 // Clamp columns are only hidden here, never shown: when the used clamp config has
                 // CollectionClamp set, a visible column is switched off; otherwise its visibility
                 // is left untouched.
-                if (columnsClampKind.ColumnProperties.IsVisible && PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineClampViewModel.UsedConfig.CollectionClamp)
+                if (columnsClampKind.ColumnProperties.IsVisible && PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineClampViewModel.UsedConfig.CollectionClamp == true)
                 {
                     columnsClampKind.ColumnProperties.IsVisible = false;
                 }
 
                 var columnsClampOpen = ColumnsSource.First(itm => (ColorParameterColumns) itm.ColumnIdentification == ColorParameterColumns.ClampOpen);
-                if (columnsClampOpen.ColumnProperties.IsVisible && PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineClampViewModel.UsedConfig.CollectionClamp)
+                if (columnsClampOpen.ColumnProperties.IsVisible && PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineClampViewModel.UsedConfig.CollectionClamp == true)
                 {
                     columnsClampOpen.ColumnProperties.IsVisible = false;
                 }
 
                 var columnsClampRowKind = ColumnsSource.First(itm => (ColorParameterColumns) itm.ColumnIdentification == ColorParameterColumns.ClampRowKind);
-                if (columnsClampRowKind.ColumnProperties.IsVisible && PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineClampViewModel.UsedConfig.CollectionClamp)
+                if (columnsClampRowKind.ColumnProperties.IsVisible && PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineClampViewModel.UsedConfig.CollectionClamp == true)
                 {
                     columnsClampRowKind.ColumnProperties.IsVisible = false;
                 }
