@@ -436,8 +436,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
 
         private bool ItemsFilterSetup(object o)
         {
-            // Rows that are not cycle wrappers are excluded from the Setup view.
-            if (!(o is TableItemCyclesWrapperViewModel itemCyclesWrapperViewModel))
+            // Rows that are not column-cycle wrappers are excluded from the Setup view.
+            if (!(o is TableItemColumnCyclesWrapperViewModel itemCyclesWrapperViewModel))
             {
                 return false;
             }
