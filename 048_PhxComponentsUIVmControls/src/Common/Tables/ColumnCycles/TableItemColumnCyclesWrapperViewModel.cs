@@ -184,12 +184,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColumnCycles
     #region Public Methods
     
     /// <summary>
-    /// Only a TableItemCyclesWrapperViewModel drop is compared, and it must match this row's
+    /// Only a TableItemColumnCyclesWrapperViewModel drop is compared, and it must match this row's
     /// firmware flag. Any other item type is accepted.
     /// </summary>
     public override bool CanDropItem(IDataGridDragDropItem dataGridDragDropItem)
     {
-      if (dataGridDragDropItem is TableItemCyclesWrapperViewModel dd)
+      if (dataGridDragDropItem is TableItemColumnCyclesWrapperViewModel dd)
       {
         return ItemViewModel.IsFirmware == dd.ItemViewModel.IsFirmware;
       }
