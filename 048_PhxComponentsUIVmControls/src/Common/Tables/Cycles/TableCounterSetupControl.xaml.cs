@@ -31,11 +31,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Cycles
             if (sender is TableDataGridBase dg)
             {
                 // The handler unsubscribes itself before clearing, because clearing raises
-                // SelectedCellsChanged again. After this first call, later selections are no
-                // longer cleared.
+                // SelectedCellsChanged again, and subscribes again once clearing is done.
                 dg.SelectedCellsChanged -= this.OnDataGridSelectionChanged;
                 dg.SelectedItem = null;
                 dg.SelectedCells.Clear();
+                dg.SelectedCellsChanged += this.OnDataGridSelectionChanged;
             }
         }
     }
