@@ -1182,8 +1182,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             if (obj is TableItemFormBorderColorWrapperViewModel tableItemFormBorderColorWrapper && tableItemFormBorderColorWrapper.ItemViewModel.StitchLengthKeyRear.Key != Key16.Empty.Key)
             {
                 var tableItemStitchLength = PatternProjectDataViewModel.TableStitchLengthViewModel.Items.First(x => x.Key.Key == tableItemFormBorderColorWrapper.ItemViewModel.StitchLengthKeyRear.Key);
-                // This removes the front entry from DrawingAttributes, not from
-                // TableDrawingAttributes, which DrawInTable reads.
+                // The front entry is removed from DrawingAttributes, where the front pick stores
+                // it; TableDrawingAttributes, which DrawInTable reads, is rebuilt from
+                // DrawingAttributes on each change, so it loses the front entry as well.
                 GlobalStatus.DrawingAttributes.Remove(DrawingAttributeKind.StitchLengthFront);
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.None;
                 GlobalStatusHelper.SetTableItemToGlobalStatus(tableItemStitchLength.DataItem, DrawingAttributeKind.StitchLengthRear);
@@ -1321,9 +1322,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             if (SelectedSinglePatternDataViewModel != null)
             {
                 SelectedSinglePatternDataViewModel.TableFormPieceViewModel.RemoveItem(tableItemFormPieceViewModel);
-                // Only rows marked IsUsed are removed here. The CanExecute check allows deletion
-                // only when no row of this piece is used, so normally nothing is removed.
-                foreach (var item in InternalItems.Where(x => x.ItemViewModel.FormPieceKey.Key == tableItemFormPieceViewModel.Key.Key && x.ItemViewModel.IsUsed))
+                // Rows of this piece that are not used are removed here. The CanExecute check allows
+                // deletion only when no row of this piece is used.
+                foreach (var item in InternalItems.Where(x => x.ItemViewModel.FormPieceKey.Key == tableItemFormPieceViewModel.Key.Key && !x.ItemViewModel.IsUsed).ToList())
                 {
                     TableBaseViewModel.RemoveItem(item.ItemViewModel);
                 }
@@ -1331,7 +1332,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             else
             {
                 SelectedPatternElementLocalViewModel.TableFormPieceViewModel.RemoveItem(tableItemFormPieceViewModel);
-                foreach (var item in InternalItems.Where(x => x.ItemViewModel.FormPieceKey.Key == tableItemFormPieceViewModel.Key.Key && x.ItemViewModel.IsUsed))
+                foreach (var item in InternalItems.Where(x => x.ItemViewModel.FormPieceKey.Key == tableItemFormPieceViewModel.Key.Key && !x.ItemViewModel.IsUsed).ToList())
                 {
                     TableBaseViewModel.RemoveItem(item.ItemViewModel);
                 }
