@@ -28,7 +28,7 @@ public class TableGroupRelationItemViewModel : ViewModelBase, ICleanup
     /// This list is filled once in the constructor and then rebuilt in place on feed wheel changes.
     /// The same list instance is handed out to bindings, so it must never be replaced.
     /// </summary>
-    private readonly IList<FournisseurModel> possibleFournisseurModels = new List<FournisseurModel>();
+    private readonly IList<FournisseurModel> possibleFournisseurModels = new System.Collections.ObjectModel.ObservableCollection<FournisseurModel>();
 
     public TableGroupRelationItemViewModel(TableGroupRelationViewModel parentViewModel, YcFournisseurGroupAssignement ycFournisseurGroupAssignement)
     {
@@ -254,9 +254,8 @@ public class TableGroupRelationItemViewModel : ViewModelBase, ICleanup
 
         set
         {
-            // Compared by reference. Assigning null when a group is selected would dereference
-            // null.
-            if (this.SelectedTableItemFournisseurGroupViewModel != value)
+            // Compared by reference. Assigning null is ignored.
+            if (value is not null && this.SelectedTableItemFournisseurGroupViewModel != value)
             {
                 this.GroupKey = value.Key;
                 this.ParentViewModel.UpdateTableAfterChange();
