@@ -409,6 +409,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.GroupRelation
 
                 this.GroupRelationCollection.Add(tableItemViewModel);
             }
+
+            UpdateColumnVisibility();
         }
 
         /// <summary>
