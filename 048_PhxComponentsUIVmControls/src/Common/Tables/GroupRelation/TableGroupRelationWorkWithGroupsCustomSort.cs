@@ -68,7 +68,13 @@ internal class TableGroupRelationWorkWithGroupsCustomSort : IComparer
                 }
             }
 
-            // Left key is not higher and the suppliers differ, so the left row goes first.
+            // Equal keys from different suppliers compare as equal.
+            if (left.SelectedTableItemFournisseurGroupViewModel.Key == right.SelectedTableItemFournisseurGroupViewModel.Key)
+            {
+                return 0;
+            }
+
+            // Left key is lower and the suppliers differ, so the left row goes first.
             return LeftItemToLower;
         }
 
