@@ -68,8 +68,9 @@ internal class TableGroupRelationWorkWithOrdersCustomSort : IComparer
                 }
             }
 
-            // Left key is not higher and the suppliers differ, so the left row goes first.
-            return LeftItemToLower;
+            // Left key is not higher and the suppliers differ: equal keys compare as equal,
+            // otherwise the left row goes first.
+            return left.SelectedTableItemFournisseurGroupViewModel.Key == right.SelectedTableItemFournisseurGroupViewModel.Key ? 0 : LeftItemToLower;
         }
 
         // Zero leaves unrelated items in their current relative order.
