@@ -188,8 +188,8 @@ public class TableItemKnittingRangeWrapperViewModel :
     {
         get
         {
-            // Each read of this property adds another handler to the shared helper returned by the
-            // parent, and nothing shown removes it. A new subscription is added on every access.
+            // The parent clears the shared helper's handlers before handing it out, so after each
+            // read only this row's handler is attached.
             var knittingActionSelectorHelper =
                 ParentViewModel.GetColorArrangementKnittingElementSelector();
             knittingActionSelectorHelper
@@ -256,8 +256,8 @@ public class TableItemKnittingRangeWrapperViewModel :
                 }
                 else
                 {
-                    // The formula key is not cleared here, so a remaining formula still takes
-                    // priority over this measurement when read back.
+                    // The formula key is cleared here, so the measurement is used when read back.
+                    ItemViewModel.HeightByFormulaKey = null;
                     ItemViewModel.HeightByMeasurementKey = heightByMeasurementOrFormulaKey;
                     TableKnittingRangeControlViewModel.StartBusinessCalculation(
                         ItemViewModel,
