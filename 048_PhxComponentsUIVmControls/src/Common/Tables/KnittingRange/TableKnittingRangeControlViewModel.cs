@@ -124,8 +124,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
         public TableKnittingRangeControlViewModel(IShapeCollectionViewModel shapeCollectionViewModel) : base(
             shapeCollectionViewModel.PatternProjectDataViewModel)
         {
-            // This is the only global-status subscription that Cleanup detaches. The
-            // selection-service subscription stays attached.
+            // Cleanup detaches both this global-status subscription and the
+            // selection-service subscription.
             GlobalStatus = DependencyInjectionFactory.GetInstance<IGlobalStatus>();
             GlobalStatus.Changed += GlobalStatus_Changed;
             GlobalStatus.SelectionService.SelectedKnittingRangePlacementDataViewModels.SelectedItemsChanged +=
@@ -464,6 +464,13 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
         public override void Cleanup()
         {
             GlobalStatus.Changed -= GlobalStatus_Changed;
+            GlobalStatus.SelectionService.SelectedKnittingRangePlacementDataViewModels.SelectedItemsChanged -=
+                OnSelectedKnittingRangePlacementInGlobalStatusChanged;
+            ShapeCollectionViewModel.GradingDataViewModel.GradingPropertiesDataViewModel.ItemChanged -=
+                OnGradingPropertiesChanged;
+            ShapeCollectionViewModel.GradingDataViewModel.TableKnittingRangeViewModel.KnittingRangePlacementCollectionChanged -=
+                OnKnittingRangePlacementChanged;
+            ColorSelectionViewModel.SelectedColorChanged -= OnSelectedColorChanged;
             base.Cleanup();
         }
 
@@ -2008,7 +2015,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
                 }
 
                 doc.Save(stream);
-                byte[] data = stream.GetBuffer();
+                byte[] data = stream.ToArray();
 
                 // copy to clipboard
                 Clipboard.Clear();
