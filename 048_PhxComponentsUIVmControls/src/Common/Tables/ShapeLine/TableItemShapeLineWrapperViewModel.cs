@@ -90,7 +90,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 
         public ShapeLineFunctionType? ShapeLineFunctionTypeCopyPaste
         {
-            get => autoShapeLineFunctionTypeItemViewModel.ShapeLineFunctionTypeItemViewModelModel!.Value;
+            get => ItemViewModel.IsDynamicLineFunction ? (ShapeLineFunctionType?)null : ItemViewModel.ShapeLineFunctionType;
             set
             {
                 TransactionManagerHelper.UseTransaction(TransactionId.TableShapeLineChanged, () =>
