@@ -262,8 +262,16 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     dpd.AddValueChanged(this.leftItemsScrollViewer, this.OnComputedVerticalScrollBarVisibilityPropertyChanged);
 
                     this.scrollViewersToSync.Add(this.leftItemsScrollViewer);
-                    this.scrollViewersToSync.Add(VisualHelperClass.FindChild<ScrollViewer>(this.LeftCompletionTable));
-                    left = true;
+                    var leftCompletionScrollViewer = VisualHelperClass.FindChild<ScrollViewer>(this.LeftCompletionTable);
+                    if (leftCompletionScrollViewer != null)
+                    {
+                        this.scrollViewersToSync.Add(leftCompletionScrollViewer);
+                        left = true;
+                    }
+                    else
+                    {
+                        this.LeftCompletionTable.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(this.InitScrollviewer));
+                    }
                 }
                 else
                 {
@@ -291,8 +299,16 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                     dpd.AddValueChanged(this.rightItemsScrollViewer, this.OnComputedVerticalScrollBarVisibilityPropertyChanged);
 
                     this.scrollViewersToSync.Add(this.rightItemsScrollViewer);
-                    this.scrollViewersToSync.Add(VisualHelperClass.FindChild<ScrollViewer>(this.RightCompletionTable));
-                    right = true;
+                    var rightCompletionScrollViewer = VisualHelperClass.FindChild<ScrollViewer>(this.RightCompletionTable);
+                    if (rightCompletionScrollViewer != null)
+                    {
+                        this.scrollViewersToSync.Add(rightCompletionScrollViewer);
+                        right = true;
+                    }
+                    else
+                    {
+                        this.RightCompletionTable.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(this.InitScrollviewer));
+                    }
                 }
                 else
                 {
