@@ -226,13 +226,13 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 selectedLines.Sort(CompareItems);
                 foreach (var tableLine in selectedLines)
                 {
-                    xMainElement.Add(tableLine.ItemViewModel.DataItem.Save(schema, new System.Xml.Linq.YElement("TableDataBaseItemVM")));
+                    xMainElement.Add(tableLine.ItemViewModel.DataItem.Save(schema, new System.Xml.Linq.YElement("TableDataBaseItemVM")).ToXElement());
                 }
 
                 doc.Save(s);
 
-                // GetBuffer hands over the stream's internal array without copying it.
-                var array = s.GetBuffer();
+                // ToArray copies only the bytes written to the stream.
+                var array = s.ToArray();
 
                 // clear clipboard
                 Clipboard.Clear();
