@@ -593,6 +593,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
             // Each call starts from the stored configuration and then forces visibility by input
             // type. Later SetColumnVisibility calls override the attribute loop for the same
             // column.
+            ColumnsSource.Where(itm => !(itm is IIsAttributeColumn attributeColumn && attributeColumn.IsAttribute)).ForEach(itm => itm.ColumnProperties.IsVisible = false);
             SetColumnVisibility(ShapeLineColumns.IsShownSubItems, true);
             bool isGrouped = ShapeLineItems.Any(itm => itm.IsGrouped);
             SetColumnVisibility(ShapeLineColumns.GroupFactor, isGrouped);
