@@ -208,9 +208,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark
                     rootNode.Add(item.ItemViewModel.DataItem.Save(storage, new YElement("TableDataBaseItemVM")));
                 }
                 doc.Save(stream);
-                // GetBuffer returns the whole internal buffer, which can be longer than the
-                // written XML, so the clipboard bytes may carry trailing zeros after the document.
-                var byteArray = stream.GetBuffer();
+                // ToArray copies only the written bytes, so the clipboard holds just the document.
+                var byteArray = stream.ToArray();
                 // The clipboard is emptied before SetData, so if SetData throws, the clipboard is
                 // left empty rather than holding older data.
                 System.Windows.Clipboard.Clear();
@@ -932,7 +931,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeMark
         {
             // Outside GKS the cm and inch offset columns are never created, so there is nothing to
             // switch.
-            if (IsGks)
+            if (!IsGks)
             {
                 return;
             }
