@@ -1366,8 +1366,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
                     {
                         foreach (var objectOfTemplate in template)
                         {
-                            // This gauge is absent from the node, so the template's value object
-                            // itself is added to it. Before adding, an mm of zero or null is
+                            // This gauge is absent from the node, so a copy of the template's
+                            // value is added to it. Before adding, an mm of zero or null is
                             // derived from NP through the machine's stitch-length table. If NP is
                             // also null, mm stays as it came from the template.
                             if (additionalNode.GaugeNpMmValues.All(gaugeValue => gaugeValue.GaugeId != objectOfTemplate.GaugeId))
@@ -1384,7 +1384,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.StitchLength
                                     objectOfTemplate.MmValue = patternProjectData.PatternCollection?.MachineData.Attrib.StitchLength.SearchWithNp(objectOfTemplate.NpValue.Value).MM;
                                 }
 
-                                additionalNode.AddGaugeNpMmValue(objectOfTemplate);
+                                var gaugeNpMmValue = additionalNode.CreateGaugeNpMmValue(objectOfTemplate.GaugeId);
+                                gaugeNpMmValue.MmValue = objectOfTemplate.MmValue;
+                                gaugeNpMmValue.NpValue = objectOfTemplate.NpValue;
+                                additionalNode.AddGaugeNpMmValue(gaugeNpMmValue);
                             }
                             else if (additionalNode.GaugeNpMmValues.FirstOrDefault(gaugeValue => gaugeValue.GaugeId == objectOfTemplate.GaugeId && gaugeValue.MmValue == 0) != null)
                             {
