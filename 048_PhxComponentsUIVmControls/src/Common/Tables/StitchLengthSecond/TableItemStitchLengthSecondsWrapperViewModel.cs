@@ -285,6 +285,8 @@ public class TableItemStitchLengthSecondsWrapperViewModel : TableItemBaseWrapper
             case TableItemRefStitchLengthSecondProperties.NpsIndex:
                 {
                     OnPropertyChanged(() => NpsIndex);
+                    OnPropertyChanged(() => CanEditNpsIndex);
+                    OnPropertyChanged(() => CanEditValue);
                     break;
                 }
             case TableItemRefStitchLengthSecondProperties.SortIndex:
