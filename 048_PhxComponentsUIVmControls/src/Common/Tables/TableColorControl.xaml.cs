@@ -135,6 +135,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables
       }
 
       // Live filtering on IsVisible is what makes collapsing sub-entries hide them at once.
+      this.ListCollectionView.Filter = item => item is TableItemColorWrapperViewModel wrapper && wrapper.IsVisible;
       if (this.ListCollectionView.CanChangeLiveFiltering)
       {
         this.ListCollectionView.LiveFilteringProperties.Add(Property.NameOf(() => this.DummyItem.IsVisible));
