@@ -123,9 +123,13 @@ public class TableItemYarnWrapperViewModel : TableItemBaseWrapperViewModel<ITabl
     {
         var property = e.Argument;
 
-        // A thread type change alters the twisted-thread brush, and an image change alters Image.
-        // No other property raises a notification here.
-        if (false) // other version: property == TableItemRefYarnProperties.ThreadType (no such property here)
+        // A colour or thread type change alters the twisted-thread brush, and an image change
+        // alters Image. No other property raises a notification here.
+        if (property == TableItemRefYarnProperties.ItemColor)
+        {
+            OnPropertyChanged(nameof(TwistedThreadBrush));
+        }
+        else if (false) // other version: property == TableItemRefYarnProperties.ThreadType (no such property here)
         {
             OnPropertyChanged(nameof(TwistedThreadBrush));
         }
