@@ -50,6 +50,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnData
         {
             get
             {
+                if (this.MeasureWheelYarnData.SinglePattern == null)
+                {
+                    return null;
+                }
+
                 return this.ParentViewModel.PatternProjectDataViewModel.PatternCollectionViewModel?.OrderCollection
                     .First(x => x.Key.Key == this.MeasureWheelYarnData.SinglePattern.Order.Key.Key).TableYcViewModel.Items
                     .FirstOrDefault(x => x.Key.Key == this.MeasureWheelYarnData.YYarnCarrierKey.Key);
