@@ -35,6 +35,12 @@ internal class TableYarnDataWorkWithOrdersCustomSort : IComparer
                         return LeftItemToUpper;
                     }
 
+                    if (left.SinglePatternDataViewModel.SortIndexInOrder == right.SinglePatternDataViewModel.SortIndexInOrder
+                        && left.SinglePatternDataViewModel.Name != right.SinglePatternDataViewModel.Name)
+                    {
+                        return Comparer.Default.Compare(left.SinglePatternDataViewModel.Name, right.SinglePatternDataViewModel.Name);
+                    }
+
                     if (left.SinglePatternDataViewModel.Name == right.SinglePatternDataViewModel.Name)
                     {
                         // Equal names compare by the scaled index difference; with equal indices
@@ -46,8 +52,8 @@ internal class TableYarnDataWorkWithOrdersCustomSort : IComparer
                     }
                 }
 
-                // Reached when left's wheel is lower, or when wheels match but left's index is not
-                // higher and the names differ.
+                // Reached when left's wheel is lower, or when wheels match but left's index is
+                // lower and the names differ.
                 return LeftItemToLower;
             }
         }
@@ -82,6 +88,12 @@ internal class TableYarnDataWorkWithGroupsCustomSort : IComparer
                     if (left.SinglePatternDataViewModel.SortIndexInGroup > right.SinglePatternDataViewModel.SortIndexInGroup)
                     {
                         return LeftItemToUpper;
+                    }
+
+                    if (left.SinglePatternDataViewModel.SortIndexInGroup == right.SinglePatternDataViewModel.SortIndexInGroup
+                        && left.SinglePatternDataViewModel.Name != right.SinglePatternDataViewModel.Name)
+                    {
+                        return Comparer.Default.Compare(left.SinglePatternDataViewModel.Name, right.SinglePatternDataViewModel.Name);
                     }
 
                     if (left.SinglePatternDataViewModel.Name == right.SinglePatternDataViewModel.Name)
