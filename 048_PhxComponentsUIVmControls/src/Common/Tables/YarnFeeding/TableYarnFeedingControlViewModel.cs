@@ -95,6 +95,7 @@ public class TableYarnFeedingControlViewModel : TableBaseControlViewModel<ITable
 		wrapperItem.ItemViewModel.Direction = clipboardItem.Direction;
 		wrapperItem.ItemViewModel.FKENumber = clipboardItem.FKENumber;
 		wrapperItem.ItemViewModel.FKEBrake = clipboardItem.FKEBrake;
+		wrapperItem.ItemViewModel.FKEBackStrength = clipboardItem.FKEBackStrength;
 		wrapperItem.ItemViewModel.BrakeValue = clipboardItem.BrakeValue;
 		wrapperItem.ItemViewModel.BrakeBackStrength = clipboardItem.BrakeBackStrength;
 		wrapperItem.ItemViewModel.BrakeBackWay = clipboardItem.BrakeBackWay;
