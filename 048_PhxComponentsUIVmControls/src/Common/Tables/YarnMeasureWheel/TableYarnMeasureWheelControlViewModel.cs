@@ -138,8 +138,8 @@ public class TableYarnMeasureWheelControlViewModel : TableBaseControlViewModel<I
         RefreshTableCommand = new ActionCommand(OnRefreshTableCommandExecute);
         RemoveUnusedEntriesCommand = new ActionCommand(OnRemoveUnusedEntriesCommandExecute);
 
-        // Carriers with BasePosition 0 are left out of the choice list. The list is taken once
-        // from the YC table current at construction time.
+        // Carriers with BasePosition 0 are left out of the choice list. The list is taken from
+        // the YC table current at construction time and rebuilt when that table changes.
         PossibleYcViewModels = TableYcViewModel?.Items.Where(x => x.BasePosition != 0) ?? new List<ITableItemYcViewModel>();
         CreateYcuList();
 
@@ -454,7 +454,7 @@ public class TableYarnMeasureWheelControlViewModel : TableBaseControlViewModel<I
             return;
         }
 
-        if (PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineData.Attrib.System.IsADF)
+        if (PatternProjectDataViewModel.PatternCollectionViewModel?.MachineDataViewModel.MachineData.Attrib.System.IsADF == true)
         {
             ColumnsSource.First(
                     itm => (YarnMeasureWheelColumns)itm.ColumnIdentification
@@ -523,9 +523,9 @@ public class TableYarnMeasureWheelControlViewModel : TableBaseControlViewModel<I
     {
         if (PatternProjectDataViewModel.PatternCollectionViewModel != null)
         {
-            // Only the machine handler is detached here; the CurrentSinglePatternChanged
-            // subscription made in the constructor is left attached.
+            // The machine and single-pattern handlers attached in the constructor are detached here.
             PatternProjectDataViewModel.PatternCollectionViewModel.MachineDataViewModel.MachineExchanged -= MachineDataViewModelOnMachineExchanged;
+            PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternChanged -= OnCurrentSinglePatternChanged;
         }
         base.Cleanup();
     }
@@ -680,6 +680,8 @@ public class TableYarnMeasureWheelControlViewModel : TableBaseControlViewModel<I
             TableYcViewModel != PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.OrderDataViewModel.TableYcViewModel)
         {
             TableYcViewModel = PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel.OrderDataViewModel.TableYcViewModel;
+            PossibleYcViewModels = TableYcViewModel?.Items.Where(x => x.BasePosition != 0) ?? new List<ITableItemYcViewModel>();
+            OnPropertyChanged(() => PossibleYcViewModels);
 
             InternalItems.ForEach(itm => itm.UpdateYcItem());
         }
