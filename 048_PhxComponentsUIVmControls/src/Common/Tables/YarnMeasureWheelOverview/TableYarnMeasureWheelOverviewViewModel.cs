@@ -370,8 +370,8 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnMeasureWheelOverview
                 var singlePatternLeftItem = leftItem.SinglePatternDataViewModel;
                 var singlePatternRightItem = rightItem.SinglePatternDataViewModel;
                 {
-                    // Any other outcome, including equal indexes with different names, falls
-                    // through to -1, so the comparer is not symmetric for such pairs.
+                    // Any other outcome falls through to -1; equal indexes with different names
+                    // are ordered by name.
                     if (singlePatternLeftItem.OrderDataViewModel.Key > singlePatternRightItem.OrderDataViewModel.Key)
                     {
                         return LeftItemToUpper;
@@ -382,6 +382,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnMeasureWheelOverview
                         if (singlePatternLeftItem.SortIndexInOrder > singlePatternRightItem.SortIndexInOrder)
                         {
                             return LeftItemToUpper;
+                        }
+
+                        if (singlePatternLeftItem.SortIndexInOrder == singlePatternRightItem.SortIndexInOrder && singlePatternLeftItem.Name != singlePatternRightItem.Name)
+                        {
+                            return string.CompareOrdinal(singlePatternLeftItem.Name, singlePatternRightItem.Name);
                         }
 
                         if (singlePatternLeftItem.Name == singlePatternRightItem.Name)
@@ -454,6 +459,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnMeasureWheelOverview
                         if (singlePatternLeftItem.SortIndexInGroup > singlePatternRightItem.SortIndexInGroup)
                         {
                             return LeftItemToUpper;
+                        }
+
+                        if (singlePatternLeftItem.SortIndexInGroup == singlePatternRightItem.SortIndexInGroup && singlePatternLeftItem.Name != singlePatternRightItem.Name)
+                        {
+                            return string.CompareOrdinal(singlePatternLeftItem.Name, singlePatternRightItem.Name);
                         }
 
                         if (singlePatternLeftItem.Name == singlePatternRightItem.Name)
