@@ -477,10 +477,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnToColorAssignmentRef
 			{
 				if (args.Action == NotifyCollectionChangedAction.Remove)
 				{
-					foreach (TableItemYarnToColorAssignmentWrapperViewModel internalItm in InternalItems)
+					foreach (TableItemYarnToColorAssignmentWrapperViewModel internalItm in new List<TableItemYarnToColorAssignmentWrapperViewModel>(InternalItems))
 					{
-						// Removing from InternalItems while enumerating it raises an exception at
-						// the next step when more items follow.
+						// A copy is enumerated, so rows can be removed from InternalItems here.
 						if (internalItm.ItemViewModel.MainIndex == itm.MainIndex)
 							InternalItems.Remove(internalItm);
 					}
@@ -498,7 +497,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.YarnToColorAssignmentRef
 						// sub-rows, is removed.
 						if (args.OldItems[0] is ITableItemYarnToColorAssignmentViewModel itemViewModel)
 						{
-							foreach (TableItemYarnToColorAssignmentWrapperViewModel itm in InternalItems)
+							foreach (TableItemYarnToColorAssignmentWrapperViewModel itm in new List<TableItemYarnToColorAssignmentWrapperViewModel>(InternalItems))
 							{
 								if (itm.ItemViewModel.MainIndex == itemViewModel.MainIndex)
 								{
