@@ -39,7 +39,7 @@ namespace Phx.Components.UI.VmControls.Common.Web
             // the browser is placed in the visual tree.
             this.Navigate(HelpUriBuilder.ToDefault());
             this.browser.Navigating += this.OnBrowserOnNavigating;
-            // This static event holds a reference to the control. Cleanup does not detach it.
+            // This static event holds a reference to the control. Cleanup and Dispose detach it.
             TranslationManager.LanguageChanged += this.OnLanguageChanged;
             this.browserHost.Content = this.browser;
         }
@@ -60,6 +60,7 @@ namespace Phx.Components.UI.VmControls.Common.Web
         public void Cleanup()
         {
             this.browser.Navigating -= this.OnBrowserOnNavigating;
+            TranslationManager.LanguageChanged -= this.OnLanguageChanged;
         }
 
         public void Navigate2Default()
@@ -229,6 +230,7 @@ namespace Phx.Components.UI.VmControls.Common.Web
             if (disposing)
             {
                 // The disposed flag is set only on the managed path.
+                TranslationManager.LanguageChanged -= this.OnLanguageChanged;
                 this.browser.Dispose();
                 this.disposed = true;
             }
