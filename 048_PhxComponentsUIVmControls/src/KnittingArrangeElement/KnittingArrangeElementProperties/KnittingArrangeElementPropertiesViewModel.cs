@@ -270,6 +270,12 @@ namespace Phx.Components.UI.VmControls.KnittingArrangeElement.KnittingArrangeEle
                     this.stateData = this.moduleArrangementData.StateData;
                     this.stateData.Changed += this.OnStateDataChanged;
 
+                    this.ModificationHistoryControlViewModel.History.Clear();
+                    foreach (IModificationHistoryItem modificationHistoryItem in this.moduleArrangementData.MetaData.ModificationHistory)
+                    {
+                        this.ModificationHistoryControlViewModel.History.Add(modificationHistoryItem);
+                    }
+
                     this.UpdateThumbnail();
                     // An empty property name tells bindings that every property may have changed.
                     this.OnPropertyChanged(string.Empty);
