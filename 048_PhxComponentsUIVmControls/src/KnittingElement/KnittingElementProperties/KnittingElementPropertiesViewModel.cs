@@ -753,8 +753,8 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
             set
             {
                 // Swapping the module moves the state data subscription to the new module. The
-                // module and metadata Changed handlers stay attached to the objects passed at
-                // construction, and those objects are the ones unhooked in Cleanup.
+                // module and metadata Changed handlers move to the new objects as well, so
+                // Cleanup unhooks the current ones.
                 if (! ReferenceEquals(module, value))
                 {
                     if (stateData != null)
@@ -762,9 +762,22 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
                         stateData.Changed -= OnStateDataChanged;
                         stateData = null;
                     }
+                    if (keMetaData != null)
+                    {
+                        keMetaData.Changed -= OnMetaDataChanged;
+                    }
+                    if (module != null)
+                    {
+                        module.Changed -= OnModuleChanged;
+                    }
 
                     module = value;
                     keMetaData = module.MetaData;
+                    module.Changed += OnModuleChanged;
+                    if (keMetaData != null)
+                    {
+                        keMetaData.Changed += OnMetaDataChanged;
+                    }
 
                     stateData = module.StateData;
                     stateData.Changed += OnStateDataChanged;
