@@ -131,6 +131,11 @@ namespace Phx.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement
         [NotNull]
         public Func<IList, bool> DeleteItemFunction => arg =>
                                                        {
+                                                           if (!RemoveShapeElementCommand.CanExecute())
+                                                           {
+                                                               return false;
+                                                           }
+
                                                            RemoveItems(arg.OfType<TableShapeElementItemViewModel>()
                                                                           .ToList());
 
@@ -195,6 +200,8 @@ namespace Phx.Components.UI.VmControls.Common.DxfImport.Tables.ShapeElement
                                 DxfImportToolViewModel.SelectedItems.Add(element);
                                 DxfImportToolViewModel.DxfModel.SelectedItems.Add(element);
                             }
+
+                            SelectedShapeElements.Remove(item);
 
                         }
                     }
