@@ -56,8 +56,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
             }
             else
             {
-                // Only the gauge column depends on this check. The loop below still reads
-                // PatternCollectionViewModel when a table item matches.
+                // The loop below then leaves each row's single pattern value empty.
                 this.ShowGauge = false;
             }
 
@@ -71,7 +70,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
                 if( tableItemStitchLengthViewModel != null )
                 {
                     // Reads the value for the pattern that is currently selected.
-                    ITableItemSinglePatternValueStitchLengthGaugeNpMm singlePatternValue = tableItemStitchLengthViewModel.GetSinglePatternValueStitchLength( this.StitchLengthContainerViewModel.StatisticsToolViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel );
+                    ITableItemSinglePatternValueStitchLengthGaugeNpMm singlePatternValue = this.StitchLengthContainerViewModel.StatisticsToolViewModel.PatternProjectDataViewModel.PatternCollectionViewModel == null ? null : tableItemStitchLengthViewModel.GetSinglePatternValueStitchLength( this.StitchLengthContainerViewModel.StatisticsToolViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel );
 
                     HelperClassStitchLength helperClassstatisticTableBaseItem = new HelperClassStitchLength
                     {
