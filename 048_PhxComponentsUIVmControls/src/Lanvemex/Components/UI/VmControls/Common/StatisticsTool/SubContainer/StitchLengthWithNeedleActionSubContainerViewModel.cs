@@ -71,7 +71,7 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
                 if( tableItemStitchLengthViewModel != null )
                 {
                     // Reads the value for the pattern that is currently selected.
-                    ITableItemSinglePatternValueStitchLengthGaugeNpMm singlePatternValue = tableItemStitchLengthViewModel.GetSinglePatternValueStitchLength( this.StitchLengthContainerViewModel.StatisticsToolViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel );
+                    ITableItemSinglePatternValueStitchLengthGaugeNpMm singlePatternValue = this.StitchLengthContainerViewModel.StatisticsToolViewModel.PatternProjectDataViewModel.PatternCollectionViewModel != null ? tableItemStitchLengthViewModel.GetSinglePatternValueStitchLength( this.StitchLengthContainerViewModel.StatisticsToolViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel ) : null;
                     // NeedleActionItemViewModel can be null when no needle action has the same
                     // SymbolId; only a missing table item causes the row to be skipped.
                     HelperClassStitchLengthWithNeedleAction helperClassstatisticTableBaseItem = new HelperClassStitchLengthWithNeedleAction
