@@ -83,6 +83,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorCombination
         // force release of resources
         public void Cleanup()
         {
+            if (currentItem2 != null)
+            {
+                currentItem2.ColorCombinationsCollectionChanged -= OnColorCombinationsCollectionChanged;
+            }
+
             // Clearing the rows drops the row view models and their references to the table item.
             ColorCombinationItems.Clear();
         }
