@@ -675,6 +675,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
         public override void Cleanup()
         {
             this.InternalItems.CollectionChanged -= this.InternalItemsOnCollectionChanged;
+            this.PatternProjectDataViewModel.PatternCollectionViewModel.ConfigurationPropertyChanged -= this.OnConfigurationChanged;
             this.PatternProjectDataViewModel.PatternCollectionViewModel.OrderCollection.RemoveCollectionChanged(this.OnOrderCollectionChanged);
             // Replays the orders as a Remove, so every single-pattern collection hooked up in the
             // constructor is unhooked again.
@@ -1189,8 +1190,19 @@ namespace Phx.Components.UI.VmControls.Common.Tables.GlobalSintralFunctionCall
         private bool IsRegionized(ConfigurationProperties configProperty)
         {
             // The project-wide level is never reported as regionized. A pattern key without an
-            // entry in the map makes the lookup throw.
-            return this.singlePatternKey.Key != Key16.Empty.Key && this.regionizedInfoOfConfigurations[this.singlePatternKey][configProperty];
+            // entry in the map gets its region info built from the current configuration.
+            if (this.singlePatternKey.Key == Key16.Empty.Key)
+            {
+                return false;
+            }
+
+            if (!this.regionizedInfoOfConfigurations.TryGetValue(this.singlePatternKey, out var regionInfo))
+            {
+                regionInfo = this.BuildRegionInfo(this.GetSinglePatternCurrentConfig());
+                this.regionizedInfoOfConfigurations[this.singlePatternKey] = regionInfo;
+            }
+
+            return regionInfo[configProperty];
         }
 
         private void ResetValue(ConfigurationProperties configProperty)
