@@ -454,10 +454,10 @@ public partial class SlotControl : DraggableBaseControl
     /// </param>
     protected override void OnDragEnter(DragEventArgs e)
     {
-        // The direct cast throws if the first format holds an object of another type; only a null
-        // payload is skipped.
+        // A first format holding an object of another type reads as null, so it is skipped like a
+        // null payload.
         var dragInfo =
-            (DragDropInformation)e.Data.GetData(e.Data.GetFormats()[0]);
+            e.Data.GetData(e.Data.GetFormats()[0]) as DragDropInformation;
 
         if (dragInfo is not null) HandleDragDropVisualition(dragInfo);
 
@@ -697,7 +697,7 @@ public partial class SlotControl : DraggableBaseControl
     {
         // we have an pattern color ref or a pattern color
         var dragInfo =
-            (DragDropInformation)e.Data.GetData(e.Data.GetFormats()[0]);
+            e.Data.GetData(e.Data.GetFormats()[0]) as DragDropInformation;
 
         // some dragsources dont allow dragging objects, e.g. the magazine of the yarn
         if (dragInfo is not null)
