@@ -241,14 +241,20 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
 					                   .Where(x => x.AssignedYarnCarrierKey.Key == movedYcTableItem.Key.Key)
 					                   .ToList();
 
-				// Only the source carrier's technics are reassigned, to the destination key. The
-				// destination's own technics are never moved back to the source, so after a drop
-				// both sets point at the destination carrier.
+				// The source carrier's technics are reassigned to the destination key, and the
+				// destination's own technics are moved to the source key, so the sets are swapped.
 				if (movedTechnic.Any())
 				{
 					var oldKey = destinationYcTableItem.Key;
 
 					movedTechnic.ForEach(x => x.AssignedYarnCarrierKey = oldKey);
+				}
+
+				if (destinationTech.Any())
+				{
+					var sourceKey = movedYcTableItem.Key;
+
+					destinationTech.ForEach(x => x.AssignedYarnCarrierKey = sourceKey);
 				}
 
 				// Both the source and destination carrier keys are passed so that dependency
