@@ -464,8 +464,8 @@ namespace Phx.Components.UI.VmControls.Pattern.Comment
             int index = this.ActiveCommentsCollection.IndexOf(this.ActiveCommentDataViewModel);
 
             // Wraps around: with index 0 active, previous goes to the last comment. An active
-            // comment missing from the collection gives -1 and lands on index -2, which throws.
-            this.ActiveCommentDataViewModel = index == 0
+            // comment missing from the collection gives -1 and also picks the last comment.
+            this.ActiveCommentDataViewModel = index <= 0
                 ? this.ActiveCommentsCollection.Last()
                 : this.ActiveCommentsCollection[index - 1];
         }
