@@ -190,9 +190,9 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration
 
                 foreach (var page in PageViewModels)
                 {
-                    // Pages get newConfig, not configToUse, so when the one-region swap happens
-                    // the pages and CurrentConfigData can refer to different objects.
-                    page?.UpdateConfiguration(newConfig);
+                    // Pages get configToUse, so after the one-region swap the pages and
+                    // CurrentConfigData refer to the same object.
+                    page?.UpdateConfiguration(configToUse);
                 }
                 SintralPageViewModel.RefreshConfiguration();
                 // CurrentConfigData is set before the selection below, so the selection setter's
