@@ -262,9 +262,9 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.RegionizedConfigura
                                                       configuration?.ResetToParent(p);
                                                       if (false /* other version: p == ConfigurationProperties.AutomaticYdInterruptionAfterFirstRoundActive (no such property here) */)
                                                       {
-                                                          // The YD flag update is passed the shown pattern
-                                                          // key, not the reset region key.
-                                                          UpdateYdOptimizedFlag(configuration, singlePatternKey);
+                                                          // The YD flag update is passed the reset region
+                                                          // key, not the shown pattern key.
+                                                          UpdateYdOptimizedFlag(configuration, key);
                                                       }
                                                   });
                 }
