@@ -270,18 +270,17 @@ public partial class RegionizedConfigurations : ICleanup
                     {
                         this.configurationGroups[group.Key] = new ConfigurationGroupInfoViewModel(group.Key, this);
 
-                        this.configurationGroups.ForEach(p =>
+                        this.configurationGroups.Where(p => p.Key == group.Key).ForEach(p =>
                         {
-                            // Every group built so far is overwritten with the flag of the current
-                            // group, so after the loop all groups carry the flag of the last group
-                            // in this section. The flag is true only when a single pattern key is
+                            // Only the current group gets its flag here, so each group keeps its
+                            // own result. The flag is true only when a single pattern key is
                             // set (non-zero) and that group has at least one property.
                             p.Value.HasRegionizedData = this.singlePatternKey.Key != 0 && group.Value.Any();
                         });
                     });
 
                 // This reads the flags of this section's groups after the inner loop, so it sees
-                // the overwritten values from line 230 and not each group's own result.
+                // each group's own result.
                 this.configurationSections[section.Key].HasRegionizedValues = section.Value
                                                                                       .Where(p => p.Key != ConfigurationGroup.Undefined)
                                                                                       .Any(p => this.configurationGroups[p.Key].HasRegionizedData);
