@@ -1061,9 +1061,9 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
             }
 
             // Only the first single pattern of the first order is asked for its multi fabric piece
-            // count. A count of 2 or more means multi piece. With no orders, First throws. With a
+            // count. A count of 2 or more means multi piece. With no orders or a
             // null PatternCollection, the comparison of null with 1 is false.
-            var isMultiFabricPiece = PatternProject.PatternCollection?.Orders.First().SinglePatterns[0].DesignState.MultiFabricPieceCount > 1;
+            var isMultiFabricPiece = PatternProject.PatternCollection?.Orders.FirstOrDefault()?.SinglePatterns[0].DesignState.MultiFabricPieceCount > 1;
 
             return DependencyInjectionFactory.GetInstance<ICheckPreConditions>().ValidateKnitInKeForClampDisabledAfterKnitIn(ConfigurationData,
                 PatternProject.ModuleCollection, PatternCollectionViewModel.PatternProjectDataViewModel.TableSintralPrintViewModel.DataTable, isMultiFabricPiece, keChanged, twoPartsKeChanged);
