@@ -39,11 +39,11 @@ public class KnittingAreaPageViewModel : SectionViewModelBase, IEventAggregatorC
     private bool isStartPosSen1Expanded;
     private bool isKwPatternOptionExpanded;
     /// <summary>
-    /// Created empty here, so the null checks in the collection getters never run. The combo items
+    /// Left null here, so the collection getters fill them on first read. The combo items
     /// come only from the Initialize methods.
     /// </summary>
-    private List<ComboItem<MultiFabricPieceDistanceMode>> multiFabricPieceDistanceModeCollection = [];
-    private List<ComboItem<KwShapeCuttingOutKind>> kwShapeCuttingOutKindCollection = [];
+    private List<ComboItem<MultiFabricPieceDistanceMode>>? multiFabricPieceDistanceModeCollection;
+    private List<ComboItem<KwShapeCuttingOutKind>>? kwShapeCuttingOutKindCollection;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="KnittingAreaPageViewModel"/> class.
