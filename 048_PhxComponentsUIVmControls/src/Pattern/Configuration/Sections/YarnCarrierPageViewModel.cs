@@ -320,12 +320,11 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections {
 
         /// <summary>
         /// Built on first read and then cached in the field. The field starts as an empty list, not
-        /// null, so this null check never fires and the getter hands back that empty list unless
-        /// InitializeKwOpenMainTakeDownKindCollection is called elsewhere.
+        /// null, so the check also builds the choices when the list is still empty.
         /// </summary>
         public IList<ComboItem<KwOpenMainTakeDownKind>> KwOpenMainTakeDownKindCollection {
             get {
-                if (kwOpenMainTakeDownKindCollection == null) {
+                if (kwOpenMainTakeDownKindCollection == null || kwOpenMainTakeDownKindCollection.Count == 0) {
                     InitializeKwOpenMainTakeDownKindCollection();
                 }
                 return kwOpenMainTakeDownKindCollection;
@@ -334,10 +333,10 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections {
         public bool IsAutomaticKnitInFromOppositeSide {
             get => PatternCollectionViewModel.ProjectConfigurationData.IsAutomaticKnitInFromOppositeSide;
             set {
-                // The guard compares ConfigurationData, but the getter and the write both use
-                // PatternCollectionViewModel.ProjectConfigurationData, so the two are distinct
-                // sources here.
-                if(ConfigurationData.IsAutomaticKnitInFromOppositeSide!= value) {
+                // The guard, the getter and the write all use
+                // PatternCollectionViewModel.ProjectConfigurationData, so they share one
+                // source here.
+                if(PatternCollectionViewModel.ProjectConfigurationData.IsAutomaticKnitInFromOppositeSide!= value) {
                     // The project-level flag is changed inside a transaction block, so the change
                     // and the property notification are grouped as one unit.
                     using (new TransactionBlock((TransactionId)60150, true)) {
