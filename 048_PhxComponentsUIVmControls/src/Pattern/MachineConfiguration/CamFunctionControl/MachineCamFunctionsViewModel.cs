@@ -324,21 +324,23 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.CamFunctionC
                 // First requires every system to have a row for each default function. A missing
                 // row throws.
                 var camFunctionItems = knittingSystems.Values.Select(itm => itm.CamFunctions.First(itm2 => itm2.SystemFunction == defaultFunctionItemViewModel.SystemFunction));
+                var frontSystemsState = defaultFunctionItemViewModel.FunctionStateOfFrontSystems;
+                var rearSystemsState = defaultFunctionItemViewModel.FunctionStateOfRearSystems;
                 foreach (var camFunctionItem in camFunctionItems)
                 {
                     // A null all-systems state means indeterminate. That bed is left untouched.
-                    if (defaultFunctionItemViewModel.FunctionStateOfFrontSystems.HasValue)
+                    if (frontSystemsState.HasValue)
                     {
                         // Both directions are set together. Each row change can come back through
                         // OnCamFunctionStateChanged and edit the model.
-                        camFunctionItem.FrontState.ToLeftState.IsActive = defaultFunctionItemViewModel.FunctionStateOfFrontSystems.Value;
-                        camFunctionItem.FrontState.ToRightState.IsActive = defaultFunctionItemViewModel.FunctionStateOfFrontSystems.Value;
+                        camFunctionItem.FrontState.ToLeftState.IsActive = frontSystemsState.Value;
+                        camFunctionItem.FrontState.ToRightState.IsActive = frontSystemsState.Value;
                     }
 
-                    if (defaultFunctionItemViewModel.FunctionStateOfRearSystems.HasValue)
+                    if (rearSystemsState.HasValue)
                     {
-                        camFunctionItem.RearState.ToLeftState.IsActive = defaultFunctionItemViewModel.FunctionStateOfRearSystems.Value;
-                        camFunctionItem.RearState.ToRightState.IsActive = defaultFunctionItemViewModel.FunctionStateOfRearSystems.Value;
+                        camFunctionItem.RearState.ToLeftState.IsActive = rearSystemsState.Value;
+                        camFunctionItem.RearState.ToRightState.IsActive = rearSystemsState.Value;
                     }
                 }
             }
