@@ -49,7 +49,7 @@ public class SystemItemViewModel : BindingBase, ICleanup
 
   private static bool CamFunctionFilter(object obj)
   {
-    return obj is CamFunctionItemViewModel camFunctionItemViewModel && (camFunctionItemViewModel.SystemFunctionDefaultItemViewModel.IsFrontFunctionEnabled || camFunctionItemViewModel.SystemFunctionDefaultItemViewModel.IsRearFunctionEnabled);
+    return obj is CamFunctionItemViewModel camFunctionItemViewModel && camFunctionItemViewModel.SystemFunctionDefaultItemViewModel != null && (camFunctionItemViewModel.SystemFunctionDefaultItemViewModel.IsFrontFunctionEnabled || camFunctionItemViewModel.SystemFunctionDefaultItemViewModel.IsRearFunctionEnabled);
   }
 
   public ListCollectionView CamFunctionListCollectionView { get; }
