@@ -611,11 +611,17 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration
       if (this.MachineData.PatternCollection != null)
       {
         this.InitAttachedMachineData();
+        this.MachineData.Attrib.Plush.DataChanged -= new EventHandler<System.EventArgs<PlushProperties>>(this.PlushDataChanged);
         this.MachineData.Attrib.Plush.DataChanged += new EventHandler<System.EventArgs<PlushProperties>>(this.PlushDataChanged);
+        this.MachineData.Attrib.AuxTakeDown.DataChanged -= new EventHandler<System.EventArgs<AuxTakeDownProperties>>(this.AuxTakeDownDataChanged);
         this.MachineData.Attrib.AuxTakeDown.DataChanged += new EventHandler<System.EventArgs<AuxTakeDownProperties>>(this.AuxTakeDownDataChanged);
+        this.MachineData.Attrib.SupportedYc.DataChanged -= new EventHandler<System.EventArgs<SupportedYcProperties>>(this.SupportedYcDataChanged);
         this.MachineData.Attrib.SupportedYc.DataChanged += new EventHandler<System.EventArgs<SupportedYcProperties>>(this.SupportedYcDataChanged);
+        this.MachineData.Attrib.Gauges.DataChanged -= new EventHandler<System.EventArgs<GaugeProperties>>(this.GaugesDataChanged);
         this.MachineData.Attrib.Gauges.DataChanged += new EventHandler<System.EventArgs<GaugeProperties>>(this.GaugesDataChanged);
+        this.MachineData.Attrib.Tandem.DataChanged -= new EventHandler<System.EventArgs<TandemProperties>>(this.TandemDataChanged);
         this.MachineData.Attrib.Tandem.DataChanged += new EventHandler<System.EventArgs<TandemProperties>>(this.TandemDataChanged);
+        this.MachineData.Attrib.Clamp.DataChanged -= new EventHandler<System.EventArgs<ClampProperties>>(this.ClampDataChanged);
         this.MachineData.Attrib.Clamp.DataChanged += new EventHandler<System.EventArgs<ClampProperties>>(this.ClampDataChanged);
       }
       this.SetTandemIcon(this.MachineData);
