@@ -58,7 +58,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration
 
 			MachinePresserFootViewModel = new MachinePresserFootViewModel(MachineData, true)
 			{
-				IsEditable = MachineData.Attrib.BaseData.TableYc == null
+				IsEditable = MachineData.Attrib.BaseData.TableYc.Count == 0
 			};
 			MachineFeedWheelViewModel = new MachineFeedWheelViewModel(MachineData, true)
 			{
@@ -507,7 +507,7 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration
 			MachineCamModificationsViewModel.UpdateMachineData(MachineData);
 			MachinePresserFootViewModel.UpdateMachineData(MachineData);
 			MachineFeedWheelViewModel.UpdateMachineData(MachineData);
-			MachinePresserFootViewModel.IsEditable = MachineData.Attrib.BaseData.TableYc == null;
+			MachinePresserFootViewModel.IsEditable = MachineData.Attrib.BaseData.TableYc.Count == 0;
 			MachineFeedWheelViewModel.IsEditable = MachineData.Attrib.BaseData.TableYc.Count == 0;
 
 			InitAvailableGauges();
