@@ -142,6 +142,9 @@ namespace Phx.Components.UI.VmControls.Pattern.MachineConfiguration.PresserFootC
             // runs, so nothing is written back to the machine data.
             InitData();
 
+            OnPropertyChanged(() => PossiblePresserFootTypesFront);
+            OnPropertyChanged(() => PossiblePresserFootTypesRear);
+
             // The selections are raised by hand because InitData bypasses the setters that would
             // raise them.
             OnPropertyChanged(() => SelectedPresserFootFront);
