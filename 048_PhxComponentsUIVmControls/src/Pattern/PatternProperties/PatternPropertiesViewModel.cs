@@ -54,7 +54,10 @@ namespace Phx.Components.UI.VmControls.Pattern.PatternProperties
             ThumbnailViewModel.ThumbnailData = GetCurrentThumbnailData();
 
             // Initialize history
-            ModificationHistoryControlViewModel.History.AddRange( PatternCollectionMetaDataViewModel.ModificationHistory );
+            if ( PatternCollectionViewModel != null )
+            {
+                ModificationHistoryControlViewModel.History.AddRange( PatternCollectionMetaDataViewModel.ModificationHistory );
+            }
 
             CompanyLogoBrowseCommand = new ActionCommand( OnCompanyLogoBrowseExecute );
             CompanyLogoClearCommand = new ActionCommand( OnCompanyLogoClearExecute );
@@ -206,7 +209,7 @@ namespace Phx.Components.UI.VmControls.Pattern.PatternProperties
         /// </summary>
         private byte[] GetCurrentThumbnailData()
         {
-            if ( PatternCollectionMetaDataViewModel.PatternThumbnailData != null )
+            if ( PatternCollectionViewModel != null && PatternCollectionMetaDataViewModel.PatternThumbnailData != null )
             {
                 return PatternCollectionMetaDataViewModel.PatternThumbnailData;
             }
