@@ -58,6 +58,7 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
                     // with the matching ones.
                     OnSinglePatternCollectionChanged(order, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, order.SinglePatternCollection));
                 }
+                SetAllSortIndex();
                 ParentViewModel.PatternCollectionViewModel.OrderCollection.AddCollectionChanged(OnOrderCollectionChanged);
                 SinglePatternGroupWrapperViewModel dummyItem = null;
                 SinglePatternView = new ListCollectionView(SinglePatternManagementItems);
@@ -331,8 +332,8 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
                     }
                     break;
             }
-            // Runs for every action, so the indices become 1..n again after any change.
-            SetAllSortIndex();
+            // Runs for every action outside construction, so the indices become 1..n again after any change.
+            if (!isInitializing) SetAllSortIndex();
         }
 
         private void SetAllSortIndex()
