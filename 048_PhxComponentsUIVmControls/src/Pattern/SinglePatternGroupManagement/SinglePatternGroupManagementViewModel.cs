@@ -201,7 +201,7 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
 
     /// <summary>
     /// These raised names cover the derived flags that depend on the group and order modes.
-    /// OrderSelectionKwPossible is not among them.
+    /// OrderSelectionKwPossible is among them.
     /// </summary>
     public void SynchronizeVisibility()
     {
@@ -210,6 +210,7 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
       this.OnPropertyChanged<bool>((Expression<Func<bool>>) (() => this.IsGridSplitterVisible));
       this.OnPropertyChanged<bool>((Expression<Func<bool>>) (() => this.IsNewPatternPossible));
       this.OnPropertyChanged<bool>((Expression<Func<bool>>) (() => this.OrderSelectionPossible));
+      this.OnPropertyChanged<bool>((Expression<Func<bool>>) (() => this.OrderSelectionKwPossible));
       this.OnPropertyChanged<bool>((Expression<Func<bool>>) (() => this.IsWorkingWithGroupsAndOrders));
     }
 
