@@ -146,6 +146,7 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternManagement {
 
         /// <inheritdoc />
         public void Cleanup() {
+            this.OrderDataViewModel.OrderData.SinglePatternsCollectionChanged -= this.OnSinglePatternDataCollectionChanged;
             this.OrderDataViewModel.SinglePatternCollection.RemoveCollectionChanged(this.OnSinglePatternCollectionChanged);
 			// Replays the patterns as a Remove to empty the wrapper list, but this only happens
 			// when no drop is in progress.
