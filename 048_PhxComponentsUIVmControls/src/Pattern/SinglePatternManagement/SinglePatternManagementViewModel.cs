@@ -222,15 +222,16 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternManagement
         #region ViewModelBase Members
 
         /// <summary>
-        /// Mirrors the constructor: replays the orders as a Remove event, detaches every
-        /// subscription, cleans up each wrapper and then empties the list.
+        /// Cleans up each wrapper, then mirrors the constructor: replays the orders as a Remove
+        /// event, detaches every subscription and then empties the list.
         /// </summary>
         public override void Cleanup()
         {
+            OrderItems.ForEach(item => { item.Cleanup(); });
+
             OnOrderCollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, PatternCollectionViewModel.OrderCollection));
             PatternCollectionViewModel.OrderCollection.RemoveCollectionChanged(OnOrderCollectionChanged);
 
-            OrderItems.ForEach(item => { item.Cleanup(); });
             OrderItems.Clear();
 
             ShapeCollectionViewModel.ShapeSizeCollection.RemoveCollectionChanged(OnShapeSizeCollectionChanged);
@@ -710,11 +711,16 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternManagement
         private bool OnRemoveOrderCommandCanExecute(OrderWrapperViewModel orderWrapperViewModel)
         {
             // Removal is blocked while the order is being renamed or while its YC view is open.
-            return !orderWrapperViewModel.IsRenamingActive && !orderWrapperViewModel.OrderDataViewModel.IsYcViewOpen;
+            return orderWrapperViewModel != null && !orderWrapperViewModel.IsRenamingActive && !orderWrapperViewModel.OrderDataViewModel.IsYcViewOpen;
         }
 
         private void OnRemoveOrderCommandExecute(OrderWrapperViewModel orderWrapperViewModel)
         {
+            if (orderWrapperViewModel == null)
+            {
+                return;
+            }
+
             ApplicationService.OrderService.RemoveOrder(orderWrapperViewModel.OrderDataViewModel);
             ParentViewModel.SynchronizeVisibility();
         }
