@@ -331,14 +331,15 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls
         }
 
         /// <summary>
-        /// Each side view is made only while its property is null. Later calls reuse the views and
-        /// only recompute widths.
+        /// Each side view is made while its property is null or wraps another list than the
+        /// current ItemsSource. Later calls reuse the views and only recompute widths.
         /// </summary>
         private static void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (sender is MagazineControl items)
             {
-                if (items.LeftItems == null)
+                if (items.LeftItems == null ||
+                    (items.ItemsSource != null && items.LeftItems.SourceCollection != items.ItemsSource))
                 {
                     // All three views wrap the same ItemsSource, and each filter picks the slots
                     // for its side.
@@ -348,13 +349,15 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls
                     SetupListCollectionView(items.LeftItems, BasePosition.Left); // BackSideSensor: the left side, as the park control's PART_LeftSide
                 }
 
-                if (items.MiddleItems == null)
+                if (items.MiddleItems == null ||
+                    (items.ItemsSource != null && items.MiddleItems.SourceCollection != items.ItemsSource))
                 {
                     items.MiddleItems = new ListCollectionView(items.ItemsSource);
                     SetupListCollectionView(items.MiddleItems, default(BasePosition) /* other version: BasePosition.Intermediate */);
                 }
 
-                if (items.RightItems == null)
+                if (items.RightItems == null ||
+                    (items.ItemsSource != null && items.RightItems.SourceCollection != items.ItemsSource))
                 {
                     items.RightItems = new ListCollectionView(items.ItemsSource);
                     SetupListCollectionView(items.RightItems, BasePosition.Right); // FrontSideSensor: the right side, as PART_RightSide
@@ -376,6 +379,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls
                 // its base position changes.
                 listCollectionView.LiveFilteringProperties
                                   .Add(Property.NameOf<BasePosition>(() => dummyItem.SenBasePosition));
+                listCollectionView.LiveFilteringProperties.Add(nameof(YcSlotViewModel.SenYc));
 
                 listCollectionView.IsLiveFiltering = true;
                 // A slot shows only when it has a SenYc and its base position matches this side.
