@@ -314,7 +314,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls
 
             // Reads the payload from the first data format only, which is the single "LocalData"
             // entry set by DragItem for drags from this control.
-            DragDropInformation dropInfo = (DragDropInformation)e.Data.GetData(e.Data.GetFormats()[0]);
+            DragDropInformation dropInfo = e.Data.GetData(e.Data.GetFormats()[0]) as DragDropInformation;
             // Set before the checks below, so a key change resets stale results first and the
             // current keys are then passed to CanReceiveItem.
             DragKeyModifiers = e.KeyStates;
