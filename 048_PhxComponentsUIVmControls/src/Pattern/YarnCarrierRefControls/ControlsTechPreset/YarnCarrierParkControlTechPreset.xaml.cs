@@ -185,8 +185,8 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ControlsTe
         {
             FrameworkElement currentElement = e.OriginalSource as FrameworkElement;
             // Only the first data format is read, and it must hold a DragDropInformation; any
-            // other payload makes this cast throw.
-            DragDropInformation dragItemInfo = (DragDropInformation)e.Data.GetData(e.Data.GetFormats()[0]);
+            // other payload is ignored.
+            DragDropInformation dragItemInfo = e.Data.GetData(e.Data.GetFormats()[0]) as DragDropInformation;
             this.DragKeyModifiers = e.KeyStates;
 
             if (currentElement != null && dragItemInfo != null)
