@@ -826,9 +826,11 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 					}
 				case YarnCarriersDataMode.TandemYlrActive:
 					YcDomainViewModel.YcParkDisplayMode = DisplayMode.Ylr;
-					// This line assumes the right-side domain exists, and that is only true in
-					// recolour mode.
-					YcDomainForRightYlrViewModel.YcParkDisplayMode = DisplayMode.RightYlr;
+					// The right-side domain exists only in recolour mode.
+					if (YcDomainForRightYlrViewModel != null)
+					{
+						YcDomainForRightYlrViewModel.YcParkDisplayMode = DisplayMode.RightYlr;
+					}
 					UpdateUsedYarnCarrier();
 					break;
 			}
