@@ -307,7 +307,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
       get => sen2Yc ?? sen1Yc;
       set {
         if (!ReferenceEquals(sen2Yc, value)) {
-          if (sen2Yc is not null) {
+          if (sen2Yc is not null && !ReferenceEquals(sen2Yc, sen1Yc)) {
             sen2Yc.ItemChanged -= OnYcItemVmChanged;
             sen2Yc.YcDataViewModel.ItemChanged -= OnYcDataChanged;
             sen2Yc.TechnicYarnDataViewModel.ItemChanged -= OnYcTechnicYarnChanged;
@@ -516,7 +516,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
       set {
         if (slotBehavior != value) {
           slotBehavior = value;
-          UpdateStatusFlags();
+          UpdateYcUsage();
           OnAutoPropertyChanged();
         }
       }
@@ -938,11 +938,14 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
     }
 
     /// <summary>
-    /// The usage is always stored in the Sen1 slot, built from the carrier of the currently active
-    /// system. Readers for Sen2 to Sen4 fall back to it whenever their own usage is null.
+    /// The Sen1 usage is built from the Sen1 carrier; an active system with its own carrier also
+    /// gets its own usage. Readers for Sen2 to Sen4 fall back to it whenever their own usage is null.
     /// </summary>
     private void UpdateYcUsage() {
-      YcUsageSen1 = new YcUsage(SenYc, SlotBehavior == SlotBehavior.TechnicOnly);
+      YcUsageSen1 = new YcUsage(Sen1Yc, SlotBehavior == SlotBehavior.TechnicOnly);
+      if (!ReferenceEquals(SenYc, Sen1Yc)) {
+        YcUsage = new YcUsage(SenYc, SlotBehavior == SlotBehavior.TechnicOnly);
+      }
       UpdateStatusFlags();
     }
 
