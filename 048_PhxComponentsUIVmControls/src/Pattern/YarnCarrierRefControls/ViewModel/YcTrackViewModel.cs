@@ -69,6 +69,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 					// finds the base unchanged. It then skips UpdateYcItemsBasePosition and does
 					// not re-enter this setter.
 					this.baseTrackPosition = value;
+					this.UpdateBasePositionMoveRange();
 					this.TrackPosition = value;
 					this.OnAutoPropertyChanged();
 				}
@@ -111,7 +112,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 							var oldTrackPosition = this.baseTrackPosition;
 							this.baseTrackPosition = (byte)resultSnapped;
 							this.UpdateYcItemsBasePosition(oldTrackPosition);
-							this.OnAutoPropertyChanged();
+							this.OnPropertyChanged(() => this.BaseTrackPosition);
 						}
 					}
 				}
@@ -183,7 +184,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel
 							var oldTrackPosition = this.baseTrackPosition;
 							this.baseTrackPosition = (byte)resultSnapped;
 							this.UpdateYcItemsBasePosition(oldTrackPosition);
-							this.OnAutoPropertyChanged();
+							this.OnPropertyChanged(() => this.BaseTrackPosition);
 						}
 					}
 					// This is raised even when the value was out of range and ignored, so bound
