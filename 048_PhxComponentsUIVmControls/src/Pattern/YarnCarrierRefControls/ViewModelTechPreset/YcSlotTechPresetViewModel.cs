@@ -623,7 +623,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
             {
                 // Under Sen2 to Sen4, a system that still shares the Sen1 carrier derives its
                 // technic type from that carrier's rail for the system, not from the presets.
-                if(activeSen != SenUsage.Sen1)
+                if(activeSen != SenUsage.Sen1 && Sen1Yc != null && SenYc != null)
                 {
                     if(Sen1Yc.Key.Equals(SenYc.Key))
                     {
@@ -998,9 +998,14 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
 
         private void UpdateYcUsage()
         {
-            // The usage is computed from the currently active carrier but is always stored in the
-            // Sen1 usage. Technic-only behaviour is passed along so the usage reflects that mode.
-            YcUsageSen1 = new YcUsage(SenYc, SlotBehavior == SlotBehavior.TechnicOnly);
+            // Each system's usage is computed from its own carrier. An unassigned system keeps no
+            // usage and falls back to the Sen1 usage. Technic-only behaviour is passed along so the
+            // usage reflects that mode.
+            bool technicOnly = SlotBehavior == SlotBehavior.TechnicOnly;
+            YcUsageSen1 = new YcUsage(sen1Yc, technicOnly);
+            YcUsageSen2 = sen2Yc != null ? new YcUsage(sen2Yc, technicOnly) : null;
+            YcUsageSen3 = sen3Yc != null ? new YcUsage(sen3Yc, technicOnly) : null;
+            YcUsageSen4 = sen4Yc != null ? new YcUsage(sen4Yc, technicOnly) : null;
             UpdateStatusFlags();
         }
 
