@@ -286,7 +286,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls
             bool isHotKeyHandled = YarnCarriersDataViewModel.HandleHotKey(e);
 
             if (!isHotKeyHandled)
-                isHotKeyHandled = TableColorParameterControlViewModel.HandleHotKey(e);
+                isHotKeyHandled = TableColorParameterControlViewModel?.HandleHotKey(e) ?? false;
 
             return isHotKeyHandled;
         }
@@ -301,7 +301,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls
         public override void HandlePreviewKeyUp(KeyEventArgs e)
         {
             // This is null when built from the order-only constructor.
-            TableColorParameterControlViewModel.HandlePreviewKeyUp(e);
+            TableColorParameterControlViewModel?.HandlePreviewKeyUp(e);
         }
 
         #endregion
