@@ -74,7 +74,10 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
 
             // Overwrites any visibility set elsewhere on the element, so this behavior must be its
             // only source.
-            AssociatedObject.Visibility = visibility;
+            if (AssociatedObject != null)
+            {
+                AssociatedObject.Visibility = visibility;
+            }
         }
     }
 }
