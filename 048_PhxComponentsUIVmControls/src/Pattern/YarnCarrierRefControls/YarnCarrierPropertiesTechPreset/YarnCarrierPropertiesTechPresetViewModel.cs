@@ -774,9 +774,10 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.YarnCarrie
           {
             this.TableItemYcViewModel.SetTypeAndCabinetWidth(
                 selectedYcType,
-                (int)this.YcSlotViewModel.ParentViewModel.TableYcViewModel.GetCabinetWidthInNIC32(selectedYcType));
+                (int)this.YcDomainTechPresetViewModel.TableYcViewModel.GetCabinetWidthInNIC32(selectedYcType));
 
-            // Both engaging widths get the same default for the new type.
+            // Both engaging widths get the same default for the new type. The machine table's
+            // value is already in tenths of a millimetre, the unit of the stored widths.
             this.TableItemYcViewModel.DataItem.EngagingWidthLeft =
                 this.TableItemYcViewModel.DataItem.EngagingWidthRight =
                     (short)this.YcDomainTechPresetViewModel.TableYcViewModel.GetEngagingWidthInMM(selectedYcType);
