@@ -60,13 +60,17 @@ namespace Phx.Components.UI.VmControls.PatternElement.PatternElementProperties
             ColorBrowseCommand = new ActionCommand(OnColorBrowseCommandExecute, null, true);
             ResetColorCommand = new ActionCommand(OnResetColorCommandExecute, null, true);
             // The setter has already filled History from the metadata view model, so this loop
-            // adds the raw history items again after them.
-            foreach (IModificationHistoryItem historyItem in patternElement.MetaData.ModificationHistory)
+            // adds the raw history items only when that left it empty.
+            if (ModificationHistoryControlViewModel.History.Count == 0)
             {
-                ModificationHistoryControlViewModel.History.Add((IDataContract)historyItem);
+                foreach (IModificationHistoryItem historyItem in patternElement.MetaData.ModificationHistory)
+                {
+                    ModificationHistoryControlViewModel.History.Add((IDataContract)historyItem);
+                }
             }
             if (null != patternElementMetaData)
             {
+                patternElementMetaData.Changed -= OnPatternElementMetaDataChanged;
                 patternElementMetaData.Changed += OnPatternElementMetaDataChanged;
             }
         }
@@ -195,8 +199,7 @@ namespace Phx.Components.UI.VmControls.PatternElement.PatternElementProperties
             get { return patternElementLocalViewModel; }
             set
             {
-                // Switching elements moves the state subscription to the new one; the metadata
-                // subscription from the constructor is not moved.
+                // Switching elements moves the state and metadata subscriptions to the new one.
                 if (patternElementLocalViewModel != value)
                 {
                     if (null != stateData)
@@ -204,10 +207,18 @@ namespace Phx.Components.UI.VmControls.PatternElement.PatternElementProperties
                         stateData.Changed -= OnStateDataChanged;
                         stateData = null;
                     }
+                    if (null != patternElementMetaData)
+                    {
+                        patternElementMetaData.Changed -= OnPatternElementMetaDataChanged;
+                    }
 
                     patternElementLocalViewModel = value;
                     patternElement = value.PatternElementData;
                     patternElementMetaData = patternElement.MetaData;
+                    if (null != patternElementMetaData)
+                    {
+                        patternElementMetaData.Changed += OnPatternElementMetaDataChanged;
+                    }
                     stateData = patternElement.StateData;
                     stateData.Changed += OnStateDataChanged;
                     // History is rebuilt from the new element, so entries from the previous
