@@ -677,6 +677,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
             // rebuilds from item or start changes.
             this.StartRowRangeMarks.Clear();
 
+            this.ShapeCollectionViewModel.GradingDataViewModel.ItemChanged -= this.OnGradingDataChanged;
             this.ItemViewModel.ItemChanged -= this.OnItemChanged;
             this.ItemViewModel.StartDataRefViewModel.ItemChanged -= this.OnStartDataViewModelChanged;
             this.ItemViewModel.ProtectionRowsRef.Changed -= this.OnProtectionRowsChanged;
@@ -786,7 +787,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                     this.UpdateFillingKnittingAction();
                     break;
                 case TableItemRefFabricPieceProperties.ItemColor:
-                    this.ColorSelectionViewModel.SetSelectedKey(this.ItemViewModel.PatternColorKey);
+                    this.ColorSelectionViewModel?.SetSelectedKey(this.ItemViewModel.PatternColorKey);
                     break;
                 case TableItemRefFabricPieceProperties.StitchDensityPatternKey:
                     this.OnPropertyChanged(() => this.StitchDensityPatternKey);
@@ -1053,7 +1054,7 @@ namespace Phx.Components.UI.VmControls.Shape.FabricPieceProperties
                     this.UpdateRowRangeMarks();
                     break;
                 case StartDataProperties.ColorKey:
-                    this.YarnCalculationColorSelector.SetSelectedKey(this.ItemViewModel.StartDataRefViewModel.ColorKey);
+                    this.YarnCalculationColorSelector?.SetSelectedKey(this.ItemViewModel.StartDataRefViewModel.ColorKey);
                     break;
             }
         }
