@@ -678,10 +678,10 @@ namespace Phx.Components.UI.VmControls.Shape.GoreKnittingOptions
 
         private int SummarizeNumberOfRowValues()
         {
-            // The signed difference between gore row counts, left minus right. Its sign decides
-            // which side holds the align flag, and its magnitude decides whether alignment is
-            // allowed.
-            return NumberOfRowsInGoreLeft - NumberOfRowsInGoreRight;
+            // The signed difference between total row counts (gore plus additional rows), left
+            // minus right. Its sign decides which side holds the align flag, and its magnitude
+            // decides whether alignment is allowed.
+            return (NumberOfRowsInGoreLeft + NumberOfRowsAdditionalLeft) - (NumberOfRowsInGoreRight + NumberOfRowsAdditionalRight);
         }
 
         private void UpdateMirroredShapeLine()
