@@ -374,7 +374,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
                 gksStitchDensityTableStart.Rows = startCollarControl.GksStitchDensityViewModel.StitchDensityHeight;
 
                 var gksStitchDensityTableEnd = this.ShapeData.Grading.TableStitchDensity[new Key16(4)];
-                gksStitchDensityTableEnd.Needles = startCollarControl.GksStitchDensityViewModel.StitchDensityWidth;
+                gksStitchDensityTableEnd.Needles = startCollarControl.GksStitchDensityViewModelCollar.StitchDensityWidth;
                 gksStitchDensityTableEnd.Rows = startCollarControl.GksStitchDensityViewModelCollar.StitchDensityHeight;
 
                 if (startCollarControl.StartConfigControlViewModel.StartData.StartElementKeyOrId.IsEmpty)
@@ -898,19 +898,19 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape
 
         /// <summary>
         /// Defaults to the first shape type, which throws if the template defines none. Adjust mode
-        /// replaces the id with the shape's own type only after the empty check, so with no stored
-        /// settings the first type stays selected.
+        /// replaces the id with the shape's own type before the empty check, so stored settings do
+        /// not decide its selection.
         /// </summary>
         private void SetShapeType(Guid selectedId)
         {
             this.SelectedShapeType = this.ShapeTypes[0];
 
+            selectedId = this.UseAsAdjustShapeType ? this.ShapeData.Grading.GradingConfiguration.ShapeId : selectedId;
+
             if (selectedId.Equals(Guid.Empty))
             {
                 return;
             }
-
-            selectedId = this.UseAsAdjustShapeType ? this.ShapeData.Grading.GradingConfiguration.ShapeId : selectedId;
 
             // An id that no longer exists in the template falls back to the first type.
             if (this.shapeTypes.Any(a => a.Guid.Equals(selectedId)))
