@@ -210,6 +210,7 @@ namespace Phx.Components.UI.VmControls.Shape.NewGradingShape.SubControls
                     this.stitchDensityHeight = value;
                     this.OnStitchDensityChanged();
                     this.OnAutoPropertyChanged();
+                    this.OnPropertyChanged(() => this.StitchDensityHeightKnittingMode);
                 }
             }
         }
