@@ -27,8 +27,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeFormulaEditor
 		{
 			get
 			{
-				// Passes HasNameError through unchanged.
-				return this.viewModel.HasNameError;
+				// Negates HasNameError.
+				return !this.viewModel.HasNameError;
 			}
 		}
 
