@@ -436,7 +436,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeFormulaEditor
                     // inside the current expression.
                     this.FormulaExpression = this.FormulaExpression.Remove(selectionStart, this.SelectedFormulaText.Length);
                     this.FormulaExpression = this.FormulaExpression.Insert(selectionStart, "[" + this.SelectedMeasurementItem.Description + "] ");
-                    this.CaretPosition = selectionStart + this.SelectedMeasurementItem.Description.Length;
+                    this.CaretPosition = selectionStart + this.SelectedMeasurementItem.Description.Length + 3;
                 }
                 else
                 {
