@@ -62,9 +62,9 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingDefaults
             // elements once the selector is configured.
             KnittingActionComboBoxFadeOutViewModel.KnittingActionSelectorHelper.ShowPatternElements = true;
             KnittingActionComboBoxFadeOutJacquardViewModel = new KnittingActionComboBoxViewModel(GradingDataViewModel.ShapeCollectionViewModel.PatternProjectDataViewModel);
-            // The jacquard fade-out selector allows pattern elements only, not the root folder, so
-            // it cannot browse the knitting element folders.
-            InitKnittingElementSelector(KnittingActionComboBoxFadeOutJacquardViewModel, true, ConstantId.FadeOutJacquardKwFolderId, OnFadeOutJacquardSelectedKeChanged, new List<ModuleTypes>() { ModuleTypes.PatternElement }, isUsedInProjectEdit);
+            // The jacquard fade-out selector stores a knitting element, not a pattern element, so
+            // it allows knitting elements without a module type of their own.
+            InitKnittingElementSelector(KnittingActionComboBoxFadeOutJacquardViewModel, true, ConstantId.FadeOutJacquardKwFolderId, OnFadeOutJacquardSelectedKeChanged, new List<ModuleTypes>() { /* other version: ModuleTypes.KnittingElementInvalid, ModuleTypes.KnittingElementRootFolder (no such module types here), */ ModuleTypes.Undefined }, isUsedInProjectEdit);
 
             // Loads the stored defaults into the combo boxes after all handlers are attached; this
             // call passes false as the second argument except for a fade-out pattern element.
