@@ -295,9 +295,9 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingDescription
                         int x;
                         int y;
 
-                        // Portrait images fit the height. For example, a 400x800 image gives width
-                        // 400*200/800 = 100, centered at x = (300-100)/2 = 100.
-                        if (bitmap.Height > bitmap.Width)
+                        // Images taller than the 300x200 ratio fit the height. For example, a 400x800
+                        // image gives width 400*200/800 = 100, centered at x = (300-100)/2 = 100.
+                        if (bitmap.Height * MAX_IMAGE_WIDTH > bitmap.Width * MAX_IMAGE_HEIGHT)
                         {
                             width = bitmap.Width * MAX_IMAGE_HEIGHT / bitmap.Height;
                             height = MAX_IMAGE_HEIGHT;
@@ -306,7 +306,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingDescription
                         }
                         else
                         {
-                            // Landscape and square images fit the width. For example, a 600x300
+                            // Other images fit the width. For example, a 600x300
                             // image gives height 300*300/600 = 150, centered at y = (200-150)/2 =
                             // 25.
                             width = MAX_IMAGE_WIDTH;
@@ -354,7 +354,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeGradingDescription
                     int height;
                     int width;
 
-                    if (origBitmap.Height > origBitmap.Width)
+                    if (origBitmap.Height * MAX_IMAGE_WIDTH > origBitmap.Width * MAX_IMAGE_HEIGHT)
                     {
                         // A wide image that is still shorter than it is wide, such as 500x180,
                         // takes the other branch: height = 180*300/500 = 108, y = 46.
