@@ -28,6 +28,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 }
                 isDynamicLineFunction = value;
                 OnAutoPropertyChanged();
+                OnPropertyChanged(() => DropDownText);
             }
         }
 
@@ -44,6 +45,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                 OnAutoPropertyChanged();
                 // SelectedText is derived from the model, so it is notified along with it.
                 OnPropertyChanged(() => SelectedText);
+                OnPropertyChanged(() => DropDownText);
             }
         }
 
