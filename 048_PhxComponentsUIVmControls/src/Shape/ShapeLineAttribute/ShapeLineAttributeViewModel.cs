@@ -267,15 +267,14 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
             globalStatus.SelectionService.SelectedShapeLineViewModels.SelectedItemsChanged += SelectedShapeLineViewModelsOnSelectedItemsChanged;
             globalStatus.SelectionService.SelectedShapeSubLineViewModels.SelectedItemsChanged += SelectedShapeSubLineViewModelsOnSelectedItemsChanged;
             globalStatus.SelectionService.SelectedShapeLinePointViewModels.SelectedItemsChanged += SelectedShapeLinePointViewModelsOnSelectedItemsChanged;
-            // This runs before the stitch-length selectors are created. If a line is already
-            // selected, the SelectedTableItemShapeLineViewModel setter would use those selectors
-            // while they are still null, so a line must not be selected yet when this runs.
-            SynchronizeSelectedShapeLineWithGlobalStatus();
-
             // Both selectors share the project's one stitch length table. They differ only in
             // which border key they show.
             StitchLengthFrontSelectorViewModel = new StitchLengthSelectorViewModel(TableStitchLengthViewModel);
             StitchLengthRearSelectorViewModel = new StitchLengthSelectorViewModel(TableStitchLengthViewModel);
+
+            // This runs after the stitch-length selectors are created, because the
+            // SelectedTableItemShapeLineViewModel setter uses them when a line is already selected.
+            SynchronizeSelectedShapeLineWithGlobalStatus();
         }
 
         #region StitchLength
@@ -506,6 +505,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
                     SelectedTableItemShapeLineViewModel.StitchLengthBorderViewModel.ItemChanged -=
                         OnStitchLengthBorderChanged;
                     SelectedTableItemShapeLineViewModel.ItemChanged -= OnTableItemShapeLineViewModelChanged;
+                    SelectedTableItemShapeLineViewModel.CurveParameterForMainLineViewModel.ItemChanged -=
+                        OnCurveParameterChanged;
                 }
 
                 selectedTableItemShapeLineViewModel = value;
@@ -548,8 +549,8 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeLineAttribute
 
                         var singleShapeViewModel = SelectedTableItemShapeLineViewModel.SingleShapeDataViewModel;
                         // A new curve parameter control is built for each selected line. The old
-                        // one is dropped without cleanup, and its ItemChanged handler on the
-                        // previous line's curve parameter is never removed.
+                        // one is dropped without cleanup. The ItemChanged handler on the previous
+                        // line's curve parameter is removed above before the line is replaced.
                         CurveParameterControlViewModel = new CurveParameterControlViewModel(IsGks, SelectedTableItemShapeLineViewModel, singleShapeViewModel);
                         SelectedTableItemShapeLineViewModel.CurveParameterForMainLineViewModel.ItemChanged +=
                             OnCurveParameterChanged;
