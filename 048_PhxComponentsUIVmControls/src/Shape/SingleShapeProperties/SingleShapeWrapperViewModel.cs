@@ -652,7 +652,10 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
         {
             // Keeps the yarn calculation selector on the start data colour key after changes made
             // elsewhere.
-            YarnCalculationColorSelector.SelectedKey = TableItemFabricPieceViewModel.StartDataRefViewModel.ColorKey;
+            if (YarnCalculationColorSelector != null)
+            {
+                YarnCalculationColorSelector.SelectedKey = TableItemFabricPieceViewModel.StartDataRefViewModel.ColorKey;
+            }
         }
     }
 
@@ -681,7 +684,10 @@ public class SingleShapeWrapperViewModel : BindingBase, ICleanup
             case TableItemRefFabricPieceProperties.PatternColorKey:
                 // The selector is resynced when the pattern colour changes in the model, for
                 // example through another view.
-                ColorSelectionViewModel.SelectedKey = TableItemFabricPieceViewModel.PatternColorKey;
+                if (ColorSelectionViewModel != null)
+                {
+                    ColorSelectionViewModel.SelectedKey = TableItemFabricPieceViewModel.PatternColorKey;
+                }
                 OnPropertyChanged(() => ColorSelectionViewModel);
                 break;
             case TableItemRefFabricPieceProperties.CountOfPiecesToKnit:
