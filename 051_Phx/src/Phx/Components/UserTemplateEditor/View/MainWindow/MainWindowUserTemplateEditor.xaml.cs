@@ -42,14 +42,14 @@ namespace Phx.Components.UserTemplateEditor.View.MainWindow
         /// </summary>
         public void MoveIntoView()
         {
-            if (this.Top + this.Height > SystemParameters.VirtualScreenHeight)
+            if (this.Top + this.Height > SystemParameters.VirtualScreenTop + SystemParameters.VirtualScreenHeight)
             {
-                this.Top = SystemParameters.VirtualScreenHeight - this.Height;
+                this.Top = SystemParameters.VirtualScreenTop + SystemParameters.VirtualScreenHeight - this.Height;
             }
 
-            if (this.Left + this.Width > SystemParameters.VirtualScreenWidth)
+            if (this.Left + this.Width > SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth)
             {
-                this.Left = SystemParameters.VirtualScreenWidth - this.Width;
+                this.Left = SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth - this.Width;
             }
 
             if (this.Top < SystemParameters.VirtualScreenTop)
