@@ -328,8 +328,8 @@ namespace Phx.Components.UserTemplateEditor.ViewModel
             // Sometimes coping the file will fail, saying the file is firstly needed by another process. So try to copy it/wait/try again for several times should do it.
             string sourceFile = WorkFileName;
             // Up to 5 attempts 200 ms apart, about 1 second in total. If every attempt fails, no
-            // exception escapes, FileName keeps its old value and the project stays marked as
-            // modified.
+            // exception escapes, the error message is shown, FileName keeps its old value and the
+            // project stays marked as modified.
             for (int i = 0; i < 5; i++)
             {
                 try
@@ -340,8 +340,13 @@ namespace Phx.Components.UserTemplateEditor.ViewModel
                     break;
                 }
 #pragma warning disable CA1031 // Do not catch general exception types
-                catch (IOException)
+                catch (IOException ex)
                 {
+                    if (i == 4)
+                    {
+                        PhxMessageBox.Show(ex.Message);
+                        break;
+                    }
                     Thread.Sleep(200);
                     continue;
 #pragma warning restore CA1031 // Do not catch general exception types
