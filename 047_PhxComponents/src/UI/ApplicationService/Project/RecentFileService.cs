@@ -51,10 +51,10 @@ internal class RecentFileService : IRecentFileService
 
 		IDocumentReference document = manager.NotifyDocumentOpened(location);
 		document.Tag = "File";
-		// A path with no dot makes LastIndexOf return -1 and Substring throw. The match is
+		// A path with no extension gives an empty string and gets no icon. The match is
 		// case-sensitive, so ".SPF" gets no icon here, unlike the lower-cased match in
 		// UpdateTaskBar.
-		switch (location.AbsolutePath.Substring(location.AbsolutePath.LastIndexOf('.')))
+		switch (Path.GetExtension(location.AbsolutePath))
 		{
 			case ".spf":
 				document.ImageSourceLarge = ImageLibrary.LoadBitmap("Resources/Images/PatternRed32.png");
