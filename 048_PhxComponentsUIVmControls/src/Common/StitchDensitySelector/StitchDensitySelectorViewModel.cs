@@ -552,7 +552,7 @@ namespace Phx.Components.UI.VmControls.Common.StitchDensitySelector
 
         private void OnTableItemsChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)
         {
-            // Only Add and Remove are mirrored; Replace, Move and Reset leave the wrapper list as
+            // Only Add, Remove and Reset are mirrored; Replace and Move leave the wrapper list as
             // it is.
             if (notifyCollectionChangedEventArgs.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)
             {
@@ -587,6 +587,19 @@ namespace Phx.Components.UI.VmControls.Common.StitchDensitySelector
                             }
                         }
                     }
+                }
+            }
+            else if (notifyCollectionChangedEventArgs.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+            {
+                // Keeps the "create new" entry and rebuilds the table rows from the current items.
+                foreach (var removeViewModel in StitchDensityItemWrapperViewModels.Where(x => x.TableItemStitchDensityViewModel != null).ToList())
+                {
+                    StitchDensityItemWrapperViewModels.Remove(removeViewModel);
+                }
+
+                foreach (var tableItemStitchDensityViewModel in StitchDensityTableViewModel.Items)
+                {
+                    StitchDensityItemWrapperViewModels.Add(new StitchDensityItemWrapperViewModel(tableItemStitchDensityViewModel));
                 }
             }
         }
