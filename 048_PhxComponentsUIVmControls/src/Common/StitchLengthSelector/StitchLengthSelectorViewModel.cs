@@ -323,6 +323,13 @@ namespace Phx.Components.UI.VmControls.Common.StitchLengthSelector
                 if (x is StitchLengthItemWrapperViewModel wrapperLeft
                     && y is StitchLengthItemWrapperViewModel wrapperRight)
                 {
+                    // An entry compared with itself is equal, so a fixed entry never sorts before
+                    // itself.
+                    if (ReferenceEquals(wrapperLeft, wrapperRight))
+                    {
+                        return 0;
+                    }
+
                     // Default is checked before empty so the default entry always comes first.
                     // When both sides are fixed entries, the left one decides the result.
                     bool leftIsDefaultValue = wrapperLeft.Equals(defaultItem);
