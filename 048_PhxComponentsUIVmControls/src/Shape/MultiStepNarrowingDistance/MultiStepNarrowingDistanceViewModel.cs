@@ -275,9 +275,8 @@ namespace Phx.Components.UI.VmControls.Shape.MultiStepNarrowingDistance
                 }
 
                 clipboardDocument.Save(mmStream);
-                // GetBuffer returns the whole internal buffer, which can be longer than the
-                // written data, so the stored bytes may end in unused zeros.
-                byte[] clipBoardBytes = mmStream.GetBuffer();
+                // ToArray copies only the written bytes, so the clipboard holds just the document.
+                byte[] clipBoardBytes = mmStream.ToArray();
                 // The clipboard is cleared before the new data is set. Failures from SetData are
                 // ignored, so a failed copy leaves the clipboard empty.
                 Clipboard.Clear();
