@@ -782,6 +782,12 @@ namespace Phx.Components.UI.VmControls.KnittingElement.KnittingElementProperties
                     stateData = module.StateData;
                     stateData.Changed += OnStateDataChanged;
 
+                    ModificationHistoryControlViewModel.History.Clear();
+                    foreach (IModificationHistoryItem element in module.MetaData.ModificationHistory)
+                    {
+                        ModificationHistoryControlViewModel.History.Add(element);
+                    }
+
                     // An empty property name tells WPF that every property changed, since nearly
                     // all of them derive from the module.
                     OnPropertyChanged(string.Empty);
