@@ -40,8 +40,9 @@ namespace Phx.Components.UI.VmControls.Common.StatisticsTool.SubContainer
                 // also exist in the racking correction table.
                 ITableItemRackingCorrectionViewModel tableItemRackingCorrectionViewModel = this.RackingContainerViewModel.StatisticsToolViewModel.PatternProjectDataViewModel.TableRackingCorrectionViewModel.Items.First( a => a.Key.Key == statisticTableBaseItem.Key.Key );
                 // Reads the value for the pattern that is currently selected, so the row reflects
-                // only that pattern.
-                ITableItemSinglePatternValueRackingCorrectionViewModel singlePatternValue = tableItemRackingCorrectionViewModel.GetSinglePatternValueRackingCorrection( this.RackingContainerViewModel.StatisticsToolViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel );
+                // only that pattern. Without a pattern collection (export not reloaded) the value
+                // stays empty.
+                ITableItemSinglePatternValueRackingCorrectionViewModel singlePatternValue = this.RackingContainerViewModel.StatisticsToolViewModel.PatternProjectDataViewModel.PatternCollectionViewModel == null ? null : tableItemRackingCorrectionViewModel.GetSinglePatternValueRackingCorrection( this.RackingContainerViewModel.StatisticsToolViewModel.PatternProjectDataViewModel.PatternCollectionViewModel.CurrentSinglePatternDataViewModel );
                 HelperClassRacking helperClassstatisticTableBaseItem = new HelperClassRacking
                 {
                     StatisticBaseItem = statisticTableBaseItem.Value,
