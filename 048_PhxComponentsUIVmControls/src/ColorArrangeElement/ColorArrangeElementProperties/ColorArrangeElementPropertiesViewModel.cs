@@ -225,6 +225,12 @@ public class ColorArrangeElementPropertiesViewModel : ViewModelBase, ICleanup
             stateData = colorArrangementData.StateData;
             stateData.Changed += OnStateDataChanged;
 
+            ModificationHistoryControlViewModel.History.Clear();
+            foreach (var item in colorArrangementData.MetaData.ModificationHistory)
+            {
+                ModificationHistoryControlViewModel.History.Add(item);
+            }
+
             UpdateThumbnail();
             // An empty property name tells WPF bindings that every property changed, because all
             // values now come from the new arrangement.
