@@ -487,9 +487,9 @@ namespace Phx.Components.UI.VmControls.Pattern.Configuration.Sections
 
             set
             {
-                // The test uses ConfigurationData, but the old value handed to OnClampUsedChanged
-                // is read from ProjectConfigurationData.
-                if (ConfigurationData.UseClamp != value)
+                // The test, the old value handed to OnClampUsedChanged and the write all use
+                // ProjectConfigurationData, the value the getter shows.
+                if (UseClamp != value)
                 {
                     using (new TransactionBlock(TransactionId.PatternFileChanged))
                     {
