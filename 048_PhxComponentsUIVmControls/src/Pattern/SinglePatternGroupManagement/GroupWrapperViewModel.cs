@@ -194,11 +194,13 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
 
         /// <summary>
         /// Detaches from every order and replays a Remove for each one so their patterns leave this
-        /// group. Subscriptions to the pattern collection and order collection events are left as
-        /// they are.
+        /// group. The pattern collection and order collection events are detached too, so a
+        /// discarded group neither stays alive nor picks up orders added later.
         /// </summary>
         public void Cleanup()
         {
+            ParentViewModel.PatternCollectionViewModel.SinglePatternCollectionChanged -= OnSinglePatternDataCollectionChanged;
+            ParentViewModel.PatternCollectionViewModel.OrderCollection.RemoveCollectionChanged(OnOrderCollectionChanged);
             foreach (var order in ParentViewModel.PatternCollectionViewModel.OrderCollection)
             {
                 order.SinglePatternCollection.RemoveCollectionChanged(OnSinglePatternCollectionChanged);
