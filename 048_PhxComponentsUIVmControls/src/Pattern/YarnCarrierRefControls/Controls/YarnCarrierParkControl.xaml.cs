@@ -575,7 +575,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.Controls
         /// </summary>
         private void OnDropElement(DragEventArgs e)
         {
-            DragDropInformation dropInfo = (DragDropInformation)e.Data.GetData(e.Data.GetFormats()[0]);
+            DragDropInformation dropInfo = e.Data.GetData(e.Data.GetFormats()[0]) as DragDropInformation;
 
             if (dropInfo != null)
             {

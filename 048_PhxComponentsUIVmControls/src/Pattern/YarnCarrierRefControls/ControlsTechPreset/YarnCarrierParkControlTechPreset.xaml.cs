@@ -344,7 +344,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ControlsTe
 
         void OnDropElement(DragEventArgs e)
         {
-            DragDropInformation dragInfo = (DragDropInformation)e.Data.GetData(e.Data.GetFormats()[0]);
+            DragDropInformation dragInfo = e.Data.GetData(e.Data.GetFormats()[0]) as DragDropInformation;
 
             if (dragInfo != null)
             {
