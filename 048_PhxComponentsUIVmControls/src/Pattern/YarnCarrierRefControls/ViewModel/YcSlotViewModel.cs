@@ -335,7 +335,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
       get => sen3Yc ?? sen1Yc;
       set {
         if (!ReferenceEquals(sen3Yc, value)) {
-          if (sen3Yc is not null) {
+          if (sen3Yc is not null && !ReferenceEquals(sen3Yc, sen1Yc)) {
             sen3Yc.ItemChanged -= OnYcItemVmChanged;
             sen3Yc.YcDataViewModel.ItemChanged -= OnYcDataChanged;
             sen3Yc.TechnicYarnDataViewModel.ItemChanged -= OnYcTechnicYarnChanged;
@@ -361,7 +361,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModel 
       get => sen4Yc ?? sen1Yc;
       set {
         if (!ReferenceEquals(sen4Yc, value)) {
-          if (sen4Yc is not null) {
+          if (sen4Yc is not null && !ReferenceEquals(sen4Yc, sen1Yc)) {
             sen4Yc.ItemChanged -= OnYcItemVmChanged;
             sen4Yc.YcDataViewModel.ItemChanged -= OnYcDataChanged;
             sen4Yc.TechnicYarnDataViewModel.ItemChanged -= OnYcTechnicYarnChanged;
