@@ -97,9 +97,10 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
                 if (baseTrackPosition != value)
                 {
                     this.baseTrackPosition = value;
-                    // Setting the base position also moves the dragged position onto it.
-                    // TrackPosition rejects values outside the current min and max, so the move
-                    // may be refused.
+                    // Setting the base position also moves the dragged position onto it. The move
+                    // range is measured from the new base first, because TrackPosition rejects
+                    // values outside the min and max.
+                    this.UpdateBasePositionMoveRange();
                     this.TrackPosition = value;
                     OnAutoPropertyChanged();
                 }
@@ -154,7 +155,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
                             // The field is written directly rather than through BaseTrackPosition,
                             // so TrackPosition itself is not reset to the snapped value here.
                             baseTrackPosition = (byte)pos;
-                            OnAutoPropertyChanged();
+                            OnPropertyChanged(() => BaseTrackPosition);
                         }
                     }
                 }
@@ -215,7 +216,7 @@ namespace Phx.Components.UI.VmControls.Pattern.YarnCarrierRefControls.ViewModelT
                         if (BaseTrackPosition != pos)
                         {
                             this.baseTrackPosition = (byte)pos;
-                            OnAutoPropertyChanged();
+                            OnPropertyChanged(() => BaseTrackPosition);
                         }
                     }
                     OnAutoPropertyChanged();
