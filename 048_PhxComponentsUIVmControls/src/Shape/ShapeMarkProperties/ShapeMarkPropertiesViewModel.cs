@@ -537,6 +537,7 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeMarkProperties
             // Every subscription made in the constructor and in Update is undone here; the fabric
             // piece handler is detached only when the selection changes in Update.
             KnittingActionComboBoxViewModel.SelectedKnittingElementChanged -= OnSelectedKnittingElementChanged;
+            ShapeCollectionViewModel.GradingDataViewModel.ItemChanged -= OnGradingDataChanged;
             if (TableItemShapeMarkViewModel != null)
             {
                 TableItemShapeMarkViewModel.ItemChanged -= OnTableItemShapeMarkViewModelChanged;
