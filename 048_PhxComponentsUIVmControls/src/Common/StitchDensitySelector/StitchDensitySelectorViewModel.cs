@@ -374,6 +374,7 @@ namespace Phx.Components.UI.VmControls.Common.StitchDensitySelector
                     }
 
                     OnAutoPropertyChanged();
+                    OnPropertyChanged(() => StitchDensityHeightKnittingMode);
                 }
             }
         }
