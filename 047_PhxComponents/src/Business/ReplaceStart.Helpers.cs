@@ -8,8 +8,8 @@ namespace Phx.Components.Business
 {
     /// <summary>
     /// Helpers the pieces call and no file holds, written from their callers: the graded start's
-    /// row clearing (ReplaceStart.12) and the segment filling of a gap between two shapes
-    /// (ReplaceStart.16), placed as the first pass of ComputeRepeatRangesForAlternativeEndSegments
+    /// row clearing (ReplaceStart.GradedStart) and the segment filling of a gap between two shapes
+    /// (ReplaceStart.RepeatRangesAndExcessWidth), placed as the first pass of ComputeRepeatRangesForAlternativeEndSegments
     /// places the segments inside a shape.
     /// </summary>
     partial class ReplaceStart
