@@ -1083,7 +1083,7 @@ namespace Phx.Components.Technic
                 configuration.UseClamp)
             {
                 // split Row to need clamp movement
-                // no rule readable (declared nowhere; ProcessingOfOneRow.9 moves a clamp in a split row to a separate stroke itself): ProcessNaSplitInClampRows(stateData, fromRowIndex, toRowIndex);
+                // no rule readable (declared nowhere; ProcessingOfOneRow.ClampProcessing moves a clamp in a split row to a separate stroke itself): ProcessNaSplitInClampRows(stateData, fromRowIndex, toRowIndex);
                 // reset indices
                 fromRowIndex = 0;
                 toRowIndex = stateData.NrOfRows - 1;
