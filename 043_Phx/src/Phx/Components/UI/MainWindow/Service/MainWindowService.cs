@@ -128,7 +128,7 @@ namespace Phx.Components.UI.MainWindow.Service
             }
         }
 
-        // Cleanup is declared by the MainWindowService.10.cs piece.
+        // Cleanup is declared by the MainWindowService.LoadProjectAndCleanup.cs piece.
 
         /// <summary>
         ///     Exits the application.
