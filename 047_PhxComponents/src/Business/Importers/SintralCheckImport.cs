@@ -56,14 +56,14 @@ namespace Phx.Components.Business.Importers
             var needleLimit = Math.Min(bufferSize, Math.Min(wktBuf.Length, Math.Min(bFdfWeg.Length, data1.Length)));
             for (var index1 = 0; index1 < needleLimit; ++index1)
             {
-                int num = 0;
-                // The rear index is index1 - sbAmount + num. When that would fall below zero or
-                // past the end of the rear row, num cancels the racking so the rear index becomes
+                int rackingCorrection = 0;
+                // The rear index is index1 - sbAmount + rackingCorrection. When that would fall below zero or
+                // past the end of the rear row, rackingCorrection cancels the racking so the rear index becomes
                 // index1. For example, with sbAmount 2: needle 1 gives rear 1, and needle 5 gives
                 // rear 3. With sbAmount -2: needle 0 gives rear 2.
-                var index2 = index1 + num - RackDataRear.sbAmount;
+                var index2 = index1 + rackingCorrection - RackDataRear.sbAmount;
                 if (0 > index2 || index2 >= data2.Length)
-                    num = RackDataRear.sbAmount;
+                    rackingCorrection = RackDataRear.sbAmount;
                 var needleActionId1 = NeedleActionId.Not;
                 var needleActionId2 = NeedleActionId.Not;
                 // Needles under a carrier that are not otherwise written stay active rather than
@@ -84,25 +84,25 @@ namespace Phx.Components.Business.Importers
                                 data1[index1] = NeedleActionId.Stitch;
                             else
                                 { } // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
-                            data2[index1 - RackDataRear.sbAmount + num] = needleActionId2;
+                            data2[index1 - RackDataRear.sbAmount + rackingCorrection] = needleActionId2;
                             break;
                         case 'Y':
                             data1[index1] = needleActionId1;
                             if (bFdfWeg[index1])
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Stitch;
+                                data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.Stitch;
                             else
-                                { } // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                                { } // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case 'H':
                             if (bFdfWeg[index1])
                             {
                                 data1[index1] = NeedleActionId.Stitch;
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Stitch;
+                                data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.Stitch;
                             }
                             else
                             {
                                 // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
-                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                                // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             }
                             break;
                         case 'O':
@@ -110,49 +110,49 @@ namespace Phx.Components.Business.Importers
                                 { } // other version: data1[index1] = NeedleActionId.TuckWithoutYarn;
                             else
                                 data1[index1] = NeedleActionId.Tuck;
-                            data2[index1 + num - RackDataRear.sbAmount] = needleActionId2;
+                            data2[index1 + rackingCorrection - RackDataRear.sbAmount] = needleActionId2;
                             break;
                         case 'Z':
                             data1[index1] = needleActionId1;
                             if (!bFdfWeg[index1])
-                                { } // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
+                                { } // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
                             else
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Tuck;
+                                data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.Tuck;
                             break;
                         case 'B':
                             if (!bFdfWeg[index1])
                             {
                                 // other version: data1[index1] = NeedleActionId.TuckWithoutYarn;
-                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
+                                // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
                             }
                             else
                             {
                                 data1[index1] = NeedleActionId.Tuck;
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Tuck;
+                                data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.Tuck;
                             }
                             break;
                         case 'I':
                             if (bFdfWeg[index1])
                             {
                                 data1[index1] = NeedleActionId.Stitch;
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Tuck;
+                                data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.Tuck;
                             }
                             else
                             {
                                 // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
-                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
+                                // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.TuckWithoutYarn;
                             }
                             break;
                         case '*':
                             if (bFdfWeg[index1])
                             {
                                 data1[index1] = NeedleActionId.Tuck;
-                                data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Stitch;
+                                data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.Stitch;
                             }
                             else
                             {
                                 // other version: data1[index1] = NeedleActionId.TuckWithoutYarn;
-                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                                // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             }
                             break;
                         case '.':
@@ -162,11 +162,11 @@ namespace Phx.Components.Business.Importers
                             if (!bFdfWeg[index1])
                             {
                                 data1[index1] = needleActionId1;
-                                data2[index1 + num - RackDataRear.sbAmount] = needleActionId2;
+                                data2[index1 + rackingCorrection - RackDataRear.sbAmount] = needleActionId2;
                                 break;
                             }
                             // other version: data1[index1] = NeedleActionId.DoNotKnitActive;
-                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.DoNotKnitActive;
+                            // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.DoNotKnitActive;
                             break;
                         // Rack and split codes set only the bed they name. The other bed keeps
                         // whatever it held before.
@@ -174,29 +174,29 @@ namespace Phx.Components.Business.Importers
                             // other version: data1[index1] = NeedleActionId.RackLeft;
                             break;
                         case '\\':
-                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
+                            // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
                             break;
                         case 'V':
                             // other version: data1[index1] = NeedleActionId.RackRight;
                             break;
                         case 'v':
-                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
+                            // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                             break;
                         case 'e':
                             data1[index1] = NeedleActionId.SplitStitch;
                             break;
                         case 'k':
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.SplitStitch;
+                            data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.SplitStitch;
                             break;
                         case 'o':
                             data1[index1] = NeedleActionId.Tuck;
                             break;
                         case 'z':
-                            data2[index1 - RackDataRear.sbAmount + num] = NeedleActionId.Tuck;
+                            data2[index1 - RackDataRear.sbAmount + rackingCorrection] = NeedleActionId.Tuck;
                             break;
                         case 'b':
                             data1[index1] = NeedleActionId.Tuck;
-                            data2[index1 - RackDataRear.sbAmount + num] = NeedleActionId.Tuck;
+                            data2[index1 - RackDataRear.sbAmount + rackingCorrection] = NeedleActionId.Tuck;
                             break;
                         // Unknown characters skip the needle without writing either bed.
                         default:
@@ -209,49 +209,49 @@ namespace Phx.Components.Business.Importers
                     {
                         case 'A':
                             // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
-                            data2[index1 + num - RackDataRear.sbAmount] = needleActionId2;
+                            data2[index1 + rackingCorrection - RackDataRear.sbAmount] = needleActionId2;
                             break;
                         case 'Y':
                             data1[index1] = needleActionId1;
-                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case 'H':
                             // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
-                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case '+':
                             data1[index1] = NeedleActionId.Not;
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Deliver;
+                            data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.Deliver;
                             break;
                         case 'Z':
                             data1[index1] = needleActionId1;
-                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case 'T':
                             data1[index1] = NeedleActionId.Deliver;
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.Not;
+                            data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.Not;
                             break;
                         case 'O':
                             // other version: data1[index1] = NeedleActionId.KnitWithoutYarn;
-                            data2[index1 + num - RackDataRear.sbAmount] = needleActionId2;
+                            data2[index1 + rackingCorrection - RackDataRear.sbAmount] = needleActionId2;
                             break;
                         case '.':
                         case '\0':
                             data1[index1] = needleActionId1;
-                            data2[index1 + num - RackDataRear.sbAmount] = needleActionId2;
+                            data2[index1 + rackingCorrection - RackDataRear.sbAmount] = needleActionId2;
                             break;
                         // 'I' writes nothing in a transfer row.
                         case 'I':
                             continue;
                         case '*':
                             // other version: data1[index1] = NeedleActionId.TuckWithoutYarn;
-                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
+                            // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.KnitWithoutYarn;
                             break;
                         case 'e':
                             data1[index1] = NeedleActionId.SplitStitch;
                             break;
                         case 'k':
-                            data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.SplitStitch;
+                            data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.SplitStitch;
                             break;
                         case '/':
                             // Every branch of the rack cases assigns the same action. The aux-bed
@@ -278,18 +278,18 @@ namespace Phx.Components.Business.Importers
                             {
                                 if (index1 <= bufferSize / 2)
                                 {
-                                    // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
+                                    // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
                                     break;
                                 }
-                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
+                                // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
                                 break;
                             }
                             if (!RackDataAuxRear.bUndefined && !RackDataAuxFront.bUndefined)
                             {
-                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
+                                // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
                                 break;
                             }
-                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
+                            // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.RackLeft;
                             break;
                         case 'V':
                             if (!RackDataAuxLeft.bUndefined && !RackDataAuxRight.bUndefined)
@@ -314,28 +314,28 @@ namespace Phx.Components.Business.Importers
                             {
                                 if (index1 <= bufferSize / 2)
                                 {
-                                    // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
+                                    // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                                     break;
                                 }
-                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
+                                // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                                 break;
                             }
                             if (!RackDataAuxRear.bUndefined && !RackDataAuxFront.bUndefined)
                             {
-                                // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
+                                // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                                 break;
                             }
-                            // other version: data2[index1 + num - RackDataRear.sbAmount] = NeedleActionId.RackRight;
+                            // other version: data2[index1 + rackingCorrection - RackDataRear.sbAmount] = NeedleActionId.RackRight;
                             break;
                         case 'o':
                             data1[index1] = NeedleActionId.Tuck;
                             break;
                         case 'z':
-                            data2[index1 - RackDataRear.sbAmount + num] = NeedleActionId.Tuck;
+                            data2[index1 - RackDataRear.sbAmount + rackingCorrection] = NeedleActionId.Tuck;
                             break;
                         case 'b':
                             data1[index1] = NeedleActionId.Tuck;
-                            data2[index1 - RackDataRear.sbAmount + num] = NeedleActionId.Tuck;
+                            data2[index1 - RackDataRear.sbAmount + rackingCorrection] = NeedleActionId.Tuck;
                             break;
                         default:
                             continue;
@@ -407,14 +407,14 @@ namespace Phx.Components.Business.Importers
         private void GetVersatz(char[] Text, NeedleBedToImport currentNb)
         {
             int index;
-            int num1;
+            int digitIndex;
             // These use C-style flags where true is -1.
             const int iTRUE = -1;
             const int iFALSE = 0;
             var nErrorVorne = iFALSE;
             var nErrorZusatz = iFALSE;
             int startIndex = 0;
-            int num2 = 0;
+            int charIndex = 0;
             // Once a non-zero L/R amount has been read (strVersatz = -1), later '0', 'U' or '#'
             // tokens in the same text keep that amount and change only the type.
             var strVersatz = 0;
@@ -422,12 +422,12 @@ namespace Phx.Components.Business.Importers
             // undefined.
             if (currentNb == NeedleBedToImport.Rear)
             {
-                if ('V' == Text[num2])
+                if ('V' == Text[charIndex])
                 {
-                    for (; num2 < Text.Length; num2 = startIndex)
+                    for (; charIndex < Text.Length; charIndex = startIndex)
                     {
-                        if ('V' == Text[num2])
-                            if (num2 + 1 < Text.Length && '0' == Text[num2 + 1])
+                        if ('V' == Text[charIndex])
+                            if (charIndex + 1 < Text.Length && '0' == Text[charIndex + 1])
                             {
                                 RackDataRear.bUndefined = false;
                                 if (strVersatz == 0)
@@ -435,25 +435,25 @@ namespace Phx.Components.Business.Importers
                                     RackDataRear.sbAmount = 0;
                                     strVersatz = 0;
                                 }
-                                startIndex = num2 + 2 >= Text.Length || ' ' != Text[num2 + 2] ? num2 + 2 : num2 + 3;
+                                startIndex = charIndex + 2 >= Text.Length || ' ' != Text[charIndex + 2] ? charIndex + 2 : charIndex + 3;
                                 RackDataRear.rType = RackingTypeKind.Normal;
                                 nErrorVorne = iTRUE;
                             }
-                            else if (num2 + 1 < Text.Length && 'L' == Text[num2 + 1])
+                            else if (charIndex + 1 < Text.Length && 'L' == Text[charIndex + 1])
                             {
-                                num1 = num2 + 2;
-                                if (num1 < Text.Length && !IsDigit1To9(Text[num1]))
+                                digitIndex = charIndex + 2;
+                                if (digitIndex < Text.Length && !IsDigit1To9(Text[digitIndex]))
                                 {
-                                    startIndex = num1;
+                                    startIndex = digitIndex;
                                     for (; startIndex < Text.Length; ++startIndex) ;
                                 }
                                 else
                                 {
-                                    startIndex = num2 + 3;
+                                    startIndex = charIndex + 3;
                                     for (; startIndex < Text.Length && ' ' != Text[startIndex]; ++startIndex) ;
                                     // IsDigit1To9 has already accepted this character, so TryParse
                                     // always yields 1..9 and the sbyte cast cannot overflow.
-                                    int.TryParse(Text[num1].ToString(), out index);
+                                    int.TryParse(Text[digitIndex].ToString(), out index);
                                     RackDataRear.bUndefined = false;
                                     RackDataRear.sbAmount = (sbyte)-index;
                                     strVersatz = -1;
@@ -465,19 +465,19 @@ namespace Phx.Components.Business.Importers
                                         RackDataRear.rType = RackingTypeKind.Normal;
                                 }
                             }
-                            else if ('R' == Text[num2 + 1])
+                            else if ('R' == Text[charIndex + 1])
                             {
-                                num1 = num2 + 2;
-                                if (num1 < Text.Length && !IsDigit1To9(Text[num1]))
+                                digitIndex = charIndex + 2;
+                                if (digitIndex < Text.Length && !IsDigit1To9(Text[digitIndex]))
                                 {
-                                    startIndex = num1;
+                                    startIndex = digitIndex;
                                     for (; startIndex != Text.Length; ++startIndex) ;
                                 }
                                 else
                                 {
-                                    startIndex = num2 + 3;
+                                    startIndex = charIndex + 3;
                                     for (; startIndex != Text.Length && ' ' != Text[startIndex]; ++startIndex) ;
-                                    int.TryParse(Text[num1].ToString(), out index);
+                                    int.TryParse(Text[digitIndex].ToString(), out index);
                                     RackDataRear.bUndefined = false;
                                     RackDataRear.sbAmount = (sbyte)index;
                                     strVersatz = -1;
@@ -487,31 +487,31 @@ namespace Phx.Components.Business.Importers
                                         RackDataRear.rType = RackingTypeKind.Normal;
                                 }
                             }
-                            else if ('U' == Text[num2 + 1])
+                            else if ('U' == Text[charIndex + 1])
                             {
-                                startIndex = num2 + 2 < Text.Length && 'V' != Text[num2 + 2] ? num2 + 3 : num2 + 2;
+                                startIndex = charIndex + 2 < Text.Length && 'V' != Text[charIndex + 2] ? charIndex + 3 : charIndex + 2;
                                 // other version: RackDataRear.rType = RackingTypeKind.Manual;
                             }
-                            else if (num2 + 1 < Text.Length && '#' == Text[num2 + 1])
+                            else if (charIndex + 1 < Text.Length && '#' == Text[charIndex + 1])
                             {
-                                startIndex = num2 + 2 < Text.Length && 'V' != Text[num2 + 2] ? num2 + 3 : num2 + 2;
+                                startIndex = charIndex + 2 < Text.Length && 'V' != Text[charIndex + 2] ? charIndex + 3 : charIndex + 2;
                                 // other version: RackDataRear.rType = RackingTypeKind.Pitch;
                             }
-                            else if (num2 + 1 < Text.Length && 'Z' == Text[num2 + 1])
+                            else if (charIndex + 1 < Text.Length && 'Z' == Text[charIndex + 1])
                             {
                                 // Additional-bed tokens are read inside rear text only if no "V0"
                                 // was seen before them. Reading any of them marks the rear racking
                                 // undefined after the loop.
-                                if (nErrorVorne == 0 && num2 + 2 < Text.Length)
+                                if (nErrorVorne == 0 && charIndex + 2 < Text.Length)
                                 {
                                     nErrorZusatz = iTRUE;
-                                    switch (Text[num2 + 2])
+                                    switch (Text[charIndex + 2])
                                     {
                                         case 'L':
-                                            switch (Text[num2 + 3])
+                                            switch (Text[charIndex + 3])
                                             {
                                                 case '0':
-                                                    startIndex = num2 + 4 < Text.Length && ' ' == Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && ' ' == Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxLeft.sbAmount = 0;
@@ -521,37 +521,37 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'L':
-                                                    num1 = num2 + 4;
-                                                    if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                                    digitIndex = charIndex + 4;
+                                                    if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                                     {
-                                                        startIndex = num1;
+                                                        startIndex = digitIndex;
                                                         continue;
                                                     }
-                                                    startIndex = num2 + 5;
+                                                    startIndex = charIndex + 5;
                                                     for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                                    int.TryParse(Text[num1].ToString(), out index);
+                                                    int.TryParse(Text[digitIndex].ToString(), out index);
                                                     RackDataAuxLeft.bUndefined = false;
                                                     RackDataAuxLeft.sbAmount = (sbyte)-index;
                                                     strVersatz = -1;
                                                     // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'R':
-                                                    num1 = num2 + 4;
-                                                    if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                                    digitIndex = charIndex + 4;
+                                                    if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                                     {
-                                                        startIndex = num1;
+                                                        startIndex = digitIndex;
                                                         continue;
                                                     }
-                                                    startIndex = num2 + 5;
+                                                    startIndex = charIndex + 5;
                                                     for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                                    int.TryParse(Text[num1].ToString(), out index);
+                                                    int.TryParse(Text[digitIndex].ToString(), out index);
                                                     RackDataAuxLeft.bUndefined = false;
                                                     RackDataAuxLeft.sbAmount = (sbyte)index;
                                                     strVersatz = -1;
                                                     // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'U':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxLeft.sbAmount = 0;
@@ -561,7 +561,7 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case '#':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxLeft.sbAmount = 0;
@@ -571,14 +571,14 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxLeft.rType = RackingTypeKind.Pitch;
                                                     continue;
                                                 default:
-                                                    startIndex = num2 + 3;
+                                                    startIndex = charIndex + 3;
                                                     continue;
                                             }
                                         case 'R':
-                                            switch (Text[num2 + 3])
+                                            switch (Text[charIndex + 3])
                                             {
                                                 case '0':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxRight.sbAmount = 0;
@@ -588,37 +588,37 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'L':
-                                                    num1 = num2 + 4;
-                                                    if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                                    digitIndex = charIndex + 4;
+                                                    if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                                     {
-                                                        startIndex = num1;
+                                                        startIndex = digitIndex;
                                                         continue;
                                                     }
-                                                    startIndex = num2 + 5;
+                                                    startIndex = charIndex + 5;
                                                     for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                                    int.TryParse(Text[num1].ToString(), out index);
+                                                    int.TryParse(Text[digitIndex].ToString(), out index);
                                                     RackDataAuxRight.bUndefined = false;
                                                     RackDataAuxRight.sbAmount = (sbyte)-index;
                                                     strVersatz = -1;
                                                     // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'R':
-                                                    num1 = num2 + 4;
-                                                    if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                                    digitIndex = charIndex + 4;
+                                                    if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                                     {
-                                                        startIndex = num1;
+                                                        startIndex = digitIndex;
                                                         continue;
                                                     }
-                                                    startIndex = num2 + 5;
+                                                    startIndex = charIndex + 5;
                                                     for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                                    int.TryParse(Text[num1].ToString(), out index);
+                                                    int.TryParse(Text[digitIndex].ToString(), out index);
                                                     RackDataAuxRight.bUndefined = false;
                                                     RackDataAuxRight.sbAmount = (sbyte)index;
                                                     strVersatz = -1;
                                                     // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'U':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxRight.sbAmount = 0;
@@ -628,7 +628,7 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case '#':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxRight.sbAmount = 0;
@@ -638,14 +638,14 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxRight.rType = RackingTypeKind.Pitch;
                                                     continue;
                                                 default:
-                                                    startIndex = num2 + 3;
+                                                    startIndex = charIndex + 3;
                                                     continue;
                                             }
                                         case 'V':
-                                            switch (Text[num2 + 3])
+                                            switch (Text[charIndex + 3])
                                             {
                                                 case '0':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxFront.sbAmount = 0;
@@ -655,37 +655,37 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'L':
-                                                    num1 = num2 + 4;
-                                                    if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                                    digitIndex = charIndex + 4;
+                                                    if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                                     {
-                                                        startIndex = num1;
+                                                        startIndex = digitIndex;
                                                         continue;
                                                     }
-                                                    startIndex = num2 + 5;
+                                                    startIndex = charIndex + 5;
                                                     for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                                    int.TryParse(Text[num1].ToString(), out index);
+                                                    int.TryParse(Text[digitIndex].ToString(), out index);
                                                     RackDataAuxFront.bUndefined = false;
                                                     RackDataAuxFront.sbAmount = (sbyte)-index;
                                                     strVersatz = -1;
                                                     // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'R':
-                                                    num1 = num2 + 4;
-                                                    if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                                    digitIndex = charIndex + 4;
+                                                    if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                                     {
-                                                        startIndex = num1;
+                                                        startIndex = digitIndex;
                                                         continue;
                                                     }
-                                                    startIndex = num2 + 5;
+                                                    startIndex = charIndex + 5;
                                                     for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                                    int.TryParse(Text[num1].ToString(), out index);
+                                                    int.TryParse(Text[digitIndex].ToString(), out index);
                                                     RackDataAuxFront.bUndefined = false;
                                                     RackDataAuxFront.sbAmount = (sbyte)index;
                                                     strVersatz = -1;
                                                     // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'U':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxFront.sbAmount = 0;
@@ -695,7 +695,7 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case '#':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxFront.sbAmount = 0;
@@ -705,14 +705,14 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxFront.rType = RackingTypeKind.Pitch;
                                                     continue;
                                                 default:
-                                                    startIndex = num2 + 3;
+                                                    startIndex = charIndex + 3;
                                                     continue;
                                             }
                                         case '^':
-                                            switch (Text[num2 + 3])
+                                            switch (Text[charIndex + 3])
                                             {
                                                 case '0':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxRear.sbAmount = 0;
@@ -722,37 +722,37 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'L':
-                                                    num1 = num2 + 4;
-                                                    if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                                    digitIndex = charIndex + 4;
+                                                    if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                                     {
-                                                        startIndex = num1;
+                                                        startIndex = digitIndex;
                                                         continue;
                                                     }
-                                                    startIndex = num2 + 5;
+                                                    startIndex = charIndex + 5;
                                                     for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                                    int.TryParse(Text[num1].ToString(), out index);
+                                                    int.TryParse(Text[digitIndex].ToString(), out index);
                                                     RackDataAuxRear.bUndefined = false;
                                                     RackDataAuxRear.sbAmount = (sbyte)-index;
                                                     strVersatz = -1;
                                                     // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'R':
-                                                    num1 = num2 + 4;
-                                                    if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                                    digitIndex = charIndex + 4;
+                                                    if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                                     {
-                                                        startIndex = num1;
+                                                        startIndex = digitIndex;
                                                         continue;
                                                     }
-                                                    startIndex = num2 + 5;
+                                                    startIndex = charIndex + 5;
                                                     for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                                    int.TryParse(Text[num1].ToString(), out index);
+                                                    int.TryParse(Text[digitIndex].ToString(), out index);
                                                     RackDataAuxRear.bUndefined = false;
                                                     RackDataAuxRear.sbAmount = (sbyte)index;
                                                     strVersatz = -1;
                                                     // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case 'U':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxRear.sbAmount = 0;
@@ -762,7 +762,7 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                                     continue;
                                                 case '#':
-                                                    startIndex = num2 + 4 < Text.Length && 'V' != Text[num2 + 4] ? num2 + 5 : num2 + 4;
+                                                    startIndex = charIndex + 4 < Text.Length && 'V' != Text[charIndex + 4] ? charIndex + 5 : charIndex + 4;
                                                     if (strVersatz == 0)
                                                     {
                                                         RackDataAuxRear.sbAmount = 0;
@@ -772,22 +772,22 @@ namespace Phx.Components.Business.Importers
                                                     // other version: RackDataAuxRear.rType = RackingTypeKind.Pitch;
                                                     continue;
                                                 default:
-                                                    startIndex = num2 + 3;
+                                                    startIndex = charIndex + 3;
                                                     continue;
                                             }
                                         default:
-                                            startIndex = num2 + 2;
+                                            startIndex = charIndex + 2;
                                             continue;
                                     }
                                 }
-                                startIndex = num2 + 2;
+                                startIndex = charIndex + 2;
                                 for (; startIndex < Text.Length; ++startIndex) ;
                             }
                             else
-                                startIndex = num2 + 1;
+                                startIndex = charIndex + 1;
                         else
                         {
-                            startIndex = num2 + 1;
+                            startIndex = charIndex + 1;
                             for (; startIndex < Text.Length; ++startIndex) ;
                         }
                     }
@@ -807,17 +807,17 @@ namespace Phx.Components.Business.Importers
             }
             else if (currentNb == NeedleBedToImport.TopLeft)
             {
-                for (; num2 < Text.Length; num2 = startIndex)
+                for (; charIndex < Text.Length; charIndex = startIndex)
                 {
-                    if ('V' == Text[num2])
+                    if ('V' == Text[charIndex])
                     {
-                        if (num2 + 1 < Text.Length && 'Z' == Text[num2 + 1])
+                        if (charIndex + 1 < Text.Length && 'Z' == Text[charIndex + 1])
                         {
-                            if (num2 + 3 < Text.Length && 'L' == Text[num2 + 2])
-                                switch (Text[num2 + 3])
+                            if (charIndex + 3 < Text.Length && 'L' == Text[charIndex + 2])
+                                switch (Text[charIndex + 3])
                                 {
                                     case '0':
-                                        startIndex = num2 + 4;
+                                        startIndex = charIndex + 4;
                                         RackDataAuxLeft.bUndefined = false;
                                         if (strVersatz == 0)
                                         {
@@ -827,37 +827,37 @@ namespace Phx.Components.Business.Importers
                                         // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'L':
-                                        num1 = num2 + 4;
-                                        if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                        digitIndex = charIndex + 4;
+                                        if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                         {
-                                            startIndex = num1;
+                                            startIndex = digitIndex;
                                             break;
                                         }
-                                        startIndex = num2 + 5;
+                                        startIndex = charIndex + 5;
                                         for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                        int.TryParse(Text[num1].ToString(), out index);
+                                        int.TryParse(Text[digitIndex].ToString(), out index);
                                         RackDataAuxLeft.bUndefined = false;
                                         RackDataAuxLeft.sbAmount = (sbyte)-index;
                                         strVersatz = -1;
                                         // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'R':
-                                        num1 = num2 + 4;
-                                        if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                        digitIndex = charIndex + 4;
+                                        if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                         {
-                                            startIndex = num1;
+                                            startIndex = digitIndex;
                                             break;
                                         }
-                                        startIndex = num2 + 5;
+                                        startIndex = charIndex + 5;
                                         for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                        int.TryParse(Text[num1].ToString(), out index);
+                                        int.TryParse(Text[digitIndex].ToString(), out index);
                                         RackDataAuxLeft.bUndefined = false;
                                         RackDataAuxLeft.sbAmount = (sbyte)index;
                                         strVersatz = -1;
                                         // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'U':
-                                        startIndex = num2 + 4;
+                                        startIndex = charIndex + 4;
                                         RackDataAuxLeft.bUndefined = false;
                                         if (strVersatz == 0)
                                         {
@@ -867,7 +867,7 @@ namespace Phx.Components.Business.Importers
                                         // other version: RackDataAuxLeft.rType = RackingTypeKind.Manual;
                                         break;
                                     case '#':
-                                        startIndex = num2 + 4;
+                                        startIndex = charIndex + 4;
                                         RackDataAuxLeft.bUndefined = false;
                                         if (strVersatz == 0)
                                         {
@@ -877,18 +877,18 @@ namespace Phx.Components.Business.Importers
                                         // other version: RackDataAuxLeft.rType = RackingTypeKind.Pitch;
                                         break;
                                     default:
-                                        startIndex = num2 + 3;
+                                        startIndex = charIndex + 3;
                                         break;
                                 }
                             else
-                                startIndex = num2 + 3;
+                                startIndex = charIndex + 3;
                         }
                         else
-                            startIndex = num2 + 2;
+                            startIndex = charIndex + 2;
                     }
                     else
                     {
-                        startIndex = num2 + 1;
+                        startIndex = charIndex + 1;
                         for (; startIndex < Text.Length; ++startIndex) ;
                     }
                 }
@@ -896,21 +896,21 @@ namespace Phx.Components.Business.Importers
             else if (currentNb == NeedleBedToImport.TopRight)
             {
                 // Top-right and top-rear texts may begin with one space, which is skipped.
-                if ('V' == Text[num2] || ' ' == Text[num2])
+                if ('V' == Text[charIndex] || ' ' == Text[charIndex])
                 {
-                    if (' ' == Text[num2])
-                        ++num2;
-                    while (num2 < Text.Length)
+                    if (' ' == Text[charIndex])
+                        ++charIndex;
+                    while (charIndex < Text.Length)
                     {
-                        if ('V' == Text[num2])
+                        if ('V' == Text[charIndex])
                         {
-                            if (num2 + 1 < Text.Length && 'Z' == Text[num2 + 1])
+                            if (charIndex + 1 < Text.Length && 'Z' == Text[charIndex + 1])
                             {
-                                if (num2 + 3 < Text.Length && 'R' == Text[num2 + 2])
-                                    switch (Text[num2 + 3])
+                                if (charIndex + 3 < Text.Length && 'R' == Text[charIndex + 2])
+                                    switch (Text[charIndex + 3])
                                     {
                                         case '0':
-                                            startIndex = num2 + 4;
+                                            startIndex = charIndex + 4;
                                             RackDataAuxRight.bUndefined = false;
                                             if (strVersatz == 0)
                                             {
@@ -920,37 +920,37 @@ namespace Phx.Components.Business.Importers
                                             // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'L':
-                                            num1 = num2 + 4;
-                                            if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                            digitIndex = charIndex + 4;
+                                            if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                             {
-                                                startIndex = num1;
+                                                startIndex = digitIndex;
                                                 break;
                                             }
-                                            startIndex = num2 + 5;
+                                            startIndex = charIndex + 5;
                                             for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                            int.TryParse(Text[num1].ToString(), out index);
+                                            int.TryParse(Text[digitIndex].ToString(), out index);
                                             RackDataAuxRight.bUndefined = false;
                                             RackDataAuxRight.sbAmount = (sbyte)-index;
                                             strVersatz = -1;
                                             // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'R':
-                                            num1 = num2 + 4;
-                                            if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                            digitIndex = charIndex + 4;
+                                            if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                             {
-                                                startIndex = num1;
+                                                startIndex = digitIndex;
                                                 break;
                                             }
-                                            startIndex = num2 + 5;
+                                            startIndex = charIndex + 5;
                                             for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                            int.TryParse(Text[num1].ToString(), out index);
+                                            int.TryParse(Text[digitIndex].ToString(), out index);
                                             RackDataAuxRight.bUndefined = false;
                                             RackDataAuxRight.sbAmount = (sbyte)index;
                                             strVersatz = -1;
                                             // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'U':
-                                            startIndex = num2 + 4;
+                                            startIndex = charIndex + 4;
                                             RackDataAuxRight.bUndefined = false;
                                             RackDataAuxRight.bUndefined = false;
                                             if (strVersatz == 0)
@@ -961,7 +961,7 @@ namespace Phx.Components.Business.Importers
                                             // other version: RackDataAuxRight.rType = RackingTypeKind.Manual;
                                             break;
                                         case '#':
-                                            startIndex = num2 + 4;
+                                            startIndex = charIndex + 4;
                                             RackDataAuxRight.bUndefined = false;
                                             RackDataAuxRight.bUndefined = false;
                                             if (strVersatz == 0)
@@ -972,41 +972,41 @@ namespace Phx.Components.Business.Importers
                                             // other version: RackDataAuxRight.rType = RackingTypeKind.Pitch;
                                             break;
                                         default:
-                                            startIndex = num2 + 3;
+                                            startIndex = charIndex + 3;
                                             break;
                                     }
                                 else
-                                    startIndex = num2 + 3;
+                                    startIndex = charIndex + 3;
                             }
                             else
-                                startIndex = num2 + 2;
+                                startIndex = charIndex + 2;
                         }
                         else
                         {
-                            startIndex = num2 + 1;
+                            startIndex = charIndex + 1;
                             for (; startIndex < Text.Length; ++startIndex) ;
                         }
-                        num2 = startIndex;
+                        charIndex = startIndex;
                     }
                 }
             }
             else if (currentNb == NeedleBedToImport.TopRear)
             {
-                if ('V' == Text[num2] || ' ' == Text[num2])
+                if ('V' == Text[charIndex] || ' ' == Text[charIndex])
                 {
-                    if (' ' == Text[num2])
-                        ++num2;
-                    while (num2 < Text.Length)
+                    if (' ' == Text[charIndex])
+                        ++charIndex;
+                    while (charIndex < Text.Length)
                     {
-                        if ('V' == Text[num2])
+                        if ('V' == Text[charIndex])
                         {
-                            if (num2 + 1 < Text.Length && 'Z' == Text[num2 + 1])
+                            if (charIndex + 1 < Text.Length && 'Z' == Text[charIndex + 1])
                             {
-                                if (num2 + 3 < Text.Length && '^' == Text[num2 + 2])
-                                    switch (Text[num2 + 3])
+                                if (charIndex + 3 < Text.Length && '^' == Text[charIndex + 2])
+                                    switch (Text[charIndex + 3])
                                     {
                                         case '0':
-                                            startIndex = num2 + 4;
+                                            startIndex = charIndex + 4;
                                             RackDataAuxRear.bUndefined = false;
                                             if (strVersatz == 0)
                                             {
@@ -1016,37 +1016,37 @@ namespace Phx.Components.Business.Importers
                                             // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'L':
-                                            num1 = num2 + 4;
-                                            if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                            digitIndex = charIndex + 4;
+                                            if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                             {
-                                                startIndex = num1;
+                                                startIndex = digitIndex;
                                                 break;
                                             }
-                                            startIndex = num2 + 5;
+                                            startIndex = charIndex + 5;
                                             for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                            int.TryParse(Text[num1].ToString(), out index);
+                                            int.TryParse(Text[digitIndex].ToString(), out index);
                                             RackDataAuxRear.bUndefined = false;
                                             RackDataAuxRear.sbAmount = (sbyte)-index;
                                             strVersatz = -1;
                                             // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'R':
-                                            num1 = num2 + 4;
-                                            if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                            digitIndex = charIndex + 4;
+                                            if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                             {
-                                                startIndex = num1;
+                                                startIndex = digitIndex;
                                                 break;
                                             }
-                                            startIndex = num2 + 5;
+                                            startIndex = charIndex + 5;
                                             for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                            int.TryParse(Text[num1].ToString(), out index);
+                                            int.TryParse(Text[digitIndex].ToString(), out index);
                                             RackDataAuxRear.bUndefined = false;
                                             RackDataAuxRear.sbAmount = (sbyte)index;
                                             strVersatz = -1;
                                             // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                             break;
                                         case 'U':
-                                            startIndex = num2 + 4;
+                                            startIndex = charIndex + 4;
                                             RackDataAuxRear.bUndefined = false;
                                             if (strVersatz == 0)
                                             {
@@ -1056,7 +1056,7 @@ namespace Phx.Components.Business.Importers
                                             // other version: RackDataAuxRear.rType = RackingTypeKind.Manual;
                                             break;
                                         case '#':
-                                            startIndex = num2 + 4;
+                                            startIndex = charIndex + 4;
                                             RackDataAuxRear.bUndefined = false;
                                             if (strVersatz == 0)
                                             {
@@ -1066,37 +1066,37 @@ namespace Phx.Components.Business.Importers
                                             // other version: RackDataAuxRear.rType = RackingTypeKind.Pitch;
                                             break;
                                         default:
-                                            startIndex = num2 + 3;
+                                            startIndex = charIndex + 3;
                                             break;
                                     }
                                 else
-                                    startIndex = num2 + 3;
+                                    startIndex = charIndex + 3;
                             }
                             else
-                                startIndex = num2 + 2;
+                                startIndex = charIndex + 2;
                         }
                         else
                         {
-                            startIndex = num2 + 1;
+                            startIndex = charIndex + 1;
                             for (; startIndex < Text.Length; ++startIndex) ;
                         }
-                        num2 = startIndex;
+                        charIndex = startIndex;
                     }
                 }
             }
-            else if (currentNb == NeedleBedToImport.TopFront && 'V' == Text[num2])
+            else if (currentNb == NeedleBedToImport.TopFront && 'V' == Text[charIndex])
             {
-                for (; num2 < Text.Length; num2 = startIndex)
+                for (; charIndex < Text.Length; charIndex = startIndex)
                 {
-                    if ('V' == Text[num2])
+                    if ('V' == Text[charIndex])
                     {
-                        if (num2 + 1 < Text.Length && 'Z' == Text[num2 + 1])
+                        if (charIndex + 1 < Text.Length && 'Z' == Text[charIndex + 1])
                         {
-                            if (num2 + 3 < Text.Length && 'V' == Text[num2 + 2])
-                                switch (Text[num2 + 3])
+                            if (charIndex + 3 < Text.Length && 'V' == Text[charIndex + 2])
+                                switch (Text[charIndex + 3])
                                 {
                                     case '0':
-                                        startIndex = num2 + 4;
+                                        startIndex = charIndex + 4;
                                         RackDataAuxFront.bUndefined = false;
                                         if (strVersatz == 0)
                                         {
@@ -1106,37 +1106,37 @@ namespace Phx.Components.Business.Importers
                                         // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'L':
-                                        num1 = num2 + 4;
-                                        if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                        digitIndex = charIndex + 4;
+                                        if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                         {
-                                            startIndex = num1;
+                                            startIndex = digitIndex;
                                             break;
                                         }
-                                        startIndex = num2 + 5;
+                                        startIndex = charIndex + 5;
                                         for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                        int.TryParse(Text[num1].ToString(), out index);
+                                        int.TryParse(Text[digitIndex].ToString(), out index);
                                         RackDataAuxFront.bUndefined = false;
                                         RackDataAuxFront.sbAmount = (sbyte)-index;
                                         strVersatz = -1;
                                         // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'R':
-                                        num1 = num2 + 4;
-                                        if (num1 == Text.Length || !IsDigit1To9(Text[num1]))
+                                        digitIndex = charIndex + 4;
+                                        if (digitIndex == Text.Length || !IsDigit1To9(Text[digitIndex]))
                                         {
-                                            startIndex = num1;
+                                            startIndex = digitIndex;
                                             break;
                                         }
-                                        startIndex = num2 + 5;
+                                        startIndex = charIndex + 5;
                                         for (; startIndex < Text.Length && (' ' != Text[startIndex] && 'V' != Text[startIndex]); ++startIndex) ;
-                                        int.TryParse(Text[num1].ToString(), out index);
+                                        int.TryParse(Text[digitIndex].ToString(), out index);
                                         RackDataAuxFront.bUndefined = false;
                                         RackDataAuxFront.sbAmount = (sbyte)index;
                                         strVersatz = -1;
                                         // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                         break;
                                     case 'U':
-                                        startIndex = num2 + 4;
+                                        startIndex = charIndex + 4;
                                         RackDataAuxFront.bUndefined = false;
                                         // Unlike the other beds, 'U' and '#' on the top-front bed
                                         // always reset the amount to 0, even after an L/R value.
@@ -1145,25 +1145,25 @@ namespace Phx.Components.Business.Importers
                                         // other version: RackDataAuxFront.rType = RackingTypeKind.Manual;
                                         break;
                                     case '#':
-                                        startIndex = num2 + 4;
+                                        startIndex = charIndex + 4;
                                         RackDataAuxFront.bUndefined = false;
                                         RackDataAuxFront.sbAmount = 0;
                                         strVersatz = 0;
                                         // other version: RackDataAuxFront.rType = RackingTypeKind.Pitch;
                                         break;
                                     default:
-                                        startIndex = num2 + 3;
+                                        startIndex = charIndex + 3;
                                         break;
                                 }
                             else
-                                startIndex = num2 + 3;
+                                startIndex = charIndex + 3;
                         }
                         else
-                            startIndex = num2 + 2;
+                            startIndex = charIndex + 2;
                     }
                     else
                     {
-                        startIndex = num2 + 1;
+                        startIndex = charIndex + 1;
                         for (; startIndex < Text.Length; ++startIndex) ;
                     }
                 }
@@ -1244,11 +1244,11 @@ namespace Phx.Components.Business.Importers
                         // The working area is "first-last" in needles, inclusive. For example,
                         // "1-200" gives 200 needles.
                         var strArray = node.Value.Split('-');
-                        var num1 = Convert.ToInt32(strArray[0]);
-                        var num2 = Convert.ToInt32(strArray[1]);
+                        var firstNeedle = Convert.ToInt32(strArray[0]);
+                        var lastNeedle = Convert.ToInt32(strArray[1]);
                         if (singlePattern == null)
                         {
-                            patternCollection.CreateImportPattern(num2 - num1 + 1, lineCount);
+                            patternCollection.CreateImportPattern(lastNeedle - firstNeedle + 1, lineCount);
                             currentStateData = patternCollection.Orders.First().SinglePatterns.First().DesignState;
                         }
                         else
@@ -1301,9 +1301,9 @@ namespace Phx.Components.Business.Importers
                     else if (nodeName.Contains("workingArea"))
                     {
                         var strArray = node.Value.Split('-');
-                        var num1 = Convert.ToInt32(strArray[0]);
-                        var num2 = Convert.ToInt32(strArray[1]);
-                        numberOfNeedles = num2 - num1 + 1;
+                        var firstNeedle = Convert.ToInt32(strArray[0]);
+                        var lastNeedle = Convert.ToInt32(strArray[1]);
+                        numberOfNeedles = lastNeedle - firstNeedle + 1;
                     }
                 }
             }
@@ -1685,24 +1685,24 @@ namespace Phx.Components.Business.Importers
                         // The size attribute is the number of needle codes. packedMode 2 means
                         // base64-encoded RLE data, and any other mode means the element text holds
                         // the codes directly.
-                        var num1 = Convert.ToInt32(node.Attribute("size").Value);
-                        var num2 = Convert.ToInt32(node.Attribute("packedMode").Value);
+                        var codeCount = Convert.ToInt32(node.Attribute("size").Value);
+                        var packedMode = Convert.ToInt32(node.Attribute("packedMode").Value);
                         // The buffer is cleared so that positions beyond the decoded data read as
                         // '\0', which is treated as an empty needle.
                         for (var index = 0; index < this.outbuf.Length; ++index)
                             this.outbuf[index] = 0;
-                        if (num2 == 2)
+                        if (packedMode == 2)
                         {
                             var inArray = ArrayBase64.FromBase64<byte>(node.Value, false);
                             PAT_RLE_Uncompress(inArray, this.outbuf, inArray.Length);
-                            this.ConvertWktToNeedleAction(this.outbuf, num1, bTransferRow);
+                            this.ConvertWktToNeedleAction(this.outbuf, codeCount, bTransferRow);
                         }
                         else
                         {
-                            var rawLength = Math.Min(num1, Math.Min(this.outbuf.Length, node.Value.Length));
+                            var rawLength = Math.Min(codeCount, Math.Min(this.outbuf.Length, node.Value.Length));
                             for (var index = 0; index < rawLength; ++index)
                                 this.outbuf[index] = (byte)node.Value[index];
-                            this.ConvertWktToNeedleAction(this.outbuf, num1, bTransferRow);
+                            this.ConvertWktToNeedleAction(this.outbuf, codeCount, bTransferRow);
                         }
                     }
                 }
@@ -1719,10 +1719,10 @@ namespace Phx.Components.Business.Importers
         {
             foreach (XElement node1 in row.Nodes())
             {
-                var str = node1.Name.ToString();
-                if (!str.Contains("basic"))
+                var nodeName = node1.Name.ToString();
+                if (!nodeName.Contains("basic"))
                 {
-                    if (str.Contains("repeat"))
+                    if (nodeName.Contains("repeat"))
                     {
                         foreach (var node2 in (node1.Parent?.Parent)!.Nodes())
                         {
@@ -1743,7 +1743,7 @@ namespace Phx.Components.Business.Importers
                                 usedCountersWithRows.TryAdd(visualRow, values);
                         }
                     }
-                    else if (str.Contains("shape"))
+                    else if (nodeName.Contains("shape"))
                     {
                         foreach (var node2 in (node1.Parent?.Parent)!.Nodes())
                         {
@@ -1786,79 +1786,79 @@ namespace Phx.Components.Business.Importers
             insize = Math.Min(insize, inArray.Length);
             if (insize < 1)
                 return;
-            var num1 = 0;
+            var inPos = 0;
             // The marker is consumed here and is never written as a literal. A marker value that
             // should appear in the output has to come from an escape sequence.
-            var num2 = inArray[num1++];
-            var num3 = 0;
-            while (num1 < insize)
+            var marker = inArray[inPos++];
+            var outPos = 0;
+            while (inPos < insize)
             {
-                var num4 = inArray[num1++];
-                if (num4 == (int)num2)
+                var inByte = inArray[inPos++];
+                if (inByte == (int)marker)
                 {
-                    if (num1 >= insize)
+                    if (inPos >= insize)
                         return;
-                    var num5 = (int)inArray[num1++];
+                    var repeatCount = (int)inArray[inPos++];
                     int index;
                     // An escape followed by 0, 1 or 2 writes the marker byte itself count+1 times.
                     // For example, "M 01" gives "M M".
-                    if (num5 <= 2)
+                    if (repeatCount <= 2)
                     {
-                        for (index = 0; index <= num5; ++index)
+                        for (index = 0; index <= repeatCount; ++index)
                         {
-                            if (num3 >= outArray.Length)
+                            if (outPos >= outArray.Length)
                                 return;
-                            outArray[num3++] = num2;
+                            outArray[outPos++] = marker;
                         }
                     }
                     else
                     {
-                        int num6;
+                        int patternLength;
                         // Bit 64 means a pattern length (low 6 bits, 0..63) precedes the repeat
                         // count. Without it the pattern is one byte long. The 64-byte pattern
                         // buffer therefore always fits.
-                        if ((num5 & 64) != 0)
+                        if ((repeatCount & 64) != 0)
                         {
-                            num6 = num5 & 63;
-                            if (num1 >= insize)
+                            patternLength = repeatCount & 63;
+                            if (inPos >= insize)
                                 return;
-                            num5 = (int)inArray[num1++];
+                            repeatCount = (int)inArray[inPos++];
                         }
                         else
-                            num6 = 1;
+                            patternLength = 1;
                         // Bit 128 widens the count to 14 bits, using the low 6 bits as the high
                         // part plus the next byte. For example, 0x81 0x02 gives (1 << 8) + 2 = 258
                         // repeats.
-                        if ((num5 & 128) != 0)
+                        if ((repeatCount & 128) != 0)
                         {
-                            if (num1 >= insize)
+                            if (inPos >= insize)
                                 return;
-                            num5 = ((num5 & 63) << 8) + (int)inArray[num1++];
+                            repeatCount = ((repeatCount & 63) << 8) + (int)inArray[inPos++];
                         }
                         // The whole pattern must still be inside the input, otherwise decoding
                         // ends without writing it.
-                        if (num1 + num6 > insize)
+                        if (inPos + patternLength > insize)
                             return;
-                        for (index = 0; index < num6; ++index)
-                            pattern[index] = inArray[num1++];
+                        for (index = 0; index < patternLength; ++index)
+                            pattern[index] = inArray[inPos++];
                         // Writes the pattern count times. For example, "M 42 04 p q" (pattern
                         // length 2, count 4) gives p q p q p q p q, which is 8 bytes.
-                        for (index = 0; index < num5; ++index)
+                        for (index = 0; index < repeatCount; ++index)
                         {
-                            for (int key = 0; key < num6; ++key)
+                            for (int key = 0; key < patternLength; ++key)
                             {
-                                if (num3 >= outArray.Length)
+                                if (outPos >= outArray.Length)
                                     return;
-                                outArray[num3++] = pattern[key];
+                                outArray[outPos++] = pattern[key];
                             }
                         }
                     }
                 }
                 else
                 {
-                    if (num3 >= outArray.Length)
+                    if (outPos >= outArray.Length)
                         return;
-                    outArray[num3++] = (byte)num4;
+                    outArray[outPos++] = inByte;
                 }
             }
         }
@@ -1881,38 +1881,38 @@ namespace Phx.Components.Business.Importers
                         var key = attribute.Value;
                         if (!this.yarnCarrierSintralnamesToPhxKey.TryGetValue(key, out var foundKey))
                         {
-                            var empty = string.Empty;
+                            var carrierDigits = string.Empty;
                             foreach (var ch in chArray)
                             {
                                 if (char.IsDigit(ch))
-                                    empty += ch;
+                                    carrierDigits += ch;
                                 else
                                     break;
                             }
 
-                            if (!int.TryParse(empty, out var result))
+                            if (!int.TryParse(carrierDigits, out var carrierNumber))
                                 return;
-                            int num;
+                            int keySlot;
                             // Each carrier number n has four consecutive keys starting at 65 +
                             // (n-1)*4. Forward or stopped strokes take slot 2, or slot 1 if slot 2
                             // is already used. Backward strokes take slot 3, or slot 4. For
                             // example, carrier 3 forward gives 74, or 73 if 74 is taken.
                             if (carrDir == CarriageDirection.LeftToRight || false /* other version: carrDir == CarriageDirection.Stop */)
                             {
-                                num = 2;
-                                var key16_1 = (Key16)(65 + (result - 1) * 4 + num - 1);
-                                if (this.yarnCarrierSintralnamesToPhxKey.ContainsValue(key16_1))
-                                    num = 1;
+                                keySlot = 2;
+                                var candidateKey = (Key16)(65 + (carrierNumber - 1) * 4 + keySlot - 1);
+                                if (this.yarnCarrierSintralnamesToPhxKey.ContainsValue(candidateKey))
+                                    keySlot = 1;
                             }
                             else
                             {
-                                num = 3;
-                                var key16_1 = (Key16)(65 + (result - 1) * 4 + num - 1);
-                                if (this.yarnCarrierSintralnamesToPhxKey.ContainsValue(key16_1))
-                                    num = 4;
+                                keySlot = 3;
+                                var candidateKey = (Key16)(65 + (carrierNumber - 1) * 4 + keySlot - 1);
+                                if (this.yarnCarrierSintralnamesToPhxKey.ContainsValue(candidateKey))
+                                    keySlot = 4;
                             }
 
-                            key16 = (Key16)(65 + (result - 1) * 4 + num - 1);
+                            key16 = (Key16)(65 + (carrierNumber - 1) * 4 + keySlot - 1);
                             // The key is bound to the full id string, so later lines with the same
                             // id reuse it whatever their direction.
                             this.yarnCarrierSintralnamesToPhxKey.Add(key, key16);
@@ -1929,20 +1929,20 @@ namespace Phx.Components.Business.Importers
             var data2 = this.currentRow.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear).GetWriteable();
             // The range text is "start - end", 1-based, and is converted to 0-based here. Without
             // " - " the range runs to the last needle. For example, "5 - 20" covers needles 4..19.
-            var num1 = this.currentStateData.NrOfNeedles - 1;
-            var num2 = Convert.ToInt32(elem.Value.Split(' ')[0]);
-            --num2;
-            var num3 = elem.Value.IndexOf(" - ", StringComparison.Ordinal);
-            if (num3 > 0 && num3 + 1 < elem.Value.Length)
+            var rangeEnd = this.currentStateData.NrOfNeedles - 1;
+            var rangeStart = Convert.ToInt32(elem.Value.Split(' ')[0]);
+            --rangeStart;
+            var separatorIndex = elem.Value.IndexOf(" - ", StringComparison.Ordinal);
+            if (separatorIndex > 0 && separatorIndex + 1 < elem.Value.Length)
             {
-                int.TryParse(elem.Value.Substring(num3 + 3), out num1);
-                --num1;
+                int.TryParse(elem.Value.Substring(separatorIndex + 3), out rangeEnd);
+                --rangeEnd;
             }
 
             // The start and end may come in either order. Needles outside the bed are skipped.
-            if (num2 < num1)
+            if (rangeStart < rangeEnd)
             {
-                for (var index = num2; index <= num1; ++index)
+                for (var index = rangeStart; index <= rangeEnd; ++index)
                 {
                     if (index >= 0 && index < this.currentStateData.NrOfNeedles)
                     {
@@ -1954,7 +1954,7 @@ namespace Phx.Components.Business.Importers
             }
             else
             {
-                for (var index = num1; index <= num2; ++index)
+                for (var index = rangeEnd; index <= rangeStart; ++index)
                 {
                     if (index >= 0 && index < this.currentStateData.NrOfNeedles)
                     {
