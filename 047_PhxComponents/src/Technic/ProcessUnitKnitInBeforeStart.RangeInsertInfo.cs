@@ -56,7 +56,7 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
       // Bei einem Ende werden die Passeinsätze an die gemeldete Stelle eingesetzt.
       if (toLeft)
       {
-        var item1 = new InsertInfo
+        var endInsert = new InsertInfo
         {
           fromPosKe = srInfo.fromPosKe,
           length = srInfo.length,
@@ -67,13 +67,13 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
           insertReducedCombHook = false,
           multiPieceNumber = multiPieceNumber
         };
-        insertRangeList.Add(item1);
+        insertRangeList.Add(endInsert);
       }
       else
       {
         // Right-aligned, so the insert ends at the range end: start 10, count 40, length 16 gives
         // position 34.
-        var item2 = new InsertInfo
+        var endInsert = new InsertInfo
         {
           fromPosKe = srInfo.fromPosKe,
           length = srInfo.length,
@@ -84,20 +84,20 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
           insertReducedCombHook = false,
           multiPieceNumber = multiPieceNumber
         };
-        insertRangeList.Add(item2);
+        insertRangeList.Add(endInsert);
       }
     }
     else
     {
-      int num1;
-      int num2;
+      int remainder;
+      int nextPosState;
       // Pattern start: full repeats are laid from the range start, and any remainder goes as a
       // shorter piece at the right end.
       if (srInfo.symbol == CombSymbol.RepeatOnPatternStart || srInfo.symbol == CombSymbol.RepeatSpecialTrapezoid)
       {
         // Bei einem Musteranfang werden die Passeinsätze mit dem Countereinsatz
         // von der gemeldeten Stelle ausgehend an den DA-Anfang gesetzt.
-        var item3 = new InsertInfo
+        var fullInserts = new InsertInfo
         {
           fromPosKe = srInfo.fromPosKe,
           length = srInfo.length,
@@ -109,26 +109,26 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
         };
         // Example: count 40, length 16 gives 2 full inserts at Start and a remainder of 8 placed
         // at Start + 32.
-        num1 = rangeSpan.Count % srInfo.length;
-        item3.toPosState = rangeSpan.Start;
-        insertRangeList.Add(item3);
-        num2 = rangeSpan.Start + item3.countInsert * item3.length;
-        // The remainder piece reuses the same source position and copies only its first num1 rows.
-        if (num1 > 0)
+        remainder = rangeSpan.Count % srInfo.length;
+        fullInserts.toPosState = rangeSpan.Start;
+        insertRangeList.Add(fullInserts);
+        nextPosState = rangeSpan.Start + fullInserts.countInsert * fullInserts.length;
+        // The remainder piece reuses the same source position and copies only its first remainder rows.
+        if (remainder > 0)
         {
           // Am Ende wird zusätzlich ein kürzerer Einsatz platziert.
-          var item4 = new InsertInfo
+          var remainderInsert = new InsertInfo
           {
             fromPosKe = srInfo.fromPosKe,
-            length = num1,
+            length = remainder,
             countInsert = 1,
             insertKind = insertKind,
-            toPosState = num2,
+            toPosState = nextPosState,
             shiftReducedCombHook = shiftReducedCombHook,
             insertReducedCombHook = false,
             multiPieceNumber = multiPieceNumber
           };
-          insertRangeList.Add(item4);
+          insertRangeList.Add(remainderInsert);
         }
       }
       else if (srInfo.symbol == CombSymbol.RepeatSpecialTrapezoidEnd || srInfo.symbol == CombSymbol.RepeatOnPatternEnd)
@@ -136,16 +136,16 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
         // Bei einem Musterende (auch Special Trapezoid) werden die Passeinsätze
         // mit dem Countereinsatz von der gemeldeten Stelle ausgehend nach links gesetzt.
         // An den DA-Anfang wird ein Betrag gesetzt, wenn die Anzahl nicht genau reicht.
-        num1 = rangeSpan.Count % srInfo.length;
-        num2 = rangeSpan.Start;
-        if (num1 > 0)
+        remainder = rangeSpan.Count % srInfo.length;
+        nextPosState = rangeSpan.Start;
+        if (remainder > 0)
         {
-          // Source offset length - num1 takes the last num1 rows; with length 16 and remainder 8
+          // Source offset length - remainder takes the last remainder rows; with length 16 and remainder 8
           // it starts 8 rows into the source.
-          var item5 = new InsertInfo
+          var remainderInsert = new InsertInfo
           {
-            fromPosKe = srInfo.fromPosKe + srInfo.length - num1,
-            length = num1,
+            fromPosKe = srInfo.fromPosKe + srInfo.length - remainder,
+            length = remainder,
             countInsert = 1,
             insertKind = insertKind,
             toPosState = rangeSpan.Start,
@@ -153,23 +153,23 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
             insertReducedCombHook = false,
             multiPieceNumber = multiPieceNumber
           };
-          insertRangeList.Add(item5);
-          num2 = rangeSpan.Start + num1;
+          insertRangeList.Add(remainderInsert);
+          nextPosState = rangeSpan.Start + remainder;
         }
         // Full repeats follow the partial piece; (40 - 8) / 16 gives 2 inserts starting at Start +
         // 8.
-        var item6 = new InsertInfo
+        var fullInserts = new InsertInfo
         {
           fromPosKe = srInfo.fromPosKe,
           length = srInfo.length,
           insertKind = insertKind,
-          countInsert = (rangeSpan.Count - num1) / srInfo.length,
-          toPosState = num2,
+          countInsert = (rangeSpan.Count - remainder) / srInfo.length,
+          toPosState = nextPosState,
           shiftReducedCombHook = shiftReducedCombHook,
           insertReducedCombHook = false,
           multiPieceNumber = multiPieceNumber
         };
-        insertRangeList.Add(item6);
+        insertRangeList.Add(fullInserts);
       }
     }
   }
@@ -181,18 +181,18 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
     // Needs at least one earlier entry in insertRangeList; Last() throws on an empty list.
     if (actWidthReducedCombHook > 0)
     {
-      int state1 = insertRangeList.Last().toPosState;
+      int hookEndPosState = insertRangeList.Last().toPosState;
       // Falls der letzte Eintrag nicht ein Haken 0/8 ist, die Station eins nach oben verschieben
       if (insertRangeList.Last().length != 8 || insertRangeList.Last().countInsert != 1)
       {
         // Example: toPosState 10, length 16, count 2 gives 10 + 32 - 8 = 34.
-        state1 = insertRangeList.Last().toPosState + insertRangeList.Last().length * insertRangeList.Last().countInsert - Math.Min(8, insertRangeList.Last().length);
+        hookEndPosState = insertRangeList.Last().toPosState + insertRangeList.Last().length * insertRangeList.Last().countInsert - Math.Min(8, insertRangeList.Last().length);
       }
       var item = new InsertInfo()
       {
         countInsert = 1,
         insertKind = insertRangeList.Last().insertKind,
-        toPosState = state1 - actWidthReducedCombHook,
+        toPosState = hookEndPosState - actWidthReducedCombHook,
         length = actWidthReducedCombHook,
         multiPieceNumber = insertRangeList.Last().multiPieceNumber
       };
@@ -348,13 +348,13 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
   private bool CheckKe(List<SearchAndRepeatRowInfo> srList)
   {
     // Prüfen, ob die KE für zwei Teile vorgsehen ist
-    List<SearchAndRepeatRowInfo> list = srList.FindAll(entry => !entry.outside);
-    IEnumerable<IGrouping<int, SearchAndRepeatRowInfo>> rIndex = list.GroupBy(a => a.shapeRangeIndex);
-    keForTwoPieces = rIndex.Count() > 1;
-    KeMarkKind type = GetKeMarkKind();
+    List<SearchAndRepeatRowInfo> insideRows = srList.FindAll(entry => !entry.outside);
+    IEnumerable<IGrouping<int, SearchAndRepeatRowInfo>> shapeRangeGroups = insideRows.GroupBy(a => a.shapeRangeIndex);
+    keForTwoPieces = shapeRangeGroups.Count() > 1;
+    KeMarkKind markKind = GetKeMarkKind();
     // The 0/8 and 0/16 markings have no left keys, so a machine with a left carrier cannot use
     // them.
-    if (hasLeftYc && (type == KeMarkKind.Mark1Piece08 || type == KeMarkKind.Mark1Piece016))
+    if (hasLeftYc && (markKind == KeMarkKind.Mark1Piece08 || markKind == KeMarkKind.Mark1Piece016))
     {
       AddMessage(new KIS_KeNoLeftYcMessage(ke.MetaData.Name, null));
       return false;
@@ -367,7 +367,7 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
         ycList.FindAll(entry => entry.left).Count > 8 ||
         ycList.FindAll(entry => !entry.left).Count > 8)
       {
-        switch (type)
+        switch (markKind)
         {
           case KeMarkKind.Mark1Piece1616:
           case KeMarkKind.Mark2Pieces1616:
@@ -381,7 +381,7 @@ public partial class ProcessUnitKnitInBeforeStart : ProcessUnitTechnicBase, IPro
     // Prüfen, ob ein Yc im Negativbereich in einer 8-Hook Marker positioniert ist.
     if (ycList.Any(entry => entry.secondYcOnTrack.Key != 0))
     {
-      switch (type)
+      switch (markKind)
       {
         case KeMarkKind.Mark1Piece08:
         case KeMarkKind.Mark1Piece88:
