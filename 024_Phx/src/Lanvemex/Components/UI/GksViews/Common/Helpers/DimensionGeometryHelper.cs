@@ -48,12 +48,12 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 			CalculateDimensionPointsOfGradingPoints(startPoint, endPoint, isHorizontal, currentDimensionOffset, out var startPointWithOffset, out var endPointWithOffset);
 			// The span is taken from the original points along the measured axis only, so the
 			// offset and the snapping to one axis do not affect the choice.
-			double num = ((!isHorizontal) ? (endPoint.Y - startPoint.Y) : (endPoint.X - startPoint.X));
+			double measuredSpan = ((!isHorizontal) ? (endPoint.Y - startPoint.Y) : (endPoint.X - startPoint.X));
 			Size size = ArrowHeadSize.Divide(zoom);
 			// Spans up to 2.5 scaled arrowhead widths flip to outside arrows. For example, at zoom
 			// 2 the width is 3.5, so spans of 8.75 or less are inverted; a zero or negative span
 			// is inverted too.
-			if (!(Math.Abs(num) <= 2.5 * size.Width))
+			if (!(Math.Abs(measuredSpan) <= 2.5 * size.Width))
 			{
 				return CreateDimension(startPointWithOffset, endPointWithOffset, isHorizontal, zoom);
 			}
@@ -64,9 +64,9 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 		{
 			// A horizontal dimension is shifted in Y and a vertical one in X, so the offset always
 			// moves the line perpendicular to what it measures.
-			Point point = CalculateDirectionBasedOffsetPoint(currentDimensionOffset, isHorizontal);
-			startPointWithOffset = startGradingPoint.Addition(point);
-			endPointWithOffset = endGradingPoint.Addition(point);
+			Point offsetPoint = CalculateDirectionBasedOffsetPoint(currentDimensionOffset, isHorizontal);
+			startPointWithOffset = startGradingPoint.Addition(offsetPoint);
+			endPointWithOffset = endGradingPoint.Addition(offsetPoint);
 			if (isHorizontal)
 			{
 				// The end point takes the start point's Y (horizontal) or X (vertical), so the
@@ -82,33 +82,33 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
 		internal static Geometry CreateDimensionGeometry(Point startPoint, Point endPoint, double offset, double zoom, bool isHorizontal)
 		{
-			IEnumerable<Geometry> enumerable;
+			IEnumerable<Geometry> geometries;
 			Size size = ArrowHeadSize.Divide(zoom);
-			double num = 0.0 / zoom;
-			double currentHorizontalEndLineLength = 20.0 / zoom;
-			Point point = CalculateDirectionBasedOffsetPoint(offset, isHorizontal);
-			CalculateNewStartEndPointsByOffset(ref startPoint, ref endPoint, point);
+			double currentVerticalEndlineLength = VerticalEndlineLength / zoom;
+			double currentHorizontalEndLineLength = HorizontalEndlineLength / zoom;
+			Point offsetPoint = CalculateDirectionBasedOffsetPoint(offset, isHorizontal);
+			CalculateNewStartEndPointsByOffset(ref startPoint, ref endPoint, offsetPoint);
 			// Unlike CalculateDimensionPointsOfGradingPoints, both points are moved to the smaller
 			// Y (or X), which is the upper or left of the two measured points.
 			CorrectStartEndPointyByDimensionMode(ref startPoint, ref endPoint, isHorizontal);
-			double num2 = Math.Abs(startPoint.X - endPoint.X);
-			double num3 = Math.Abs(startPoint.Y - endPoint.Y);
+			double spanX = Math.Abs(startPoint.X - endPoint.X);
+			double spanY = Math.Abs(startPoint.Y - endPoint.Y);
 			// Every rotation below passes this angle negated, because a positive WPF
 			// RotateTransform turns clockwise on screen.
 			double angleBetweenStartEnd = CalculateAngeBetween2Points(startPoint, endPoint);
-			double num4 = size.Width * 2.2;
+			double invertThreshold = size.Width * 2.2;
 			// The inverted form is used only when both the X and Y spans fall below 2.2 arrowhead
 			// widths. Here the threshold is 2.2, not the 2.5 that CreateDimension uses.
-			if (num2 < num4 && num3 < num4)
+			if (spanX < invertThreshold && spanY < invertThreshold)
 			{
-				enumerable = GetInvertedDimensionGeometry(startPoint, endPoint, size, angleBetweenStartEnd, num, currentHorizontalEndLineLength);
+				geometries = GetInvertedDimensionGeometry(startPoint, endPoint, size, angleBetweenStartEnd, currentVerticalEndlineLength, currentHorizontalEndLineLength);
 			}
 			else
 			{
-				enumerable = GetStandardDimensionGeometry(startPoint, endPoint, size, angleBetweenStartEnd, num);
+				geometries = GetStandardDimensionGeometry(startPoint, endPoint, size, angleBetweenStartEnd, currentVerticalEndlineLength);
 			}
 			GeometryGroup geometryGroup = new GeometryGroup();
-			enumerable.ForEach(delegate(Geometry item)
+			geometries.ForEach(delegate(Geometry item)
 			{
 				geometryGroup.Children.Add(item);
 			});
@@ -141,7 +141,7 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 			// Y is negated because screen Y grows downward, so the result is a counterclockwise
 			// angle in degrees as seen on screen. An end to the right gives 0, and an end straight
 			// above gives 90.
-			return Math.Atan2(start.Y - end.Y, end.X - start.X) * 57.29577951308232;
+			return Math.Atan2(start.Y - end.Y, end.X - start.X) * Rad2Deg;
 		}
 
 		/// <summary>
@@ -174,11 +174,11 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 		private static void CorrectStartEndPointyByDimensionMode(ref Point startPoint, ref Point endPoint, bool isHorizontal)
 		{
 			double x = Math.Min(startPoint.X, endPoint.X);
-			double num = Math.Min(startPoint.Y, endPoint.Y);
+			double y = Math.Min(startPoint.Y, endPoint.Y);
 			if (isHorizontal)
 			{
-				startPoint.Y = num;
-				endPoint.Y = num;
+				startPoint.Y = y;
+				endPoint.Y = y;
 			}
 			else
 			{
@@ -190,47 +190,47 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 		private static StreamGeometry CreateDimension(Point startPoint, Point endPoint, bool isHorizontal, double zoom)
 		{
 			Size size = ArrowHeadSize.Divide(zoom);
-			double num = 0.0 / zoom;
-			List<Point> list;
-			List<Point> list2;
+			double verticalEndLineLength = VerticalEndlineLength / zoom;
+			List<Point> firstHead;
+			List<Point> secondHead;
 			if (isHorizontal)
 			{
 				// The point further left gets the left-pointing head, so both heads always point
 				// outward toward the ends whichever point is passed first.
 				if (startPoint.X < endPoint.X)
 				{
-					list = CreateLeftArrowDimensionHeadPoints(startPoint, num, size).ToList();
-					list2 = CreateRightArrowDimensionHeadPoints(endPoint, num, size).ToList();
+					firstHead = CreateLeftArrowDimensionHeadPoints(startPoint, verticalEndLineLength, size).ToList();
+					secondHead = CreateRightArrowDimensionHeadPoints(endPoint, verticalEndLineLength, size).ToList();
 				}
 				else
 				{
-					list = CreateRightArrowDimensionHeadPoints(startPoint, num, size).ToList();
-					list2 = CreateLeftArrowDimensionHeadPoints(endPoint, num, size).ToList();
+					firstHead = CreateRightArrowDimensionHeadPoints(startPoint, verticalEndLineLength, size).ToList();
+					secondHead = CreateLeftArrowDimensionHeadPoints(endPoint, verticalEndLineLength, size).ToList();
 				}
 			}
 			else if (startPoint.Y < endPoint.Y)
 			{
 				// In screen coordinates a smaller Y is higher, so the upper point gets the
 				// up-pointing head.
-				list = CreateUpArrowDimensionHeadPoints(startPoint, num, size).ToList();
-				list2 = CreateDownArrowDimensionHeadPoints(endPoint, num, size).ToList();
+				firstHead = CreateUpArrowDimensionHeadPoints(startPoint, verticalEndLineLength, size).ToList();
+				secondHead = CreateDownArrowDimensionHeadPoints(endPoint, verticalEndLineLength, size).ToList();
 			}
 			else
 			{
-				list = CreateDownArrowDimensionHeadPoints(startPoint, num, size).ToList();
-				list2 = CreateUpArrowDimensionHeadPoints(endPoint, num, size).ToList();
+				firstHead = CreateDownArrowDimensionHeadPoints(startPoint, verticalEndLineLength, size).ToList();
+				secondHead = CreateUpArrowDimensionHeadPoints(endPoint, verticalEndLineLength, size).ToList();
 			}
 			StreamGeometry streamGeometry = new StreamGeometry();
 			using (StreamGeometryContext streamGeometryContext = streamGeometry.Open())
 			{
 				// The head, the line and the second head are separate figures, so the line never
 				// joins the arrowhead strokes into one outline.
-				streamGeometryContext.BeginFigure(list[0], isFilled: true, isClosed: false);
-				streamGeometryContext.PolyLineTo(list, isStroked: true, isSmoothJoin: false);
+				streamGeometryContext.BeginFigure(firstHead[0], isFilled: true, isClosed: false);
+				streamGeometryContext.PolyLineTo(firstHead, isStroked: true, isSmoothJoin: false);
 				streamGeometryContext.BeginFigure(startPoint, isFilled: true, isClosed: false);
 				streamGeometryContext.LineTo(endPoint, isStroked: true, isSmoothJoin: false);
-				streamGeometryContext.BeginFigure(list2[0], isFilled: true, isClosed: false);
-				streamGeometryContext.PolyLineTo(list2, isStroked: true, isSmoothJoin: false);
+				streamGeometryContext.BeginFigure(secondHead[0], isFilled: true, isClosed: false);
+				streamGeometryContext.PolyLineTo(secondHead, isStroked: true, isSmoothJoin: false);
 			}
 			streamGeometry.FillRule = FillRule.Nonzero;
 			streamGeometry.Freeze();
@@ -256,16 +256,16 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 		{
 			// The ticks stretch 5/zoom on each side of the line, keeping a constant on-screen
 			// size. For example, at zoom 2 each tick is 5 long in total.
-			double num = 5.0 / zoom;
+			double halfTickLength = 5.0 / zoom;
 			StreamGeometry streamGeometry = new StreamGeometry();
 			using (StreamGeometryContext streamGeometryContext = streamGeometry.Open())
 			{
-				streamGeometryContext.BeginFigure(startPoint.SubtractY(num), isFilled: true, isClosed: false);
-				streamGeometryContext.LineTo(startPoint.AdditionY(num), isStroked: true, isSmoothJoin: false);
+				streamGeometryContext.BeginFigure(startPoint.SubtractY(halfTickLength), isFilled: true, isClosed: false);
+				streamGeometryContext.LineTo(startPoint.AdditionY(halfTickLength), isStroked: true, isSmoothJoin: false);
 				streamGeometryContext.BeginFigure(startPoint, isFilled: true, isClosed: false);
 				streamGeometryContext.LineTo(endPoint, isStroked: true, isSmoothJoin: false);
-				streamGeometryContext.BeginFigure(endPoint.SubtractY(num), isFilled: true, isClosed: false);
-				streamGeometryContext.LineTo(endPoint.AdditionY(num), isStroked: true, isSmoothJoin: false);
+				streamGeometryContext.BeginFigure(endPoint.SubtractY(halfTickLength), isFilled: true, isClosed: false);
+				streamGeometryContext.LineTo(endPoint.AdditionY(halfTickLength), isStroked: true, isSmoothJoin: false);
 			}
 			streamGeometry.Freeze();
 			return streamGeometry;
@@ -273,16 +273,16 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
 		private static StreamGeometry CreateVerticalControlDimension(Point startPoint, Point endPoint, double zoom)
 		{
-			double num = 5.0 / zoom;
+			double halfTickLength = 5.0 / zoom;
 			StreamGeometry streamGeometry = new StreamGeometry();
 			using (StreamGeometryContext streamGeometryContext = streamGeometry.Open())
 			{
-				streamGeometryContext.BeginFigure(startPoint.SubtractX(num), isFilled: true, isClosed: false);
-				streamGeometryContext.LineTo(startPoint.AdditionX(num), isStroked: true, isSmoothJoin: false);
+				streamGeometryContext.BeginFigure(startPoint.SubtractX(halfTickLength), isFilled: true, isClosed: false);
+				streamGeometryContext.LineTo(startPoint.AdditionX(halfTickLength), isStroked: true, isSmoothJoin: false);
 				streamGeometryContext.BeginFigure(startPoint, isFilled: true, isClosed: false);
 				streamGeometryContext.LineTo(endPoint, isStroked: true, isSmoothJoin: false);
-				streamGeometryContext.BeginFigure(endPoint.SubtractX(num), isFilled: true, isClosed: false);
-				streamGeometryContext.LineTo(endPoint.AdditionX(num), isStroked: true, isSmoothJoin: false);
+				streamGeometryContext.BeginFigure(endPoint.SubtractX(halfTickLength), isFilled: true, isClosed: false);
+				streamGeometryContext.LineTo(endPoint.AdditionX(halfTickLength), isStroked: true, isSmoothJoin: false);
 			}
 			streamGeometry.Freeze();
 			return streamGeometry;
@@ -291,13 +291,13 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 		private static StreamGeometry CreateInvertedDimension(Point startPoint, Point endPoint, bool isHorizontal, double zoom)
 		{
 			Size size = ArrowHeadSize.Divide(zoom);
-			double num = 0.0 / zoom / 2.0;
-			double num2 = size.Width * 2.0;
-			double num3 = size.Width * 2.0;
-			List<Point> list;
-			List<Point> list2;
-			Point point2;
-			Point point3;
+			double halfVerticalEndLineLength = VerticalEndlineLength / zoom / 2.0;
+			double secondExtensionLength = size.Width * 2.0;
+			double firstExtensionLength = size.Width * 2.0;
+			List<Point> firstHead;
+			List<Point> secondHead;
+			Point firstExtensionEnd;
+			Point secondExtensionEnd;
 			if (isHorizontal)
 			{
 				// In the inverted form the heads sit on the measured points but point inward. An
@@ -305,47 +305,47 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 				// short span still shows both heads.
 				if (startPoint.X < endPoint.X)
 				{
-					list = CreateRightArrowDimensionHeadPoints(startPoint, num, size).ToList();
-					list2 = CreateLeftArrowDimensionHeadPoints(endPoint, num, size).ToList();
+					firstHead = CreateRightArrowDimensionHeadPoints(startPoint, halfVerticalEndLineLength, size).ToList();
+					secondHead = CreateLeftArrowDimensionHeadPoints(endPoint, halfVerticalEndLineLength, size).ToList();
 					// The extension is subtracted on the left or upper side and added on the right
 					// or lower side, so it always points away from the span.
-					point2 = startPoint.SubtractX(num3);
-					point3 = endPoint.AdditionX(num2);
+					firstExtensionEnd = startPoint.SubtractX(firstExtensionLength);
+					secondExtensionEnd = endPoint.AdditionX(secondExtensionLength);
 				}
 				else
 				{
-					list = CreateRightArrowDimensionHeadPoints(endPoint, num, size).ToList();
-					list2 = CreateLeftArrowDimensionHeadPoints(startPoint, num, size).ToList();
-					point2 = endPoint.SubtractX(num3);
-					point3 = startPoint.AdditionX(num2);
+					firstHead = CreateRightArrowDimensionHeadPoints(endPoint, halfVerticalEndLineLength, size).ToList();
+					secondHead = CreateLeftArrowDimensionHeadPoints(startPoint, halfVerticalEndLineLength, size).ToList();
+					firstExtensionEnd = endPoint.SubtractX(firstExtensionLength);
+					secondExtensionEnd = startPoint.AdditionX(secondExtensionLength);
 				}
 			}
 			else if (startPoint.Y < endPoint.Y)
 			{
-				list = CreateDownArrowDimensionHeadPoints(startPoint, num, size).ToList();
-				list2 = CreateUpArrowDimensionHeadPoints(endPoint, num, size).ToList();
-				point2 = startPoint.SubtractY(num3);
-				point3 = endPoint.AdditionY(num2);
+				firstHead = CreateDownArrowDimensionHeadPoints(startPoint, halfVerticalEndLineLength, size).ToList();
+				secondHead = CreateUpArrowDimensionHeadPoints(endPoint, halfVerticalEndLineLength, size).ToList();
+				firstExtensionEnd = startPoint.SubtractY(firstExtensionLength);
+				secondExtensionEnd = endPoint.AdditionY(secondExtensionLength);
 			}
 			else
 			{
-				list = CreateDownArrowDimensionHeadPoints(endPoint, num, size).ToList();
-				list2 = CreateUpArrowDimensionHeadPoints(startPoint, num, size).ToList();
-				point2 = endPoint.SubtractY(num3);
-				point3 = startPoint.AdditionY(num2);
+				firstHead = CreateDownArrowDimensionHeadPoints(endPoint, halfVerticalEndLineLength, size).ToList();
+				secondHead = CreateUpArrowDimensionHeadPoints(startPoint, halfVerticalEndLineLength, size).ToList();
+				firstExtensionEnd = endPoint.SubtractY(firstExtensionLength);
+				secondExtensionEnd = startPoint.AdditionY(secondExtensionLength);
 			}
 			StreamGeometry streamGeometry = new StreamGeometry();
 			using (StreamGeometryContext streamGeometryContext = streamGeometry.Open())
 			{
-				streamGeometryContext.BeginFigure(list[0], isFilled: true, isClosed: false);
-				streamGeometryContext.PolyLineTo(list, isStroked: true, isSmoothJoin: false);
+				streamGeometryContext.BeginFigure(firstHead[0], isFilled: true, isClosed: false);
+				streamGeometryContext.PolyLineTo(firstHead, isStroked: true, isSmoothJoin: false);
 				// The extension starts at the first head point, which is the tick end of the head.
-				streamGeometryContext.BeginFigure(list[0], isFilled: true, isClosed: false);
-				streamGeometryContext.LineTo(point2, isStroked: true, isSmoothJoin: false);
-				streamGeometryContext.BeginFigure(list2[0], isFilled: true, isClosed: false);
-				streamGeometryContext.PolyLineTo(list2, isStroked: true, isSmoothJoin: false);
-				streamGeometryContext.BeginFigure(list2[0], isFilled: true, isClosed: false);
-				streamGeometryContext.LineTo(point3, isStroked: true, isSmoothJoin: false);
+				streamGeometryContext.BeginFigure(firstHead[0], isFilled: true, isClosed: false);
+				streamGeometryContext.LineTo(firstExtensionEnd, isStroked: true, isSmoothJoin: false);
+				streamGeometryContext.BeginFigure(secondHead[0], isFilled: true, isClosed: false);
+				streamGeometryContext.PolyLineTo(secondHead, isStroked: true, isSmoothJoin: false);
+				streamGeometryContext.BeginFigure(secondHead[0], isFilled: true, isClosed: false);
+				streamGeometryContext.LineTo(secondExtensionEnd, isStroked: true, isSmoothJoin: false);
 			}
 			streamGeometry.Freeze();
 			return streamGeometry;
