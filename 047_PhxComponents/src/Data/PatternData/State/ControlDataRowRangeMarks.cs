@@ -21,10 +21,10 @@ internal class ControlDataRowRangeMarks : ControlDataBase, IControlDataRowRangeM
     /// alone would share it.
     /// </summary>
     public override IControlDataBaseRw PhxClone() {
-        var r = (ControlDataRowRangeMarks)this.MemberwiseClone();
-        r.IsDefaultBuffer = false;
-        r.keys = new System.Collections.Generic.List<Key16>(this.keys);
-        return r;
+        var clone = (ControlDataRowRangeMarks)this.MemberwiseClone();
+        clone.IsDefaultBuffer = false;
+        clone.keys = new System.Collections.Generic.List<Key16>(this.keys);
+        return clone;
     }
 
     public IControlDataRowRangeMarksRw GetWriteable() {
@@ -52,12 +52,12 @@ internal class ControlDataRowRangeMarks : ControlDataBase, IControlDataRowRangeM
 
 
     public override YElement Save(IStorageSchema schema, YElement targetNode) {
-        int v = schema[StorageDataIdentifier.dataset132];
+        int version = schema[StorageDataIdentifier.dataset132];
 
-        if (v != -1) {
-            switch (v) {
+        if (version != -1) {
+            switch (version) {
                 case 2: {
-                        Save(v, targetNode);
+                        Save(version, targetNode);
                         if (!(isAuto || isTransparent)) {
                             // Version 2 writes all keys as one comma-separated c0 attribute, in
                             // sorted order.
@@ -66,7 +66,7 @@ internal class ControlDataRowRangeMarks : ControlDataBase, IControlDataRowRangeM
                         break;
                     }
                 default:
-                    throw new System.Data.VersionNotFoundException(GetType().FullName + ": " + v.ToString());
+                    throw new System.Data.VersionNotFoundException(GetType().FullName + ": " + version.ToString());
             }
             return targetNode.HasElementsOrAttributesExceptV ? targetNode : null;
         }
@@ -75,9 +75,9 @@ internal class ControlDataRowRangeMarks : ControlDataBase, IControlDataRowRangeM
     }
 
     public override bool Load(YElement node) {
-        int v = node.VersionAttribute();
+        int version = node.VersionAttribute();
 
-        switch (v) {
+        switch (version) {
             case -1:
                 FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                 return false;
@@ -85,7 +85,7 @@ internal class ControlDataRowRangeMarks : ControlDataBase, IControlDataRowRangeM
                 // Version 1 files may hold several attributes whose names start with c0, each with
                 // one key; each key goes through Add, so duplicates are dropped and order is
                 // restored.
-                for (var result = node.AttribIteratorFirst(); result; result = node.AttribIteratorNext()) {
+                for (var hasAttribute = node.AttribIteratorFirst(); hasAttribute; hasAttribute = node.AttribIteratorNext()) {
                     if (node.AttribIteratorName.StartsWith("c0")) {
                         Key16 key;
                         if (!node.AttribIteratorValue(out key)) {
@@ -140,10 +140,10 @@ internal class ControlDataRowRangeMarks : ControlDataBase, IControlDataRowRangeM
                         case XmlKind.v:
                             break;
                         case XmlKind.c0: {
-                                string value;
+                                string keysText;
                                 Key16[] keyArray;
-                                if (!node.AttribIteratorValue(out value)
-                                    || !ArrayExtension.TryParse<Key16>(value, ',', out keyArray)) {
+                                if (!node.AttribIteratorValue(out keysText)
+                                    || !ArrayExtension.TryParse<Key16>(keysText, ',', out keyArray)) {
                                         FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                     break;
                                 }
@@ -235,11 +235,11 @@ internal class ControlDataRowRangeMarks : ControlDataBase, IControlDataRowRangeM
     }
 
     internal override bool IsEqual(ControlDataBase other) {
-        var postCmp = ControlDataBase.BaseIsEqual(this, other);
-        if (postCmp != CompareResult.CheckForDetails)
-            return postCmp == CompareResult.Equal;
-        var a = (ControlDataRowRangeMarks)other;
+        var baseResult = ControlDataBase.BaseIsEqual(this, other);
+        if (baseResult != CompareResult.CheckForDetails)
+            return baseResult == CompareResult.Equal;
+        var otherMarks = (ControlDataRowRangeMarks)other;
         // Order matters here; it matches only because Add keeps both lists sorted.
-        return keys.SequenceEqual(a.keys);
+        return keys.SequenceEqual(otherMarks.keys);
     }
 }
