@@ -236,16 +236,16 @@ namespace Phx.Components.Data.PatternData.State
 
         internal override bool IsEqual(ControlDataBase other)
         {
-            CompareResult cr = BaseIsEqual(this, other);
-            if (cr != CompareResult.CheckForDetails)
+            CompareResult baseResult = BaseIsEqual(this, other);
+            if (baseResult != CompareResult.CheckForDetails)
             {
-                return cr == CompareResult.Equal;
+                return baseResult == CompareResult.Equal;
             }
 
-            var lo = (ControlDataStitchLengthRear)other;
+            var otherStitchLength = (ControlDataStitchLengthRear)other;
 
             // Only the raw Key values are compared after the base check.
-            return this.key.Key == lo.key.Key;
+            return this.key.Key == otherStitchLength.key.Key;
         }
         #endregion
     }
