@@ -481,63 +481,63 @@ namespace Phx.Components.Data.PatternData.Tables
         /// </summary>
         private bool IsEqualInternal(ITableItemRefNodeBase other, bool withDescription)
         {
-            if (other is not TableItemRefNodeSfo tableItemRefNodeNtmp)
+            if (other is not TableItemRefNodeSfo otherNode)
             {
                 return false;
             }
 
-            if (tableItemRefNodeNtmp.prec != this.prec)
+            if (otherNode.prec != this.prec)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.isPrecEmpty != this.isPrecEmpty)
+            if (otherNode.isPrecEmpty != this.isPrecEmpty)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.rec != this.rec)
+            if (otherNode.rec != this.rec)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.isRecEmpty != this.isRecEmpty)
+            if (otherNode.isRecEmpty != this.isRecEmpty)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.workingCorrection != this.workingCorrection)
+            if (otherNode.workingCorrection != this.workingCorrection)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.isWorkingCorrectionEmpty != this.isWorkingCorrectionEmpty)
+            if (otherNode.isWorkingCorrectionEmpty != this.isWorkingCorrectionEmpty)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.loweringCorrection != this.loweringCorrection)
+            if (otherNode.loweringCorrection != this.loweringCorrection)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.isLoweringCorrectionEmpty != this.isLoweringCorrectionEmpty)
+            if (otherNode.isLoweringCorrectionEmpty != this.isLoweringCorrectionEmpty)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.commuteCorrection != this.commuteCorrection)
+            if (otherNode.commuteCorrection != this.commuteCorrection)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.isCommuteCorrectionEmpty != this.isCommuteCorrectionEmpty)
+            if (otherNode.isCommuteCorrectionEmpty != this.isCommuteCorrectionEmpty)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.operationMode != this.operationMode)
+            if (otherNode.operationMode != this.operationMode)
             {
                 return false;
             }
-            if (tableItemRefNodeNtmp.isOperationModeEmpty != this.isOperationModeEmpty)
+            if (otherNode.isOperationModeEmpty != this.isOperationModeEmpty)
             {
                 return false;
             }
 
             // Description is checked last and only on request. This lets IsEqualWithoutDescription
             // share every other rule.
-            if (withDescription && !TableItemCompareExtension.CompareDescriptions(this.Description, tableItemRefNodeNtmp.Description))
+            if (withDescription && !TableItemCompareExtension.CompareDescriptions(this.Description, otherNode.Description))
             {
                 return false;
             }
@@ -616,12 +616,12 @@ namespace Phx.Components.Data.PatternData.Tables
         /// </summary>
         public YElement Save(IStorageSchema schema, YElement targetNode)
         {
-            int valueByType = schema[StorageDataIdentifier.dataset327];
-            if (valueByType == -1)
+            int version = schema[StorageDataIdentifier.dataset327];
+            if (version == -1)
             {
                 return null;
             }
-            switch (valueByType)
+            switch (version)
             {
                 case 1:
                     // A key of 0 is not written, so Load leaves singlePatternKey as it was when
@@ -691,7 +691,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     // whose fields are all default stays free of attributes.
                     if (targetNode.HasAttributes || targetNode.HasElements)
                     {
-                        targetNode.SetAttributeValue("v", valueByType);
+                        targetNode.SetAttributeValue("v", version);
                     }
                     // Returning null tells the caller that this node holds nothing worth storing
                     // and can be left out of the file.
@@ -701,7 +701,7 @@ namespace Phx.Components.Data.PatternData.Tables
                     }
                     return targetNode;
                 default:
-                    throw new VersionNotFoundException(GetType().FullName + ": " + valueByType);
+                    throw new VersionNotFoundException(GetType().FullName + ": " + version);
             }
         }
 
@@ -747,81 +747,81 @@ namespace Phx.Components.Data.PatternData.Tables
                     }
                     case XmlKind.WorkingCorrectionAttribute:
                     {
-                        short value;
-                        if (!node.AttribIteratorValue(out value))
+                        short storedWorkingCorrection;
+                        if (!node.AttribIteratorValue(out storedWorkingCorrection))
                         {
                             FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue, false);
                         }
                         else
                         {
-                            this.workingCorrection = value;
+                            this.workingCorrection = storedWorkingCorrection;
                         }
                         continue;
                     }
                     case XmlKind.LoweringCorrectionAttribute:
                     {
-                        short value2;
-                        if (!node.AttribIteratorValue(out value2))
+                        short storedLoweringCorrection;
+                        if (!node.AttribIteratorValue(out storedLoweringCorrection))
                         {
                             FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue, false);
                         }
                         else
                         {
-                            this.loweringCorrection = value2;
+                            this.loweringCorrection = storedLoweringCorrection;
                         }
                         continue;
                     }
                     case XmlKind.CommuteCorrectionAttribute:
                     {
-                        short value3;
-                        if (!node.AttribIteratorValue(out value3))
+                        short storedCommuteCorrection;
+                        if (!node.AttribIteratorValue(out storedCommuteCorrection))
                         {
                             FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue, false);
                         }
                         else
                         {
-                            this.commuteCorrection = value3;
+                            this.commuteCorrection = storedCommuteCorrection;
                         }
                         continue;
                     }
                     case XmlKind.OperationModeAttribute:
                     {
-                        string value4;
+                        string operationModeText;
                         // The operation mode is stored as text. A value that does not parse to an
                         // OperationModeSfo member is reported and leaves the field unchanged.
-                        if (!node.AttribIteratorValue(out value4) || !Enum.TryParse<OperationModeSfo>(value4, out var result))
+                        if (!node.AttribIteratorValue(out operationModeText) || !Enum.TryParse<OperationModeSfo>(operationModeText, out var parsedOperationMode))
                         {
                             FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue, false);
                         }
                         else
                         {
-                            this.operationMode = result;
+                            this.operationMode = parsedOperationMode;
                         }
                         continue;
                     }
                     case XmlKind.RecAttribute:
                     {
-                        short value5;
-                        if (!node.AttribIteratorValue(out value5))
+                        short storedRec;
+                        if (!node.AttribIteratorValue(out storedRec))
                         {
                             FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue, false);
                         }
                         else
                         {
-                            this.rec = value5;
+                            this.rec = storedRec;
                         }
                         continue;
                     }
                     case XmlKind.PrecAttribute:
                     {
-                        byte value6;
-                        if (!node.AttribIteratorValue(out value6))
+                        byte storedPrec;
+                        if (!node.AttribIteratorValue(out storedPrec))
                         {
                             FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue, false);
                         }
                         else
                         {
-                            this.prec = value6;
+                            this.prec = storedPrec;
                         }
                         continue;
                     }
