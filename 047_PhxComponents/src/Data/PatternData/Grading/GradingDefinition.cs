@@ -542,7 +542,7 @@ internal class GradingDefinition : IGradingDefinition
         /// </summary>
         public bool RenameCustomerField(string oldFieldName, string newFieldName)
         {
-            var index = false;
+            var anyRenamed = false;
             var newCustomerFields = new List<(string FieldName, string FieldValue)>();
             foreach (var (fieldName, fieldValue) in this.customerFields)
             {
@@ -553,10 +553,10 @@ internal class GradingDefinition : IGradingDefinition
                 else
                 {
                     newCustomerFields.Add((newFieldName, fieldValue));
-                    index = true;
+                    anyRenamed = true;
                 }
             }
-            if (index)
+            if (anyRenamed)
             {
                 var newCustomerFieldsArray = newCustomerFields.ToArray();
                 AddTransactionTask(customerFields, newCustomerFieldsArray, GradingDefinitionProperties.CustomerFields);
@@ -1058,12 +1058,10 @@ internal class GradingDefinition : IGradingDefinition
                         switch (subNode.Name.LocalName)
                         {
                             case "I1":
-                                var stream1 = new MemoryStream(Convert.FromBase64String(subNode.Value));
-                                this.Image1 = new Bitmap(stream1);
+                                this.Image1 = new Bitmap(new MemoryStream(Convert.FromBase64String(subNode.Value)));
                                 break;
                             case "I2":
-                                var stream2 = new MemoryStream(Convert.FromBase64String(subNode.Value));
-                                this.Image2 = new Bitmap(stream2);
+                                this.Image2 = new Bitmap(new MemoryStream(Convert.FromBase64String(subNode.Value)));
                                 break;
                             default:
                                 break;
