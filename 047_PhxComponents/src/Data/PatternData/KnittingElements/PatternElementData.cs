@@ -694,8 +694,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
     // target file.
     metaData.FilePath = fileName;
 
-    var p1 = WorkingDirectory + "Project" + ".xml";
-    doc.Save(p1);
+    doc.Save(WorkingDirectory + "Project" + ".xml");
 
     CreateMetaBlock(schema).Save(WorkingDirectory + "metablock.xml");
 
@@ -722,9 +721,9 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
       }
 
       using var archive = ZipFile.Open(fileName, ZipArchiveMode.Create);
-      foreach (var item in Directory.GetFiles(WorkingDirectory).Where(name => Path.GetFileNameWithoutExtension(name) != "lock").ToArray())
+      foreach (var filePath in Directory.GetFiles(WorkingDirectory).Where(name => Path.GetFileNameWithoutExtension(name) != "lock").ToArray())
       {
-        _ = archive.CreateEntryFromFile(item, Path.GetFileName(item), CompressionLevel.Fastest);
+        _ = archive.CreateEntryFromFile(filePath, Path.GetFileName(filePath), CompressionLevel.Fastest);
       }
     }
     catch (Exception ex)
@@ -761,8 +760,7 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
     doc.WriteHeader();
     doc.Root.Add(patternProject.Save(schema, new("PE")));
 
-    var p1 = WorkingDirectory + "Project" + ".xml";
-    doc.Save(p1);
+    doc.Save(WorkingDirectory + "Project" + ".xml");
 
     if (createMetaBlock)
       CreateMetaBlock(schema).Save(WorkingDirectory + "metablock.xml");
@@ -776,13 +774,13 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
     using var memoryStream = new MemoryStream();
     using (var archive = new ZipArchive(memoryStream, ZipArchiveMode.Create))
     {
-      foreach (var item in Directory.GetFiles(WorkingDirectory).Where(name => Path.GetFileNameWithoutExtension(name) != "lock").ToArray())
+      foreach (var filePath in Directory.GetFiles(WorkingDirectory).Where(name => Path.GetFileNameWithoutExtension(name) != "lock").ToArray())
       {
-        _ = archive.CreateEntryFromFile(item, Path.GetFileName(item), CompressionLevel.Fastest);
+        _ = archive.CreateEntryFromFile(filePath, Path.GetFileName(filePath), CompressionLevel.Fastest);
       }
     }
-    var array = memoryStream.ToArray();
-    stream.Write(array, 0, array.Length);
+    var archiveBytes = memoryStream.ToArray();
+    stream.Write(archiveBytes, 0, archiveBytes.Length);
 
     return true;
   }
@@ -806,15 +804,15 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
       }
     }
 
-    var p1 = WorkingDirectory + "Project" + ".xml";
-    if (!File.Exists(p1))
+    var projectXmlPath = WorkingDirectory + "Project" + ".xml";
+    if (!File.Exists(projectXmlPath))
       return false;
 
     var isLoadingOrCloningActive = IoStatus.IsLoadingOrCloningActive;
     if(!isLoadingOrCloningActive)
       IoStatus.IsLoadingOrCloningActive = true;
 
-    if (patternProject.Load(YDocument.Load(p1).Root!))
+    if (patternProject.Load(YDocument.Load(projectXmlPath).Root!))
     {
       StateData.UpdateUsedInformation();
       // In rebuild or schema-update runs the identity and path checks are skipped; the path is
@@ -1036,18 +1034,18 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
           switch (attribute)
           {
             case "t0":
-              var guidStr1 = string.Empty;
+              var idText = string.Empty;
               // An unreadable id is fatal because identity depends on it; an unreadable key below
               // is only reported and loading continues.
-              if (!node.AttribIteratorValue(out guidStr1) || !Guid.TryParse(guidStr1, out id))
+              if (!node.AttribIteratorValue(out idText) || !Guid.TryParse(idText, out id))
               {
                 FileReportWriter.AddError(node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
                 return false;
               }
               break;
             case "t1":
-              var str1 = string.Empty;
-              if (!node.AttribIteratorValue(out str1) || !Key16.TryParse(str1, out key))
+              var keyText = string.Empty;
+              if (!node.AttribIteratorValue(out keyText) || !Key16.TryParse(keyText, out key))
                 FileReportWriter.AddError(node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
               break;
             case "schema":
@@ -1154,16 +1152,16 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
           switch (attribute)
           {
             case "t0":
-              var guidStr1 = string.Empty;
-              if (!node.AttribIteratorValue(out guidStr1) || !Guid.TryParse(guidStr1, out id))
+              var idText = string.Empty;
+              if (!node.AttribIteratorValue(out idText) || !Guid.TryParse(idText, out id))
               {
                 FileReportWriter.AddError(node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
                 return false;
               }
               break;
             case "t1":
-              var str1 = string.Empty;
-              if (!node.AttribIteratorValue(out str1) || !Key16.TryParse(str1, out key))
+              var keyText = string.Empty;
+              if (!node.AttribIteratorValue(out keyText) || !Key16.TryParse(keyText, out key))
                 FileReportWriter.AddError(node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
               break;
             case "t2":
@@ -1220,16 +1218,16 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
           switch (attribute)
           {
             case "t0":
-              var guidStr1 = string.Empty;
-              if (!node.AttribIteratorValue(out guidStr1) || !Guid.TryParse(guidStr1, out id))
+              var idText = string.Empty;
+              if (!node.AttribIteratorValue(out idText) || !Guid.TryParse(idText, out id))
               {
                 FileReportWriter.AddError(node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
                 return false;
               }
               break;
             case "t1":
-              var str1 = string.Empty;
-              if (!node.AttribIteratorValue(out str1) || !Key16.TryParse(str1, out key))
+              var keyText = string.Empty;
+              if (!node.AttribIteratorValue(out keyText) || !Key16.TryParse(keyText, out key))
                 FileReportWriter.AddError(node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
               break;
             case "schema":
@@ -1291,16 +1289,16 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
           switch (attribute)
           {
             case "t0":
-              var guidStr1 = string.Empty;
-              if (!node.AttribIteratorValue(out guidStr1) || !Guid.TryParse(guidStr1, out id))
+              var idText = string.Empty;
+              if (!node.AttribIteratorValue(out idText) || !Guid.TryParse(idText, out id))
               {
                 FileReportWriter.AddError(node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
                 return false;
               }
               break;
             case "t1":
-              var str1 = string.Empty;
-              if (!node.AttribIteratorValue(out str1) || !Key16.TryParse(str1, out key))
+              var keyText = string.Empty;
+              if (!node.AttribIteratorValue(out keyText) || !Key16.TryParse(keyText, out key))
                 FileReportWriter.AddError(node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
               break;
             case "schema":
@@ -1366,16 +1364,16 @@ class PatternElementData : IPatternElementData, IKnittingElementBaseData, IDataC
           switch (attribute)
           {
             case "t0":
-              var guidStr1 = string.Empty;
-              if (!node.AttribIteratorValue(out guidStr1) || !Guid.TryParse(guidStr1, out id))
+              var idText = string.Empty;
+              if (!node.AttribIteratorValue(out idText) || !Guid.TryParse(idText, out id))
               {
                 FileReportWriter.AddError(node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
                 return false;
               }
               break;
             case "t1":
-              var str1 = string.Empty;
-              if (!node.AttribIteratorValue(out str1) || !Key16.TryParse(str1, out key))
+              var keyText = string.Empty;
+              if (!node.AttribIteratorValue(out keyText) || !Key16.TryParse(keyText, out key))
                 FileReportWriter.AddError(node.Name.LocalName, attribute, FileReport.ErrorType.InvalidValue, false);
               break;
             case "schema":
