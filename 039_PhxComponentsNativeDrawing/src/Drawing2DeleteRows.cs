@@ -27,46 +27,45 @@ public class Drawing2DeleteRows : Drawing2, IDrawing2DeleteRows
 	/// </summary>
 	protected unsafe override void UpdateHitPointsBoundingRectangle()
 	{
-		int num;
-		int num2 = 0;
-		int num3;
-		int num4;
+		int lastColumn;
+		int firstColumn = 0;
+		int firstRow;
+		int lastRow;
 		if (currentFilter is IStateFilter stateFilter)
 		{
-			num = stateFilter.NrOfColumns - 1;
+			lastColumn = stateFilter.NrOfColumns - 1;
 		}
 		else if (currentActiveState is IStateDataBase stateDataBase)
 		{
-			num = stateDataBase.NrOfNeedles - 1;
+			lastColumn = stateDataBase.NrOfNeedles - 1;
 		}
 		else
 		{
 			if (graspers.Count == 1)
 			{
-				num2 = graspers[0].X;
-				num = graspers[0].X;
+				firstColumn = graspers[0].X;
+				lastColumn = graspers[0].X;
 			}
 			else
 			{
-				num2 = ((graspers[0].X < graspers[1].X) ? graspers[0] : graspers[1]).X;
+				firstColumn = ((graspers[0].X < graspers[1].X) ? graspers[0] : graspers[1]).X;
 				// Without a filter or state, the right grasper's column is included. For example,
 				// X 1 and X 4 give columns 1..4.
-				num = ((graspers[0].X > graspers[1].X) ? graspers[0] : graspers[1]).X;
+				lastColumn = ((graspers[0].X > graspers[1].X) ? graspers[0] : graspers[1]).X;
 			}
 		}
 		if (graspers.Count == 1)
 		{
-			num3 = graspers[0].Y;
-			num4 = graspers[0].Y;
+			firstRow = graspers[0].Y;
+			lastRow = graspers[0].Y;
 		}
 		else
 		{
-			num3 = ((graspers[0].Y < graspers[1].Y) ? graspers[0] : graspers[1]).Y;
-			num4 = ((graspers[0].Y > graspers[1].Y) ? graspers[0] : graspers[1]).Y;
+			firstRow = ((graspers[0].Y < graspers[1].Y) ? graspers[0] : graspers[1]).Y;
+			lastRow = ((graspers[0].Y > graspers[1].Y) ? graspers[0] : graspers[1]).Y;
 		}
 		// Inclusive counts. For example, rows 4..6 give a height of 3.
-		Int32Rect value = new Int32Rect(num2, num3, num - num2 + 1, num4 - num3 + 1);
-		HitPointsBoundingRectangle = value;
+		HitPointsBoundingRectangle = new Int32Rect(firstColumn, firstRow, lastColumn - firstColumn + 1, lastRow - firstRow + 1);
 		GC.KeepAlive(this);
 	}
 
