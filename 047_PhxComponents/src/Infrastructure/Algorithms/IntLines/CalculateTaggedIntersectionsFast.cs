@@ -43,14 +43,14 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines {
             var lastAdded = new IntVector2d(int.MinValue, int.MinValue);
             // This is a bit tricky: we create redundant inverse ordered version of each segment,
             // so as to be able to find segments starting at a given sweep-line intersection point.
-			var c = 0;
+			var validSegmentCount = 0;
 			for (var i = 0; i < n; ++i) {
                 if ((i & 0xFFFF) == 0) cb?.Invoke(n, i);
                 var lineSeg = lineSegments[i];
                 // this skips identical line segments!
                 if (lineSeg.Start == lineSeg.End) continue;
                 // its an actual linesegment
-                ++c;
+                ++validSegmentCount;
                 var start = lineSeg.Start;
                 var end = lineSeg.End;
                 // A segment starting where the previous one ended shares that point, so it is
@@ -66,24 +66,24 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines {
                 // its start and end tags so each tag stays with its geometric point.
                 if (start.CompareTo(end) > 0) {
 					// this starts at the end-point!
-                    var lineSegm2 = new TaggedIntLineSegment2d<int>(end, start, ref id_counter, lineSeg.Tag, lineSeg.EndTag, lineSeg.StartTag) {ID_Number = c - 1};
+                    var normalizedSegment = new TaggedIntLineSegment2d<int>(end, start, ref id_counter, lineSeg.Tag, lineSeg.EndTag, lineSeg.StartTag) {ID_Number = validSegmentCount - 1};
                     bb_min_x = Math.Min(bb_min_x, end.X);
                     bb_max_x = Math.Max(bb_max_x, start.X);
                     // The segment is registered at its smaller endpoint, which is the last slot
                     // written here because the end was stored last.
                     var l = lSegsAtPoints[numElements - 1] ?? (lSegsAtPoints[numElements - 1] = new List<TaggedIntLineSegment2d<int>>());
-                    l.Add(lineSegm2);
+                    l.Add(normalizedSegment);
                 }
                 else {
-                    var lineSegm2 = lineSeg;
+                    var normalizedSegment = lineSeg;
                     // ID_Number is the index among non-degenerate inputs, so Pair keys range over
-                    // c*c values.
-                    lineSegm2.ID_Number = c - 1; //make sure we track the input-id of each line segment
+                    // validSegmentCount*validSegmentCount values.
+                    normalizedSegment.ID_Number = validSegmentCount - 1; //make sure we track the input-id of each line segment
                     bb_min_x = Math.Min(bb_min_x, start.X);
                     bb_max_x = Math.Max(bb_max_x, end.X);
                     // Here the smaller point is the start, stored one slot before the end.
                     var l = lSegsAtPoints[numElements - 2] ?? (lSegsAtPoints[numElements - 2] = new List<TaggedIntLineSegment2d<int>>());
-                    l.Add(lineSegm2);
+                    l.Add(normalizedSegment);
                 }
                 bb_min_y = Math.Min(bb_min_y, start.Y);
                 bb_max_y = Math.Max(bb_max_y, start.Y);
@@ -239,15 +239,15 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines {
 						// The crossing already scheduled between the top segment and its upper
 						// neighbour is remembered so it can be restored if the pair becomes
 						// adjacent again.
-						var hashKey = Pair(leftKey, rightKey, c);
+						var hashKey = Pair(leftKey, rightKey, validSegmentCount);
 						if (inter_dic.ContainsKey(hashKey)) inter_dic.Remove(hashKey);
 						inter_dic.Add(hashKey, itemForSit0);
 					}
 					// Walks down through all segments passing the event point, deleting those that
 					// end there and clearing the event pointer of the others.
 					for (; ; ) {
-						var endPoint = y_structure.Key(sit0);
-						if (cmp.Identical(cmp.P_sweep, endPoint.End)) {
+						var passingSegment = y_structure.Key(sit0);
+						if (cmp.Identical(cmp.P_sweep, passingSegment.End)) {
 							//only remove if this is endpoint
 							var oldsit0 = y_structure.Pred(sit0);
 							y_structure.DelItem(sit0);
@@ -275,34 +275,34 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines {
                 }
 
                 if (lSegsAtCurrentPoint != null) {
-                    foreach (var item0 in lSegsAtCurrentPoint) { //insert segments
+                    foreach (var startingSegment in lSegsAtCurrentPoint) { //insert segments
                         YSequenceType.ElementID nearest = null;
                         TaggedIntLineSegment2d<int> nearest_key = null;
                         if (pos != null) {
-                            var pre = y_structure.Succ(pos);
-                            var pre_key = y_structure.Key(pre);
+                            var succ = y_structure.Succ(pos);
+                            var succ_key = y_structure.Key(succ);
                             // Fast path: if the new segment fits between pos and its successor, no
                             // skip-list search is needed.
-                            if (cmp.Compare(item0, pre_key) <= 0) {
-                                var prepre_key = y_structure.Key(pos);
-                                if (cmp.Compare(item0, prepre_key) == 1) {
-                                    nearest = pre;
-                                    nearest_key = pre_key;
+                            if (cmp.Compare(startingSegment, succ_key) <= 0) {
+                                var pos_key = y_structure.Key(pos);
+                                if (cmp.Compare(startingSegment, pos_key) == 1) {
+                                    nearest = succ;
+                                    nearest_key = succ_key;
                                 }
                             }
                         }
 
                         if (nearest == null) {
-                            nearest = y_structure.Locate(item0); //we need to locate the element anyways
+                            nearest = y_structure.Locate(startingSegment); //we need to locate the element anyways
                             nearest_key = y_structure.Key(nearest);
                         }
 
                         // Comparer result 0 means an already inserted segment starts at the same
                         // point with the same slope, so the two overlap.
-                        if (cmp.Compare(item0, nearest_key) != 0) { //if there is no segment with same endpoint yet inserted
-                            nearest = y_structure.InsertAt(nearest, item0, null);
+                        if (cmp.Compare(startingSegment, nearest_key) != 0) { //if there is no segment with same endpoint yet inserted
+                            nearest = y_structure.InsertAt(nearest, startingSegment, null);
 							//create fast y-lookup for end-points on the structure tips
-                            var index = Array.BinarySearch(twoNArray, currentPoint, numElements - currentPoint, item0.End);
+                            var index = Array.BinarySearch(twoNArray, currentPoint, numElements - currentPoint, startingSegment.End);
                             index_sweep_array[index] = nearest;
                             // With no segments through the point, pos and right come from the
                             // first insertion; left equals right so no reversal is needed.
@@ -316,12 +316,12 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines {
                             //segment overlaps an already inserted one: the longer part is re-inserted
                             //as a new segment starting at the end of the shorter one
                             var nearestEnd = nearest_key.End;
-                            var itemEnd = item0.End;
+                            var itemEnd = startingSegment.End;
                             // Only the part past the shorter segment's end is queued again, at
                             // that end point, so overlapping stretches are not swept twice.
                             if (nearestEnd.CompareTo(itemEnd) < 0) {
                                 var splitIndex = Array.BinarySearch(twoNArray, currentPoint, numElements - currentPoint, nearestEnd);
-                                var restSegment = new TaggedIntLineSegment2d<int>(nearestEnd, itemEnd, ref id_counter, item0.Tag, 0, 0);
+                                var restSegment = new TaggedIntLineSegment2d<int>(nearestEnd, itemEnd, ref id_counter, startingSegment.Tag, 0, 0);
                                 var restList = lSegsAtPoints[splitIndex] ?? (lSegsAtPoints[splitIndex] = new List<TaggedIntLineSegment2d<int>>());
                                 restList.Add(restSegment);
                             }
@@ -337,16 +337,16 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines {
                     if (itemForPos != null) {
 						var leftKey = y_structure.Key(pos);
 						var rightKey = y_structure.Key(left);
-						var hashKey = Pair(leftKey, rightKey, c);
+						var hashKey = Pair(leftKey, rightKey, validSegmentCount);
 						if (inter_dic.ContainsKey(hashKey)) inter_dic.Remove(hashKey);
 						inter_dic.Add(hashKey, itemForPos);
 						y_structure.ChangeValue(pos, null);
                     }
                     // Nachbarn von pos checken.
-                    Compute_intersection(x_structureRat, y_structure, inter_dic, pos, cmp, c, ref intersections);
+                    Compute_intersection(x_structureRat, y_structure, inter_dic, pos, cmp, validSegmentCount, ref intersections);
                     var lastBeforeRight = y_structure.Pred(right);
                     if (lastBeforeRight != pos)
-                        Compute_intersection(x_structureRat, y_structure, inter_dic, lastBeforeRight, cmp, c, ref intersections);
+                        Compute_intersection(x_structureRat, y_structure, inter_dic, lastBeforeRight, cmp, validSegmentCount, ref intersections);
                 }
                 if (structureTips) {
                     // Integer events not matched by this intersection point stay queued.
@@ -365,7 +365,7 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines {
         private static long Pair(TaggedIntLineSegment2d<int> p, TaggedIntLineSegment2d<int> q, int numIntLineSegments) {
             // Packs an ordered pair of IDs into one key; e.g. with 10 segments, IDs 3 and 7 give
             // 37. BigMul keeps the product in long range.
-            return Math.BigMul((int) p.ID_Number, numIntLineSegments) + q.ID_Number;
+            return Math.BigMul(p.ID_Number, numIntLineSegments) + q.ID_Number;
         }
 
         static void Compute_intersection(RatXSequenceType x_structureRat, YSequenceType y_structure, IntersectionDictionaryType inter_dic,
