@@ -30,67 +30,67 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
                 BigRational max_x = int.MinValue;
                 BigRational min_y = int.MaxValue;
                 BigRational max_y = int.MinValue;
-                // array gets at most two points per segment, which gives the 2 * num size. array2
+                // points holds at most two points per segment, which gives the 2 * segmentCount size. startLists
                 // is parallel to it and holds the segments that start at each point.
-                int num = lineSegments.Count;
-                BigRatVector2d[] array = new BigRatVector2d[2 * num];
-                List<TaggedBigRatLineSegment2d<int>>[] array2 = new List<TaggedBigRatLineSegment2d<int>>[2 * num];
-                int num2 = 0;
+                int segmentCount = lineSegments.Count;
+                BigRatVector2d[] points = new BigRatVector2d[2 * segmentCount];
+                List<TaggedBigRatLineSegment2d<int>>[] startLists = new List<TaggedBigRatLineSegment2d<int>>[2 * segmentCount];
+                int pointCount = 0;
                 // Last end point stored. When a segment starts where the previous one ended, its
                 // start is not stored again, so connected polylines take fewer slots.
-                BigRatVector2d bigRatVector2d = new BigRatVector2d(int.MinValue, int.MinValue);
-                int num3 = 0;
-                for (int i = 0; i < num; i++)
+                BigRatVector2d lastEnd = new BigRatVector2d(int.MinValue, int.MinValue);
+                int validSegmentCount = 0;
+                for (int i = 0; i < segmentCount; i++)
                 {
                     // Progress is reported once every 65536 segments, at i = 0, 65536, 131072 and
                     // so on.
                     if ((i & 0xFFFF) == 0 && cb != null)
                     {
-                        cb(num, i);
+                        cb(segmentCount, i);
                     }
-                    TaggedBigRatLineSegment2d<int> taggedBigRatLineSegment2d = lineSegments[i];
-                    if (taggedBigRatLineSegment2d.Start != taggedBigRatLineSegment2d.End)
+                    TaggedBigRatLineSegment2d<int> segment = lineSegments[i];
+                    if (segment.Start != segment.End)
                     {
-                        // num3 counts only non-degenerate segments. It is used for ID_Number and
+                        // validSegmentCount counts only non-degenerate segments. It is used for ID_Number and
                         // as the multiplier in Pair.
-                        num3++;
-                        BigRatVector2d start = taggedBigRatLineSegment2d.Start;
-                        BigRatVector2d end = taggedBigRatLineSegment2d.End;
-                        if (bigRatVector2d != start)
+                        validSegmentCount++;
+                        BigRatVector2d start = segment.Start;
+                        BigRatVector2d end = segment.End;
+                        if (lastEnd != start)
                         {
-                            array[num2] = start;
-                            num2++;
+                            points[pointCount] = start;
+                            pointCount++;
                         }
-                        array[num2] = end;
-                        num2++;
-                        bigRatVector2d = end;
+                        points[pointCount] = end;
+                        pointCount++;
+                        lastEnd = end;
                         // The segment is stored at its smaller point. When Start is greater, the
-                        // reversed copy starts at end, which is the slot just written (num2 - 1).
+                        // reversed copy starts at end, which is the slot just written (pointCount - 1).
                         if (start.CompareTo(end) > 0)
                         {
-                            TaggedBigRatLineSegment2d<int> item = new TaggedBigRatLineSegment2d<int>(end, start, ref new_item_number, taggedBigRatLineSegment2d.Tag, taggedBigRatLineSegment2d.EndTag, taggedBigRatLineSegment2d.StartTag);
-                            item.ID_Number = num3 - 1;
+                            TaggedBigRatLineSegment2d<int> reversedSegment = new TaggedBigRatLineSegment2d<int>(end, start, ref new_item_number, segment.Tag, segment.EndTag, segment.StartTag);
+                            reversedSegment.ID_Number = validSegmentCount - 1;
                             min_x = BigRational.Min(min_x, end.X);
                             max_x = BigRational.Max(max_x, start.X);
-                            if (array2[num2 - 1] == null)
+                            if (startLists[pointCount - 1] == null)
                             {
-                                array2[num2 - 1] = new List<TaggedBigRatLineSegment2d<int>>();
+                                startLists[pointCount - 1] = new List<TaggedBigRatLineSegment2d<int>>();
                             }
-                            array2[num2 - 1].Add(item);
+                            startLists[pointCount - 1].Add(reversedSegment);
                         }
                         else
                         {
-                            // Start and end were written last, so start is at num2 - 2. If start
+                            // Start and end were written last, so start is at pointCount - 2. If start
                             // was skipped, that slot holds the previous end, which equals start,
                             // so the point is the same.
-                            taggedBigRatLineSegment2d.ID_Number = num3 - 1;
+                            segment.ID_Number = validSegmentCount - 1;
                             min_x = BigRational.Min(min_x, start.X);
                             max_x = BigRational.Max(max_x, end.X);
-                            if (array2[num2 - 2] == null)
+                            if (startLists[pointCount - 2] == null)
                             {
-                                array2[num2 - 2] = new List<TaggedBigRatLineSegment2d<int>>();
+                                startLists[pointCount - 2] = new List<TaggedBigRatLineSegment2d<int>>();
                             }
-                            array2[num2 - 2].Add(taggedBigRatLineSegment2d);
+                            startLists[pointCount - 2].Add(segment);
                         }
                         min_y = BigRational.Min(min_y, start.Y);
                         max_y = BigRational.Max(max_y, start.Y);
@@ -98,167 +98,167 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
                         max_y = BigRational.Max(max_y, end.Y);
                     }
                 }
-                if (num2 == 0)
+                if (pointCount == 0)
                 {
                     return 0L;
                 }
                 // Sorts the points and moves each start list along with its point.
-                Array.Sort(array, array2, 0, num2);
+                Array.Sort(points, startLists, 0, pointCount);
                 // Merges equal points into one slot and joins their start lists, so each event
-                // point occurs once. After this, array is strictly increasing, which the later
+                // point occurs once. After this, points is strictly increasing, which the later
                 // binary searches need.
-                int num4 = 1;
-                for (int j = 1; j < num2; j++)
+                int mergedCount = 1;
+                for (int j = 1; j < pointCount; j++)
                 {
-                    if (array[num4 - 1] != array[j])
+                    if (points[mergedCount - 1] != points[j])
                     {
-                        array[num4] = array[j];
-                        array2[num4] = array2[j];
-                        num4++;
+                        points[mergedCount] = points[j];
+                        startLists[mergedCount] = startLists[j];
+                        mergedCount++;
                     }
-                    else if (array2[num4 - 1] == null)
+                    else if (startLists[mergedCount - 1] == null)
                     {
-                        array2[num4 - 1] = array2[j];
+                        startLists[mergedCount - 1] = startLists[j];
                     }
-                    else if (array2[j] != null)
+                    else if (startLists[j] != null)
                     {
-                        array2[num4 - 1].AddRange(array2[j]);
+                        startLists[mergedCount - 1].AddRange(startLists[j]);
                     }
                 }
-                num2 = num4;
+                pointCount = mergedCount;
                 if (min_x > max_x || min_y > max_y)
                 {
                     return 0L;
                 }
                 // Smallest power of two strictly greater than every absolute coordinate. For
-                // coordinates within [-300, 200] it is 512. The two sentinel segments at y = -num5
-                // and y = +num5 therefore lie outside all data.
-                int num5 = 1;
-                while (BigRational.Abs(min_x) >= num5 || BigRational.Abs(min_y) >= num5 || BigRational.Abs(max_x) >= num5 || BigRational.Abs(max_y) >= num5)
+                // coordinates within [-300, 200] it is 512. The two sentinel segments at y = -coordinateBound
+                // and y = +coordinateBound therefore lie outside all data.
+                int coordinateBound = 1;
+                while (BigRational.Abs(min_x) >= coordinateBound || BigRational.Abs(min_y) >= coordinateBound || BigRational.Abs(max_x) >= coordinateBound || BigRational.Abs(max_y) >= coordinateBound)
                 {
-                    num5 *= 2;
+                    coordinateBound *= 2;
                 }
-                SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID[] startSet = new SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID[num2];
+                SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID[] startSet = new SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID[pointCount];
                 if (cb != null)
                 {
                     cb((int)(float)(max_x - min_x), 0);
                 }
                 // Sentinels with tag -1 bound the y-structure from below and above, so Succ and
                 // Pred near the real segments always find an item.
-                TaggedBigRatLineSegment2d<int> item2 = new TaggedBigRatLineSegment2d<int>(new BigRatVector2d(-num5, -num5), new BigRatVector2d(num5, -num5), -1, 0f, 0f);
-                TaggedBigRatLineSegment2d<int> item3 = new TaggedBigRatLineSegment2d<int>(new BigRatVector2d(-num5, num5), new BigRatVector2d(num5, num5), -1, 0f, 0f);
+                TaggedBigRatLineSegment2d<int> lowerSentinel = new TaggedBigRatLineSegment2d<int>(new BigRatVector2d(-coordinateBound, -coordinateBound), new BigRatVector2d(coordinateBound, -coordinateBound), -1, 0f, 0f);
+                TaggedBigRatLineSegment2d<int> upperSentinel = new TaggedBigRatLineSegment2d<int>(new BigRatVector2d(-coordinateBound, coordinateBound), new BigRatVector2d(coordinateBound, coordinateBound), -1, 0f, 0f);
                 // The comparer only orders a segment that starts at P_sweep, so P_sweep is set to
                 // the lower sentinel's start before the sentinels are inserted.
-                taggedBigRatLineSegmentComparer.P_sweep = item2.Start;
-                yStructure.Insert(item3, null);
-                yStructure.Insert(item2, null);
-                int num6 = 0;
-                int num7 = 0;
+                taggedBigRatLineSegmentComparer.P_sweep = lowerSentinel.Start;
+                yStructure.Insert(upperSentinel, null);
+                yStructure.Insert(lowerSentinel, null);
+                int eventsSinceProgress = 0;
+                int pointIndex = 0;
                 // Each pass handles one event: the next stored point or the smallest pending
                 // intersection, whichever is smaller.
-                while (num7 < num2 || !ratXSequenceType.IsEmpty())
+                while (pointIndex < pointCount || !ratXSequenceType.IsEmpty())
                 {
-                    List<TaggedBigRatLineSegment2d<int>> list = null;
-                    SortedSequenceSkipList<BigRatVector2d, object>.ElementID elementID = ratXSequenceType.Min();
-                    bool flag = false;
-                    if (num7 < num2)
+                    List<TaggedBigRatLineSegment2d<int>> startingSegments = null;
+                    SortedSequenceSkipList<BigRatVector2d, object>.ElementID intersectionEvent = ratXSequenceType.Min();
+                    bool isIntersectionEvent = false;
+                    if (pointIndex < pointCount)
                     {
-                        BigRatVector2d bigRatVector2d2 = array[num7];
-                        if (elementID != null)
+                        BigRatVector2d nextPoint = points[pointIndex];
+                        if (intersectionEvent != null)
                         {
-                            BigRatVector2d key = ratXSequenceType.Key(elementID);
+                            BigRatVector2d key = ratXSequenceType.Key(intersectionEvent);
                             // Stored points come first only when strictly smaller. When they are
-                            // equal, the event counts as an intersection event (flag) and also
-                            // takes the point's start list. num7 then advances only at the end of
+                            // equal, the event counts as an intersection event (isIntersectionEvent) and also
+                            // takes the point's start list. pointIndex then advances only at the end of
                             // the pass.
-                            if (bigRatVector2d2 < key)
+                            if (nextPoint < key)
                             {
-                                taggedBigRatLineSegmentComparer.P_sweep = bigRatVector2d2;
-                                list = array2[num7];
-                                flag = false;
+                                taggedBigRatLineSegmentComparer.P_sweep = nextPoint;
+                                startingSegments = startLists[pointIndex];
+                                isIntersectionEvent = false;
                             }
                             else
                             {
                                 taggedBigRatLineSegmentComparer.P_sweep = key;
-                                flag = true;
-                                if (bigRatVector2d2 == key)
+                                isIntersectionEvent = true;
+                                if (nextPoint == key)
                                 {
-                                    list = array2[num7];
+                                    startingSegments = startLists[pointIndex];
                                 }
                             }
                         }
                         else
                         {
-                            taggedBigRatLineSegmentComparer.P_sweep = bigRatVector2d2;
-                            list = array2[num7];
-                            flag = false;
+                            taggedBigRatLineSegmentComparer.P_sweep = nextPoint;
+                            startingSegments = startLists[pointIndex];
+                            isIntersectionEvent = false;
                         }
                     }
                     else
                     {
-                        taggedBigRatLineSegmentComparer.P_sweep = ratXSequenceType.Key(elementID);
-                        flag = true;
+                        taggedBigRatLineSegmentComparer.P_sweep = ratXSequenceType.Key(intersectionEvent);
+                        isIntersectionEvent = true;
                     }
                     // Progress is reported once every 10000 events.
-                    num6++;
-                    if (num6 == 10000)
+                    eventsSinceProgress++;
+                    if (eventsSinceProgress == 10000)
                     {
-                        num6 = 0;
+                        eventsSinceProgress = 0;
                         if (cb != null)
                         {
                             cb((int)(float)(max_x - min_x), (int)(float)((BigRational)taggedBigRatLineSegmentComparer.P_sweep.X.ToInt32(null) - min_x));
                         }
                     }
-                    SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID elementID2;
-                    if (flag)
+                    SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID yItem;
+                    if (isIntersectionEvent)
                     {
                         // For an intersection event, the x-structure item holds the y-item of the
                         // lower segment of the crossing pair. For a stored point, startSet holds
                         // the y-item of a segment ending there, if one was recorded.
-                        elementID2 = (SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID)ratXSequenceType.Value(elementID);
+                        yItem = (SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID)ratXSequenceType.Value(intersectionEvent);
                     }
                     else
                     {
-                        elementID2 = startSet[num7];
+                        yItem = startSet[pointIndex];
                     }
-                    if (elementID2 == null)
+                    if (yItem == null)
                     {
                         // Otherwise the y-structure is searched for a segment through the sweep
                         // point. Null means no segment passes through it, so only insertions
                         // follow.
-                        elementID2 = yStructure.LookupPoint(taggedBigRatLineSegmentComparer.P_sweep);
+                        yItem = yStructure.LookupPoint(taggedBigRatLineSegmentComparer.P_sweep);
                     }
-                    SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID elementID3 = null;
-                    SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID elementID4 = null;
-                    SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID elementID5 = null;
-                    if (elementID2 != null)
+                    SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID aboveBundle = null;
+                    SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID belowBundle = null;
+                    SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID lowestInBundle = null;
+                    if (yItem != null)
                     {
                         // Each y-item's value is the x-structure event for its crossing with the
                         // successor. This moves up to the topmost segment of the bundle through
                         // this event.
-                        if (flag)
+                        if (isIntersectionEvent)
                         {
-                            while ((SortedSequenceSkipList<BigRatVector2d, object>.ElementID)yStructure.Value(elementID2) == elementID)
+                            while (yStructure.Value(yItem) == intersectionEvent)
                             {
-                                elementID2 = yStructure.Succ(elementID2);
+                                yItem = yStructure.Succ(yItem);
                             }
                         }
-                        // elementID3 is the first segment above the bundle. Its lower neighbour's
+                        // aboveBundle is the first segment above the bundle. Its lower neighbour's
                         // pending event is saved in the dictionary under the pair's key, because
                         // the two may stop being adjacent. Reusing that event later avoids
                         // inserting the same point again.
-                        elementID3 = yStructure.Succ(elementID2);
-                        SortedSequenceSkipList<BigRatVector2d, object>.ElementID elementID6 = yStructure.Value(elementID2);
-                        if (elementID6 != null)
+                        aboveBundle = yStructure.Succ(yItem);
+                        SortedSequenceSkipList<BigRatVector2d, object>.ElementID pendingEvent = yStructure.Value(yItem);
+                        if (pendingEvent != null)
                         {
-                            TaggedBigRatLineSegment2d<int> key2 = yStructure.Key(elementID2);
-                            TaggedBigRatLineSegment2d<int> y_item = yStructure.Key(elementID3);
-                            long key3 = Pair(key2, y_item, num3);
-                            if (intersectionDictionaryType.ContainsKey(key3))
+                            TaggedBigRatLineSegment2d<int> lowerSegment = yStructure.Key(yItem);
+                            TaggedBigRatLineSegment2d<int> y_item = yStructure.Key(aboveBundle);
+                            long pairKey = Pair(lowerSegment, y_item, validSegmentCount);
+                            if (intersectionDictionaryType.ContainsKey(pairKey))
                             {
-                                intersectionDictionaryType.Remove(key3);
+                                intersectionDictionaryType.Remove(pairKey);
                             }
-                            intersectionDictionaryType.Add(key3, elementID6);
+                            intersectionDictionaryType.Add(pairKey, pendingEvent);
                         }
                         bool callback_condition;
                         // Walks down through the bundle. Segments ending here are deleted.
@@ -266,21 +266,21 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
                         // neighbours change.
                         do
                         {
-                            TaggedBigRatLineSegment2d<int> key4 = yStructure.Key(elementID2);
-                            if (taggedBigRatLineSegmentComparer.Identical(taggedBigRatLineSegmentComparer.P_sweep, key4.End))
+                            TaggedBigRatLineSegment2d<int> bundleSegment = yStructure.Key(yItem);
+                            if (taggedBigRatLineSegmentComparer.Identical(taggedBigRatLineSegmentComparer.P_sweep, bundleSegment.End))
                             {
-                                SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID elementID7 = yStructure.Pred(elementID2);
-                                yStructure.DelItem(elementID2);
-                                elementID2 = elementID7;
+                                SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID predecessor = yStructure.Pred(yItem);
+                                yStructure.DelItem(yItem);
+                                yItem = predecessor;
                             }
                             else
                             {
-                                yStructure.ChangeValue(elementID2, null);
-                                elementID2 = yStructure.Pred(elementID2);
+                                yStructure.ChangeValue(yItem, null);
+                                yItem = yStructure.Pred(yItem);
                             }
-                            if (flag)
+                            if (isIntersectionEvent)
                             {
-                                callback_condition = ((SortedSequenceSkipList<BigRatVector2d, object>.ElementID)yStructure.Value(elementID2) == elementID);
+                                callback_condition = ((SortedSequenceSkipList<BigRatVector2d, object>.ElementID)yStructure.Value(yItem) == intersectionEvent);
                             }
                             else
                             {
@@ -288,127 +288,127 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
                             }
                         }
                         while (callback_condition);
-                        // elementID4 is the first segment below the bundle, and elementID5 is the
+                        // belowBundle is the first segment below the bundle, and lowestInBundle is the
                         // lowest remaining bundle segment.
-                        elementID4 = elementID2;
-                        elementID5 = yStructure.Succ(elementID4);
+                        belowBundle = yItem;
+                        lowestInBundle = yStructure.Succ(belowBundle);
                         // Past the common point, the segments that remain in the bundle lie in the
                         // opposite vertical order, so that range is reversed in place.
-                        if (elementID5 != elementID3)
+                        if (lowestInBundle != aboveBundle)
                         {
-                            SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID t2 = yStructure.Pred(elementID3);
-                            yStructure.ReverseItems(elementID5, t2);
+                            SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID highestInBundle = yStructure.Pred(aboveBundle);
+                            yStructure.ReverseItems(lowestInBundle, highestInBundle);
                         }
                     }
-                    if (list != null)
+                    if (startingSegments != null)
                     {
                         // Inserts the segments starting here. The fast path checks whether the
-                        // segment fits between elementID4 and its successor. If it does not, a
+                        // segment fits between belowBundle and its successor. If it does not, a
                         // full Locate is done.
-                        foreach (TaggedBigRatLineSegment2d<int> item4 in list)
+                        foreach (TaggedBigRatLineSegment2d<int> newSegment in startingSegments)
                         {
                             TaggedBigRatLineSegment2d<int> y_item = null;
-                            elementID2 = null;
-                            if (elementID4 != null)
+                            yItem = null;
+                            if (belowBundle != null)
                             {
-                                SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID elementID8 = yStructure.Succ(elementID4);
-                                TaggedBigRatLineSegment2d<int> taggedBigRatLineSegment2d2 = yStructure.Key(elementID8);
-                                if (taggedBigRatLineSegmentComparer.Compare(item4, taggedBigRatLineSegment2d2) <= 0)
+                                SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID successor = yStructure.Succ(belowBundle);
+                                TaggedBigRatLineSegment2d<int> successorSegment = yStructure.Key(successor);
+                                if (taggedBigRatLineSegmentComparer.Compare(newSegment, successorSegment) <= 0)
                                 {
-                                    TaggedBigRatLineSegment2d<int> taggedBigRatLineSegment2d3 = yStructure.Key(elementID4);
-                                    if (taggedBigRatLineSegmentComparer.Compare(item4, taggedBigRatLineSegment2d3) == 1)
+                                    TaggedBigRatLineSegment2d<int> belowSegment = yStructure.Key(belowBundle);
+                                    if (taggedBigRatLineSegmentComparer.Compare(newSegment, belowSegment) == 1)
                                     {
-                                        elementID2 = elementID8;
-                                        y_item = taggedBigRatLineSegment2d2;
+                                        yItem = successor;
+                                        y_item = successorSegment;
                                     }
                                 }
                             }
-                            if (elementID2 == null)
+                            if (yItem == null)
                             {
-                                elementID2 = yStructure.Locate(item4);
-                                y_item = yStructure.Key(elementID2);
+                                yItem = yStructure.Locate(newSegment);
+                                y_item = yStructure.Key(yItem);
                             }
                             // A compare result of 0 means the segment is collinear with y_item and
                             // starts at the same point, so it is not inserted.
-                            if (taggedBigRatLineSegmentComparer.Compare(item4, y_item) != 0)
+                            if (taggedBigRatLineSegmentComparer.Compare(newSegment, y_item) != 0)
                             {
-                                elementID2 = yStructure.InsertAt(elementID2, item4, null);
-                                // End points are always in array from index num7 on. The new
+                                yItem = yStructure.InsertAt(yItem, newSegment, null);
+                                // End points are always in points from index pointIndex on. The new
                                 // y-item is recorded at its end index so the end event can find it
                                 // without a search.
-                                int num8 = Array.BinarySearch(array, num7, num2 - num7, item4.End);
-                                startSet[num8] = elementID2;
+                                int endIndex = Array.BinarySearch(points, pointIndex, pointCount - pointIndex, newSegment.End);
+                                startSet[endIndex] = yItem;
                                 // If no segment passed through the event, the neighbours of the
                                 // new segment define the range that is checked for crossings
                                 // below.
-                                if (elementID3 == null)
+                                if (aboveBundle == null)
                                 {
-                                    elementID3 = yStructure.Succ(elementID2);
-                                    elementID4 = yStructure.Pred(elementID2);
-                                    elementID5 = elementID3;
+                                    aboveBundle = yStructure.Succ(yItem);
+                                    belowBundle = yStructure.Pred(yItem);
+                                    lowestInBundle = aboveBundle;
                                 }
                             }
                             else
                             {
-                                BigRatVector2d end = y_item.End;
-                                BigRatVector2d end2 = item4.End;
+                                BigRatVector2d existingEnd = y_item.End;
+                                BigRatVector2d newEnd = newSegment.End;
                                 // For a collinear overlap, only the part reaching beyond the
                                 // shorter segment is kept. It becomes a new segment that starts at
                                 // the shorter one's end, with zero end tags, and is queued in that
                                 // point's start list.
-                                if (end.CompareTo(end2) < 0)
+                                if (existingEnd.CompareTo(newEnd) < 0)
                                 {
-                                    int num9 = Array.BinarySearch(array, num7, num2 - num7, end);
-                                    TaggedBigRatLineSegment2d<int> taggedBigRatLineSegment2d4 = new TaggedBigRatLineSegment2d<int>(end, end2, ref new_item_number, item4.Tag, 0f, 0f);
-                                    if (array2[num9] == null)
+                                    int existingEndIndex = Array.BinarySearch(points, pointIndex, pointCount - pointIndex, existingEnd);
+                                    TaggedBigRatLineSegment2d<int> remainder = new TaggedBigRatLineSegment2d<int>(existingEnd, newEnd, ref new_item_number, newSegment.Tag, 0f, 0f);
+                                    if (startLists[existingEndIndex] == null)
                                     {
-                                        array2[num9] = new List<TaggedBigRatLineSegment2d<int>>();
+                                        startLists[existingEndIndex] = new List<TaggedBigRatLineSegment2d<int>>();
                                     }
-                                    array2[num9].Add(taggedBigRatLineSegment2d4);
+                                    startLists[existingEndIndex].Add(remainder);
                                 }
                             }
                         }
                     }
-                    // Only two new adjacencies can arise: elementID4 with the lowest segment of
-                    // the range, and the highest segment of the range with elementID3. Both are
+                    // Only two new adjacencies can arise: belowBundle with the lowest segment of
+                    // the range, and the highest segment of the range with aboveBundle. Both are
                     // tested for a crossing.
-                    if (elementID4 != null)
+                    if (belowBundle != null)
                     {
-                        // A pending event of elementID4 belongs to its old successor, so it is
+                        // A pending event of belowBundle belongs to its old successor, so it is
                         // saved in the dictionary under that pair and cleared.
-                        SortedSequenceSkipList<BigRatVector2d, object>.ElementID elementID9 = yStructure.Value(elementID4);
-                        if (elementID9 != null)
+                        SortedSequenceSkipList<BigRatVector2d, object>.ElementID staleEvent = yStructure.Value(belowBundle);
+                        if (staleEvent != null)
                         {
-                            TaggedBigRatLineSegment2d<int> key5 = yStructure.Key(elementID4);
-                            TaggedBigRatLineSegment2d<int> y_item2 = yStructure.Key(elementID5);
-                            long key6 = Pair(key5, y_item2, num3);
-                            if (intersectionDictionaryType.ContainsKey(key6))
+                            TaggedBigRatLineSegment2d<int> lowerSegment = yStructure.Key(belowBundle);
+                            TaggedBigRatLineSegment2d<int> upperSegment = yStructure.Key(lowestInBundle);
+                            long pairKey = Pair(lowerSegment, upperSegment, validSegmentCount);
+                            if (intersectionDictionaryType.ContainsKey(pairKey))
                             {
-                                intersectionDictionaryType.Remove(key6);
+                                intersectionDictionaryType.Remove(pairKey);
                             }
-                            intersectionDictionaryType.Add(key6, elementID9);
-                            yStructure.ChangeValue(elementID4, null);
+                            intersectionDictionaryType.Add(pairKey, staleEvent);
+                            yStructure.ChangeValue(belowBundle, null);
                         }
-                        Compute_intersection(ratXSequenceType, yStructure, intersectionDictionaryType, elementID4, taggedBigRatLineSegmentComparer, num3, ref intersections);
-                        elementID2 = yStructure.Pred(elementID3);
-                        if (elementID2 != elementID4)
+                        Compute_intersection(ratXSequenceType, yStructure, intersectionDictionaryType, belowBundle, taggedBigRatLineSegmentComparer, validSegmentCount, ref intersections);
+                        yItem = yStructure.Pred(aboveBundle);
+                        if (yItem != belowBundle)
                         {
-                            Compute_intersection(ratXSequenceType, yStructure, intersectionDictionaryType, elementID2, taggedBigRatLineSegmentComparer, num3, ref intersections);
+                            Compute_intersection(ratXSequenceType, yStructure, intersectionDictionaryType, yItem, taggedBigRatLineSegmentComparer, validSegmentCount, ref intersections);
                         }
                     }
-                    if (flag)
+                    if (isIntersectionEvent)
                     {
                         // Advances past the stored point only when it was handled together with
                         // this intersection event.
-                        if (array[num7] == ratXSequenceType.Key(elementID))
+                        if (points[pointIndex] == ratXSequenceType.Key(intersectionEvent))
                         {
-                            num7++;
+                            pointIndex++;
                         }
-                        ratXSequenceType.DelItem(elementID);
+                        ratXSequenceType.DelItem(intersectionEvent);
                     }
                     else
                     {
-                        num7++;
+                        pointIndex++;
                     }
                 }
                 return intersections.Count;
@@ -431,8 +431,8 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
             BigRational x = p_sweep.X;
             foreach (var e1 in y_structure.All())
             {
-                TaggedBigRatLineSegment2d<int> taggedBigRatLineSegment2d = y_structure.Key(e1);
-                BigRational key_y = taggedBigRatLineSegment2d.Y1 + taggedBigRatLineSegment2d.Dy/taggedBigRatLineSegment2d.Dx*(x - taggedBigRatLineSegment2d.X1);
+                TaggedBigRatLineSegment2d<int> segment = y_structure.Key(e1);
+                BigRational key_y = segment.Y1 + segment.Dy/segment.Dx*(x - segment.X1);
             }
         }
 
@@ -442,43 +442,43 @@ namespace Phx.Components.Infrastructure.Algorithms.IntLines
         /// </summary>
         private static void Compute_intersection(RatXSequenceType x_structureRat, YSequenceType y_structure, IntersectionDictionaryType inter_dic, SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID sit0, TaggedBigRatLineSegmentComparer comp, int numIntLineSegments, ref List<TaggedBigRatIntersection2d> intersections)
         {
-            SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID elementID = y_structure.Succ(sit0);
-            TaggedBigRatLineSegment2d<int> taggedBigRatLineSegment2d = y_structure.Key(sit0);
-            TaggedBigRatLineSegment2d<int> taggedBigRatLineSegment2d2 = y_structure.Key(elementID);
+            SortedSequenceSkipList<TaggedBigRatLineSegment2d<int>, SortedSequenceSkipList<BigRatVector2d, object>.ElementID>.ElementID successor = y_structure.Succ(sit0);
+            TaggedBigRatLineSegment2d<int> lower = y_structure.Key(sit0);
+            TaggedBigRatLineSegment2d<int> upper = y_structure.Key(successor);
             // The crossing exists only if the upper segment's end is on or below the line of the
             // lower one, and the lower segment's end is on or above the line of the upper one.
-            if (comp.Orientation(taggedBigRatLineSegment2d, taggedBigRatLineSegment2d2.End) <= 0 && comp.Orientation(taggedBigRatLineSegment2d2, taggedBigRatLineSegment2d.End) >= 0)
+            if (comp.Orientation(lower, upper.End) <= 0 && comp.Orientation(upper, lower.End) >= 0)
             {
                 // A pair that was adjacent before keeps its saved event, so the point is not
                 // reported or inserted twice.
-                if (inter_dic.ContainsKey(Pair(taggedBigRatLineSegment2d, taggedBigRatLineSegment2d2, numIntLineSegments)))
+                if (inter_dic.ContainsKey(Pair(lower, upper, numIntLineSegments)))
                 {
-                    SortedSequenceSkipList<BigRatVector2d, object>.ElementID value = inter_dic[Pair(taggedBigRatLineSegment2d, taggedBigRatLineSegment2d2, numIntLineSegments)];
-                    y_structure.ChangeValue(sit0, value);
-                    inter_dic.Remove(Pair(taggedBigRatLineSegment2d, taggedBigRatLineSegment2d2, numIntLineSegments));
+                    SortedSequenceSkipList<BigRatVector2d, object>.ElementID savedEvent = inter_dic[Pair(lower, upper, numIntLineSegments)];
+                    y_structure.ChangeValue(sit0, savedEvent);
+                    inter_dic.Remove(Pair(lower, upper, numIntLineSegments));
                 }
                 else
                 {
-                    taggedBigRatLineSegment2d.Intersection_of_lines(taggedBigRatLineSegment2d2, out BigRatVector2d inter_point, out var t_value, out var s_value);
+                    lower.Intersection_of_lines(upper, out BigRatVector2d inter_point, out var t_value, out var s_value);
                     // Only crossings between different tags are reported. A point that is an end
                     // point of both segments is a shared end point and is left out.
-                    if (taggedBigRatLineSegment2d.Tag != taggedBigRatLineSegment2d2.Tag)
+                    if (lower.Tag != upper.Tag)
                     {
-                        bool flag = true;
-                        if (inter_point == taggedBigRatLineSegment2d.End)
+                        bool isReported = true;
+                        if (inter_point == lower.End)
                         {
-                            if (inter_point == taggedBigRatLineSegment2d2.End || inter_point == taggedBigRatLineSegment2d2.Start)
+                            if (inter_point == upper.End || inter_point == upper.Start)
                             {
-                                flag = false;
+                                isReported = false;
                             }
                         }
-                        else if (inter_point == taggedBigRatLineSegment2d.Start && (inter_point == taggedBigRatLineSegment2d2.End || inter_point == taggedBigRatLineSegment2d2.Start))
+                        else if (inter_point == lower.Start && (inter_point == upper.End || inter_point == upper.Start))
                         {
-                            flag = false;
+                            isReported = false;
                         }
-                        if (flag)
+                        if (isReported)
                         {
-                            intersections.Add(new TaggedBigRatIntersection2d(inter_point, taggedBigRatLineSegment2d.Tag, taggedBigRatLineSegment2d2.Tag, t_value, s_value));
+                            intersections.Add(new TaggedBigRatIntersection2d(inter_point, lower.Tag, upper.Tag, t_value, s_value));
                         }
                     }
                     if (inter_point.X < (comp.P_sweep.X))
