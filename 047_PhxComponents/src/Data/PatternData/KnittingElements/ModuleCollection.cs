@@ -554,12 +554,12 @@ namespace Phx.Components.Data.PatternData.KnittingElements
         /// </summary>
         internal void AddReference(KeKey16 key, [NotNull] IDataContract source)
         {
-            if (!this.references.TryGetValue(key.UnFlaggedKey, out List<IDataContract> list))
+            if (!this.references.TryGetValue(key.UnFlaggedKey, out List<IDataContract> sources))
             {
-                list = this.references[key.UnFlaggedKey] = new List<IDataContract>();
+                sources = this.references[key.UnFlaggedKey] = new List<IDataContract>();
             }
 
-            list.Add(source);
+            sources.Add(source);
         }
 
         /// <summary>
@@ -919,23 +919,23 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     }
 
                     // If no colour arrangement has a sort index yet (all 0), they are numbered 0,
-                    // 1, 2… in collection order. If any index is set, all are left as they are.
-                    List<ColorArrangementData> collection = this.patternProject.ColorArrangementCollection.ColorArrangements.ToList();
-                    if (collection.All(ca => ca.MetaData.SortIndexForToolWindowsInProject == 0))
+                    // 1, 2… in colorArrangements order. If any index is set, all are left as they are.
+                    List<ColorArrangementData> colorArrangements = this.patternProject.ColorArrangementCollection.ColorArrangements.ToList();
+                    if (colorArrangements.All(ca => ca.MetaData.SortIndexForToolWindowsInProject == 0))
                     {
-                        for (ushort i = 0; i < collection.Count; i++)
+                        for (ushort i = 0; i < colorArrangements.Count; i++)
                         {
-                            collection[i].MetaData.SortIndexForToolWindowsInProject = i;
+                            colorArrangements[i].MetaData.SortIndexForToolWindowsInProject = i;
                         }
                     }
 
                     // The same numbering for module arrangements.
-                    List<ModuleArrangementData> collection2 = this.patternProject.ModuleArrangementCollection.ModuleArrangements.ToList();
-                    if (collection2.All(ma => ma.MetaData.SortIndexForToolWindowsInProject == 0))
+                    List<ModuleArrangementData> moduleArrangements = this.patternProject.ModuleArrangementCollection.ModuleArrangements.ToList();
+                    if (moduleArrangements.All(ma => ma.MetaData.SortIndexForToolWindowsInProject == 0))
                     {
-                        for (ushort i = 0; i < collection2.Count; i++)
+                        for (ushort i = 0; i < moduleArrangements.Count; i++)
                         {
-                            collection2[i].MetaData.SortIndexForToolWindowsInProject = i;
+                            moduleArrangements[i].MetaData.SortIndexForToolWindowsInProject = i;
                         }
                     }
 
@@ -943,13 +943,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                 // Version 2: every child is a module. The rules match the module branch of version
                 // 1.
                 case 2:
-                    XmlKind xmlKind2 = node.ElementIteratorXmlKindFirst(out YElement subNode2);
-                    while (xmlKind2 != XmlKind.None)
+                    XmlKind v2ElementKind = node.ElementIteratorXmlKindFirst(out YElement v2SubNode);
+                    while (v2ElementKind != XmlKind.None)
                     {
-                        switch (xmlKind2)
+                        switch (v2ElementKind)
                         {
                             case XmlKind.Element:
-                                string type = subNode2.Attribute("k2")?.Value;
+                                string type = v2SubNode.Attribute("k2")?.Value;
                                 ModuleData knittingElement;
                                 if (true /* this.patternProject.ProjectKind != PatternProjectKind.Dalranix: other version, no such kind here */)
                                 {
@@ -967,13 +967,13 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                         }
                                         else
                                         {
-                                            FileReportWriter.AddError(node.Name.LocalName, subNode2.Name.LocalName, FileReport.ErrorType.InternalError);
+                                            FileReportWriter.AddError(node.Name.LocalName, v2SubNode.Name.LocalName, FileReport.ErrorType.InternalError);
                                             return false;
                                         }
                                     }
                                     else
                                     {
-                                        FileReportWriter.AddError(node.Name.LocalName, subNode2.Name.LocalName, FileReport.ErrorType.InternalError);
+                                        FileReportWriter.AddError(node.Name.LocalName, v2SubNode.Name.LocalName, FileReport.ErrorType.InternalError);
                                         return false;
                                     }
                                 }
@@ -982,7 +982,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     knittingElement = this.ModuleRegionHosts.First().Module;
                                 }
 
-                                if (!knittingElement.Load(subNode2))
+                                if (!knittingElement.Load(v2SubNode))
                                 {
                                     return false;
                                 }
@@ -1006,7 +1006,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                             }
 
                                             this.KeKeysInvalidAfterLoad.Add(knittingElement.Key.UnFlaggedKey);
-                                            FileReportWriter.AddWarning(node.Name.LocalName, subNode2.Name.LocalName, FileReport.WarningType.KECheckFailed);
+                                            FileReportWriter.AddWarning(node.Name.LocalName, v2SubNode.Name.LocalName, FileReport.WarningType.KECheckFailed);
                                         }
                                     }
                                 }
@@ -1017,11 +1017,11 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 break;
 
                             default:
-                                FileReportWriter.AddWarning(node.Name.LocalName, subNode2.Name.LocalName, FileReport.WarningType.ValueIgnored);
+                                FileReportWriter.AddWarning(node.Name.LocalName, v2SubNode.Name.LocalName, FileReport.WarningType.ValueIgnored);
                                 break;
                         }
 
-                        xmlKind2 = node.ElementIteratorXmlKindNext(subNode2);
+                        v2ElementKind = node.ElementIteratorXmlKindNext(v2SubNode);
                     }
 
                     break;
@@ -1315,15 +1315,15 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     return false;
 
                 case 4:
-                    XmlKind xmlKind1 = node.AttribIteratorXmlKindFirst();
-                    while (xmlKind1 != XmlKind.None)
+                    XmlKind v4AttributeKind = node.AttribIteratorXmlKindFirst();
+                    while (v4AttributeKind != XmlKind.None)
                     {
-                        switch (xmlKind1)
+                        switch (v4AttributeKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -1335,7 +1335,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value1))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -1347,7 +1347,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
                                 // if (!node.AttribIteratorValue(out long value2))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -1359,7 +1359,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
                                 // if (!node.AttribIteratorValue(out bool value2a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -1377,7 +1377,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // if (!node.AttribIteratorValue(out bool value4))
                                     // {
                                         // metaData.ValidOfVersion = 0;
-                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                        // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // }
                                     // else
                                     // {
@@ -1394,7 +1394,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value3a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -1406,7 +1406,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value4a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -1418,23 +1418,23 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // }
                                     // catch (Exception exception)
                                     // {
-                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                        // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // }
                                 // }
 
                                 // break;
                         }
 
-                        xmlKind1 = node.AttribIteratorXmlKindNext();
+                        v4AttributeKind = node.AttribIteratorXmlKindNext();
                     }
 
                     // The history is cleared before stored items are read, so the file's history
                     // replaces any entries present from creation.
                     metaData.ClearHistory();
-                    XmlKind xmlKind2 = node.ElementIteratorXmlKindFirst(out YElement subNode);
-                    while (xmlKind2 != XmlKind.None)
+                    XmlKind v4ElementKind = node.ElementIteratorXmlKindFirst(out YElement subNode);
+                    while (v4ElementKind != XmlKind.None)
                     {
-                        switch (xmlKind2)
+                        switch (v4ElementKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
                                 // ModificationHistoryItem modificationHistoryItem = ModificationHistoryItem.CreateFromXml(subNode);
@@ -1454,21 +1454,21 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // break;
                         }
 
-                        xmlKind2 = node.ElementIteratorXmlKindNext(subNode);
+                        v4ElementKind = node.ElementIteratorXmlKindNext(subNode);
                     }
 
                     break;
 
                 case 5:
-                    XmlKind xmlKind3 = node.AttribIteratorXmlKindFirst();
-                    while (xmlKind3 != XmlKind.None)
+                    XmlKind v5AttributeKind = node.AttribIteratorXmlKindFirst();
+                    while (v5AttributeKind != XmlKind.None)
                     {
-                        switch (xmlKind3)
+                        switch (v5AttributeKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1478,7 +1478,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value1))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1488,7 +1488,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
                                 // if (!node.AttribIteratorValue(out long value2))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1498,7 +1498,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
                                 // if (!node.AttribIteratorValue(out bool value2a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1511,7 +1511,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // if (!node.AttribIteratorValue(out bool value4))
                                     // {
                                         // metaData.ValidOfVersion = 0;
-                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                        // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                         // break;
                                     // }
 
@@ -1525,7 +1525,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value3a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1535,7 +1535,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value4a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1545,7 +1545,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // }
                                 // catch (Exception exception)
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
 
                                 // break;
@@ -1553,7 +1553,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2130: (no such kind here)
                                 // if (!node.AttribIteratorValue(out bool value5))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1561,17 +1561,17 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // break;
                         }
 
-                        xmlKind3 = node.AttribIteratorXmlKindNext();
+                        v5AttributeKind = node.AttribIteratorXmlKindNext();
                     }
 
                     metaData.ClearHistory();
-                    XmlKind xmlKind4 = node.ElementIteratorXmlKindFirst(out YElement subNode1);
-                    while (xmlKind4 != XmlKind.None)
+                    XmlKind v5ElementKind = node.ElementIteratorXmlKindFirst(out YElement v5SubNode);
+                    while (v5ElementKind != XmlKind.None)
                     {
-                        switch (xmlKind4)
+                        switch (v5ElementKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
-                                // ModificationHistoryItem modificationHistoryItem1 = ModificationHistoryItem.CreateFromXml(subNode1);
+                                // ModificationHistoryItem modificationHistoryItem1 = ModificationHistoryItem.CreateFromXml(v5SubNode);
                                 // if (modificationHistoryItem1 == null)
                                 // {
                                     // return false;
@@ -1581,28 +1581,28 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // break;
 
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
-                                // if (!metaData.Thumbnail.Load(subNode1))
+                                // if (!metaData.Thumbnail.Load(v5SubNode))
                                 // {
                                     // return false;
                                 // }
                                 // break;
                         }
 
-                        xmlKind4 = node.ElementIteratorXmlKindNext(subNode1);
+                        v5ElementKind = node.ElementIteratorXmlKindNext(v5SubNode);
                     }
 
                     break;
 
                 case 6:
-                    XmlKind xmlKind5 = node.AttribIteratorXmlKindFirst();
-                    while (xmlKind5 != XmlKind.None)
+                    XmlKind v6AttributeKind = node.AttribIteratorXmlKindFirst();
+                    while (v6AttributeKind != XmlKind.None)
                     {
-                        switch (xmlKind5)
+                        switch (v6AttributeKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1612,7 +1612,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value1))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1622,7 +1622,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
                                 // if (!node.AttribIteratorValue(out long value2))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1632,7 +1632,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
                                 // if (!node.AttribIteratorValue(out bool value2a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1645,7 +1645,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // if (!node.AttribIteratorValue(out bool value4))
                                     // {
                                         // metaData.ValidOfVersion = 0;
-                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                        // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                         // break;
                                     // }
 
@@ -1659,7 +1659,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value3a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1669,7 +1669,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value4a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1679,7 +1679,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // }
                                 // catch (Exception exception)
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
 
                                 // break;
@@ -1687,7 +1687,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2130: (no such kind here)
                                 // if (!node.AttribIteratorValue(out bool value5))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -1695,17 +1695,17 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // break;
                         }
 
-                        xmlKind5 = node.AttribIteratorXmlKindNext();
+                        v6AttributeKind = node.AttribIteratorXmlKindNext();
                     }
 
                     metaData.ClearHistory();
-                    XmlKind xmlKind6 = node.ElementIteratorXmlKindFirst(out YElement subNode2);
-                    while (xmlKind6 != XmlKind.None)
+                    XmlKind v6ElementKind = node.ElementIteratorXmlKindFirst(out YElement v6SubNode);
+                    while (v6ElementKind != XmlKind.None)
                     {
-                        switch (xmlKind6)
+                        switch (v6ElementKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
-                                // ModificationHistoryItem modificationHistoryItem2 = ModificationHistoryItem.CreateFromXml(subNode2);
+                                // ModificationHistoryItem modificationHistoryItem2 = ModificationHistoryItem.CreateFromXml(v6SubNode);
                                 // if (modificationHistoryItem2 == null)
                                 // {
                                     // return false;
@@ -1715,14 +1715,14 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // break;
 
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
-                                // if (!metaData.Thumbnail.Load(subNode2))
+                                // if (!metaData.Thumbnail.Load(v6SubNode))
                                 // {
                                     // return false;
                                 // }
                                 // break;
                         }
 
-                        xmlKind6 = node.ElementIteratorXmlKindNext(subNode2);
+                        v6ElementKind = node.ElementIteratorXmlKindNext(v6SubNode);
                     }
 
                     break;
@@ -2006,15 +2006,15 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                     return false;
 
                 case 4:
-                    XmlKind xmlKind1 = node.AttribIteratorXmlKindFirst();
-                    while (xmlKind1 != XmlKind.None)
+                    XmlKind v4AttributeKind = node.AttribIteratorXmlKindFirst();
+                    while (v4AttributeKind != XmlKind.None)
                     {
-                        switch (xmlKind1)
+                        switch (v4AttributeKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -2026,7 +2026,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value1))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -2038,7 +2038,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
                                 // if (!node.AttribIteratorValue(out long value2))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -2050,7 +2050,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
                                 // if (!node.AttribIteratorValue(out bool value2a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -2065,7 +2065,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // if (!node.AttribIteratorValue(out bool value4))
                                     // {
                                         // metaData.ValidOfVersion = 0;
-                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                        // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // }
                                     // else
                                     // {
@@ -2082,7 +2082,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value3a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -2094,7 +2094,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value4a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
                                 // else
                                 // {
@@ -2104,21 +2104,21 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // }
                                     // catch (Exception exception)
                                     // {
-                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind1, FileReport.ErrorType.InvalidValue);
+                                        // FileReportWriter.AddError(node.Name.LocalName, v4AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // }
                                 // }
 
                                 // break;
                         }
 
-                        xmlKind1 = node.AttribIteratorXmlKindNext();
+                        v4AttributeKind = node.AttribIteratorXmlKindNext();
                     }
 
                     metaData.ClearHistory();
-                    XmlKind xmlKind2 = node.ElementIteratorXmlKindFirst(out YElement subNode);
-                    while (xmlKind2 != XmlKind.None)
+                    XmlKind v4ElementKind = node.ElementIteratorXmlKindFirst(out YElement subNode);
+                    while (v4ElementKind != XmlKind.None)
                     {
-                        switch (xmlKind2)
+                        switch (v4ElementKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
                                 // ModificationHistoryItem modificationHistoryItem = ModificationHistoryItem.CreateFromXml(subNode);
@@ -2138,21 +2138,21 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // break;
                         }
 
-                        xmlKind2 = node.ElementIteratorXmlKindNext(subNode);
+                        v4ElementKind = node.ElementIteratorXmlKindNext(subNode);
                     }
 
                     break;
 
                 case 5:
-                    XmlKind xmlKind3 = node.AttribIteratorXmlKindFirst();
-                    while (xmlKind3 != XmlKind.None)
+                    XmlKind v5AttributeKind = node.AttribIteratorXmlKindFirst();
+                    while (v5AttributeKind != XmlKind.None)
                     {
-                        switch (xmlKind3)
+                        switch (v5AttributeKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2162,7 +2162,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value1))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2172,7 +2172,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
                                 // if (!node.AttribIteratorValue(out long value2))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2182,7 +2182,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
                                 // if (!node.AttribIteratorValue(out bool value2a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2195,7 +2195,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // if (!node.AttribIteratorValue(out bool value4))
                                     // {
                                         // metaData.ValidOfVersion = 0;
-                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                        // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                         // break;
                                     // }
 
@@ -2209,7 +2209,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value3a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2219,7 +2219,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value4a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2229,7 +2229,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // }
                                 // catch (Exception exception)
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
 
                                 // break;
@@ -2237,7 +2237,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2130: (no such kind here)
                                 // if (!node.AttribIteratorValue(out bool value5))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v5AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2245,17 +2245,17 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // break;
                         }
 
-                        xmlKind3 = node.AttribIteratorXmlKindNext();
+                        v5AttributeKind = node.AttribIteratorXmlKindNext();
                     }
 
                     metaData.ClearHistory();
-                    XmlKind xmlKind4 = node.ElementIteratorXmlKindFirst(out YElement subNode1);
-                    while (xmlKind4 != XmlKind.None)
+                    XmlKind v5ElementKind = node.ElementIteratorXmlKindFirst(out YElement v5SubNode);
+                    while (v5ElementKind != XmlKind.None)
                     {
-                        switch (xmlKind4)
+                        switch (v5ElementKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
-                                // ModificationHistoryItem modificationHistoryItem1 = ModificationHistoryItem.CreateFromXml(subNode1);
+                                // ModificationHistoryItem modificationHistoryItem1 = ModificationHistoryItem.CreateFromXml(v5SubNode);
                                 // if (modificationHistoryItem1 == null)
                                 // {
                                     // return false;
@@ -2265,28 +2265,28 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // break;
 
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
-                                // if (!metaData.Thumbnail.Load(subNode1))
+                                // if (!metaData.Thumbnail.Load(v5SubNode))
                                 // {
                                     // return false;
                                 // }
                                 // break;
                         }
 
-                        xmlKind4 = node.ElementIteratorXmlKindNext(subNode1);
+                        v5ElementKind = node.ElementIteratorXmlKindNext(v5SubNode);
                     }
 
                     break;
 
                 case 6:
-                    XmlKind xmlKind5 = node.AttribIteratorXmlKindFirst();
-                    while (xmlKind5 != XmlKind.None)
+                    XmlKind v6AttributeKind = node.AttribIteratorXmlKindFirst();
+                    while (v6AttributeKind != XmlKind.None)
                     {
-                        switch (xmlKind5)
+                        switch (v6AttributeKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2090: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2296,7 +2296,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2091: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value1))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2306,7 +2306,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2093: (no such kind here)
                                 // if (!node.AttribIteratorValue(out long value2))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2316,7 +2316,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2097: (no such kind here)
                                 // if (!node.AttribIteratorValue(out bool value2a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2329,7 +2329,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                     // if (!node.AttribIteratorValue(out bool value4))
                                     // {
                                         // metaData.ValidOfVersion = 0;
-                                        // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                        // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                         // break;
                                     // }
 
@@ -2343,7 +2343,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2094: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value3a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2353,7 +2353,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2095: (no such kind here)
                                 // if (!node.AttribIteratorValue(out string value4a))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2363,7 +2363,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // }
                                 // catch (Exception exception)
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                 // }
 
                                 // break;
@@ -2371,7 +2371,7 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2130: (no such kind here)
                                 // if (!node.AttribIteratorValue(out bool value5))
                                 // {
-                                    // FileReportWriter.AddError(node.Name.LocalName, xmlKind5, FileReport.ErrorType.InvalidValue);
+                                    // FileReportWriter.AddError(node.Name.LocalName, v6AttributeKind, FileReport.ErrorType.InvalidValue);
                                     // break;
                                 // }
 
@@ -2379,17 +2379,17 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // break;
                         }
 
-                        xmlKind5 = node.AttribIteratorXmlKindNext();
+                        v6AttributeKind = node.AttribIteratorXmlKindNext();
                     }
 
                     metaData.ClearHistory();
-                    XmlKind xmlKind6 = node.ElementIteratorXmlKindFirst(out YElement subNode2);
-                    while (xmlKind6 != XmlKind.None)
+                    XmlKind v6ElementKind = node.ElementIteratorXmlKindFirst(out YElement v6SubNode);
+                    while (v6ElementKind != XmlKind.None)
                     {
-                        switch (xmlKind6)
+                        switch (v6ElementKind)
                         {
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2382: (no such kind here)
-                                // ModificationHistoryItem modificationHistoryItem2 = ModificationHistoryItem.CreateFromXml(subNode2);
+                                // ModificationHistoryItem modificationHistoryItem2 = ModificationHistoryItem.CreateFromXml(v6SubNode);
                                 // if (modificationHistoryItem2 == null)
                                 // {
                                     // return false;
@@ -2399,14 +2399,14 @@ namespace Phx.Components.Data.PatternData.KnittingElements
                                 // break;
 
                             // other version: case (XmlKind)StorageDataIdentifier.dataset2383: (no such kind here)
-                                // if (!metaData.Thumbnail.Load(subNode2))
+                                // if (!metaData.Thumbnail.Load(v6SubNode))
                                 // {
                                     // return false;
                                 // }
                                 // break;
                         }
 
-                        xmlKind6 = node.ElementIteratorXmlKindNext(subNode2);
+                        v6ElementKind = node.ElementIteratorXmlKindNext(v6SubNode);
                     }
 
                     break;
