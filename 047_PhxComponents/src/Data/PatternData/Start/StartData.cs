@@ -529,14 +529,14 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
     /// </summary>
     public void AddMultiStepNarrowingItem(IMultiStepNarrowingItemRef item)
     {
-        var item2 = (MultiStepNarrowingItemRef)item;
+        var itemRef = (MultiStepNarrowingItemRef)item;
         // The item is attached before the undo task is recorded and before it is stored, so its
         // own changes reach the parent from then on.
-        item2.Relocate(modifyParent);
-        AddTransactionTask(null, item2, MultiStepNarrowingItemsChangeType.Added);
-        multiStepNarrowingItems.Add(item2);
+        itemRef.Relocate(modifyParent);
+        AddTransactionTask(null, itemRef, MultiStepNarrowingItemsChangeType.Added);
+        multiStepNarrowingItems.Add(itemRef);
         SetModified();
-        FireMultiStepNarrowingItemsCollectionChangedEvent(MultiStepNarrowingItemsChangeType.Added, item2);
+        FireMultiStepNarrowingItemsCollectionChangedEvent(MultiStepNarrowingItemsChangeType.Added, itemRef);
     }
 
     public void DeleteMultiStepNarrowingItem(IMultiStepNarrowingItemRef item)
@@ -545,16 +545,16 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
         // redo depend on this when an item is already gone.
         if (multiStepNarrowingItems.Contains(item))
         {
-            var item2 = (MultiStepNarrowingItemRef)item;
+            var itemRef = (MultiStepNarrowingItemRef)item;
             // The item leaves the list before it is detached and before the event fires, so
             // listeners see the list without it.
-            multiStepNarrowingItems.Remove(item2);
-            AddTransactionTask(item2, null, MultiStepNarrowingItemsChangeType.Removed);
+            multiStepNarrowingItems.Remove(itemRef);
+            AddTransactionTask(itemRef, null, MultiStepNarrowingItemsChangeType.Removed);
             // The detached item is still held by the undo task. Undo reattaches it through
             // AddMultiStepNarrowingItem.
-            item2.Relocate(null);
+            itemRef.Relocate(null);
             SetModified();
-            FireMultiStepNarrowingItemsCollectionChangedEvent(MultiStepNarrowingItemsChangeType.Removed, item2);
+            FireMultiStepNarrowingItemsCollectionChangedEvent(MultiStepNarrowingItemsChangeType.Removed, itemRef);
         }
     }
 
@@ -662,13 +662,13 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
     /// </summary>
     public void AddMultiStepWideningItem(IMultiStepWideningItemRef item)
     {
-        var item2 = (MultiStepWideningItemRef)item;
+        var itemRef = (MultiStepWideningItemRef)item;
         // The item is attached before the undo task is recorded and before it is stored.
-        item2.Relocate(modifyParent);
-        AddTransactionTask(null, item2, MultiStepWideningItemsChangeType.Added);
-        multiStepWideningItems.Add(item2);
+        itemRef.Relocate(modifyParent);
+        AddTransactionTask(null, itemRef, MultiStepWideningItemsChangeType.Added);
+        multiStepWideningItems.Add(itemRef);
         SetModified();
-        FireMultiStepWideningItemsCollectionChangedEvent(MultiStepWideningItemsChangeType.Added, item2);
+        FireMultiStepWideningItemsCollectionChangedEvent(MultiStepWideningItemsChangeType.Added, itemRef);
     }
 
     public void DeleteMultiStepWideningItem(IMultiStepWideningItemRef item)
@@ -676,13 +676,13 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
         // Deleting an item that is not in the list does nothing and records no undo task.
         if (multiStepWideningItems.Contains(item))
         {
-            var item2 = (MultiStepWideningItemRef)item;
+            var itemRef = (MultiStepWideningItemRef)item;
             // The item is removed and then detached, and the event fires only after both steps.
-            multiStepWideningItems.Remove(item2);
-            AddTransactionTask(item2, null, MultiStepWideningItemsChangeType.Removed);
-            item2.Relocate(null);
+            multiStepWideningItems.Remove(itemRef);
+            AddTransactionTask(itemRef, null, MultiStepWideningItemsChangeType.Removed);
+            itemRef.Relocate(null);
             SetModified();
-            FireMultiStepWideningItemsCollectionChangedEvent(MultiStepWideningItemsChangeType.Removed, item2);
+            FireMultiStepWideningItemsCollectionChangedEvent(MultiStepWideningItemsChangeType.Removed, itemRef);
         }
     }
 
@@ -1256,11 +1256,11 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                         #region Multi Step Widening Inverted Repetition
 
                         case XmlKind.InvertedShaping_InvertedRepetition_MultiStepItem:
-                            var item2 = new MultiStepWideningItemRef(this);
-                            if (!item2.Load(childElement))
+                            var wideningItem = new MultiStepWideningItemRef(this);
+                            if (!wideningItem.Load(childElement))
                                 return false;
 
-                            multiStepWideningItems.Add(item2);
+                            multiStepWideningItems.Add(wideningItem);
                             break;
 
                         #endregion
@@ -1417,11 +1417,11 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                         #region Multi Step Widening Inverted Repetition
 
                         case XmlKind.InvertedShaping_InvertedRepetition_MultiStepItem:
-                            var item2 = new MultiStepWideningItemRef(this);
-                            if (!item2.Load(childElement))
+                            var wideningItem = new MultiStepWideningItemRef(this);
+                            if (!wideningItem.Load(childElement))
                                 return false;
 
-                            multiStepWideningItems.Add(item2);
+                            multiStepWideningItems.Add(wideningItem);
                             break;
 
                         #endregion
@@ -1577,11 +1577,11 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                         #region Multi Step Widening Inverted Repetition
 
                         case XmlKind.InvertedShaping_InvertedRepetition_MultiStepItem:
-                            var item2 = new MultiStepWideningItemRef(this);
-                            if (!item2.Load(childElement))
+                            var wideningItem = new MultiStepWideningItemRef(this);
+                            if (!wideningItem.Load(childElement))
                                 return false;
 
-                            multiStepWideningItems.Add(item2);
+                            multiStepWideningItems.Add(wideningItem);
                             break;
 
                         #endregion
@@ -1787,11 +1787,11 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                         #region Multi Step Widening Inverted Repetition
 
                         case XmlKind.InvertedShaping_InvertedRepetition_MultiStepItem:
-                            var item2 = new MultiStepWideningItemRef(this);
-                            if (!item2.Load(childElement))
+                            var wideningItem = new MultiStepWideningItemRef(this);
+                            if (!wideningItem.Load(childElement))
                                 return false;
 
-                            multiStepWideningItems.Add(item2);
+                            multiStepWideningItems.Add(wideningItem);
                             break;
 
                         #endregion
@@ -1999,11 +1999,11 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                         #region Multi Step Widening Inverted Repetition
 
                         case XmlKind.InvertedShaping_InvertedRepetition_MultiStepItem:
-                            var item2 = new MultiStepWideningItemRef(this);
-                            if (!item2.Load(childElement))
+                            var wideningItem = new MultiStepWideningItemRef(this);
+                            if (!wideningItem.Load(childElement))
                                 return false;
 
-                            multiStepWideningItems.Add(item2);
+                            multiStepWideningItems.Add(wideningItem);
                             break;
 
                         #endregion
@@ -2215,11 +2215,11 @@ internal class StartData : IStartData, IDataContractRef, IDataContract, IPhxClon
                         #region Multi Step Widening Inverted Repetition
 
                         case XmlKind.InvertedShaping_InvertedRepetition_MultiStepItem:
-                            var item2 = new MultiStepWideningItemRef(this);
-                            if (!item2.Load(childElement))
+                            var wideningItem = new MultiStepWideningItemRef(this);
+                            if (!wideningItem.Load(childElement))
                                 return false;
 
-                            multiStepWideningItems.Add(item2);
+                            multiStepWideningItems.Add(wideningItem);
                             break;
 
                         #endregion
