@@ -202,15 +202,15 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 				// and the final check then returns null.
 				customAttributes = new object[1];
 				IInputElement directlyOver = Mouse.DirectlyOver;
-				object obj2 = null;
+				object topicValue = null;
 				if (directlyOver != null)
 				{
 					// Any exception here, for example when the element under the mouse is not a
 					// FrameworkElement, ends the search with no topic.
 					try
 					{
-						obj2 = ((FrameworkElement)directlyOver).GetValue(PhoenixProperties.HelpTopicProperty);
-						customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
+						topicValue = ((FrameworkElement)directlyOver).GetValue(PhoenixProperties.HelpTopicProperty);
+						customAttributes[0] = new HelpTopicAttribute((HelpTopicId)topicValue);
 					}
 					catch
 					{
@@ -219,15 +219,15 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 				}
 				// No value or NONE on the element itself: try its logical parent, then further
 				// ancestors.
-				if (((directlyOver != null) && (obj2 == null)) || ((obj2 != null) && (((HelpTopicId)obj2) == HelpTopicId.NoValue)))
+				if (((directlyOver != null) && (topicValue == null)) || ((topicValue != null) && (((HelpTopicId)topicValue) == HelpTopicId.NoValue)))
 				{
 					DependencyObject parent = ((FrameworkElement)directlyOver).Parent;
 					if (parent != null)
 					{
-						obj2 = parent.GetValue(PhoenixProperties.HelpTopicProperty);
-						customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
+						topicValue = parent.GetValue(PhoenixProperties.HelpTopicProperty);
+						customAttributes[0] = new HelpTopicAttribute((HelpTopicId)topicValue);
 					}
-					if (((parent != null) && (obj2 == null)) || (((HelpTopicId)obj2) == HelpTopicId.NoValue))
+					if (((parent != null) && (topicValue == null)) || (((HelpTopicId)topicValue) == HelpTopicId.NoValue))
 					{
 						// Visits at most 99 more logical ancestors and stops at the root or at the
 						// first value other than NONE.
@@ -238,10 +238,10 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 							{
 								break;
 							}
-							obj2 = parent.GetValue(PhoenixProperties.HelpTopicProperty);
-							if (((HelpTopicId)obj2) != HelpTopicId.NoValue)
+							topicValue = parent.GetValue(PhoenixProperties.HelpTopicProperty);
+							if (((HelpTopicId)topicValue) != HelpTopicId.NoValue)
 							{
-								customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
+								customAttributes[0] = new HelpTopicAttribute((HelpTopicId)topicValue);
 								break;
 							}
 						}
@@ -249,32 +249,32 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 				}
 				// Still no topic: fall back to the nearest ribbon Group, then to the first visual
 				// child, then to the first visual child of each ancestor.
-				if ((obj2 == null) || (((HelpTopicId)obj2) == HelpTopicId.NoValue))
+				if ((topicValue == null) || (((HelpTopicId)topicValue) == HelpTopicId.NoValue))
 				{
-					FrameworkElement element2 = VisualHelperClass.FindVisualParent((FrameworkElement)directlyOver, typeof(Group));
+					FrameworkElement ribbonGroup = VisualHelperClass.FindVisualParent((FrameworkElement)directlyOver, typeof(Group));
 					// The Group's value is taken even when it is NONE; the final check discards
 					// NONE.
-					if (element2 != null)
+					if (ribbonGroup != null)
 					{
-						obj2 = ((DependencyObject)element2).GetValue(PhoenixProperties.HelpTopicProperty);
-						customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
+						topicValue = ribbonGroup.GetValue(PhoenixProperties.HelpTopicProperty);
+						customAttributes[0] = new HelpTopicAttribute((HelpTopicId)topicValue);
 					}
 					else if ((directlyOver != null) && (VisualTreeHelper.GetChildrenCount((FrameworkElement)directlyOver) > 0))
 					{
 						// Only the first visual child is inspected, not the whole subtree.
-						DependencyObject obj3 = VisualTreeHelper.GetChild((FrameworkElement)directlyOver, 0);
-						if (obj3 != null)
+						DependencyObject firstChild = VisualTreeHelper.GetChild((FrameworkElement)directlyOver, 0);
+						if (firstChild != null)
 						{
-							obj2 = obj3.GetValue(PhoenixProperties.HelpTopicProperty);
-							customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
-							if ((((HelpTopicId)obj2) == HelpTopicId.NoValue) && (obj3 is FrameworkElement))
+							topicValue = firstChild.GetValue(PhoenixProperties.HelpTopicProperty);
+							customAttributes[0] = new HelpTopicAttribute((HelpTopicId)topicValue);
+							if ((((HelpTopicId)topicValue) == HelpTopicId.NoValue) && (firstChild is FrameworkElement))
 							{
 								// When that child reports NONE, its logical parent is asked
 								// instead.
-								obj2 = ((FrameworkElement)obj3).Parent?.GetValue(PhoenixProperties.HelpTopicProperty);
-								if (obj2 != null)
+								topicValue = ((FrameworkElement)firstChild).Parent?.GetValue(PhoenixProperties.HelpTopicProperty);
+								if (topicValue != null)
 								{
-									customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
+									customAttributes[0] = new HelpTopicAttribute((HelpTopicId)topicValue);
 								}
 							}
 						}
@@ -282,9 +282,9 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 					else if (directlyOver != null)
 					{
 						FrameworkElement reference = (FrameworkElement)directlyOver;
-						obj2 = reference.GetValue(PhoenixProperties.HelpTopicProperty);
-						customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
-						if (((reference != null) && (obj2 == null)) || (((HelpTopicId)obj2) == HelpTopicId.NoValue))
+						topicValue = reference.GetValue(PhoenixProperties.HelpTopicProperty);
+						customAttributes[0] = new HelpTopicAttribute((HelpTopicId)topicValue);
+						if (((reference != null) && (topicValue == null)) || (((HelpTopicId)topicValue) == HelpTopicId.NoValue))
 						{
 							// Up to 99 logical ancestors, each checked through its first visual
 							// child rather than through the ancestor itself.
@@ -297,13 +297,13 @@ namespace Phx.Components.UI.BasicControls.BaseClasses
 								}
 								if (VisualTreeHelper.GetChildrenCount(reference) > 0)
 								{
-									DependencyObject obj4 = VisualTreeHelper.GetChild(reference, 0);
-									if (obj4 != null)
+									DependencyObject firstChild = VisualTreeHelper.GetChild(reference, 0);
+									if (firstChild != null)
 									{
-										obj2 = obj4.GetValue(PhoenixProperties.HelpTopicProperty);
-										if ((((HelpTopicId)obj2) != HelpTopicId.NoValue) && (obj4 is FrameworkElement))
+										topicValue = firstChild.GetValue(PhoenixProperties.HelpTopicProperty);
+										if ((((HelpTopicId)topicValue) != HelpTopicId.NoValue) && (firstChild is FrameworkElement))
 										{
-											customAttributes[0] = new HelpTopicAttribute((HelpTopicId)obj2);
+											customAttributes[0] = new HelpTopicAttribute((HelpTopicId)topicValue);
 											break;
 										}
 									}
