@@ -31,8 +31,8 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
             picOnFrontNeedleActionF = NeedleActionId.Stitch /* other version: KnitF */;
             picOnFrontNeedleActionR = NeedleActionId.Float /* other version: MissF */;
         }
-        var picOnFrontNeedleActionF2 = picOnFrontNeedleActionF;
-        var picOnFrontNeedleActionR2 = picOnFrontNeedleActionR;
+        var oddNeedleActionF = picOnFrontNeedleActionF;
+        var oddNeedleActionR = picOnFrontNeedleActionR;
 
         // A design state takes precedence; the pattern element's technology is only consulted when
         // no design state is set.
@@ -40,14 +40,14 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
         {
             if (false /* other version: designState.SinglePattern.KnittingTechnology == KnittingTechnology.Intarsia */)
             {
-                picOnFrontNeedleActionF2 = NeedleActionId.Stitch /* other version: KnitF */;
-                picOnFrontNeedleActionR2 = NeedleActionId.Stitch /* other version: KnitF */;
+                oddNeedleActionF = NeedleActionId.Stitch /* other version: KnitF */;
+                oddNeedleActionR = NeedleActionId.Stitch /* other version: KnitF */;
             }
         }
         else if (false /* other version: patternElementState?.PatternElement.MetaData.KnittingTechnology == KnittingTechnology.Intarsia */)
         {
-            picOnFrontNeedleActionF2 = NeedleActionId.Stitch /* other version: KnitF */;
-            picOnFrontNeedleActionR2 = NeedleActionId.Stitch /* other version: KnitF */;
+            oddNeedleActionF = NeedleActionId.Stitch /* other version: KnitF */;
+            oddNeedleActionR = NeedleActionId.Stitch /* other version: KnitF */;
         }
 
         var usedJacKeys = new HashSet<Key16>();
@@ -85,8 +85,8 @@ internal partial class CreateDesignJacquard : ICreateDesignJacquard
                     // Even needles take the picture-side actions; odd needles take the second
                     // pair, which equals the first unless the technology is Intarsia, where both
                     // sides knit on the front bed.
-                    neActionF[n] = n % 2 == 0 ? picOnFrontNeedleActionF : picOnFrontNeedleActionF2;
-                    neActionR[n] = n % 2 == 0 ? picOnFrontNeedleActionR : picOnFrontNeedleActionR2;
+                    neActionF[n] = n % 2 == 0 ? picOnFrontNeedleActionF : oddNeedleActionF;
+                    neActionR[n] = n % 2 == 0 ? picOnFrontNeedleActionR : oddNeedleActionR;
                 }
                 else if (doRemoveJacKeysInWholeState)
                 {
