@@ -320,7 +320,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                 for (int i = 0; i < waleDesc.Lines.Count; i++)
                 {
                     GA_GridLine line = waleDesc.Lines[i];
-                    GA_KnittingElementLoop loop = (GA_KnittingElementLoop)line.Loop;
+                    GA_KnittingElementLoop loop = line.Loop;
                     float p1X = line.P1.Pos.X * scaleX;
                     float p1Y = line.P1.Pos.Y * scaleY;
                     float p2X = line.P2.Pos.X * scaleX;
@@ -383,8 +383,8 @@ namespace Phx.Components.UI.Views.GA_Processor
             {
                 line2 = waleDesc2.Lines[iT2];
             }
-            GA_KnittingElementLoop loop1 = (GA_KnittingElementLoop)line1.Loop;
-            GA_KnittingElementLoop loop2 = (GA_KnittingElementLoop)line2.Loop;
+            GA_KnittingElementLoop loop1 = line1.Loop;
+            GA_KnittingElementLoop loop2 = line2.Loop;
             Stack<GA_KnittingElementLoop> upperLoops1 = new Stack<GA_KnittingElementLoop>();
             Stack<GA_KnittingElementLoop> upperLoops2 = new Stack<GA_KnittingElementLoop>();
 
@@ -702,7 +702,7 @@ namespace Phx.Components.UI.Views.GA_Processor
                     for (int i = uMin; i <= uMax; i++)
                     {
                         GA_GridLine line = waleDesc.Lines[i];
-                        GA_KnittingElementLoop loop = (GA_KnittingElementLoop)line.Loop;
+                        GA_KnittingElementLoop loop = line.Loop;
                         if (i >= range.UMin && i <= range.UMax)
                         {
                             loop.BaseLayer = range.ZIndex;
