@@ -328,21 +328,21 @@ namespace Phx.Components.Data.PatternData.State
 								break;
 
 							case XmlKind.ControlDataC_0:
-								if (!node.AttribIteratorValue(out bool b1))
+								if (!node.AttribIteratorValue(out bool swingValue))
 									AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
 								else
-									isSwing = b1;
+									isSwing = swingValue;
 								break;
 
 							case XmlKind.ControlDataC_1:
 								// Enum.TryParse sets clampInstruction to the enum default when it
 								// fails, so the field is already overwritten before the fallback
 								// below runs.
-								if (!(node.AttribIteratorValue(out string t1) && Enum.TryParse(t1, out clampInstruction)))
+								if (!(node.AttribIteratorValue(out string clampText) && Enum.TryParse(clampText, out clampInstruction)))
 								{
 									// The old text "ClampAfterRows" is reported like any other: its ClampAfterRowsWithOffset
 									// is another version's instruction, which this version has not.
-									// other version: if (t1 == "ClampAfterRows")
+									// other version: if (clampText == "ClampAfterRows")
 									// other version: 	clampInstruction = ClampInstructionKind.ClampAfterRowsWithOffset; (no such instruction here)
 									// other version: else
 										AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
@@ -355,11 +355,11 @@ namespace Phx.Components.Data.PatternData.State
 								break;
 
 							case XmlKind.ControlDataC_3:
-								if (!(node.AttribIteratorValue(out string t3) && Enum.TryParse(t3, out clampOpenInstruction)))
+								if (!(node.AttribIteratorValue(out string clampOpenText) && Enum.TryParse(clampOpenText, out clampOpenInstruction)))
 								{
 									// The old text "ClampAfterRows" is reported like any other: its ClampAfterRowsWithOffset
 									// is another version's instruction, which this version has not.
-									// other version: if (t3 == "ClampAfterRows")
+									// other version: if (clampOpenText == "ClampAfterRows")
 									// other version: 	clampOpenInstruction = ClampInstructionKind.ClampAfterRowsWithOffset; (no such instruction here)
 									// other version: else
 										AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
@@ -374,7 +374,7 @@ namespace Phx.Components.Data.PatternData.State
 							// additions for multi-band machine
 
 							case XmlKind.ControlDataC_5:
-								if (!(node.AttribIteratorValue(out string t5) && Enum.TryParse(t5, out ycBorderPos)))
+								if (!(node.AttribIteratorValue(out string borderPosText) && Enum.TryParse(borderPosText, out ycBorderPos)))
 									AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
 								break;
 
@@ -421,21 +421,21 @@ namespace Phx.Components.Data.PatternData.State
 								break;
 
 							case XmlKind.ControlDataC_0:
-								if (!node.AttribIteratorValue(out bool b1))
+								if (!node.AttribIteratorValue(out bool swingValue))
 									AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
 								else
-									isSwing = b1;
+									isSwing = swingValue;
 								break;
 
 							case XmlKind.ControlDataC_1:
 								// Enum.TryParse sets clampInstruction to the enum default when it
 								// fails, so the field is already overwritten before the fallback
 								// below runs.
-								if (!(node.AttribIteratorValue(out string t1) && Enum.TryParse(t1, out clampInstruction)))
+								if (!(node.AttribIteratorValue(out string clampText) && Enum.TryParse(clampText, out clampInstruction)))
 								{
 									// The old text "ClampAfterRows" is reported like any other: its ClampAfterRowsWithOffset
 									// is another version's instruction, which this version has not.
-									// other version: if (t1 == "ClampAfterRows")
+									// other version: if (clampText == "ClampAfterRows")
 									// other version: 	clampInstruction = ClampInstructionKind.ClampAfterRowsWithOffset; (no such instruction here)
 									// other version: else
 										AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
@@ -448,11 +448,11 @@ namespace Phx.Components.Data.PatternData.State
 								break;
 
 							case XmlKind.ControlDataC_3:
-								if (!(node.AttribIteratorValue(out string t3) && Enum.TryParse(t3, out clampOpenInstruction)))
+								if (!(node.AttribIteratorValue(out string clampOpenText) && Enum.TryParse(clampOpenText, out clampOpenInstruction)))
 								{
 									// The old text "ClampAfterRows" is reported like any other: its ClampAfterRowsWithOffset
 									// is another version's instruction, which this version has not.
-									// other version: if (t3 == "ClampAfterRows")
+									// other version: if (clampOpenText == "ClampAfterRows")
 									// other version: 	clampOpenInstruction = ClampInstructionKind.ClampAfterRowsWithOffset; (no such instruction here)
 									// other version: else
 										AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
@@ -467,7 +467,7 @@ namespace Phx.Components.Data.PatternData.State
 							// additions for multi-band machine
 
 							case XmlKind.ControlDataC_5:
-								if (!(node.AttribIteratorValue(out string t5) && Enum.TryParse(t5, out ycBorderPos)))
+								if (!(node.AttribIteratorValue(out string borderPosText) && Enum.TryParse(borderPosText, out ycBorderPos)))
 									AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
 								break;
 
@@ -477,10 +477,10 @@ namespace Phx.Components.Data.PatternData.State
 								break;
 
 							case XmlKind.ControlDataC_7:
-								if (!node.AttribIteratorValue(out bool b7))
+								if (!node.AttribIteratorValue(out bool excludeValue))
 									AddError(node.Name.LocalName, kind, ErrorType.InvalidValue);
 								else
-									isExcludeFromCombining = b7;
+									isExcludeFromCombining = excludeValue;
 								break;
 
 							case XmlKind.IsAuto:
@@ -515,9 +515,9 @@ namespace Phx.Components.Data.PatternData.State
 			// required; trailing fields may be left out and then keep their current values. For
 			// example, "true,NoAction,2" sets only the first three.
 			string[] words = text.Split(",".ToCharArray());
-			if (!bool.TryParse(words[0], out bool b0))
+			if (!bool.TryParse(words[0], out bool parsedBool))
 				return false;
-			isSwing = b0;
+			isSwing = parsedBool;
 
 			// A failed parse returns false but can leave earlier fields already changed, and
 			// TryParse sets its own target to the default.
@@ -534,12 +534,12 @@ namespace Phx.Components.Data.PatternData.State
 			if (words.Length > 6 && !ushort.TryParse(words[6], out ycBorderPosOffsetNeedle))
 				return false;
 
-			// b0 is reused here for the eighth field, the exclude-from-combining flag.
+			// parsedBool is reused here for the eighth field, the exclude-from-combining flag.
 			if (words.Length > 7)
 			{
-				if (!bool.TryParse(words[7], out b0))
+				if (!bool.TryParse(words[7], out parsedBool))
 					return false;
-				isExcludeFromCombining = b0;
+				isExcludeFromCombining = parsedBool;
 			}
 
 			return true;
