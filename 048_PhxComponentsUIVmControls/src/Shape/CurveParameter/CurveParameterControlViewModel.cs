@@ -1272,9 +1272,9 @@ public class CurveParameterControlViewModel : ViewModelBase
         }
         set
         {
-            ShapeNarrowingLook? shapeNarrowingLook = ShapeNarrowingLook;
-            ShapeNarrowingLook? shapeNarrowingLook2 = value;
-            if (!(shapeNarrowingLook == shapeNarrowingLook2))
+            ShapeNarrowingLook? currentLook = ShapeNarrowingLook;
+            ShapeNarrowingLook? newLook = value;
+            if (!(currentLook == newLook))
             {
                 TransactionManagerHelper.UseTransaction(TransactionId.ShapeLine_Seamshape_SinglePropertyСhangedOnLine, delegate
                 {
@@ -1301,23 +1301,23 @@ public class CurveParameterControlViewModel : ViewModelBase
                 // The first entry stands for "use the default": Value is null and it shows the
                 // item that matches the line's default overlap width. First throws if the
                 // repository is empty or holds no item for that default.
-                ShapeOverlapWidthNarrowingItemWrapperViewModel item = new ShapeOverlapWidthNarrowingItemWrapperViewModel(shapeOverlapWidthNarrowingViewModel.Items.First())
+                ShapeOverlapWidthNarrowingItemWrapperViewModel defaultItem = new ShapeOverlapWidthNarrowingItemWrapperViewModel(shapeOverlapWidthNarrowingViewModel.Items.First())
                 {
                     IsDefaultValue = true,
                     Value = null,
                     ShapeOverlapWidthNarrowingItemViewModel = shapeOverlapWidthNarrowingViewModel.Items.First((IShapeOverlapWidthNarrowingItemViewModel itm) => itm.Value == TableItemShapeLineViewModel.MultiStepNarrowingViewModel.DefaultShapeOverlapWidthNarrowing)
                 };
-                shapeOverlapWidthNarrowingItemWrapperViewModels.Add(item);
+                shapeOverlapWidthNarrowingItemWrapperViewModels.Add(defaultItem);
                 // After the default entry, every repository value follows as an explicit choice,
                 // so that value appears twice: once as default, once explicit.
-                foreach (IShapeOverlapWidthNarrowingItemViewModel item2 in shapeOverlapWidthNarrowingViewModel.Items)
+                foreach (IShapeOverlapWidthNarrowingItemViewModel repositoryItem in shapeOverlapWidthNarrowingViewModel.Items)
                 {
-                    ShapeOverlapWidthNarrowingItemWrapperViewModel item3 = new ShapeOverlapWidthNarrowingItemWrapperViewModel(item2)
+                    ShapeOverlapWidthNarrowingItemWrapperViewModel explicitItem = new ShapeOverlapWidthNarrowingItemWrapperViewModel(repositoryItem)
                     {
-                        Value = item2.Value,
+                        Value = repositoryItem.Value,
                         IsDefaultValue = false
                     };
-                    shapeOverlapWidthNarrowingItemWrapperViewModels.Add(item3);
+                    shapeOverlapWidthNarrowingItemWrapperViewModels.Add(explicitItem);
                 }
             }
 
@@ -2158,22 +2158,22 @@ public class CurveParameterControlViewModel : ViewModelBase
         // the view is bound to are kept.
         if (!MultiStepNarrowingLookItems.Any())
         {
-            ShapeNarrowingLookItemWrapperViewModel shapeOverlapWidthNarrowingItemWrapperViewModel = new ShapeNarrowingLookItemWrapperViewModel(shapeNarrowingLookViewModel.Items.First())
+            ShapeNarrowingLookItemWrapperViewModel defaultItem = new ShapeNarrowingLookItemWrapperViewModel(shapeNarrowingLookViewModel.Items.First())
             {
                 IsDefaultValue = true,
                 Value = null
             };
-            MultiStepNarrowingLookItems.Add(shapeOverlapWidthNarrowingItemWrapperViewModel);
+            MultiStepNarrowingLookItems.Add(defaultItem);
             // Unlike the single narrowing list, every look is offered for multi-step narrowing,
             // including bar tack and stitch spring.
-            foreach (var item2 in shapeNarrowingLookViewModel.Items)
+            foreach (var lookItem in shapeNarrowingLookViewModel.Items)
             {
-                ShapeNarrowingLookItemWrapperViewModel shapeOverlapWidthNarrowingItemWrapperViewModel2 = new ShapeNarrowingLookItemWrapperViewModel(item2)
+                ShapeNarrowingLookItemWrapperViewModel explicitItem = new ShapeNarrowingLookItemWrapperViewModel(lookItem)
                 {
-                    Value = item2.Value,
+                    Value = lookItem.Value,
                     IsDefaultValue = false
                 };
-                MultiStepNarrowingLookItems.Add(shapeOverlapWidthNarrowingItemWrapperViewModel2);
+                MultiStepNarrowingLookItems.Add(explicitItem);
             }
         }
 
@@ -2235,24 +2235,24 @@ public class CurveParameterControlViewModel : ViewModelBase
         IShapeNarrowingLookViewModel shapeNarrowingLookViewModel = ViewModel.Factory.GetShapeNarrowingLookViewModel();
         if (!ShapeNarrowingLookItems.Any())
         {
-            ShapeNarrowingLookItemWrapperViewModel shapeOverlapWidthNarrowingItemWrapperViewModel = new ShapeNarrowingLookItemWrapperViewModel(shapeNarrowingLookViewModel.Items.First())
+            ShapeNarrowingLookItemWrapperViewModel defaultItem = new ShapeNarrowingLookItemWrapperViewModel(shapeNarrowingLookViewModel.Items.First())
             {
                 IsDefaultValue = true,
                 Value = null
             };
-            ShapeNarrowingLookItems.Add(shapeOverlapWidthNarrowingItemWrapperViewModel);
+            ShapeNarrowingLookItems.Add(defaultItem);
             foreach (IShapeNarrowingLookItemViewModel item in shapeNarrowingLookViewModel.Items)
             {
                 switch (item.Value)
                 {
                     default:
                         {
-                            ShapeNarrowingLookItemWrapperViewModel shapeOverlapWidthNarrowingItemWrapperViewModel2 = new ShapeNarrowingLookItemWrapperViewModel(item)
+                            ShapeNarrowingLookItemWrapperViewModel explicitItem = new ShapeNarrowingLookItemWrapperViewModel(item)
                             {
                                 Value = item.Value,
                                 IsDefaultValue = false
                             };
-                            ShapeNarrowingLookItems.Add(shapeOverlapWidthNarrowingItemWrapperViewModel2);
+                            ShapeNarrowingLookItems.Add(explicitItem);
                             break;
                         }
                     // Bar tack and stitch spring are not offered as the single narrowing look.
@@ -2270,19 +2270,19 @@ public class CurveParameterControlViewModel : ViewModelBase
 
     private void UpdateSteppingHeightViewModels()
     {
-        List<ISteppingHeightItemViewModel> list = ViewModel.Factory.GetSteppingHeightViewModel().Items.ToList();
+        List<ISteppingHeightItemViewModel> steppingHeights = ViewModel.Factory.GetSteppingHeightViewModel().Items.ToList();
         // Outside grading, on lines whose geometry is not mirrored, the straight path difference
         // and variable stepping heights are removed. Remove ignores a null entry when either
         // option is missing.
         if (!IsGks && TableItemShapeLineViewModel.ShapeElementDataViewModel.GeometryMirrorType == MirrorKind.NotMirrored)
         {
-            ISteppingHeightItemViewModel item = list.FirstOrDefault((ISteppingHeightItemViewModel itm) => false /* itm.Value == SteppingHeight.StraightPathDifference (other version) */);
-            ISteppingHeightItemViewModel item2 = list.FirstOrDefault((ISteppingHeightItemViewModel itm) => false /* itm.Value == SteppingHeight.Variable (other version) */);
-            list.Remove(item);
-            list.Remove(item2);
+            ISteppingHeightItemViewModel straightPathItem = steppingHeights.FirstOrDefault((ISteppingHeightItemViewModel itm) => false /* itm.Value == SteppingHeight.StraightPathDifference (other version) */);
+            ISteppingHeightItemViewModel variableItem = steppingHeights.FirstOrDefault((ISteppingHeightItemViewModel itm) => false /* itm.Value == SteppingHeight.Variable (other version) */);
+            steppingHeights.Remove(straightPathItem);
+            steppingHeights.Remove(variableItem);
         }
 
-        SteppingHeightViewModelItems = list;
+        SteppingHeightViewModelItems = steppingHeights;
     }
 
     private void UpdateVisibleParts()
