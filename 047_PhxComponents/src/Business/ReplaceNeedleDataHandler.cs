@@ -308,12 +308,12 @@ namespace Phx.Components.Business
             // before CalculateEchoForRasterImage.
             this.RasterImageEchoBusinessNdArea.Drawing = drawingSaR;
 
-            var dictionary1 = DependencyInjectionFactory.GetInstance<IDictionaryDrawingAttributes>();
-            dictionary1.Add(DrawingAttributeKind.PatternElement, this.DrawingAttributePatternElementSaR);
+            var attributesByKind = DependencyInjectionFactory.GetInstance<IDictionaryDrawingAttributes>();
+            attributesByKind.Add(DrawingAttributeKind.PatternElement, this.DrawingAttributePatternElementSaR);
 
-            var drawingAttributes1 = this.DrawingAttributeInsertMode;
+            var insertModeAttributes = this.DrawingAttributeInsertMode;
 
-            this.RasterImageEchoBusinessNdArea.SetDrawingAttributes(dictionary1, drawingAttributes1, InsertNeedleBedType.FrontAndRear, this.searchAndReplace.SearchTargetStateData);
+            this.RasterImageEchoBusinessNdArea.SetDrawingAttributes(attributesByKind, insertModeAttributes, InsertNeedleBedType.FrontAndRear, this.searchAndReplace.SearchTargetStateData);
 
             var isDrawingWithSelectionMode = DependencyInjectionFactory.GetInstance<IGlobalStatus>().IsDrawingWithSelectionModeActive;
 
@@ -321,7 +321,7 @@ namespace Phx.Components.Business
 
             // A null proxy leaves the result as Sucessfull, so no message is shown even though
             // nothing was applied.
-            using (var rasterImageEchoProxy = this.RasterImageEchoBusinessNdArea.CalculateEchoForRasterImage(InsertExtensionMode.None, drawingAttributes1, 0))
+            using (var rasterImageEchoProxy = this.RasterImageEchoBusinessNdArea.CalculateEchoForRasterImage(InsertExtensionMode.None, insertModeAttributes, 0))
             {
                 if (rasterImageEchoProxy != null)
                 {
@@ -394,17 +394,17 @@ namespace Phx.Components.Business
             // and that happens through InitDrawingAttributes.
             if (this.DrawingAttributeDeleteFormFlags != null)
             {
-                var dictionary1 = DependencyInjectionFactory.GetInstance<IDictionaryDrawingAttributes>();
-                dictionary1.Add(DrawingAttributeKind.ShapeAttribute, this.DrawingAttributeDeleteFormFlags);
+                var attributesByKind = DependencyInjectionFactory.GetInstance<IDictionaryDrawingAttributes>();
+                attributesByKind.Add(DrawingAttributeKind.ShapeAttribute, this.DrawingAttributeDeleteFormFlags);
 
-                var drawingAttributes1 = this.DrawingAttributeInsertMode;
+                var insertModeAttributes = this.DrawingAttributeInsertMode;
 
                 this.RasterImageEchoBusinessNdArea.Drawing = drawingSaR;
-                this.RasterImageEchoBusinessNdArea.SetDrawingAttributes(dictionary1, drawingAttributes1, InsertNeedleBedType.FrontAndRear, this.searchAndReplace.SearchTargetStateData);
+                this.RasterImageEchoBusinessNdArea.SetDrawingAttributes(attributesByKind, insertModeAttributes, InsertNeedleBedType.FrontAndRear, this.searchAndReplace.SearchTargetStateData);
 
                 var isDrawingWithSelectionMode = DependencyInjectionFactory.GetInstance<IGlobalStatus>().IsDrawingWithSelectionModeActive;
 
-                using (var rasterImageEchoProxy = this.RasterImageEchoBusinessNdArea.CalculateEchoForRasterImage(InsertExtensionMode.None, drawingAttributes1, 0))
+                using (var rasterImageEchoProxy = this.RasterImageEchoBusinessNdArea.CalculateEchoForRasterImage(InsertExtensionMode.None, insertModeAttributes, 0))
                 {
                     if (rasterImageEchoProxy != null)
                     {
@@ -417,19 +417,19 @@ namespace Phx.Components.Business
 
             if (this.DrawingAttributeInsertFormFlags != null)
             {
-                var dictionary1 = DependencyInjectionFactory.GetInstance<IDictionaryDrawingAttributes>();
-                dictionary1.Add(DrawingAttributeKind.ShapeAttribute, this.DrawingAttributeInsertFormFlags);
+                var attributesByKind = DependencyInjectionFactory.GetInstance<IDictionaryDrawingAttributes>();
+                attributesByKind.Add(DrawingAttributeKind.ShapeAttribute, this.DrawingAttributeInsertFormFlags);
 
-                var drawingAttributes1 = this.DrawingAttributeInsertMode;
+                var insertModeAttributes = this.DrawingAttributeInsertMode;
 
                 this.RasterImageEchoBusinessNdArea.Drawing = drawingSaR;
-                this.RasterImageEchoBusinessNdArea.SetDrawingAttributes(dictionary1, drawingAttributes1, InsertNeedleBedType.FrontAndRear, this.searchAndReplace.SearchTargetStateData);
+                this.RasterImageEchoBusinessNdArea.SetDrawingAttributes(attributesByKind, insertModeAttributes, InsertNeedleBedType.FrontAndRear, this.searchAndReplace.SearchTargetStateData);
 
                 var isDrawingWithSelectionMode = DependencyInjectionFactory.GetInstance<IGlobalStatus>().IsDrawingWithSelectionModeActive;
 
                 // Insert uses IsAdditiveControlData for both the echo and the apply, so shaping
                 // data is added to the existing data at the hits. The delete pass above uses None.
-                using (var rasterImageEchoProxy = this.RasterImageEchoBusinessNdArea.CalculateEchoForRasterImage(InsertExtensionMode.IsAdditiveControlData, drawingAttributes1, 0))
+                using (var rasterImageEchoProxy = this.RasterImageEchoBusinessNdArea.CalculateEchoForRasterImage(InsertExtensionMode.IsAdditiveControlData, insertModeAttributes, 0))
                 {
                     if (rasterImageEchoProxy != null)
                     {
