@@ -1082,13 +1082,13 @@ namespace Phx.Components.Technic
         }
       }
 
-      List<Key16> list = new List<Key16>();
+      List<Key16> usedYcKeys = new List<Key16>();
 
       // generate duplicate free list
       for (ushort i = 0; i < duplicatesInValidRange.Length; i++)
       {
         if (duplicatesInValidRange[i])
-          list.Add(new Key16((ushort)(i + validYcMinValue)));
+          usedYcKeys.Add(new Key16((ushort)(i + validYcMinValue)));
       }
 
       // message about invalid values 
@@ -1110,7 +1110,7 @@ namespace Phx.Components.Technic
         messages.Add(new YCA_InvalidWarpYcColorMessage(yarnList, null));
       }
 
-      return list.ToArray();
+      return usedYcKeys.ToArray();
     }
     #endregion
 
@@ -1484,28 +1484,28 @@ namespace Phx.Components.Technic
           var key = new Key16((ushort)(color.ColorIndexWithoutSubcolor + (subColor << 8)));
           if (cpTable.ContainsKey(key))
           {
-            var item = cpTable[key];
+            var cpEntry = cpTable[key];
 
-            if (item != null)
+            if (cpEntry != null)
             {
-              CarriageDirectionForExpand direction1 = CarriageDirectionForExpand.unknown;
-              if (item.KnitIn.GetFirstKnittingDirection() == FirstKnittingDirection.ToLeft)
-                direction1 = CarriageDirectionForExpand.toTheLeft;
-              else if (item.KnitIn.GetFirstKnittingDirection() == FirstKnittingDirection.ToRight)
-                direction1 = CarriageDirectionForExpand.toTheRight;
+              CarriageDirectionForExpand entryDirection = CarriageDirectionForExpand.unknown;
+              if (cpEntry.KnitIn.GetFirstKnittingDirection() == FirstKnittingDirection.ToLeft)
+                entryDirection = CarriageDirectionForExpand.toTheLeft;
+              else if (cpEntry.KnitIn.GetFirstKnittingDirection() == FirstKnittingDirection.ToRight)
+                entryDirection = CarriageDirectionForExpand.toTheRight;
 
               if (direction == CarriageDirectionForExpand.unknown)
               {
-                if (direction1 != CarriageDirectionForExpand.unknown)
+                if (entryDirection != CarriageDirectionForExpand.unknown)
                 {
-                  direction = direction1;
+                  direction = entryDirection;
                   noConflictFound = true;
                 }
               }
               else
               {
-                if (direction1 != CarriageDirectionForExpand.unknown)
-                  if (direction != direction1)
+                if (entryDirection != CarriageDirectionForExpand.unknown)
+                  if (direction != entryDirection)
                     noConflictFound = false;
               }
             }
@@ -4682,17 +4682,17 @@ namespace Phx.Components.Technic
               linkSpan.CalculateRanges(frontBeds.Length, rearBeds.Length, out int posFront, out int maxFrontPos, out int posRear, out int maxRearPos);
 
               // Holds the distinct subcolours, which number at most 256 because each is one byte.
-              ushort[] buffer = new ushort[256];
+              ushort[] subColorKeys = new ushort[256];
 
-              int bufferIndex = 0;
+              int subColorCount = 0;
 
               for (int j = posFront; j <= maxFrontPos; j++)
               {
                 ushort key = (ushort)(frontBeds[j].Key >> 8);
                 bool found = false;
-                for (int k = 0; k < bufferIndex; k++)
+                for (int k = 0; k < subColorCount; k++)
                 {
-                  if (buffer[k] == key)
+                  if (subColorKeys[k] == key)
                   {
                     found = true;
                     break;
@@ -4700,8 +4700,8 @@ namespace Phx.Components.Technic
                 }
                 if (!found)
                 {
-                  buffer[bufferIndex] = key;
-                  bufferIndex++;
+                  subColorKeys[subColorCount] = key;
+                  subColorCount++;
                 }
               }
 
@@ -4709,9 +4709,9 @@ namespace Phx.Components.Technic
               {
                 ushort key = (ushort)(rearBeds[j].Key >> 8);
                 bool found = false;
-                for (int k = 0; k < bufferIndex; k++)
+                for (int k = 0; k < subColorCount; k++)
                 {
-                  if (buffer[k] == key)
+                  if (subColorKeys[k] == key)
                   {
                     found = true;
                     break;
@@ -4719,14 +4719,14 @@ namespace Phx.Components.Technic
                 }
                 if (!found)
                 {
-                  buffer[bufferIndex] = key;
-                  bufferIndex++;
+                  subColorKeys[subColorCount] = key;
+                  subColorCount++;
                 }
               }
 
-              for (int j = 0; j < bufferIndex; j++)
+              for (int j = 0; j < subColorCount; j++)
               {
-                buffer[j] = (ushort)((buffer[j] << 8) | linkSpan.Color.ColorIndexWithoutSubcolor);
+                subColorKeys[j] = (ushort)((subColorKeys[j] << 8) | linkSpan.Color.ColorIndexWithoutSubcolor);
               }
 
               bool knitInRowPlacement = false;
@@ -4735,21 +4735,21 @@ namespace Phx.Components.Technic
               bool knitOutDirection = false;
               bool knitOutCountRowsNotUsed = false;
 
-              for (int j = 0; j < bufferIndex - 1; j++)
+              for (int j = 0; j < subColorCount - 1; j++)
               {
-                if (cpTable.ContainsKey(new Key16(buffer[j])))
+                if (cpTable.ContainsKey(new Key16(subColorKeys[j])))
                 {
-                  var item = cpTable[new Key16(buffer[j])];
-                  var ki = item.KnitIn;
-                  var ko = item.KnitOut;
+                  var cpEntry = cpTable[new Key16(subColorKeys[j])];
+                  var ki = cpEntry.KnitIn;
+                  var ko = cpEntry.KnitOut;
 
-                  for (int k = j + 1; k < bufferIndex; k++)
+                  for (int k = j + 1; k < subColorCount; k++)
                   {
-                    if (cpTable.ContainsKey(new Key16(buffer[k])))
+                    if (cpTable.ContainsKey(new Key16(subColorKeys[k])))
                     {
-                      var item2 = cpTable[new Key16(buffer[k])];
-                      var ki2 = item2.KnitIn;
-                      var ko2 = item2.KnitOut;
+                      var otherCpEntry = cpTable[new Key16(subColorKeys[k])];
+                      var ki2 = otherCpEntry.KnitIn;
+                      var ko2 = otherCpEntry.KnitOut;
 
                       knitInOffset |= ki.GetVisualRowOffset() != ki2.GetVisualRowOffset();
                       knitInRowPlacement |= (ki.GetRowPlacement() != ki2.GetRowPlacement());
@@ -4764,14 +4764,14 @@ namespace Phx.Components.Technic
               if (knitInRowPlacement || knitInOffset || knitOutRowPlacement || knitOutDirection || knitOutCountRowsNotUsed)
               {
                 result = false;
-                ushort[] buffer2 = new ushort[bufferIndex];
-                Array.Copy(buffer, buffer2, bufferIndex);
-                Array.Sort(buffer2);
+                ushort[] sortedSubColorKeys = new ushort[subColorCount];
+                Array.Copy(subColorKeys, sortedSubColorKeys, subColorCount);
+                Array.Sort(sortedSubColorKeys);
 
                 bool foundSameSubColors = false;
                 foreach (ushort[] colors in subcolorsToBeChecked)
                 {
-                  if (buffer2.SequenceEqual(colors))
+                  if (sortedSubColorKeys.SequenceEqual(colors))
                   {
                     foundSameSubColors = true;
                     break;
@@ -4781,7 +4781,7 @@ namespace Phx.Components.Technic
                 // report error here
                 if (!foundSameSubColors)
                 {
-                  subcolorsToBeChecked.Add(buffer2);
+                  subcolorsToBeChecked.Add(sortedSubColorKeys);
 
                   int rr = recolorStateIndexes != null ? recolorStateIndexes[i] : i;
 
@@ -4915,9 +4915,9 @@ namespace Phx.Components.Technic
             helper.Add(info);
           }
 
-          var list = helper.ToArray();
+          var knitOutInfos = helper.ToArray();
 
-          if (list.Length == 0)
+          if (knitOutInfos.Length == 0)
           {
             if (knitInAndOutRow.KnitOutInfos != null)
               knitInAndOutRow.KnitOutInfos = null;
@@ -4928,21 +4928,21 @@ namespace Phx.Components.Technic
 
             // The array is replaced only if its length differs or an entry differs in the compared
             // fields. Otherwise the stored array is left as is.
-            if (knitOutArray == null || knitOutArray.Length != list.Length)
+            if (knitOutArray == null || knitOutArray.Length != knitOutInfos.Length)
             {
-              knitInAndOutRow.KnitOutInfos = list;
+              knitInAndOutRow.KnitOutInfos = knitOutInfos;
             }
             else
             {
               bool done = false;
-              for (int j = 0; j < list.Length; j++)
+              for (int j = 0; j < knitOutInfos.Length; j++)
               {
-                if (knitOutArray[j].ColorKey.Key != list[j].ColorKey.Key
-                  || knitOutArray[j].FromColumn != list[j].FromColumn
-                  || knitOutArray[j].CPTableEntry != list[j].CPTableEntry
-                  || knitOutArray[j].ValidWhenCarriageDirectionIsLeft != list[j].ValidWhenCarriageDirectionIsLeft
-                  || knitOutArray[j].ValidWhenCarriageDirectionIsRight != list[j].ValidWhenCarriageDirectionIsRight
-                  || knitOutArray[j].KnitOutDirection != list[j].KnitOutDirection)
+                if (knitOutArray[j].ColorKey.Key != knitOutInfos[j].ColorKey.Key
+                  || knitOutArray[j].FromColumn != knitOutInfos[j].FromColumn
+                  || knitOutArray[j].CPTableEntry != knitOutInfos[j].CPTableEntry
+                  || knitOutArray[j].ValidWhenCarriageDirectionIsLeft != knitOutInfos[j].ValidWhenCarriageDirectionIsLeft
+                  || knitOutArray[j].ValidWhenCarriageDirectionIsRight != knitOutInfos[j].ValidWhenCarriageDirectionIsRight
+                  || knitOutArray[j].KnitOutDirection != knitOutInfos[j].KnitOutDirection)
                 {
                   done = true;
                   break;
@@ -4950,7 +4950,7 @@ namespace Phx.Components.Technic
               }
 
               if (done)
-                knitInAndOutRow.KnitOutInfos = list;
+                knitInAndOutRow.KnitOutInfos = knitOutInfos;
             }
           }
           helper.Clear();
