@@ -9,52 +9,52 @@ namespace Phx.Components.Native
         /// 			raised when bitmaps or bitmap sizes has changed
         /// </summary>
         public virtual event System.EventHandler NdAreaBitmapInstancesChanged;
-        protected virtual void raise_NdAreaBitmapInstancesChanged(object value0, System.EventArgs value1)
+        protected virtual void raise_NdAreaBitmapInstancesChanged(object sender, System.EventArgs e)
         {
             if (NdAreaBitmapInstancesChanged != null)
             {
-                NdAreaBitmapInstancesChanged.Invoke(value0, value1);
+                NdAreaBitmapInstancesChanged.Invoke(sender, e);
             }
         }
         /// <summary>
         /// 			raised when bitmaps or bitmap sizes has changed
         /// </summary>
         public virtual event System.EventHandler NdBarAreaBitmapInstancesChanged;
-        protected virtual void raise_NdBarAreaBitmapInstancesChanged(object value0, System.EventArgs value1)
+        protected virtual void raise_NdBarAreaBitmapInstancesChanged(object sender, System.EventArgs e)
         {
             if (NdBarAreaBitmapInstancesChanged != null)
             {
-                NdBarAreaBitmapInstancesChanged.Invoke(value0, value1);
+                NdBarAreaBitmapInstancesChanged.Invoke(sender, e);
             }
         }
         /// <summary>
         /// 			raised when bitmaps or bitmap sizes has changed
         /// </summary>
         public virtual event System.EventHandler CdAreaBitmapInstancesChanged;
-        protected virtual void raise_CdAreaBitmapInstancesChanged(object value0, System.EventArgs value1)
+        protected virtual void raise_CdAreaBitmapInstancesChanged(object sender, System.EventArgs e)
         {
             if (CdAreaBitmapInstancesChanged != null)
             {
-                CdAreaBitmapInstancesChanged.Invoke(value0, value1);
+                CdAreaBitmapInstancesChanged.Invoke(sender, e);
             }
         }
         /// <summary>
         /// 			raised when bitmaps or bitmap sizes has changed
         /// </summary>
         public virtual event System.EventHandler CdDefaultAreaBitmapInstancesChanged;
-        protected virtual void raise_CdDefaultAreaBitmapInstancesChanged(object value0, System.EventArgs value1)
+        protected virtual void raise_CdDefaultAreaBitmapInstancesChanged(object sender, System.EventArgs e)
         {
             if (CdDefaultAreaBitmapInstancesChanged != null)
             {
-                CdDefaultAreaBitmapInstancesChanged.Invoke(value0, value1);
+                CdDefaultAreaBitmapInstancesChanged.Invoke(sender, e);
             }
         }
         public virtual event System.EventHandler<Phx.Components.Data.PatternData.Pattern.StateDataChangedMessage> StateDataHasChangedAndHandled;
-        protected virtual void raise_StateDataHasChangedAndHandled(object value0, Phx.Components.Data.PatternData.Pattern.StateDataChangedMessage value1)
+        protected virtual void raise_StateDataHasChangedAndHandled(object sender, Phx.Components.Data.PatternData.Pattern.StateDataChangedMessage e)
         {
             if (StateDataHasChangedAndHandled != null)
             {
-                StateDataHasChangedAndHandled.Invoke(value0, value1);
+                StateDataHasChangedAndHandled.Invoke(sender, e);
             }
         }
         /// <summary>
@@ -62,27 +62,27 @@ namespace Phx.Components.Native
         /// </summary>
         public virtual event System.EventHandler<RasterSituation> CurrentSituationChanged;
         public virtual event System.EventHandler VirtualPanelSizeChangeEvent;
-        protected virtual void raise_VirtualPanelSizeChangeEvent(object value0, System.EventArgs value1)
+        protected virtual void raise_VirtualPanelSizeChangeEvent(object sender, System.EventArgs e)
         {
             if (VirtualPanelSizeChangeEvent != null)
             {
-                VirtualPanelSizeChangeEvent.Invoke(value0, value1);
+                VirtualPanelSizeChangeEvent.Invoke(sender, e);
             }
         }
         public virtual event System.EventHandler<int> Rendered;
-        protected virtual void raise_Rendered(object value0, int value1)
+        protected virtual void raise_Rendered(object sender, int e)
         {
             if (Rendered != null)
             {
-                Rendered.Invoke(value0, value1);
+                Rendered.Invoke(sender, e);
             }
         }
         public event System.EventHandler CheckRenderingDone;
-        protected void raise_CheckRenderingDone(object value0, System.EventArgs value1)
+        protected void raise_CheckRenderingDone(object sender, System.EventArgs e)
         {
             if (CheckRenderingDone != null)
             {
-                CheckRenderingDone.Invoke(value0, value1);
+                CheckRenderingDone.Invoke(sender, e);
             }
         }
         /// <summary>
@@ -1252,8 +1252,8 @@ namespace Phx.Components.Native
         }
         private void UnregisterStateChanges()
         {
-            System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Pattern.StateDataChangedMessage>> h;
-            System.EventHandler<System.EventArgs<string>> h2;
+            System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Pattern.StateDataChangedMessage>> stateChangedHandler;
+            System.EventHandler<System.EventArgs<string>> propertyChangedHandler;
             Phx.Components.Data.PatternData.State.IStateDataBase designStateData = sourceState;
             if (designStateData != null)
             {
@@ -1262,24 +1262,24 @@ namespace Phx.Components.Native
                 // to.
                 if (mergedStateLayerCache != null)
                 {
-                    h = OnSourceStateDataChanged;
-                    mergedStateLayerCache.DesignStateDataChanged -= h;
+                    stateChangedHandler = OnSourceStateDataChanged;
+                    mergedStateLayerCache.DesignStateDataChanged -= stateChangedHandler;
                 }
                 else
                 {
                     {
-                        h = OnSourceStateDataChanged;
-                        designStateData.Changed -= h;
+                        stateChangedHandler = OnSourceStateDataChanged;
+                        designStateData.Changed -= stateChangedHandler;
                     }
                 }
-                h2 = OnSourceStateDataPropertyChanged;
-                sourceState.PropertyChanged -= h2;
+                propertyChangedHandler = OnSourceStateDataPropertyChanged;
+                sourceState.PropertyChanged -= propertyChangedHandler;
             }
             // Palette mappers belong to this instance and are disposed here, since they are
             // rebuilt for the next state.
-            foreach (var temp in tablePaletteMapperCache)
+            foreach (var cacheEntry in tablePaletteMapperCache)
             {
-                TablePaletteMapper mapper = temp.Value;
+                TablePaletteMapper mapper = cacheEntry.Value;
                 if (mapper != null)
                 {
                     mapper.Dispose();
@@ -1320,22 +1320,22 @@ namespace Phx.Components.Native
             Phx.Components.Data.PatternData.State.ISinglePatternStateDataBase singlePatternStateData = sourceState as Phx.Components.Data.PatternData.State.ISinglePatternStateDataBase;
             if (singlePatternStateData is not null)
             {
-                System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Config.ConfigurationProperties>> h3 = OnConfigurationChanged;
-                singlePatternStateData.SinglePattern.Configuration.Changed -= h3;
-                System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Config.ConfigurationProperties>> h4 = OnConfigurationChanged;
-                singlePatternStateData.SinglePattern.PatternProject.PatternCollection.PatternConfiguration.Changed -= h4;
+                System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Config.ConfigurationProperties>> configurationChangedHandler = OnConfigurationChanged;
+                singlePatternStateData.SinglePattern.Configuration.Changed -= configurationChangedHandler;
+                System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Config.ConfigurationProperties>> patternConfigurationChangedHandler = OnConfigurationChanged;
+                singlePatternStateData.SinglePattern.PatternProject.PatternCollection.PatternConfiguration.Changed -= patternConfigurationChangedHandler;
             }
             Phx.Components.Data.PatternData.State.IDesignStateData designState = sourceState as Phx.Components.Data.PatternData.State.IDesignStateData;
             if (designState is not null)
             {
-                System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Pattern.PendingFormsChangeType, Phx.Components.Data.PatternData.Pattern.IPendingFormData>> h5 = OnPendingFormsCollectionChanged;
-                designState.SinglePattern.PendingFormsCollectionChanged -= h5;
-                System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Pattern.SinglePatternProperties>> h6 = OnSinglePatternChanged;
-                designState.SinglePattern.Changed -= h6;
-                System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Pattern.StateDataChangedMessage>> h7 = OnSourceStateDataChanged;
+                System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Pattern.PendingFormsChangeType, Phx.Components.Data.PatternData.Pattern.IPendingFormData>> pendingFormsChangedHandler = OnPendingFormsCollectionChanged;
+                designState.SinglePattern.PendingFormsCollectionChanged -= pendingFormsChangedHandler;
+                System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Pattern.SinglePatternProperties>> singlePatternChangedHandler = OnSinglePatternChanged;
+                designState.SinglePattern.Changed -= singlePatternChangedHandler;
+                System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Pattern.StateDataChangedMessage>> finishingStateChangedHandler = OnSourceStateDataChanged;
                 if (designState.FinishingState != null)
                 {
-                    designState.FinishingState.Changed -= h7;
+                    designState.FinishingState.Changed -= finishingStateChangedHandler;
                 }
                 if (finishingStateUnsubscribe != null)
                 {
@@ -1354,8 +1354,8 @@ namespace Phx.Components.Native
                 Phx.Components.Data.PatternData.Tables.ITableItemRefStitchDensity designStitchDensity = tableItemStichDensity;
                 if (designStitchDensity is not null)
                 {
-                    System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Tables.TableItemRefStitchDensityProperties>> h8 = OnTableItemStitchDensityChanged;
-                    designStitchDensity.TableItemChanged -= h8;
+                    System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.Tables.TableItemRefStitchDensityProperties>> stitchDensityChangedHandler = OnTableItemStitchDensityChanged;
+                    designStitchDensity.TableItemChanged -= stitchDensityChangedHandler;
                     tableItemStichDensity = null;
                 }
             }
@@ -1506,15 +1506,15 @@ namespace Phx.Components.Native
             if (e.FirstArgument == Phx.Components.Data.PatternData.Pattern.PendingFormsChangeType.Added)
             {
                 RegisterPendingForm(e.SecondArgument);
-                byte tmpState = (e.SecondArgument.SinglePattern.PendingForms.Count > 0) ? (byte)1 : (byte)0;
-                hasPendingForms = (0 != tmpState);
-                hasRasterForm = (0 != tmpState);
+                byte pendingFormsPresent = (e.SecondArgument.SinglePattern.PendingForms.Count > 0) ? (byte)1 : (byte)0;
+                hasPendingForms = (0 != pendingFormsPresent);
+                hasRasterForm = (0 != pendingFormsPresent);
             }
             else
             {
-                byte tmpState1 = (e.SecondArgument.SinglePattern.PendingForms.Count > 0) ? (byte)1 : (byte)0;
-                hasPendingForms = (0 != tmpState1);
-                hasRasterForm = (0 != tmpState1);
+                byte pendingFormsPresent = (e.SecondArgument.SinglePattern.PendingForms.Count > 0) ? (byte)1 : (byte)0;
+                hasPendingForms = (0 != pendingFormsPresent);
+                hasRasterForm = (0 != pendingFormsPresent);
                 UnregisterPendingForm(e.SecondArgument);
             }
             System.GC.KeepAlive(this);
@@ -1597,9 +1597,9 @@ namespace Phx.Components.Native
                 }
             }
         }
-        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 {
                     // isDisposed is set before unregistering, so UnregisterPendingForm returns
@@ -1609,10 +1609,10 @@ namespace Phx.Components.Native
                     if (colorsAndSettings is not null)
                     {
                         // Detach change handler
-                        System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.State.ColorsAndSettingsForRasterViewsDataProperties>> h;
+                        System.EventHandler<System.EventArgs<Phx.Components.Data.PatternData.State.ColorsAndSettingsForRasterViewsDataProperties>> colorsAndSettingsChangedHandler;
                         Phx.Components.Data.PatternData.State.IColorsAndSettingsForRasterViewsData colorsAndSettings_tmp = colorsAndSettings;
-                        h = OnColorsAndSettingsChanged;
-                        colorsAndSettings_tmp.Changed -= h;
+                        colorsAndSettingsChangedHandler = OnColorsAndSettingsChanged;
+                        colorsAndSettings_tmp.Changed -= colorsAndSettingsChangedHandler;
                     }
                     // Cursor echo
                     if (cursorEcho is not null)
