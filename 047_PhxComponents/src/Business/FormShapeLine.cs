@@ -503,9 +503,9 @@ namespace Phx.Components.Business
                                         }
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.topKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.topKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                 }
                                 break;
 
@@ -518,9 +518,9 @@ namespace Phx.Components.Business
                                         positionX--;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.topKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.topKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.TopBorder;
                                 }
                                 break;
@@ -532,9 +532,9 @@ namespace Phx.Components.Business
                                         positionX++;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.topKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.topKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.TopBorder;
                                 }
                                 break;
@@ -561,9 +561,9 @@ namespace Phx.Components.Business
                                             positionX += stepDirX;
                                         }
                                     }
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.bottomKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.bottomKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                 }
                                 break;
 
@@ -574,9 +574,9 @@ namespace Phx.Components.Business
                                         positionX--;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.bottomKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.bottomKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.BottomBorder;
                                 }
                                 break;
@@ -588,9 +588,9 @@ namespace Phx.Components.Business
                                         positionX++;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.bottomKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.bottomKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.BottomBorder;
                                 }
                                 break;
@@ -668,8 +668,8 @@ namespace Phx.Components.Business
 
                                         if (rasterFormShapeElementInfo.LastDirectionY == DirectionKind.ToBottom && stepDirY < 0)
                                         {
-                                            var item1 = tempRasterMatrix.Get(positionY, positionX);
-                                            if (item1.leftKey != 0 && item1.leftKey != key)
+                                            var currentCell = tempRasterMatrix.Get(positionY, positionX);
+                                            if (currentCell.leftKey != 0 && currentCell.leftKey != key)
                                             {
                                                 positionY += stepDirY;
                                             }
@@ -680,20 +680,20 @@ namespace Phx.Components.Business
                                         }
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
                                     // Another line's left border is kept by moving it to the right
                                     // border of the cell to the left before this key overwrites
                                     // it; at column 0 this reads column -1.
-                                    if (item.leftKey != 0 && item.leftKey != key)
+                                    if (cell.leftKey != 0 && cell.leftKey != key)
                                     {
-                                        var item2 = tempRasterMatrix.Get(positionY, positionX - 1);
+                                        var leftCell = tempRasterMatrix.Get(positionY, positionX - 1);
 
-                                        item2.rightKey = item.leftKey;
-                                        tempRasterMatrix.Set(positionY, positionX - 1, item2);
+                                        leftCell.rightKey = cell.leftKey;
+                                        tempRasterMatrix.Set(positionY, positionX - 1, leftCell);
                                     }
 
-                                    item.leftKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    cell.leftKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                 }
                                 break;
 
@@ -704,9 +704,9 @@ namespace Phx.Components.Business
                                         positionY--;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.leftKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.leftKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.LeftBorder;
                                 }
                                 break;
@@ -718,18 +718,18 @@ namespace Phx.Components.Business
                                         positionY++;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
 
-                                    if (item.leftKey != 0 && item.leftKey != key)
+                                    if (cell.leftKey != 0 && cell.leftKey != key)
                                     {
-                                        var item2 = tempRasterMatrix.Get(positionY, positionX - 1);
+                                        var leftCell = tempRasterMatrix.Get(positionY, positionX - 1);
 
-                                        item2.rightKey = item.leftKey;
-                                        tempRasterMatrix.Set(positionY, positionX - 1, item2);
+                                        leftCell.rightKey = cell.leftKey;
+                                        tempRasterMatrix.Set(positionY, positionX - 1, leftCell);
                                     }
 
-                                    item.leftKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    cell.leftKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
 
                                     rasterFormShapeElementInfo.Border = RasterBorderType.LeftBorder;
                                 }
@@ -747,9 +747,9 @@ namespace Phx.Components.Business
                                         positionY--;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.rightKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.rightKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.RightBorder;
                                 }
                                 break;
@@ -760,9 +760,9 @@ namespace Phx.Components.Business
                                     {
                                         positionY++;
                                     }
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.rightKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.rightKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.RightBorder;
                                 }
                                 break;
@@ -778,8 +778,8 @@ namespace Phx.Components.Business
 
                                         if (rasterFormShapeElementInfo.LastDirectionY == DirectionKind.ToBottom && stepDirY < 0)
                                         {
-                                            var item1 = tempRasterMatrix.Get(positionY, positionX);
-                                            if (item1.rightKey != 0 && item1.rightKey != key)
+                                            var currentCell = tempRasterMatrix.Get(positionY, positionX);
+                                            if (currentCell.rightKey != 0 && currentCell.rightKey != key)
                                             {
                                                 positionY += stepDirY;
                                             }
@@ -790,19 +790,19 @@ namespace Phx.Components.Business
                                         }
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
                                     // Mirror of the left case: a foreign right border moves to the
                                     // left border of the cell to the right.
-                                    if (item.rightKey != 0 && item.rightKey != key)
+                                    if (cell.rightKey != 0 && cell.rightKey != key)
                                     {
-                                        var item2 = tempRasterMatrix.Get(positionY, positionX + 1);
+                                        var rightCell = tempRasterMatrix.Get(positionY, positionX + 1);
 
-                                        item2.leftKey = item.rightKey;
-                                        tempRasterMatrix.Set(positionY, positionX + 1, item2);
+                                        rightCell.leftKey = cell.rightKey;
+                                        tempRasterMatrix.Set(positionY, positionX + 1, rightCell);
                                     }
 
-                                    item.rightKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    cell.rightKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                 }
                                 break;
                             }
@@ -872,9 +872,9 @@ namespace Phx.Components.Business
                                             positionX += stepDirX;
                                         }
                                     }
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.topKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.topKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                 }
                                 break;
 
@@ -885,9 +885,9 @@ namespace Phx.Components.Business
                                         positionX--;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.topKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.topKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.TopBorder;
                                 }
                                 break;
@@ -899,9 +899,9 @@ namespace Phx.Components.Business
                                         positionX++;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.topKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.topKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.TopBorder;
                                 }
                                 break;
@@ -926,9 +926,9 @@ namespace Phx.Components.Business
                                         }
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.bottomKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.bottomKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                 }
                                 break;
 
@@ -939,9 +939,9 @@ namespace Phx.Components.Business
                                         positionX--;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.bottomKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.bottomKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.BottomBorder;
                                 }
                                 break;
@@ -953,9 +953,9 @@ namespace Phx.Components.Business
                                         positionX++;
                                     }
 
-                                    var item = tempRasterMatrix.Get(positionY, positionX);
-                                    item.bottomKey = key;
-                                    tempRasterMatrix.Set(positionY, positionX, item);
+                                    var cell = tempRasterMatrix.Get(positionY, positionX);
+                                    cell.bottomKey = key;
+                                    tempRasterMatrix.Set(positionY, positionX, cell);
                                     rasterFormShapeElementInfo.Border = RasterBorderType.BottomBorder;
                                 }
                                 break;
