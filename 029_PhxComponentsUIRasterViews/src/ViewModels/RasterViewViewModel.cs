@@ -637,13 +637,13 @@ public class RasterViewViewModel :
             // Left is -1 and RasterImage.HorizontalOffset is 24. A zero or negative offset is
             // passed straight through as a positive Left margin, and the raster offset is clamped
             // to 0.
-            double num = ((horizontalOffsetNdArea <= 0.0) ? (0.0 - horizontalOffsetNdArea) : ((0.0 - (horizontalOffsetNdArea - 0.0 - (int)((horizontalOffsetNdArea - 0.0) / NdAreaCellSize.Width) * NdAreaCellSize.Width))));
+            double leftMargin = ((horizontalOffsetNdArea <= 0.0) ? (0.0 - horizontalOffsetNdArea) : ((0.0 - (horizontalOffsetNdArea - 0.0 - (int)((horizontalOffsetNdArea - 0.0) / NdAreaCellSize.Width) * NdAreaCellSize.Width))));
             Thickness smoothScrollingOffsetForRasterImageInNdArea = SmoothScrollingOffsetForRasterImageInNdArea;
-            smoothScrollingOffsetForRasterImageInNdArea.Left = num;
+            smoothScrollingOffsetForRasterImageInNdArea.Left = leftMargin;
             SmoothScrollingOffsetForRasterImageInNdArea = smoothScrollingOffsetForRasterImageInNdArea;
             if (horizontalOffsetNdArea > 0.0)
             {
-                RasterImage.HorizontalOffset = horizontalOffsetNdArea - 0.0 + num;
+                RasterImage.HorizontalOffset = horizontalOffsetNdArea - 0.0 + leftMargin;
             }
             else
             {
@@ -1540,9 +1540,9 @@ public class RasterViewViewModel :
                 // which becomes a negative top margin. Example: offset 20 with cell height 6 gives
                 // 2, so Top is -2. Unlike the horizontal case, the full unsplit offset goes to the
                 // raster image.
-                double num = VerticalOffsetNdArea - (int)(VerticalOffsetNdArea / NdAreaCellSize.Height) * NdAreaCellSize.Height;
+                double subCellRemainder = VerticalOffsetNdArea - (int)(VerticalOffsetNdArea / NdAreaCellSize.Height) * NdAreaCellSize.Height;
                 Thickness smoothScrollingOffsetForRasterImageInNdArea = SmoothScrollingOffsetForRasterImageInNdArea;
-                smoothScrollingOffsetForRasterImageInNdArea.Top = 0.0 - num;
+                smoothScrollingOffsetForRasterImageInNdArea.Top = 0.0 - subCellRemainder;
                 SmoothScrollingOffsetForRasterImageInNdArea = smoothScrollingOffsetForRasterImageInNdArea;
                 IRasterImage rasterImage = RasterImage;
                 if (rasterImage != null)
@@ -2125,11 +2125,11 @@ public class RasterViewViewModel :
             return false;
         }
 
-        double num = (double)virtualPositionByStateIndexes.Value.X * NdAreaCellSize.Width;
+        double cellLeft = virtualPositionByStateIndexes.Value.X * NdAreaCellSize.Width;
         // Converts the virtual row to a top-down pixel position, matching the scroll viewer,
         // before testing it against the visible window. Only the cell's origin corner is tested.
-        double num2 = VirtualPanelSizeOfNdExecutionArea.Height - (double)virtualPositionByStateIndexes.Value.Y * NdAreaCellSize.Height;
-        if (num >= HorizontalOffsetNdArea && num <= HorizontalOffsetNdArea + ViewportWidthNdArea && num2 >= VerticalOffsetNdArea && num2 <= VerticalOffsetNdArea + ViewportHeightNdArea)
+        double cellTop = VirtualPanelSizeOfNdExecutionArea.Height - virtualPositionByStateIndexes.Value.Y * NdAreaCellSize.Height;
+        if (cellLeft >= HorizontalOffsetNdArea && cellLeft <= HorizontalOffsetNdArea + ViewportWidthNdArea && cellTop >= VerticalOffsetNdArea && cellTop <= VerticalOffsetNdArea + ViewportHeightNdArea)
         {
             return true;
         }
@@ -2570,10 +2570,10 @@ public class RasterViewViewModel :
                 // The upper column bound includes the horizontal state offset, because virtual
                 // columns are shifted right by it. Example: 100 needles with offset 4 clamps X to
                 // 103. With zero rows, Y ends up as -1.
-                int num = StateData.NrOfNeedles + RasterImage.HorizontalStateOffset;
-                if (currentMousePositionInVirtualRowColumnIndex_NotValidated.X >= num)
+                int columnEnd = StateData.NrOfNeedles + RasterImage.HorizontalStateOffset;
+                if (currentMousePositionInVirtualRowColumnIndex_NotValidated.X >= columnEnd)
                 {
-                    currentMousePositionInVirtualRowColumnIndex_NotValidated.X = num - 1;
+                    currentMousePositionInVirtualRowColumnIndex_NotValidated.X = columnEnd - 1;
                 }
             }
 
@@ -2623,61 +2623,61 @@ public class RasterViewViewModel :
         // per needle or row. Below the smallest supported zoom it falls back to 1. If no supported
         // zoom exceeds the ratio, the raw ratio is kept and then clamped to 1..100. The smaller of
         // the two axes wins, so the whole pattern fits.
-        double num = width / nrOfNeedles;
+        double horizontalZoom = width / nrOfNeedles;
         for (int i = 0; i < KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES.Length; i++)
         {
-            if (num < (double)KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES[i])
+            if (horizontalZoom < KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES[i])
             {
                 if (i - 1 >= 0 && i - 1 < KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES.Length)
                 {
-                    num = KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES[i - 1];
+                    horizontalZoom = KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES[i - 1];
                     break;
                 }
 
-                num = 1.0;
+                horizontalZoom = 1.0;
                 break;
             }
         }
 
-        if (num > 100.0)
+        if (horizontalZoom > 100.0)
         {
-            num = 100.0;
+            horizontalZoom = 100.0;
         }
 
-        if (num < 1.0)
+        if (horizontalZoom < 1.0)
         {
-            num = 1.0;
+            horizontalZoom = 1.0;
         }
 
         double height = viewportSize.Height;
         int nrOfRows = StateData.NrOfRows;
-        double num2 = height / nrOfRows;
+        double verticalZoom = height / nrOfRows;
         for (int j = 0; j < KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES.Length; j++)
         {
-            if (num2 < (double)KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES[j])
+            if (verticalZoom < KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES[j])
             {
                 if (j - 1 >= 0 && j - 1 < KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES.Length)
                 {
-                    num2 = KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES[j - 1];
+                    verticalZoom = KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES[j - 1];
                     break;
                 }
 
-                num2 = 1.0;
+                verticalZoom = 1.0;
                 break;
             }
         }
 
-        if (num2 > 100.0)
+        if (verticalZoom > 100.0)
         {
-            num2 = 100.0;
+            verticalZoom = 100.0;
         }
 
-        if (num2 < 1.0)
+        if (verticalZoom < 1.0)
         {
-            num2 = 1.0;
+            verticalZoom = 1.0;
         }
 
-        return Math.Min(num, num2);
+        return Math.Min(horizontalZoom, verticalZoom);
     }
 
     private void SetZoomDependentRowSeparatorHeight()
@@ -2717,32 +2717,32 @@ public class RasterViewViewModel :
         // direction until a value in SUPPORTED_ZOOM_VALUES is found. The loop ends only when such
         // a value exists in the chosen direction. The value that finally applies is whatever the
         // raster image reports back.
-        int num = (int)srcZoomValue;
-        if (num <= 0)
+        int candidateZoom = (int)srcZoomValue;
+        if (candidateZoom <= 0)
         {
-            num = 1;
+            candidateZoom = 1;
         }
 
-        if (num > 100)
+        if (candidateZoom > 100)
         {
-            num = 100;
+            candidateZoom = 100;
         }
 
         while (true)
         {
-            if (KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES.Contains(num))
+            if (KnitVectorCacheOptions.SUPPORTED_ZOOM_VALUES.Contains(candidateZoom))
             {
-                SetRasterImageZoom(out srcZoomValue, num);
+                SetRasterImageZoom(out srcZoomValue, candidateZoom);
                 break;
             }
 
             if (zoomUp)
             {
-                num++;
+                candidateZoom++;
             }
             else
             {
-                num--;
+                candidateZoom--;
             }
         }
     }
