@@ -53,12 +53,12 @@ internal class ControlDataSintralFunction : ControlDataBase, IControlDataSintral
     }
 
     public override YElement Save(IStorageSchema schema, YElement targetNode) {
-        int v = schema[StorageDataIdentifier.dataset134];
+        int version = schema[StorageDataIdentifier.dataset134];
 
-        if (v != -1) {
-            switch (v) {
+        if (version != -1) {
+            switch (version) {
                 case 1: {
-                        Save(v, targetNode);
+                        Save(version, targetNode);
                         // The key is written as an int; auto and transparent rows write none.
                         if (!(isAuto || isTransparent)) {
                             targetNode.SetAttributeValue("c0", (int)key.Key);
@@ -66,7 +66,7 @@ internal class ControlDataSintralFunction : ControlDataBase, IControlDataSintral
                         break;
                     }
                 default:
-                    throw new System.Data.VersionNotFoundException(GetType().FullName + ": " + v.ToString());
+                    throw new System.Data.VersionNotFoundException(GetType().FullName + ": " + version.ToString());
             }
             return targetNode.HasElementsOrAttributesExceptV ? targetNode : null;
         }
@@ -75,9 +75,9 @@ internal class ControlDataSintralFunction : ControlDataBase, IControlDataSintral
     }
 
     public override bool Load(YElement node) {
-        int v = node.VersionAttribute();
+        int version = node.VersionAttribute();
 
-        switch (v) {
+        switch (version) {
             case -1:
                 FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                 return false;
@@ -138,8 +138,8 @@ internal class ControlDataSintralFunction : ControlDataBase, IControlDataSintral
         var postCmp = ControlDataBase.BaseIsEqual(this, other);
         if (postCmp != CompareResult.CheckForDetails)
             return postCmp == CompareResult.Equal;
-        var a = (ControlDataSintralFunction)other;
+        var otherFunction = (ControlDataSintralFunction)other;
         // Compares the raw key numbers after the base check on the shared flags.
-        return key.Key == a.key.Key;
+        return key.Key == otherFunction.key.Key;
     }
 }
