@@ -334,7 +334,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                     return null;
                 }
 
-                var knittingRangeArea1 = new GradingCalculationKnittingRanges(firstKnittingRow, lastKnittingRow, stitchDensityViewModel, knittingRangePlacementData.ZIndex, knittingRangePlacementData)
+                var wholeArea = new GradingCalculationKnittingRanges(firstKnittingRow, lastKnittingRow, stitchDensityViewModel, knittingRangePlacementData.ZIndex, knittingRangePlacementData)
                 {
                     HeightInStitches = knittingRangePlacementData.KnittingHeight.HeightInStitches,
                     IsRoundedOnTours = knittingRangeTypeTableitem.IsRoundedOnTours,
@@ -342,28 +342,28 @@ namespace Phx.Components.Business.SingleShapeBusiness
                     KnittingRangeType = knittingRangePlacementData.KnittingRangeViewModel
 
                 };
-                gradingCalculationKnittingRangesList.Add(knittingRangeArea1);
-                knittingRangeArea.Areas.Add(new KeyValuePair<ITableItemKnittingRangeViewModel, GradingCalculationKnittingRanges>(knittingRangeTypeTableitem, knittingRangeArea1));
+                gradingCalculationKnittingRangesList.Add(wholeArea);
+                knittingRangeArea.Areas.Add(new KeyValuePair<ITableItemKnittingRangeViewModel, GradingCalculationKnittingRanges>(knittingRangeTypeTableitem, wholeArea));
 
                 return knittingRangeArea;
             }
             else
             {
-                int num1 = 0;
+                int subAreaIndex = 0;
                 var isInside = knittingRangePlacementData.IsInside;
-                int num2 = 0;
+                int filledHeight = 0;
                 var knittingRangeTypeTable = SingleShapeDataViewModel.ShapeCollectionViewModel.GradingDataViewModel.TableKnittingRangeViewModel;
                 var currentKnittingRow = isInside ? lastKnittingRow : firstKnittingRow;
                 // The list of sub-range heights is repeated in turn until the whole knitting
                 // height is filled.
-                while (num2 < knittingRangePlacementData.KnittingHeight.HeightInStitches)
+                while (filledHeight < knittingRangePlacementData.KnittingHeight.HeightInStitches)
                 {
                     for (var index = 0; index < knittingRangePlacementData.SubKnittingRangeTypeHeightsNew.Count(); ++index)
                     {
                         // Inside placements build from the top row downward, so the sub-ranges are
                         // taken in reverse order to keep their order on the knitted piece.
-                        int index1 = isInside ? knittingRangePlacementData.SubKnittingRangeTypeHeightsNew.Count() - index - 1 : index;
-                        var stitchTypeKey = knittingRangePlacementData.SubKnittingRangeTypeHeightsNew.ElementAt(index1).Key;
+                        int subRangeIndex = isInside ? knittingRangePlacementData.SubKnittingRangeTypeHeightsNew.Count() - index - 1 : index;
+                        var stitchTypeKey = knittingRangePlacementData.SubKnittingRangeTypeHeightsNew.ElementAt(subRangeIndex).Key;
                         var subKnittingRangetypeHeight = knittingRangePlacementData.SubKnittingRangeTypeHeightsNew.First(p => p.Key.Key == stitchTypeKey.Key);
                         var itemKnittingRangeViewModel = knittingRangeTypeTable.Items.FirstOrDefault(itm => itm.Key.Equals(subKnittingRangetypeHeight.Key));
                         if (itemKnittingRangeViewModel == null)
@@ -375,45 +375,45 @@ namespace Phx.Components.Business.SingleShapeBusiness
 
                         var stitchDensityViewModel = itemKnittingRangeViewModel.StitchDensityViewModel ?? SingleShapeDataViewModel.FabricPieceViewModel.StitchDensityPatternViewModel;
                         // The sub-area index counts over all repetitions and starts at 1.
-                        ++num1;
+                        ++subAreaIndex;
 
                         // The last sub-area is cut so the total never passes the knitting height.
                         // For example, height 10 with sub-heights 4 and 4 gives 4, 4 and then 2.
                         var heightInStitchesOfSubarea =
-                            ((num2 + subKnittingRangetypeHeight.HeightInStitches) > knittingRangePlacementData.KnittingHeight.HeightInStitches)
-                            ? knittingRangePlacementData.KnittingHeight.HeightInStitches - num2
+                            ((filledHeight + subKnittingRangetypeHeight.HeightInStitches) > knittingRangePlacementData.KnittingHeight.HeightInStitches)
+                            ? knittingRangePlacementData.KnittingHeight.HeightInStitches - filledHeight
                             : subKnittingRangetypeHeight.HeightInStitches;
 
                         if (isInside)
                         {
-                            var knittingRangeArea1 = new GradingCalculationKnittingRanges(currentKnittingRow - heightInStitchesOfSubarea + 1, currentKnittingRow, stitchDensityViewModel, knittingRangePlacementData.ZIndex, knittingRangePlacementData)
+                            var subArea = new GradingCalculationKnittingRanges(currentKnittingRow - heightInStitchesOfSubarea + 1, currentKnittingRow, stitchDensityViewModel, knittingRangePlacementData.ZIndex, knittingRangePlacementData)
                             {
                                 HeightInStitches = heightInStitchesOfSubarea,
                                 IsRoundedOnTours = itemKnittingRangeViewModel.IsRoundedOnTours,
-                                IndexofSubArea = num1,
+                                IndexofSubArea = subAreaIndex,
                                 GroupGuid = knittingRangePlacementData.Id,
                                 KnittingRangeType = itemKnittingRangeViewModel
                             };
-                            gradingCalculationKnittingRangesList.Add(knittingRangeArea1);
+                            gradingCalculationKnittingRangesList.Add(subArea);
                             currentKnittingRow -= subKnittingRangetypeHeight.HeightInStitches;
                         }
                         else
                         {
-                            var knittingRangeArea1 = new GradingCalculationKnittingRanges(currentKnittingRow, currentKnittingRow + heightInStitchesOfSubarea - 1, stitchDensityViewModel, knittingRangePlacementData.ZIndex, knittingRangePlacementData)
+                            var subArea = new GradingCalculationKnittingRanges(currentKnittingRow, currentKnittingRow + heightInStitchesOfSubarea - 1, stitchDensityViewModel, knittingRangePlacementData.ZIndex, knittingRangePlacementData)
                             {
                                 HeightInStitches = heightInStitchesOfSubarea,
                                 IsRoundedOnTours = itemKnittingRangeViewModel.IsRoundedOnTours,
-                                IndexofSubArea = num1,
+                                IndexofSubArea = subAreaIndex,
                                 GroupGuid = knittingRangePlacementData.Id,
                                 KnittingRangeType = itemKnittingRangeViewModel
                             };
-                            gradingCalculationKnittingRangesList.Add(knittingRangeArea1);
+                            gradingCalculationKnittingRangesList.Add(subArea);
                             currentKnittingRow += heightInStitchesOfSubarea;
                         }
-                        num2 += subKnittingRangetypeHeight.HeightInStitches;
+                        filledHeight += subKnittingRangetypeHeight.HeightInStitches;
                         // Leaving the inner loop here ends the outer loop too, since the same
                         // check controls it.
-                        if (num2 >= knittingRangePlacementData.KnittingHeight.HeightInStitches)
+                        if (filledHeight >= knittingRangePlacementData.KnittingHeight.HeightInStitches)
                         {
                             break;
                         }
