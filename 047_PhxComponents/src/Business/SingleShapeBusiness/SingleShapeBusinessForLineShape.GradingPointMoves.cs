@@ -425,8 +425,7 @@ namespace Phx.Components.Business.SingleShapeBusiness
                 var areas = gradingCalculationKnittingRangesList.OrderBy(item => item.FirstSpecificRow).ToList();
                 foreach (var area in areas)
                 {
-                    var knittingRangeTypeTableitem1 = area.KnittingRangeType;
-                    knittingRangeArea.Areas.Add(new KeyValuePair<ITableItemKnittingRangeViewModel, GradingCalculationKnittingRanges>(knittingRangeTypeTableitem1, area));
+                    knittingRangeArea.Areas.Add(new KeyValuePair<ITableItemKnittingRangeViewModel, GradingCalculationKnittingRanges>(area.KnittingRangeType, area));
                 }
             }
 
