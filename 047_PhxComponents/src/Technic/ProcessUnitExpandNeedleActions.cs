@@ -154,12 +154,12 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
 
         // The additional front and rear racking values are carried only on four-bed machines that
         // allow racking on that additional bed.
-        bool isRear2 = MachineData.Attrib.NeedleBed.Count == 4 && MachineData.Attrib.NeedleBed.MaxRackAdditionalBedFront > 0;
-        bool isRear4 = MachineData.Attrib.NeedleBed.Count == 4 && MachineData.Attrib.NeedleBed.MaxRackAdditionalBedRear > 0;
+        bool hasAdditionalFrontRacking = MachineData.Attrib.NeedleBed.Count == 4 && MachineData.Attrib.NeedleBed.MaxRackAdditionalBedFront > 0;
+        bool hasAdditionalRearRacking = MachineData.Attrib.NeedleBed.Count == 4 && MachineData.Attrib.NeedleBed.MaxRackAdditionalBedRear > 0;
         RackingTypeKind? lastRackingType = null;
-        sbyte? lastFrontValue =null;
-        sbyte? lastFrontValue2 = null;
-        sbyte? lastRearValue2 = null;
+        sbyte? lastRearValue =null;
+        sbyte? lastAdditionalFrontValue = null;
+        sbyte? lastAdditionalRearValue = null;
         foreach (IRowData origRow in SinglePattern.DesignState.Rows)
         {
             // Existing target rows are reused first. When the design has more rows than the target
@@ -240,7 +240,7 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                         // not reach keep Stitch.
                         nActRw.Fill(0, maxNumNeedles, NeedleActionId.Stitch);
 
-                        int origStartNeedle1 = 0;
+                        int needleShift = 0;
                         if (rear != 0 && needleDataKind == NeedleDataKind.NeedleActionRear)
                         {
                             ((IDangerousTryGetInternalNeedleDataBuffer<NeedleActionId>)copyRow.GetOrDefault(NeedleDataKind.NeedleActionFront)).TryGetInternalBuffer(out NeedleActionId[] origBufferNeedleActionsFront);
@@ -263,18 +263,18 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                                 }
                             }
 
-                            origStartNeedle1 = rear;
+                            needleShift = rear;
                         }
 
                         // A positive offset skips the first needles of the source, and a negative
                         // one shifts the target right. Example: offset -2 copies source 0.. to
                         // target 2..; offset 2 copies source 2.. to target 0.., Length-2 values in
                         // both cases.
-                        int origStartNeedle2 = Math.Max(0, origStartNeedle1);
-                        int targetStartNeedle = Math.Max(0, -origStartNeedle1);
-                        int cntNeeded = Math.Min(nActOfOrig.Length, nActOfOrig.Length - Math.Abs(origStartNeedle1));
+                        int startNeedle = Math.Max(0, needleShift);
+                        int targetStartNeedle = Math.Max(0, -needleShift);
+                        int cntNeeded = Math.Min(nActOfOrig.Length, nActOfOrig.Length - Math.Abs(needleShift));
 
-                        nActRw.CopyFrom(targetStartNeedle, nActOfOrig, origStartNeedle2, cntNeeded);
+                        nActRw.CopyFrom(targetStartNeedle, nActOfOrig, startNeedle, cntNeeded);
                         copyRow.Set(needleDataKind, nActRw);
 
                         // Do not set the colors, we will fill it later.
@@ -302,12 +302,12 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                             // The span start is shifted by the same offset as the needle actions
                             // (left for a positive offset, right for a negative one), clamped to
                             // needle 0.
-                            origStartNeedle2 = Math.Max(0, origSpan.Start - origStartNeedle1);
+                            startNeedle = Math.Max(0, origSpan.Start - needleShift);
                             // The shifted span is cut where the copied needle actions end; a span
                             // shifted wholly out of the row gives a count of zero or less.
-                            cntNeeded = Math.Min(origSpan.Start + origSpan.Count - origStartNeedle1, nActOfOrig.Length) - origStartNeedle2;
+                            cntNeeded = Math.Min(origSpan.Start + origSpan.Count - needleShift, nActOfOrig.Length) - startNeedle;
 
-                            ((INeedleDataColorIndexRw)nColorCisRw).Fill(origStartNeedle2,
+                            ((INeedleDataColorIndexRw)nColorCisRw).Fill(startNeedle,
                                                                         cntNeeded, 
 #pragma warning disable CS8625
                                                                         (Key16)0);
@@ -327,13 +327,13 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                         {
                             INeedleDataBaseRw nDataRw = copyRow.GetOrDefault(needleDataKind).GetWriteable();
 
-                            int origStart1 = 0;
+                            int needleShift = 0;
                             if (rear != 0)
                             {
                                 if (needleDataKind == NeedleDataKind.ColorIndexRear /* || needleDataKind == NeedleDataKind.BackColorIndex || 
                                     needleDataKind == NeedleDataKind.BackIndex: other version */)
                                 {
-                                    origStart1 = rear;
+                                    needleShift = rear;
 
                                     if (needleDataKind == NeedleDataKind.ColorIndexRear)
                                     {
@@ -346,13 +346,13 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                             // In this branch a positive offset moves the target start and a
                             // negative one moves the source start. This is the opposite direction
                             // from the needle-action case.
-                            int targetStartNeedle2 = Math.Max(0, origStart1);
-                            int origStartNeedle2 = Math.Max(0, -origStart1);
-                            int cntNeeded = Math.Min(nData.Length, nData.Length - Math.Abs(origStart1));
+                            int sourceStartNeedle = Math.Max(0, needleShift);
+                            int targetStartNeedle = Math.Max(0, -needleShift);
+                            int cntNeeded = Math.Min(nData.Length, nData.Length - Math.Abs(needleShift));
 
-                            nDataRw.CopyFrom(origStartNeedle2,
+                            nDataRw.CopyFrom(targetStartNeedle,
                                              nData,
-                                             targetStartNeedle2,
+                                             sourceStartNeedle,
                                              cntNeeded);
 
                             copyRow.Set(needleDataKind, nDataRw);
@@ -404,44 +404,44 @@ public class ProcessUnitExpandNeedleActions : ProcessUnitExpandedBase, IProcessU
                 copyRow.Set(ControlDataKind.RackingRearType, row);
             }
            
-            var value1 = copyRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value;
-            if (value1.HasValue)
+            var rearValue = copyRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).Value;
+            if (rearValue.HasValue)
             {
-                lastFrontValue = value1;
+                lastRearValue = rearValue;
             }
-            else if (lastFrontValue.HasValue)
+            else if (lastRearValue.HasValue)
             {
                 IControlDataRackingRearValueRw rearValueRw = copyRow.GetOrDefault<IControlDataRackingRearValue>(ControlDataKind.RackingRearValue).GetWriteable();
-                rearValueRw.SetValue(lastFrontValue.Value);
+                rearValueRw.SetValue(lastRearValue.Value);
                 copyRow.Set(ControlDataKind.RackingRearValue, rearValueRw);
             }
 
-            if (isRear2)
+            if (hasAdditionalFrontRacking)
             {
-                var value2 =  copyRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).Value;
-                if (value2.HasValue)
+                var additionalFrontValue =  copyRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).Value;
+                if (additionalFrontValue.HasValue)
                 {
-                    lastFrontValue2 = value2;
+                    lastAdditionalFrontValue = additionalFrontValue;
                 }
-                else if (lastFrontValue2.HasValue)
+                else if (lastAdditionalFrontValue.HasValue)
                 {
                     IControlDataRackingAdditionalFrontValueRw addFrontRw = copyRow.GetOrDefault<IControlDataRackingAdditionalFrontValue>(ControlDataKind.RackingAdditionalFrontValue).GetWriteable();
-                    addFrontRw.SetValue(lastFrontValue2.Value);
+                    addFrontRw.SetValue(lastAdditionalFrontValue.Value);
                     copyRow.Set(ControlDataKind.RackingAdditionalFrontValue, addFrontRw);
                 }
             }
 
-            if (isRear4)
+            if (hasAdditionalRearRacking)
             {
-                var value3 =  copyRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).Value;
-                if (value3.HasValue)
+                var additionalRearValue =  copyRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).Value;
+                if (additionalRearValue.HasValue)
                 {
-                    lastRearValue2 = value3;
+                    lastAdditionalRearValue = additionalRearValue;
                 }
-                else if (lastRearValue2.HasValue)
+                else if (lastAdditionalRearValue.HasValue)
                 {
                     IControlDataRackingAdditionalRearValueRw addRearRw = copyRow.GetOrDefault<IControlDataRackingAdditionalRearValue>(ControlDataKind.RackingAdditionalRearValue).GetWriteable();
-                    addRearRw.SetValue(lastRearValue2.Value);
+                    addRearRw.SetValue(lastAdditionalRearValue.Value);
                     copyRow.Set(ControlDataKind.RackingAdditionalRearValue, addRearRw);
                 }
             }
