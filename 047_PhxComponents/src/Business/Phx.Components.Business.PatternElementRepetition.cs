@@ -93,11 +93,11 @@ namespace Phx.Components.Business
 
                 moduleRegionHost.Module = SourceModule;
 
-                var stateData1 = ( IsDesign ? moduleRegionHost.GetActiveRegionizedDesignModule() : moduleRegionHost.GetActiveRegionizedModule() )?.StateData;
+                var activeStateData = ( IsDesign ? moduleRegionHost.GetActiveRegionizedDesignModule() : moduleRegionHost.GetActiveRegionizedModule() )?.StateData;
 
-                foreach ( ModuleRegionKind value in Enum.GetValues(typeof(ModuleRegionKind)) )
+                foreach ( ModuleRegionKind regionKind in Enum.GetValues(typeof(ModuleRegionKind)) )
                 {
-                    if ( ( stateData = ( IsDesign ? moduleRegionHost.GetRegionizedDesignModule(value) : moduleRegionHost.GetRegionizedModule(value) )?.StateData ) != null )
+                    if ( ( stateData = ( IsDesign ? moduleRegionHost.GetRegionizedDesignModule(regionKind) : moduleRegionHost.GetRegionizedModule(regionKind) )?.StateData ) != null )
                     {
                         var checkResult = CheckRepetitionElement(stateData);
 
@@ -109,7 +109,7 @@ namespace Phx.Components.Business
                         // taken only from the region whose state data is the same instance the
                         // host returned for the active region. Other regions add their messages
                         // and validity only.
-                        if ( stateData1 == stateData )
+                        if ( activeStateData == stateData )
                         {
                             RepetitionCalculator = checkResult.RepetitionCalculator;
 
@@ -142,21 +142,21 @@ namespace Phx.Components.Business
 
             // Marks from all rows are merged into one distinct set. Positions and row counts are
             // lost, so only which kinds of mark occur can decide the repeat kind.
-            var set = stateData.Rows.Select(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks))
+            var distinctMarks = stateData.Rows.Select(a => a.GetOrDefault<INeedleDataRangeMarks>(NeedleDataKind.NeedleRangeMarks))
                                .SelectMany(a => a.Occurrences).ToHashSet();
 
             // None appears on unmarked needles and must not count as a mark.
-            set.Remove(NeedleRangeMark.None);
+            distinctMarks.Remove(NeedleRangeMark.None);
 
             // The number of distinct occupancy marks chooses the kind. No marks gives Invalid with
             // a message, one mark gives Simply, and two marks give an Aran kind decided by the
             // start/end marks. Any other count leaves the type Invalid.
-            var list1 = set.Where(a => a is NeedleRangeMark.RepeatRange1 or NeedleRangeMark.RepeatRange2).ToList();
+            var occupancyMarks = distinctMarks.Where(a => a is NeedleRangeMark.RepeatRange1 or NeedleRangeMark.RepeatRange2).ToList();
 
             // With two occupancy marks, no start/end marks gives SimplyAran and both give
             // ComplexAran. Exactly one start/end mark reports the missing one below and leaves the
             // type Invalid.
-            var list2 = set.Where(a => a is NeedleRangeMark.StartRange or NeedleRangeMark.ChangeNeedleActionEnd).ToList();
+            var startEndMarks = distinctMarks.Where(a => a is NeedleRangeMark.StartRange or NeedleRangeMark.ChangeNeedleActionEnd).ToList();
 
             ModuleRegionKind? moduleRegionKind = null;
 
@@ -169,7 +169,7 @@ namespace Phx.Components.Business
 
             result.RepetitionType = RepetitionType.Invalid;
 
-            if ( list1.Count == 0 )
+            if ( occupancyMarks.Count == 0 )
             {
                 if ( IsDesign )
                 {
@@ -213,23 +213,23 @@ namespace Phx.Components.Business
                     }
                 }
             }
-            else if ( list1.Count == 1 )
+            else if ( occupancyMarks.Count == 1 )
             {
                 result.RepetitionType = RepetitionType.Simply;
             }
-            else if ( list1.Count == 2 )
+            else if ( occupancyMarks.Count == 2 )
             {
-                if ( list2.Count == 0 )
+                if ( startEndMarks.Count == 0 )
                 {
                     result.RepetitionType = RepetitionType.SimplyAran;
                 }
-                else if ( list2.Count == 2 )
+                else if ( startEndMarks.Count == 2 )
                 {
                     result.RepetitionType = RepetitionType.ComplexAran;
                 }
                 else
                 {
-                    if ( !list2.Contains(NeedleRangeMark.StartRange) )
+                    if ( !startEndMarks.Contains(NeedleRangeMark.StartRange) )
                     {
                         if ( IsDesign )
                         {
@@ -288,7 +288,7 @@ namespace Phx.Components.Business
                         }
                     }
 
-                    if ( !list2.Contains(NeedleRangeMark.ChangeNeedleActionEnd) )
+                    if ( !startEndMarks.Contains(NeedleRangeMark.ChangeNeedleActionEnd) )
                     {
                         if ( IsDesign )
                         {
