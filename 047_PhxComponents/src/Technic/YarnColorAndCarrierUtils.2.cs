@@ -1707,12 +1707,12 @@ namespace Phx.Components.Technic
         containsKnitting |= SpanType.naIsKnitting[na];
       }
 
-      int a = containsKnitting ? 1 : 0;
-      int b = containsTransfer ? 1 : 0;
-      int e = containsDrop ? 1 : 0;
+      int knittingIndex = containsKnitting ? 1 : 0;
+      int transferIndex = containsTransfer ? 1 : 0;
+      int dropIndex = containsDrop ? 1 : 0;
       // The content class is looked up from the presence of knitting, transfer and drop actions.
       // The four-bed presence is returned separately.
-      spanContens = SpanType.contensTable[a, b, e];
+      spanContens = SpanType.contensTable[knittingIndex, transferIndex, dropIndex];
     }
 
     /// <summary>
