@@ -28,21 +28,21 @@ namespace Phx.Components.Business
       // The buffer has a one-pixel border: bitmap pixel (x-1, y-1) lands at (x, y), and the border
       // cells stay 0. That keeps the outside connected for the corner fill below.
       byte[] pixels = new byte[enlargedWidth * enlargedHeight];
-      byte index1 = 2;
-      byte index2 = 3;
-      for (int index3 = 1; index3 < enlargedHeight - 1; ++index3)
+      byte matchedMark = 2;
+      byte outsideMark = 3;
+      for (int y = 1; y < enlargedHeight - 1; ++y)
       {
-        for (int index4 = 1; index4 < enlargedWidth - 1; ++index4)
+        for (int x = 1; x < enlargedWidth - 1; ++x)
         {
           // The loops stop one short of each edge, so enlargedWidth and enlargedHeight must be at
           // least the bitmap size plus 2.
-          if (colors.Contains(bitmap.GetPixel(index4 - 1, index3 - 1)))
-            pixels[index3 * enlargedWidth + index4] = index1;
+          if (colors.Contains(bitmap.GetPixel(x - 1, y - 1)))
+            pixels[y * enlargedWidth + x] = matchedMark;
         }
       }
       // The seed is shifted by one to match the border offset. Only pixels of the matching colours
       // joined to the seed get targetIndex.
-      Fill4Stack(position.X + 1, position.Y + 1, index1, targetIndex, pixels, enlargedWidth, enlargedHeight);
+      Fill4Stack(position.X + 1, position.Y + 1, matchedMark, targetIndex, pixels, enlargedWidth, enlargedHeight);
 
       for (int i = 0; i < pixels.Length; ++i)
       {
@@ -51,13 +51,13 @@ namespace Phx.Components.Business
       }
       // Flood from the zero border corner marks everything reachable from outside as 3.
       // targetIndex must differ from 0 and 3, or the two fills mix.
-      Fill4Stack(0, 0, 0, index2, pixels, enlargedWidth, enlargedHeight);
+      Fill4Stack(0, 0, 0, outsideMark, pixels, enlargedWidth, enlargedHeight);
 
       // Anything the outside fill could not reach becomes targetIndex, so holes enclosed by the
       // area are filled in as well.
       for (int i = 0; i < pixels.Length; ++i)
       {
-        if (pixels[i] != index2)
+        if (pixels[i] != outsideMark)
           pixels[i] = targetIndex;
       }
 
@@ -72,15 +72,15 @@ namespace Phx.Components.Business
       double x = offset.X;
       double y = offset.Y;
       // Needs at least one direction; an empty list throws here.
-      IFabricPieceBusinessBase.Direction direction1 = directions[0];
+      IFabricPieceBusinessBase.Direction previousDirection = directions[0];
       for (int index = 0; index < directions.Count; ++index)
       {
-        IFabricPieceBusinessBase.Direction direction2 = directions[index];
+        IFabricPieceBusinessBase.Direction direction = directions[index];
         // A corner is recorded at the current position, before the step that turns. For example,
         // Right, Right, Top from (0,0) gives (0,0), (2,0), (2,1).
-        if (direction2 != direction1)
+        if (direction != previousDirection)
           pointList.Add(new System.Windows.Point(x, y));
-        switch (direction2)
+        switch (direction)
         {
           case IFabricPieceBusinessBase.Direction.Bottom:
             --y;
@@ -131,23 +131,23 @@ namespace Phx.Components.Business
       double tolerance,
       ref List<int> pointIndexsToKeep)
     {
-      double num1 = 0.0;
-      int num2 = 0;
+      double maxDistance = 0.0;
+      int farthestIndex = 0;
       for (int index = firstPoint; index < lastPoint; ++index)
       {
         double distance = FabricPieceBusinessForGrading.PerpendicularDistance(points[firstPoint], points[lastPoint], points[index]);
-        if (distance > num1)
+        if (distance > maxDistance)
         {
-          num1 = distance;
-          num2 = index;
+          maxDistance = distance;
+          farthestIndex = index;
         }
       }
-      // num2 stays 0 when no point is farther than 0, so there is nothing to split on.
-      if (num1 <= tolerance || num2 == 0)
+      // farthestIndex stays 0 when no point is farther than 0, so there is nothing to split on.
+      if (maxDistance <= tolerance || farthestIndex == 0)
         return;
-      pointIndexsToKeep.Add(num2);
-      FabricPieceBusinessForGrading.DouglasPeuckerReduction(points, firstPoint, num2, tolerance, ref pointIndexsToKeep);
-      FabricPieceBusinessForGrading.DouglasPeuckerReduction(points, num2, lastPoint, tolerance, ref pointIndexsToKeep);
+      pointIndexsToKeep.Add(farthestIndex);
+      FabricPieceBusinessForGrading.DouglasPeuckerReduction(points, firstPoint, farthestIndex, tolerance, ref pointIndexsToKeep);
+      FabricPieceBusinessForGrading.DouglasPeuckerReduction(points, farthestIndex, lastPoint, tolerance, ref pointIndexsToKeep);
     }
 
     private static double PerpendicularDistance(
@@ -157,9 +157,9 @@ namespace Phx.Components.Business
     {
       // This is the triangle area from the shoelace formula; twice the area over the base gives
       // the height. For (0,0), (4,0), (2,3): area 6, base 4, distance 3.
-      double num1 = Math.Abs(0.5 * (point1.X * point2.Y + point2.X * point.Y + point.X * point1.Y - point2.X * point1.Y - point.X * point2.Y - point1.X * point.Y));
-      double num2 = Math.Sqrt(Math.Pow(point1.X - point2.X, 2.0) + Math.Pow(point1.Y - point2.Y, 2.0));
-      return num1 / num2 * 2.0;
+      double triangleArea = Math.Abs(0.5 * (point1.X * point2.Y + point2.X * point.Y + point.X * point1.Y - point2.X * point1.Y - point.X * point2.Y - point1.X * point.Y));
+      double baseLength = Math.Sqrt(Math.Pow(point1.X - point2.X, 2.0) + Math.Pow(point1.Y - point2.Y, 2.0));
+      return triangleArea / baseLength * 2.0;
     }
 
     #endregion
