@@ -26,39 +26,39 @@ public class ControlDataKnittingSystemViewModel
     {
         // Each choice needs its own control data instance, so nine separate instances are
         // requested.
-        var item0 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
-        var item1 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
-        var item2 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
-        var item3 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
-        var item4 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
-        var item5 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
-        var item6 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
-        var item7 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
-        var item8 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
+        var systemS0 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
+        var systemS1 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
+        var systemS2 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
+        var systemS3 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
+        var systemS4 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
+        var systemS5 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
+        var systemS6 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
+        var ycaWithOverrunPath = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
+        var ycaWithoutOverrunPath = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingSystemRw>();
 
-        item0.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S0);
-        item1.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S1);
-        item2.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S2);
-        item3.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S3);
-        item4.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S4);
-        item5.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S5);
-        item6.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S6);
-        item7.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.YCAWithOverrunPath);
-        item8.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.YCAWithoutOverrunPath);
+        systemS0.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S0);
+        systemS1.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S1);
+        systemS2.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S2);
+        systemS3.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S3);
+        systemS4.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S4);
+        systemS5.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S5);
+        systemS6.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.S6);
+        ycaWithOverrunPath.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.YCAWithOverrunPath);
+        ycaWithoutOverrunPath.SetKnittingSystemInstruction(IControlDataEnums.KnittingSystem.YCAWithoutOverrunPath);
             
         // The menu order differs from the creation order: S1 to S6 first, then S0, then the two
         // YCA choices. Reordering this list changes the order shown to the user.
         return
         [
-            this.CreateNewItem(item1),
-            this.CreateNewItem(item2),
-            this.CreateNewItem(item3),
-            this.CreateNewItem(item4),
-            this.CreateNewItem(item5),
-            this.CreateNewItem(item6),
-            this.CreateNewItem(item0),
-            this.CreateNewItem(item7),
-            this.CreateNewItem(item8)
+            this.CreateNewItem(systemS1),
+            this.CreateNewItem(systemS2),
+            this.CreateNewItem(systemS3),
+            this.CreateNewItem(systemS4),
+            this.CreateNewItem(systemS5),
+            this.CreateNewItem(systemS6),
+            this.CreateNewItem(systemS0),
+            this.CreateNewItem(ycaWithOverrunPath),
+            this.CreateNewItem(ycaWithoutOverrunPath)
         ];
     }
 
