@@ -19,7 +19,7 @@ internal static class RepositorySortHelper
 	{
 		// SortIndex difference is the fallback result. It is kept whenever the property case does
 		// not apply or a compared value is missing.
-		int num = leftItem.SortIndex - rightItem.SortIndex;
+		int result = leftItem.SortIndex - rightItem.SortIndex;
 		// Items from different folders are compared by SortIndex only, though leftItem's folder
 		// can still reverse that result.
 		if (leftItem.ParentFolder.Equals(rightItem.ParentFolder))
@@ -36,13 +36,13 @@ internal static class RepositorySortHelper
 			{
 				// Ordinal comparison, so uppercase letters sort before lowercase and the current
 				// culture has no effect.
-				num = string.Compare(leftItem.Name, rightItem.Name, StringComparison.Ordinal);
+				result = string.Compare(leftItem.Name, rightItem.Name, StringComparison.Ordinal);
 				break;
 			}
 			case SortPropertyType.RepositoryType:
 			{
 				RepositoryItemType repositoryType = leftItem.RepositoryType;
-				num = repositoryType.CompareTo(rightItem.RepositoryType);
+				result = repositoryType.CompareTo(rightItem.RepositoryType);
 				break;
 			}
 			case SortPropertyType.LastModify:
@@ -52,47 +52,47 @@ internal static class RepositorySortHelper
 				if ((leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || leftItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
 					&& (rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || rightItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement))
 				{
-					DateTime? dateTime = null;
-					DateTime? dateTime2 = null;
+					DateTime? leftDate = null;
+					DateTime? rightDate = null;
 					// A concrete type that matches none of the four casts leaves its date null,
 					// which also falls back to SortIndex.
-					if (leftItem is ModuleRepositoryViewModel moduleRepositoryViewModel)
+					if (leftItem is ModuleRepositoryViewModel leftModule)
 					{
-						dateTime = moduleRepositoryViewModel.RepositoryModule.DateLastModify;
+						leftDate = leftModule.RepositoryModule.DateLastModify;
 					}
-					if (rightItem is ModuleRepositoryViewModel moduleRepositoryViewModel2)
+					if (rightItem is ModuleRepositoryViewModel rightModule)
 					{
-						dateTime2 = moduleRepositoryViewModel2.RepositoryModule.DateLastModify;
+						rightDate = rightModule.RepositoryModule.DateLastModify;
 					}
-					if (leftItem is PatternElementRepositoryViewModel patternElementRepositoryViewModel)
+					if (leftItem is PatternElementRepositoryViewModel leftPatternElement)
 					{
-						dateTime = patternElementRepositoryViewModel.RepositoryPatternElement.DateLastModify;
+						leftDate = leftPatternElement.RepositoryPatternElement.DateLastModify;
 					}
-					if (rightItem is PatternElementRepositoryViewModel patternElementRepositoryViewModel2)
+					if (rightItem is PatternElementRepositoryViewModel rightPatternElement)
 					{
-						dateTime2 = patternElementRepositoryViewModel2.RepositoryPatternElement.DateLastModify;
+						rightDate = rightPatternElement.RepositoryPatternElement.DateLastModify;
 					}
-					if (leftItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel)
+					if (leftItem is ModuleRepositoryLinkViewModel leftModuleLink)
 					{
-						dateTime = moduleRepositoryLinkViewModel.RepositoryModule.DateLastModify;
+						leftDate = leftModuleLink.RepositoryModule.DateLastModify;
 					}
-					if (rightItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel2)
+					if (rightItem is ModuleRepositoryLinkViewModel rightModuleLink)
 					{
-						dateTime2 = moduleRepositoryLinkViewModel2.RepositoryModule.DateLastModify;
+						rightDate = rightModuleLink.RepositoryModule.DateLastModify;
 					}
-					if (leftItem is PatternElementRepositoryLinkViewModel patternElementRepositoryLinkViewModel)
+					if (leftItem is PatternElementRepositoryLinkViewModel leftPatternElementLink)
 					{
-						dateTime = patternElementRepositoryLinkViewModel.RepositoryPatternElement.DateLastModify;
+						leftDate = leftPatternElementLink.RepositoryPatternElement.DateLastModify;
 					}
-					if (rightItem is PatternElementRepositoryLinkViewModel patternElementRepositoryLinkViewModel2)
+					if (rightItem is PatternElementRepositoryLinkViewModel rightPatternElementLink)
 					{
-						dateTime2 = patternElementRepositoryLinkViewModel2.RepositoryPatternElement.DateLastModify;
+						rightDate = rightPatternElementLink.RepositoryPatternElement.DateLastModify;
 					}
 					// Both dates are needed. Comparing a dated item with an undated one would have
 					// no defined order here.
-					if (dateTime.HasValue && dateTime2.HasValue)
+					if (leftDate.HasValue && rightDate.HasValue)
 					{
-						num = dateTime.Value.CompareTo(dateTime2.Value);
+						result = leftDate.Value.CompareTo(rightDate.Value);
 					}
 				}
 				break;
@@ -102,43 +102,43 @@ internal static class RepositorySortHelper
 				if ((leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || leftItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
 					&& (rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || rightItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement))
 				{
-					DateTime? dateTime3 = null;
-					DateTime? dateTime4 = null;
-					if (leftItem is ModuleRepositoryViewModel moduleRepositoryViewModel3)
+					DateTime? leftDate = null;
+					DateTime? rightDate = null;
+					if (leftItem is ModuleRepositoryViewModel leftModule)
 					{
-						dateTime3 = moduleRepositoryViewModel3.RepositoryModule.DateCreated;
+						leftDate = leftModule.RepositoryModule.DateCreated;
 					}
-					if (rightItem is ModuleRepositoryViewModel moduleRepositoryViewModel4)
+					if (rightItem is ModuleRepositoryViewModel rightModule)
 					{
-						dateTime4 = moduleRepositoryViewModel4.RepositoryModule.DateCreated;
+						rightDate = rightModule.RepositoryModule.DateCreated;
 					}
-					if (leftItem is PatternElementRepositoryViewModel patternElementRepositoryViewModel3)
+					if (leftItem is PatternElementRepositoryViewModel leftPatternElement)
 					{
-						dateTime3 = patternElementRepositoryViewModel3.RepositoryPatternElement.DateCreated;
+						leftDate = leftPatternElement.RepositoryPatternElement.DateCreated;
 					}
-					if (rightItem is PatternElementRepositoryViewModel patternElementRepositoryViewModel4)
+					if (rightItem is PatternElementRepositoryViewModel rightPatternElement)
 					{
-						dateTime4 = patternElementRepositoryViewModel4.RepositoryPatternElement.DateCreated;
+						rightDate = rightPatternElement.RepositoryPatternElement.DateCreated;
 					}
-					if (leftItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel3)
+					if (leftItem is ModuleRepositoryLinkViewModel leftModuleLink)
 					{
-						dateTime3 = moduleRepositoryLinkViewModel3.RepositoryModule.DateCreated;
+						leftDate = leftModuleLink.RepositoryModule.DateCreated;
 					}
-					if (rightItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel4)
+					if (rightItem is ModuleRepositoryLinkViewModel rightModuleLink)
 					{
-						dateTime4 = moduleRepositoryLinkViewModel4.RepositoryModule.DateCreated;
+						rightDate = rightModuleLink.RepositoryModule.DateCreated;
 					}
-					if (leftItem is PatternElementRepositoryLinkViewModel patternElementRepositoryLinkViewModel3)
+					if (leftItem is PatternElementRepositoryLinkViewModel leftPatternElementLink)
 					{
-						dateTime3 = patternElementRepositoryLinkViewModel3.RepositoryPatternElement.DateCreated;
+						leftDate = leftPatternElementLink.RepositoryPatternElement.DateCreated;
 					}
-					if (rightItem is PatternElementRepositoryLinkViewModel patternElementRepositoryLinkViewModel4)
+					if (rightItem is PatternElementRepositoryLinkViewModel rightPatternElementLink)
 					{
-						dateTime4 = patternElementRepositoryLinkViewModel4.RepositoryPatternElement.DateCreated;
+						rightDate = rightPatternElementLink.RepositoryPatternElement.DateCreated;
 					}
-					if (dateTime3.HasValue && dateTime4.HasValue)
+					if (leftDate.HasValue && rightDate.HasValue)
 					{
-						num = dateTime3.Value.CompareTo(dateTime4.Value);
+						result = leftDate.Value.CompareTo(rightDate.Value);
 					}
 				}
 				break;
@@ -149,27 +149,27 @@ internal static class RepositorySortHelper
 				// keeps SortIndex order.
 				if (leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement && rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement)
 				{
-					ModuleTypes? moduleTypes = null;
-					ModuleTypes? moduleTypes2 = null;
-					if (leftItem is ModuleRepositoryViewModel moduleRepositoryViewModel9)
+					ModuleTypes? leftModuleType = null;
+					ModuleTypes? rightModuleType = null;
+					if (leftItem is ModuleRepositoryViewModel leftModule)
 					{
-						moduleTypes = moduleRepositoryViewModel9.RepositoryModule.ModuleType;
+						leftModuleType = leftModule.RepositoryModule.ModuleType;
 					}
-					if (rightItem is ModuleRepositoryViewModel moduleRepositoryViewModel10)
+					if (rightItem is ModuleRepositoryViewModel rightModule)
 					{
-						moduleTypes2 = moduleRepositoryViewModel10.RepositoryModule.ModuleType;
+						rightModuleType = rightModule.RepositoryModule.ModuleType;
 					}
-					if (leftItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel7)
+					if (leftItem is ModuleRepositoryLinkViewModel leftModuleLink)
 					{
-						moduleTypes = moduleRepositoryLinkViewModel7.RepositoryModule.ModuleType;
+						leftModuleType = leftModuleLink.RepositoryModule.ModuleType;
 					}
-					if (rightItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel8)
+					if (rightItem is ModuleRepositoryLinkViewModel rightModuleLink)
 					{
-						moduleTypes2 = moduleRepositoryLinkViewModel8.RepositoryModule.ModuleType;
+						rightModuleType = rightModuleLink.RepositoryModule.ModuleType;
 					}
-					if (moduleTypes.HasValue && moduleTypes2.HasValue)
+					if (leftModuleType.HasValue && rightModuleType.HasValue)
 					{
-						num = moduleTypes.Value.CompareTo(moduleTypes2.Value);
+						result = leftModuleType.Value.CompareTo(rightModuleType.Value);
 					}
 				}
 				break;
@@ -178,31 +178,31 @@ internal static class RepositorySortHelper
 			{
 				if (leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement && rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement)
 				{
-					ModuleSubTypes? moduleSubTypes = null;
-					ModuleSubTypes? moduleSubTypes2 = null;
-					if (leftItem is ModuleRepositoryViewModel moduleRepositoryViewModel11)
+					ModuleSubTypes? leftModuleSubType = null;
+					ModuleSubTypes? rightModuleSubType = null;
+					if (leftItem is ModuleRepositoryViewModel leftModule)
 					{
-						moduleSubTypes = moduleRepositoryViewModel11.RepositoryModule.ModuleSubType;
+						leftModuleSubType = leftModule.RepositoryModule.ModuleSubType;
 					}
-					if (rightItem is ModuleRepositoryViewModel moduleRepositoryViewModel12)
+					if (rightItem is ModuleRepositoryViewModel rightModule)
 					{
-						moduleSubTypes2 = moduleRepositoryViewModel12.RepositoryModule.ModuleSubType;
+						rightModuleSubType = rightModule.RepositoryModule.ModuleSubType;
 					}
-					if (leftItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel9)
+					if (leftItem is ModuleRepositoryLinkViewModel leftModuleLink)
 					{
-						moduleSubTypes = moduleRepositoryLinkViewModel9.RepositoryModule.ModuleSubType;
+						leftModuleSubType = leftModuleLink.RepositoryModule.ModuleSubType;
 					}
-					if (rightItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel10)
+					if (rightItem is ModuleRepositoryLinkViewModel rightModuleLink)
 					{
-						moduleSubTypes2 = moduleRepositoryLinkViewModel10.RepositoryModule.ModuleSubType;
+						rightModuleSubType = rightModuleLink.RepositoryModule.ModuleSubType;
 					}
 					// A missing subtype on the right alone falls through to SortIndex, while a
 					// missing one on the left returns early below.
-					if (moduleSubTypes.HasValue && moduleSubTypes2.HasValue)
+					if (leftModuleSubType.HasValue && rightModuleSubType.HasValue)
 					{
-						num = moduleSubTypes.Value.CompareTo(moduleSubTypes2.Value);
+						result = leftModuleSubType.Value.CompareTo(rightModuleSubType.Value);
 					}
-					else if (!moduleSubTypes.HasValue && moduleSubTypes2.HasValue)
+					else if (!leftModuleSubType.HasValue && rightModuleSubType.HasValue)
 					{
 						// This returns before the descending flip, so an item without a subtype
 						// stays ahead of one with a subtype in both directions.
@@ -218,68 +218,68 @@ internal static class RepositorySortHelper
 				if ((leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || leftItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
 					&& rightItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
 				{
-					int? num2 = null;
-					int? num3 = null;
-					int? num4 = null;
-					int? num5 = null;
-					if (leftItem is PatternElementRepositoryViewModel patternElementRepositoryViewModel5)
+					int? leftHeight = null;
+					int? leftWidth = null;
+					int? rightHeight = null;
+					int? rightWidth = null;
+					if (leftItem is PatternElementRepositoryViewModel leftPatternElement)
 					{
-						num2 = patternElementRepositoryViewModel5.RepositoryPatternElement.Height;
-						num3 = patternElementRepositoryViewModel5.RepositoryPatternElement.Width;
+						leftHeight = leftPatternElement.RepositoryPatternElement.Height;
+						leftWidth = leftPatternElement.RepositoryPatternElement.Width;
 					}
-					if (rightItem is PatternElementRepositoryViewModel patternElementRepositoryViewModel6)
+					if (rightItem is PatternElementRepositoryViewModel rightPatternElement)
 					{
-						num4 = patternElementRepositoryViewModel6.RepositoryPatternElement.Height;
-						num5 = patternElementRepositoryViewModel6.RepositoryPatternElement.Width;
+						rightHeight = rightPatternElement.RepositoryPatternElement.Height;
+						rightWidth = rightPatternElement.RepositoryPatternElement.Width;
 					}
-					if (leftItem is PatternElementRepositoryLinkViewModel patternElementRepositoryLinkViewModel5)
+					if (leftItem is PatternElementRepositoryLinkViewModel leftPatternElementLink)
 					{
-						num2 = patternElementRepositoryLinkViewModel5.RepositoryPatternElement.Height;
-						num3 = patternElementRepositoryLinkViewModel5.RepositoryPatternElement.Width;
+						leftHeight = leftPatternElementLink.RepositoryPatternElement.Height;
+						leftWidth = leftPatternElementLink.RepositoryPatternElement.Width;
 					}
-					if (rightItem is PatternElementRepositoryLinkViewModel patternElementRepositoryLinkViewModel6)
+					if (rightItem is PatternElementRepositoryLinkViewModel rightPatternElementLink)
 					{
-						num4 = patternElementRepositoryLinkViewModel6.RepositoryPatternElement.Height;
-						num5 = patternElementRepositoryLinkViewModel6.RepositoryPatternElement.Width;
+						rightHeight = rightPatternElementLink.RepositoryPatternElement.Height;
+						rightWidth = rightPatternElementLink.RepositoryPatternElement.Width;
 					}
 					// Modules use VisualRowHeight where pattern elements use Height.
-					if (leftItem is ModuleRepositoryViewModel moduleRepositoryViewModel13)
+					if (leftItem is ModuleRepositoryViewModel leftModule)
 					{
-						num2 = moduleRepositoryViewModel13.RepositoryModule.VisualRowHeight;
-						num3 = moduleRepositoryViewModel13.RepositoryModule.Width;
+						leftHeight = leftModule.RepositoryModule.VisualRowHeight;
+						leftWidth = leftModule.RepositoryModule.Width;
 					}
-					if (rightItem is ModuleRepositoryViewModel moduleRepositoryViewModel14)
+					if (rightItem is ModuleRepositoryViewModel rightModule)
 					{
-						num4 = moduleRepositoryViewModel14.RepositoryModule.VisualRowHeight;
-						num5 = moduleRepositoryViewModel14.RepositoryModule.Width;
+						rightHeight = rightModule.RepositoryModule.VisualRowHeight;
+						rightWidth = rightModule.RepositoryModule.Width;
 					}
-					if (leftItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel11)
+					if (leftItem is ModuleRepositoryLinkViewModel leftModuleLink)
 					{
-						num2 = moduleRepositoryLinkViewModel11.RepositoryModule.VisualRowHeight;
-						num3 = moduleRepositoryLinkViewModel11.RepositoryModule.Width;
+						leftHeight = leftModuleLink.RepositoryModule.VisualRowHeight;
+						leftWidth = leftModuleLink.RepositoryModule.Width;
 					}
-					if (rightItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel12)
+					if (rightItem is ModuleRepositoryLinkViewModel rightModuleLink)
 					{
-						num4 = moduleRepositoryLinkViewModel12.RepositoryModule.VisualRowHeight;
-						num5 = moduleRepositoryLinkViewModel12.RepositoryModule.Width;
+						rightHeight = rightModuleLink.RepositoryModule.VisualRowHeight;
+						rightWidth = rightModuleLink.RepositoryModule.Width;
 					}
-					if (num2.HasValue && num3.HasValue && num4.HasValue && num5.HasValue)
+					if (leftHeight.HasValue && leftWidth.HasValue && rightHeight.HasValue && rightWidth.HasValue)
 					{
 						// Wider items come first, and for equal width the taller item comes first.
 						// Any other case gives 1, including an exact size tie. For example, 40x10
 						// against 30x50 gives -1 because of width, and 30x20 against 30x10 gives
 						// -1 because of height.
-						num = 1;
-						if (num3.Value > num5.Value)
+						result = 1;
+						if (leftWidth.Value > rightWidth.Value)
 						{
-							num = -1;
+							result = -1;
 							break;
 						}
-						if (num3.Value != num5.Value || !(num2.Value > num4.Value))
+						if (leftWidth.Value != rightWidth.Value || !(leftHeight.Value > rightHeight.Value))
 						{
 							break;
 						}
-						num = -1;
+						result = -1;
 					}
 				}
 				break;
@@ -289,43 +289,43 @@ internal static class RepositorySortHelper
 				if ((leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || leftItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
 					&& (rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || rightItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement))
 				{
-					string x = null;
-					string y = null;
-					if (leftItem is ModuleRepositoryViewModel moduleRepositoryViewModel)
+					string leftAuthor = null;
+					string rightAuthor = null;
+					if (leftItem is ModuleRepositoryViewModel leftModule)
 					{
-						x = moduleRepositoryViewModel.RepositoryModule.Author;
+						leftAuthor = leftModule.RepositoryModule.Author;
 					}
-					if (rightItem is ModuleRepositoryViewModel moduleRepositoryViewModel2)
+					if (rightItem is ModuleRepositoryViewModel rightModule)
 					{
-						y = moduleRepositoryViewModel2.RepositoryModule.Author;
+						rightAuthor = rightModule.RepositoryModule.Author;
 					}
-					if (leftItem is PatternElementRepositoryViewModel patternElementRepositoryViewModel)
+					if (leftItem is PatternElementRepositoryViewModel leftPatternElement)
 					{
-						x = patternElementRepositoryViewModel.RepositoryPatternElement.Author;
+						leftAuthor = leftPatternElement.RepositoryPatternElement.Author;
 					}
-					if (rightItem is PatternElementRepositoryViewModel patternElementRepositoryViewModel2)
+					if (rightItem is PatternElementRepositoryViewModel rightPatternElement)
 					{
-						y = patternElementRepositoryViewModel2.RepositoryPatternElement.Author;
+						rightAuthor = rightPatternElement.RepositoryPatternElement.Author;
 					}
-					if (leftItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel)
+					if (leftItem is ModuleRepositoryLinkViewModel leftModuleLink)
 					{
-						x = moduleRepositoryLinkViewModel.RepositoryModule.Author;
+						leftAuthor = leftModuleLink.RepositoryModule.Author;
 					}
-					if (rightItem is ModuleRepositoryLinkViewModel moduleRepositoryLinkViewModel2)
+					if (rightItem is ModuleRepositoryLinkViewModel rightModuleLink)
 					{
-						y = moduleRepositoryLinkViewModel2.RepositoryModule.Author;
+						rightAuthor = rightModuleLink.RepositoryModule.Author;
 					}
-					if (leftItem is PatternElementRepositoryLinkViewModel patternElementRepositoryLinkViewModel)
+					if (leftItem is PatternElementRepositoryLinkViewModel leftPatternElementLink)
 					{
-						x = patternElementRepositoryLinkViewModel.RepositoryPatternElement.Author;
+						leftAuthor = leftPatternElementLink.RepositoryPatternElement.Author;
 					}
-					if (rightItem is PatternElementRepositoryLinkViewModel patternElementRepositoryLinkViewModel2)
+					if (rightItem is PatternElementRepositoryLinkViewModel rightPatternElementLink)
 					{
-						y = patternElementRepositoryLinkViewModel2.RepositoryPatternElement.Author;
+						rightAuthor = rightPatternElementLink.RepositoryPatternElement.Author;
 					}
 					// Both names can be null if no cast matched. string.Compare orders null before
 					// any string, and two nulls compare as equal.
-					num = string.Compare(x, y, StringComparison.Ordinal);
+					result = string.Compare(leftAuthor, rightAuthor, StringComparison.Ordinal);
 				}
 				break;
 			}
@@ -335,8 +335,8 @@ internal static class RepositorySortHelper
 		if (leftItem.ParentFolder.SortDirection == SortDirectionType.Descending)
 		{
 			// The sign flip turns ascending order into descending order.
-			num *= -1;
+			result *= -1;
 		}
-		return num;
+		return result;
 	}
 }
