@@ -49,13 +49,13 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 			// preview shows before the second point is set.
 			if (graspers.Count == 0)
 			{
-				bool num = base.AddGrasper(ref position);
-				if (num)
+				bool added = base.AddGrasper(ref position);
+				if (added)
 				{
-					Position<int> position2 = position;
-					AddTemporaryGrasper(ref position2);
+					Position<int> temporaryPosition = position;
+					AddTemporaryGrasper(ref temporaryPosition);
 				}
-				return num;
+				return added;
 			}
 			return AddGrasper_Kw(ref position);
 		}
@@ -80,47 +80,46 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 	/// </summary>
 	protected unsafe override void UpdateHitPointsBoundingRectangle()
 	{
-		int num;
-		int num2 = 0;
-		int num3;
-		int num4;
+		int lastRow;
+		int firstRow = 0;
+		int firstColumn;
+		int lastColumn;
 		if (currentFilter is IStateFilter stateFilter)
 		{
 			// Row range is 0..NrOfRows-1. For example, 10 rows give Y 0..9 and a height of 10.
-			num = stateFilter.NrOfRows - 1;
+			lastRow = stateFilter.NrOfRows - 1;
 		}
 		else if (currentActiveState is IStateDataBase stateDataBase)
 		{
-			num = stateDataBase.NrOfRows - 1;
+			lastRow = stateDataBase.NrOfRows - 1;
 		}
 		else
 		{
 			if (graspersInternal.Count == 1)
 			{
-				num2 = graspersInternal[0].Y;
-				num = graspersInternal[0].Y;
+				firstRow = graspersInternal[0].Y;
+				lastRow = graspersInternal[0].Y;
 			}
 			else
 			{
 				// Without a filter or state, the upper grasper's row is included. For example,
 				// graspers at Y 2 and Y 5 give rows 2..5 and a height of 4.
-				num2 = ((graspersInternal[0].Y < graspersInternal[1].Y) ? graspersInternal[0] : graspersInternal[1]).Y;
-				num = ((graspersInternal[0].Y > graspersInternal[1].Y) ? graspersInternal[0] : graspersInternal[1]).Y;
+				firstRow = ((graspersInternal[0].Y < graspersInternal[1].Y) ? graspersInternal[0] : graspersInternal[1]).Y;
+				lastRow = ((graspersInternal[0].Y > graspersInternal[1].Y) ? graspersInternal[0] : graspersInternal[1]).Y;
 			}
 		}
 		if (graspersInternal.Count == 1)
 		{
-			num3 = graspersInternal[0].X;
-			num4 = graspersInternal[0].X;
+			firstColumn = graspersInternal[0].X;
+			lastColumn = graspersInternal[0].X;
 		}
 		else
 		{
-			num3 = ((graspersInternal[0].X < graspersInternal[1].X) ? graspersInternal[0] : graspersInternal[1]).X;
-			num4 = ((graspersInternal[0].X > graspersInternal[1].X) ? graspersInternal[0] : graspersInternal[1]).X;
+			firstColumn = ((graspersInternal[0].X < graspersInternal[1].X) ? graspersInternal[0] : graspersInternal[1]).X;
+			lastColumn = ((graspersInternal[0].X > graspersInternal[1].X) ? graspersInternal[0] : graspersInternal[1]).X;
 		}
 		// Width and height are inclusive counts. For example, X 3..7 gives a width of 5.
-		Int32Rect value = new Int32Rect(num3, num2, num4 - num3 + 1, num - num2 + 1);
-		HitPointsBoundingRectangle = value;
+		HitPointsBoundingRectangle = new Int32Rect(firstColumn, firstRow, lastColumn - firstColumn + 1, lastRow - firstRow + 1);
 		GC.KeepAlive(this);
 	}
 
@@ -163,83 +162,83 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 		}
 		if (graspers.Count > 0)
 		{
-			Position<int> position2 = graspers[0];
-			Position<int> position3 = position;
-			int x;
-			int x2;
+			Position<int> firstGrasper = graspers[0];
+			Position<int> newGrasper = position;
+			int firstNeedle;
+			int newNeedle;
 			// Both graspers are on the same needle. A Layer0 needle extends the span one needle
 			// left and a Layer1 needle one needle right, so the span can grow from 1 to 2 needles.
 			// Neither step passes the ends 0 and NrOfNeedles-1.
-			if ((x = position2.X) == (x2 = position3.X))
+			if ((firstNeedle = firstGrasper.X) == (newNeedle = newGrasper.X))
 			{
-				// This branch indexes Columns without a range check, so x must already lie inside
+				// This branch indexes Columns without a range check, so firstNeedle must already lie inside
 				// the state.
-				KwLayer? knittingLayer = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
+				KwLayer? knittingLayer = CurrentActiveState.Columns[firstNeedle].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 				if (knittingLayer.HasValue)
 				{
-					if (knittingLayer == KwLayer.L0 && x > 0)
+					if (knittingLayer == KwLayer.L0 && firstNeedle > 0)
 					{
-						position2.X = x - 1;
+						firstGrasper.X = firstNeedle - 1;
 					}
-					if (knittingLayer == KwLayer.L1 && position2.X < CurrentActiveState.NrOfNeedles - 1)
+					if (knittingLayer == KwLayer.L1 && firstGrasper.X < CurrentActiveState.NrOfNeedles - 1)
 					{
-						position2.X = position2.X + 1;
+						firstGrasper.X = firstGrasper.X + 1;
 					}
-					graspers[0] = position2;
+					graspers[0] = firstGrasper;
 				}
 			}
-			else if (x < x2)
+			else if (firstNeedle < newNeedle)
 			{
-				if (x >= 0 && x < CurrentActiveState.NrOfNeedles)
+				if (firstNeedle >= 0 && firstNeedle < CurrentActiveState.NrOfNeedles)
 				{
-					KwLayer? knittingLayer2 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-					if (knittingLayer2.HasValue)
+					KwLayer? firstLayer = CurrentActiveState.Columns[firstNeedle].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
+					if (firstLayer.HasValue)
 					{
-						if (knittingLayer2 == KwLayer.L0)
+						if (firstLayer == KwLayer.L0)
 						{
-							// The left step has no x > 0 guard here. At needle 0 it yields -1.
-							position2.X = x - 1;
+							// The left step has no firstNeedle > 0 guard here. At needle 0 it yields -1.
+							firstGrasper.X = firstNeedle - 1;
 						}
-						graspers[0] = position2;
+						graspers[0] = firstGrasper;
 					}
 				}
-				if (position3.X >= 0 && position3.X < CurrentActiveState.NrOfNeedles)
+				if (newGrasper.X >= 0 && newGrasper.X < CurrentActiveState.NrOfNeedles)
 				{
-					int x3 = position3.X;
-					KwLayer? knittingLayer3 = CurrentActiveState.Columns[x3].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-					if (knittingLayer3.HasValue && knittingLayer3 == KwLayer.L1)
+					int newNeedleIndex = newGrasper.X;
+					KwLayer? newLayer = CurrentActiveState.Columns[newNeedleIndex].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
+					if (newLayer.HasValue && newLayer == KwLayer.L1)
 					{
-						int num = CurrentActiveState.NrOfNeedles - 1;
-						if (position3.X < num)
+						int lastNeedle = CurrentActiveState.NrOfNeedles - 1;
+						if (newGrasper.X < lastNeedle)
 						{
-							position3.X = position3.X + 1;
+							newGrasper.X = newGrasper.X + 1;
 						}
 					}
 				}
 			}
-			else if (x > position.X)
+			else if (firstNeedle > position.X)
 			{
-				if (x >= 0 && x < CurrentActiveState.NrOfNeedles)
+				if (firstNeedle >= 0 && firstNeedle < CurrentActiveState.NrOfNeedles)
 				{
-					KwLayer? knittingLayer4 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-					if (knittingLayer4.HasValue)
+					KwLayer? firstLayer = CurrentActiveState.Columns[firstNeedle].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
+					if (firstLayer.HasValue)
 					{
-						if (knittingLayer4 == KwLayer.L1 && x < CurrentActiveState.NrOfNeedles - 1)
+						if (firstLayer == KwLayer.L1 && firstNeedle < CurrentActiveState.NrOfNeedles - 1)
 						{
-							position2.X = x + 1;
+							firstGrasper.X = firstNeedle + 1;
 						}
-						graspers[0] = position2;
+						graspers[0] = firstGrasper;
 					}
 				}
-				if (position3.X >= 0 && position3.X < CurrentActiveState.NrOfNeedles)
+				if (newGrasper.X >= 0 && newGrasper.X < CurrentActiveState.NrOfNeedles)
 				{
-					int x4 = position3.X;
-					KwLayer? knittingLayer5 = CurrentActiveState.Columns[x4].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-					if (knittingLayer5.HasValue && knittingLayer5 == KwLayer.L0)
+					int newNeedleIndex = newGrasper.X;
+					KwLayer? newLayer = CurrentActiveState.Columns[newNeedleIndex].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
+					if (newLayer.HasValue && newLayer == KwLayer.L0)
 					{
-						if (position3.X > 0)
+						if (newGrasper.X > 0)
 						{
-							position3.X = position3.X - 1;
+							newGrasper.X = newGrasper.X - 1;
 						}
 					}
 				}
@@ -247,7 +246,7 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 			GC.KeepAlive(this);
 			// The adjusted copy is added, not the caller's position, so the caller's ref value is
 			// left as it was.
-			return base.AddGrasper(ref position3);
+			return base.AddGrasper(ref newGrasper);
 		}
 		return base.AddGrasper(ref position);
 	}
@@ -273,83 +272,83 @@ public class Drawing2DeleteNeedles : Drawing2, IDrawing2DeleteNeedles
 		}
 		if (graspers.Count > 0)
 		{
-			Position<int> position2 = graspers[0];
-			Position<int> position3 = position;
-			int x;
-			int x2;
-			if ((x = position2.X) == (x2 = position3.X))
+			Position<int> firstGrasper = graspers[0];
+			Position<int> newGrasper = position;
+			int firstNeedle;
+			int newNeedle;
+			if ((firstNeedle = firstGrasper.X) == (newNeedle = newGrasper.X))
 			{
-				KwLayer? knittingLayer = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
+				KwLayer? knittingLayer = CurrentActiveState.Columns[firstNeedle].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
 				if (knittingLayer.HasValue)
 				{
-					if (knittingLayer == KwLayer.L0 && x > 0)
+					if (knittingLayer == KwLayer.L0 && firstNeedle > 0)
 					{
-						position2.X = x - 1;
+						firstGrasper.X = firstNeedle - 1;
 					}
-					if (knittingLayer == KwLayer.L1 && position2.X < CurrentActiveState.NrOfNeedles - 1)
+					if (knittingLayer == KwLayer.L1 && firstGrasper.X < CurrentActiveState.NrOfNeedles - 1)
 					{
-						position2.X = position2.X + 1;
+						firstGrasper.X = firstGrasper.X + 1;
 					}
-					graspers[0] = position2;
+					graspers[0] = firstGrasper;
 				}
 			}
-			else if (x < x2)
+			else if (firstNeedle < newNeedle)
 			{
-				if (x >= 0 && x < CurrentActiveState.NrOfNeedles)
+				if (firstNeedle >= 0 && firstNeedle < CurrentActiveState.NrOfNeedles)
 				{
-					KwLayer? knittingLayer2 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-					if (knittingLayer2.HasValue)
+					KwLayer? firstLayer = CurrentActiveState.Columns[firstNeedle].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
+					if (firstLayer.HasValue)
 					{
-						if (knittingLayer2 == KwLayer.L0)
+						if (firstLayer == KwLayer.L0)
 						{
-							position2.X = x - 1;
+							firstGrasper.X = firstNeedle - 1;
 						}
-						graspers[0] = position2;
+						graspers[0] = firstGrasper;
 					}
 				}
-				if (position3.X >= 0 && position3.X < CurrentActiveState.NrOfNeedles)
+				if (newGrasper.X >= 0 && newGrasper.X < CurrentActiveState.NrOfNeedles)
 				{
-					int x3 = position3.X;
-					KwLayer? knittingLayer3 = CurrentActiveState.Columns[x3].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-					if (knittingLayer3.HasValue && knittingLayer3 == KwLayer.L1)
+					int newNeedleIndex = newGrasper.X;
+					KwLayer? newLayer = CurrentActiveState.Columns[newNeedleIndex].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
+					if (newLayer.HasValue && newLayer == KwLayer.L1)
 					{
-						int num = CurrentActiveState.NrOfNeedles - 1;
-						if (position3.X < num)
+						int lastNeedle = CurrentActiveState.NrOfNeedles - 1;
+						if (newGrasper.X < lastNeedle)
 						{
-							position3.X = position3.X + 1;
+							newGrasper.X = newGrasper.X + 1;
 						}
 					}
 				}
 			}
-			else if (x > position.X)
+			else if (firstNeedle > position.X)
 			{
-				if (x >= 0 && x < CurrentActiveState.NrOfNeedles)
+				if (firstNeedle >= 0 && firstNeedle < CurrentActiveState.NrOfNeedles)
 				{
-					KwLayer? knittingLayer4 = CurrentActiveState.Columns[x].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-					if (knittingLayer4.HasValue)
+					KwLayer? firstLayer = CurrentActiveState.Columns[firstNeedle].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
+					if (firstLayer.HasValue)
 					{
-						if (knittingLayer4 == KwLayer.L1 && x < CurrentActiveState.NrOfNeedles - 1)
+						if (firstLayer == KwLayer.L1 && firstNeedle < CurrentActiveState.NrOfNeedles - 1)
 						{
-							position2.X = x + 1;
+							firstGrasper.X = firstNeedle + 1;
 						}
-						graspers[0] = position2;
+						graspers[0] = firstGrasper;
 					}
 				}
-				if (position3.X >= 0 && position3.X < CurrentActiveState.NrOfNeedles)
+				if (newGrasper.X >= 0 && newGrasper.X < CurrentActiveState.NrOfNeedles)
 				{
-					int x4 = position3.X;
-					KwLayer? knittingLayer5 = CurrentActiveState.Columns[x4].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
-					if (knittingLayer5.HasValue && knittingLayer5 == KwLayer.L0)
+					int newNeedleIndex = newGrasper.X;
+					KwLayer? newLayer = CurrentActiveState.Columns[newNeedleIndex].GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer).KnittingLayer;
+					if (newLayer.HasValue && newLayer == KwLayer.L0)
 					{
-						if (position3.X > 0)
+						if (newGrasper.X > 0)
 						{
-							position3.X = position3.X - 1;
+							newGrasper.X = newGrasper.X - 1;
 						}
 					}
 				}
 			}
 			GC.KeepAlive(this);
-			return base.AddTemporaryGrasper(ref position3);
+			return base.AddTemporaryGrasper(ref newGrasper);
 		}
 		return base.AddTemporaryGrasper(ref position);
 	}
