@@ -242,30 +242,30 @@ namespace Phx.Components.Data.PatternData.Machine
                     case FeedWheelProperties.Side:
                         if (processType == ProcessType.Undo)
                         {
-                            var value2 = ((IDataTaskRef<Tuple<FeedWheelType, FeedWheelSide>>)dataTaskRef).OldValue;
-                            clientData._usedTypes[value2.Item1] = value2.Item2;
+                            var typeAndSide = ((IDataTaskRef<Tuple<FeedWheelType, FeedWheelSide>>)dataTaskRef).OldValue;
+                            clientData._usedTypes[typeAndSide.Item1] = typeAndSide.Item2;
                             hasClientData = true;
                         }
                         if (processType == ProcessType.Redo)
                         {
-                            var value2 = ((IDataTaskRef<Tuple<FeedWheelType, FeedWheelSide>>)dataTaskRef).NewValue;
-                            clientData._usedTypes[value2.Item1] = value2.Item2;
+                            var typeAndSide = ((IDataTaskRef<Tuple<FeedWheelType, FeedWheelSide>>)dataTaskRef).NewValue;
+                            clientData._usedTypes[typeAndSide.Item1] = typeAndSide.Item2;
                             hasClientData = true;
                         }
                         break;
                     case FeedWheelProperties.Remove:
                         if (processType == ProcessType.Undo)
                         {
-                            var value2 = ((IDataTaskRef<Tuple<FeedWheelType, FeedWheelSide>>)dataTaskRef).OldValue;
-                            clientData._usedTypes.Add(value2.Item1, value2.Item2);
+                            var typeAndSide = ((IDataTaskRef<Tuple<FeedWheelType, FeedWheelSide>>)dataTaskRef).OldValue;
+                            clientData._usedTypes.Add(typeAndSide.Item1, typeAndSide.Item2);
                             hasClientData = true;
                         }
                         else if (processType == ProcessType.Redo)
                         {
                             // Redo of a removal also reads OldValue, because the task's new value
                             // is null and only the old pair names the key.
-                            var value2 = ((IDataTaskRef<Tuple<FeedWheelType, FeedWheelSide>>)dataTaskRef).OldValue;
-                            clientData._usedTypes.Remove(value2.Item1);
+                            var typeAndSide = ((IDataTaskRef<Tuple<FeedWheelType, FeedWheelSide>>)dataTaskRef).OldValue;
+                            clientData._usedTypes.Remove(typeAndSide.Item1);
                             hasClientData = clientData._usedTypes.Count > 0;
                         }
                         break;
@@ -306,9 +306,9 @@ namespace Phx.Components.Data.PatternData.Machine
                 return;
 
             // Throws InvalidCastException for any other IMcAttribFeedWheel implementation.
-            var o = (McAttribFeedWheel)destination;
+            var target = (McAttribFeedWheel)destination;
 
-            o.hasClientData = hasClientData;
+            target.hasClientData = hasClientData;
 
             dalranixData.CopyTo(o.dalranixData);
             clientData.CopyTo(o.clientData);
@@ -372,7 +372,7 @@ namespace Phx.Components.Data.PatternData.Machine
                     {
                         // The version is written as a keyed attribute; Load skips that key among
                         // the attributes.
-                        targetNode.SetAttributeValue((XmlKind)17582,
+                        targetNode.SetAttributeValue(XmlKind.v,
                             storageDataInfo);
                         if (clientData.UsedTypes.Count > 0)
                         {
@@ -406,11 +406,11 @@ namespace Phx.Components.Data.PatternData.Machine
                     FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                     return false;
                 case 1:
-                    for (XmlKind kind = node.AttribIteratorXmlKindFirst(); kind != (XmlKind)(-1); kind = node.AttribIteratorXmlKindNext())
+                    for (XmlKind kind = node.AttribIteratorXmlKindFirst(); kind != XmlKind.NoNode; kind = node.AttribIteratorXmlKindNext())
                     {
                         switch (kind)
                         {
-                            case (XmlKind)17582:
+                            case XmlKind.v:
                                 break;
                             default:
                                 FileReportWriter.AddWarning(node.Name.LocalName, kind, FileReport.WarningType.ValueIgnored);
@@ -419,40 +419,40 @@ namespace Phx.Components.Data.PatternData.Machine
                     }
                     // Child elements of other kinds are skipped without a warning, unlike unknown
                     // attributes.
-                    for (XmlKind kind = node.ElementIteratorXmlKindFirst(out YElement item); kind != (XmlKind)(-1); kind = node.ElementIteratorXmlKindNext(item))
+                    for (XmlKind kind = node.ElementIteratorXmlKindFirst(out YElement item); kind != XmlKind.NoNode; kind = node.ElementIteratorXmlKindNext(item))
                     {
-                        if (kind == (XmlKind)2449262)
+                        if (kind == XmlKind.n0)
                         {
                             FeedWheelType type = FeedWheelType.None;
                             FeedWheelSide side = FeedWheelSide.None;
                             bool isValid = false;
-                            for (XmlKind kind2 = item.AttribIteratorXmlKindFirst(); kind2 != (XmlKind)(-1); kind2 = item.AttribIteratorXmlKindNext())
+                            for (XmlKind childAttributeKind = item.AttribIteratorXmlKindFirst(); childAttributeKind != XmlKind.NoNode; childAttributeKind = item.AttribIteratorXmlKindNext())
                             {
-                                switch (kind2)
+                                switch (childAttributeKind)
                                 {
-                                    case (XmlKind)17582:
+                                    case XmlKind.v:
                                         break;
-                                    case (XmlKind)2160649:
+                                    case XmlKind.a0:
                                         // On a parse failure the type or side keeps the value
                                         // TryParse gave it, and the pair may still be added if the
                                         // other attribute parsed.
-                                        if (!item.AttribIteratorValue(out string? value) || !Enum.TryParse<FeedWheelType>(value, out type))
+                                        if (!item.AttribIteratorValue(out string? typeText) || !Enum.TryParse<FeedWheelType>(typeText, out type))
                                         {
-                                            FileReportWriter.AddError(item.Name.LocalName, kind2, FileReport.ErrorType.InvalidValue, false);
+                                            FileReportWriter.AddError(item.Name.LocalName, childAttributeKind, FileReport.ErrorType.InvalidValue, false);
                                             continue;
                                         }
                                         isValid = true;
                                         break;
-                                    case (XmlKind)2160798:
-                                        if (!item.AttribIteratorValue(out string? value2) || !Enum.TryParse<FeedWheelSide>(value2, out side))
+                                    case XmlKind.a1:
+                                        if (!item.AttribIteratorValue(out string? sideText) || !Enum.TryParse<FeedWheelSide>(sideText, out side))
                                         {
-                                            FileReportWriter.AddError(item.Name.LocalName, kind2, FileReport.ErrorType.InvalidValue, false);
+                                            FileReportWriter.AddError(item.Name.LocalName, childAttributeKind, FileReport.ErrorType.InvalidValue, false);
                                             continue;
                                         }
                                         isValid = true;
                                         break;
                                     default:
-                                        FileReportWriter.AddWarning(item.Name.LocalName, kind2, FileReport.WarningType.ValueIgnored);
+                                        FileReportWriter.AddWarning(item.Name.LocalName, childAttributeKind, FileReport.WarningType.ValueIgnored);
                                         break;
                                 }
                             }
