@@ -176,12 +176,12 @@ namespace Phx.Components.Data.PatternData.State
                                     break;
                                 
                                 case XmlKind.c0:
-                                    ushort st;
+                                    ushort storedKey;
                                     // The value is read as a ushort, so a value outside 0..65535
                                     // is reported as invalid and the key stays as it was.
-                                    if (node.AttribIteratorValue(out st))
+                                    if (node.AttribIteratorValue(out storedKey))
                                     {
-                                        this.key = new Key16(st);
+                                        this.key = new Key16(storedKey);
                                     }
                                     else
                                     {
@@ -249,10 +249,10 @@ namespace Phx.Components.Data.PatternData.State
                 return cr == CompareResult.Equal;
             }
 
-            var lo = (ControlDataStitchLengthFront)other;
+            var otherStitchLength = (ControlDataStitchLengthFront)other;
 
             // Equality uses the raw Key value only.
-            return this.key.Key == lo.key.Key;
+            return this.key.Key == otherStitchLength.key.Key;
         }
         #endregion
     }
