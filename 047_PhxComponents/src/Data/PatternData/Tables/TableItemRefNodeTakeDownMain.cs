@@ -1784,9 +1784,9 @@ internal class TableItemRefNodeTakeDownMain : TableItemRefNodeBase, ITableItemRe
                             {
                                 impulse = null;
                             }
-                            else if (byte.TryParse(impulseString, out byte impulseDouble))
+                            else if (byte.TryParse(impulseString, out byte impulseByte))
                             {
-                                impulse = impulseDouble;
+                                impulse = impulseByte;
                             }
                             else
                             {
