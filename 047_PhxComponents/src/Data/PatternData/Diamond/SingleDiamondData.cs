@@ -125,10 +125,10 @@ internal class SingleDiamondData : ISingleDiamondData, IDataContractRef, IDataCo
         {
             // A position of (-1, -1), or any negative pair, is reported as isEmpty. This string is
             // for diagnostic output only.
-            Position<int> posX = this.parentSingleDiamondDataList.FindSingleDiamond(this);
-            bool isEmpty       = posX.X < 0 && posX.Y < 0;
+            Position<int> cellPosition = this.parentSingleDiamondDataList.FindSingleDiamond(this);
+            bool isEmpty       = cellPosition.X < 0 && cellPosition.Y < 0;
 
-            return $" isEmpty={isEmpty} | X={posX.X}, Y={posX.Y} | parentList=[\"{this.parentSingleDiamondDataList.Info}\"|{this.parentSingleDiamondDataList.GetHashCode()}]  ";
+            return $" isEmpty={isEmpty} | X={cellPosition.X}, Y={cellPosition.Y} | parentList=[\"{this.parentSingleDiamondDataList.Info}\"|{this.parentSingleDiamondDataList.GetHashCode()}]  ";
         }
     }
 
