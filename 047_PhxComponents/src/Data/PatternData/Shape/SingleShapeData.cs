@@ -1285,13 +1285,13 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                         // Version 3 stores the start offset as an attribute of the shape itself
                         // and writes it into the start data.
                         case XmlKind.offsetStitchesForStartInGradingView:
-                            if (!node.AttribIteratorValue(out int myInt))
+                            if (!node.AttribIteratorValue(out int startOffset))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
                             else
                             {
-                                start.OffsetStitchesForStartInGradingView = myInt;
+                                start.OffsetStitchesForStartInGradingView = startOffset;
                             }
                             break;
                     }
@@ -1400,15 +1400,15 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         break;
 
                                     case XmlKind.knittingElementComplete_deprecated3:
-                                        var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
+                                        var completeFormElement = PatternProject.PatternElementCollection.CreatePatternElement();
 
-                                        if (!element2.Load(knitting))
+                                        if (!completeFormElement.Load(knitting))
                                         {
                                             FileReportWriter.AddError(child.Name.LocalName, knitting.Name.LocalName, FileReport.ErrorType.InvalidValue);
                                         }
                                         else if (!FormConverterDictionary.ContainsKey((Key, true)))
                                         {
-                                            FormConverterDictionary.Add((Key, true), element2);
+                                            FormConverterDictionary.Add((Key, true), completeFormElement);
                                         }
 
                                         break;
@@ -1482,11 +1482,11 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.s7:
-                            if (node.AttribIteratorValue(out string value1))
+                            if (node.AttribIteratorValue(out string attributeText))
                             {
-                                if (!Enum.TryParse(value1, out shapeInputType))
+                                if (!Enum.TryParse(attributeText, out shapeInputType))
                                 {
-                                    if (value1 == "Lines")
+                                    if (attributeText == "Lines")
                                     {
                                         shapeInputType = ShapeInputType.Grading;
                                     }
@@ -1503,14 +1503,14 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
 
                             break;
                         case XmlKind.s9:
-                            if (!node.AttribIteratorValue(out value1) || !Guid.TryParse(value1, out id))
+                            if (!node.AttribIteratorValue(out attributeText) || !Guid.TryParse(attributeText, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
 
                             break;
                         case XmlKind.t1:
-                            if (!node.AttribIteratorValue(out value1) || !Enum.TryParse(value1, out firstWideningAfterStartSteppingLogic))
+                            if (!node.AttribIteratorValue(out attributeText) || !Enum.TryParse(attributeText, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -1560,14 +1560,14 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.t9:
-                            if (!node.AttribIteratorValue(out value1) || !UnionKeKeyOrId.TryParse(value1, out fillKnittingElementOrNeedleAction))
+                            if (!node.AttribIteratorValue(out attributeText) || !UnionKeKeyOrId.TryParse(attributeText, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
                             break;
 
                         case XmlKind.n7:
-                            if (!node.AttribIteratorValue(out value1) || !UnionKeyOrId.TryParse(value1, out fillPatternElement))
+                            if (!node.AttribIteratorValue(out attributeText) || !UnionKeyOrId.TryParse(attributeText, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -1686,15 +1686,15 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         break;
 
                                     case XmlKind.knittingElementComplete_deprecated3:
-                                        var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
+                                        var completeFormElement = PatternProject.PatternElementCollection.CreatePatternElement();
 
-                                        if (!element2.Load(knitting))
+                                        if (!completeFormElement.Load(knitting))
                                         {
                                             FileReportWriter.AddError(child.Name.LocalName, knitting.Name.LocalName, FileReport.ErrorType.InvalidValue);
                                         }
                                         else if (!FormConverterDictionary.ContainsKey((Key, true)))
                                         {
-                                            FormConverterDictionary.Add((Key, true), element2);
+                                            FormConverterDictionary.Add((Key, true), completeFormElement);
                                         }
 
                                         break;
@@ -1772,11 +1772,11 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.s7:
-                            if (node.AttribIteratorValue(out string value2))
+                            if (node.AttribIteratorValue(out string attributeText))
                             {
-                                if (!Enum.TryParse(value2, out shapeInputType))
+                                if (!Enum.TryParse(attributeText, out shapeInputType))
                                 {
-                                    if (value2 == "Lines")
+                                    if (attributeText == "Lines")
                                     {
                                         shapeInputType = ShapeInputType.Grading;
                                     }
@@ -1794,7 +1794,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.s9:
-                            if (!node.AttribIteratorValue(out value2) || !Guid.TryParse(value2, out id))
+                            if (!node.AttribIteratorValue(out attributeText) || !Guid.TryParse(attributeText, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -1802,7 +1802,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.t1:
-                            if (!node.AttribIteratorValue(out value2) || !Enum.TryParse(value2, out firstWideningAfterStartSteppingLogic))
+                            if (!node.AttribIteratorValue(out attributeText) || !Enum.TryParse(attributeText, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -1858,7 +1858,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.t9:
-                            if (!node.AttribIteratorValue(out value2) || !UnionKeKeyOrId.TryParse(value2, out fillKnittingElementOrNeedleAction))
+                            if (!node.AttribIteratorValue(out attributeText) || !UnionKeKeyOrId.TryParse(attributeText, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -1866,7 +1866,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.n7:
-                            if (!node.AttribIteratorValue(out value2) || !UnionKeyOrId.TryParse(value2, out fillPatternElement))
+                            if (!node.AttribIteratorValue(out attributeText) || !UnionKeyOrId.TryParse(attributeText, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -1886,13 +1886,13 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.offsetStitchesForStartInGradingView:
-                            if (!node.AttribIteratorValue(out int offset2))
+                            if (!node.AttribIteratorValue(out int startOffset))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
                             else
                             {
-                                start.OffsetStitchesForStartInGradingView = offset2;
+                                start.OffsetStitchesForStartInGradingView = startOffset;
                             }
 
                             break;
@@ -1981,15 +1981,15 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         break;
 
                                     case XmlKind.knittingElementComplete_deprecated3:
-                                        var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
+                                        var completeFormElement = PatternProject.PatternElementCollection.CreatePatternElement();
 
-                                        if (!element2.Load(knitting))
+                                        if (!completeFormElement.Load(knitting))
                                         {
                                             FileReportWriter.AddError(child.Name.LocalName, knitting.Name.LocalName, FileReport.ErrorType.InvalidValue);
                                         }
                                         else if (!FormConverterDictionary.ContainsKey((Key, true)))
                                         {
-                                            FormConverterDictionary.Add((Key, true), element2);
+                                            FormConverterDictionary.Add((Key, true), completeFormElement);
                                         }
 
                                         break;
@@ -2067,11 +2067,11 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.s7:
-                            if (node.AttribIteratorValue(out string value3))
+                            if (node.AttribIteratorValue(out string attributeText))
                             {
-                                if (!Enum.TryParse(value3, out shapeInputType))
+                                if (!Enum.TryParse(attributeText, out shapeInputType))
                                 {
-                                    if (value3 == "Lines")
+                                    if (attributeText == "Lines")
                                     {
                                         shapeInputType = ShapeInputType.Grading;
                                     }
@@ -2089,7 +2089,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.s9:
-                            if (!node.AttribIteratorValue(out value3) || !Guid.TryParse(value3, out id))
+                            if (!node.AttribIteratorValue(out attributeText) || !Guid.TryParse(attributeText, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2097,7 +2097,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.t1:
-                            if (!node.AttribIteratorValue(out value3) || !Enum.TryParse(value3, out firstWideningAfterStartSteppingLogic))
+                            if (!node.AttribIteratorValue(out attributeText) || !Enum.TryParse(attributeText, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2153,7 +2153,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.t9:
-                            if (!node.AttribIteratorValue(out value3) || !UnionKeKeyOrId.TryParse(value3, out fillKnittingElementOrNeedleAction))
+                            if (!node.AttribIteratorValue(out attributeText) || !UnionKeKeyOrId.TryParse(attributeText, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2161,7 +2161,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.n7:
-                            if (!node.AttribIteratorValue(out value3) || !UnionKeyOrId.TryParse(value3, out fillPatternElement))
+                            if (!node.AttribIteratorValue(out attributeText) || !UnionKeyOrId.TryParse(attributeText, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2272,15 +2272,15 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         break;
 
                                     case XmlKind.knittingElementComplete_deprecated3:
-                                        var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
+                                        var completeFormElement = PatternProject.PatternElementCollection.CreatePatternElement();
 
-                                        if (!element2.Load(knitting))
+                                        if (!completeFormElement.Load(knitting))
                                         {
                                             FileReportWriter.AddError(child.Name.LocalName, knitting.Name.LocalName, FileReport.ErrorType.InvalidValue);
                                         }
                                         else if (!FormConverterDictionary.ContainsKey((Key, true)))
                                         {
-                                            FormConverterDictionary.Add((Key, true), element2);
+                                            FormConverterDictionary.Add((Key, true), completeFormElement);
                                         }
 
                                         break;
@@ -2356,11 +2356,11 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.s7:
-                            if (node.AttribIteratorValue(out string value4))
+                            if (node.AttribIteratorValue(out string attributeText))
                             {
-                                if (!Enum.TryParse(value4, out shapeInputType))
+                                if (!Enum.TryParse(attributeText, out shapeInputType))
                                 {
-                                    if (value4 == "Lines")
+                                    if (attributeText == "Lines")
                                     {
                                         shapeInputType = ShapeInputType.Grading;
                                     }
@@ -2378,7 +2378,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.s9:
-                            if (!node.AttribIteratorValue(out value4) || !Guid.TryParse(value4, out id))
+                            if (!node.AttribIteratorValue(out attributeText) || !Guid.TryParse(attributeText, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2386,7 +2386,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.t1:
-                            if (!node.AttribIteratorValue(out value4) || !Enum.TryParse(value4, out firstWideningAfterStartSteppingLogic))
+                            if (!node.AttribIteratorValue(out attributeText) || !Enum.TryParse(attributeText, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2442,7 +2442,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.t9:
-                            if (!node.AttribIteratorValue(out value4) || !UnionKeKeyOrId.TryParse(value4, out fillKnittingElementOrNeedleAction))
+                            if (!node.AttribIteratorValue(out attributeText) || !UnionKeKeyOrId.TryParse(attributeText, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2450,7 +2450,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.n7:
-                            if (!node.AttribIteratorValue(out value4) || !UnionKeyOrId.TryParse(value4, out fillPatternElement))
+                            if (!node.AttribIteratorValue(out attributeText) || !UnionKeyOrId.TryParse(attributeText, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2561,15 +2561,15 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         break;
 
                                     case XmlKind.knittingElementComplete_deprecated3:
-                                        var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
+                                        var completeFormElement = PatternProject.PatternElementCollection.CreatePatternElement();
 
-                                        if (!element2.Load(knitting))
+                                        if (!completeFormElement.Load(knitting))
                                         {
                                             FileReportWriter.AddError(child.Name.LocalName, knitting.Name.LocalName, FileReport.ErrorType.InvalidValue);
                                         }
                                         else if (!FormConverterDictionary.ContainsKey((Key, true)))
                                         {
-                                            FormConverterDictionary.Add((Key, true), element2);
+                                            FormConverterDictionary.Add((Key, true), completeFormElement);
                                         }
 
                                         break;
@@ -2647,11 +2647,11 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.s7:
-                            if (node.AttribIteratorValue(out string value5))
+                            if (node.AttribIteratorValue(out string attributeText))
                             {
-                                if (!Enum.TryParse(value5, out shapeInputType))
+                                if (!Enum.TryParse(attributeText, out shapeInputType))
                                 {
-                                    if (value5 == "Lines")
+                                    if (attributeText == "Lines")
                                     {
                                         shapeInputType = ShapeInputType.Grading;
                                     }
@@ -2669,7 +2669,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.s9:
-                            if (!node.AttribIteratorValue(out value5) || !Guid.TryParse(value5, out id))
+                            if (!node.AttribIteratorValue(out attributeText) || !Guid.TryParse(attributeText, out id))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2677,7 +2677,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.t1:
-                            if (!node.AttribIteratorValue(out value5) || !Enum.TryParse(value5, out firstWideningAfterStartSteppingLogic))
+                            if (!node.AttribIteratorValue(out attributeText) || !Enum.TryParse(attributeText, out firstWideningAfterStartSteppingLogic))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2733,7 +2733,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.t9:
-                            if (!node.AttribIteratorValue(out value5) || !UnionKeKeyOrId.TryParse(value5, out fillKnittingElementOrNeedleAction))
+                            if (!node.AttribIteratorValue(out attributeText) || !UnionKeKeyOrId.TryParse(attributeText, out fillKnittingElementOrNeedleAction))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2741,7 +2741,7 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                             break;
 
                         case XmlKind.n7:
-                            if (!node.AttribIteratorValue(out value5) || !UnionKeyOrId.TryParse(value5, out fillPatternElement))
+                            if (!node.AttribIteratorValue(out attributeText) || !UnionKeyOrId.TryParse(attributeText, out fillPatternElement))
                             {
                                 FileReportWriter.AddError(node.Name.LocalName, attributeKind, FileReport.ErrorType.InvalidValue);
                             }
@@ -2852,15 +2852,15 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
                                         break;
 
                                     case XmlKind.knittingElementComplete_deprecated3:
-                                        var element2 = PatternProject.PatternElementCollection.CreatePatternElement();
+                                        var completeFormElement = PatternProject.PatternElementCollection.CreatePatternElement();
 
-                                        if (!element2.Load(knitting))
+                                        if (!completeFormElement.Load(knitting))
                                         {
                                             FileReportWriter.AddError(child.Name.LocalName, knitting.Name.LocalName, FileReport.ErrorType.InvalidValue);
                                         }
                                         else if (!FormConverterDictionary.ContainsKey((Key, true)))
                                         {
-                                            FormConverterDictionary.Add((Key, true), element2);
+                                            FormConverterDictionary.Add((Key, true), completeFormElement);
                                         }
 
                                         break;
