@@ -385,30 +385,30 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		// First throws if the piece has no single shape for the chosen size. sizeToModify lets
 		// callers apply this to a size other than the selected one.
 		ISingleShapeDataViewModel singleShape = sourceGradingPoint.FabricPieceViewModel.GetSingleShapeViewModels().First((ISingleShapeDataViewModel itm) => itm.ShapeSizeDataViewModel == currentSize);
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = sourceGradingPoint.GetRefPositionInfoBaseVm(currentSize);
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm2 = targetGradingPoint.GetRefPositionInfoBaseVm(currentSize);
-		List<ITableItemGradingPointViewModel> gradingPointsToMove = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
-		List<ITableItemGradingPointViewModel> gradingPointsToMove2 = new List<ITableItemGradingPointViewModel> { targetGradingPoint };
+		ITableItemRefPositionInfoBaseViewModel sourcePositionInfo = sourceGradingPoint.GetRefPositionInfoBaseVm(currentSize);
+		ITableItemRefPositionInfoBaseViewModel targetPositionInfo = targetGradingPoint.GetRefPositionInfoBaseVm(currentSize);
+		List<ITableItemGradingPointViewModel> sourcePointsToMove = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
+		List<ITableItemGradingPointViewModel> targetPointsToMove = new List<ITableItemGradingPointViewModel> { targetGradingPoint };
 		if (horizontal)
 		{
-			// Swaps the two points along X. num is source minus target. Example: source 10 cm and
-			// target 14 cm give num = -4, so the source moves +4 to 14 and the target moves -4 to
+			// Swaps the two points along X. offsetX is source minus target. Example: source 10 cm and
+			// target 14 cm give offsetX = -4, so the source moves +4 to 14 and the target moves -4 to
 			// 10.
-			double num = refPositionInfoBaseVm.TargetPositionInCm.X - refPositionInfoBaseVm2.TargetPositionInCm.X;
+			double offsetX = sourcePositionInfo.TargetPositionInCm.X - targetPositionInfo.TargetPositionInCm.X;
 			// The all-sizes fixed flags are cleared for good, because both points change position.
 			// The move would otherwise be held back by the fixed flags.
-			refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes = false;
-			refPositionInfoBaseVm2.IsAbsolutePositionXFixedAllSizes = false;
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, -num, 0.0, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, num, 0.0, sourceGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			sourcePositionInfo.IsAbsolutePositionXFixedAllSizes = false;
+			targetPositionInfo.IsAbsolutePositionXFixedAllSizes = false;
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, sourcePointsToMove, -offsetX, 0.0, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, targetPointsToMove, offsetX, 0.0, sourceGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
 		else
 		{
-			double num2 = refPositionInfoBaseVm.TargetPositionInCm.Y - refPositionInfoBaseVm2.TargetPositionInCm.Y;
-			refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes = false;
-			refPositionInfoBaseVm2.IsAbsolutePositionYFixedAllSizes = false;
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, 0.0 - num2, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, 0.0, num2, sourceGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			double offsetY = sourcePositionInfo.TargetPositionInCm.Y - targetPositionInfo.TargetPositionInCm.Y;
+			sourcePositionInfo.IsAbsolutePositionYFixedAllSizes = false;
+			targetPositionInfo.IsAbsolutePositionYFixedAllSizes = false;
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, sourcePointsToMove, 0.0, 0.0 - offsetY, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, targetPointsToMove, 0.0, offsetY, sourceGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
 		// One update after both moves, so the shape is rebuilt from the final swapped positions.
 		Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape /* referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null - other version: no such update options here */);
@@ -422,31 +422,31 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			currentSize = sizeToModify;
 		}
 		ISingleShapeDataViewModel singleShape = sourceGradingPoint.FabricPieceViewModel.GetSingleShapeViewModels().First((ISingleShapeDataViewModel itm) => itm.ShapeSizeDataViewModel == currentSize);
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = sourceGradingPoint.GetRefPositionInfoBaseVm(currentSize);
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm2 = targetGradingPoint.GetRefPositionInfoBaseVm(currentSize);
+		ITableItemRefPositionInfoBaseViewModel sourcePositionInfo = sourceGradingPoint.GetRefPositionInfoBaseVm(currentSize);
+		ITableItemRefPositionInfoBaseViewModel targetPositionInfo = targetGradingPoint.GetRefPositionInfoBaseVm(currentSize);
 		List<ITableItemGradingPointViewModel> gradingPointsToMove = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
 		if (horizontal)
 		{
 			// Reflects the source across the target: the source moves twice its signed distance to
-			// the target. Example: source X 10 and target 14 give num = +4, and the source moves
-			// +8 to 18. Source 20 and target 14 give num = -6, and the source moves -12 to 8.
-			double num = Math.Abs(refPositionInfoBaseVm2.TargetPositionInCm.X - refPositionInfoBaseVm.TargetPositionInCm.X);
-			num = ((refPositionInfoBaseVm.TargetPositionInCm.X < refPositionInfoBaseVm2.TargetPositionInCm.X) ? num : (0.0 - num));
+			// the target. Example: source X 10 and target 14 give distanceX = +4, and the source moves
+			// +8 to 18. Source 20 and target 14 give distanceX = -6, and the source moves -12 to 8.
+			double distanceX = Math.Abs(targetPositionInfo.TargetPositionInCm.X - sourcePositionInfo.TargetPositionInCm.X);
+			distanceX = ((sourcePositionInfo.TargetPositionInCm.X < targetPositionInfo.TargetPositionInCm.X) ? distanceX : (0.0 - distanceX));
 			// The fixed flag is lifted only for the move and then restored, so a fixed point still
 			// gets reflected but stays fixed afterwards.
-			bool isAbsolutePositionXFixedAllSizes = refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes;
-			refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes = false;
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 2.0 * num, 0.0, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
-			refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes = isAbsolutePositionXFixedAllSizes;
+			bool isAbsolutePositionXFixedAllSizes = sourcePositionInfo.IsAbsolutePositionXFixedAllSizes;
+			sourcePositionInfo.IsAbsolutePositionXFixedAllSizes = false;
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 2.0 * distanceX, 0.0, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			sourcePositionInfo.IsAbsolutePositionXFixedAllSizes = isAbsolutePositionXFixedAllSizes;
 		}
 		else
 		{
-			double num2 = Math.Abs(refPositionInfoBaseVm2.TargetPositionInCm.Y - refPositionInfoBaseVm.TargetPositionInCm.Y);
-			num2 = ((refPositionInfoBaseVm.TargetPositionInCm.Y < refPositionInfoBaseVm2.TargetPositionInCm.Y) ? num2 : (0.0 - num2));
-			bool isAbsolutePositionYFixedAllSizes = refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes;
-			refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes = false;
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, 2.0 * num2, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
-			refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes = isAbsolutePositionYFixedAllSizes;
+			double distanceY = Math.Abs(targetPositionInfo.TargetPositionInCm.Y - sourcePositionInfo.TargetPositionInCm.Y);
+			distanceY = ((sourcePositionInfo.TargetPositionInCm.Y < targetPositionInfo.TargetPositionInCm.Y) ? distanceY : (0.0 - distanceY));
+			bool isAbsolutePositionYFixedAllSizes = sourcePositionInfo.IsAbsolutePositionYFixedAllSizes;
+			sourcePositionInfo.IsAbsolutePositionYFixedAllSizes = false;
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, 2.0 * distanceY, targetGradingPoint /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			sourcePositionInfo.IsAbsolutePositionYFixedAllSizes = isAbsolutePositionYFixedAllSizes;
 		}
 		Shaping.SingleShapeBusinessBaseInternal.UpdateSingleShapeForGrading(singleShape /* referencingToPointsAndDimensionings: true, clone: true, fromGradingPointSetOrigin: false, null - other version: no such update options here */);
 	}
@@ -541,43 +541,43 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			{
 				continue;
 			}
-			bool flag = true;
+			bool isCandidate = true;
 			// A candidate is rejected if it is already the source's mirror partner, or if both the
 			// source and the candidate are fixed along the mirror direction.
-			List<IGradingPointDependencyViewModel> list = sourceGradingPoint.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel itm) => itm.Kind == GradingPointDependendyKind.Mirror).ToList();
-			if (list.Any())
+			List<IGradingPointDependencyViewModel> mirrorDependencies = sourceGradingPoint.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel itm) => itm.Kind == GradingPointDependendyKind.Mirror).ToList();
+			if (mirrorDependencies.Any())
 			{
-				foreach (IGradingPointDependencyViewModel item in list)
+				foreach (IGradingPointDependencyViewModel mirrorDependency in mirrorDependencies)
 				{
-					if (item.KindMirrorGradingPointMirroredViewModel == gp)
+					if (mirrorDependency.KindMirrorGradingPointMirroredViewModel == gp)
 					{
-						flag = false;
+						isCandidate = false;
 						break;
 					}
-					FixedDirectionType fixedDirectionInCurrentSize2 = GetFixedDirectionInCurrentSize(gp);
+					FixedDirectionType candidateFixedDirection = GetFixedDirectionInCurrentSize(gp);
 					if (orientation == GradingPointDependencyOrientation.OnHorizontalAxis)
 					{
-						if (fixedDirectionInCurrentSize == FixedDirectionType.Horizontal && fixedDirectionInCurrentSize2 == FixedDirectionType.Horizontal)
+						if (fixedDirectionInCurrentSize == FixedDirectionType.Horizontal && candidateFixedDirection == FixedDirectionType.Horizontal)
 						{
-							flag = false;
+							isCandidate = false;
 							break;
 						}
 					}
-					else if (fixedDirectionInCurrentSize == FixedDirectionType.Vertical && fixedDirectionInCurrentSize2 == FixedDirectionType.Vertical)
+					else if (fixedDirectionInCurrentSize == FixedDirectionType.Vertical && candidateFixedDirection == FixedDirectionType.Vertical)
 					{
-						flag = false;
+						isCandidate = false;
 						break;
 					}
 				}
 			}
-			List<IGradingPointDependencyViewModel> list2 = sourceGradingPoint.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel itm) => itm.Kind == GradingPointDependendyKind.Axis).ToList();
-			if (list2.Any())
+			List<IGradingPointDependencyViewModel> axisDependencies = sourceGradingPoint.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel itm) => itm.Kind == GradingPointDependendyKind.Axis).ToList();
+			if (axisDependencies.Any())
 			{
-				foreach (IGradingPointDependencyViewModel item2 in list2)
+				foreach (IGradingPointDependencyViewModel axisDependency in axisDependencies)
 				{
-					if (item2.KindAxisGradingPoint1ViewModel == gp || item2.KindAxisGradingPoint2ViewModel == gp)
+					if (axisDependency.KindAxisGradingPoint1ViewModel == gp || axisDependency.KindAxisGradingPoint2ViewModel == gp)
 					{
-						flag = false;
+						isCandidate = false;
 						break;
 					}
 				}
@@ -586,84 +586,84 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			// source. A position partner is never offered.
 			if (!sourceGradingPoint.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel itm) => itm.Kind == GradingPointDependendyKind.Position).ToList().Any((IGradingPointDependencyViewModel dp) => dp.KindPositionGradingPointViewModel == gp))
 			{
-				foreach (IGradingPointDependencyViewModel gradingPointDependencies in sourceGradingPoint.GradingPointDependenciesCollection)
+				foreach (IGradingPointDependencyViewModel sourceDependency in sourceGradingPoint.GradingPointDependenciesCollection)
 				{
-					if (gradingPointDependencies.Kind != GradingPointDependendyKind.Mirror)
+					if (sourceDependency.Kind != GradingPointDependendyKind.Mirror)
 					{
 						continue;
 					}
-					foreach (IGradingPointDependencyViewModel gradingPointDependenciesCollection in gp.GradingPointDependenciesCollection)
+					foreach (IGradingPointDependencyViewModel candidateDependency in gp.GradingPointDependenciesCollection)
 					{
-						if (gradingPointDependenciesCollection.Kind == GradingPointDependendyKind.Mirror && gradingPointDependencies.KindMirrorGradingPointMirroredViewModel != null)
+						if (candidateDependency.Kind == GradingPointDependendyKind.Mirror && sourceDependency.KindMirrorGradingPointMirroredViewModel != null)
 						{
-							foreach (IGradingPointDependencyViewModel gradingPointDependencies2 in gradingPointDependencies.KindMirrorGradingPointMirroredViewModel.GradingPointDependenciesCollection)
+							foreach (IGradingPointDependencyViewModel partnerDependency in sourceDependency.KindMirrorGradingPointMirroredViewModel.GradingPointDependenciesCollection)
 							{
-								if (gradingPointDependencies2.KindMirrorGradingPointMirrored.HasValue && gradingPointDependenciesCollection.KindMirrorGradingPointMirrored.HasValue && gradingPointDependencies2.KindMirrorGradingPointMirrored.Value.Key == gradingPointDependenciesCollection.KindMirrorGradingPointMirrored.Value.Key)
+								if (partnerDependency.KindMirrorGradingPointMirrored.HasValue && candidateDependency.KindMirrorGradingPointMirrored.HasValue && partnerDependency.KindMirrorGradingPointMirrored.Value.Key == candidateDependency.KindMirrorGradingPointMirrored.Value.Key)
 								{
-									flag = false;
+									isCandidate = false;
 									break;
 								}
 							}
 						}
-						if (gradingPointDependenciesCollection.Kind == GradingPointDependendyKind.Axis && ((gradingPointDependenciesCollection.Orientation != orientation && gradingPointDependenciesCollection.KindAxisGradingPoint1ViewModel == sourceGradingPoint) || gradingPointDependenciesCollection.KindAxisGradingPoint2ViewModel == sourceGradingPoint))
+						if (candidateDependency.Kind == GradingPointDependendyKind.Axis && ((candidateDependency.Orientation != orientation && candidateDependency.KindAxisGradingPoint1ViewModel == sourceGradingPoint) || candidateDependency.KindAxisGradingPoint2ViewModel == sourceGradingPoint))
 						{
-							flag = false;
+							isCandidate = false;
 							break;
 						}
-						if (!flag)
+						if (!isCandidate)
 						{
 							break;
 						}
 					}
-					if (!flag)
+					if (!isCandidate)
 					{
 						break;
 					}
 				}
-				if (flag)
+				if (isCandidate)
 				{
 					if (gp == null)
 					{
 						throw new Exception("gp is null");
 					}
-					ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gp.GetRefPositionInfoBaseVm(currentSize);
-					if (refPositionInfoBaseVm == null)
+					ITableItemRefPositionInfoBaseViewModel gpInfo = gp.GetRefPositionInfoBaseVm(currentSize);
+					if (gpInfo == null)
 					{
 						throw new Exception("gpInfo is null");
 					}
 					// Two line points must lie on the same shape element, unless neither comes
 					// from the base element.
-					if (!gpSourceInfo.IsShapeMark && !refPositionInfoBaseVm.IsShapeMark)
+					if (!gpSourceInfo.IsShapeMark && !gpInfo.IsShapeMark)
 					{
-						IShapeElementDataViewModel shapeElementDataViewModel = ((ITableItemShapeLineViewModel)refPositionInfoBaseVm).ShapeElementDataViewModel;
-						IShapeElementDataViewModel shapeElementDataViewModel2 = ((ITableItemShapeLineViewModel)gpSourceInfo).ShapeElementDataViewModel;
-						bool flag2 = shapeElementDataViewModel == shapeElementDataViewModel2;
-						bool flag3 = !IsFromShapeElementBase(gp) && !IsFromShapeElementBase(sourceGradingPoint);
-						if (!flag2 && !flag3)
+						IShapeElementDataViewModel candidateShapeElement = ((ITableItemShapeLineViewModel)gpInfo).ShapeElementDataViewModel;
+						IShapeElementDataViewModel sourceShapeElement = ((ITableItemShapeLineViewModel)gpSourceInfo).ShapeElementDataViewModel;
+						bool isSameShapeElement = candidateShapeElement == sourceShapeElement;
+						bool neitherFromBase = !IsFromShapeElementBase(gp) && !IsFromShapeElementBase(sourceGradingPoint);
+						if (!isSameShapeElement && !neitherFromBase)
 						{
-							flag = false;
+							isCandidate = false;
 						}
 					}
 					if (!isMirroringHorizontalAxis)
 					{
 						// If the source and the candidate are both fixed on the moving axis for
 						// all sizes, the candidate is skipped.
-						if (gpSourceInfo.IsAbsolutePositionXFixedAllSizes && gpAxisInfo.IsAbsolutePositionXFixedAllSizes && refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes)
+						if (gpSourceInfo.IsAbsolutePositionXFixedAllSizes && gpAxisInfo.IsAbsolutePositionXFixedAllSizes && gpInfo.IsAbsolutePositionXFixedAllSizes)
 						{
 							continue;
 						}
-						if (gpSourceInfo.IsAbsolutePositionXFixedAllSizes && refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes)
+						if (gpSourceInfo.IsAbsolutePositionXFixedAllSizes && gpInfo.IsAbsolutePositionXFixedAllSizes)
 						{
 							continue;
 						}
 					}
 					else
 					{
-						if (gpSourceInfo.IsAbsolutePositionYFixedAllSizes && gpAxisInfo.IsAbsolutePositionYFixedAllSizes && refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes)
+						if (gpSourceInfo.IsAbsolutePositionYFixedAllSizes && gpAxisInfo.IsAbsolutePositionYFixedAllSizes && gpInfo.IsAbsolutePositionYFixedAllSizes)
 						{
 							continue;
 						}
-						if (gpSourceInfo.IsAbsolutePositionYFixedAllSizes && refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes)
+						if (gpSourceInfo.IsAbsolutePositionYFixedAllSizes && gpInfo.IsAbsolutePositionYFixedAllSizes)
 						{
 							continue;
 						}
@@ -674,10 +674,10 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 					{
 						if (IsFromShapeElementBase(gp) && IsLastGradingPoint(gp))
 						{
-							flag = false;
+							isCandidate = false;
 						}
 					}
-					if (flag)
+					if (isCandidate)
 					{
 						yield return gp;
 					}
@@ -845,55 +845,55 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		}
 		// The position dependency is written on both points, each naming the other. This keeps the
 		// link symmetric for the dependency walks.
-		IGradingPointDependencyRef gradingPointDependencyRef = sourceGp.CreateDependency(GradingPointDependendyKind.Position);
-		gradingPointDependencyRef.KindPositionGradingPoint = partnerGp.Key;
-		gradingPointDependencyRef.Orientation = orientation;
-		sourceGp.AddDependency(gradingPointDependencyRef);
-		IGradingPointDependencyRef gradingPointDependencyRef2 = partnerGp.CreateDependency(GradingPointDependendyKind.Position);
-		gradingPointDependencyRef2.KindPositionGradingPoint = sourceGp.Key;
-		gradingPointDependencyRef2.Orientation = orientation;
-		partnerGp.AddDependency(gradingPointDependencyRef2);
+		IGradingPointDependencyRef sourceDependency = sourceGp.CreateDependency(GradingPointDependendyKind.Position);
+		sourceDependency.KindPositionGradingPoint = partnerGp.Key;
+		sourceDependency.Orientation = orientation;
+		sourceGp.AddDependency(sourceDependency);
+		IGradingPointDependencyRef partnerDependency = partnerGp.CreateDependency(GradingPointDependendyKind.Position);
+		partnerDependency.KindPositionGradingPoint = sourceGp.Key;
+		partnerDependency.Orientation = orientation;
+		partnerGp.AddDependency(partnerDependency);
 		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = sourceGp.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
 		ISingleShapeDataViewModel singleShape = sourceGp.FabricPieceViewModel.GetSingleShapeViewModel(selectedShapeSizeDataViewModel);
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = sourceGp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm2 = partnerGp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		ITableItemRefPositionInfoBaseViewModel sourcePositionInfo = sourceGp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		ITableItemRefPositionInfoBaseViewModel partnerPositionInfo = partnerGp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
 		// The dependencies are already stored at this point. Only the alignment and the update are
 		// skipped when a point has no position info in the selected size.
-		if (refPositionInfoBaseVm == null || refPositionInfoBaseVm2 == null)
+		if (sourcePositionInfo == null || partnerPositionInfo == null)
 		{
 			return;
 		}
-		List<ITableItemGradingPointViewModel> gradingPointsToMove = new List<ITableItemGradingPointViewModel> { partnerGp };
-		List<ITableItemGradingPointViewModel> gradingPointsToMove2 = new List<ITableItemGradingPointViewModel> { sourceGp };
+		List<ITableItemGradingPointViewModel> partnerPointsToMove = new List<ITableItemGradingPointViewModel> { partnerGp };
+		List<ITableItemGradingPointViewModel> sourcePointsToMove = new List<ITableItemGradingPointViewModel> { sourceGp };
 		// For a horizontal-axis link, the Y values are made equal. The partner is moved onto the
 		// source's Y unless the partner is fixed in Y; in that case the source moves onto the
 		// partner's Y. If both are fixed, nothing moves. Example: source Y 5 and partner Y 8 give
-		// num = -3, so the partner moves to 5.
-		if (orientation == GradingPointDependencyOrientation.OnHorizontalAxis && !refPositionInfoBaseVm2.IsAbsolutePositionYFixedAllSizes)
+		// partnerOffsetY = -3, so the partner moves to 5.
+		if (orientation == GradingPointDependencyOrientation.OnHorizontalAxis && !partnerPositionInfo.IsAbsolutePositionYFixedAllSizes)
 		{
-			double num = Math.Abs(refPositionInfoBaseVm.TargetPositionInCm.Y - refPositionInfoBaseVm2.TargetPositionInCm.Y);
-			num = ((refPositionInfoBaseVm2.TargetPositionInCm.Y < refPositionInfoBaseVm.TargetPositionInCm.Y) ? num : (0.0 - num));
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, 0.0, num, sourceGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			double partnerOffsetY = Math.Abs(sourcePositionInfo.TargetPositionInCm.Y - partnerPositionInfo.TargetPositionInCm.Y);
+			partnerOffsetY = ((partnerPositionInfo.TargetPositionInCm.Y < sourcePositionInfo.TargetPositionInCm.Y) ? partnerOffsetY : (0.0 - partnerOffsetY));
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, partnerPointsToMove, 0.0, partnerOffsetY, sourceGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
-		else if (orientation == GradingPointDependencyOrientation.OnHorizontalAxis && !refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes)
+		else if (orientation == GradingPointDependencyOrientation.OnHorizontalAxis && !sourcePositionInfo.IsAbsolutePositionYFixedAllSizes)
 		{
-			double num2 = Math.Abs(refPositionInfoBaseVm2.TargetPositionInCm.Y - refPositionInfoBaseVm.TargetPositionInCm.Y);
-			num2 = ((refPositionInfoBaseVm.TargetPositionInCm.Y < refPositionInfoBaseVm2.TargetPositionInCm.Y) ? num2 : (0.0 - num2));
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, 0.0, num2, partnerGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			double sourceOffsetY = Math.Abs(partnerPositionInfo.TargetPositionInCm.Y - sourcePositionInfo.TargetPositionInCm.Y);
+			sourceOffsetY = ((sourcePositionInfo.TargetPositionInCm.Y < partnerPositionInfo.TargetPositionInCm.Y) ? sourceOffsetY : (0.0 - sourceOffsetY));
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, sourcePointsToMove, 0.0, sourceOffsetY, partnerGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
 		// The vertical-axis link does the same on X. Orientation holds a single value, so at most
 		// one of the two blocks acts.
-		if (orientation == GradingPointDependencyOrientation.OnVerticalAxis && !refPositionInfoBaseVm2.IsAbsolutePositionXFixedAllSizes)
+		if (orientation == GradingPointDependencyOrientation.OnVerticalAxis && !partnerPositionInfo.IsAbsolutePositionXFixedAllSizes)
 		{
-			double num3 = Math.Abs(refPositionInfoBaseVm.TargetPositionInCm.X - refPositionInfoBaseVm2.TargetPositionInCm.X);
-			num3 = ((refPositionInfoBaseVm2.TargetPositionInCm.X < refPositionInfoBaseVm.TargetPositionInCm.X) ? num3 : (0.0 - num3));
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove, num3, 0.0, sourceGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			double partnerOffsetX = Math.Abs(sourcePositionInfo.TargetPositionInCm.X - partnerPositionInfo.TargetPositionInCm.X);
+			partnerOffsetX = ((partnerPositionInfo.TargetPositionInCm.X < sourcePositionInfo.TargetPositionInCm.X) ? partnerOffsetX : (0.0 - partnerOffsetX));
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, partnerPointsToMove, partnerOffsetX, 0.0, sourceGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
-		else if (orientation == GradingPointDependencyOrientation.OnVerticalAxis && !refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes)
+		else if (orientation == GradingPointDependencyOrientation.OnVerticalAxis && !sourcePositionInfo.IsAbsolutePositionXFixedAllSizes)
 		{
-			double num4 = Math.Abs(refPositionInfoBaseVm2.TargetPositionInCm.X - refPositionInfoBaseVm.TargetPositionInCm.X);
-			num4 = ((refPositionInfoBaseVm.TargetPositionInCm.X < refPositionInfoBaseVm2.TargetPositionInCm.X) ? num4 : (0.0 - num4));
-			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, gradingPointsToMove2, num4, 0.0, partnerGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
+			double sourceOffsetX = Math.Abs(partnerPositionInfo.TargetPositionInCm.X - sourcePositionInfo.TargetPositionInCm.X);
+			sourceOffsetX = ((sourcePositionInfo.TargetPositionInCm.X < partnerPositionInfo.TargetPositionInCm.X) ? sourceOffsetX : (0.0 - sourceOffsetX));
+			Shaping.SingleShapeBusiness.MoveGradingPointsForGrading(singleShape, sourcePointsToMove, sourceOffsetX, 0.0, partnerGp /* withUpdate: true, considerRotation: false - other version: the move updates and does not rotate here */);
 		}
 		// Alignment is done only in the selected size. All sizes are then refreshed so the other
 		// sizes pick up the new dependency.
@@ -932,25 +932,25 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 					select s.GradingPointKey).Reverse());
 			}
 		}
-		bool flag = false;
-		int num = 0;
+		bool isRemoving = false;
+		int removedCount = 0;
 		// The point itself and the two keys after it in ring order are removed, wrapping from the
 		// end back to the origin key at index 0, so a combine partner is never the point or one of
 		// its two neighbours. Example with keys [O, A, B, C, D] and point C: the first pass
 		// removes C and D (count 2), the second pass continues at O (count 3) and stops, leaving
 		// [A, B]. With point A, A, B and C are removed, leaving [O, D]. If the point's key is not
 		// in the list, nothing is removed.
-		for (int i = 0; i < 2 && num < 3; i++)
+		for (int i = 0; i < 2 && removedCount < 3; i++)
 		{
 			foreach (Key16 gpKey in clockwiseOrderedGpKeys.ToList())
 			{
-				if (gpKey.Key == gradingPoint.Key.Key || flag)
+				if (gpKey.Key == gradingPoint.Key.Key || isRemoving)
 				{
-					flag = true;
-					num++;
+					isRemoving = true;
+					removedCount++;
 					clockwiseOrderedGpKeys.Remove(gpKey);
 				}
-				if (num >= 3)
+				if (removedCount >= 3)
 				{
 					break;
 				}
@@ -969,8 +969,8 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 	private bool IsPrevOrNextMirrored(ITableItemGradingPointViewModel gradingPointViewModel)
 	{
 		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = gradingPointViewModel.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gradingPointViewModel.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
-		if (refPositionInfoBaseVm.IsShapeMark)
+		ITableItemRefPositionInfoBaseViewModel positionInfo = gradingPointViewModel.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		if (positionInfo.IsShapeMark)
 		{
 			return true;
 		}
@@ -978,7 +978,7 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		{
 			return true;
 		}
-		ITableItemShapeLineViewModel tableItemShapeLineViewModel = (ITableItemShapeLineViewModel)refPositionInfoBaseVm;
+		ITableItemShapeLineViewModel tableItemShapeLineViewModel = (ITableItemShapeLineViewModel)positionInfo;
 		if (!Shaping.SingleShapeBusinessBaseInternal.IsPreviousOrNextShapeLineMirroredOverOrigin(tableItemShapeLineViewModel, isNextShape: true) && !Shaping.SingleShapeBusinessBaseInternal.IsPreviousOrNextShapeLineMirroredOverOrigin(tableItemShapeLineViewModel, isNextShape: false))
 		{
 			return false;
@@ -993,36 +993,36 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 	/// </summary>
 	private HashSet<ITableItemGradingPointViewModel> GetNewDependendPoints(ITableItemGradingPointViewModel currentSourceGradingpoint, bool isHorizontal)
 	{
-		HashSet<ITableItemGradingPointViewModel> hashSet = new HashSet<ITableItemGradingPointViewModel>();
-		foreach (ITableItemDimensioningViewModel item in (from d in GetDimensionings(currentSourceGradingpoint)
+		HashSet<ITableItemGradingPointViewModel> dependentPoints = new HashSet<ITableItemGradingPointViewModel>();
+		foreach (ITableItemDimensioningViewModel dimensioning in (from d in GetDimensionings(currentSourceGradingpoint)
 			where d.IsHorizontal == isHorizontal
 			select d).ToList())
 		{
-			foreach (IConcreteDimensioningViewModel item2 in item.ConcreteDimensioningCollection)
+			foreach (IConcreteDimensioningViewModel concreteDimensioning in dimensioning.ConcreteDimensioningCollection)
 			{
-				if (item2.StartGradingPointKey.Key == currentSourceGradingpoint.Key.Key)
+				if (concreteDimensioning.StartGradingPointKey.Key == currentSourceGradingpoint.Key.Key)
 				{
-					hashSet.Add(item2.EndGradingPointViewModel);
+					dependentPoints.Add(concreteDimensioning.EndGradingPointViewModel);
 				}
-				else if (item2.EndGradingPointKey.Key == currentSourceGradingpoint.Key.Key)
+				else if (concreteDimensioning.EndGradingPointKey.Key == currentSourceGradingpoint.Key.Key)
 				{
-					hashSet.Add(item2.StartGradingPointViewModel);
+					dependentPoints.Add(concreteDimensioning.StartGradingPointViewModel);
 				}
 			}
 		}
-		IGradingPointDependencyViewModel[] gradingPointDependenciesCollection = currentSourceGradingpoint.GradingPointDependenciesCollection.ToArray();
-		foreach (IGradingPointDependencyViewModel gradingPointDependencyViewModel in gradingPointDependenciesCollection)
+		IGradingPointDependencyViewModel[] dependencies = currentSourceGradingpoint.GradingPointDependenciesCollection.ToArray();
+		foreach (IGradingPointDependencyViewModel dependency in dependencies)
 		{
 			// A position dependency not on the horizontal axis counts for horizontal movement.
 			// Mirror dependencies below use the opposite test: any orientation other than the
 			// vertical axis counts for horizontal.
-			if (gradingPointDependencyViewModel.Kind == GradingPointDependendyKind.Position && (gradingPointDependencyViewModel.Orientation != GradingPointDependencyOrientation.OnHorizontalAxis) == isHorizontal)
+			if (dependency.Kind == GradingPointDependendyKind.Position && (dependency.Orientation != GradingPointDependencyOrientation.OnHorizontalAxis) == isHorizontal)
 			{
-				hashSet.Add(gradingPointDependencyViewModel.KindPositionGradingPointViewModel);
+				dependentPoints.Add(dependency.KindPositionGradingPointViewModel);
 			}
-			if (gradingPointDependencyViewModel.Kind == GradingPointDependendyKind.Mirror && ((gradingPointDependencyViewModel.Orientation != GradingPointDependencyOrientation.OnVerticalAxis) ? true : false) == isHorizontal)
+			if (dependency.Kind == GradingPointDependendyKind.Mirror && ((dependency.Orientation != GradingPointDependencyOrientation.OnVerticalAxis) ? true : false) == isHorizontal)
 			{
-				hashSet.Add(gradingPointDependencyViewModel.KindMirrorGradingPointMirroredViewModel);
+				dependentPoints.Add(dependency.KindMirrorGradingPointMirroredViewModel);
 			}
 		}
 		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = currentSourceGradingpoint.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
@@ -1030,24 +1030,24 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		{
 			if (currentSourceGradingpoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionXFixedAllSizes)
 			{
-				foreach (ITableItemGradingPointViewModel item3 in from gp in currentSourceGradingpoint.FabricPieceViewModel.GetGradingPoints()
+				foreach (ITableItemGradingPointViewModel fixedPoint in from gp in currentSourceGradingpoint.FabricPieceViewModel.GetGradingPoints()
 					where gp != currentSourceGradingpoint && gp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionXFixedAllSizes
 					select gp)
 				{
-					hashSet.Add(item3);
+					dependentPoints.Add(fixedPoint);
 				}
 			}
 		}
 		else if (currentSourceGradingpoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionYFixedAllSizes)
 		{
-			foreach (ITableItemGradingPointViewModel item4 in from gp in currentSourceGradingpoint.FabricPieceViewModel.GetGradingPoints()
+			foreach (ITableItemGradingPointViewModel fixedPoint in from gp in currentSourceGradingpoint.FabricPieceViewModel.GetGradingPoints()
 				where gp != currentSourceGradingpoint && gp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionYFixedAllSizes
 				select gp)
 			{
-				hashSet.Add(item4);
+				dependentPoints.Add(fixedPoint);
 			}
 		}
-		return hashSet;
+		return dependentPoints;
 	}
 
 	private bool MirrorGradingPointMark(ITableItemGradingPointViewModel tableItemGradingPointViewModel, bool withUpdate = true)
