@@ -35,15 +35,15 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 	{
 		get
 		{
-			int num = 0;
-			foreach (RowData rows_t in rows)
+			int count = 0;
+			foreach (RowData row in rows)
 			{
-				if (rows_t.IsTechnicalRow)
+				if (row.IsTechnicalRow)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 
@@ -51,15 +51,15 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 	{
 		get
 		{
-			int num = 0;
-			foreach (RowData rows_t in rows)
+			int count = 0;
+			foreach (RowData row in rows)
 			{
-				if (rows_t.IsDesignRow)
+				if (row.IsDesignRow)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 
@@ -184,8 +184,8 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		if (firstRow != null && lastRow != null)
 		{
 			int rowIndex = firstRow.RowIndex;
-			int num = lastRow.RowIndex - rowIndex + 1;
-			RemoveRows(rowIndex, num);
+			int rowCount = lastRow.RowIndex - rowIndex + 1;
+			RemoveRows(rowIndex, rowCount);
 		}
 		UpdateRegionSortIndexes();
 		return true;
@@ -410,12 +410,12 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 
 	public int GetWidthOfRegion(IModuleRegionData region)
 	{
-		IRowData[] array = GetRowsOfRegion(region).ToArray();
-		if (array.Length == 0)
+		IRowData[] regionRows = GetRowsOfRegion(region).ToArray();
+		if (regionRows.Length == 0)
 		{
 			return 0;
 		}
-		return GetWidthOfRegionRows(array);
+		return GetWidthOfRegionRows(regionRows);
 	}
 
 	void IModuleStateData.MoveRegion(IModuleRegionData region, int newSortIndex)
@@ -427,41 +427,41 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 	{
 		// newSortIndex is a position in the regions list, and the list order must match the order
 		// of the region row blocks in rows. The rows are moved first, then the list entry.
-		int num = regions.IndexOf(region);
-		uint num2;
-		bool flag = false;
+		int oldIndex = regions.IndexOf(region);
+		uint anchorRowId;
+		bool insertAfterAnchor = false;
 		// Moving down puts the block after the last row of the target region; moving up puts it
 		// before that region's first row. An equal index returns without any change and without
 		// recording an undo step.
-		if (newSortIndex > num)
+		if (newSortIndex > oldIndex)
 		{
-			num2 = (uint)(regions[newSortIndex].LastRow?.RowId ?? 0);
-			flag = true;
+			anchorRowId = (uint)(regions[newSortIndex].LastRow?.RowId ?? 0);
+			insertAfterAnchor = true;
 		}
 		else
 		{
-			if (newSortIndex >= num)
+			if (newSortIndex >= oldIndex)
 			{
 				return;
 			}
-			num2 = (uint)(regions[newSortIndex].FirstRow?.RowId ?? 0);
+			anchorRowId = (uint)(regions[newSortIndex].FirstRow?.RowId ?? 0);
 		}
 		// The region's rows must form one contiguous block from FirstRow to LastRow; everything
 		// between them is moved along with it.
-		List<RowData> list = rows.ToList();
-		int num3 = list.IndexOf((RowData)region.FirstRow);
-		int num4 = list.IndexOf((RowData)region.LastRow) - num3 + 1;
-		List<RowData> list2 = new List<RowData>();
-		for (int i = 0; i < num4; i++)
+		List<RowData> reorderedRows = rows.ToList();
+		int blockStart = reorderedRows.IndexOf((RowData)region.FirstRow);
+		int blockLength = reorderedRows.IndexOf((RowData)region.LastRow) - blockStart + 1;
+		List<RowData> movedRows = new List<RowData>();
+		for (int i = 0; i < blockLength; i++)
 		{
-			list2.Add(list[num3 + i]);
+			movedRows.Add(reorderedRows[blockStart + i]);
 		}
-		list.RemoveRange(num3, num4);
+		reorderedRows.RemoveRange(blockStart, blockLength);
 		// The anchor row is looked up again after the block has been removed, because removing the
 		// block shifts the indexes of the rows behind it.
-		int num5 = list.IndexOf((RowData)GetRowByUid(num2)) + (flag ? 1 : 0);
-		list.InsertRange(num5, list2);
-		rows = list;
+		int insertIndex = reorderedRows.IndexOf((RowData)GetRowByUid(anchorRowId)) + (insertAfterAnchor ? 1 : 0);
+		reorderedRows.InsertRange(insertIndex, movedRows);
+		rows = reorderedRows;
 		// All rows are renumbered from index 0 because the move can change indexes on both sides
 		// of the block.
 		RenumberRows(0);
@@ -479,7 +479,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 				iTaskItemDataObject.Parameters.Add(TransactionChangedTopic.Order);
 				// The old and new list indexes are stored at Parameters[2] and [3]; undo moves
 				// back to [2] and redo moves forward to [3].
-				iTaskItemDataObject.Parameters.Add(num);
+				iTaskItemDataObject.Parameters.Add(oldIndex);
 				iTaskItemDataObject.Parameters.Add(newSortIndex);
 				current.Add(iTaskItemDataObject);
 			}
@@ -497,36 +497,36 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 	{
 		// The region's rows are assumed to be contiguous; the new state takes the rows starting at
 		// the index of the first one.
-		IRowData[] array = GetRowsOfRegion(region).ToArray();
-		if (array.Length == 0)
+		IRowData[] regionRows = GetRowsOfRegion(region).ToArray();
+		if (regionRows.Length == 0)
 		{
 			return null;
 		}
-		int rowIndex = array[0].RowIndex;
+		int rowIndex = regionRows[0].RowIndex;
 		int width;
 		// When technical rows exist, only they decide the width, so design rows wider than them do
 		// not widen the new state.
-		if (array.Any((IRowData row) => row.IsTechnicalRow))
+		if (regionRows.Any((IRowData row) => row.IsTechnicalRow))
 		{
-			width = GetWidthOfRegionRows((from row in array
+			width = GetWidthOfRegionRows((from row in regionRows
 				where row.IsTechnicalRow
 				select row).ToArray());
 		}
 		else
 		{
-			width = GetWidthOfRegionRows(array);
+			width = GetWidthOfRegionRows(regionRows);
 		}
 		ModuleStateData moduleStateData = new ModuleStateData();
 		moduleStateData.defaultNeedleData.InitFrom(defaultNeedleData);
 		moduleStateData.defaultNeedleData.AllocDefaultBuffers(width);
 		moduleStateData.defaultControlDataOfState.InitFrom(defaultControlDataOfState);
-		moduleStateData.CreateStateData(NrOfNeedles, array.Length);
+		moduleStateData.CreateStateData(NrOfNeedles, regionRows.Length);
 		// Copies content without rows; the rows are filled in afterwards by index and then the id
 		// lookup is rebuilt.
 		CopyContent(moduleStateData, false);
 		moduleStateData.Presenter = (ModuleData)newPresenter;
 		moduleStateData.regions.Clear();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < regionRows.Length; i++)
 		{
 			moduleStateData.SetRowByIndex(i, GetRowByIndex(rowIndex + i));
 		}
@@ -540,9 +540,9 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		// Column settings are copied by index for the columns kept in the new state.
 		for (int j = 0; j < moduleStateData.Columns.Count; j++)
 		{
-			ColumnData columnData = Columns[j];
-			ColumnData columnData2 = moduleStateData.Columns[j];
-			columnData.CopyTo(columnData2);
+			ColumnData sourceColumn = Columns[j];
+			ColumnData targetColumn = moduleStateData.Columns[j];
+			sourceColumn.CopyTo(targetColumn);
 		}
 		ModuleRegionData moduleRegionData = moduleStateData.CreateRegion();
 		region.CopyTo(moduleRegionData);
@@ -558,21 +558,21 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 	/// </summary>
 	private static int GetWidthOfRegionRows(IRowData[] sourceRows)
 	{
-		int num = 0;
+		int lastUsedIndex = 0;
 		foreach (IRowData iRowData in sourceRows)
 		{
-			INeedleDataNeedleAction orDefault = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront);
-			num = Math.Max(num, orDefault.LastIndexOf((NeedleActionId a) => true /* a != NeedleActionId.kActNone: other version, no such member here */));
-			INeedleDataNeedleAction orDefault2 = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
-			num = Math.Max(num, orDefault2.LastIndexOf((NeedleActionId a) => true /* a != NeedleActionId.kActNone: other version, no such member here */));
-			INeedleDataSymbolId orDefault3 = iRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
-			num = Math.Max(num, orDefault3.LastIndexOf((SymbolId a) => a == SymbolId.kSymboDivideHalfDark || a == SymbolId.kSymboDivideHalfLight));
-			INeedleDataColorIndexFront orDefault4 = iRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
-			num = Math.Max(num, orDefault4.LastIndexOf((Key16 a) => a.Key != Key16.Empty.Key));
-			INeedleDataColorIndexRear orDefault5 = iRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
-			num = Math.Max(num, orDefault5.LastIndexOf((Key16 a) => a.Key != Key16.Empty.Key));
+			INeedleDataNeedleAction frontActions = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionFront);
+			lastUsedIndex = Math.Max(lastUsedIndex, frontActions.LastIndexOf((NeedleActionId a) => true /* a != NeedleActionId.kActNone: other version, no such member here */));
+			INeedleDataNeedleAction rearActions = iRowData.GetOrDefault<INeedleDataNeedleAction>(NeedleDataKind.NeedleActionRear);
+			lastUsedIndex = Math.Max(lastUsedIndex, rearActions.LastIndexOf((NeedleActionId a) => true /* a != NeedleActionId.kActNone: other version, no such member here */));
+			INeedleDataSymbolId symbols = iRowData.GetOrDefault<INeedleDataSymbolId>(NeedleDataKind.SymbolId);
+			lastUsedIndex = Math.Max(lastUsedIndex, symbols.LastIndexOf((SymbolId a) => a == SymbolId.kSymboDivideHalfDark || a == SymbolId.kSymboDivideHalfLight));
+			INeedleDataColorIndexFront frontColors = iRowData.GetOrDefault<INeedleDataColorIndexFront>(NeedleDataKind.ColorIndexFront);
+			lastUsedIndex = Math.Max(lastUsedIndex, frontColors.LastIndexOf((Key16 a) => a.Key != Key16.Empty.Key));
+			INeedleDataColorIndexRear rearColors = iRowData.GetOrDefault<INeedleDataColorIndexRear>(NeedleDataKind.ColorIndexRear);
+			lastUsedIndex = Math.Max(lastUsedIndex, rearColors.LastIndexOf((Key16 a) => a.Key != Key16.Empty.Key));
 		}
-		return num + 1;
+		return lastUsedIndex + 1;
 	}
 
 	/// <summary>
@@ -582,13 +582,13 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 	{
 		lock (uniqueKeys)
 		{
-			ushort num = 1;
-			while (uniqueKeys.Contains(num))
+			ushort candidateKey = 1;
+			while (uniqueKeys.Contains(candidateKey))
 			{
-				num++;
+				candidateKey++;
 			}
-			uniqueKeys.Add(num);
-			return new Key16(num);
+			uniqueKeys.Add(candidateKey);
+			return new Key16(candidateKey);
 		}
 	}
 
@@ -604,10 +604,10 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 	{
 		// Sort indexes run in reverse list order and start at 1, so the last region in the list
 		// gets 1 and the first gets Count. Example: three regions A, B, C get 3, 2, 1.
-		int num = 1;
-		foreach (ModuleRegionData item in regions.AsEnumerable().Reverse())
+		int sortIndex = 1;
+		foreach (ModuleRegionData region in regions.AsEnumerable().Reverse())
 		{
-			item.SortIndex = num++;
+			region.SortIndex = sortIndex++;
 		}
 	}
 
@@ -640,15 +640,14 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 	/// </summary>
 	protected Key16 GetNextFreeRegionKey()
 	{
-		ushort num = 1;
-		while (num < ushort.MaxValue)
+		ushort candidateKey = 1;
+		while (candidateKey < ushort.MaxValue)
 		{
-			if (regions.All((ModuleRegionData region) => region.Key.Key != num))
+			if (regions.All((ModuleRegionData region) => region.Key.Key != candidateKey))
 			{
-				return new Key16(num);
+				return new Key16(candidateKey);
 			}
-			ushort num2 = num;
-			num = (ushort)(num2 + 1);
+			candidateKey++;
 		}
 		// Thrown once every key from 1 up to 65534 is taken.
 		throw new NotFiniteNumberException("No free region key anymore");
@@ -1378,10 +1377,10 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 	{
 		// Only schema version 6 can be written; any other version that is not -1 throws, and -1
 		// writes nothing.
-		int num = schema[StorageDataIdentifier.dataset054];
-		if (num != -1)
+		int version = schema[StorageDataIdentifier.dataset054];
+		if (version != -1)
 		{
-			if (num == 6)
+			if (version == 6)
 			{
 				foreach (ModuleRegionData region in regions)
 				{
@@ -1389,11 +1388,11 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 					targetNode.Add(region.Save(schema, new YElement("n0")));
 				}
 				targetNode.Add(base.Save(schema, new YElement("b")));
-				targetNode.SetAttributeValue("v", num);
+				targetNode.SetAttributeValue("v", version);
 			}
 			else
 			{
-				throw new VersionNotFoundException(GetType().FullName + ": " + num.ToString());
+				throw new VersionNotFoundException(GetType().FullName + ": " + version.ToString());
 			}
 			if (!targetNode.HasAttributes)
 			{
@@ -1406,15 +1405,15 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 
 	public override bool Load(YElement node)
 	{
-		int num = node.VersionAttribute();
-		if (num == -1)
+		int version = node.VersionAttribute();
+		if (version == -1)
 		{
 			FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
 			return false;
 		}
 		// Version 4 files mark automatic control data as transparent after loading. Both 4 and 5
 		// then remove the remaining automatic entries; 6 is taken as it is.
-		if (num == 4)
+		if (version == 4)
 		{
 			regions.Clear();
 			for (XmlKind xmlKind = node.ElementIteratorXmlKindFirst(out var childNode); xmlKind != XmlKind.NoNode; xmlKind = node.ElementIteratorXmlKindNext(childNode))
@@ -1463,7 +1462,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			}
 			ConvertControlDataIsAutoToDefault();
 		}
-		else if (num == 5)
+		else if (version == 5)
 		{
 			regions.Clear();
 			for (XmlKind xmlKind2 = node.ElementIteratorXmlKindFirst(out YElement childNode2); xmlKind2 != XmlKind.NoNode; xmlKind2 = node.ElementIteratorXmlKindNext(childNode2))
@@ -1493,7 +1492,7 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			}
 			ConvertControlDataIsAutoToDefault();
 		}
-		else if (num == 6)
+		else if (version == 6)
 		{
 			regions.Clear();
 			for (XmlKind xmlKind3 = node.ElementIteratorXmlKindFirst(out var childNode3); xmlKind3 != XmlKind.NoNode; xmlKind3 = node.ElementIteratorXmlKindNext(childNode3))
