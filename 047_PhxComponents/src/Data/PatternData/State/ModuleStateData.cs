@@ -1568,31 +1568,31 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		// inserted.
 		ModuleRegionData moduleRegionData = regions.FirstOrDefault((ModuleRegionData region) => GetRowByIndex(rowIndex).RegionOrSinglePatternKey.Key == region.Key.Key);
 		Key16 regionOrSinglePatternKey;
-		bool flag;
-		bool flag2;
+		bool touchesRegionStart;
+		bool touchesRegionEnd;
 		if (moduleRegionData != null)
 		{
 			regionOrSinglePatternKey = moduleRegionData.Key;
-			int num = moduleRegionData.FirstRow.RowIndex;
-			int num2 = moduleRegionData.LastRow.RowIndex;
+			int regionFirstRow = moduleRegionData.FirstRow.RowIndex;
+			int regionLastRow = moduleRegionData.LastRow.RowIndex;
 			// The region boundary flags only decide whether RegionChanged is reported.
-			flag = num == rowIndex && !insertAbove;
-			flag2 = num2 == rowIndex && insertAbove;
+			touchesRegionStart = regionFirstRow == rowIndex && !insertAbove;
+			touchesRegionEnd = regionLastRow == rowIndex && insertAbove;
 		}
 		else
 		{
 			throw new InvalidOperationException("Row without region definition");
 		}
-		IRowData[] array = new IRowData[count];
-		List<RowData> list = rows.ToList();
+		IRowData[] insertedRows = new IRowData[count];
+		List<RowData> updatedRows = rows.ToList();
 		for (int i = 0; i < count; i++)
 		{
 			RowData rowData = new RowData(this);
 			uint nextUniqueRowId = GetNextUniqueRowId();
 			// Inserting above places the new rows after rowIndex; otherwise the row at rowIndex
 			// moves down. This naming is used consistently here and in the undo offset.
-			int num5 = i + ((!insertAbove) ? rowIndex : (rowIndex + 1));
-			rowData.RowNumber = num5 + 1;
+			int insertIndex = i + ((!insertAbove) ? rowIndex : (rowIndex + 1));
+			rowData.RowNumber = insertIndex + 1;
 			rowData.RowId = nextUniqueRowId;
 			rowData.RegionOrSinglePatternKey = regionOrSinglePatternKey;
 			// rows[rowIndex] still refers to the original row because the edits go to a copy of
@@ -1622,30 +1622,30 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 				rows[rowIndex].CopySelectionNeedleDataTo(rowData);
 			}
 			rowData.AdjustNdRackingFromCd();
-			array[i] = rowData;
-			list.Insert(num5, rowData);
+			insertedRows[i] = rowData;
+			updatedRows.Insert(insertIndex, rowData);
 			rowsById[nextUniqueRowId] = rowData;
 		}
-		rows = list;
-		int num6 = ((!insertAbove) ? rowIndex : (rowIndex + 1));
-		RenumberRows(num6);
-		if (flag2 || flag)
+		rows = updatedRows;
+		int renumberStart = ((!insertAbove) ? rowIndex : (rowIndex + 1));
+		RenumberRows(renumberStart);
+		if (touchesRegionEnd || touchesRegionStart)
 		{
 			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
 		}
 		// The inserted rows are added last as Parameters[4], which redo reads back.
 		if (IsUndoAbility && current != null && current.IsOpened)
 		{
-			iTaskItemDataObject?.Parameters.Add(array);
+			iTaskItemDataObject?.Parameters.Add(insertedRows);
 			current.Add(iTaskItemDataObject);
 		}
 		SetModified();
 		StateSizeChangedArgument e = new StateSizeChangedArgument
 		{
-			NewRows = array
+			NewRows = insertedRows
 		};
 		OnSizeChanged(e);
-		return array;
+		return insertedRows;
 	}
 
 	public override void InsertRows(int rowIndex, IRowData[] newRows, bool insertAbove)
@@ -1664,27 +1664,27 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		}
 		ModuleRegionData moduleRegionData = regions.FirstOrDefault((ModuleRegionData region) => GetRowByIndex(rowIndex).RegionOrSinglePatternKey.Key == region.Key.Key);
 		Key16 regionOrSinglePatternKey;
-		bool flag;
-		bool flag2;
+		bool touchesRegionStart;
+		bool touchesRegionEnd;
 		if (moduleRegionData != null)
 		{
 			regionOrSinglePatternKey = moduleRegionData.Key;
-			int num = moduleRegionData.FirstRow.RowIndex;
-			int num2 = moduleRegionData.LastRow.RowIndex;
-			flag = num == rowIndex && !insertAbove;
-			flag2 = num2 == rowIndex && insertAbove;
+			int regionFirstRow = moduleRegionData.FirstRow.RowIndex;
+			int regionLastRow = moduleRegionData.LastRow.RowIndex;
+			touchesRegionStart = regionFirstRow == rowIndex && !insertAbove;
+			touchesRegionEnd = regionLastRow == rowIndex && insertAbove;
 		}
 		else
 		{
 			throw new InvalidOperationException("Row without region definition");
 		}
-		List<RowData> list = rows.ToList();
+		List<RowData> updatedRows = rows.ToList();
 		for (int i = 0; i < newRows.Length; i++)
 		{
 			RowData rowData = (RowData)newRows[i];
 			uint nextUniqueRowId = GetNextUniqueRowId();
-			int num3 = i + (insertAbove ? (rowIndex + 1) : rowIndex);
-			rowData.RowNumber = num3 + 1;
+			int insertIndex = i + (insertAbove ? (rowIndex + 1) : rowIndex);
+			rowData.RowNumber = insertIndex + 1;
 			rowData.RowId = nextUniqueRowId;
 			rowData.RegionOrSinglePatternKey = regionOrSinglePatternKey;
 			rowData.IsRowSelected = rows[rowIndex].IsRowSelected;
@@ -1692,14 +1692,14 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			rowData.AdjustNdRackingFromCd();
 			newRows[i] = rowData;
 			rowData.IsUnattachedRow = false;
-			list.Insert(num3, rowData);
+			updatedRows.Insert(insertIndex, rowData);
 			rowsById[nextUniqueRowId] = rowData;
 		}
-		rows = list;
+		rows = updatedRows;
 		// Renumbering starts at rowIndex in either direction, which also covers the above case
 		// that starts one row later.
 		RenumberRows(rowIndex);
-		if (flag2 || flag)
+		if (touchesRegionEnd || touchesRegionStart)
 		{
 			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
 		}
@@ -1725,8 +1725,8 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		}
 		// Rows are sorted by index so the stored indices ascend and undo can insert them back in
 		// order.
-		List<IRowData> list = deleteRows.OrderBy((IRowData data) => data.RowIndex).ToList();
-		List<int> indices = list.Select((IRowData row) => row.RowIndex).ToList();
+		List<IRowData> sortedRows = deleteRows.OrderBy((IRowData data) => data.RowIndex).ToList();
+		List<int> indices = sortedRows.Select((IRowData row) => row.RowIndex).ToList();
 		if (indices.Count == 0)
 		{
 			return;
@@ -1740,49 +1740,49 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			iTaskItemDataObject.Reference = this;
 			iTaskItemDataObject.Parameters.Add(TransactionChangedTopic.Rows);
 			iTaskItemDataObject.Parameters.Add(indices);
-			iTaskItemDataObject.Parameters.Add(list);
+			iTaskItemDataObject.Parameters.Add(sortedRows);
 		}
-		bool flag = false;
-		bool flag2 = false;
-		foreach (IRowData rowData in list)
+		bool removesRegionStart = false;
+		bool removesRegionEnd = false;
+		foreach (IRowData rowData in sortedRows)
 		{
 			ModuleRegionData moduleRegionData = regions.FirstOrDefault((ModuleRegionData region) => rowData.RegionOrSinglePatternKey.Key == region.Key.Key);
 			if (moduleRegionData != null)
 			{
-				flag |= moduleRegionData.FirstRow == rowData;
-				flag2 |= moduleRegionData.LastRow == rowData;
+				removesRegionStart |= moduleRegionData.FirstRow == rowData;
+				removesRegionEnd |= moduleRegionData.LastRow == rowData;
 			}
 		}
-		List<RowData> list2 = rows.ToList();
-		foreach (IRowData item in list.ToList())
+		List<RowData> remainingRows = rows.ToList();
+		foreach (IRowData removedRow in sortedRows.ToList())
 		{
-			list2.Remove((RowData)item);
-			rowsById.Remove(item.RowId);
+			remainingRows.Remove((RowData)removedRow);
+			rowsById.Remove(removedRow.RowId);
 		}
-		rows = list2;
+		rows = remainingRows;
 		// Renumbering starts at the lowest removed index, clamped to the last row that remains.
 		if (rows.Count > 0)
 		{
-			int num = Math.Min(indices[0], rows.Count - 1);
-			RenumberRows(num);
+			int renumberStart = Math.Min(indices[0], rows.Count - 1);
+			RenumberRows(renumberStart);
 		}
-		List<ValueTuple<int, ModuleRegionData>> list3 = new List<ValueTuple<int, ModuleRegionData>>();
-		List<ModuleRegionData> list4 = regions.ToList();
+		List<ValueTuple<int, ModuleRegionData>> removedRegions = new List<ValueTuple<int, ModuleRegionData>>();
+		List<ModuleRegionData> regionsBefore = regions.ToList();
 		// A region whose last row was removed is dropped and remembered with its list index so
 		// undo can restore it.
-		foreach (ModuleRegionData regionDataBase in list4)
+		foreach (ModuleRegionData regionDataBase in regionsBefore)
 		{
 			if (rows.All((RowData row) => row.RegionOrSinglePatternKey.Key != regionDataBase.Key.Key))
 			{
-				list3.Add(new ValueTuple<int, ModuleRegionData>(regions.IndexOf(regionDataBase), regionDataBase));
+				removedRegions.Add(new ValueTuple<int, ModuleRegionData>(regions.IndexOf(regionDataBase), regionDataBase));
 				regions.Remove(regionDataBase);
 			}
 		}
-		if (flag2 || flag)
+		if (removesRegionEnd || removesRegionStart)
 		{
 			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
 		}
-		if (list3.Any())
+		if (removedRegions.Any())
 		{
 			UpdateRegionSortIndexes();
 			ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionRemoved;
@@ -1791,19 +1791,19 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 		{
 			// A copy of every remaining region is stored as Parameters[4]; the undo and redo
 			// handlers shown here do not read it.
-			List<ValueTuple<int, ModuleRegionData>> list5 = regions.Select(delegate(ModuleRegionData region)
+			List<ValueTuple<int, ModuleRegionData>> regionCopies = regions.Select(delegate(ModuleRegionData region)
 			{
-				ModuleRegionData moduleRegionData2 = CreateRegion();
-				region.CopyTo(moduleRegionData2);
-				return new ValueTuple<int, ModuleRegionData>(regions.IndexOf(region), moduleRegionData2);
+				ModuleRegionData regionCopy = CreateRegion();
+				region.CopyTo(regionCopy);
+				return new ValueTuple<int, ModuleRegionData>(regions.IndexOf(region), regionCopy);
 			}).ToList();
-			iTaskItemDataObject.Parameters.Add(list3);
-			iTaskItemDataObject.Parameters.Add(list5);
+			iTaskItemDataObject.Parameters.Add(removedRegions);
+			iTaskItemDataObject.Parameters.Add(regionCopies);
 			current.Add(iTaskItemDataObject);
 		}
 		StateSizeChangedArgument e = new StateSizeChangedArgument
 		{
-			OldRows = list
+			OldRows = sortedRows
 		};
 		OnSizeChanged(e);
 		SetModified();
