@@ -95,7 +95,7 @@ namespace Phx.Components.Business
             ++y;
             break;
         }
-        direction1 = direction2;
+        previousDirection = direction;
       }
       pointList.Add(new System.Windows.Point(x, y));
       return pointList;

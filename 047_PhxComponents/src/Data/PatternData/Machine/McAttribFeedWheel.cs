@@ -310,8 +310,8 @@ namespace Phx.Components.Data.PatternData.Machine
 
             target.hasClientData = hasClientData;
 
-            dalranixData.CopyTo(o.dalranixData);
-            clientData.CopyTo(o.clientData);
+            dalranixData.CopyTo(target.dalranixData);
+            clientData.CopyTo(target.clientData);
         }
 
         public FeedWheelType GetCurrentActiveFeedWheelType()
