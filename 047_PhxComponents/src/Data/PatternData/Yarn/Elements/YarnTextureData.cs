@@ -1661,9 +1661,9 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
                                 if (!yarnColorCollectionData.Load(spanNode)) return false;
                                 break;
                             case XmlKind.n2:
-                                var yarnRef1 = this.CreateNewYarnTextureColorReferenceData();
-                                if (!yarnRef1.Load(spanNode)) return false;
-                                this.AddYarnTextureColorReferenceData(yarnRef1);
+                                var yarnRef = this.CreateNewYarnTextureColorReferenceData();
+                                if (!yarnRef.Load(spanNode)) return false;
+                                this.AddYarnTextureColorReferenceData(yarnRef);
                                 break;
                             case XmlKind.pb:
                                 if (!base.Load(spanNode)) return false;
@@ -1812,9 +1812,9 @@ namespace Phx.Components.Data.PatternData.Yarn.Elements
                                 if (!yarnColorCollectionData.Load(spanNode)) return false;
                                 break;
                             case XmlKind.n2:
-                                var yarnRef2 = this.CreateNewYarnTextureColorReferenceData();
-                                if (!yarnRef2.Load(spanNode)) return false;
-                                this.AddYarnTextureColorReferenceData(yarnRef2);
+                                var yarnRef = this.CreateNewYarnTextureColorReferenceData();
+                                if (!yarnRef.Load(spanNode)) return false;
+                                this.AddYarnTextureColorReferenceData(yarnRef);
                                 break;
                             case XmlKind.pb:
                                 if (!base.Load(spanNode)) return false;
