@@ -38,9 +38,9 @@ namespace Phx.Components.Data
 					case "SByte":
 						// For an sbyte array this cast gives null and nothing is written, so the
 						// result is the Base64 of an empty buffer.
-						var data1 = data as byte[];
-						if (data1 != default(byte[]))
-							stream.Write(data1, 0, data.Length);
+						var byteData = data as byte[];
+						if (byteData != default(byte[]))
+							stream.Write(byteData, 0, data.Length);
 						break;
 					case "Int16":
 					case "UInt16":
@@ -113,9 +113,9 @@ namespace Phx.Components.Data
 				{
 					case "Byte":
 					case "SByte":
-						var data1 = data as byte[];
-						if (data1 != default(byte[]))
-							stream.Write(data1, 0, data.Length);
+						var byteData = data as byte[];
+						if (byteData != default(byte[]))
+							stream.Write(byteData, 0, data.Length);
 						break;
 					case "Int16":
 					case "UInt16":
@@ -221,168 +221,168 @@ namespace Phx.Components.Data
 					case "UInt16":
 						// Any odd trailing byte is dropped by the integer division; 5 bytes give 2
 						// values.
-						var array1 = new T[decompressedData.Length / sizeof(ushort)];
+						var ushortValues = new T[decompressedData.Length / sizeof(ushort)];
 						if (orgType.IsEnum)
 						{
-							for (int i = 0; i < array1.Length; i++)
+							for (int i = 0; i < ushortValues.Length; i++)
 							{
-								var value1 = BitConverter.ToUInt16(decompressedData, i * sizeof(ushort));
-								array1[i] = (T)Enum.ToObject(orgType, value1);
+								var elementValue = BitConverter.ToUInt16(decompressedData, i * sizeof(ushort));
+								ushortValues[i] = (T)Enum.ToObject(orgType, elementValue);
 							}
 						}
 						else
 						{
-							for (int i = 0; i < array1.Length; i++)
+							for (int i = 0; i < ushortValues.Length; i++)
 							{
-								var value1 = BitConverter.ToUInt16(decompressedData, i * sizeof(ushort));
-								array1.SetValue(value1, i);
+								var elementValue = BitConverter.ToUInt16(decompressedData, i * sizeof(ushort));
+								ushortValues.SetValue(elementValue, i);
 							}
 						}
-						return array1;
+						return ushortValues;
 
 					case "Int16":
-						var array2 = new T[decompressedData.Length / sizeof(short)];
+						var shortValues = new T[decompressedData.Length / sizeof(short)];
 						if (orgType.IsEnum)
 						{
-							for (int i = 0; i < array2.Length; i++)
+							for (int i = 0; i < shortValues.Length; i++)
 							{
-								var value1 = BitConverter.ToInt16(decompressedData, i * sizeof(short));
-								array2[i] = (T)Enum.ToObject(orgType, value1);
+								var elementValue = BitConverter.ToInt16(decompressedData, i * sizeof(short));
+								shortValues[i] = (T)Enum.ToObject(orgType, elementValue);
 							}
 						}
 						else
 						{
-							for (int i = 0; i < array2.Length; i++)
+							for (int i = 0; i < shortValues.Length; i++)
 							{
-								var value1 = BitConverter.ToInt16(decompressedData, i * sizeof(short));
-								array2.SetValue(value1, i);
+								var elementValue = BitConverter.ToInt16(decompressedData, i * sizeof(short));
+								shortValues.SetValue(elementValue, i);
 							}
 						}
-						return array2;
+						return shortValues;
 
 					case "Key16":
-						var array3 = new T[decompressedData.Length / 2];
+						var key16Values = new T[decompressedData.Length / 2];
 						if (orgType.IsEnum)
 						{
-							for (int i = 0; i < array3.Length; i++)
+							for (int i = 0; i < key16Values.Length; i++)
 							{
 								// The 16-bit key types are rebuilt from their raw Key field, with
 								// 2 bytes each.
-								var value1 = new Key16 { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
-								array3[i] = (T)Enum.ToObject(orgType, value1.Key);
+								var key = new Key16 { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
+								key16Values[i] = (T)Enum.ToObject(orgType, key.Key);
 							}
 						}
 						else
 						{
-							for (int i = 0; i < array3.Length; i++)
+							for (int i = 0; i < key16Values.Length; i++)
 							{
-								var value1 = new Key16 { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
-								array3.SetValue(value1, i);
+								var key = new Key16 { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
+								key16Values.SetValue(key, i);
 							}
 						}
-						return array3;
+						return key16Values;
 
 					case "KeKey16":
-						var array4 = new T[decompressedData.Length / 2];
+						var keKey16Values = new T[decompressedData.Length / 2];
 						if (orgType.IsEnum)
 						{
-							for (int i = 0; i < array4.Length; i++)
+							for (int i = 0; i < keKey16Values.Length; i++)
 							{
-								var value1 = new KeKey16() { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
-								array4[i] = (T)Enum.ToObject(orgType, value1.Key);
+								var key = new KeKey16() { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
+								keKey16Values[i] = (T)Enum.ToObject(orgType, key.Key);
 							}
 						}
 						else
 						{
-							for (int i = 0; i < array4.Length; i++)
+							for (int i = 0; i < keKey16Values.Length; i++)
 							{
-								var value1 = new KeKey16() { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
-								array4.SetValue(value1, i);
+								var key = new KeKey16() { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
+								keKey16Values.SetValue(key, i);
 							}
 						}
-						return array4;
+						return keKey16Values;
 
 					case "JKey16":
-						var array5 = new T[decompressedData.Length / 2];
+						var jKey16Values = new T[decompressedData.Length / 2];
 						if (orgType.IsEnum)
 						{
-							for (int i = 0; i < array5.Length; i++)
+							for (int i = 0; i < jKey16Values.Length; i++)
 							{
-								var value1 = new JKey16() { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
-								array5[i] = (T)Enum.ToObject(orgType, value1.Key);
+								var key = new JKey16() { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
+								jKey16Values[i] = (T)Enum.ToObject(orgType, key.Key);
 							}
 						}
 						else
 						{
-							for (int i = 0; i < array5.Length; i++)
+							for (int i = 0; i < jKey16Values.Length; i++)
 							{
-								var value1 = new JKey16() { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
-								array5.SetValue(value1, i);
+								var key = new JKey16() { Key = BitConverter.ToUInt16(decompressedData, i * 2) };
+								jKey16Values.SetValue(key, i);
 							}
 						}
-						return array5;
+						return jKey16Values;
 
 					case "FKey32":
-						var array6 = new T[decompressedData.Length / 4];
+						var fKey32Values = new T[decompressedData.Length / 4];
 						if (orgType.IsEnum)
 						{
-							for (int i = 0; i < array6.Length; i++)
+							for (int i = 0; i < fKey32Values.Length; i++)
 							{
 								// FKey32 keys are read back as unsigned, even though ToBase64
 								// wrote them through an int cast.
-								var value1 = new FKey32() { Key = BitConverter.ToUInt32(decompressedData, i * 4) };
-								array6[i] = (T)Enum.ToObject(orgType, value1.Key);
+								var key = new FKey32() { Key = BitConverter.ToUInt32(decompressedData, i * 4) };
+								fKey32Values[i] = (T)Enum.ToObject(orgType, key.Key);
 							}
 						}
 						else
 						{
-							for (int i = 0; i < array6.Length; i++)
+							for (int i = 0; i < fKey32Values.Length; i++)
 							{
-								var value1 = new FKey32() { Key = BitConverter.ToUInt32(decompressedData, i * 4) };
-								array6.SetValue(value1, i);
+								var key = new FKey32() { Key = BitConverter.ToUInt32(decompressedData, i * 4) };
+								fKey32Values.SetValue(key, i);
 							}
 						}
-						return array6;
+						return fKey32Values;
 
 					case "UInt32":
-						var array7 = new T[decompressedData.Length / 4];
+						var uintValues = new T[decompressedData.Length / 4];
 						if (orgType.IsEnum)
 						{
-							for (int i = 0; i < array7.Length; i++)
+							for (int i = 0; i < uintValues.Length; i++)
 							{
-								var value1 = BitConverter.ToUInt32(decompressedData, i * sizeof(uint));
-								array7[i] = (T)Enum.ToObject(orgType, value1);
+								var elementValue = BitConverter.ToUInt32(decompressedData, i * sizeof(uint));
+								uintValues[i] = (T)Enum.ToObject(orgType, elementValue);
 							}
 						}
 						else
 						{
-							for (int i = 0; i < array7.Length; i++)
+							for (int i = 0; i < uintValues.Length; i++)
 							{
-								var value1 = BitConverter.ToUInt32(decompressedData, i * sizeof(uint));
-								array7.SetValue(value1, i);
+								var elementValue = BitConverter.ToUInt32(decompressedData, i * sizeof(uint));
+								uintValues.SetValue(elementValue, i);
 							}
 						}
-						return array7;
+						return uintValues;
 
 					case "Int32":
-						var array8 = new T[decompressedData.Length / 4];
+						var intValues = new T[decompressedData.Length / 4];
 						if (orgType.IsEnum)
 						{
-							for (int i = 0; i < array8.Length; i++)
+							for (int i = 0; i < intValues.Length; i++)
 							{
-								var value1 = BitConverter.ToInt32(decompressedData, i * 4);
-								array8[i] = (T)Enum.ToObject(orgType, value1);
+								var elementValue = BitConverter.ToInt32(decompressedData, i * 4);
+								intValues[i] = (T)Enum.ToObject(orgType, elementValue);
 							}
 						}
 						else
 						{
-							for (int i = 0; i < array8.Length; i++)
+							for (int i = 0; i < intValues.Length; i++)
 							{
-								var value1 = BitConverter.ToInt32(decompressedData, i * 4);
-								array8.SetValue(value1, i);
+								var elementValue = BitConverter.ToInt32(decompressedData, i * 4);
+								intValues.SetValue(elementValue, i);
 							}
 						}
-						return array8;
+						return intValues;
 
 					default:
 						throw new FormatException();
@@ -396,9 +396,9 @@ namespace Phx.Components.Data
 		{
 			unchecked
 			{
-				if (value is Key16) return (ushort)((Key16)value).Key;
-				if (value is JKey16) return (ushort)((JKey16)value).Key;
-				if (value is KeKey16) return (ushort)((KeKey16)value).Key;
+				if (value is Key16) return ((Key16)value).Key;
+				if (value is JKey16) return ((JKey16)value).Key;
+				if (value is KeKey16) return ((KeKey16)value).Key;
 				return (ushort)Convert.ToInt64(value);
 			}
 		}
