@@ -39,72 +39,72 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 			});
 			return;
 		}
-		List<FormPiecePositionInfo> list = new List<FormPiecePositionInfo>();
+		List<FormPiecePositionInfo> lowestFormPieces = new List<FormPiecePositionInfo>();
 		// Pieces are taken bottom row first, left to right; a piece is dropped when an earlier
 		// piece ends below it and the last row range of that piece overlaps the first row range of
 		// this one, so only the lowest piece of a stack starts a tube.
-		foreach (int item in (from a in allFormPiecePositionInfos
+		foreach (int bottomRow in (from a in allFormPiecePositionInfos
 			orderby a.LeftBottomPos.Y
 			select a.LeftBottomPos.Y).Distinct())
 		{
-			foreach (FormPiecePositionInfo item2 in allFormPiecePositionInfos.Where((FormPiecePositionInfo a) => a.LeftBottomPos.Y == item).OrderBy((FormPiecePositionInfo a) => a.LeftBottomPos.X))
+			foreach (FormPiecePositionInfo formPiece in allFormPiecePositionInfos.Where((FormPiecePositionInfo a) => a.LeftBottomPos.Y == bottomRow).OrderBy((FormPiecePositionInfo a) => a.LeftBottomPos.X))
 			{
-				if (!list.Any((FormPiecePositionInfo a) => a.RightTopPos.Y < item2.LeftBottomPos.Y && a.RowRanges.Last().Value.To > item2.RowRanges.First().Value.From && a.RowRanges.Last().Value.From < item2.RowRanges.First().Value.To))
+				if (!lowestFormPieces.Any((FormPiecePositionInfo a) => a.RightTopPos.Y < formPiece.LeftBottomPos.Y && a.RowRanges.Last().Value.To > formPiece.RowRanges.First().Value.From && a.RowRanges.Last().Value.From < formPiece.RowRanges.First().Value.To))
 				{
-					list.Add(item2);
+					lowestFormPieces.Add(formPiece);
 				}
 			}
 		}
-		List<(string, PhxSpan<int>, int, KwStartTubeKind)> list2 = new List<(string, PhxSpan<int>, int, KwStartTubeKind)>();
-		foreach (FormPiecePositionInfo item3 in list.OrderBy((FormPiecePositionInfo a) => a.LeftBottomPos.X))
+		List<(string, PhxSpan<int>, int, KwStartTubeKind)> tubes = new List<(string, PhxSpan<int>, int, KwStartTubeKind)>();
+		foreach (FormPiecePositionInfo formPiece in lowestFormPieces.OrderBy((FormPiecePositionInfo a) => a.LeftBottomPos.X))
 		{
-			string arg = ((IFormDataTablePresenter)stateData.SinglePattern).TableFormPiece[item3.FormPieceKey].Name;
-			list2.AddRange(GetTubes(item3, arg));
+			string formPieceName = ((IFormDataTablePresenter)stateData.SinglePattern).TableFormPiece[formPiece.FormPieceKey].Name;
+			tubes.AddRange(GetTubes(formPiece, formPieceName));
 		}
-		foreach (var item4 in list2)
+		foreach (var tube in tubes)
 		{
 			startTubeDataList.Add(new KwStartTubeData
 			{
-				StartTubeName = item4.Item1,
+				StartTubeName = tube.Item1,
 				WidthReduction = 0,
 				SkipRowsPercentage = 0,
 				StartData = DependencyInjectionFactory.GetInstance<IStartData>(),
-				TubeSpan = item4.Item2,
-				RowIndex = item4.Item3
+				TubeSpan = tube.Item2,
+				RowIndex = tube.Item3
 			});
 		}
 		// True when every tube starts on the same row.
-		bool flag = (from a in list2
+		bool allTubesStartOnSameRow = (from a in tubes
 			orderby a.Item3
 			select a.Item3).ToHashSet().Count == 1;
-		foreach (int item5 in (from a in list2
+		foreach (int startRow in (from a in tubes
 			orderby a.Item3
 			select a.Item3).Distinct())
 		{
-			List<KwStartTubeKind> list3 = new List<KwStartTubeKind>();
+			List<KwStartTubeKind> tubeKinds = new List<KwStartTubeKind>();
 			// A tube that starts above the current start row is still short at that row, whatever
 			// its own kind.
-			foreach (var (item7, phxSpan, item9, kwStartTubeKind) in list2)
+			foreach (var (tubeName, tubeSpan, tubeStartRow, tubeKind) in tubes)
 			{
-				if (item9 > item5)
+				if (tubeStartRow > startRow)
 				{
-					list3.Add(KwStartTubeKind.ShortTube);
+					tubeKinds.Add(KwStartTubeKind.ShortTube);
 				}
 				else
 				{
-					list3.Add(kwStartTubeKind);
+					tubeKinds.Add(tubeKind);
 				}
 			}
-			UnionKeKeyOrId value = default(UnionKeKeyOrId);
-			if (item5 > 0)
+			UnionKeKeyOrId startElementKeyOrId = default(UnionKeKeyOrId);
+			if (startRow > 0)
 			{
 				// The start element comes from the row just below the start row; the last
 				// non-empty key there whose module is a PowerNet in Kw state wins. Row 0 has no
 				// row below, so it keeps the default.
-				IRowData rowByIndex = stateData.GetRowByIndex(item5 - 1);
-				if (!rowByIndex.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).IsDefault)
+				IRowData rowBelowStart = stateData.GetRowByIndex(startRow - 1);
+				if (!rowBelowStart.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).IsDefault)
 				{
-					rowByIndex.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var span);
+					rowBelowStart.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var span);
 					for (int k = 0; k < span.Length; k++)
 					{
 						if (!(span[k].Key == KeKey16.Empty.Key))
@@ -112,49 +112,49 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 							IModuleData module = stateData.SinglePattern.PatternProject.ModuleCollection.GetModuleRegionHost(span[k].UnFlaggedKey).Module;
 							if (false /* module.ModuleType == ModuleTypes.PowerNet: other version */ && module.StateData.IsStateKw)
 							{
-								value = new UnionKeKeyOrId(span[k]);
+								startElementKeyOrId = new UnionKeKeyOrId(span[k]);
 							}
 						}
 					}
 				}
 			}
-			if (Environment.UserName == "devuser" && !flag)
+			if (Environment.UserName == "devuser" && !allTubesStartOnSameRow)
 			{
-				if (item5 == 0)
+				if (startRow == 0)
 				{
 					IModuleRegionHost moduleRegionHost = stateData.PatternProject.ModuleCollection.ModuleRegionHosts.Where((IModuleRegionHost h) => false /* h.Module.ModuleSubType == ModuleSubTypes.KwEl: other version */).FirstOrDefault();
 					if (moduleRegionHost != null)
 					{
 						if (moduleRegionHost.Module.IsLocalAndAttached)
 						{
-							value = new UnionKeKeyOrId(moduleRegionHost.Module.Key);
+							startElementKeyOrId = new UnionKeKeyOrId(moduleRegionHost.Module.Key);
 						}
 						else
 						{
-							value = new UnionKeKeyOrId(moduleRegionHost.Id);
+							startElementKeyOrId = new UnionKeKeyOrId(moduleRegionHost.Id);
 						}
 					}
 				}
 				else
 				{
-					IModuleRegionHost moduleRegionHost2 = stateData.PatternProject.ModuleCollection.ModuleRegionHosts.Where((IModuleRegionHost h) => false /* h.Module.ModuleSubType == ModuleSubTypes.KwElAuto: other version */).FirstOrDefault();
-					if (moduleRegionHost2 != null)
+					IModuleRegionHost moduleRegionHost = stateData.PatternProject.ModuleCollection.ModuleRegionHosts.Where((IModuleRegionHost h) => false /* h.Module.ModuleSubType == ModuleSubTypes.KwElAuto: other version */).FirstOrDefault();
+					if (moduleRegionHost != null)
 					{
-						if (moduleRegionHost2.Module.IsLocalAndAttached)
+						if (moduleRegionHost.Module.IsLocalAndAttached)
 						{
-							value = new UnionKeKeyOrId(moduleRegionHost2.Module.Key);
+							startElementKeyOrId = new UnionKeKeyOrId(moduleRegionHost.Module.Key);
 						}
 						else
 						{
-							value = new UnionKeKeyOrId(moduleRegionHost2.Id);
+							startElementKeyOrId = new UnionKeKeyOrId(moduleRegionHost.Id);
 						}
 					}
 				}
 			}
 			kwStartList.Add(new KwStartType
 			{
-				StartElementKeyOrId = value,
-				StartTubeKindList = list3,
+				StartElementKeyOrId = startElementKeyOrId,
+				StartTubeKindList = tubeKinds,
 				MinimalWaistHeight = 10
 			});
 		}
@@ -162,28 +162,28 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 
 	private List<(string, PhxSpan<int>, int, KwStartTubeKind)> GetTubes(FormPiecePositionInfo formPiece, string name)
 	{
-		List<PhxSpan<int>> list = new List<PhxSpan<int>>();
-		List<PhxSpan<int>> list2 = new List<PhxSpan<int>>();
+		List<PhxSpan<int>> l0Spans = new List<PhxSpan<int>>();
+		List<PhxSpan<int>> l1Spans = new List<PhxSpan<int>>();
 		// Takes the first row with inside-shape spans on layer 0 and the first on any other layer;
 		// the scan stops once both are found.
 		for (int i = 0; i < formPiece.PatternElementData.StateData.NrOfRows; i++)
 		{
-			IRowData rowByIndex = formPiece.PatternElementData.StateData.GetRowByIndex(i);
-			KwLayer? knittingLayer = rowByIndex.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
+			IRowData row = formPiece.PatternElementData.StateData.GetRowByIndex(i);
+			KwLayer? knittingLayer = row.GetOrDefault<IControlDataKwLayer>(ControlDataKind.KwLayer).KnittingLayer;
 			KwLayer kwLayer = KwLayer.L0;
 			if (knittingLayer.GetValueOrDefault() == kwLayer && knittingLayer.HasValue)
 			{
-				if (list.Any())
+				if (l0Spans.Any())
 				{
 					continue;
 				}
-				IReadOnlyList<PhxSpan<int>> insideShapeSpans = rowByIndex.GetInsideShapeSpans();
+				IReadOnlyList<PhxSpan<int>> insideShapeSpans = row.GetInsideShapeSpans();
 				if (!insideShapeSpans.Any())
 				{
 					continue;
 				}
-				list = insideShapeSpans.ToList();
-				if (!list2.Any())
+				l0Spans = insideShapeSpans.ToList();
+				if (!l1Spans.Any())
 				{
 					continue;
 				}
@@ -191,53 +191,53 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 			}
 			else
 			{
-				if (list2.Any())
+				if (l1Spans.Any())
 				{
 					continue;
 				}
-				IReadOnlyList<PhxSpan<int>> insideShapeSpans2 = rowByIndex.GetInsideShapeSpans();
-				if (insideShapeSpans2.Any())
+				IReadOnlyList<PhxSpan<int>> insideShapeSpans = row.GetInsideShapeSpans();
+				if (insideShapeSpans.Any())
 				{
-					list2 = insideShapeSpans2.ToList();
-					if (list.Any())
+					l1Spans = insideShapeSpans.ToList();
+					if (l0Spans.Any())
 					{
 						break;
 					}
 				}
 			}
 		}
-		List<PhxSpan<int>> list3 = new List<PhxSpan<int>>();
-		bool flag = true;
-		if (!list.Any())
+		List<PhxSpan<int>> tubeSpans = new List<PhxSpan<int>>();
+		bool layersMatch = true;
+		if (!l0Spans.Any())
 		{
-			list3 = list2.ToList();
+			tubeSpans = l1Spans.ToList();
 		}
-		else if (!list2.Any())
+		else if (!l1Spans.Any())
 		{
-			list3 = list.ToList();
+			tubeSpans = l0Spans.ToList();
 		}
 		else
 		{
 			// Spans equal in count, start and width on both layers give closed tubes taken
 			// straight from layer 0; any difference sends them through the merge below.
-			if (list.Count == list2.Count)
+			if (l0Spans.Count == l1Spans.Count)
 			{
-				for (int j = 0; j < list.Count; j++)
+				for (int j = 0; j < l0Spans.Count; j++)
 				{
-					if (list[j].Start != list2[j].Start || list[j].Count != list2[j].Count)
+					if (l0Spans[j].Start != l1Spans[j].Start || l0Spans[j].Count != l1Spans[j].Count)
 					{
-						flag = false;
+						layersMatch = false;
 						break;
 					}
 				}
 			}
 			else
 			{
-				flag = false;
+				layersMatch = false;
 			}
-			if (flag)
+			if (layersMatch)
 			{
-				list3 = list.ToList();
+				tubeSpans = l0Spans.ToList();
 			}
 			else
 			{
@@ -245,90 +245,90 @@ internal class KwStartDataAnalysis : IKwStartDataAnalysis
 				// Seeded from the first layer-0 span, but every iteration overwrites it before it
 				// is read; after the loop it holds the end of the last merged tube, so only
 				// layer-1 spans starting right of that are appended as their own tubes.
-				int endNeedle = list[0].Start + list[0].Count - 1;
+				int endNeedle = l0Spans[0].Start + l0Spans[0].Count - 1;
 				int workedIndex = -1;
-				for (int k = 0; k < list.Count; k++)
+				for (int k = 0; k < l0Spans.Count; k++)
 				{
-					PhxSpan<int> currentL0span = list[k];
+					PhxSpan<int> currentL0span = l0Spans[k];
 					if (currentL0span.Start < currentStartNeedle)
 					{
 						currentStartNeedle = currentL0span.Start;
 					}
 					// Each layer-1 span that ends left of this layer-0 span and was not yet
 					// consumed is added as its own tube.
-					foreach (PhxSpan<int> item in list2.Where((PhxSpan<int> a) => a.Start + a.Count - 1 < currentL0span.Start && a.Start > workedIndex))
+					foreach (PhxSpan<int> l1Span in l1Spans.Where((PhxSpan<int> a) => a.Start + a.Count - 1 < currentL0span.Start && a.Start > workedIndex))
 					{
-						list3.Add(item);
-						workedIndex = item.Start + item.Count - 1;
+						tubeSpans.Add(l1Span);
+						workedIndex = l1Span.Start + l1Span.Count - 1;
 					}
-					if (list2.Any((PhxSpan<int> a) => a.Start < currentStartNeedle && !(a.Start + a.Count - 1 < currentL0span.Start)))
+					if (l1Spans.Any((PhxSpan<int> a) => a.Start < currentStartNeedle && !(a.Start + a.Count - 1 < currentL0span.Start)))
 					{
-						currentStartNeedle = list2.First((PhxSpan<int> a) => a.Start < currentStartNeedle && !(a.Start + a.Count - 1 < currentL0span.Start)).Start;
+						currentStartNeedle = l1Spans.First((PhxSpan<int> a) => a.Start < currentStartNeedle && !(a.Start + a.Count - 1 < currentL0span.Start)).Start;
 					}
 					endNeedle = currentL0span.Start + currentL0span.Count - 1;
 					// A layer-1 span ending on the same needle closes the tube here; the pending
 					// start resets so the next layer-0 span opens a new tube.
-					if (list2.Any((PhxSpan<int> a) => a.Start + a.Count - 1 == endNeedle))
+					if (l1Spans.Any((PhxSpan<int> a) => a.Start + a.Count - 1 == endNeedle))
 					{
-						list3.Add(new PhxSpan<int>(currentStartNeedle, endNeedle - currentStartNeedle + 1));
+						tubeSpans.Add(new PhxSpan<int>(currentStartNeedle, endNeedle - currentStartNeedle + 1));
 						currentStartNeedle = int.MaxValue;
 						workedIndex = endNeedle;
 						continue;
 					}
-					int startNextSpan = ((k == list.Count - 1) ? formPiece.PatternElementData.StateData.NrOfNeedles : list[k + 1].Start);
+					int startNextSpan = ((k == l0Spans.Count - 1) ? formPiece.PatternElementData.StateData.NrOfNeedles : l0Spans[k + 1].Start);
 					// A layer-1 span that starts inside the current tube but runs past its end,
 					// stopping before the next layer-0 span, stretches the tube to its end. For
 					// the last span the limit is the needle count.
-					if (list2.Any((PhxSpan<int> a) => a.Start <= endNeedle && a.Start + a.Count - 1 < startNextSpan && a.Start + a.Count - 1 > endNeedle))
+					if (l1Spans.Any((PhxSpan<int> a) => a.Start <= endNeedle && a.Start + a.Count - 1 < startNextSpan && a.Start + a.Count - 1 > endNeedle))
 					{
-						PhxSpan<int> phxSpan = list2.First((PhxSpan<int> a) => a.Start <= endNeedle && a.Start + a.Count - 1 < startNextSpan && a.Start + a.Count - 1 > endNeedle);
-						endNeedle = phxSpan.Start + phxSpan.Count - 1;
+						PhxSpan<int> overrunSpan = l1Spans.First((PhxSpan<int> a) => a.Start <= endNeedle && a.Start + a.Count - 1 < startNextSpan && a.Start + a.Count - 1 > endNeedle);
+						endNeedle = overrunSpan.Start + overrunSpan.Count - 1;
 					}
 					// The tube is emitted only when no layer-1 span reaches into or beyond the
 					// next layer-0 span; otherwise the start is kept and the tube carries on into
 					// the next iteration.
-					if (!list2.Any((PhxSpan<int> a) => a.Start <= endNeedle && !(a.Start + a.Count - 1 < startNextSpan)))
+					if (!l1Spans.Any((PhxSpan<int> a) => a.Start <= endNeedle && !(a.Start + a.Count - 1 < startNextSpan)))
 					{
-						list3.Add(new PhxSpan<int>(currentStartNeedle, endNeedle - currentStartNeedle + 1));
+						tubeSpans.Add(new PhxSpan<int>(currentStartNeedle, endNeedle - currentStartNeedle + 1));
 						currentStartNeedle = int.MaxValue;
 					}
 					workedIndex = endNeedle;
 				}
-				foreach (PhxSpan<int> item2 in list2.Where((PhxSpan<int> a) => a.Start > endNeedle))
+				foreach (PhxSpan<int> l1Span in l1Spans.Where((PhxSpan<int> a) => a.Start > endNeedle))
 				{
-					list3.Add(item2);
+					tubeSpans.Add(l1Span);
 				}
 			}
 		}
-		int num = 0;
-		List<(string, PhxSpan<int>, int, KwStartTubeKind)> list4 = new List<(string, PhxSpan<int>, int, KwStartTubeKind)>();
-		string text = string.Empty;
-		foreach (PhxSpan<int> item3 in list3)
+		int tubeIndex = 0;
+		List<(string, PhxSpan<int>, int, KwStartTubeKind)> tubes = new List<(string, PhxSpan<int>, int, KwStartTubeKind)>();
+		string nameSuffix = string.Empty;
+		foreach (PhxSpan<int> tubeSpan in tubeSpans)
 		{
-			KwStartTubeKind item = ((!flag) ? GetStartTubeKind(list, list2, item3) : KwStartTubeKind.Tube);
+			KwStartTubeKind tubeKind = ((!layersMatch) ? GetStartTubeKind(l0Spans, l1Spans, tubeSpan) : KwStartTubeKind.Tube);
 			// Spans are relative to the form piece and are moved to pattern needles by its left X.
-			PhxSpan<int> item4 = new PhxSpan<int>(item3.Start + formPiece.LeftBottomPos.X, item3.Count);
-			list4.Add((name + text, item4, formPiece.LeftBottomPos.Y, item));
+			PhxSpan<int> patternSpan = new PhxSpan<int>(tubeSpan.Start + formPiece.LeftBottomPos.X, tubeSpan.Count);
+			tubes.Add((name + nameSuffix, patternSpan, formPiece.LeftBottomPos.Y, tubeKind));
 			// Suffixes follow the tube count: the first tube gets the bare name, then "_A", "_B"
 			// and so on; after 26 tubes the letters wrap back to "A", so names can repeat.
-			int num2 = num % 26 + 65;
-			text = "_" + (char)num2;
-			num++;
+			int suffixLetter = tubeIndex % 26 + 65;
+			nameSuffix = "_" + (char)suffixLetter;
+			tubeIndex++;
 		}
-		return list4;
+		return tubes;
 	}
 
 	private KwStartTubeKind GetStartTubeKind(List<PhxSpan<int>> l0Spans, List<PhxSpan<int>> l1Spans, PhxSpan<int> commonSpan)
 	{
 		// Counts the spans of each layer that lie wholly inside the merged tube; the layer with
 		// more spans gives the opening side, and a tie gives a closed tube.
-		int num = l0Spans.Count((PhxSpan<int> a) => a.Start >= commonSpan.Start && !(a.Start + a.Count > commonSpan.Start + commonSpan.Count));
-		int num2 = l1Spans.Count((PhxSpan<int> a) => a.Start >= commonSpan.Start && !(a.Start + a.Count > commonSpan.Start + commonSpan.Count));
-		if (num > num2)
+		int l0SpanCount = l0Spans.Count((PhxSpan<int> a) => a.Start >= commonSpan.Start && !(a.Start + a.Count > commonSpan.Start + commonSpan.Count));
+		int l1SpanCount = l1Spans.Count((PhxSpan<int> a) => a.Start >= commonSpan.Start && !(a.Start + a.Count > commonSpan.Start + commonSpan.Count));
+		if (l0SpanCount > l1SpanCount)
 		{
 			return KwStartTubeKind.FrontOpening;
 		}
-		if (num2 > num)
+		if (l1SpanCount > l0SpanCount)
 		{
 			return KwStartTubeKind.RearOpening;
 		}
