@@ -218,14 +218,14 @@ namespace Phx.Components.Data.PatternData.State
                         && !patternProjectData.TableTakeDownMain.ContainsKey(controlDataTakeDownMain.Key.Value))
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["ShowTakeDownMainCdSubContextRowBar"].ToString()).Data);
-                        var ptr1 = controlDataTakeDownMain.GetWriteable();
+                        var writeable = controlDataTakeDownMain.GetWriteable();
                         // A reference that cannot be resolved is replaced by automatic mode rather
                         // than by another key.
-                        ptr1.IsAuto = true;
+                        writeable.IsAuto = true;
                         // Unlike the other single-key branches, this one does not set
                         // DefaultControlDataChanged here; Set still does so when a change report
                         // exists.
-                        Set(ptr1);
+                        Set(writeable);
                     }
                     // Each default matches at most one kind, so later type tests are skipped once
                     // one has matched.
@@ -239,9 +239,9 @@ namespace Phx.Components.Data.PatternData.State
                         && !patternProjectData.TableTakeDownAuxiliary.ContainsKey(controlDataTakeDownAuxiliary.Key.Value))
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["ShowTakeDownAuxiliaryCdSubContextRowBar"].ToString()).Data);
-                        var ptr1 = controlDataTakeDownAuxiliary.GetWriteable();
-                        ptr1.IsAuto = true;
-                        Set(ptr1);
+                        var writeable = controlDataTakeDownAuxiliary.GetWriteable();
+                        writeable.IsAuto = true;
+                        Set(writeable);
                         this.state.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.DefaultControlDataChanged;
                     }
                     continue;
@@ -254,9 +254,9 @@ namespace Phx.Components.Data.PatternData.State
                         && !patternProjectData.TableYdi.ContainsKey(controlDataYdi.Key.Value))
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["ShowYdiCdSubContextRowBar"].ToString()).Data);
-                        var ptr1 = controlDataYdi.GetWriteable();
-                        ptr1.IsAuto = true;
-                        Set(ptr1);
+                        var writeable = controlDataYdi.GetWriteable();
+                        writeable.IsAuto = true;
+                        Set(writeable);
                         this.state.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.DefaultControlDataChanged;
                     }
                     continue;
@@ -269,9 +269,9 @@ namespace Phx.Components.Data.PatternData.State
                         && !patternProjectData.TableStitchLength.ContainsKey(controlDataStitchLengthFront.Key.Value))
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["ShowStitchlengthFrontCdSubContextRowBar"].ToString()).Data);
-                        var ptr1 = controlDataStitchLengthFront.GetWriteable();
-                        ptr1.IsAuto = true;
-                        Set(ptr1);
+                        var writeable = controlDataStitchLengthFront.GetWriteable();
+                        writeable.IsAuto = true;
+                        Set(writeable);
                         this.state.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.DefaultControlDataChanged;
                     }
                     continue;
@@ -284,9 +284,9 @@ namespace Phx.Components.Data.PatternData.State
                         && !patternProjectData.TableStitchLength.ContainsKey(controlDataStitchLengthRear.Key.Value))
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["ShowStitchlengthRearCdSubContextRowBar"].ToString()).Data);
-                        var ptr1 = controlDataStitchLengthRear.GetWriteable();
-                        ptr1.IsAuto = true;
-                        Set(ptr1);
+                        var writeable = controlDataStitchLengthRear.GetWriteable();
+                        writeable.IsAuto = true;
+                        Set(writeable);
                         this.state.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.DefaultControlDataChanged;
                     }
                     continue;
@@ -299,9 +299,9 @@ namespace Phx.Components.Data.PatternData.State
                         && !patternProjectData.TableCarriageSpeed.ContainsKey(controlDataCarriageSpeed.Key.Value))
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["ShowCarriageSpeedCdSubContextRowBar"].ToString()).Data);
-                        var ptr1 = controlDataCarriageSpeed.GetWriteable();
-                        ptr1.IsAuto = true;
-                        Set(ptr1);
+                        var writeable = controlDataCarriageSpeed.GetWriteable();
+                        writeable.IsAuto = true;
+                        Set(writeable);
                         this.state.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.DefaultControlDataChanged;
                     }
                     continue;
@@ -340,21 +340,21 @@ namespace Phx.Components.Data.PatternData.State
                 if (defaultControlData is ControlDataColumnCycles controlDataColumnCycles)
                 {
                     // Column cycles are checked against the same cycle table as row cycles.
-                    var ptr1 = controlDataColumnCycles.GetWriteable();
+                    var writeable = controlDataColumnCycles.GetWriteable();
 
                     bool differences = false;
                     foreach (Key16 key16 in controlDataColumnCycles.Keys)
                     {
                         if (!patternProjectData.TableCycle.ContainsKey(key16))
                         {
-                            ptr1.Remove(key16);
+                            writeable.Remove(key16);
                             differences = true;
                         }
                     }
                     if (differences)
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["SetupData_CycleContainer_ColumnCycle"].ToString()).Data);
-                        Set(ptr1);
+                        Set(writeable);
                         this.state.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.DefaultControlDataChanged;
                     }
                     continue;
@@ -367,9 +367,9 @@ namespace Phx.Components.Data.PatternData.State
                         && !patternProjectData.TableRackingCorrection.ContainsKey(controlDataRackingCorrection.Key.Value))
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["ShowRackingCorrectionCdSubContextRowBar"].ToString()).Data);
-                        var ptr1 = controlDataRackingCorrection.GetWriteable();
-                        ptr1.IsAuto = true;
-                        Set(ptr1);
+                        var writeable = controlDataRackingCorrection.GetWriteable();
+                        writeable.IsAuto = true;
+                        Set(writeable);
                         this.state.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.DefaultControlDataChanged;
                     }
                     continue;
@@ -382,9 +382,9 @@ namespace Phx.Components.Data.PatternData.State
                         && !patternProjectData.TableFournisseurIndex.ContainsKey(controlDataFournisseur.Key.Value))
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["ShowFournisseurCdSubContextRowBar"].ToString()).Data);
-                        var ptr1 = controlDataFournisseur.GetWriteable();
-                        ptr1.IsAuto = true;
-                        Set(ptr1);
+                        var writeable = controlDataFournisseur.GetWriteable();
+                        writeable.IsAuto = true;
+                        Set(writeable);
                         this.state.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.DefaultControlDataChanged;
                     }
                     continue;
@@ -397,9 +397,9 @@ namespace Phx.Components.Data.PatternData.State
                         && !patternProjectData.TableRowSintralFunctionCall.ContainsKey(controlDataSintralFunction.Key.Value))
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["ShowSintralFunctionsCdSubContextRowBar"].ToString()).Data);
-                        var ptr1 = controlDataSintralFunction.GetWriteable();
-                        ptr1.IsAuto = true;
-                        Set(ptr1);
+                        var writeable = controlDataSintralFunction.GetWriteable();
+                        writeable.IsAuto = true;
+                        Set(writeable);
                         this.state.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.DefaultControlDataChanged;
                     }
                     continue;
@@ -408,7 +408,7 @@ namespace Phx.Components.Data.PatternData.State
                 // Sintral print: keys.
                 if (defaultControlData is ControlDataSintralPrint controlDataSintralPrint)
                 {
-                    var ptr1 = controlDataSintralPrint.GetWriteable();
+                    var writeable = controlDataSintralPrint.GetWriteable();
 
                     bool differences = false;
                     foreach (Key16 key16 in controlDataSintralPrint.Keys)
@@ -417,14 +417,14 @@ namespace Phx.Components.Data.PatternData.State
                         // used for the two cycle kinds.
                         if (!patternProjectData.TableCycle.ContainsKey(key16))
                         {
-                            ptr1.Remove(key16);
+                            writeable.Remove(key16);
                             differences = true;
                         }
                     }
                     if (differences)
                     {
                         this.state.AddEvidenceMessage(new DAT_InvalidDefaultConstrolDataMessage(Translation.TranslationManager.Translation["ShowSintralPrintCdSubContextRowBar"].ToString()).Data);
-                        Set(ptr1);
+                        Set(writeable);
                         this.state.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.DefaultControlDataChanged;
                     }
                     continue;
