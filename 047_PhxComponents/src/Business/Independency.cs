@@ -263,36 +263,36 @@ namespace Phx.Components.Business
         {
             // ToDictionary throws if two region hosts share an id, so host ids must be unique
             // here. The dictionary is built once so each field below costs one lookup.
-            var dictionary = configuration.PatternProject.ModuleCollection.ModuleRegionHosts.ToDictionary(regionHost => regionHost.Id);
+            var hostsById = configuration.PatternProject.ModuleCollection.ModuleRegionHosts.ToDictionary(regionHost => regionHost.Id);
             if (configuration.CombThreadOnePartKe.IsId)
             {
-                if (dictionary.TryGetValue(configuration.CombThreadOnePartKe.Id, out var value))
+                if (hostsById.TryGetValue(configuration.CombThreadOnePartKe.Id, out var host))
                 {
-                    configuration.CombThreadOnePartKe = (UnionKeKeyOrId)((IRegionizedModuleData)value.Module).Key;
+                    configuration.CombThreadOnePartKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
             if (configuration.CombThreadTwoPartsKe.IsId)
             {
-                if (dictionary.TryGetValue(configuration.CombThreadTwoPartsKe.Id, out var value2))
+                if (hostsById.TryGetValue(configuration.CombThreadTwoPartsKe.Id, out var host))
                 {
-                    configuration.CombThreadTwoPartsKe = (UnionKeKeyOrId)((IRegionizedModuleData)value2.Module).Key;
+                    configuration.CombThreadTwoPartsKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
             if (configuration.KnittingPieceTransitionKe.IsId)
             {
-                if (dictionary.TryGetValue(configuration.KnittingPieceTransitionKe.Id, out var value3))
+                if (hostsById.TryGetValue(configuration.KnittingPieceTransitionKe.Id, out var host))
                 {
-                    configuration.KnittingPieceTransitionKe = (UnionKeKeyOrId)((IRegionizedModuleData)value3.Module).Key;
+                    configuration.KnittingPieceTransitionKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
             if (configuration.KnittingPieceTransitionKe2Pieces.IsId)
             {
-                if (dictionary.TryGetValue(configuration.KnittingPieceTransitionKe2Pieces.Id, out var value4))
+                if (hostsById.TryGetValue(configuration.KnittingPieceTransitionKe2Pieces.Id, out var host))
                 {
-                    configuration.KnittingPieceTransitionKe2Pieces = (UnionKeKeyOrId)((IRegionizedModuleData)value4.Module).Key;
+                    configuration.KnittingPieceTransitionKe2Pieces = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
@@ -303,90 +303,90 @@ namespace Phx.Components.Business
                 var projectConfig = (IProjectConfigurationData)configuration;
                 if (projectConfig.JacquardBlockEndKe.IsId)
                 {
-                    if (dictionary.TryGetValue(projectConfig.JacquardBlockEndKe.Id, out var value5))
+                    if (hostsById.TryGetValue(projectConfig.JacquardBlockEndKe.Id, out var host))
                     {
-                        projectConfig.JacquardBlockEndKe = (UnionKeKeyOrId)((IRegionizedModuleData)value5.Module).Key;
+                        projectConfig.JacquardBlockEndKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                     }
                 }
 
                 if (projectConfig.JacquardBlockStartKe.IsId)
                 {
-                    if (dictionary.TryGetValue(projectConfig.JacquardBlockStartKe.Id, out var value6))
+                    if (hostsById.TryGetValue(projectConfig.JacquardBlockStartKe.Id, out var host))
                     {
-                        projectConfig.JacquardBlockStartKe = (UnionKeKeyOrId)((IRegionizedModuleData)value6.Module).Key;
+                        projectConfig.JacquardBlockStartKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                     }
                 }
 
                 if (projectConfig.JacquardIntarsiaStartKe.IsId)
                 {
-                    if (dictionary.TryGetValue(projectConfig.JacquardIntarsiaStartKe.Id, out var value7))
+                    if (hostsById.TryGetValue(projectConfig.JacquardIntarsiaStartKe.Id, out var host))
                     {
-                        projectConfig.JacquardIntarsiaStartKe = (UnionKeKeyOrId)((IRegionizedModuleData)value7.Module).Key;
+                        projectConfig.JacquardIntarsiaStartKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                     }
                 }
             }
 
             if (configuration.KnitInBetweenPartsKe.IsId)
             {
-                if (dictionary.TryGetValue(configuration.KnitInBetweenPartsKe.Id, out var value8))
+                if (hostsById.TryGetValue(configuration.KnitInBetweenPartsKe.Id, out var host))
                 {
-                    configuration.KnitInBetweenPartsKe = (UnionKeKeyOrId)((IRegionizedModuleData)value8.Module).Key;
+                    configuration.KnitInBetweenPartsKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
             if (configuration.KnitInOnePartKe.IsId)
             {
-                if (dictionary.TryGetValue(configuration.KnitInOnePartKe.Id, out var value9))
+                if (hostsById.TryGetValue(configuration.KnitInOnePartKe.Id, out var host))
                 {
-                    configuration.KnitInOnePartKe = (UnionKeKeyOrId)((IRegionizedModuleData)value9.Module).Key;
+                    configuration.KnitInOnePartKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
             if (configuration.KnitInTwoPartsKe.IsId)
             {
-                if (dictionary.TryGetValue(configuration.KnitInTwoPartsKe.Id, out var value10))
+                if (hostsById.TryGetValue(configuration.KnitInTwoPartsKe.Id, out var host))
                 {
-                    configuration.KnitInTwoPartsKe = (UnionKeKeyOrId)((IRegionizedModuleData)value10.Module).Key;
+                    configuration.KnitInTwoPartsKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
             if (configuration.KnitYgHomeKe.IsId)
             {
-                if (dictionary.TryGetValue(configuration.KnitYgHomeKe.Id, out var value11))
+                if (hostsById.TryGetValue(configuration.KnitYgHomeKe.Id, out var host))
                 {
-                    configuration.KnitYgHomeKe = (UnionKeKeyOrId)((IRegionizedModuleData)value11.Module).Key;
+                    configuration.KnitYgHomeKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
             if (configuration.ProtectionRowKnotKe.IsId)
             {
-                if (dictionary.TryGetValue(configuration.ProtectionRowKnotKe.Id, out var value12))
+                if (hostsById.TryGetValue(configuration.ProtectionRowKnotKe.Id, out var host))
                 {
-                    configuration.ProtectionRowKnotKe = (UnionKeKeyOrId)((IRegionizedModuleData)value12.Module).Key;
+                    configuration.ProtectionRowKnotKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
             if (configuration.ProtectionRowWithCombKe.IsId)
             {
-                if (dictionary.TryGetValue(configuration.ProtectionRowWithCombKe.Id, out var value13))
+                if (hostsById.TryGetValue(configuration.ProtectionRowWithCombKe.Id, out var host))
                 {
-                    configuration.ProtectionRowWithCombKe = (UnionKeKeyOrId)((IRegionizedModuleData)value13.Module).Key;
+                    configuration.ProtectionRowWithCombKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
             if (configuration.ProtectionRowWithoutCombKe.IsId)
             {
-                if (dictionary.TryGetValue(configuration.ProtectionRowWithoutCombKe.Id, out var value14))
+                if (hostsById.TryGetValue(configuration.ProtectionRowWithoutCombKe.Id, out var host))
                 {
-                    configuration.ProtectionRowWithoutCombKe = (UnionKeKeyOrId)((IRegionizedModuleData)value14.Module).Key;
+                    configuration.ProtectionRowWithoutCombKe = (UnionKeKeyOrId)((IRegionizedModuleData)host.Module).Key;
                 }
             }
 
             // Same rule as above in one condition. The value is replaced only when the id has a
             // host.
-            if (configuration.YgForOpenNeckKe.IsId && dictionary.TryGetValue(configuration.YgForOpenNeckKe.Id, out var value15))
+            if (configuration.YgForOpenNeckKe.IsId && hostsById.TryGetValue(configuration.YgForOpenNeckKe.Id, out var openNeckHost))
             {
-                configuration.YgForOpenNeckKe = (UnionKeKeyOrId)((IRegionizedModuleData)value15.Module).Key;
+                configuration.YgForOpenNeckKe = (UnionKeKeyOrId)((IRegionizedModuleData)openNeckHost.Module).Key;
             }
         }
 
