@@ -133,8 +133,8 @@ namespace Phx.Components.Data.PatternData.State
                             if (node.AttribIteratorName.StartsWith("c0"))
                             {
 
-                                Key16 i;
-                                if (!node.AttribIteratorValue(out i))
+                                Key16 key;
+                                if (!node.AttribIteratorValue(out key))
                                 {
                                     FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName, FileReport.ErrorType.InvalidValue);
                                 }
@@ -143,7 +143,7 @@ namespace Phx.Components.Data.PatternData.State
                                     // Add drops duplicates, keeps the list sorted, and clears the
                                     // auto and transparent flags, so a "b0" or "b1" read before
                                     // this key is overridden.
-                                    this.Add(i);
+                                    this.Add(key);
                                 }
 
                             }
@@ -195,8 +195,8 @@ namespace Phx.Components.Data.PatternData.State
                         for (XmlKind xmlKind = node.AttribIteratorXmlKindFirst(); xmlKind != XmlKind.Nothing; xmlKind = node.AttribIteratorXmlKindNext())
                         {
 
-                            string keyStr;
-                            Key16[] arr;
+                            string keysText;
+                            Key16[] parsedKeys;
 
                             switch (xmlKind)
                             {
@@ -215,7 +215,7 @@ namespace Phx.Components.Data.PatternData.State
                                 case XmlKind.c0:
                                     // A value that fails to read or to split into keys is
                                     // reported, and keys from this attribute are left out.
-                                    if (!node.AttribIteratorValue(out keyStr) || !keyStr.TryParse(',', out arr))
+                                    if (!node.AttribIteratorValue(out keysText) || !keysText.TryParse(',', out parsedKeys))
                                     {
                                         FileReportWriter.AddError(node.Name.LocalName, xmlKind, FileReport.ErrorType.InvalidValue);
                                         break;
@@ -224,7 +224,7 @@ namespace Phx.Components.Data.PatternData.State
                                     // Unlike version 2, these keys go straight into the list
                                     // without sorting or removing duplicates, and the flags are
                                     // left unchanged.
-                                    this.keys.AddRange(arr);
+                                    this.keys.AddRange(parsedKeys);
                                     break;
                             
                                 case XmlKind.b0:
