@@ -754,7 +754,7 @@ namespace Phx.Components.Data.PatternData.State
                                     // member with value 0, even though an error is reported.
                                     // Enum.TryParse also accepts numeric text such as "1", not
                                     // only member names.
-                                    if(!(node.AttribIteratorValue(out string tempValue) && Enum.TryParse(tempValue, out borderPos)))
+                                    if(!(node.AttribIteratorValue(out string borderPosText) && Enum.TryParse(borderPosText, out borderPos)))
                                     {
                                         FileReportWriter.AddError(node.Name.LocalName, aIt, FileReport.ErrorType.InvalidValue);
                                     }
@@ -765,9 +765,9 @@ namespace Phx.Components.Data.PatternData.State
                                     // by Enum.TryParse, and the text is reported. (The old text
                                     // "ClampAfterRows" is reported too: other version, its
                                     // ClampWithOffsetRow has no member here.)
-                                    if (node.AttribIteratorValue(out string tempValue2) && Enum.TryParse(tempValue2, out clamp))
+                                    if (node.AttribIteratorValue(out string clampText) && Enum.TryParse(clampText, out clamp))
                                     {}
-                                    // other version: else if(tempValue2 == "ClampAfterRows")
+                                    // other version: else if(clampText == "ClampAfterRows")
                                     // other version: {
                                     // other version:     clamp = ClampInstruction.ClampWithOffsetRow; (no such instruction here)
                                     // other version: }
@@ -1014,7 +1014,7 @@ namespace Phx.Components.Data.PatternData.State
                                 case XmlKind.Position:
                                     // As in version 2, a failed parse leaves borderPos at the
                                     // enum's 0 member while the error is recorded.
-                                    if (!(node.AttribIteratorValue(out string tempValue) && Enum.TryParse(tempValue, out borderPos)))
+                                    if (!(node.AttribIteratorValue(out string borderPosText) && Enum.TryParse(borderPosText, out borderPos)))
                                     {
                                         FileReportWriter.AddError(node.Name.LocalName, aIt, FileReport.ErrorType.InvalidValue);
                                     }
@@ -1024,9 +1024,9 @@ namespace Phx.Components.Data.PatternData.State
                                     // Same handling as version 2: bad texts (the old
                                     // "ClampAfterRows" too) reset clamp to its 0 member and are
                                     // reported.
-                                    if (node.AttribIteratorValue(out string tempValue2) && Enum.TryParse(tempValue2, out clamp))
+                                    if (node.AttribIteratorValue(out string clampText) && Enum.TryParse(clampText, out clamp))
                                     {}
-                                    // other version: else if (tempValue2 == "ClampAfterRows")
+                                    // other version: else if (clampText == "ClampAfterRows")
                                     // other version: {
                                     // other version:     clamp = ClampInstruction.ClampWithOffsetRow; (no such instruction here)
                                     // other version: }
@@ -1281,17 +1281,17 @@ namespace Phx.Components.Data.PatternData.State
         public override bool Equals(object obj)
         {
             // With "as", any other type or null turns into null, and Equals then returns false.
-            ControlDataYc item = obj as ControlDataYc;
+            ControlDataYc other = obj as ControlDataYc;
             // Casting null to ControlDataYc picks the overloaded ==. That operator treats a null
             // operand through its own null handling, so this line cannot recurse without end.
-            if (item == (ControlDataYc)null)
+            if (other == (ControlDataYc)null)
             {
                 return false;
             }
 
             // Equality is the field comparison in operator ==, so Equals and == always give the
             // same answer.
-            return this == item;
+            return this == other;
         }
         /// <summary>Gibt den Hashcode für dieses Objekt zurück.</summary>
         /// <returns>Ein 32-Bit-Zeichenkettencodewert.</returns>
