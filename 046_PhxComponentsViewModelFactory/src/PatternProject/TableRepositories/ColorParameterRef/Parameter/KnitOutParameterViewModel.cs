@@ -43,9 +43,9 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 		{
 			// Both sides are compared as int? so the null and 0 cases stay distinct: null to 0 is
 			// a change and opens a transaction, 0 to 0 returns early.
-			int? num = (int?)CountRowsNotUsed;
-			ushort? num2 = (ushort?)value;
-			if (num.GetValueOrDefault() == num2.GetValueOrDefault() && num.HasValue == num2.HasValue)
+			int? currentValue = (int?)CountRowsNotUsed;
+			ushort? newValue = value;
+			if (currentValue.GetValueOrDefault() == newValue.GetValueOrDefault() && currentValue.HasValue == newValue.HasValue)
 			{
 				return;
 			}
@@ -192,9 +192,9 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 		}
 		set
 		{
-			int? num = (int?)MoveRowOffset;
-			byte? num2 = (byte?)value;
-			if (num.GetValueOrDefault() == num2.GetValueOrDefault() && num.HasValue == num2.HasValue)
+			int? currentValue = (int?)MoveRowOffset;
+			byte? newValue = value;
+			if (currentValue.GetValueOrDefault() == newValue.GetValueOrDefault() && currentValue.HasValue == newValue.HasValue)
 			{
 				return;
 			}
@@ -246,9 +246,9 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 		}
 		set
 		{
-			int? num = (int?)RepetitionWidth;
-			byte? num2 = (byte?)value;
-			if (num.GetValueOrDefault() == num2.GetValueOrDefault() && num.HasValue == num2.HasValue)
+			int? currentValue = (int?)RepetitionWidth;
+			byte? newValue = value;
+			if (currentValue.GetValueOrDefault() == newValue.GetValueOrDefault() && currentValue.HasValue == newValue.HasValue)
 			{
 				return;
 			}
@@ -273,9 +273,9 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 		}
 		set
 		{
-			int? num = (int?)KnotColumnOffset;
-			short? num2 = (short?)value;
-			if (num.GetValueOrDefault() == num2.GetValueOrDefault() && num.HasValue == num2.HasValue)
+			int? currentValue = (int?)KnotColumnOffset;
+			short? newValue = value;
+			if (currentValue.GetValueOrDefault() == newValue.GetValueOrDefault() && currentValue.HasValue == newValue.HasValue)
 			{
 				return;
 			}
@@ -303,9 +303,9 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 		}
 		set
 		{
-			int? num = (int?)Position;
-			short? num2 = (short?)value;
-			if (num.GetValueOrDefault() == num2.GetValueOrDefault() && num.HasValue == num2.HasValue)
+			int? currentValue = (int?)Position;
+			short? newValue = value;
+			if (currentValue.GetValueOrDefault() == newValue.GetValueOrDefault() && currentValue.HasValue == newValue.HasValue)
 			{
 				return;
 			}
@@ -329,9 +329,9 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 		}
 		set
 		{
-			int? num = (int?)VisualRowOffset;
-			short? num2 = (short?)value;
-			if (num.GetValueOrDefault() == num2.GetValueOrDefault() && num.HasValue == num2.HasValue)
+			int? currentValue = (int?)VisualRowOffset;
+			short? newValue = value;
+			if (currentValue.GetValueOrDefault() == newValue.GetValueOrDefault() && currentValue.HasValue == newValue.HasValue)
 			{
 				return;
 			}
@@ -355,9 +355,9 @@ public class KnitOutParameterViewModel : BaseParameterViewModel, IKnitOutParamet
 		}
 		set
 		{
-			int? num = (int?)TechnicRowOffset;
-			short? num2 = (short?)value;
-			if (num.GetValueOrDefault() == num2.GetValueOrDefault() && num.HasValue == num2.HasValue)
+			int? currentValue = (int?)TechnicRowOffset;
+			short? newValue = value;
+			if (currentValue.GetValueOrDefault() == newValue.GetValueOrDefault() && currentValue.HasValue == newValue.HasValue)
 			{
 				return;
 			}
