@@ -46,12 +46,12 @@ internal class ControlDataSeparateKnitAndTransfer : ControlDataBase, IControlDat
     }
 
     public override YElement Save(IStorageSchema schema, YElement targetNode) {
-        int v = schema[StorageDataIdentifier.dataset310];
+        int version = schema[StorageDataIdentifier.dataset310];
 
-        if (v != -1) {
-            switch (v) {
+        if (version != -1) {
+            switch (version) {
                 case 1: {
-                        Save(v, targetNode);
+                        Save(version, targetNode);
                         // Auto and transparent rows write no c0, so the flag keeps its earlier
                         // value on reload.
                         if (!(isAuto || isTransparent)) {
@@ -60,7 +60,7 @@ internal class ControlDataSeparateKnitAndTransfer : ControlDataBase, IControlDat
                         break;
                     }
                 default:
-                    throw new System.Data.VersionNotFoundException(GetType().FullName + ": " + v.ToString());
+                    throw new System.Data.VersionNotFoundException(GetType().FullName + ": " + version.ToString());
             }
             return targetNode.HasElementsOrAttributesExceptV ? targetNode : null;
         }
@@ -69,9 +69,9 @@ internal class ControlDataSeparateKnitAndTransfer : ControlDataBase, IControlDat
     }
 
     public override bool Load(YElement node) {
-        int v = node.VersionAttribute();
+        int version = node.VersionAttribute();
 
-        switch (v) {
+        switch (version) {
             case -1:
                 FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                 return false;
