@@ -2456,7 +2456,7 @@ namespace Phx.Components.Business.Importers
 						// A negative stitch length does not keep its sign when cast to ushort, and
 						// there is no range check.
 						var valueShort = (ushort)value;
-						ushort value2 = 0;
+						ushort npgkIndex = 0;
 						bool mask = false;
 						if (attribute2 != null)
 						{
@@ -2470,7 +2470,7 @@ namespace Phx.Components.Business.Importers
 								continue;
 							}
 
-							if (!ushort.TryParse(values[0], out value2))
+							if (!ushort.TryParse(values[0], out npgkIndex))
 							{
 								errors.Add(new ISF_InvalidValueMessage("StitchLength", attribute2.Value));
 								continue;
@@ -2484,11 +2484,11 @@ namespace Phx.Components.Business.Importers
 							}
 
 							// Any mask value above zero enables the mask. A missing Value2 means
-							// value2 is 0 and the mask is off.
+							// npgkIndex is 0 and the mask is off.
 							mask = useMask > 0;
 						}
 
-						stitchLengthNode.Add(tableIndex, valueShort, value2, mask, commentAttribute?.Value ?? string.Empty);
+						stitchLengthNode.Add(tableIndex, valueShort, npgkIndex, mask, commentAttribute?.Value ?? string.Empty);
 					}
 				}
 			}
@@ -2662,13 +2662,13 @@ namespace Phx.Components.Business.Importers
 							if (double.TryParse(values[0], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempValue))
 							{
 								item.MainNode.MinValue = (ushort)(tempValue * 10);
-								double value2 = 0;
+								double rawValue = 0;
 								ushort value;
 								int? minValue;
 
-								if (double.TryParse(values[1], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out value2))
+								if (double.TryParse(values[1], NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out rawValue))
 								{
-									value = (ushort)(value2 * 10);
+									value = (ushort)(rawValue * 10);
 									minValue = item.MainNode.MinValue;
 
 									// The type follows from the minimum value. With a minimum of 0
@@ -2678,12 +2678,12 @@ namespace Phx.Components.Business.Importers
 									// 10 and MaxValue 25. A value of 0 sets neither.
 									if (minValue == 0 && value > 0)
 									{
-										item.MainNode.Value = (ushort)(value2 * 10);
+										item.MainNode.Value = (ushort)(rawValue * 10);
 										item.MainNode.Type = WMNType.WM;
 									}
 									else if (item.MainNode.MinValue!.Value > 0 && value > 0)
 									{
-										item.MainNode.MaxValue = (ushort)(value2 * 10);
+										item.MainNode.MaxValue = (ushort)(rawValue * 10);
 										item.MainNode.Type = WMNType.WMN;
 									}
 								}
@@ -3390,18 +3390,18 @@ namespace Phx.Components.Business.Importers
 			foreach (var oneSetupXmlNode in xNode.Elements())
 			{
 				var settingKeyString = oneSetupXmlNode.Name;
-				var attribute = oneSetupXmlNode.Attribute("KLa");
-				var attribute2 = oneSetupXmlNode.Attribute("KLb");
-				var attribute3 = oneSetupXmlNode.Attribute("Cv");
-				var attribute4 = oneSetupXmlNode.Attribute("Cva");
-				var attribute5 = oneSetupXmlNode.Attribute("Cvb");
-				var attribute6 = oneSetupXmlNode.Attribute("Sc");
-				var attribute7 = oneSetupXmlNode.Attribute("Sca");
-				var attribute8 = oneSetupXmlNode.Attribute("Scb");
-				var attribute9 = oneSetupXmlNode.Attribute("A-MSEC");
+				var klaAttribute = oneSetupXmlNode.Attribute("KLa");
+				var klbAttribute = oneSetupXmlNode.Attribute("KLb");
+				var cvAttribute = oneSetupXmlNode.Attribute("Cv");
+				var cvaAttribute = oneSetupXmlNode.Attribute("Cva");
+				var cvbAttribute = oneSetupXmlNode.Attribute("Cvb");
+				var scAttribute = oneSetupXmlNode.Attribute("Sc");
+				var scaAttribute = oneSetupXmlNode.Attribute("Sca");
+				var scbAttribute = oneSetupXmlNode.Attribute("Scb");
+				var aMsecAttribute = oneSetupXmlNode.Attribute("A-MSEC");
 				var commentAttribute = oneSetupXmlNode.Attribute("Comment");
 
-				if (attribute != null && attribute2 != null)
+				if (klaAttribute != null && klbAttribute != null)
 				{
 					if (xNode.Name.LocalName == "_YCLI-DATA_")
 					{
@@ -3421,9 +3421,9 @@ namespace Phx.Components.Business.Importers
 								ycliNode.Add(item);
 							}
 
-							var st2 = settingKeyString.LocalName;
+							var settingName = settingKeyString.LocalName;
 							// The carrier name follows the first four characters, "YCL-".
-							yarnCarrierNumber = YarnCarrierNameProvider.GetYarnCarrierNumber(st2.Substring(4, st2.Length - 4));
+							yarnCarrierNumber = YarnCarrierNameProvider.GetYarnCarrierNumber(settingName.Substring(4, settingName.Length - 4));
 							if (yarnCarrierNumber is < 1 or > 80)
 							{
 								errors.Add(new ISF_InvalidValueMessage("Ycli", settingKeyString.LocalName));
@@ -3442,8 +3442,8 @@ namespace Phx.Components.Business.Importers
 								continue;
 							}
 
-							var st2 = lengthParts[0];
-							if (!ushort.TryParse(st2.Substring(4, st2.Length - 4), out var tableIndex))
+							var indexPart = lengthParts[0];
+							if (!ushort.TryParse(indexPart.Substring(4, indexPart.Length - 4), out var tableIndex))
 							{
 								errors.Add(new ISF_InvalidValueMessage("Ycli", settingKeyString.LocalName));
 								continue;
@@ -3486,7 +3486,7 @@ namespace Phx.Components.Business.Importers
 						var selectedItem = item.MainNode[yarnCarrierNumber];
 						if (selectedItem != null)
 						{
-							if (double.TryParse(attribute.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out var tempValue))
+							if (double.TryParse(klaAttribute.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out var tempValue))
 							{
 								selectedItem.CorrectionValueHorizontalLeft = (short)(tempValue * 10);
 							}
@@ -3495,7 +3495,7 @@ namespace Phx.Components.Business.Importers
 								selectedItem.CorrectionValueHorizontalLeft = null;
 							}
 
-							if (double.TryParse(attribute2.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempValue))
+							if (double.TryParse(klbAttribute.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempValue))
 							{
 								selectedItem.CorrectionValueHorizontalRight = (short)(tempValue * 10);
 							}
@@ -3504,7 +3504,7 @@ namespace Phx.Components.Business.Importers
 								selectedItem.CorrectionValueHorizontalRight = null;
 							}
 
-							if (double.TryParse(attribute3?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempValue))
+							if (double.TryParse(cvAttribute?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempValue))
 							{
 								selectedItem.CorrectionValueVertical = (short)(tempValue * 10);
 							}
@@ -3515,7 +3515,7 @@ namespace Phx.Components.Business.Importers
 
 							// Cvb fills the laying start and Cva fills the laying end. Sca and Scb
 							// are assigned the same way below.
-							if (float.TryParse(attribute5?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out var tempFloatValue))
+							if (float.TryParse(cvbAttribute?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out var tempFloatValue))
 							{
 								selectedItem.CorrectionValueVerticalLayingStart = (short)(tempFloatValue * 10);
 							}
@@ -3524,7 +3524,7 @@ namespace Phx.Components.Business.Importers
 								selectedItem.CorrectionValueVerticalLayingStart = null;
 							}
 
-							if (float.TryParse(attribute4?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempFloatValue))
+							if (float.TryParse(cvaAttribute?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempFloatValue))
 							{
 								selectedItem.CorrectionValueVerticalLayingEnd = (short)(tempFloatValue * 10);
 							}
@@ -3533,7 +3533,7 @@ namespace Phx.Components.Business.Importers
 								selectedItem.CorrectionValueVerticalLayingEnd = null;
 							}
 
-							if (double.TryParse(attribute6?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempValue))
+							if (double.TryParse(scAttribute?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempValue))
 							{
 								selectedItem.CorrectionSwing = (short)(tempValue * 10);
 							}
@@ -3542,7 +3542,7 @@ namespace Phx.Components.Business.Importers
 								selectedItem.CorrectionSwing = null;
 							}
 
-							if (float.TryParse(attribute8?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempFloatValue))
+							if (float.TryParse(scbAttribute?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempFloatValue))
 							{
 								selectedItem.CorrectionSwingLayingStart = (short)(tempFloatValue * 10);
 							}
@@ -3551,7 +3551,7 @@ namespace Phx.Components.Business.Importers
 								selectedItem.CorrectionSwingLayingStart = null;
 							}
 
-							if (float.TryParse(attribute7?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempFloatValue))
+							if (float.TryParse(scaAttribute?.Value ?? "0.0", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempFloatValue))
 							{
 								selectedItem.CorrectionSwingLayingEnd = (short)(tempFloatValue * 10);
 							}
@@ -3560,7 +3560,7 @@ namespace Phx.Components.Business.Importers
 								selectedItem.CorrectionSwingLayingEnd = null;
 							}
 
-							if (float.TryParse(attribute9?.Value ?? "2.00", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempFloatValue))
+							if (float.TryParse(aMsecAttribute?.Value ?? "2.00", NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, NumberFormatInfo.InvariantInfo, out tempFloatValue))
 							{
 								selectedItem.AutarcicSpeed = (ushort)(tempFloatValue * 100);
 							}
