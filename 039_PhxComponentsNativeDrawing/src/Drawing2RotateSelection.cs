@@ -185,8 +185,8 @@ namespace Phx.Components.Native.Drawing
             }
             set
             {
-                int value1 = angle;
-                if (value1 != value)
+                int currentAngle = angle;
+                if (currentAngle != value)
                 {
                     if (isFixedAngle)
                     {
@@ -199,12 +199,12 @@ namespace Phx.Components.Native.Drawing
                         {
                             offset = -offset;
                         }
-                        int value2 = ((offset + value) / 45) * 45;
-                        if (value1 == value2)
+                        int snappedAngle = ((offset + value) / 45) * 45;
+                        if (currentAngle == snappedAngle)
                         {
                             return;
                         }
-                        value = value2;
+                        value = snappedAngle;
                     }
                     // Whole turns are removed while the sign is kept, so the angle stays in
                     // -359..359. Example: -405 becomes -45.
@@ -237,14 +237,14 @@ namespace Phx.Components.Native.Drawing
                         // The current angle is snapped once here and once more in the Angle
                         // setter. Snapping is stable on multiples of 45, so the second pass
                         // changes nothing. Example: 100 becomes 90.
-                        int value1 = this.angle;
+                        int currentAngle = this.angle;
                         int offset = -22;
-                        if (value1 >= 0)
+                        if (currentAngle >= 0)
                         {
                             offset = -offset;
                         }
-                        int value2 = value1 + offset;
-                        this.Angle = ((value2) / 45) * 45;
+                        int shiftedAngle = currentAngle + offset;
+                        this.Angle = ((shiftedAngle) / 45) * 45;
                     }
                     FireDrawingPropertyChanged(Drawing2PropertyKind.RotateSelection_IsFixedAngle);
                 }
