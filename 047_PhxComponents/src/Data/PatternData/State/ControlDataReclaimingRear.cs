@@ -56,12 +56,12 @@ internal class ControlDataReclaimingRear : ControlDataBase, IControlDataReclaimi
     }
 
     public override YElement Save(IStorageSchema schema, YElement targetNode) {
-        int v = schema[StorageDataIdentifier.dataset129];
+        int version = schema[StorageDataIdentifier.dataset129];
 
-        if (v != -1) {
-            switch (v) {
+        if (version != -1) {
+            switch (version) {
                 case 1: {
-                        Save(v, targetNode);
+                        Save(version, targetNode);
                         // Auto and transparent rows write no c0, so a reload leaves the key at
                         // whatever it was before loading.
                         if (!(isAuto || isTransparent)) {
@@ -70,7 +70,7 @@ internal class ControlDataReclaimingRear : ControlDataBase, IControlDataReclaimi
                         break;
                     }
                 default:
-                    throw new System.Data.VersionNotFoundException(GetType().FullName + ": " + v.ToString());
+                    throw new System.Data.VersionNotFoundException(GetType().FullName + ": " + version.ToString());
             }
             // A node with nothing but its version attribute returns null, so empty state is not
             // written to the file.
@@ -81,9 +81,9 @@ internal class ControlDataReclaimingRear : ControlDataBase, IControlDataReclaimi
     }
 
     public override bool Load(YElement node) {
-        int v = node.VersionAttribute();
+        int version = node.VersionAttribute();
 
-        switch (v) {
+        switch (version) {
             case -1:
                 FileReportWriter.AddError(node.Name.LocalName, node.Name.ToString(), FileReport.ErrorType.WrongNode, true);
                 return false;
@@ -104,12 +104,12 @@ internal class ControlDataReclaimingRear : ControlDataBase, IControlDataReclaimi
                         case XmlKind.v:
                             break;
                         case XmlKind.c0: {
-                                ushort value;
-                                if (!node.AttribIteratorValue(out value)) {
+                                ushort rawKey;
+                                if (!node.AttribIteratorValue(out rawKey)) {
                                         FileReportWriter.AddError(node.Name.LocalName, kind, FileReport.ErrorType.InvalidValue, false);
                                     break;
                                 }
-                                key = new Key16(value);
+                                key = new Key16(rawKey);
                                 break;
                             }
                         case XmlKind.b0:
@@ -145,12 +145,12 @@ internal class ControlDataReclaimingRear : ControlDataBase, IControlDataReclaimi
     }
 
     internal override bool IsEqual(ControlDataBase other) {
-        var postCmp = ControlDataBase.BaseIsEqual(this, other);
-        if (postCmp != CompareResult.CheckForDetails)
-            return postCmp == CompareResult.Equal;
-        var a = (ControlDataReclaimingRear)other;
+        var baseResult = ControlDataBase.BaseIsEqual(this, other);
+        if (baseResult != CompareResult.CheckForDetails)
+            return baseResult == CompareResult.Equal;
+        var otherReclaimingRear = (ControlDataReclaimingRear)other;
         // Compares the raw key numbers only after the base check says the shared flags allow a
         // detailed comparison.
-        return key.Key == a.key.Key;
+        return key.Key == otherReclaimingRear.key.Key;
     }
 }
