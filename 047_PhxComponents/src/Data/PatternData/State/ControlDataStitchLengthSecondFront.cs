@@ -247,16 +247,16 @@ namespace Phx.Components.Data.PatternData.State
 
         internal override bool IsEqual(ControlDataBase other)
         {
-            CompareResult cr = BaseIsEqual(this, other);
-            if (cr != CompareResult.CheckForDetails)
+            CompareResult baseResult = BaseIsEqual(this, other);
+            if (baseResult != CompareResult.CheckForDetails)
             {
-                return cr == CompareResult.Equal;
+                return baseResult == CompareResult.Equal;
             }
 
-            var lo = (ControlDataStitchLengthSecondFront)other;
+            var otherStitchLength = (ControlDataStitchLengthSecondFront)other;
 
             // Compares only the raw Key values.
-            return this.key.Key == lo.key.Key;
+            return this.key.Key == otherStitchLength.key.Key;
         }
         #endregion
     }
