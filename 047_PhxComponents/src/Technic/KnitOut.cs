@@ -28,57 +28,57 @@ namespace Phx.Components.Technic
         /// DelayUnitlEndOfMultisystemRangeAtThisRow are not part of this comparison; CpEntry is
         /// compared by reference.
         /// </summary>
-        internal static void Chk4Differences(KnitOut yNative, KnitOut k2, bool doThrow, ref bool identical)
+        internal static void Chk4Differences(KnitOut yNative, KnitOut yManaged, bool doThrow, ref bool identical)
         {
-            if (yNative.ColorIndex != k2.ColorIndex) DebugSupport.HandleDifference(doThrow, ref identical);
+            if (yNative.ColorIndex != yManaged.ColorIndex) DebugSupport.HandleDifference(doThrow, ref identical);
 
-            if (yNative.FromCol != k2.FromCol) DebugSupport.HandleDifference(doThrow, ref identical);
+            if (yNative.FromCol != yManaged.FromCol) DebugSupport.HandleDifference(doThrow, ref identical);
 
-            if (yNative.OriginalColor != k2.OriginalColor) DebugSupport.HandleDifference(doThrow, ref identical);
+            if (yNative.OriginalColor != yManaged.OriginalColor) DebugSupport.HandleDifference(doThrow, ref identical);
 
-            if (yNative.validToTheLeft != k2.validToTheLeft) DebugSupport.HandleDifference(doThrow, ref identical);
+            if (yNative.validToTheLeft != yManaged.validToTheLeft) DebugSupport.HandleDifference(doThrow, ref identical);
 
-            if (yNative.validToTheRight != k2.validToTheRight) DebugSupport.HandleDifference(doThrow, ref identical);
+            if (yNative.validToTheRight != yManaged.validToTheRight) DebugSupport.HandleDifference(doThrow, ref identical);
 
-            if (yNative.CpEntry != k2.CpEntry) DebugSupport.HandleDifference(doThrow, ref identical);
+            if (yNative.CpEntry != yManaged.CpEntry) DebugSupport.HandleDifference(doThrow, ref identical);
 
-            if (yNative.knitOutDirection != k2.knitOutDirection) DebugSupport.HandleDifference(doThrow, ref identical);
+            if (yNative.knitOutDirection != yManaged.knitOutDirection) DebugSupport.HandleDifference(doThrow, ref identical);
 
 
-            if (yNative.IsFullWidthRow != k2.IsFullWidthRow) DebugSupport.HandleDifference(doThrow, ref identical);
+            if (yNative.IsFullWidthRow != yManaged.IsFullWidthRow) DebugSupport.HandleDifference(doThrow, ref identical);
 
         }
 
         internal void Read(TypedReader r, ImportArrays a)
         {
-            Int32 serializingVersion = -1, _Oid;
-            r.ReadVersionHeader(14123401, out serializingVersion, out _Oid);
+            Int32 serializingVersion = -1, objectId;
+            r.ReadVersionHeader(14123401, out serializingVersion, out objectId);
             // The record is filled through the object id from the header, not through this
             // instance; the id must index the knitOut array.
-            KnitOut ko = a.knitOut[_Oid];
+            KnitOut knitOut = a.knitOut[objectId];
 
             // The field order must match the writer exactly; CpEntry is not read here.
-            r.Read(out ko.IndexForUi);
+            r.Read(out knitOut.IndexForUi);
 
-            r.Read(out ko.ColorIndex);
+            r.Read(out knitOut.ColorIndex);
 
-            r.Read(out ko.FromCol);
+            r.Read(out knitOut.FromCol);
 
-            r.Read(out ko.ToCol);
+            r.Read(out knitOut.ToCol);
 
-            ko.OriginalColor = r.ReadUInt16();
+            knitOut.OriginalColor = r.ReadUInt16();
 
-            r.Read(out ko.validToTheLeft);
+            r.Read(out knitOut.validToTheLeft);
 
-            r.Read(out ko.validToTheRight);
+            r.Read(out knitOut.validToTheRight);
 
-            ko.knitOutDirection = (KnitOutDirection)r.ReadInt();
+            knitOut.knitOutDirection = (KnitOutDirection)r.ReadInt();
 
-            ko.knitOutDirectionFromCPEntry = (KnitOutDirection)r.ReadInt();
+            knitOut.knitOutDirectionFromCPEntry = (KnitOutDirection)r.ReadInt();
 
-            r.Read(out ko.IsFullWidthRow);
+            r.Read(out knitOut.IsFullWidthRow);
 
-            r.Read(out ko.DelayUnitlEndOfMultisystemRangeAtThisRow);
+            r.Read(out knitOut.DelayUnitlEndOfMultisystemRangeAtThisRow);
 
         }
 
