@@ -134,10 +134,10 @@ namespace Phx.Components.Native.Drawing
             }
             set
             {
-                // value1 is the current angle, kept to detect a snap that lands on the same 45
+                // currentAngle is kept to detect a snap that lands on the same 45
                 // degree step.
-                int value1 = angle;
-                if (value1 != value)
+                int currentAngle = angle;
+                if (currentAngle != value)
                 {
                     if (isFixedAngle)
                     {
@@ -150,14 +150,14 @@ namespace Phx.Components.Native.Drawing
                         {
                             offset = -offset;
                         }
-                        int value2 = ((offset + value) / 45) * 45;
+                        int snappedAngle = ((offset + value) / 45) * 45;
                         // If the snapped value equals the current angle, the setter returns
                         // without raising any event.
-                        if (value1 == value2)
+                        if (currentAngle == snappedAngle)
                         {
                             return;
                         }
-                        value = value2;
+                        value = snappedAngle;
                     }
                     // Removes whole turns while keeping the sign, like value % 360, so the stored
                     // angle is always in -359..359. Examples: 405 becomes 45, -405 becomes -45,
@@ -191,14 +191,14 @@ namespace Phx.Components.Native.Drawing
                     {
                         // The current angle is snapped to the nearest 45 degree step, the same
                         // rounding as in the Angle setter. Example: 100 becomes 122/45*45 = 90.
-                        int value1 = this.angle;
+                        int currentAngle = this.angle;
                         int offset = -22;
-                        if (value1 >= 0)
+                        if (currentAngle >= 0)
                         {
                             offset = -offset;
                         }
-                        int value2 = value1 + offset;
-                        this.Angle = ((value2) / 45) * 45;
+                        int offsetAngle = currentAngle + offset;
+                        this.Angle = ((offsetAngle) / 45) * 45;
                     }
                     FireDrawingPropertyChanged(Drawing2PropertyKind.Rotate_IsFixedAngle);
                 }
@@ -470,8 +470,8 @@ namespace Phx.Components.Native.Drawing
             Dimension<Int32> rotatedSelectionDataSize = this.SizeOfRotatedDrawingElement;
             centerRotatedSelectiondata = new Position<Int32>(rotatedSelectionDataSize.Width / 2, rotatedSelectionDataSize.Height / 2);
 
-            var myPosition = this.SourcePosition;
-            center = new Position<Int32>((myPosition.X - centerRotatedSelectiondata.X + centerSelectiondata.X), (myPosition.Y - centerRotatedSelectiondata.Y + centerSelectiondata.Y));
+            var sourcePosition = this.SourcePosition;
+            center = new Position<Int32>((sourcePosition.X - centerRotatedSelectiondata.X + centerSelectiondata.X), (sourcePosition.Y - centerRotatedSelectiondata.Y + centerSelectiondata.Y));
 
             // The value goes through the property setter, so events are raised only when the
             // position actually changes.
