@@ -36,20 +36,20 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             // AttribIteratorFirst/Next move a cursor over the node's attributes and return false
             // once it runs off the end. AttribIteratorName and AttribIteratorValue act on the
             // attribute under the cursor, so both must be called before the cursor advances.
-            for (var sset = node.AttribIteratorFirst(); sset; sset = node.AttribIteratorNext())
+            for (var hasAttribute = node.AttribIteratorFirst(); hasAttribute; hasAttribute = node.AttribIteratorNext())
             {
                 var attributeName = node.AttribIteratorName;
 
                 // These are declared ahead of the switch because all case sections of one switch
                 // share one declaration space. Each section therefore needs its own name for its
                 // temporary.
-                string s;
+                string symbolIdText;
                 SymbolId symbolId;
-                string s1;
+                string needleActionFrontText;
                 NeedleActionId needleActionFront;
-                string s2;
+                string needleActionRearText;
                 NeedleActionId needleActionRear;
-                ushort uValue;
+                ushort colorIndexFront;
                 // Versions 1 and 2 have no default branch. An attribute name not listed here is
                 // skipped without an error or a warning, unlike the later versions, which warn.
                 switch (attributeName)
@@ -73,7 +73,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 case "SymbolId":
                     // The || short-circuits, so TryParse never runs when reading the string
                     // already failed.
-                    if (!node.AttribIteratorValue(out s) || !Enum.TryParse(s, out symbolId))
+                    if (!node.AttribIteratorValue(out symbolIdText) || !Enum.TryParse(symbolIdText, out symbolId))
                         FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName,
                             FileReport.ErrorType.InvalidValue);
                     else
@@ -93,13 +93,13 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     // On a failed parse, Enum.TryParse sets needleActionFront to the enum's
                     // default. That value is never stored, because this path only reaches the
                     // OutsideShape check or the error.
-                    if (!node.AttribIteratorValue(out s1) || !Enum.TryParse(s1, out needleActionFront))
+                    if (!node.AttribIteratorValue(out needleActionFrontText) || !Enum.TryParse(needleActionFrontText, out needleActionFront))
                     {
                         // Because the parse is case-sensitive, only this exact spelling is mapped
                         // to Transfer without an error. "outsideshape" or " OutsideShape" is
                         // reported as invalid. The check also runs when reading the string failed,
-                        // and then compares whatever the call left in s1.
-                        if (false /* s1 == "OutsideShape": other version */)
+                        // and then compares whatever the call left in needleActionFrontText.
+                        if (false /* needleActionFrontText == "OutsideShape": other version */)
                             { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName,
@@ -119,11 +119,11 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 case "NeedleActionRear":
                     // This follows the same rule as the front action. A parse failure falls
                     // through to the OutsideShape check before any error is reported.
-                    if (!node.AttribIteratorValue(out s2) || !Enum.TryParse(s2, out needleActionRear))
+                    if (!node.AttribIteratorValue(out needleActionRearText) || !Enum.TryParse(needleActionRearText, out needleActionRear))
                     {
                         // This is the same exact, case-sensitive match as for the front action.
                         // Any other unparsable text is reported.
-                        if (false /* s2 == "OutsideShape": other version */)
+                        if (false /* needleActionRearText == "OutsideShape": other version */)
                             { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
                             FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName,
@@ -143,16 +143,16 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 case "ColorIndexFront":
                     // The value is read as a ushort, so the Key16 built below always receives a
                     // value from 0 to 65535.
-                    if (!node.AttribIteratorValue(out uValue))
+                    if (!node.AttribIteratorValue(out colorIndexFront))
                         FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName,
                             FileReport.ErrorType.InvalidValue);
                     else
                     {
-                        // The property and all three Key16 arguments come from the same uValue, so
-                        // after a successful read they agree.
-                        DefaultColorIndexFrontValue = new Key16(uValue);
+                        // The property and all three Key16 arguments come from the same
+                        // colorIndexFront, so after a successful read they agree.
+                        DefaultColorIndexFrontValue = new Key16(colorIndexFront);
                         defaultNeedleData[NeedleDataKind.ColorIndexFront] =
-                            new NeedleDataColorIndexFront(needles, new Key16(uValue), new Key16(uValue));
+                            new NeedleDataColorIndexFront(needles, new Key16(colorIndexFront), new Key16(colorIndexFront));
                     }
 
                     break;
@@ -160,16 +160,16 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 case "ColorIndexRear":
                     // The out variable is declared inside this section. That is allowed because
                     // its name differs from every temporary in the other sections.
-                    if (!node.AttribIteratorValue(out ushort value))
+                    if (!node.AttribIteratorValue(out ushort colorIndexRear))
                         FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName,
                             FileReport.ErrorType.InvalidValue);
                     else
                     {
                         // This mirrors the front color index. The property and the RearColorIndex
                         // entry are written only after a successful read.
-                        DefaultColorIndexRearValue = new Key16(value);
+                        DefaultColorIndexRearValue = new Key16(colorIndexRear);
                         defaultNeedleData[NeedleDataKind.ColorIndexRear] =
-                            new NeedleDataColorIndexRear(needles, new Key16(value), new Key16(value));
+                            new NeedleDataColorIndexRear(needles, new Key16(colorIndexRear), new Key16(colorIndexRear));
                     }
 
                     break;
@@ -178,11 +178,11 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 // either way are read.
                 case "p4":
                 case "Transparency":
-                    string s3;
+                    string transparencyText;
                     // The parsed value is kept in a local, so a failure leaves
                     // DefaultTransparencyValue and the Transparency entry unchanged.
-                    if (!node.AttribIteratorValue(out s3) ||
-                        !Enum.TryParse(s3, out NeedleTransparency needleTransparency))
+                    if (!node.AttribIteratorValue(out transparencyText) ||
+                        !Enum.TryParse(transparencyText, out NeedleTransparency needleTransparency))
                         FileReportWriter.AddError(node.Name.LocalName, node.AttribIteratorName,
                             FileReport.ErrorType.InvalidValue);
                     else
@@ -206,10 +206,10 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
         case 4:
             // The iterator reports the end as -1. The cast compares the underlying integer, so
             // this check does not depend on any XmlKind member having that value.
-            for (var nset = node.AttribIteratorXmlKindFirst();
-                 (int) nset != -1;
-                 nset = node.AttribIteratorXmlKindNext())
-                switch (nset)
+            for (var xmlKind = node.AttribIteratorXmlKindFirst();
+                 (int) xmlKind != -1;
+                 xmlKind = node.AttribIteratorXmlKindNext())
+                switch (xmlKind)
                 {
                 // These kinds are accepted without storing anything. Listing them keeps them out
                 // of the default branch, which would add a ValueIgnored warning for each one.
@@ -221,62 +221,62 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 // AllocDefaultBuffers.
                 case XmlKind.DefaultNeedles:
                     if (!node.AttribIteratorValue(out needles))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSymbolIdValue:
-                    // The string temporaries carry numbered names because they all share the
-                    // declaration space of this switch. The numbers restart in each version case
+                    // Each string temporary is named after its kind, because they all share the
+                    // declaration space of this switch. The names repeat in each version case
                     // because each version's switch is a separate block.
-                    string value5;
+                    string symbolIdText;
                     // Enum.TryParse writes its out argument even on failure. An invalid entry
                     // therefore leaves defaultSymbolIdValue at the enum's default, not at its
                     // earlier value, and the error is then reported.
-                    if (!node.AttribIteratorValue(out value5) ||
-                        !Enum.TryParse(value5, out defaultSymbolIdValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                    if (!node.AttribIteratorValue(out symbolIdText) ||
+                        !Enum.TryParse(symbolIdText, out defaultSymbolIdValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultNeedleActionFrontValue:
-                    string value3;
+                    string needleActionFrontText;
                     // When parsing fails, the field is first set to the enum's default by
                     // Enum.TryParse. The OutsideShape branch then replaces that with Transfer. Any
                     // other text keeps the default and is reported.
-                    if (!node.AttribIteratorValue(out value3) ||
-                        !Enum.TryParse(value3, out defaultNeedleActionFrontValue))
+                    if (!node.AttribIteratorValue(out needleActionFrontText) ||
+                        !Enum.TryParse(needleActionFrontText, out defaultNeedleActionFrontValue))
                     {
                         // The match is exact and case-sensitive, and it also runs when reading the
                         // string failed. In that case it compares whatever the call left in
-                        // value3.
-                        if (false /* value3 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        // needleActionFrontText.
+                        if (false /* needleActionFrontText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, nset,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionRearValue:
-                    string value4;
+                    string needleActionRearText;
                     // This follows the same rule as the front action. On failure the field already
                     // holds the enum's default, unless the text is exactly "OutsideShape".
-                    if (!node.AttribIteratorValue(out value4) ||
-                        !Enum.TryParse(value4, out defaultNeedleActionRearValue))
+                    if (!node.AttribIteratorValue(out needleActionRearText) ||
+                        !Enum.TryParse(needleActionRearText, out defaultNeedleActionRearValue))
                     {
-                        if (false /* value4 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionRearText == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, nset,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleAllocationValue:
-                    string value2;
+                    string needleAllocationText;
                     // Numeric strings and names separated by commas are also accepted by
                     // Enum.TryParse. A number with no matching member is still stored without an
                     // error.
-                    if (!node.AttribIteratorValue(out value2) ||
-                        !Enum.TryParse(value2, out defaultNeedleAllocationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                    if (!node.AttribIteratorValue(out needleAllocationText) ||
+                        !Enum.TryParse(needleAllocationText, out defaultNeedleAllocationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexFrontValue:
@@ -284,200 +284,200 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     // assigns on a failed read replaces the earlier value. Only the error entry
                     // marks it as invalid.
                     if (!node.AttribIteratorValue(out defaultColorIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeKeyValue:
                     if (!node.AttribIteratorValue(out defaultKeKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondFrontValue:
-                    string value6;
-                    if (!node.AttribIteratorValue(out value6) ||
-                        !Enum.TryParse(value6, out defaultStitchLengthSecondFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                    string stitchLengthSecondFrontText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondFrontText) ||
+                        !Enum.TryParse(stitchLengthSecondFrontText, out defaultStitchLengthSecondFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondRearValue:
-                    string value7;
-                    if (!node.AttribIteratorValue(out value7) ||
-                        !Enum.TryParse(value7, out defaultStitchLengthSecondRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                    string stitchLengthSecondRearText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondRearText) ||
+                        !Enum.TryParse(stitchLengthSecondRearText, out defaultStitchLengthSecondRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKey:
                     if (!node.AttribIteratorValue(out defaultFormModuleKey))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKeyL1:
                     if (!node.AttribIteratorValue(out defaultFormModuleKeyL1))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsValue:
-                    string value8;
+                    string formFlagsText;
                     // This kind is parsed by FormFlagsEncoder.TryParse, not Enum.TryParse. As an
                     // out argument, the field is still written whether or not parsing succeeds.
-                    if (!node.AttribIteratorValue(out value8) ||
-                        !FormFlagsEncoder.TryParse(value8, out defaultFormFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                    if (!node.AttribIteratorValue(out formFlagsText) ||
+                        !FormFlagsEncoder.TryParse(formFlagsText, out defaultFormFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsL1Value:
-                    string value9;
+                    string formFlagsL1Text;
                     // This uses the same encoder as DefaultFormFlagsValue and the same rule: the
                     // field is written through the out argument either way.
-                    if (!node.AttribIteratorValue(out value9) ||
-                        !FormFlagsEncoder.TryParse(value9, out defaultFormFlagsL1Value))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                    if (!node.AttribIteratorValue(out formFlagsL1Text) ||
+                        !FormFlagsEncoder.TryParse(formFlagsL1Text, out defaultFormFlagsL1Value))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransferBlockingValue:
                     if (!node.AttribIteratorValue(out defaultTransferBlockingValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTechnicInsertionValue:
                     if (!node.AttribIteratorValue(out defaultTechnicInsertionValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultExpandFlagValue:
-                    string value10;
-                    if (!node.AttribIteratorValue(out value10) ||
-                        !Enum.TryParse(value10, out defaultExpandFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                    string expandFlagText;
+                    if (!node.AttribIteratorValue(out expandFlagText) ||
+                        !Enum.TryParse(expandFlagText, out defaultExpandFlagValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceRowValue:
                     if (!node.AttribIteratorValue(out defaultSourceRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceNeedleValue:
                     if (!node.AttribIteratorValue(out defaultSourceNeedleValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransparencyValue:
-                    string value11;
-                    if (!node.AttribIteratorValue(out value11) ||
-                        !Enum.TryParse(value11, out defaultTransparencyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                    string transparencyText;
+                    if (!node.AttribIteratorValue(out transparencyText) ||
+                        !Enum.TryParse(transparencyText, out defaultTransparencyValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyLeftValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyLeftValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyRightValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyRightValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyTopValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyTopValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyBottomValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyBottomValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYarnAreaValue:
                     if (!node.AttribIteratorValue(out defaultYarnAreaValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRangeMarkValue:
-                    string value12;
-                    if (!node.AttribIteratorValue(out value12) ||
-                        !Enum.TryParse(value12, out defaultRangeMarkValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                    string rangeMarkText;
+                    if (!node.AttribIteratorValue(out rangeMarkText) ||
+                        !Enum.TryParse(rangeMarkText, out defaultRangeMarkValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterReferenceKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterReferenceKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultProtectionFlagValue:
                     if (!node.AttribIteratorValue(out defaultProtectionFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultChangedFlagValue:
                     if (!node.AttribIteratorValue(out defaultChangedFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultJacquardKeyValue:
                     if (!node.AttribIteratorValue(out defaultJacquardKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyFrontValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyRearValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultDesignVisualRowValue:
                     if (!node.AttribIteratorValue(out defaultDesignVisualRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterNarrowingKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterNarrowingKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpYcColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultWarpYcColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, nset,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // Any XmlKind not listed for this version lands here. It is reported as
@@ -485,7 +485,7 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 // DefaultWarpRotationValue case, so such an attribute in a version 4 file ends up
                 // here.
                 default:
-                    FileReportWriter.AddWarning(node.Name.LocalName, nset,
+                    FileReportWriter.AddWarning(node.Name.LocalName, xmlKind,
                         FileReport.WarningType.ValueIgnored);
                     break;
                 }
@@ -493,10 +493,10 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             break;
         // Version 5 reads the same kinds as version 4 and adds a DefaultWarpRotationValue case.
         case 5:
-            for (var index = node.AttribIteratorXmlKindFirst();
-                 (int) index != -1;
-                 index = node.AttribIteratorXmlKindNext())
-                switch (index)
+            for (var xmlKind = node.AttribIteratorXmlKindFirst();
+                 (int) xmlKind != -1;
+                 xmlKind = node.AttribIteratorXmlKindNext())
+                switch (xmlKind)
                 {
                 // This is the same silent list as in version 4. These kinds are accepted without a
                 // warning.
@@ -508,258 +508,258 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     // Here, too, needles is only read; it is first used by AllocDefaultBuffers
                     // after the loop.
                     if (!node.AttribIteratorValue(out needles))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSymbolIdValue:
-                    string value5;
+                    string symbolIdText;
                     // A failed parse leaves the field at the enum's default, as described for
                     // version 4.
-                    if (!node.AttribIteratorValue(out value5) ||
-                        !Enum.TryParse(value5, out defaultSymbolIdValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    if (!node.AttribIteratorValue(out symbolIdText) ||
+                        !Enum.TryParse(symbolIdText, out defaultSymbolIdValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultNeedleActionFrontValue:
-                    string value3;
-                    if (!node.AttribIteratorValue(out value3) ||
-                        !Enum.TryParse(value3, out defaultNeedleActionFrontValue))
+                    string needleActionFrontText;
+                    if (!node.AttribIteratorValue(out needleActionFrontText) ||
+                        !Enum.TryParse(needleActionFrontText, out defaultNeedleActionFrontValue))
                     {
-                        if (false /* value3 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionFrontText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionRearValue:
-                    string value4;
-                    if (!node.AttribIteratorValue(out value4) ||
-                        !Enum.TryParse(value4, out defaultNeedleActionRearValue))
+                    string needleActionRearText;
+                    if (!node.AttribIteratorValue(out needleActionRearText) ||
+                        !Enum.TryParse(needleActionRearText, out defaultNeedleActionRearValue))
                     {
-                        if (false /* value4 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionRearText == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleAllocationValue:
-                    string value2;
-                    if (!node.AttribIteratorValue(out value2) ||
-                        !Enum.TryParse(value2, out defaultNeedleAllocationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string needleAllocationText;
+                    if (!node.AttribIteratorValue(out needleAllocationText) ||
+                        !Enum.TryParse(needleAllocationText, out defaultNeedleAllocationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexFrontValue:
                     // The out argument writes the field even on a failed read. The error report is
                     // the only sign that the value is invalid.
                     if (!node.AttribIteratorValue(out defaultColorIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeKeyValue:
                     if (!node.AttribIteratorValue(out defaultKeKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondFrontValue:
-                    string value6;
-                    if (!node.AttribIteratorValue(out value6) ||
-                        !Enum.TryParse(value6, out defaultStitchLengthSecondFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondFrontText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondFrontText) ||
+                        !Enum.TryParse(stitchLengthSecondFrontText, out defaultStitchLengthSecondFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondRearValue:
-                    string value7;
-                    if (!node.AttribIteratorValue(out value7) ||
-                        !Enum.TryParse(value7, out defaultStitchLengthSecondRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondRearText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondRearText) ||
+                        !Enum.TryParse(stitchLengthSecondRearText, out defaultStitchLengthSecondRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKey:
                     if (!node.AttribIteratorValue(out defaultFormModuleKey))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKeyL1:
                     if (!node.AttribIteratorValue(out defaultFormModuleKeyL1))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsValue:
-                    string value8;
-                    if (!node.AttribIteratorValue(out value8) ||
-                        !FormFlagsEncoder.TryParse(value8, out defaultFormFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsText;
+                    if (!node.AttribIteratorValue(out formFlagsText) ||
+                        !FormFlagsEncoder.TryParse(formFlagsText, out defaultFormFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsL1Value:
-                    string value9;
-                    if (!node.AttribIteratorValue(out value9) ||
-                        !FormFlagsEncoder.TryParse(value9, out defaultFormFlagsL1Value))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsL1Text;
+                    if (!node.AttribIteratorValue(out formFlagsL1Text) ||
+                        !FormFlagsEncoder.TryParse(formFlagsL1Text, out defaultFormFlagsL1Value))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransferBlockingValue:
                     if (!node.AttribIteratorValue(out defaultTransferBlockingValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTechnicInsertionValue:
                     if (!node.AttribIteratorValue(out defaultTechnicInsertionValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultExpandFlagValue:
-                    string value10;
-                    if (!node.AttribIteratorValue(out value10) ||
-                        !Enum.TryParse(value10, out defaultExpandFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string expandFlagText;
+                    if (!node.AttribIteratorValue(out expandFlagText) ||
+                        !Enum.TryParse(expandFlagText, out defaultExpandFlagValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceRowValue:
                     if (!node.AttribIteratorValue(out defaultSourceRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceNeedleValue:
                     if (!node.AttribIteratorValue(out defaultSourceNeedleValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransparencyValue:
-                    string value11;
-                    if (!node.AttribIteratorValue(out value11) ||
-                        !Enum.TryParse(value11, out defaultTransparencyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string transparencyText;
+                    if (!node.AttribIteratorValue(out transparencyText) ||
+                        !Enum.TryParse(transparencyText, out defaultTransparencyValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyLeftValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyLeftValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyRightValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyRightValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyTopValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyTopValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyBottomValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyBottomValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYarnAreaValue:
                     if (!node.AttribIteratorValue(out defaultYarnAreaValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRangeMarkValue:
-                    string value12;
-                    if (!node.AttribIteratorValue(out value12) ||
-                        !Enum.TryParse(value12, out defaultRangeMarkValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string rangeMarkText;
+                    if (!node.AttribIteratorValue(out rangeMarkText) ||
+                        !Enum.TryParse(rangeMarkText, out defaultRangeMarkValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterReferenceKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterReferenceKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultProtectionFlagValue:
                     if (!node.AttribIteratorValue(out defaultProtectionFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultChangedFlagValue:
                     if (!node.AttribIteratorValue(out defaultChangedFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultJacquardKeyValue:
                     if (!node.AttribIteratorValue(out defaultJacquardKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyFrontValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyRearValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultDesignVisualRowValue:
                     if (!node.AttribIteratorValue(out defaultDesignVisualRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterNarrowingKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterNarrowingKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpYcColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultWarpYcColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // This case is new in version 5. Older files cannot reach it, because their
                 // version selects an earlier table.
                 case XmlKind.DefaultWarpRotationValue:
-                    string value13;
-                    if (!node.AttribIteratorValue(out value13) ||
-                        !Enum.TryParse(value13, out defaultWarpRotationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string warpRotationText;
+                    if (!node.AttribIteratorValue(out warpRotationText) ||
+                        !Enum.TryParse(warpRotationText, out defaultWarpRotationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // Kinds added in later versions, such as DeleteFlagsValue, reach this warning when
                 // they appear in a version 5 file.
                 default:
-                    FileReportWriter.AddWarning(node.Name.LocalName, index,
+                    FileReportWriter.AddWarning(node.Name.LocalName, xmlKind,
                         FileReport.WarningType.ValueIgnored);
                     break;
                 }
@@ -767,10 +767,10 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             break;
         // Version 6 is the version 5 table plus DeleteFlagsValue.
         case 6:
-            for (var index = node.AttribIteratorXmlKindFirst();
-                 (int) index != -1;
-                 index = node.AttribIteratorXmlKindNext())
-                switch (index)
+            for (var xmlKind = node.AttribIteratorXmlKindFirst();
+                 (int) xmlKind != -1;
+                 xmlKind = node.AttribIteratorXmlKindNext())
+                switch (xmlKind)
                 {
                 // The silent list is unchanged from version 5.
                 case XmlKind.AddColorMapping:
@@ -780,261 +780,261 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 case XmlKind.DefaultNeedles:
                     // needles is stored here and first used by AllocDefaultBuffers after the loop.
                     if (!node.AttribIteratorValue(out needles))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSymbolIdValue:
-                    string value5;
-                    if (!node.AttribIteratorValue(out value5) ||
-                        !Enum.TryParse(value5, out defaultSymbolIdValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string symbolIdText;
+                    if (!node.AttribIteratorValue(out symbolIdText) ||
+                        !Enum.TryParse(symbolIdText, out defaultSymbolIdValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultNeedleActionFrontValue:
-                    string value3;
-                    if (!node.AttribIteratorValue(out value3) ||
-                        !Enum.TryParse(value3, out defaultNeedleActionFrontValue))
+                    string needleActionFrontText;
+                    if (!node.AttribIteratorValue(out needleActionFrontText) ||
+                        !Enum.TryParse(needleActionFrontText, out defaultNeedleActionFrontValue))
                     {
-                        if (false /* value3 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionFrontText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionRearValue:
-                    string value4;
-                    if (!node.AttribIteratorValue(out value4) ||
-                        !Enum.TryParse(value4, out defaultNeedleActionRearValue))
+                    string needleActionRearText;
+                    if (!node.AttribIteratorValue(out needleActionRearText) ||
+                        !Enum.TryParse(needleActionRearText, out defaultNeedleActionRearValue))
                     {
-                        if (false /* value4 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionRearText == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleAllocationValue:
-                    string value2;
-                    if (!node.AttribIteratorValue(out value2) ||
-                        !Enum.TryParse(value2, out defaultNeedleAllocationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string needleAllocationText;
+                    if (!node.AttribIteratorValue(out needleAllocationText) ||
+                        !Enum.TryParse(needleAllocationText, out defaultNeedleAllocationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeKeyValue:
                     if (!node.AttribIteratorValue(out defaultKeKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondFrontValue:
-                    string value6;
-                    if (!node.AttribIteratorValue(out value6) ||
-                        !Enum.TryParse(value6, out defaultStitchLengthSecondFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondFrontText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondFrontText) ||
+                        !Enum.TryParse(stitchLengthSecondFrontText, out defaultStitchLengthSecondFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondRearValue:
-                    string value7;
-                    if (!node.AttribIteratorValue(out value7) ||
-                        !Enum.TryParse(value7, out defaultStitchLengthSecondRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondRearText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondRearText) ||
+                        !Enum.TryParse(stitchLengthSecondRearText, out defaultStitchLengthSecondRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKey:
                     if (!node.AttribIteratorValue(out defaultFormModuleKey))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKeyL1:
                     if (!node.AttribIteratorValue(out defaultFormModuleKeyL1))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsValue:
-                    string value8;
-                    if (!node.AttribIteratorValue(out value8) ||
-                        !FormFlagsEncoder.TryParse(value8, out defaultFormFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsText;
+                    if (!node.AttribIteratorValue(out formFlagsText) ||
+                        !FormFlagsEncoder.TryParse(formFlagsText, out defaultFormFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsL1Value:
-                    string value9;
-                    if (!node.AttribIteratorValue(out value9) ||
-                        !FormFlagsEncoder.TryParse(value9, out defaultFormFlagsL1Value))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsL1Text;
+                    if (!node.AttribIteratorValue(out formFlagsL1Text) ||
+                        !FormFlagsEncoder.TryParse(formFlagsL1Text, out defaultFormFlagsL1Value))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransferBlockingValue:
                     if (!node.AttribIteratorValue(out defaultTransferBlockingValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTechnicInsertionValue:
                     if (!node.AttribIteratorValue(out defaultTechnicInsertionValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultExpandFlagValue:
-                    string value10;
-                    if (!node.AttribIteratorValue(out value10) ||
-                        !Enum.TryParse(value10, out defaultExpandFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string expandFlagText;
+                    if (!node.AttribIteratorValue(out expandFlagText) ||
+                        !Enum.TryParse(expandFlagText, out defaultExpandFlagValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceRowValue:
                     if (!node.AttribIteratorValue(out defaultSourceRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceNeedleValue:
                     if (!node.AttribIteratorValue(out defaultSourceNeedleValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransparencyValue:
-                    string value11;
-                    if (!node.AttribIteratorValue(out value11) ||
-                        !Enum.TryParse(value11, out defaultTransparencyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string transparencyText;
+                    if (!node.AttribIteratorValue(out transparencyText) ||
+                        !Enum.TryParse(transparencyText, out defaultTransparencyValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyLeftValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyLeftValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyRightValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyRightValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyTopValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyTopValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyBottomValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyBottomValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYarnAreaValue:
                     if (!node.AttribIteratorValue(out defaultYarnAreaValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRangeMarkValue:
-                    string value12;
-                    if (!node.AttribIteratorValue(out value12) ||
-                        !Enum.TryParse(value12, out defaultRangeMarkValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string rangeMarkText;
+                    if (!node.AttribIteratorValue(out rangeMarkText) ||
+                        !Enum.TryParse(rangeMarkText, out defaultRangeMarkValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterReferenceKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterReferenceKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultProtectionFlagValue:
                     if (!node.AttribIteratorValue(out defaultProtectionFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultChangedFlagValue:
                     if (!node.AttribIteratorValue(out defaultChangedFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultJacquardKeyValue:
                     if (!node.AttribIteratorValue(out defaultJacquardKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyFrontValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyRearValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultDesignVisualRowValue:
                     if (!node.AttribIteratorValue(out defaultDesignVisualRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterNarrowingKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterNarrowingKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpYcColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultWarpYcColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpRotationValue:
-                    string value13;
-                    if (!node.AttribIteratorValue(out value13) ||
-                        !Enum.TryParse(value13, out defaultWarpRotationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string warpRotationText;
+                    if (!node.AttribIteratorValue(out warpRotationText) ||
+                        !Enum.TryParse(warpRotationText, out defaultWarpRotationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // This case is new in version 6. In a version 4 or 5 file the same kind is only
                 // warned about by the default branch.
                 case XmlKind.DeleteFlagsValue:
-                    string value14;
-                    if (!node.AttribIteratorValue(out value14) ||
-                        !Enum.TryParse(value14, out defaultDeleteFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string deleteFlagsText;
+                    if (!node.AttribIteratorValue(out deleteFlagsText) ||
+                        !Enum.TryParse(deleteFlagsText, out defaultDeleteFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // Kinds first handled in version 7 or later, such as
                 // DefaultSystemModificationFrontValue, end up here for version 6 files.
                 default:
-                    FileReportWriter.AddWarning(node.Name.LocalName, index,
+                    FileReportWriter.AddWarning(node.Name.LocalName, xmlKind,
                         FileReport.WarningType.ValueIgnored);
                     break;
                 }
@@ -1042,10 +1042,10 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             break;
         // Version 7 is the version 6 table plus the front and rear system-modification values.
         case 7:
-            for (var index = node.AttribIteratorXmlKindFirst();
-                 (int) index != -1;
-                 index = node.AttribIteratorXmlKindNext())
-                switch (index)
+            for (var xmlKind = node.AttribIteratorXmlKindFirst();
+                 (int) xmlKind != -1;
+                 xmlKind = node.AttribIteratorXmlKindNext())
+                switch (xmlKind)
                 {
                 // The silent list is still the same three kinds as in versions 4 to 6.
                 case XmlKind.AddColorMapping:
@@ -1054,275 +1054,275 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     break;
                 case XmlKind.DefaultNeedles:
                     if (!node.AttribIteratorValue(out needles))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSymbolIdValue:
-                    string value5;
-                    if (!node.AttribIteratorValue(out value5) ||
-                        !Enum.TryParse(value5, out defaultSymbolIdValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string symbolIdText;
+                    if (!node.AttribIteratorValue(out symbolIdText) ||
+                        !Enum.TryParse(symbolIdText, out defaultSymbolIdValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultNeedleActionFrontValue:
-                    string value3;
-                    if (!node.AttribIteratorValue(out value3) ||
-                        !Enum.TryParse(value3, out defaultNeedleActionFrontValue))
+                    string needleActionFrontText;
+                    if (!node.AttribIteratorValue(out needleActionFrontText) ||
+                        !Enum.TryParse(needleActionFrontText, out defaultNeedleActionFrontValue))
                     {
-                        if (false /* value3 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionFrontText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionRearValue:
-                    string value4;
-                    if (!node.AttribIteratorValue(out value4) ||
-                        !Enum.TryParse(value4, out defaultNeedleActionRearValue))
+                    string needleActionRearText;
+                    if (!node.AttribIteratorValue(out needleActionRearText) ||
+                        !Enum.TryParse(needleActionRearText, out defaultNeedleActionRearValue))
                     {
-                        if (false /* value4 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionRearText == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleAllocationValue:
-                    string value2;
-                    if (!node.AttribIteratorValue(out value2) ||
-                        !Enum.TryParse(value2, out defaultNeedleAllocationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string needleAllocationText;
+                    if (!node.AttribIteratorValue(out needleAllocationText) ||
+                        !Enum.TryParse(needleAllocationText, out defaultNeedleAllocationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeKeyValue:
                     if (!node.AttribIteratorValue(out defaultKeKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondFrontValue:
-                    string value6;
-                    if (!node.AttribIteratorValue(out value6) ||
-                        !Enum.TryParse(value6, out defaultStitchLengthSecondFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondFrontText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondFrontText) ||
+                        !Enum.TryParse(stitchLengthSecondFrontText, out defaultStitchLengthSecondFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondRearValue:
-                    string value7;
-                    if (!node.AttribIteratorValue(out value7) ||
-                        !Enum.TryParse(value7, out defaultStitchLengthSecondRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondRearText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondRearText) ||
+                        !Enum.TryParse(stitchLengthSecondRearText, out defaultStitchLengthSecondRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKey:
                     if (!node.AttribIteratorValue(out defaultFormModuleKey))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKeyL1:
                     if (!node.AttribIteratorValue(out defaultFormModuleKeyL1))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsValue:
-                    string value8;
-                    if (!node.AttribIteratorValue(out value8) ||
-                        !FormFlagsEncoder.TryParse(value8, out defaultFormFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsText;
+                    if (!node.AttribIteratorValue(out formFlagsText) ||
+                        !FormFlagsEncoder.TryParse(formFlagsText, out defaultFormFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsL1Value:
-                    string value9;
-                    if (!node.AttribIteratorValue(out value9) ||
-                        !FormFlagsEncoder.TryParse(value9, out defaultFormFlagsL1Value))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsL1Text;
+                    if (!node.AttribIteratorValue(out formFlagsL1Text) ||
+                        !FormFlagsEncoder.TryParse(formFlagsL1Text, out defaultFormFlagsL1Value))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransferBlockingValue:
                     if (!node.AttribIteratorValue(out defaultTransferBlockingValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTechnicInsertionValue:
                     if (!node.AttribIteratorValue(out defaultTechnicInsertionValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultExpandFlagValue:
-                    string value10;
-                    if (!node.AttribIteratorValue(out value10) ||
-                        !Enum.TryParse(value10, out defaultExpandFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string expandFlagText;
+                    if (!node.AttribIteratorValue(out expandFlagText) ||
+                        !Enum.TryParse(expandFlagText, out defaultExpandFlagValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceRowValue:
                     if (!node.AttribIteratorValue(out defaultSourceRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceNeedleValue:
                     if (!node.AttribIteratorValue(out defaultSourceNeedleValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransparencyValue:
-                    string value11;
-                    if (!node.AttribIteratorValue(out value11) ||
-                        !Enum.TryParse(value11, out defaultTransparencyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string transparencyText;
+                    if (!node.AttribIteratorValue(out transparencyText) ||
+                        !Enum.TryParse(transparencyText, out defaultTransparencyValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyLeftValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyLeftValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyRightValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyRightValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyTopValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyTopValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyBottomValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyBottomValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYarnAreaValue:
                     if (!node.AttribIteratorValue(out defaultYarnAreaValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRangeMarkValue:
-                    string value12;
-                    if (!node.AttribIteratorValue(out value12) ||
-                        !Enum.TryParse(value12, out defaultRangeMarkValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string rangeMarkText;
+                    if (!node.AttribIteratorValue(out rangeMarkText) ||
+                        !Enum.TryParse(rangeMarkText, out defaultRangeMarkValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterReferenceKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterReferenceKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultProtectionFlagValue:
                     if (!node.AttribIteratorValue(out defaultProtectionFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultChangedFlagValue:
                     if (!node.AttribIteratorValue(out defaultChangedFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultJacquardKeyValue:
                     if (!node.AttribIteratorValue(out defaultJacquardKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyFrontValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyRearValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultDesignVisualRowValue:
                     if (!node.AttribIteratorValue(out defaultDesignVisualRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterNarrowingKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterNarrowingKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpYcColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultWarpYcColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpRotationValue:
-                    string value13;
-                    if (!node.AttribIteratorValue(out value13) ||
-                        !Enum.TryParse(value13, out defaultWarpRotationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string warpRotationText;
+                    if (!node.AttribIteratorValue(out warpRotationText) ||
+                        !Enum.TryParse(warpRotationText, out defaultWarpRotationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DeleteFlagsValue:
-                    string value14;
-                    if (!node.AttribIteratorValue(out value14) ||
-                        !Enum.TryParse(value14, out defaultDeleteFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string deleteFlagsText;
+                    if (!node.AttribIteratorValue(out deleteFlagsText) ||
+                        !Enum.TryParse(deleteFlagsText, out defaultDeleteFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // This case is new in version 7, together with the rear counterpart below. Earlier
                 // tables route both kinds to the ValueIgnored warning.
                 case XmlKind.DefaultSystemModificationFrontValue:
-                    string value15;
-                    if (!node.AttribIteratorValue(out value15) ||
-                        !Enum.TryParse(value15, out defaultSystemModificationFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string systemModificationFrontText;
+                    if (!node.AttribIteratorValue(out systemModificationFrontText) ||
+                        !Enum.TryParse(systemModificationFrontText, out defaultSystemModificationFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSystemModificationRearValue:
-                    string value16;
-                    if (!node.AttribIteratorValue(out value16) ||
-                        !Enum.TryParse(value16, out defaultSystemModificationRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string systemModificationRearText;
+                    if (!node.AttribIteratorValue(out systemModificationRearText) ||
+                        !Enum.TryParse(systemModificationRearText, out defaultSystemModificationRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // Kinds first handled in version 8, such as DefaultFormBorderColorKeyValue, reach
                 // this branch in version 7 files.
                 default:
-                    FileReportWriter.AddWarning(node.Name.LocalName, index,
+                    FileReportWriter.AddWarning(node.Name.LocalName, xmlKind,
                         FileReport.WarningType.ValueIgnored);
                     break;
                 }
@@ -1331,10 +1331,10 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
         // Version 8 adds the form border color key and the form mark key. It also stops accepting
         // PreStitchLength silently.
         case 8:
-            for (var index = node.AttribIteratorXmlKindFirst();
-                 (int) index != -1;
-                 index = node.AttribIteratorXmlKindNext())
-                switch (index)
+            for (var xmlKind = node.AttribIteratorXmlKindFirst();
+                 (int) xmlKind != -1;
+                 xmlKind = node.AttribIteratorXmlKindNext())
+                switch (xmlKind)
                 {
                 // PreStitchLength is no longer listed. From this version on it falls to the
                 // default branch and produces a ValueIgnored warning.
@@ -1344,272 +1344,272 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 case XmlKind.DefaultNeedles:
                     // needles is stored here and used only by AllocDefaultBuffers after the loop.
                     if (!node.AttribIteratorValue(out needles))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSymbolIdValue:
-                    string value5;
-                    if (!node.AttribIteratorValue(out value5) ||
-                        !Enum.TryParse(value5, out defaultSymbolIdValue))
+                    string symbolIdText;
+                    if (!node.AttribIteratorValue(out symbolIdText) ||
+                        !Enum.TryParse(symbolIdText, out defaultSymbolIdValue))
                     {
-                        if (false /* value5 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* symbolIdText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionFrontValue:
-                    string value6;
-                    if (!node.AttribIteratorValue(out value6) ||
-                        !Enum.TryParse(value6, out defaultNeedleActionFrontValue))
+                    string needleActionFrontText;
+                    if (!node.AttribIteratorValue(out needleActionFrontText) ||
+                        !Enum.TryParse(needleActionFrontText, out defaultNeedleActionFrontValue))
                     {
-                        if (false /* value6 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionFrontText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionRearValue:
-                    string value7;
-                    if (!node.AttribIteratorValue(out value7) ||
-                        !Enum.TryParse(value7, out defaultNeedleActionRearValue))
+                    string needleActionRearText;
+                    if (!node.AttribIteratorValue(out needleActionRearText) ||
+                        !Enum.TryParse(needleActionRearText, out defaultNeedleActionRearValue))
                     {
-                        if (false /* value7 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionRearText == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleAllocationValue:
-                    string value2;
-                    if (!node.AttribIteratorValue(out value2) ||
-                        !Enum.TryParse(value2, out defaultNeedleAllocationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string needleAllocationText;
+                    if (!node.AttribIteratorValue(out needleAllocationText) ||
+                        !Enum.TryParse(needleAllocationText, out defaultNeedleAllocationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeKeyValue:
                     if (!node.AttribIteratorValue(out defaultKeKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondFrontValue:
-                    string value8;
-                    if (!node.AttribIteratorValue(out value8) ||
-                        !Enum.TryParse(value8, out defaultStitchLengthSecondFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondFrontText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondFrontText) ||
+                        !Enum.TryParse(stitchLengthSecondFrontText, out defaultStitchLengthSecondFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondRearValue:
-                    string value9;
-                    if (!node.AttribIteratorValue(out value9) ||
-                        !Enum.TryParse(value9, out defaultStitchLengthSecondRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondRearText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondRearText) ||
+                        !Enum.TryParse(stitchLengthSecondRearText, out defaultStitchLengthSecondRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKey:
                     if (!node.AttribIteratorValue(out defaultFormModuleKey))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKeyL1:
                     if (!node.AttribIteratorValue(out defaultFormModuleKeyL1))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsValue:
-                    string value10;
-                    if (!node.AttribIteratorValue(out value10) ||
-                        !FormFlagsEncoder.TryParse(value10, out defaultFormFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsText;
+                    if (!node.AttribIteratorValue(out formFlagsText) ||
+                        !FormFlagsEncoder.TryParse(formFlagsText, out defaultFormFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsL1Value:
-                    string value11;
-                    if (!node.AttribIteratorValue(out value11) ||
-                        !FormFlagsEncoder.TryParse(value11, out defaultFormFlagsL1Value))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsL1Text;
+                    if (!node.AttribIteratorValue(out formFlagsL1Text) ||
+                        !FormFlagsEncoder.TryParse(formFlagsL1Text, out defaultFormFlagsL1Value))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransferBlockingValue:
                     if (!node.AttribIteratorValue(out defaultTransferBlockingValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTechnicInsertionValue:
                     if (!node.AttribIteratorValue(out defaultTechnicInsertionValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultExpandFlagValue:
-                    string value12;
-                    if (!node.AttribIteratorValue(out value12) ||
-                        !Enum.TryParse(value12, out defaultExpandFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string expandFlagText;
+                    if (!node.AttribIteratorValue(out expandFlagText) ||
+                        !Enum.TryParse(expandFlagText, out defaultExpandFlagValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceRowValue:
                     if (!node.AttribIteratorValue(out defaultSourceRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceNeedleValue:
                     if (!node.AttribIteratorValue(out defaultSourceNeedleValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransparencyValue:
-                    string value13;
-                    if (!node.AttribIteratorValue(out value13) ||
-                        !Enum.TryParse(value13, out defaultTransparencyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string transparencyText;
+                    if (!node.AttribIteratorValue(out transparencyText) ||
+                        !Enum.TryParse(transparencyText, out defaultTransparencyValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyLeftValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyLeftValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyRightValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyRightValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyTopValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyTopValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyBottomValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyBottomValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYarnAreaValue:
                     if (!node.AttribIteratorValue(out defaultYarnAreaValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRangeMarkValue:
-                    string value14;
-                    if (!node.AttribIteratorValue(out value14) ||
-                        !Enum.TryParse(value14, out defaultRangeMarkValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string rangeMarkText;
+                    if (!node.AttribIteratorValue(out rangeMarkText) ||
+                        !Enum.TryParse(rangeMarkText, out defaultRangeMarkValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterReferenceKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterReferenceKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultProtectionFlagValue:
                     if (!node.AttribIteratorValue(out defaultProtectionFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultChangedFlagValue:
                     if (!node.AttribIteratorValue(out defaultChangedFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultJacquardKeyValue:
                     if (!node.AttribIteratorValue(out defaultJacquardKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyFrontValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyRearValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultDesignVisualRowValue:
                     if (!node.AttribIteratorValue(out defaultDesignVisualRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterNarrowingKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterNarrowingKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpYcColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultWarpYcColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpRotationValue:
-                    string value15;
-                    if (!node.AttribIteratorValue(out value15) ||
-                        !Enum.TryParse(value15, out defaultWarpRotationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string warpRotationText;
+                    if (!node.AttribIteratorValue(out warpRotationText) ||
+                        !Enum.TryParse(warpRotationText, out defaultWarpRotationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DeleteFlagsValue:
-                    string value16;
-                    if (!node.AttribIteratorValue(out value16) ||
-                        !Enum.TryParse(value16, out defaultDeleteFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string deleteFlagsText;
+                    if (!node.AttribIteratorValue(out deleteFlagsText) ||
+                        !Enum.TryParse(deleteFlagsText, out defaultDeleteFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSystemModificationFrontValue:
-                    string value17;
-                    if (!node.AttribIteratorValue(out value17) ||
-                        !Enum.TryParse(value17, out defaultSystemModificationFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string systemModificationFrontText;
+                    if (!node.AttribIteratorValue(out systemModificationFrontText) ||
+                        !Enum.TryParse(systemModificationFrontText, out defaultSystemModificationFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSystemModificationRearValue:
-                    string value18;
-                    if (!node.AttribIteratorValue(out value18) ||
-                        !Enum.TryParse(value18, out defaultSystemModificationRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string systemModificationRearText;
+                    if (!node.AttribIteratorValue(out systemModificationRearText) ||
+                        !Enum.TryParse(systemModificationRearText, out defaultSystemModificationRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // This case is new in version 8, as is DefaultFormMarkKeyValue below. In earlier
@@ -1618,20 +1618,20 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                     // Whatever the call assigns on a failed read replaces the earlier value, and
                     // the error is reported.
                     if (!node.AttribIteratorValue(out defaultFormBorderColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormMarkKeyValue:
                     // This follows the same out-argument rule: a failed read still overwrites the
                     // field.
                     if (!node.AttribIteratorValue(out defaultFormMarkKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // PreStitchLength now arrives here as well, together with any kind this version
                 // does not list.
                 default:
-                    FileReportWriter.AddWarning(node.Name.LocalName, index,
+                    FileReportWriter.AddWarning(node.Name.LocalName, xmlKind,
                         FileReport.WarningType.ValueIgnored);
                     break;
                 }
@@ -1640,11 +1640,11 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
         // Version 9 adds DefaultRowLayerValue, read as a byte. It also accepts
         // DefaultGuidanceFlags without a warning.
         case 9:
-            for (var index = node.AttribIteratorXmlKindFirst();
-                 (int) index != -1;
-                 index = node.AttribIteratorXmlKindNext())
+            for (var xmlKind = node.AttribIteratorXmlKindFirst();
+                 (int) xmlKind != -1;
+                 xmlKind = node.AttribIteratorXmlKindNext())
             {
-                switch (index)
+                switch (xmlKind)
                 {
                 case XmlKind.AddColorMapping:
                 case XmlKind.PreFormModuleKey:
@@ -1655,282 +1655,282 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 case XmlKind.DefaultNeedles:
                     // needles is stored here and used only by AllocDefaultBuffers after the loop.
                     if (!node.AttribIteratorValue(out needles))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSymbolIdValue:
-                    string value5;
-                    if (!node.AttribIteratorValue(out value5) ||
-                        !Enum.TryParse(value5, out defaultSymbolIdValue))
+                    string symbolIdText;
+                    if (!node.AttribIteratorValue(out symbolIdText) ||
+                        !Enum.TryParse(symbolIdText, out defaultSymbolIdValue))
                     {
-                        if (false /* value5 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* symbolIdText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionFrontValue:
-                    string value6;
-                    if (!node.AttribIteratorValue(out value6) ||
-                        !Enum.TryParse(value6, out defaultNeedleActionFrontValue))
+                    string needleActionFrontText;
+                    if (!node.AttribIteratorValue(out needleActionFrontText) ||
+                        !Enum.TryParse(needleActionFrontText, out defaultNeedleActionFrontValue))
                     {
-                        if (false /* value6 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionFrontText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionRearValue:
-                    string value7;
-                    if (!node.AttribIteratorValue(out value7) ||
-                        !Enum.TryParse(value7, out defaultNeedleActionRearValue))
+                    string needleActionRearText;
+                    if (!node.AttribIteratorValue(out needleActionRearText) ||
+                        !Enum.TryParse(needleActionRearText, out defaultNeedleActionRearValue))
                     {
-                        if (false /* value7 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionRearText == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleAllocationValue:
-                    string value2;
-                    if (!node.AttribIteratorValue(out value2) ||
-                        !Enum.TryParse(value2, out defaultNeedleAllocationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string needleAllocationText;
+                    if (!node.AttribIteratorValue(out needleAllocationText) ||
+                        !Enum.TryParse(needleAllocationText, out defaultNeedleAllocationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeKeyValue:
                     if (!node.AttribIteratorValue(out defaultKeKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondFrontValue:
-                    string value9;
-                    if (!node.AttribIteratorValue(out value9) ||
-                        !Enum.TryParse(value9, out defaultStitchLengthSecondFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondFrontText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondFrontText) ||
+                        !Enum.TryParse(stitchLengthSecondFrontText, out defaultStitchLengthSecondFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondRearValue:
-                    string value10;
-                    if (!node.AttribIteratorValue(out value10) ||
-                        !Enum.TryParse(value10, out defaultStitchLengthSecondRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondRearText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondRearText) ||
+                        !Enum.TryParse(stitchLengthSecondRearText, out defaultStitchLengthSecondRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKey:
                     if (!node.AttribIteratorValue(out defaultFormModuleKey))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKeyL1:
                     if (!node.AttribIteratorValue(out defaultFormModuleKeyL1))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsValue:
-                    string value11;
-                    if (!node.AttribIteratorValue(out value11) ||
-                        !FormFlagsEncoder.TryParse(value11, out defaultFormFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsText;
+                    if (!node.AttribIteratorValue(out formFlagsText) ||
+                        !FormFlagsEncoder.TryParse(formFlagsText, out defaultFormFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsL1Value:
-                    string value12;
-                    if (!node.AttribIteratorValue(out value12) ||
-                        !FormFlagsEncoder.TryParse(value12, out defaultFormFlagsL1Value))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsL1Text;
+                    if (!node.AttribIteratorValue(out formFlagsL1Text) ||
+                        !FormFlagsEncoder.TryParse(formFlagsL1Text, out defaultFormFlagsL1Value))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransferBlockingValue:
                     if (!node.AttribIteratorValue(out defaultTransferBlockingValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTechnicInsertionValue:
                     if (!node.AttribIteratorValue(out defaultTechnicInsertionValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultExpandFlagValue:
-                    string value13;
-                    if (!node.AttribIteratorValue(out value13) ||
-                        !Enum.TryParse(value13, out defaultExpandFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string expandFlagText;
+                    if (!node.AttribIteratorValue(out expandFlagText) ||
+                        !Enum.TryParse(expandFlagText, out defaultExpandFlagValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceRowValue:
                     if (!node.AttribIteratorValue(out defaultSourceRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceNeedleValue:
                     if (!node.AttribIteratorValue(out defaultSourceNeedleValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransparencyValue:
-                    string value14;
-                    if (!node.AttribIteratorValue(out value14) ||
-                        !Enum.TryParse(value14, out defaultTransparencyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string transparencyText;
+                    if (!node.AttribIteratorValue(out transparencyText) ||
+                        !Enum.TryParse(transparencyText, out defaultTransparencyValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyLeftValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyLeftValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyRightValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyRightValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyTopValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyTopValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyBottomValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyBottomValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYarnAreaValue:
                     if (!node.AttribIteratorValue(out defaultYarnAreaValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRangeMarkValue:
-                    string value15;
-                    if (!node.AttribIteratorValue(out value15) ||
-                        !Enum.TryParse(value15, out defaultRangeMarkValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string rangeMarkText;
+                    if (!node.AttribIteratorValue(out rangeMarkText) ||
+                        !Enum.TryParse(rangeMarkText, out defaultRangeMarkValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterReferenceKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterReferenceKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultProtectionFlagValue:
                     if (!node.AttribIteratorValue(out defaultProtectionFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultChangedFlagValue:
                     if (!node.AttribIteratorValue(out defaultChangedFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultJacquardKeyValue:
                     if (!node.AttribIteratorValue(out defaultJacquardKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyFrontValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyRearValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultDesignVisualRowValue:
                     if (!node.AttribIteratorValue(out defaultDesignVisualRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterNarrowingKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterNarrowingKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpYcColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultWarpYcColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpRotationValue:
-                    string value16;
-                    if (!node.AttribIteratorValue(out value16) ||
-                        !Enum.TryParse(value16, out defaultWarpRotationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string warpRotationText;
+                    if (!node.AttribIteratorValue(out warpRotationText) ||
+                        !Enum.TryParse(warpRotationText, out defaultWarpRotationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DeleteFlagsValue:
-                    string value17;
-                    if (!node.AttribIteratorValue(out value17) ||
-                        !Enum.TryParse(value17, out defaultDeleteFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string deleteFlagsText;
+                    if (!node.AttribIteratorValue(out deleteFlagsText) ||
+                        !Enum.TryParse(deleteFlagsText, out defaultDeleteFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSystemModificationFrontValue:
-                    string value18;
-                    if (!node.AttribIteratorValue(out value18) ||
-                        !Enum.TryParse(value18, out defaultSystemModificationFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string systemModificationFrontText;
+                    if (!node.AttribIteratorValue(out systemModificationFrontText) ||
+                        !Enum.TryParse(systemModificationFrontText, out defaultSystemModificationFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSystemModificationRearValue:
-                    string value19;
-                    if (!node.AttribIteratorValue(out value19) ||
-                        !Enum.TryParse(value19, out defaultSystemModificationRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string systemModificationRearText;
+                    if (!node.AttribIteratorValue(out systemModificationRearText) ||
+                        !Enum.TryParse(systemModificationRearText, out defaultSystemModificationRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormBorderColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultFormBorderColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormMarkKeyValue:
                     if (!node.AttribIteratorValue(out defaultFormMarkKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // Unlike most kinds, this value is read into a local byte. A failed read therefore
@@ -1938,17 +1938,17 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 case XmlKind.DefaultRowLayerValue:
                     // The cast does not check that the byte names a defined KwLayer member, so any
                     // value from 0 to 255 is accepted. For example, a stored 3 becomes (KwLayer)3
-                    // without an error. byte10 can reuse its name in version 10 because each
+                    // without an error. rowLayerByte can reuse its name in version 10 because each
                     // version's switch is its own block.
-                    if (!node.AttribIteratorValue(out byte byte10))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    if (!node.AttribIteratorValue(out byte rowLayerByte))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
-                    else defaultRowLayerValue = (KwLayer) byte10;
+                    else defaultRowLayerValue = (KwLayer) rowLayerByte;
                     break;
                 // Kinds first handled in version 10, such as DefaultDistortionsValue, reach this
                 // warning in version 9 files.
                 default:
-                    FileReportWriter.AddWarning(node.Name.LocalName, index,
+                    FileReportWriter.AddWarning(node.Name.LocalName, xmlKind,
                         FileReport.WarningType.ValueIgnored);
                     break;
                 }
@@ -1957,11 +1957,11 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
             break;
         // Version 10 is the version 9 table plus form piece separation and distortions.
         case 10:
-            for (var index = node.AttribIteratorXmlKindFirst();
-                 (int) index != -1;
-                 index = node.AttribIteratorXmlKindNext())
+            for (var xmlKind = node.AttribIteratorXmlKindFirst();
+                 (int) xmlKind != -1;
+                 xmlKind = node.AttribIteratorXmlKindNext())
             {
-                switch (index)
+                switch (xmlKind)
                 {
                 // The silent list is the same as in version 9, with DefaultGuidanceFlags still
                 // accepted without a warning.
@@ -1972,310 +1972,310 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 case XmlKind.DefaultNeedles:
                     // needles is stored here and first used by AllocDefaultBuffers after the loop.
                     if (!node.AttribIteratorValue(out needles))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSymbolIdValue:
-                    string value5;
-                    if (!node.AttribIteratorValue(out value5) ||
-                        !Enum.TryParse(value5, out defaultSymbolIdValue))
+                    string symbolIdText;
+                    if (!node.AttribIteratorValue(out symbolIdText) ||
+                        !Enum.TryParse(symbolIdText, out defaultSymbolIdValue))
                     {
-                        if (false /* value5 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* symbolIdText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionFrontValue:
-                    string value6;
-                    if (!node.AttribIteratorValue(out value6) ||
-                        !Enum.TryParse(value6, out defaultNeedleActionFrontValue))
+                    string needleActionFrontText;
+                    if (!node.AttribIteratorValue(out needleActionFrontText) ||
+                        !Enum.TryParse(needleActionFrontText, out defaultNeedleActionFrontValue))
                     {
-                        if (false /* value6 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionFrontText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionRearValue:
-                    string value7;
-                    if (!node.AttribIteratorValue(out value7) ||
-                        !Enum.TryParse(value7, out defaultNeedleActionRearValue))
+                    string needleActionRearText;
+                    if (!node.AttribIteratorValue(out needleActionRearText) ||
+                        !Enum.TryParse(needleActionRearText, out defaultNeedleActionRearValue))
                     {
-                        if (false /* value7 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionRearText == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleAllocationValue:
-                    string value2;
-                    if (!node.AttribIteratorValue(out value2) ||
-                        !Enum.TryParse(value2, out defaultNeedleAllocationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string needleAllocationText;
+                    if (!node.AttribIteratorValue(out needleAllocationText) ||
+                        !Enum.TryParse(needleAllocationText, out defaultNeedleAllocationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeKeyValue:
                     if (!node.AttribIteratorValue(out defaultKeKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondFrontValue:
-                    string value8;
-                    if (!node.AttribIteratorValue(out value8) ||
-                        !Enum.TryParse(value8, out defaultStitchLengthSecondFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondFrontText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondFrontText) ||
+                        !Enum.TryParse(stitchLengthSecondFrontText, out defaultStitchLengthSecondFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondRearValue:
-                    string value9;
-                    if (!node.AttribIteratorValue(out value9) ||
-                        !Enum.TryParse(value9, out defaultStitchLengthSecondRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondRearText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondRearText) ||
+                        !Enum.TryParse(stitchLengthSecondRearText, out defaultStitchLengthSecondRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKey:
                     if (!node.AttribIteratorValue(out defaultFormModuleKey))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKeyL1:
                     if (!node.AttribIteratorValue(out defaultFormModuleKeyL1))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsValue:
-                    string value10;
-                    if (!node.AttribIteratorValue(out value10) ||
-                        !FormFlagsEncoder.TryParse(value10, out defaultFormFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsText;
+                    if (!node.AttribIteratorValue(out formFlagsText) ||
+                        !FormFlagsEncoder.TryParse(formFlagsText, out defaultFormFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsL1Value:
-                    string value11;
-                    if (!node.AttribIteratorValue(out value11) ||
-                        !FormFlagsEncoder.TryParse(value11, out defaultFormFlagsL1Value))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsL1Text;
+                    if (!node.AttribIteratorValue(out formFlagsL1Text) ||
+                        !FormFlagsEncoder.TryParse(formFlagsL1Text, out defaultFormFlagsL1Value))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransferBlockingValue:
                     if (!node.AttribIteratorValue(out defaultTransferBlockingValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTechnicInsertionValue:
                     if (!node.AttribIteratorValue(out defaultTechnicInsertionValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultExpandFlagValue:
-                    string value12;
-                    if (!node.AttribIteratorValue(out value12) ||
-                        !Enum.TryParse(value12, out defaultExpandFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string expandFlagText;
+                    if (!node.AttribIteratorValue(out expandFlagText) ||
+                        !Enum.TryParse(expandFlagText, out defaultExpandFlagValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceRowValue:
                     if (!node.AttribIteratorValue(out defaultSourceRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceNeedleValue:
                     if (!node.AttribIteratorValue(out defaultSourceNeedleValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransparencyValue:
-                    string value13;
-                    if (!node.AttribIteratorValue(out value13) ||
-                        !Enum.TryParse(value13, out defaultTransparencyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string transparencyText;
+                    if (!node.AttribIteratorValue(out transparencyText) ||
+                        !Enum.TryParse(transparencyText, out defaultTransparencyValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyLeftValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyLeftValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyRightValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyRightValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyTopValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyTopValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyBottomValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyBottomValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYarnAreaValue:
                     if (!node.AttribIteratorValue(out defaultYarnAreaValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRangeMarkValue:
-                    string value14;
-                    if (!node.AttribIteratorValue(out value14) ||
-                        !Enum.TryParse(value14, out defaultRangeMarkValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string rangeMarkText;
+                    if (!node.AttribIteratorValue(out rangeMarkText) ||
+                        !Enum.TryParse(rangeMarkText, out defaultRangeMarkValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterReferenceKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterReferenceKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultProtectionFlagValue:
                     if (!node.AttribIteratorValue(out defaultProtectionFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultChangedFlagValue:
                     if (!node.AttribIteratorValue(out defaultChangedFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultJacquardKeyValue:
                     if (!node.AttribIteratorValue(out defaultJacquardKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyFrontValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyRearValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultDesignVisualRowValue:
                     if (!node.AttribIteratorValue(out defaultDesignVisualRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterNarrowingKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterNarrowingKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpYcColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultWarpYcColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpRotationValue:
-                    string value15;
-                    if (!node.AttribIteratorValue(out value15) ||
-                        !Enum.TryParse(value15, out defaultWarpRotationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string warpRotationText;
+                    if (!node.AttribIteratorValue(out warpRotationText) ||
+                        !Enum.TryParse(warpRotationText, out defaultWarpRotationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DeleteFlagsValue:
-                    string value16;
-                    if (!node.AttribIteratorValue(out value16) ||
-                        !Enum.TryParse(value16, out defaultDeleteFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string deleteFlagsText;
+                    if (!node.AttribIteratorValue(out deleteFlagsText) ||
+                        !Enum.TryParse(deleteFlagsText, out defaultDeleteFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSystemModificationFrontValue:
-                    string value17;
-                    if (!node.AttribIteratorValue(out value17) ||
-                        !Enum.TryParse(value17, out defaultSystemModificationFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string systemModificationFrontText;
+                    if (!node.AttribIteratorValue(out systemModificationFrontText) ||
+                        !Enum.TryParse(systemModificationFrontText, out defaultSystemModificationFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSystemModificationRearValue:
-                    string value18;
-                    if (!node.AttribIteratorValue(out value18) ||
-                        !Enum.TryParse(value18, out defaultSystemModificationRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string systemModificationRearText;
+                    if (!node.AttribIteratorValue(out systemModificationRearText) ||
+                        !Enum.TryParse(systemModificationRearText, out defaultSystemModificationRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormBorderColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultFormBorderColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormMarkKeyValue:
                     if (!node.AttribIteratorValue(out defaultFormMarkKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRowLayerValue:
                     // Version 10 still reads the row layer as a byte. Any value from 0 to 255 is
                     // cast without checking membership, and a failed read leaves the field as it
                     // was.
-                    if (!node.AttribIteratorValue(out byte byte10))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    if (!node.AttribIteratorValue(out byte rowLayerByte))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
-                    else defaultRowLayerValue = (KwLayer) byte10;
+                    else defaultRowLayerValue = (KwLayer) rowLayerByte;
                     break;
                 // This case is new in version 10. Older tables send it to the ValueIgnored
                 // warning.
                 case XmlKind.DefaultFormPieceSeparationValue:
-                    string value19;
-                    if (!node.AttribIteratorValue(out value19) ||
-                        !Enum.TryParse(value19, out defaultFormPieceSeparationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formPieceSeparationText;
+                    if (!node.AttribIteratorValue(out formPieceSeparationText) ||
+                        !Enum.TryParse(formPieceSeparationText, out defaultFormPieceSeparationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultDistortionsValue:
                     // The out argument writes the field even on a failed read.
                     if (!node.AttribIteratorValue(out defaultDistortionsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 default:
-                    FileReportWriter.AddWarning(node.Name.LocalName, index,
+                    FileReportWriter.AddWarning(node.Name.LocalName, xmlKind,
                         FileReport.WarningType.ValueIgnored);
                     break;
                 }
@@ -2285,10 +2285,10 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
         // Version 11 matches version 10 except that the row layer is stored as a string parsed
         // with Enum.TryParse instead of a byte.
         case 11:
-            for (var index = node.AttribIteratorXmlKindFirst();
-                 (int) index != -1;
-                 index = node.AttribIteratorXmlKindNext())
-                switch (index)
+            for (var xmlKind = node.AttribIteratorXmlKindFirst();
+                 (int) xmlKind != -1;
+                 xmlKind = node.AttribIteratorXmlKindNext())
+                switch (xmlKind)
                 {
                 // The silent list is the same as in versions 9 and 10.
                 case XmlKind.AddColorMapping:
@@ -2298,310 +2298,310 @@ internal partial class DefaultNeedleData : IDefaultNeedleData, IDataContract
                 case XmlKind.DefaultNeedles:
                     // needles is stored here and used only by AllocDefaultBuffers after the loop.
                     if (!node.AttribIteratorValue(out needles))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSymbolIdValue:
-                    string value5;
-                    if (!node.AttribIteratorValue(out value5) ||
-                        !Enum.TryParse(value5, out defaultSymbolIdValue))
+                    string symbolIdText;
+                    if (!node.AttribIteratorValue(out symbolIdText) ||
+                        !Enum.TryParse(symbolIdText, out defaultSymbolIdValue))
                     {
-                        if (false /* value5 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* symbolIdText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionFrontValue:
-                    string value6;
-                    if (!node.AttribIteratorValue(out value6) ||
-                        !Enum.TryParse(value6, out defaultNeedleActionFrontValue))
+                    string needleActionFrontText;
+                    if (!node.AttribIteratorValue(out needleActionFrontText) ||
+                        !Enum.TryParse(needleActionFrontText, out defaultNeedleActionFrontValue))
                     {
-                        if (false /* value6 == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionFrontText == "OutsideShape": other version */) { } // other version: defaultNeedleActionFrontValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleActionRearValue:
-                    string value7;
-                    if (!node.AttribIteratorValue(out value7) ||
-                        !Enum.TryParse(value7, out defaultNeedleActionRearValue))
+                    string needleActionRearText;
+                    if (!node.AttribIteratorValue(out needleActionRearText) ||
+                        !Enum.TryParse(needleActionRearText, out defaultNeedleActionRearValue))
                     {
-                        if (false /* value7 == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
+                        if (false /* needleActionRearText == "OutsideShape": other version */) { } // other version: defaultNeedleActionRearValue = NeedleActionId.Transfer; (no such action here)
                         else
-                            FileReportWriter.AddError(node.Name.LocalName, index,
+                            FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                                 FileReport.ErrorType.InvalidValue);
                     }
 
                     break;
                 case XmlKind.DefaultNeedleAllocationValue:
-                    string value2;
-                    if (!node.AttribIteratorValue(out value2) ||
-                        !Enum.TryParse(value2, out defaultNeedleAllocationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string needleAllocationText;
+                    if (!node.AttribIteratorValue(out needleAllocationText) ||
+                        !Enum.TryParse(needleAllocationText, out defaultNeedleAllocationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultColorIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultColorIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeKeyValue:
                     if (!node.AttribIteratorValue(out defaultKeKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultKeOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultKeOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexFrontValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthIndexRearValue:
                     if (!node.AttribIteratorValue(out defaultStitchLengthIndexRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondFrontValue:
-                    string value8;
-                    if (!node.AttribIteratorValue(out value8) ||
-                        !Enum.TryParse(value8, out defaultStitchLengthSecondFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondFrontText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondFrontText) ||
+                        !Enum.TryParse(stitchLengthSecondFrontText, out defaultStitchLengthSecondFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultStitchLengthSecondRearValue:
-                    string value9;
-                    if (!node.AttribIteratorValue(out value9) ||
-                        !Enum.TryParse(value9, out defaultStitchLengthSecondRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string stitchLengthSecondRearText;
+                    if (!node.AttribIteratorValue(out stitchLengthSecondRearText) ||
+                        !Enum.TryParse(stitchLengthSecondRearText, out defaultStitchLengthSecondRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKey:
                     if (!node.AttribIteratorValue(out defaultFormModuleKey))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormModuleKeyL1:
                     if (!node.AttribIteratorValue(out defaultFormModuleKeyL1))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsValue:
-                    string value10;
-                    if (!node.AttribIteratorValue(out value10) ||
-                        !FormFlagsEncoder.TryParse(value10, out defaultFormFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsText;
+                    if (!node.AttribIteratorValue(out formFlagsText) ||
+                        !FormFlagsEncoder.TryParse(formFlagsText, out defaultFormFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormFlagsL1Value:
-                    string value11;
-                    if (!node.AttribIteratorValue(out value11) ||
-                        !FormFlagsEncoder.TryParse(value11, out defaultFormFlagsL1Value))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formFlagsL1Text;
+                    if (!node.AttribIteratorValue(out formFlagsL1Text) ||
+                        !FormFlagsEncoder.TryParse(formFlagsL1Text, out defaultFormFlagsL1Value))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransferBlockingValue:
                     if (!node.AttribIteratorValue(out defaultTransferBlockingValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTechnicInsertionValue:
                     if (!node.AttribIteratorValue(out defaultTechnicInsertionValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultExpandFlagValue:
-                    string value12;
-                    if (!node.AttribIteratorValue(out value12) ||
-                        !Enum.TryParse(value12, out defaultExpandFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string expandFlagText;
+                    if (!node.AttribIteratorValue(out expandFlagText) ||
+                        !Enum.TryParse(expandFlagText, out defaultExpandFlagValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceRowValue:
                     if (!node.AttribIteratorValue(out defaultSourceRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSourceNeedleValue:
                     if (!node.AttribIteratorValue(out defaultSourceNeedleValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultTransparencyValue:
-                    string value13;
-                    if (!node.AttribIteratorValue(out value13) ||
-                        !Enum.TryParse(value13, out defaultTransparencyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string transparencyText;
+                    if (!node.AttribIteratorValue(out transparencyText) ||
+                        !Enum.TryParse(transparencyText, out defaultTransparencyValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyLeftValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyLeftValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyRightValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyRightValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyTopValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyTopValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultShapeLineKeyBottomValue:
                     if (!node.AttribIteratorValue(out defaultShapeLineKeyBottomValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYarnAreaValue:
                     if (!node.AttribIteratorValue(out defaultYarnAreaValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRangeMarkValue:
-                    string value14;
-                    if (!node.AttribIteratorValue(out value14) ||
-                        !Enum.TryParse(value14, out defaultRangeMarkValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string rangeMarkText;
+                    if (!node.AttribIteratorValue(out rangeMarkText) ||
+                        !Enum.TryParse(rangeMarkText, out defaultRangeMarkValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterReferenceKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterReferenceKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultProtectionFlagValue:
                     if (!node.AttribIteratorValue(out defaultProtectionFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultChangedFlagValue:
                     if (!node.AttribIteratorValue(out defaultChangedFlagValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultJacquardKeyValue:
                     if (!node.AttribIteratorValue(out defaultJacquardKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyFrontValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultYcDefinitionColorKeyRearValue:
                     if (!node.AttribIteratorValue(out defaultYcDefinitionColorKeyRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetXValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetXValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultCaOffsetYValue:
                     if (!node.AttribIteratorValue(out defaultCaOffsetYValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultDesignVisualRowValue:
                     if (!node.AttribIteratorValue(out defaultDesignVisualRowValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultRasterNarrowingKeyValue:
                     if (!node.AttribIteratorValue(out defaultRasterNarrowingKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpYcColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultWarpYcColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultWarpRotationValue:
-                    string value15;
-                    if (!node.AttribIteratorValue(out value15) ||
-                        !Enum.TryParse(value15, out defaultWarpRotationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string warpRotationText;
+                    if (!node.AttribIteratorValue(out warpRotationText) ||
+                        !Enum.TryParse(warpRotationText, out defaultWarpRotationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DeleteFlagsValue:
-                    string value16;
-                    if (!node.AttribIteratorValue(out value16) ||
-                        !Enum.TryParse(value16, out defaultDeleteFlagsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string deleteFlagsText;
+                    if (!node.AttribIteratorValue(out deleteFlagsText) ||
+                        !Enum.TryParse(deleteFlagsText, out defaultDeleteFlagsValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSystemModificationFrontValue:
-                    string value17;
-                    if (!node.AttribIteratorValue(out value17) ||
-                        !Enum.TryParse(value17, out defaultSystemModificationFrontValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string systemModificationFrontText;
+                    if (!node.AttribIteratorValue(out systemModificationFrontText) ||
+                        !Enum.TryParse(systemModificationFrontText, out defaultSystemModificationFrontValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultSystemModificationRearValue:
-                    string value18;
-                    if (!node.AttribIteratorValue(out value18) ||
-                        !Enum.TryParse(value18, out defaultSystemModificationRearValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string systemModificationRearText;
+                    if (!node.AttribIteratorValue(out systemModificationRearText) ||
+                        !Enum.TryParse(systemModificationRearText, out defaultSystemModificationRearValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormBorderColorKeyValue:
                     if (!node.AttribIteratorValue(out defaultFormBorderColorKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormMarkKeyValue:
                     if (!node.AttribIteratorValue(out defaultFormMarkKeyValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 // The row layer is now stored as text. Enum.TryParse accepts a member name, or a
                 // number such as "3" even with no matching member. On failure it writes the enum's
                 // default into defaultRowLayerValue, unlike the byte path of versions 9 and 10.
                 case XmlKind.DefaultRowLayerValue:
-                    string value19;
-                    if (!node.AttribIteratorValue(out value19) ||
-                        !Enum.TryParse(value19, out defaultRowLayerValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string rowLayerText;
+                    if (!node.AttribIteratorValue(out rowLayerText) ||
+                        !Enum.TryParse(rowLayerText, out defaultRowLayerValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultFormPieceSeparationValue:
-                    string value20;
-                    if (!node.AttribIteratorValue(out value20) ||
-                        !Enum.TryParse(value20, out defaultFormPieceSeparationValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                    string formPieceSeparationText;
+                    if (!node.AttribIteratorValue(out formPieceSeparationText) ||
+                        !Enum.TryParse(formPieceSeparationText, out defaultFormPieceSeparationValue))
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 case XmlKind.DefaultDistortionsValue:
                     if (!node.AttribIteratorValue(out defaultDistortionsValue))
-                        FileReportWriter.AddError(node.Name.LocalName, index,
+                        FileReportWriter.AddError(node.Name.LocalName, xmlKind,
                             FileReport.ErrorType.InvalidValue);
                     break;
                 default:
                     // This is the last table. Any kind not listed for version 11 is only warned
                     // about and not stored.
-                    FileReportWriter.AddWarning(node.Name.LocalName, index,
+                    FileReportWriter.AddWarning(node.Name.LocalName, xmlKind,
                         FileReport.WarningType.ValueIgnored);
                     break;
                 }
