@@ -250,7 +250,7 @@ namespace Phx.Components.Technic
                                 {
                                     var cycleItem = tableCyc[yccycle.cycleIndex];
                                     
-                                    var dict = (Dictionary<Key16, YarnCarrierMetaData>)row.MetaData.GetCustomMetaData("YcMetaDataDict").Value;
+                                    var ycMetaDataDict = (Dictionary<Key16, YarnCarrierMetaData>)row.MetaData.GetCustomMetaData("YcMetaDataDict").Value;
                                     var cols = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                                     var colToChange = cols.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
 
@@ -281,7 +281,7 @@ namespace Phx.Components.Technic
                                     // The working direction in the last row inside the cycle
                                     // decides the side. Moving right-to-left means the left home
                                     // position is aligned.
-                                    if (dict[colorId].currentDirection == CarriageDirection.RightToLeft)
+                                    if (ycMetaDataDict[colorId].currentDirection == CarriageDirection.RightToLeft)
                                     {
                                         byte modifiedHLHomePos = firstHLHome;
 
@@ -810,12 +810,12 @@ namespace Phx.Components.Technic
             // put all YC involved in a single list of YC that need YDs equal to each other.
             foreach (var colorId in ycStateDict.Keys)
             {
-                foreach (YcCycleInfo ci in ycStateDict[colorId].cycleInfo)
+                foreach (YcCycleInfo ycCycle in ycStateDict[colorId].cycleInfo)
                 {
-                    if (ci.lastRowBeforeCycle >= 0)
+                    if (ycCycle.lastRowBeforeCycle >= 0)
                     {
                         // Search existing cycle for this border...
-                        List<BorderInfo> newCycleList = cycleBiLists.FirstOrDefault(l => l.First().thisYcColorKey.Key == colorId.Key && l.First().knitOutRowIndex == ci.lastRowBeforeCycle);
+                        List<BorderInfo> newCycleList = cycleBiLists.FirstOrDefault(l => l.First().thisYcColorKey.Key == colorId.Key && l.First().knitOutRowIndex == ycCycle.lastRowBeforeCycle);
                         if (newCycleList == null)
                         {
                             newCycleList = new List<BorderInfo>();
@@ -826,13 +826,13 @@ namespace Phx.Components.Technic
                         {
                             if (item.ydRequired)
                             {
-                                if (item.knitOutRowIndex == ci.lastRowBeforeCycle)
+                                if (item.knitOutRowIndex == ycCycle.lastRowBeforeCycle)
                                 {
                                     lastBorderInfo = item;
                                 }
                                 // lastBorderInfo must be found first in list order. A matching
                                 // inside-cycle entry that appears before it is not linked.
-                                if (item.border == lastBorderInfo?.border && item.piece == lastBorderInfo.piece && item.knitOutRowIndex == ci.lastRowInsideCycle)
+                                if (item.border == lastBorderInfo?.border && item.piece == lastBorderInfo.piece && item.knitOutRowIndex == ycCycle.lastRowInsideCycle)
                                 {
                                     if (!newCycleList.Any())
                                     {
@@ -853,22 +853,22 @@ namespace Phx.Components.Technic
             {
                 bool allDone = true;
                 List<BorderInfo> unionList = null;
-                foreach (List<BorderInfo> list1 in cycleBiLists)
+                foreach (List<BorderInfo> cycleList in cycleBiLists)
                 {
-                    var colorKey = list1.First().thisYcColorKey;
-                    foreach (List<BorderInfo> list2 in cycleBiLists)
+                    var colorKey = cycleList.First().thisYcColorKey;
+                    foreach (List<BorderInfo> otherCycleList in cycleBiLists)
                     {
-                        if (list1 != list2 && list2.First().thisYcColorKey.Key == colorKey.Key)
+                        if (cycleList != otherCycleList && otherCycleList.First().thisYcColorKey.Key == colorKey.Key)
                         {
-                            if (list1.Intersect(list2).Any())
+                            if (cycleList.Intersect(otherCycleList).Any())
                             {
-                                unionList = list1.Union(list2).ToList();
+                                unionList = cycleList.Union(otherCycleList).ToList();
                                 allDone = false;
                             }
                             if (!allDone)
                             {
-                                cycleBiLists.Remove(list2);
-                                cycleBiLists.Remove(list1);
+                                cycleBiLists.Remove(otherCycleList);
+                                cycleBiLists.Remove(cycleList);
                                 cycleBiLists.Add(unionList);
                                 break;
                             }
@@ -896,14 +896,14 @@ namespace Phx.Components.Technic
             bool changed = false;
 
             // Adapt YDs of all YC involved in a cycle to equal the largest YD of those YC 
-            foreach (List<BorderInfo> eq in cycleBiLists)
+            foreach (List<BorderInfo> cycleGroup in cycleBiLists)
             {
                 int maxYd = 0;
-                foreach (BorderInfo item in eq)
+                foreach (BorderInfo item in cycleGroup)
                 {
                     maxYd = Math.Max(maxYd, item.currentYdNic32);
                 }
-                foreach (BorderInfo item in eq)
+                foreach (BorderInfo item in cycleGroup)
                 {
                     if (item.currentYdNic32 != maxYd)
                     {
@@ -979,11 +979,11 @@ namespace Phx.Components.Technic
                 return;
             }
             // YC
-            var v = row.MetaData.GetCustomMetaData("YcMetaDataDict");
+            var metaDataEntry = row.MetaData.GetCustomMetaData("YcMetaDataDict");
             Dictionary<Key16, YarnCarrierMetaData> ycInfo;
-            if (v != null)
+            if (metaDataEntry != null)
             {
-                ycInfo = (Dictionary<Key16, YarnCarrierMetaData>)v.Value;
+                ycInfo = (Dictionary<Key16, YarnCarrierMetaData>)metaDataEntry.Value;
             }
             else
             {
@@ -1028,9 +1028,9 @@ namespace Phx.Components.Technic
                     bool wasMovedLeft = false;
 
                     ycStateDict[colorIdMoved].notOptimizable = false;
-                    // Direction 0 is left-to-right. The home position on the opposite side is
-                    // reset if this unit set it, so it is recomputed.
-                    if ((int)ycStateDict[colorIdMoved].ycMetaData.currentDirection == 0) // Left to right
+                    // The home position on the side opposite the working direction is reset if
+                    // this unit set it, so it is recomputed.
+                    if (ycStateDict[colorIdMoved].ycMetaData.currentDirection == CarriageDirection.LeftToRight) // Left to right
                     {
                         if (yc.HomePosRight != null && yc.IsHomePosRightSetByProcessUnit)
                         {
@@ -1072,12 +1072,12 @@ namespace Phx.Components.Technic
                                 // counts as near.
                                 bool ycNearShapeBorder = configData.DoOptimizeYd ? ycStateDict[colorId].ycMetaData.distanceToRightFabricBorderNic32 == 0 : ycStateDict[colorId].ycMetaData.distanceToRightFabricBorderNic32 < item.CabinetWidth;
 
-                                if ((elementCount > 0 || ycStateDict[colorId].notOptimizable || ycNearShapeBorder) && (int)ycStateDict[colorId].ycMetaData.currentDirection == 0)
+                                if ((elementCount > 0 || ycStateDict[colorId].notOptimizable || ycNearShapeBorder) && ycStateDict[colorId].ycMetaData.currentDirection == CarriageDirection.LeftToRight)
                                 {
                                     // Get HR YC
                                     IRowData changeRow = State.GetRowByIndex(ycStateDict[colorId].lastRowMoved);
-                                    IControlDataYcsRw cols2 = changeRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
-                                    IControlDataYcRw colToChange = cols2.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
+                                    IControlDataYcsRw changeRowCols = changeRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
+                                    IControlDataYcRw colToChange = changeRowCols.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
 
                                     elementCount++;
 
@@ -1105,7 +1105,7 @@ namespace Phx.Components.Technic
 
                                     colToChange.HomePosRight = elementCount;
 
-                                    changeRow.Set(ControlDataKind.Ycs, cols2); // HRSetByProcesUnit changed
+                                    changeRow.Set(ControlDataKind.Ycs, changeRowCols); // HRSetByProcesUnit changed
 
                                     if (colorIdMoved.Key == colorId.Key)
                                     {
@@ -1162,8 +1162,8 @@ namespace Phx.Components.Technic
                                 {
                                     // Get HL yc
                                     IRowData changeRow = State.GetRowByIndex(ycStateDict[colorId].lastRowMoved);
-                                    IControlDataYcsRw cols2 = changeRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
-                                    IControlDataYcRw colToChange = cols2.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
+                                    IControlDataYcsRw changeRowCols = changeRow.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
+                                    IControlDataYcRw colToChange = changeRowCols.FirstOrDefault(ycToFind => ycToFind.YcColorKey.Key == colorId.Key);
 
                                     elementCount++;
 
@@ -1188,7 +1188,7 @@ namespace Phx.Components.Technic
 
                                     colToChange.HomePosLeft = elementCount;
 
-                                    changeRow.Set(ControlDataKind.Ycs, cols2); // HLSetByProcesUnit changed
+                                    changeRow.Set(ControlDataKind.Ycs, changeRowCols); // HLSetByProcesUnit changed
 
                                     if (colorIdMoved.Key == colorId.Key)
                                     {
@@ -1269,9 +1269,9 @@ namespace Phx.Components.Technic
                         && true /* item.Clamp != ClampInstruction.CollectionClampWait: other version */
                         && item.BorderPos != YCBorderPos.SenPos)
                     {
-                        var itemDic = (Dictionary<Key16, YarnCarrierMetaData>)currentRow.MetaData.GetCustomMetaData("YcMetaDataDict").Value;
-                        bool found2 = false;
-                        if ((int)(itemDic[colorId].currentDirection) == 0) // currentDirection - working direction from left to right
+                        var ycMetaDataDict = (Dictionary<Key16, YarnCarrierMetaData>)currentRow.MetaData.GetCustomMetaData("YcMetaDataDict").Value;
+                        bool isOverClampBed = false;
+                        if (ycMetaDataDict[colorId].currentDirection == CarriageDirection.LeftToRight) // currentDirection - working direction from left to right
                         {
                             if ((rightClampsAvailable && enableRight))
                             {
@@ -1280,7 +1280,7 @@ namespace Phx.Components.Technic
                                 rightBorder = 1920 + needleBedWidthNic32 + distanceClampToNeedleBedNic32 - 16;
                                 if (item.AbsoluteYcPosNic32 > rightBorder)
                                 {
-                                    found2 = true;
+                                    isOverClampBed = true;
                                 }
                             }
                         }
@@ -1292,12 +1292,12 @@ namespace Phx.Components.Technic
                             leftBorder -= (int)(2 / needlesPerInch * 32);
                             if (item.AbsoluteYcPosNic32 < leftBorder)
                             {
-                                found2 = true;
+                                isOverClampBed = true;
                             }
                         }
 
                         var machineAttrib = this.State.FindMachineData()?.Attrib;
-                        if (found2 && machineAttrib != null && !machineAttrib.Clamp.UsedConfig.CollectionClamp)
+                        if (isOverClampBed && machineAttrib != null && !machineAttrib.Clamp.UsedConfig.CollectionClamp)
                         {
                             // The pin column is the outer needle on the carrier's home side: the
                             // last needle for base positions 7–10, otherwise needle 0.
@@ -1636,7 +1636,7 @@ namespace Phx.Components.Technic
                             }
 
                             // Check whether YC is row out
-                            int ycWidth = (int)(tableYc[colorId].CabinetWidth);
+                            int ycWidth = tableYc[colorId].CabinetWidth;
                             YarnCarrierState state = ycState[colorId].current;
 
                             YdOptState ydOptState;
@@ -2109,11 +2109,11 @@ namespace Phx.Components.Technic
                 bool leftUsed = false;
                 bool rightUsed = false;
                 byte currentTrack = (byte)order[pos];
-                for (int p = 0; p < ycOnTrack[currentTrack]; p++)
+                for (int orderPos = 0; orderPos < ycOnTrack[currentTrack]; orderPos++)
                 {
                     bool turnedLeft = false;
                     bool turnedRight = false;
-                    Key16 colorId = ycOrderOnTrack[currentTrack, p];
+                    Key16 colorId = ycOrderOnTrack[currentTrack, orderPos];
                     ITableItemRefYc yc = ycTable[colorId];
                     if ((int)yc.BasePosition >= 3 && (int)yc.BasePosition <= 6)
                     {
@@ -2151,13 +2151,14 @@ namespace Phx.Components.Technic
                     }
                 }
 
-                // Throws if the YDi table has no direct-value entry, because ev is then null.
-                var ev = ydiTable.FirstOrDefault(x => x.IsDirectValue);
-                var node = ev.Nodes.FirstOrDefault(node => node.SinglePatternKey.Key == this.SinglePattern.Key.Key);
+                // Throws if the YDi table has no direct-value entry, because directValueItem is
+                // then null.
+                var directValueItem = ydiTable.FirstOrDefault(x => x.IsDirectValue);
+                var node = directValueItem.Nodes.FirstOrDefault(node => node.SinglePatternKey.Key == this.SinglePattern.Key.Key);
                 if (node == null)
                 {
-                    node = ev.CreateNode(this.SinglePattern.Key);
-                    ev.AddNode(node);
+                    node = directValueItem.CreateNode(this.SinglePattern.Key);
+                    directValueItem.AddNode(node);
                 }
                 if (leftUsed)
                 {
@@ -2404,18 +2405,18 @@ namespace Phx.Components.Technic
                 {
                     if (item.homePos == homePos && item.ydRequired && !itemsProcessed.Contains(item))
                     {
-                        var ycOnBorder2 = FindAllYcOnBorder(item.knitOutRowIndex, item.border, piece);
+                        var ycOnKnitOutRowBorder = FindAllYcOnBorder(item.knitOutRowIndex, item.border, piece);
                         processedAbsDist.Clear();
                         processedSenDist.Clear();
 
                         // Two kinds of carrier are already placed: open-SEN carriers, measured by
                         // their actual state position, and carriers with a fixed or computed
                         // distance.
-                        foreach (var sen in itemsProcessed)
+                        foreach (var processedItem in itemsProcessed)
                         {
-                            if (sen.onSenBorder && !sen.ydRequired)
+                            if (processedItem.onSenBorder && !processedItem.ydRequired)
                             {
-                                YarnCarrierState state = overrunCalculator.GetCurrentYcState()[sen.thisYcColorKey].current;
+                                YarnCarrierState state = overrunCalculator.GetCurrentYcState()[processedItem.thisYcColorKey].current;
 
                                 if (border == Border.left)
                                 {
@@ -2432,17 +2433,17 @@ namespace Phx.Components.Technic
                             }
                             else
                             {
-                                processedAbsDist.Add(sen.absDistFromBorderNic32);
-                                if (tableYc[sen.thisYcColorKey].YarnCarrierType == YcType.PlatingDoubleArms)
+                                processedAbsDist.Add(processedItem.absDistFromBorderNic32);
+                                if (tableYc[processedItem.thisYcColorKey].YarnCarrierType == YcType.PlatingDoubleArms)
                                 {
                                     // A double-arm plating carrier occupies a second distance 12
                                     // Nic32 closer to the border, so both arms are avoided.
-                                    processedAbsDist.Add(sen.absDistFromBorderNic32 - 12);
+                                    processedAbsDist.Add(processedItem.absDistFromBorderNic32 - 12);
                                 }
                             }
                         }
                         // Find following YC that need yd to not collide routines
-                        foreach (var borderInfo in ycOnBorder2)
+                        foreach (var borderInfo in ycOnKnitOutRowBorder)
                         {
                             // Carriers that are on the border in the row where this one knits out,
                             // but not in the current list, also block distances. Entries still at
@@ -2485,9 +2486,9 @@ namespace Phx.Components.Technic
                             // modulo YDF is added as extra distance. Example: a border shift of 7
                             // needles with ydf 3 leaves 1 needle, which is converted to Nic32 and
                             // rounded up. A zero remainder rounds down and so adds nothing.
-                            int tempNic32ood = (borderPosOut - borderPosIn) % ydf;
-                            int tempYD = converter.NeedleRangeToNic32(tempNic32ood, tempNic32ood > 0 ? RoundingType.RoundUp : RoundingType.RoundDown);
-                            ydResult += tempYD;
+                            int remainderNeedles = (borderPosOut - borderPosIn) % ydf;
+                            int remainderNic32 = converter.NeedleRangeToNic32(remainderNeedles, remainderNeedles > 0 ? RoundingType.RoundUp : RoundingType.RoundDown);
+                            ydResult += remainderNic32;
                         }
 
                         foreach (var otherBorderInfo in ycOnBorder)
@@ -2544,14 +2545,14 @@ namespace Phx.Components.Technic
                         int maxYDAllowed = (int)(item.maxDistNic32 + 0.5) - GetSlotPositionNic32(item);
                         maxYDAllowed = Math.Min(maxYDAllowed, 320);
 
-                        double aOld = -1;
-                        double aNew = -1;
+                        double previousDist = -1;
+                        double lastDist = -1;
                         bool found = false;
                         // Check for overlapping on tip of needles
                         foreach (double dist in processedAbsDist.OrderBy(x => x))
                         {
-                            aNew = dist;
-                            if (aOld < 0)
+                            lastDist = dist;
+                            if (previousDist < 0)
                             {
                                 int minDist = GetSlotPositionNic32(item) + firstOptimizedYdNic32;
                                 // Before the first occupied distance: this needs room for the
@@ -2564,20 +2565,20 @@ namespace Phx.Components.Technic
                                     break;
                                 }
                             }
-                            else if (dist - aOld >= ((ydStaggeringNic32 + elem) * 2) && dist - ydResult >= ydStaggeringNic32)
+                            else if (dist - previousDist >= ((ydStaggeringNic32 + elem) * 2) && dist - ydResult >= ydStaggeringNic32)
                             {
-                                ydResult = Math.Max(ydResult, aOld + ydStaggeringNic32 + elem);
+                                ydResult = Math.Max(ydResult, previousDist + ydStaggeringNic32 + elem);
                                 found = true;
                                 break;
                             }
-                            aOld = dist;
+                            previousDist = dist;
                         }
                         // With no suitable gap, the carrier goes one staggering (plus the plating
                         // margin) beyond the outermost occupied distance. When nothing was
-                        // occupied, aNew stays -1 and the result is unchanged.
-                        if (!found && aNew > 0)
+                        // occupied, lastDist stays -1 and the result is unchanged.
+                        if (!found && lastDist > 0)
                         {
-                            ydResult = Math.Max(ydResult, aNew + ydStaggeringNic32 + elem);
+                            ydResult = Math.Max(ydResult, lastDist + ydStaggeringNic32 + elem);
                         }
 
                         // Rounds to the nearest whole Nic32 and converts the absolute distance
@@ -2634,20 +2635,20 @@ namespace Phx.Components.Technic
                             // Distances that come from SEN carriers are excluded from this
                             // conflict test, so a SEN carrier alone never triggers a second
                             // search.
-                            bool yesForce = true;
+                            bool keepsCurrentYd = true;
                             foreach (double distOther in processedAbsDist)
                             {
                                 if (!processedSenDist.Contains(distOther) && Math.Abs(item.absDistFromBorderNic32 - distOther) < ydStaggeringNic32)
                                 {
-                                    yesForce = false;
+                                    keepsCurrentYd = false;
                                     break;
                                 }
                             }
 
-                            if (!yesForce)
+                            if (!keepsCurrentYd)
                             {
-                                aOld = -1;
-                                aNew = -1;
+                                previousDist = -1;
+                                lastDist = -1;
                                 found = false;
                                 // The second search starts from the carrier's current absolute
                                 // distance instead of the computed optimum. The 0.4 tolerance
@@ -2655,23 +2656,23 @@ namespace Phx.Components.Technic
                                 ydResult = item.absDistFromBorderNic32;
                                 foreach (double dist in processedAbsDist.OrderBy(x => x))
                                 {
-                                    aNew = dist;
-                                    if (dist - ydResult + 0.4 >= ydStaggeringNic32 && ydResult - aOld + 0.4 >= ydStaggeringNic32 + elem)
+                                    lastDist = dist;
+                                    if (dist - ydResult + 0.4 >= ydStaggeringNic32 && ydResult - previousDist + 0.4 >= ydStaggeringNic32 + elem)
                                     {
                                         found = true;
                                         break;
                                     }
-                                    else if (dist - aOld >= ((ydStaggeringNic32 + elem) * 2) && dist - ydResult >= ydStaggeringNic32)
+                                    else if (dist - previousDist >= ((ydStaggeringNic32 + elem) * 2) && dist - ydResult >= ydStaggeringNic32)
                                     {
-                                        ydResult = Math.Max(ydResult, aOld + ydStaggeringNic32 + elem);
+                                        ydResult = Math.Max(ydResult, previousDist + ydStaggeringNic32 + elem);
                                         found = true;
                                         break;
                                     }
-                                    aOld = dist;
+                                    previousDist = dist;
                                 }
-                                if (!found && aNew > 0)
+                                if (!found && lastDist > 0)
                                 {
-                                    ydResult = Math.Max(ydResult, aNew + ydStaggeringNic32 + elem);
+                                    ydResult = Math.Max(ydResult, lastDist + ydStaggeringNic32 + elem);
                                 }
 
                                 elem = (int)(ydResult + 0.5) - GetSlotPositionNic32(item);
@@ -2731,9 +2732,9 @@ namespace Phx.Components.Technic
         private void ProcessDisabledBorderTracking()
         {
             List<BorderInfo> toProcess = new List<BorderInfo>();
-            foreach (var colorId in borderDict.Values)
+            foreach (var borderList in borderDict.Values)
             {
-                foreach (BorderInfo item in colorId)
+                foreach (BorderInfo item in borderList)
                 {
                     if (item.borderTrackingDisabled && item.ydRequired && item.waitPos == 0)
                     {
@@ -2762,10 +2763,10 @@ namespace Phx.Components.Technic
             // Setup last states
             overrunCalculator.Initialize();
 
-            for (int colorRowIndex = 0; colorRowIndex < State.NrOfRows; colorRowIndex++)
+            for (int rowIndex = 0; rowIndex < State.NrOfRows; rowIndex++)
             {
-                overrunCalculator.Start(colorRowIndex, colorRowIndex);
-                overrunCalculator.SaveState(colorRowIndex);
+                overrunCalculator.Start(rowIndex, rowIndex);
+                overrunCalculator.SaveState(rowIndex);
             }
 
             // Set up yc state pool
@@ -2789,7 +2790,7 @@ namespace Phx.Components.Technic
                 int minNeedleAllowed = Int32.MaxValue;
                 int maxSenPos = Int32.MinValue;
 
-                YarnCarrierState yarn = state[item.thisYcColorKey].current;
+                YarnCarrierState ownState = state[item.thisYcColorKey].current;
 
                 // Calculate min needle of positions
                 for (int outRowIndex = item.knitOutRowIndex; outRowIndex <= Math.Min(item.knitInRowIndex, maxRow); outRowIndex++)
@@ -2801,32 +2802,32 @@ namespace Phx.Components.Technic
                     {
                         if (item.border == Border.left)
                         {
-                            ydYcPos = (int)Math.Floor(yarn.AbsolutePosNic32);
+                            ydYcPos = (int)Math.Floor(ownState.AbsolutePosNic32);
                         }
                         else
                         {
-                            ydYcPos = (int)Math.Ceiling(yarn.AbsolutePosNic32);
+                            ydYcPos = (int)Math.Ceiling(ownState.AbsolutePosNic32);
                         }
                     }
 
                     foreach (var colState in state)
                     {
                         Key16 colorId = colState.Key;
-                        YarnCarrierState st = colState.Value.current;
+                        YarnCarrierState otherState = colState.Value.current;
                         if (item.thisYcColorKey.Key != colorId.Key) // Do not calculate behind own YC
                         {
                             // Ignore YC before
-                            if ((item.border != Border.left || !st.LeftToRight) && ((int)item.border != (int)Border.right || st.LeftToRight))
+                            if ((item.border != Border.left || !otherState.LeftToRight) && ((int)item.border != (int)Border.right || otherState.LeftToRight))
                             {
-                                if (item.piece == st.FabricPieceNumber && !st.InClamp && !st.SEN_Flag) // not SEN-open or in-clamp
+                                if (item.piece == otherState.FabricPieceNumber && !otherState.InClamp && !otherState.SEN_Flag) // not SEN-open or in-clamp
                                 {
                                     if (item.border == Border.left)
                                     {
-                                        minNeedleAllowed = Math.Min(minNeedleAllowed, (int)Math.Floor(st.AbsolutePosNic32));
+                                        minNeedleAllowed = Math.Min(minNeedleAllowed, (int)Math.Floor(otherState.AbsolutePosNic32));
                                     }
                                     else
                                     {
-                                        maxSenPos = Math.Max(maxSenPos, (int)Math.Ceiling(st.AbsolutePosNic32));
+                                        maxSenPos = Math.Max(maxSenPos, (int)Math.Ceiling(otherState.AbsolutePosNic32));
                                     }
                                 }
                             }
@@ -2834,7 +2835,7 @@ namespace Phx.Components.Technic
                     }
                 }
 
-                int elem2nic32 = 0;
+                int offsetNic32 = 0;
                 int diff;
                 if (item.border == Border.left)
                 {
@@ -2846,25 +2847,25 @@ namespace Phx.Components.Technic
                 }
                 if (diff > 0)
                 {
-                    elem2nic32 = converter.NeedleRangeToNic32(diff, RoundingType.RoundUp);
+                    offsetNic32 = converter.NeedleRangeToNic32(diff, RoundingType.RoundUp);
                 }
                 if (item.border == Border.left)
                 {
-                    elem2nic32 = Math.Max(elem2nic32, ydYcPos - minNeedleAllowed);
+                    offsetNic32 = Math.Max(offsetNic32, ydYcPos - minNeedleAllowed);
                 }
                 else
                 {
-                    elem2nic32 = Math.Max(elem2nic32, maxSenPos - ydYcPos);
+                    offsetNic32 = Math.Max(offsetNic32, maxSenPos - ydYcPos);
                 }
-                elem2nic32 += ydStaggeringNic32;
+                offsetNic32 += ydStaggeringNic32;
 
                 // (other version: YCBorderPos holds no UserDefined, and this whole branch writes the user-defined
                 // border offset of the knit-out row and replays the overrun from there)
                 // // Always true after adding a positive staggering. The offset is rounded up to
                 // // whole needles.
-                // if (elem2nic32 >= 0)
+                // if (offsetNic32 >= 0)
                 // {
-                //     int to = converter.Nic32RangeToNeedle(elem2nic32, RoundingType.RoundUp);
+                //     int to = converter.Nic32RangeToNeedle(offsetNic32, RoundingType.RoundUp);
                 //     IRowData row = State.GetRowByIndex(item.knitOutRowIndex);
                 //     IControlDataYcsRw ycs = row.GetOrDefault<IControlDataYcs>(ControlDataKind.Ycs).GetWriteable();
                 //     var control = ycs.First(x => x.YcColorKey.Key == item.thisYcColorKey.Key);
@@ -2965,10 +2966,10 @@ namespace Phx.Components.Technic
             ITableRefSintralPrint table = State.PatternProject.TableSintralPrint;
             foreach (IRowData row in State.Rows)
             {
-                IControlDataSintralPrint ctrl = row.GetOrDefault(ControlDataKind.SintralPrint) as IControlDataSintralPrint;
-                if (ctrl != null && !ctrl.IsAuto)
+                IControlDataSintralPrint sintralPrint = row.GetOrDefault(ControlDataKind.SintralPrint) as IControlDataSintralPrint;
+                if (sintralPrint != null && !sintralPrint.IsAuto)
                 {
-                    foreach (Key16 sintralPrintKey in ctrl.Keys)
+                    foreach (Key16 sintralPrintKey in sintralPrint.Keys)
                     {
                         ITableItemRefSintralPrint item = table[sintralPrintKey];
                         bool found = false;
