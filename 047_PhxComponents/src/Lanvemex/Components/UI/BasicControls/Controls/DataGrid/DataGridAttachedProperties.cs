@@ -54,7 +54,7 @@ public class DataGridAttachedProperties
         DependencyProperty.RegisterAttached("AllowDrop",
                                             typeof (bool),
                                             typeof (DataGridAttachedProperties),
-                                            new UIPropertyMetadata((bool) false));
+                                            new UIPropertyMetadata(false));
 
     /// <summary>
     /// Indicates if columns is be tried to define by it defaultvalue 
@@ -72,7 +72,7 @@ public class DataGridAttachedProperties
         DependencyProperty.RegisterAttached("ShowColumnGroupNames",
                                             typeof (bool),
                                             typeof (DataGridAttachedProperties),
-                                            new PropertyMetadata((bool) false));
+                                            new PropertyMetadata(false));
 
     /// <summary>
     /// Indicates if the attached column header group should be ignored
@@ -81,7 +81,7 @@ public class DataGridAttachedProperties
         DependencyProperty.RegisterAttached("ShowOnlyColumns",
                                             typeof (bool),
                                             typeof (DataGridAttachedProperties),
-                                            new PropertyMetadata((bool) false));
+                                            new PropertyMetadata(false));
 
     /// <summary>
     /// Indicates if default row should be displayed
@@ -162,7 +162,7 @@ public class DataGridAttachedProperties
         DependencyProperty.RegisterAttached("IsMouseOverHighLight",
                                             typeof (bool),
                                             typeof (DataGridAttachedProperties),
-                                            new PropertyMetadata((bool) false));
+                                            new PropertyMetadata(false));
 
     /// <summary>
     /// Indicates if IsRowHeaderContentBindingPath is already set
