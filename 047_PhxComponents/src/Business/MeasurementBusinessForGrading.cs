@@ -287,10 +287,10 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
         {
             UpdateFormulaDependenciesAndSetUserFormatedExpression(item, item.FormulaExpression);
         }
-        foreach (ITableItemFormulaViewModel item2 in ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.Items)
+        foreach (ITableItemFormulaViewModel formula in ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.Items)
         {
-            string unformattedFormula = GetSubStrings(item2.FormulaExpression, "[P").Distinct().ToList().Aggregate(item2.FormulaExpression, (current, v) => current.Replace("[P" + v + "]", v + " cm"));
-            SetFormulaExpressionPrivate(item2, unformattedFormula);
+            string unformattedFormula = GetSubStrings(formula.FormulaExpression, "[P").Distinct().ToList().Aggregate(formula.FormulaExpression, (current, v) => current.Replace("[P" + v + "]", v + " cm"));
+            SetFormulaExpressionPrivate(formula, unformattedFormula);
         }
     }
 
@@ -304,9 +304,9 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
         List<ITableItemFormulaViewModel> list = source.ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.Items.OrderBy((ITableItemFormulaViewModel itm) => itm.Index).ToList();
         list.Remove(source);
         list.Insert(target.Index, source);
-        for (ushort num = 0; num < list.Count; num++)
+        for (ushort newIndex = 0; newIndex < list.Count; newIndex++)
         {
-            list[num].Index = num;
+            list[newIndex].Index = newIndex;
         }
     }
 
@@ -315,9 +315,9 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
         List<ITableItemMeasurementViewModel> list = source.ShapeCollectionViewModel.GradingDataViewModel.TableMeasurementViewModel.Items.OrderBy((ITableItemMeasurementViewModel itm) => itm.Index).ToList();
         list.Remove(source);
         list.Insert(target.Index, source);
-        for (ushort num = 0; num < list.Count; num++)
+        for (ushort newIndex = 0; newIndex < list.Count; newIndex++)
         {
-            list[num].Index = num;
+            list[newIndex].Index = newIndex;
         }
     }
 
@@ -361,9 +361,9 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
         ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.RemoveItem(tableItemFormulaViewModel);
         List<ITableItemFormulaViewModel> list = ShapeCollectionViewModel.GradingDataViewModel.TableFormulaViewModel.Items.OrderBy((ITableItemFormulaViewModel itm) => itm.Index).ToList();
         list.Remove(tableItemFormulaViewModel);
-        for (ushort num = 0; num < list.Count; num++)
+        for (ushort newIndex = 0; newIndex < list.Count; newIndex++)
         {
-            list[num].Index = num;
+            list[newIndex].Index = newIndex;
         }
     }
 
@@ -373,9 +373,9 @@ internal class MeasurementBusinessForGrading : MeasurementBusinessBase, IMeasure
         ShapeCollectionViewModel.GradingDataViewModel.TableMeasurementViewModel.RemoveItem(tableItemMeasurementViewModel);
         List<ITableItemMeasurementViewModel> list = ShapeCollectionViewModel.GradingDataViewModel.TableMeasurementViewModel.Items.OrderBy((ITableItemMeasurementViewModel itm) => itm.Index).ToList();
         list.Remove(tableItemMeasurementViewModel);
-        for (ushort num = 0; num < list.Count; num++)
+        for (ushort newIndex = 0; newIndex < list.Count; newIndex++)
         {
-            list[num].Index = num;
+            list[newIndex].Index = newIndex;
         }
     }
 
