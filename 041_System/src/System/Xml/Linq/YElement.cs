@@ -228,7 +228,7 @@ namespace System.Xml.Linq
             {
                 var handle = GCHandle.Alloc(this);
 
-                string text = "";
+                string joinedText = "";
                 uint start = 1;
 
                 // A depth of 1 covers direct children only, so text in nested elements is not part
@@ -240,17 +240,17 @@ namespace System.Xml.Linq
                         continue;
                     }
 
-                    text += yText.Value;
+                    joinedText += yText.Value;
                 }
 
                 handle.Free();
                 GC.KeepAlive(this);
-                return text;
+                return joinedText;
             }
 
             set
             {
-                bool flag = false;
+                bool hasTextChild = false;
                 foreach (var node in DescendantsNodesInternal(1))
                 {
                     if (!(node is YText yText))
@@ -264,10 +264,10 @@ namespace System.Xml.Linq
                     yText.Value = value;
                     value = "";
 
-                    flag = true;
+                    hasTextChild = true;
                 }
 
-                if (!flag)
+                if (!hasTextChild)
                 {
                     // With no text child, one is added so the value is not lost.
                     Add(new YText(value));
@@ -309,56 +309,51 @@ namespace System.Xml.Linq
         public void SetAttributeValue(object attribName, object attribValue)
         {
             string value = attribValue.ToString();
-            string text = attribName.ToString();
-            SetAttributeValue(text, value);
+            string attributeName = attribName.ToString();
+            SetAttributeValue(attributeName, value);
             GC.KeepAlive(this);
         }
 
         public void SetAttributeValue(object attribName, ulong attribValue)
         {
-            ulong num = attribValue;
-            string value = num.ToString();
-            string text = attribName.ToString();
-            SetAttributeValue(text, value);
+            string value = attribValue.ToString();
+            string attributeName = attribName.ToString();
+            SetAttributeValue(attributeName, value);
             GC.KeepAlive(this);
         }
 
         public void SetAttributeValue(object attribName, uint attribValue)
         {
-            uint num = attribValue;
-            string value = num.ToString();
+            string value = attribValue.ToString();
 
-            string text = attribName.ToString();
-            SetAttributeValue(text, value);
+            string attributeName = attribName.ToString();
+            SetAttributeValue(attributeName, value);
             GC.KeepAlive(this);
         }
 
         public void SetAttributeValue(object attribName, int attribValue)
         {
-            int num = attribValue;
-            string value = num.ToString();
-            string text = attribName.ToString();
-            SetAttributeValue(text, value);
+            string value = attribValue.ToString();
+            string attributeName = attribName.ToString();
+            SetAttributeValue(attributeName, value);
             GC.KeepAlive(this);
         }
 
         public void SetAttributeValue(object attribName, long attribValue)
         {
-            long num = attribValue;
-            string value = num.ToString();
-            string text = attribName.ToString();
-            SetAttributeValue(text, value);
+            string value = attribValue.ToString();
+            string attributeName = attribName.ToString();
+            SetAttributeValue(attributeName, value);
             GC.KeepAlive(this);
         }
 
         public void SetAttributeValue(object attribName, double attribValue)
         {
-            double num = attribValue;
             // The invariant culture keeps "." as the decimal mark, so saved files read back the
             // same on any locale. The integer overloads use the current culture.
-            string value = num.ToString(System.Globalization.NumberFormatInfo.InvariantInfo);
-            string text = attribName.ToString();
-            SetAttributeValue(text, value);
+            string value = attribValue.ToString(System.Globalization.NumberFormatInfo.InvariantInfo);
+            string attributeName = attribName.ToString();
+            SetAttributeValue(attributeName, value);
             GC.KeepAlive(this);
         }
 
