@@ -151,30 +151,30 @@ namespace Phx.Components.Data.MachineReport
                     // weight and both percentages stay at their defaults.
                     if (yarnConsumption.Any(e => e.YcKey.Key == item.Key.Key))
                     {
-                        var obj = yarnConsumption.First(e => e.YcKey.Key == item.Key.Key);
-                        newitem.Length = obj.Length;
-                        newitem.Weight = obj.Weight;
-                        newitem.WeightType = obj.WeightType;
-                        if ((obj.Length > 0)&&(TotalLength>0))
+                        var carrierConsumption = yarnConsumption.First(e => e.YcKey.Key == item.Key.Key);
+                        newitem.Length = carrierConsumption.Length;
+                        newitem.Weight = carrierConsumption.Weight;
+                        newitem.WeightType = carrierConsumption.WeightType;
+                        if ((carrierConsumption.Length > 0)&&(TotalLength>0))
                         {
                             // Guarded against a zero total. Example: 250 of a 1000 total gives
                             // 25.0.
-                            newitem.PercentLength = 100.0 * obj.Length / TotalLength;
+                            newitem.PercentLength = 100.0 * carrierConsumption.Length / TotalLength;
                         }
-                        if ((obj.Weight > 0d)&& (TotalWeight > 0)){
+                        if ((carrierConsumption.Weight > 0d)&& (TotalWeight > 0)){
                             // A null weight fails the comparison, so the weight share is then left
                             // unset.
-                            newitem.PercentWeight = 100.0 * obj.Weight / TotalWeight;
+                            newitem.PercentWeight = 100.0 * carrierConsumption.Weight / TotalWeight;
                         }
-                        if (!string.IsNullOrWhiteSpace(obj.Producer))
+                        if (!string.IsNullOrWhiteSpace(carrierConsumption.Producer))
                         {
-                            newitem.Producer = obj.Producer;
+                            newitem.Producer = carrierConsumption.Producer;
                         }
 
 
-                        if (!string.IsNullOrWhiteSpace(obj.Vendor))
+                        if (!string.IsNullOrWhiteSpace(carrierConsumption.Vendor))
                         {
-                            newitem.Vendor = obj.Vendor;
+                            newitem.Vendor = carrierConsumption.Vendor;
                         }
                     }
 
