@@ -1352,9 +1352,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
             ShowNameInToolTip = !ShowNameInToolTip;
         }
 
-        private bool OnShowUsagesCommandCanExecute(ModuleArrangementItemWrapperViewModel obj)
+        private bool OnShowUsagesCommandCanExecute(ModuleArrangementItemWrapperViewModel itemWrapper)
         {
-            return obj != null && obj.ModuleArrangementViewModelBase.IsReferenced;
+            return itemWrapper != null && itemWrapper.ModuleArrangementViewModelBase.IsReferenced;
         }
 
         /// <summary>
