@@ -510,24 +510,24 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
     }
   }
 
-  private void OnAddItemLeftAfterCommandExecute(IList obj)
+  private void OnAddItemLeftAfterCommandExecute(IList selectedItems)
   {
-    AddItem(obj, false, MultiStepSide.Left);
+    AddItem(selectedItems, false, MultiStepSide.Left);
   }
 
-  private void OnAddItemLeftBeforeCommandExecute(IList obj)
+  private void OnAddItemLeftBeforeCommandExecute(IList selectedItems)
   {
-    AddItem(obj, true, MultiStepSide.Left);
+    AddItem(selectedItems, true, MultiStepSide.Left);
   }
 
-  private void OnAddItemRightAfterCommandExecute(IList obj)
+  private void OnAddItemRightAfterCommandExecute(IList selectedItems)
   {
-    AddItem(obj, false, MultiStepSide.Right);
+    AddItem(selectedItems, false, MultiStepSide.Right);
   }
 
-  private void OnAddItemRightBeforeCommandExecute(IList obj)
+  private void OnAddItemRightBeforeCommandExecute(IList selectedItems)
   {
-    AddItem(obj, true, MultiStepSide.Right);
+    AddItem(selectedItems, true, MultiStepSide.Right);
   }
 
   private void OnDragDropRowCommandExecute(DropParameter item)
@@ -645,11 +645,11 @@ public class StartConfigRefDistanceViewModel : BindingBase, ICleanup, IHotKeyCli
   /// <summary>
   /// Called when [remove item command execute].
   /// </summary>
-  /// <param name="obj">The object.</param>
-  private void OnRemoveItemCommandExecute(IEnumerable obj)
+  /// <param name="selectedItems">The selected rows.</param>
+  private void OnRemoveItemCommandExecute(IEnumerable selectedItems)
   {
     var mustPublishChangeMessage = false;
-    List<BindingBase> multiNarrowItemRefViewModels = obj.OfType<BindingBase>().ToList();
+    List<BindingBase> multiNarrowItemRefViewModels = selectedItems.OfType<BindingBase>().ToList();
     foreach (BindingBase item in multiNarrowItemRefViewModels)
     {
       if (item is null)
