@@ -124,14 +124,14 @@ public partial class ColorArrangementPaletteMapper : IDisposable
 	}
 
 	[SpecialName]
-	protected void raise_UpdateRequired(object value0, ValueTuple<ushort, ColorArrangementChangeIdentity> value1)
+	protected void raise_UpdateRequired(object sender, ValueTuple<ushort, ColorArrangementChangeIdentity> change)
 	{
 		// Copying the field first means a handler removed on another thread between the check and
 		// the call cannot leave a null to invoke.
-		EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>>? obj = updateRequired;
-		if (obj != null)
+		EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>>? handler = updateRequired;
+		if (handler != null)
 		{
-			obj.Invoke(value0, value1);
+			handler.Invoke(sender, change);
 		}
 	}
 
@@ -141,14 +141,14 @@ public partial class ColorArrangementPaletteMapper : IDisposable
 		// ignored here.
 		if (e.Argument == Phx.Components.Data.PatternData.KnittingElements.ColorArrangementDataProperties.NumberDesignRowsForStart)
 		{
-			EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>>? obj = updateRequired;
+			EventHandler<ValueTuple<ushort, ColorArrangementChangeIdentity>>? handler = updateRequired;
 			// The sender is cast without a check, so this handler must only be attached to colour
 			// arrangement data.
 			Phx.Components.Data.Key16 key = ((Phx.Components.Data.PatternData.KnittingElements.IColorArrangementData)sender).Key;
 			ValueTuple<ushort, ColorArrangementChangeIdentity> arg = new ValueTuple<ushort, ColorArrangementChangeIdentity>(key.Key, ColorArrangementChangeIdentity.NumberDesignRowsForStart);
-			if (obj != null)
+			if (handler != null)
 			{
-				obj.Invoke(this, arg);
+				handler.Invoke(this, arg);
 			}
 		}
 		GC.KeepAlive(this);
