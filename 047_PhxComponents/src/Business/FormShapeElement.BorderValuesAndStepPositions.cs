@@ -537,18 +537,18 @@ internal partial class FormShapeElement
                 }
 
                 // Unlike the widening search, new values are added to the cache here.
-                if (!context.narrowingPositions.TryGetValue(leftKey, out (KeKey16, bool Fadeout, ushort Width, FormFlags FormFlags) value2)) {
-                    value2 = EvaluateNarrowing(leftKey, new Position<int>(colIndex, rowIndex), leftCount, true, ref context);
-                    context.narrowingPositions.Add(leftKey, value2);
+                if (!context.narrowingPositions.TryGetValue(leftKey, out (KeKey16, bool Fadeout, ushort Width, FormFlags FormFlags) leftNarrowing)) {
+                    leftNarrowing = EvaluateNarrowing(leftKey, new Position<int>(colIndex, rowIndex), leftCount, true, ref context);
+                    context.narrowingPositions.Add(leftKey, leftNarrowing);
                 }
 
-                if (!value2.Fadeout) {
-                    if (value2.Width != 0 && value2.Item1.Key != 0 && existingPositions.Add(context.currentStepping)) {
-                        ApplyNarrowing(rowIndex - 1, colIndex - leftCount, true, leftKey, leftCount, value2, ref context);
+                if (!leftNarrowing.Fadeout) {
+                    if (leftNarrowing.Width != 0 && leftNarrowing.Item1.Key != 0 && existingPositions.Add(context.currentStepping)) {
+                        ApplyNarrowing(rowIndex - 1, colIndex - leftCount, true, leftKey, leftCount, leftNarrowing, ref context);
                     }
                 }
                 else if (existingPositions.Add(context.currentStepping)) {
-                    XtractGojaForm(rowIndex - 1, leftCount, true, leftKey, value2, context.form, ref context.calculateMultiSteppings);
+                    XtractGojaForm(rowIndex - 1, leftCount, true, leftKey, leftNarrowing, context.form, ref context.calculateMultiSteppings);
                 }
             }
         }
