@@ -407,9 +407,9 @@ namespace Phx.Components.Native
         [DllImport("d3d9.dll")]
         private static extern int Direct3DCreate9Ex(uint SDKVersion, out PhxDX9ComInterface.IDirect3D9Ex ppD3D);
 
-        private PhxDX9Direct3D9Ex(PhxDX9ComInterface.IDirect3D9Ex obj)
+        private PhxDX9Direct3D9Ex(PhxDX9ComInterface.IDirect3D9Ex direct3D)
         {
-            comObject = obj;
+            comObject = direct3D;
             // Vtable slot 20 of the Direct3D 9Ex interface is CreateDeviceEx.
             PhxDX9ComInterface.GetComMethod(comObject, 20, out createDeviceEx);
         }
@@ -421,8 +421,8 @@ namespace Phx.Components.Native
 
         public static PhxDX9Direct3D9Ex Create()
         {
-            Marshal.ThrowExceptionForHR(Direct3DCreate9Ex(D3D_SDK_VERSION, out var obj));
-            return new PhxDX9Direct3D9Ex(obj);
+            Marshal.ThrowExceptionForHR(Direct3DCreate9Ex(D3D_SDK_VERSION, out var direct3D));
+            return new PhxDX9Direct3D9Ex(direct3D);
         }
 
         public void Dispose()
@@ -440,11 +440,11 @@ namespace Phx.Components.Native
             PhxDX9ComInterface.D3DDISPLAYMODEEX fullscreenDisplayMode
         )
         {
-            PhxDX9ComInterface.IDirect3DDevice9Ex obj = null;
+            PhxDX9ComInterface.IDirect3DDevice9Ex device = null;
             Marshal.ThrowExceptionForHR(
                 createDeviceEx(comObject, adapter, (int)deviceType, hFocusWindow, behaviorFlags,
-                    ref presentationParameters, fullscreenDisplayMode, out obj));
-            return new PhxDX9Direct3DDevice9Ex(obj);
+                    ref presentationParameters, fullscreenDisplayMode, out device));
+            return new PhxDX9Direct3DDevice9Ex(device);
         }
 
         private void Release()
