@@ -123,12 +123,12 @@ namespace Phx.Components.Technic
 
         public bool HasClampInstruction(TechnicStrokeGeneration.StrokeGenGlobAccessor globAccessor)
         {
-            List<StrokeRowModificationInfo> list = this.GetStrokeRowModificationInfo();
-            int num = 0;
-            int num2 = 0;
+            List<StrokeRowModificationInfo> modificationInfos = this.GetStrokeRowModificationInfo();
+            int clampCount = 0;
+            int removeClampCount = 0;
             // Any CreateClamp modification answers true at once. RemoveClamp entries are only
             // counted here, to offset the clamp instructions of the pattern row below.
-            foreach (StrokeRowModificationInfo strokeRowModificationInfo in list)
+            foreach (StrokeRowModificationInfo strokeRowModificationInfo in modificationInfos)
             {
                 RowModificationKind rowModKind = strokeRowModificationInfo.RowModKind;
                 if (rowModKind == RowModificationKind.CreateClamp)
@@ -137,7 +137,7 @@ namespace Phx.Components.Technic
                 }
                 if (rowModKind == RowModificationKind.RemoveClamp)
                 {
-                    num2++;
+                    removeClampCount++;
                 }
             }
             if (this.StrokeRowExistingRowData.RowId != null)
@@ -146,13 +146,13 @@ namespace Phx.Components.Technic
                 {
                     if (controlDataYc.Clamp == ClampInstruction.Clamp)
                     {
-                        num++;
+                        clampCount++;
                     }
                 }
                 // A create clamp in the pattern row counts only when there are more of them than
                 // RemoveClamp modifications on this stroke row. For example, 2 CreateClamp yc
                 // entries against 1 RemoveClamp gives true, and 1 against 1 gives false.
-                if (num > num2)
+                if (clampCount > removeClampCount)
                 {
                     return true;
                 }
