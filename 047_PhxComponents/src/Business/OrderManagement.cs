@@ -342,9 +342,9 @@ namespace Phx.Components.Business
         /// </summary>
         public IOrderData CreateNewOrder(IPatternCollection patternCollection)
         {
-            List<string> list = patternCollection.Orders.Select(itm => itm.Name).ToList();
+            List<string> existingOrderNames = patternCollection.Orders.Select(itm => itm.Name).ToList();
             var localizedOrderPatternName = Localization.Translation["RegionManagement_Column_Order"].ToString() ?? "";
-            localizedOrderPatternName = CreateUniqueName(localizedOrderPatternName, list);
+            localizedOrderPatternName = CreateUniqueName(localizedOrderPatternName, existingOrderNames);
             IOrderData order = patternCollection.CreateOrder();
             order.Name = localizedOrderPatternName;
             InitNewCreatedOrder(order);
