@@ -26,17 +26,17 @@ public class ControlDataIntarsiaBindingViewModel
     public override IEnumerable<IControlDataItemIntarsiaBindingViewModel> CreateNewEditableItems()
     {
         // Each choice gets its own control data instance.
-        var item1 = Phx.DependencyInjectionFactory.GetInstance<IControlDataIntarsiaBindingRw>();
-        var item2 = Phx.DependencyInjectionFactory.GetInstance<IControlDataIntarsiaBindingRw>();
+        var bindingOn = Phx.DependencyInjectionFactory.GetInstance<IControlDataIntarsiaBindingRw>();
+        var bindingOff = Phx.DependencyInjectionFactory.GetInstance<IControlDataIntarsiaBindingRw>();
 
-        item1.SetIsIntarsiaBinding(true);
-        item2.SetIsIntarsiaBinding(false);
+        bindingOn.SetIsIntarsiaBinding(true);
+        bindingOff.SetIsIntarsiaBinding(false);
 
         // The "on" choice is listed before "off".
         return
         [
-            this.CreateNewItem(item1),
-            this.CreateNewItem(item2)
+            this.CreateNewItem(bindingOn),
+            this.CreateNewItem(bindingOff)
         ];
     }
 
