@@ -153,10 +153,10 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 			var attributeJacquard = DependencyInjectionFactory.GetInstance<IDrawingAttributeJacquard>();
 			attributeJacquard.ModuleRegionHost = moduleLocalViewModel.ModuleRegionHost;
 			attributeJacquard.ModuleRegionHost.Module = moduleLocalViewModel.ModuleData;
-			var listP = moduleLocalViewModel.ActiveRegionizedModuleViewModel.ModuleJacquardInfoViewModel.PossiblePictureSides;
+			var possiblePictureSides = moduleLocalViewModel.ActiveRegionizedModuleViewModel.ModuleJacquardInfoViewModel.PossiblePictureSides;
 			// With no possible picture sides, FirstOrDefault yields the type's default value for
 			// PictureSide.
-			attributeJacquard.PictureSide = listP.FirstOrDefault();
+			attributeJacquard.PictureSide = possiblePictureSides.FirstOrDefault();
 			// Unlike the Form and KnittingElement branches, the Jacquard attribute is added
 			// without comparing it to the stored one.
 			GlobalStatus.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, attributeJacquard);
