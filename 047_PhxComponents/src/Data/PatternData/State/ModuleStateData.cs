@@ -684,9 +684,9 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 					break;
 				case TransactionChangedTopic.Rows:
 				{
-					List<RowData> list = rows.ToList();
-					list.RemoveAt(rows.Count - 1);
-					rows = list;
+					List<RowData> rowList = rows.ToList();
+					rowList.RemoveAt(rows.Count - 1);
+					rows = rowList;
 					break;
 				}
 				}
@@ -698,111 +698,111 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 				{
 				case TransactionChangedTopic.Columns:
 				{
-					int num14 = (int)iTaskItemDataObject.Parameters[1];
-					int num15 = (int)iTaskItemDataObject.Parameters[2];
-					bool delegateKeepTransparent = (bool)iTaskItemDataObject.Parameters[3];
-					bool updatePatternData2 = (bool)iTaskItemDataObject.Parameters[5];
-					if (delegateKeepTransparent)
+					int startNeedle = (int)iTaskItemDataObject.Parameters[1];
+					int needleCount = (int)iTaskItemDataObject.Parameters[2];
+					bool insertAfter = (bool)iTaskItemDataObject.Parameters[3];
+					bool considerRacking = (bool)iTaskItemDataObject.Parameters[5];
+					if (insertAfter)
 					{
-						// With the keep-transparent flag the inserted columns begin one position
-						// after the stored index, which matches redo inserting at num5 + 1 when
-						// at-the-end is set.
-						num14++;
+						// With insertAfter set the inserted columns begin one position after the
+						// stored index, which matches redo inserting at startNeedle + 1 when
+						// insertAfter is set.
+						startNeedle++;
 					}
 					// Removing at the same index count times deletes a contiguous run, because
 					// each removal shifts the next column into that slot.
-					for (int n = num15; n > 0; n--)
+					for (int n = needleCount; n > 0; n--)
 					{
-						columns.RemoveAt(num14);
+						columns.RemoveAt(startNeedle);
 					}
-					nrOfNeedles -= num15;
+					nrOfNeedles -= needleCount;
 					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
 					foreach (RowData row in rows)
 					{
-						row.RemoveNeedles(num14, num15, updatePatternData2);
+						row.RemoveNeedles(startNeedle, needleCount, considerRacking);
 					}
-					RenumberNeedleBarRowNumbers(num14);
+					RenumberNeedleBarRowNumbers(startNeedle);
 					break;
 				}
 				case TransactionChangedTopic.Rows:
 				{
-					List<RowData> list = rows.ToList();
-					int num16 = (int)iTaskItemDataObject.Parameters[1];
-					int num17 = (int)iTaskItemDataObject.Parameters[2];
-					bool flag = (bool)iTaskItemDataObject.Parameters[3];
+					List<RowData> rowList = rows.ToList();
+					int rowIndex = (int)iTaskItemDataObject.Parameters[1];
+					int rowCount = (int)iTaskItemDataObject.Parameters[2];
+					bool insertAbove = (bool)iTaskItemDataObject.Parameters[3];
 					// When rows were inserted above, they start one index after the stored row
 					// index, the same offset InsertRows used.
-					num16 += (flag ? 1 : 0);
-					for (int num18 = num17; num18 > 0; num18--)
+					rowIndex += (insertAbove ? 1 : 0);
+					for (int n = rowCount; n > 0; n--)
 					{
-						list.RemoveAt(num16);
+						rowList.RemoveAt(rowIndex);
 					}
-					rows = list;
+					rows = rowList;
 					// Renumbering only happens when the start index lies past the end of the list.
-					if (num16 > rows.Count)
+					if (rowIndex > rows.Count)
 					{
-						RenumberRows(num16);
+						RenumberRows(rowIndex);
 					}
 					break;
 				}
 				case TransactionChangedTopic.Range:
 				{
 					StateDirection stateDirection = (StateDirection)iTaskItemDataObject.Parameters[1];
-					Dictionary<int, List<PhxSpan<int>>> dictionary = (Dictionary<int, List<PhxSpan<int>>>)iTaskItemDataObject.Parameters[2];
+					Dictionary<int, List<PhxSpan<int>>> range = (Dictionary<int, List<PhxSpan<int>>>)iTaskItemDataObject.Parameters[2];
 					// outputRowRanges is indexed by row; the loop skips rows that have no entry in
 					// the recorded area dictionary.
-					GetBoundariesOfArea(dictionary, out var outputBoundingBox, out var outputRowRanges, out var outputOriginalNeedleRows);
-					int num = (int)outputBoundingBox.Top;
-					int num2 = (int)outputBoundingBox.Bottom;
+					GetBoundariesOfArea(range, out var outputBoundingBox, out var outputRowRanges, out var outputOriginalNeedleRows);
+					int topRow = (int)outputBoundingBox.Top;
+					int bottomRow = (int)outputBoundingBox.Bottom;
 					if (stateDirection != StateDirection.Left && stateDirection != StateDirection.Right)
 					{
 						break;
 					}
-					ushort type = (ushort)iTaskItemDataObject.Parameters[3];
+					ushort addedNeedleCount = (ushort)iTaskItemDataObject.Parameters[3];
 					// An empty row supplies blank needle data that is pasted into the gap left
 					// after the needles have been shifted.
 					RowData rowData = new RowData(this);
 					rowData.CreateEmptyNeedleActionAndColor();
-					for (int i = num; i <= num2; i++)
+					for (int i = topRow; i <= bottomRow; i++)
 					{
-						if (!dictionary.TryGetValue(i, out _))
+						if (!range.TryGetValue(i, out _))
 						{
 							continue;
 						}
-						int val = outputRowRanges[i].Count;
-						int num11 = outputRowRanges[i].Start;
-						int num12;
-						int num13;
-						int val2;
+						int segmentCount = outputRowRanges[i].Count;
+						int segmentStart = outputRowRanges[i].Start;
+						int srcIndex;
+						int tgtIndex;
+						int moveCount;
 						if (stateDirection == StateDirection.Left)
 						{
 							// For a left move the range start is shifted by the stored width minus
 							// its count; for a right move it is shifted by its count. Undo
 							// reverses the shift the redo branch performs.
-							num11 += type - val;
-							num12 = 0;
-							num13 = val;
-							val2 = num11;
+							segmentStart += addedNeedleCount - segmentCount;
+							srcIndex = 0;
+							tgtIndex = segmentCount;
+							moveCount = segmentStart;
 						}
 						else
 						{
-							num11 += val;
-							num12 = num11 + val;
-							num13 = num11;
-							val2 = NrOfNeedles - num12;
+							segmentStart += segmentCount;
+							srcIndex = segmentStart + segmentCount;
+							tgtIndex = segmentStart;
+							moveCount = NrOfNeedles - srcIndex;
 						}
-						rows[i].MoveNeedles(num12, num13, val2);
-						if (num12 > num13)
+						rows[i].MoveNeedles(srcIndex, tgtIndex, moveCount);
+						if (srcIndex > tgtIndex)
 						{
-							int num3 = num12 - num13;
-							int num4 = num13 + val2;
-							PasteNeedles(num4, num4, num3, false, rowData, rows[i]);
+							int pasteCount = srcIndex - tgtIndex;
+							int pasteIndex = tgtIndex + moveCount;
+							PasteNeedles(pasteIndex, pasteIndex, pasteCount, false, rowData, rows[i]);
 						}
 						else
 						{
-							int num5 = num12;
-							int num6 = num13 - num12;
-							PasteNeedles(num5, num5, num6, false, rowData, rows[i]);
+							int pasteIndex = srcIndex;
+							int pasteCount = tgtIndex - srcIndex;
+							PasteNeedles(pasteIndex, pasteIndex, pasteCount, false, rowData, rows[i]);
 						}
 					}
 					break;
@@ -816,60 +816,60 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 				{
 				case TransactionChangedTopic.Columns:
 				{
-					List<int> list5 = (List<int>)iTaskItemDataObject.Parameters[1];
-					List<IColumnData> list6 = (List<IColumnData>)iTaskItemDataObject.Parameters[2];
-					bool delegateKeepTransparent = (bool)iTaskItemDataObject.Parameters[3];
+					List<int> columnIndices = (List<int>)iTaskItemDataObject.Parameters[1];
+					List<IColumnData> removedColumns = (List<IColumnData>)iTaskItemDataObject.Parameters[2];
+					bool considerRacking = (bool)iTaskItemDataObject.Parameters[3];
 					IPatternElementData sourceElements = (IPatternElementData)iTaskItemDataObject.Parameters[4];
 					// Needle count and default buffers are grown before the columns and row
 					// needles are restored, so every buffer is large enough for the reinserted
 					// positions.
-					nrOfNeedles += list6.Count;
+					nrOfNeedles += removedColumns.Count;
 					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
 					// The indices and column objects are paired by position and inserted in
 					// ascending order, so each index refers to the final layout.
-					for (int num19 = 0; num19 < list5.Count; num19++)
+					for (int i = 0; i < columnIndices.Count; i++)
 					{
-						columns.Insert(list5[num19], (ColumnData)list6[num19]);
+						columns.Insert(columnIndices[i], (ColumnData)removedColumns[i]);
 					}
-					int insertPos = list5[0];
-					foreach (RowData row2 in rows)
+					int insertPos = columnIndices[0];
+					foreach (RowData row in rows)
 					{
-						row2.UndoRemoveNeedles(list5, delegateKeepTransparent);
+						row.UndoRemoveNeedles(columnIndices, considerRacking);
 					}
-					PasteNeedles(sourceElements, insertPos, delegateKeepTransparent);
+					PasteNeedles(sourceElements, insertPos, considerRacking);
 					RenumberNeedleBarRowNumbers(insertPos);
 					break;
 				}
 				case TransactionChangedTopic.Rows:
 				{
-					List<int> list2 = (List<int>)iTaskItemDataObject.Parameters[1];
-					List<IRowData> list3 = (List<IRowData>)iTaskItemDataObject.Parameters[2];
+					List<int> rowIndices = (List<int>)iTaskItemDataObject.Parameters[1];
+					List<IRowData> removedRows = (List<IRowData>)iTaskItemDataObject.Parameters[2];
 					// Regions deleted together with their rows are stored as (index, region) pairs
 					// in ascending order. Reversing them before inserting restores each region at
 					// its original index.
-					List<ValueTuple<int, ModuleRegionData>> list4 = (List<ValueTuple<int, ModuleRegionData>>)iTaskItemDataObject.Parameters[3];
-					List<RowData> list = rows.ToList();
-					for (int num6 = 0; num6 < list2.Count; num6++)
+					List<ValueTuple<int, ModuleRegionData>> removedRegions = (List<ValueTuple<int, ModuleRegionData>>)iTaskItemDataObject.Parameters[3];
+					List<RowData> rowList = rows.ToList();
+					for (int i = 0; i < rowIndices.Count; i++)
 					{
-						list.Insert(list2[num6], (RowData)list3[num6]);
+						rowList.Insert(rowIndices[i], (RowData)removedRows[i]);
 					}
-					rows = list;
-					if (list4.Any())
+					rows = rowList;
+					if (removedRegions.Any())
 					{
 						// The stored list is walked in reverse without changing it, so every undo
 						// sees the same order. Redo only removes them by reference, so the order
 						// does not matter there.
-						foreach (var (index, item) in list4.AsEnumerable().Reverse())
+						foreach (var (index, region) in removedRegions.AsEnumerable().Reverse())
 						{
-							regions.Insert(index, item);
+							regions.Insert(index, region);
 						}
 						UpdateRegionSortIndexes();
 						SetModified();
 						base.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionAdded;
 					}
-					if (list2[0] > list.Count)
+					if (rowIndices[0] > rowList.Count)
 					{
-						RenumberRows(list2[0]);
+						RenumberRows(rowIndices[0]);
 					}
 					break;
 				}
@@ -882,40 +882,40 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 				{
 				case TransactionChangedTopic.Columns:
 				{
-					int num7 = (int)iTaskItemDataObject.Parameters[2];
-					int num8 = (int)iTaskItemDataObject.Parameters[3];
-					int num9 = (int)iTaskItemDataObject.Parameters[4];
-					bool delegateKeepTransparent = (bool)iTaskItemDataObject.Parameters[6];
+					int srcNeedleCount = (int)iTaskItemDataObject.Parameters[2];
+					int targetNeedleIndex = (int)iTaskItemDataObject.Parameters[3];
+					int insertCount = (int)iTaskItemDataObject.Parameters[4];
+					bool considerRacking = (bool)iTaskItemDataObject.Parameters[6];
 					// A duplicate added count times repeat copies, so count * repeat columns or
 					// rows are removed at the destination index.
-					for (int l = num7 * num9; l > 0; l--)
+					for (int l = srcNeedleCount * insertCount; l > 0; l--)
 					{
-						columns.RemoveAt(num8);
+						columns.RemoveAt(targetNeedleIndex);
 					}
-					nrOfNeedles -= num7 * num9;
+					nrOfNeedles -= srcNeedleCount * insertCount;
 					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
-					foreach (RowData row3 in rows)
+					foreach (RowData row in rows)
 					{
-						row3.RemoveNeedles(num8, num7 * num9, delegateKeepTransparent);
+						row.RemoveNeedles(targetNeedleIndex, srcNeedleCount * insertCount, considerRacking);
 					}
-					RenumberNeedleBarRowNumbers(num8);
+					RenumberNeedleBarRowNumbers(targetNeedleIndex);
 					break;
 				}
 				case TransactionChangedTopic.Rows:
 				{
-					int num = (int)iTaskItemDataObject.Parameters[2];
-					int num2 = (int)iTaskItemDataObject.Parameters[3];
-					int num3 = (int)iTaskItemDataObject.Parameters[4];
-					List<RowData> list = rows.ToList();
-					int num4 = num2;
-					for (int j = num * num3; j > 0; j--)
+					int srcRowCount = (int)iTaskItemDataObject.Parameters[2];
+					int targetRowIndex = (int)iTaskItemDataObject.Parameters[3];
+					int insertCount = (int)iTaskItemDataObject.Parameters[4];
+					List<RowData> rowList = rows.ToList();
+					int firstCopyIndex = targetRowIndex;
+					for (int j = srcRowCount * insertCount; j > 0; j--)
 					{
-						list.RemoveAt(num4);
+						rowList.RemoveAt(firstCopyIndex);
 					}
-					rows = list;
-					if (num4 > rows.Count)
+					rows = rowList;
+					if (firstCopyIndex > rows.Count)
 					{
-						RenumberRows(num4);
+						RenumberRows(firstCopyIndex);
 					}
 					break;
 				}
@@ -924,15 +924,15 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			}
 			case TransactionModification.RegionPositionChanged:
 			{
-				Key16 regionKey3 = (Key16)iTaskItemDataObject.Parameters[0];
-				ModuleRegionData moduleRegionData2 = regions.FirstOrDefault((ModuleRegionData itm) => itm.Key.Key == regionKey3.Key);
-				TransactionChangedTopic transactionChangedTopic2 = (TransactionChangedTopic)iTaskItemDataObject.Parameters[1];
-				if (moduleRegionData2 != null && transactionChangedTopic2 == TransactionChangedTopic.Order)
+				Key16 regionKey = (Key16)iTaskItemDataObject.Parameters[0];
+				ModuleRegionData region = regions.FirstOrDefault((ModuleRegionData itm) => itm.Key.Key == regionKey.Key);
+				TransactionChangedTopic topic = (TransactionChangedTopic)iTaskItemDataObject.Parameters[1];
+				if (region != null && topic == TransactionChangedTopic.Order)
 				{
-					int newSortIndex3 = (int)iTaskItemDataObject.Parameters[2];
+					int oldIndex = (int)iTaskItemDataObject.Parameters[2];
 					// Undo moves the region back to the index it had before the move;
 					// FixRegionOrder then rebuilds the list order from the row positions.
-					MoveRegion(moduleRegionData2, newSortIndex3);
+					MoveRegion(region, oldIndex);
 					FixRegionOrder();
 				}
 				base.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
@@ -941,13 +941,13 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			}
 			// Every state-level undo step raises a size change and rebuilds the row-id lookup,
 			// because rows may have been replaced or reordered.
-			StateSizeChangedArgument e2 = new StateSizeChangedArgument();
-			OnSizeChanged(e2);
+			StateSizeChangedArgument sizeChangedArgument = new StateSizeChangedArgument();
+			OnSizeChanged(sizeChangedArgument);
 			rowsById = rows.ToDictionary((RowData rowData) => rowData.RowId);
 		}
 		// Row-level changes are only applied while the row still belongs to this state;
 		// Parameters[1] holds the old value and Parameters[2] holds the new value.
-		if (iTaskItemDataObject.Reference is RowData rowData2 && rows.Contains(rowData2))
+		if (iTaskItemDataObject.Reference is RowData changedRow && rows.Contains(changedRow))
 		{
 			switch (iTaskItemDataObject.Type)
 			{
@@ -958,30 +958,30 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 					// writes the new value at Parameters[2].
 					NeedleDataBase needleData = (NeedleDataBase)iTaskItemDataObject.Parameters[1];
 					NeedleDataKind needleBoardKind = (NeedleDataKind)iTaskItemDataObject.Parameters[0];
-					rowData2.Set(needleBoardKind, needleData);
+					changedRow.Set(needleBoardKind, needleData);
 				}
 				else
 				{
-					rowData2.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[1]);
+					changedRow.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[1]);
 				}
 				break;
 			case TransactionModification.Removed:
 				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
 				{
-					rowData2.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[1]);
+					changedRow.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[1]);
 				}
 				break;
 			// Undoing a select deselects, and undoing a deselect selects again.
 			case TransactionModification.Select:
 				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
 				{
-					rowData2.DeselectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
+					changedRow.DeselectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
 				}
 				break;
 			case TransactionModification.Deselect:
 				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
 				{
-					rowData2.SelectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
+					changedRow.SelectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
 				}
 				break;
 			}
@@ -1030,27 +1030,27 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 				{
 				case TransactionChangedTopic.Rows:
 				{
-					List<RowData> list = rows.ToList();
-					string value = (string)iTaskItemDataObject.Parameters[1];
+					List<RowData> rowList = rows.ToList();
+					string addMode = (string)iTaskItemDataObject.Parameters[1];
 					// "Clone" rows are deep-copied into a fresh unattached row on every redo.
 					// "Default" rows reinsert the stored instance. Any other value leaves the rows
 					// unchanged.
-					if (!(value == "Clone"))
+					if (!(addMode == "Clone"))
 					{
-						if (value == "Default")
+						if (addMode == "Default")
 						{
-							RowData item = (RowData)iTaskItemDataObject.Parameters[2];
-							list.Add(item);
+							RowData storedRow = (RowData)iTaskItemDataObject.Parameters[2];
+							rowList.Add(storedRow);
 						}
 					}
 					else
 					{
-						RowData rowData3 = (RowData)iTaskItemDataObject.Parameters[2];
-						RowData rowData4 = CreateUnattachedRow();
-						rowData3.CopyTo(rowData4);
-						list.Add(rowData4);
+						RowData sourceRow = (RowData)iTaskItemDataObject.Parameters[2];
+						RowData clonedRow = CreateUnattachedRow();
+						sourceRow.CopyTo(clonedRow);
+						rowList.Add(clonedRow);
 					}
-					rows = list;
+					rows = rowList;
 					break;
 				}
 				case TransactionChangedTopic.Regions:
@@ -1068,101 +1068,101 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 				{
 				case TransactionChangedTopic.Columns:
 				{
-					int num5 = (int)iTaskItemDataObject.Parameters[1];
-					int num6 = (int)iTaskItemDataObject.Parameters[2];
-					bool delegateAtTheEnd = (bool)iTaskItemDataObject.Parameters[3];
-					bool delegateRemapLeftRight = (bool)iTaskItemDataObject.Parameters[4];
-					bool delegateKeepTransparent = (bool)iTaskItemDataObject.Parameters[5];
-					ColumnData[] array2 = (ColumnData[])iTaskItemDataObject.Parameters[6];
-					for (int k = 0; k < num6; k++)
+					int startNeedle = (int)iTaskItemDataObject.Parameters[1];
+					int needleCount = (int)iTaskItemDataObject.Parameters[2];
+					bool insertAfter = (bool)iTaskItemDataObject.Parameters[3];
+					bool copyNeedleData = (bool)iTaskItemDataObject.Parameters[4];
+					bool considerRacking = (bool)iTaskItemDataObject.Parameters[5];
+					ColumnData[] newColumns = (ColumnData[])iTaskItemDataObject.Parameters[6];
+					for (int k = 0; k < needleCount; k++)
 					{
 						// With at-the-end set, the columns go after the anchor column instead of
 						// before it.
-						int index = ((!delegateAtTheEnd) ? num5 : (num5 + 1)) + k;
-						columns.Insert(index, array2[k]);
+						int index = ((!insertAfter) ? startNeedle : (startNeedle + 1)) + k;
+						columns.Insert(index, newColumns[k]);
 					}
-					nrOfNeedles += num6;
+					nrOfNeedles += needleCount;
 					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
-					foreach (RowData row3 in rows)
+					foreach (RowData row in rows)
 					{
-						row3.InsertNeedles(num5, num6, delegateAtTheEnd, delegateRemapLeftRight, delegateKeepTransparent);
+						row.InsertNeedles(startNeedle, needleCount, insertAfter, copyNeedleData, considerRacking);
 					}
-					RenumberNeedleBarRowNumbers(num5);
+					RenumberNeedleBarRowNumbers(startNeedle);
 					break;
 				}
 				case TransactionChangedTopic.Rows:
 				{
-					int num = (int)iTaskItemDataObject.Parameters[1];
-					int num2 = (int)iTaskItemDataObject.Parameters[2];
-					bool flag = (bool)iTaskItemDataObject.Parameters[3];
-					IRowData[] array = (IRowData[])iTaskItemDataObject.Parameters[4];
-					List<RowData> list = rows.ToList();
-					for (int i = 0; i < num2; i++)
+					int rowIndex = (int)iTaskItemDataObject.Parameters[1];
+					int rowCount = (int)iTaskItemDataObject.Parameters[2];
+					bool insertAbove = (bool)iTaskItemDataObject.Parameters[3];
+					IRowData[] newRows = (IRowData[])iTaskItemDataObject.Parameters[4];
+					List<RowData> rowList = rows.ToList();
+					for (int i = 0; i < rowCount; i++)
 					{
-						int index2 = i + (flag ? (num + 1) : num);
-						list.Insert(index2, (RowData)array[i]);
+						int index = i + (insertAbove ? (rowIndex + 1) : rowIndex);
+						rowList.Insert(index, (RowData)newRows[i]);
 					}
-					rows = list;
-					if (num > rows.Count)
+					rows = rowList;
+					if (rowIndex > rows.Count)
 					{
-						RenumberRows(num);
+						RenumberRows(rowIndex);
 					}
 					break;
 				}
 				case TransactionChangedTopic.Range:
 				{
 					StateDirection stateDirection = (StateDirection)iTaskItemDataObject.Parameters[1];
-					Dictionary<int, List<PhxSpan<int>>> dictionary = (Dictionary<int, List<PhxSpan<int>>>)iTaskItemDataObject.Parameters[2];
-					GetBoundariesOfArea(dictionary, out var outputBoundingBox, out var outputRowRanges, out var outputOriginalNeedleRows);
-					int num3 = (int)outputBoundingBox.Top;
-					int num4 = (int)outputBoundingBox.Bottom;
+					Dictionary<int, List<PhxSpan<int>>> range = (Dictionary<int, List<PhxSpan<int>>>)iTaskItemDataObject.Parameters[2];
+					GetBoundariesOfArea(range, out var outputBoundingBox, out var outputRowRanges, out var outputOriginalNeedleRows);
+					int topRow = (int)outputBoundingBox.Top;
+					int bottomRow = (int)outputBoundingBox.Bottom;
 					if (stateDirection != StateDirection.Left && stateDirection != StateDirection.Right)
 					{
 						break;
 					}
-					ushort type = (ushort)iTaskItemDataObject.Parameters[3];
+					ushort addedNeedleCount = (ushort)iTaskItemDataObject.Parameters[3];
 					RowData rowData = new RowData(this);
 					rowData.CreateEmptyNeedleActionAndColor();
-					for (int j = num3; j <= num4; j++)
+					for (int j = topRow; j <= bottomRow; j++)
 					{
 						// Redo needs an entry in both the recorded area and the computed ranges
 						// before it changes a row.
-						if (!dictionary.TryGetValue(j, out var value) || !outputRowRanges.TryGetValue(j, out var value2))
+						if (!range.TryGetValue(j, out var segments) || !outputRowRanges.TryGetValue(j, out var occupied))
 						{
 							continue;
 						}
-						int start = value2.Start;
-						// num7 is the last needle index of the range, inclusive. Example: start 4,
+						int start = occupied.Start;
+						// lastNeedle is the last needle index of the range, inclusive. Example: start 4,
 						// count 3 gives 6.
-						int num7 = value2.Start + value2.Count - 1;
-						int count = value2.Count;
-						int num8;
-						int num9;
-						int val;
+						int lastNeedle = occupied.Start + occupied.Count - 1;
+						int count = occupied.Count;
+						int srcIndex;
+						int tgtIndex;
+						int moveCount;
 						if (stateDirection == StateDirection.Left)
 						{
-							num8 = count;
-							num9 = 0;
-							val = start - num8 + type;
+							srcIndex = count;
+							tgtIndex = 0;
+							moveCount = start - srcIndex + addedNeedleCount;
 						}
 						else
 						{
-							num8 = num7 + 1;
-							num9 = num8 + count;
-							val = NrOfNeedles - num9;
+							srcIndex = lastNeedle + 1;
+							tgtIndex = srcIndex + count;
+							moveCount = NrOfNeedles - tgtIndex;
 						}
-						rows[j].MoveNeedles(num8, num9, val);
-						if (num8 < num9)
+						rows[j].MoveNeedles(srcIndex, tgtIndex, moveCount);
+						if (srcIndex < tgtIndex)
 						{
-							int num10 = num8;
-							int val2 = num9 - num8;
-							PasteNeedles(num10, num10, val2, false, rowData, rows[j]);
+							int pasteIndex = srcIndex;
+							int pasteCount = tgtIndex - srcIndex;
+							PasteNeedles(pasteIndex, pasteIndex, pasteCount, false, rowData, rows[j]);
 						}
 						else
 						{
-							int num11 = num8 - num9;
-							int num12 = num9 + val;
-							PasteNeedles(num12, num12, num11, false, rowData, rows[j]);
+							int pasteCount = srcIndex - tgtIndex;
+							int pasteIndex = tgtIndex + moveCount;
+							PasteNeedles(pasteIndex, pasteIndex, pasteCount, false, rowData, rows[j]);
 						}
 					}
 					break;
@@ -1176,48 +1176,48 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 				{
 				case TransactionChangedTopic.Columns:
 				{
-					List<int> list2 = (List<int>)iTaskItemDataObject.Parameters[1];
-					List<IColumnData> list3 = (List<IColumnData>)iTaskItemDataObject.Parameters[2];
-					bool updatePatternData = (bool)iTaskItemDataObject.Parameters[3];
-					nrOfNeedles -= list3.Count;
+					List<int> columnIndices = (List<int>)iTaskItemDataObject.Parameters[1];
+					List<IColumnData> removedColumns = (List<IColumnData>)iTaskItemDataObject.Parameters[2];
+					bool considerRacking = (bool)iTaskItemDataObject.Parameters[3];
+					nrOfNeedles -= removedColumns.Count;
 					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
-					foreach (IColumnData item2 in list3)
+					foreach (IColumnData column in removedColumns)
 					{
-						columns.Remove((ColumnData)item2);
+						columns.Remove((ColumnData)column);
 					}
 					foreach (RowData row in rows)
 					{
-						row.RemoveNeedles(list2, updatePatternData);
+						row.RemoveNeedles(columnIndices, considerRacking);
 					}
-					RenumberNeedleBarRowNumbers(list2[0]);
+					RenumberNeedleBarRowNumbers(columnIndices[0]);
 					break;
 				}
 				case TransactionChangedTopic.Rows:
 				{
-					List<int> list = (List<int>)iTaskItemDataObject.Parameters[1];
-					List<IRowData> list4 = (List<IRowData>)iTaskItemDataObject.Parameters[2];
-					List<ValueTuple<int, ModuleRegionData>> list5 = (List<ValueTuple<int, ModuleRegionData>>)iTaskItemDataObject.Parameters[3];
-					List<RowData> list6 = rows.ToList();
-					foreach (IRowData item3 in list4)
+					List<int> rowIndices = (List<int>)iTaskItemDataObject.Parameters[1];
+					List<IRowData> removedRows = (List<IRowData>)iTaskItemDataObject.Parameters[2];
+					List<ValueTuple<int, ModuleRegionData>> removedRegions = (List<ValueTuple<int, ModuleRegionData>>)iTaskItemDataObject.Parameters[3];
+					List<RowData> rowList = rows.ToList();
+					foreach (IRowData removedRow in removedRows)
 					{
-						list6.Remove((RowData)item3);
+						rowList.Remove((RowData)removedRow);
 					}
-					rows = list6;
-					if (list5.Any())
+					rows = rowList;
+					if (removedRegions.Any())
 					{
 						// Rows and regions are removed by object reference, so the stored
 						// instances must be the same ones that undo inserted.
-						foreach (var (_, item4) in list5)
+						foreach (var (_, region) in removedRegions)
 						{
-							regions.Remove(item4);
+							regions.Remove(region);
 						}
 						UpdateRegionSortIndexes();
 						SetModified();
 						base.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionRemoved;
 					}
-					if (list[0] > list6.Count)
+					if (rowIndices[0] > rowList.Count)
 					{
-						RenumberRows(list[0]);
+						RenumberRows(rowIndices[0]);
 					}
 					break;
 				}
@@ -1230,50 +1230,50 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 				{
 				case TransactionChangedTopic.Columns:
 				{
-					int num3 = (int)iTaskItemDataObject.Parameters[1];
-					int num4 = (int)iTaskItemDataObject.Parameters[2];
-					int num5 = (int)iTaskItemDataObject.Parameters[3];
-					int num6 = (int)iTaskItemDataObject.Parameters[4];
-					bool keepTransparent = (bool)iTaskItemDataObject.Parameters[5];
-					bool delegateKeepTransparent = (bool)iTaskItemDataObject.Parameters[6];
-					IColumnData[] array2 = (IColumnData[])iTaskItemDataObject.Parameters[7];
-					for (int k = 0; k < num4 * num6; k++)
+					int srcNeedleIndex = (int)iTaskItemDataObject.Parameters[1];
+					int srcNeedleCount = (int)iTaskItemDataObject.Parameters[2];
+					int targetNeedleIndex = (int)iTaskItemDataObject.Parameters[3];
+					int insertCount = (int)iTaskItemDataObject.Parameters[4];
+					bool copyNeedleData = (bool)iTaskItemDataObject.Parameters[5];
+					bool considerRacking = (bool)iTaskItemDataObject.Parameters[6];
+					IColumnData[] newColumns = (IColumnData[])iTaskItemDataObject.Parameters[7];
+					for (int k = 0; k < srcNeedleCount * insertCount; k++)
 					{
-						int num7 = num3 + k;
-						columns.Insert(num7, array2[k] as ColumnData);
+						int index = srcNeedleIndex + k;
+						columns.Insert(index, newColumns[k] as ColumnData);
 					}
-					nrOfNeedles += num4 * num6;
+					nrOfNeedles += srcNeedleCount * insertCount;
 					defaultNeedleData.AllocDefaultBuffers(nrOfNeedles);
 					// Each repeat copies the source block again. Copy l is read from source index
 					// + width * l, because earlier copies shift the source columns.
-					for (int l = 0; l < num6; l++)
+					for (int l = 0; l < insertCount; l++)
 					{
-						int fromIndex = num5 + num4 * l;
+						int fromIndex = targetNeedleIndex + srcNeedleCount * l;
 						foreach (RowData row in rows)
 						{
-							row.InsertNeedleRange(num3, num4, fromIndex, 1, keepTransparent, delegateKeepTransparent);
+							row.InsertNeedleRange(srcNeedleIndex, srcNeedleCount, fromIndex, 1, copyNeedleData, considerRacking);
 						}
 					}
-					RenumberNeedleBarRowNumbers(num5);
+					RenumberNeedleBarRowNumbers(targetNeedleIndex);
 					break;
 				}
 				case TransactionChangedTopic.Rows:
 				{
-					int num = (int)iTaskItemDataObject.Parameters[2];
-					int num2 = (int)iTaskItemDataObject.Parameters[3];
-					int num3 = (int)iTaskItemDataObject.Parameters[4];
-					IRowData[] array = (IRowData[])iTaskItemDataObject.Parameters[5];
-					int num8 = num * num3;
-					List<RowData> list = rows.ToList();
-					for (int m = 0; m < num8; m++)
+					int srcRowCount = (int)iTaskItemDataObject.Parameters[2];
+					int targetRowIndex = (int)iTaskItemDataObject.Parameters[3];
+					int insertCount = (int)iTaskItemDataObject.Parameters[4];
+					IRowData[] newRows = (IRowData[])iTaskItemDataObject.Parameters[5];
+					int duplicatedRowCount = srcRowCount * insertCount;
+					List<RowData> rowList = rows.ToList();
+					for (int m = 0; m < duplicatedRowCount; m++)
 					{
-						int index = num2 + m;
-						list.Insert(index, (RowData)array[m]);
+						int index = targetRowIndex + m;
+						rowList.Insert(index, (RowData)newRows[m]);
 					}
-					rows = list;
-					if (num2 > rows.Count)
+					rows = rowList;
+					if (targetRowIndex > rows.Count)
 					{
-						RenumberRows(num2);
+						RenumberRows(targetRowIndex);
 					}
 					break;
 				}
@@ -1282,53 +1282,53 @@ internal class ModuleStateData : StateDataBase, IModuleStateData
 			}
 			case TransactionModification.RegionPositionChanged:
 			{
-				Key16 regionKey2 = (Key16)iTaskItemDataObject.Parameters[0];
-				ModuleRegionData moduleRegionData = regions.FirstOrDefault((ModuleRegionData itm) => itm.Key.Key == regionKey2.Key);
-				TransactionChangedTopic transactionChangedTopic = (TransactionChangedTopic)iTaskItemDataObject.Parameters[1];
-				if (moduleRegionData != null && transactionChangedTopic == TransactionChangedTopic.Order)
+				Key16 regionKey = (Key16)iTaskItemDataObject.Parameters[0];
+				ModuleRegionData region = regions.FirstOrDefault((ModuleRegionData itm) => itm.Key.Key == regionKey.Key);
+				TransactionChangedTopic topic = (TransactionChangedTopic)iTaskItemDataObject.Parameters[1];
+				if (region != null && topic == TransactionChangedTopic.Order)
 				{
-					int newSortIndex2 = (int)iTaskItemDataObject.Parameters[3];
-					MoveRegion(moduleRegionData, newSortIndex2);
+					int newSortIndex = (int)iTaskItemDataObject.Parameters[3];
+					MoveRegion(region, newSortIndex);
 					FixRegionOrder();
 				}
 				base.ChangeReport.Kind |= StateDataChangedMessage.ChangeKind.RegionChanged;
 				break;
 			}
 			}
-			StateSizeChangedArgument e2 = new StateSizeChangedArgument();
-			OnSizeChanged(e2);
-			rowsById = rows.ToDictionary((RowData rowData2) => rowData2.RowId);
+			StateSizeChangedArgument sizeChangedArgument = new StateSizeChangedArgument();
+			OnSizeChanged(sizeChangedArgument);
+			rowsById = rows.ToDictionary((RowData rowData) => rowData.RowId);
 		}
-		if (iTaskItemDataObject.Reference is RowData rowData5 && rows.Contains(rowData5))
+		if (iTaskItemDataObject.Reference is RowData changedRow && rows.Contains(changedRow))
 		{
 			switch (iTaskItemDataObject.Type)
 			{
 			case TransactionModification.Changed:
 				if (iTaskItemDataObject.Parameters[0] is NeedleDataKind)
 				{
-					rowData5.Set((NeedleDataKind)iTaskItemDataObject.Parameters[0], (NeedleDataBase)iTaskItemDataObject.Parameters[2]);
+					changedRow.Set((NeedleDataKind)iTaskItemDataObject.Parameters[0], (NeedleDataBase)iTaskItemDataObject.Parameters[2]);
 				}
 				else
 				{
-					rowData5.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[2]);
+					changedRow.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[2]);
 				}
 				break;
 			case TransactionModification.Removed:
 				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
 				{
-					rowData5.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[2]);
+					changedRow.Set((ControlDataKind)iTaskItemDataObject.Parameters[0], (IControlDataBaseRw)iTaskItemDataObject.Parameters[2]);
 				}
 				break;
 			case TransactionModification.Select:
 				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
 				{
-					rowData5.SelectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
+					changedRow.SelectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
 				}
 				break;
 			case TransactionModification.Deselect:
 				if (iTaskItemDataObject.Parameters[0] is ControlDataKind)
 				{
-					rowData5.DeselectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
+					changedRow.DeselectCd((ControlDataKind)iTaskItemDataObject.Parameters[0]);
 				}
 				break;
 			}
