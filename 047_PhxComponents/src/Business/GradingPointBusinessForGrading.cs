@@ -42,9 +42,9 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		}
 		// Local mirroring here means a mirror dependency not on the vertical origin axis, or an
 		// axis dependency. The point can be released only if it has at least one of either.
-		List<IGradingPointDependencyViewModel> source = gradingPointViewModel.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Mirror && !dep.IsMirroredOnVerticalOriginAxis).ToList();
-		List<IGradingPointDependencyViewModel> source2 = gradingPointViewModel.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Axis).ToList();
-		if (source.Any() || source2.Any())
+		List<IGradingPointDependencyViewModel> mirrorDependencies = gradingPointViewModel.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Mirror && !dep.IsMirroredOnVerticalOriginAxis).ToList();
+		List<IGradingPointDependencyViewModel> axisDependencies = gradingPointViewModel.GradingPointDependenciesCollection.Where((IGradingPointDependencyViewModel dep) => dep.Kind == GradingPointDependendyKind.Axis).ToList();
+		if (mirrorDependencies.Any() || axisDependencies.Any())
 		{
 			return true;
 		}
@@ -74,12 +74,12 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			return true;
 		}
 		// The point is known here not to be a mark, so its position info is a shape line.
-		ITableItemShapeLineViewModel tableItemShapeLineViewModel = (ITableItemShapeLineViewModel)refPositionInfoBaseVm;
-		Key16 prevShapeLineKey = BasicShapeLineFcts.GetPreviousLineCom(tableItemShapeLineViewModel.SingleShapeDataViewModel.TableShapeLineViewModel.DataTable, tableItemShapeLineViewModel.ShapeElementDataViewModel.ShapeElementData, tableItemShapeLineViewModel.Key, true);
+		ITableItemShapeLineViewModel shapeLine = (ITableItemShapeLineViewModel)refPositionInfoBaseVm;
+		Key16 prevShapeLineKey = BasicShapeLineFcts.GetPreviousLineCom(shapeLine.SingleShapeDataViewModel.TableShapeLineViewModel.DataTable, shapeLine.ShapeElementDataViewModel.ShapeElementData, shapeLine.Key, true);
 		if (prevShapeLineKey.Key != Key16.Empty.Key)
 		{
-			ITableItemShapeLineViewModel tableItemShapeLineViewModel2 = tableItemShapeLineViewModel.SingleShapeDataViewModel.TableShapeLineViewModel.Items.FirstOrDefault((ITableItemShapeLineViewModel itm) => itm.Key.Equals(prevShapeLineKey));
-			if (tableItemShapeLineViewModel2 != null && tableItemShapeLineViewModel2.TableItemGradingPointViewModel.IsMirroredOnVerticalOriginAxis)
+			ITableItemShapeLineViewModel previousShapeLine = shapeLine.SingleShapeDataViewModel.TableShapeLineViewModel.Items.FirstOrDefault((ITableItemShapeLineViewModel itm) => itm.Key.Equals(prevShapeLineKey));
+			if (previousShapeLine != null && previousShapeLine.TableItemGradingPointViewModel.IsMirroredOnVerticalOriginAxis)
 			{
 				return true;
 			}
@@ -142,9 +142,9 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 			return false;
 		}
 		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = sourceGradingPoint.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = sourceGradingPoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm2 = targetGradingPoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
-		if (refPositionInfoBaseVm.IsShapeMark != refPositionInfoBaseVm2.IsShapeMark)
+		ITableItemRefPositionInfoBaseViewModel sourcePositionInfo = sourceGradingPoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		ITableItemRefPositionInfoBaseViewModel targetPositionInfo = targetGradingPoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		if (sourcePositionInfo.IsShapeMark != targetPositionInfo.IsShapeMark)
 		{
 			return false;
 		}
@@ -159,39 +159,39 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		// The pair is rejected if the source's mirror partner already holds a mirror dependency to
 		// the same key as one of the target's mirror partners, because the two would then share a
 		// partner.
-		foreach (IGradingPointDependencyViewModel gradingPointDependencies in sourceGradingPoint.GradingPointDependenciesCollection)
+		foreach (IGradingPointDependencyViewModel sourceDependency in sourceGradingPoint.GradingPointDependenciesCollection)
 		{
-			if (gradingPointDependencies.Kind != GradingPointDependendyKind.Mirror)
+			if (sourceDependency.Kind != GradingPointDependendyKind.Mirror)
 			{
 				continue;
 			}
-			IGradingPointDependencyViewModel[] gradingPointDependenciesCollection = targetGradingPoint.GradingPointDependenciesCollection.ToArray();
-			foreach (IGradingPointDependencyViewModel gradingPointDependencyViewModel in gradingPointDependenciesCollection)
+			IGradingPointDependencyViewModel[] targetDependencies = targetGradingPoint.GradingPointDependenciesCollection.ToArray();
+			foreach (IGradingPointDependencyViewModel targetDependency in targetDependencies)
 			{
-				if (gradingPointDependencyViewModel.Kind != GradingPointDependendyKind.Mirror || gradingPointDependencies.KindMirrorGradingPointMirroredViewModel == null)
+				if (targetDependency.Kind != GradingPointDependendyKind.Mirror || sourceDependency.KindMirrorGradingPointMirroredViewModel == null)
 				{
 					continue;
 				}
-				foreach (IGradingPointDependencyViewModel gradingPointDependencies2 in gradingPointDependencies.KindMirrorGradingPointMirroredViewModel.GradingPointDependenciesCollection)
+				foreach (IGradingPointDependencyViewModel partnerDependency in sourceDependency.KindMirrorGradingPointMirroredViewModel.GradingPointDependenciesCollection)
 				{
-					if (gradingPointDependencies2.KindMirrorGradingPointMirrored.HasValue && gradingPointDependencyViewModel.KindMirrorGradingPointMirrored.HasValue && gradingPointDependencies2.KindMirrorGradingPointMirrored.Value.Key == gradingPointDependencyViewModel.KindMirrorGradingPointMirrored.Value.Key)
+					if (partnerDependency.KindMirrorGradingPointMirrored.HasValue && targetDependency.KindMirrorGradingPointMirrored.HasValue && partnerDependency.KindMirrorGradingPointMirrored.Value.Key == targetDependency.KindMirrorGradingPointMirrored.Value.Key)
 					{
 						return false;
 					}
 				}
 			}
 		}
-		if (!refPositionInfoBaseVm.IsShapeMark)
+		if (!sourcePositionInfo.IsShapeMark)
 		{
-			ITableItemShapeLineViewModel tableItemShapeLineViewModel = (ITableItemShapeLineViewModel)refPositionInfoBaseVm;
-			ITableItemShapeLineViewModel tableItemShapeLineViewModel2 = (ITableItemShapeLineViewModel)refPositionInfoBaseVm2;
+			ITableItemShapeLineViewModel sourceShapeLine = (ITableItemShapeLineViewModel)sourcePositionInfo;
+			ITableItemShapeLineViewModel targetShapeLine = (ITableItemShapeLineViewModel)targetPositionInfo;
 			// Line points must lie on opposite halves of the main line, and must both be start
 			// points or both not.
-			if (tableItemShapeLineViewModel.LineLocationForMainLine == tableItemShapeLineViewModel2.LineLocationForMainLine)
+			if (sourceShapeLine.LineLocationForMainLine == targetShapeLine.LineLocationForMainLine)
 			{
 				return false;
 			}
-			if (tableItemShapeLineViewModel.IsStartForMainLine != tableItemShapeLineViewModel2.IsStartForMainLine)
+			if (sourceShapeLine.IsStartForMainLine != targetShapeLine.IsStartForMainLine)
 			{
 				return false;
 			}
@@ -200,18 +200,18 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		// same direction, because a mirror link could then not move either one.
 		if (GetDimensionings(sourceGradingPoint).Any() && GetDimensionings(targetGradingPoint).Any())
 		{
-			FixedDirectionType fixedDirectionInCurrentSize = GetFixedDirectionInCurrentSize(sourceGradingPoint);
-			FixedDirectionType fixedDirectionInCurrentSize2 = GetFixedDirectionInCurrentSize(targetGradingPoint);
-			if (fixedDirectionInCurrentSize == FixedDirectionType.Horizontal || fixedDirectionInCurrentSize == FixedDirectionType.Both)
+			FixedDirectionType sourceFixedDirection = GetFixedDirectionInCurrentSize(sourceGradingPoint);
+			FixedDirectionType targetFixedDirection = GetFixedDirectionInCurrentSize(targetGradingPoint);
+			if (sourceFixedDirection == FixedDirectionType.Horizontal || sourceFixedDirection == FixedDirectionType.Both)
 			{
-				if (fixedDirectionInCurrentSize2 == FixedDirectionType.Horizontal || fixedDirectionInCurrentSize2 == FixedDirectionType.Both)
+				if (targetFixedDirection == FixedDirectionType.Horizontal || targetFixedDirection == FixedDirectionType.Both)
 				{
 					return false;
 				}
 			}
-			if (fixedDirectionInCurrentSize == FixedDirectionType.Vertical || fixedDirectionInCurrentSize == FixedDirectionType.Both)
+			if (sourceFixedDirection == FixedDirectionType.Vertical || sourceFixedDirection == FixedDirectionType.Both)
 			{
-				if (fixedDirectionInCurrentSize2 == FixedDirectionType.Vertical || fixedDirectionInCurrentSize2 == FixedDirectionType.Both)
+				if (targetFixedDirection == FixedDirectionType.Vertical || targetFixedDirection == FixedDirectionType.Both)
 				{
 					return false;
 				}
@@ -333,16 +333,16 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 	public bool CanGradingPointsBeInverted(ITableItemGradingPointViewModel gp1, ITableItemGradingPointViewModel gp2, bool horizontal)
 	{
 		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = gp1.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm = gp1.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
-		ITableItemRefPositionInfoBaseViewModel refPositionInfoBaseVm2 = gp2.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		ITableItemRefPositionInfoBaseViewModel positionInfo1 = gp1.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
+		ITableItemRefPositionInfoBaseViewModel positionInfo2 = gp2.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel);
 		if (horizontal)
 		{
-			if (refPositionInfoBaseVm.IsAbsolutePositionXFixedAllSizes || refPositionInfoBaseVm2.IsAbsolutePositionXFixedAllSizes)
+			if (positionInfo1.IsAbsolutePositionXFixedAllSizes || positionInfo2.IsAbsolutePositionXFixedAllSizes)
 			{
 				return false;
 			}
 		}
-		else if (refPositionInfoBaseVm.IsAbsolutePositionYFixedAllSizes || refPositionInfoBaseVm2.IsAbsolutePositionYFixedAllSizes)
+		else if (positionInfo1.IsAbsolutePositionYFixedAllSizes || positionInfo2.IsAbsolutePositionYFixedAllSizes)
 		{
 			return false;
 		}
@@ -1088,146 +1088,146 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 
 	internal List<ITableItemGradingPointViewModel> GetAllDependentGradingPoints(ITableItemGradingPointViewModel sourceGradingPoint, bool isHorizontal = false)
 	{
-		List<ITableItemGradingPointViewModel> list = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
-		List<ITableItemGradingPointViewModel> list2 = new List<ITableItemGradingPointViewModel>();
-		int num = 0;
+		List<ITableItemGradingPointViewModel> dependentPoints = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
+		List<ITableItemGradingPointViewModel> expandedPoints = new List<ITableItemGradingPointViewModel>();
+		int nextIndex = 0;
 		// This is a breadth-first closure. The list grows while it is read by index, and the loop
 		// ends once every entry has been expanded. Example: A depends on B and B on C, so the list
 		// goes [A] → [A, B] → [A, B, C]. The source is removed at the end, and the result is [B,
 		// C].
-		while (list2.Count < list.Count)
+		while (expandedPoints.Count < dependentPoints.Count)
 		{
-			if (num + 1 > list.Count)
+			if (nextIndex + 1 > dependentPoints.Count)
 			{
 				break;
 			}
-			ITableItemGradingPointViewModel tableItemGradingPointViewModel = list[num];
-			list2.Add(tableItemGradingPointViewModel);
-			foreach (ITableItemGradingPointViewModel newDependendPoint in GetNewDependendPoints(tableItemGradingPointViewModel, isHorizontal))
+			ITableItemGradingPointViewModel currentPoint = dependentPoints[nextIndex];
+			expandedPoints.Add(currentPoint);
+			foreach (ITableItemGradingPointViewModel newDependendPoint in GetNewDependendPoints(currentPoint, isHorizontal))
 			{
-				if (!list.Contains(newDependendPoint))
+				if (!dependentPoints.Contains(newDependendPoint))
 				{
-					list.Add(newDependendPoint);
+					dependentPoints.Add(newDependendPoint);
 				}
 			}
-			num++;
+			nextIndex++;
 		}
-		list.Remove(sourceGradingPoint);
-		return list;
+		dependentPoints.Remove(sourceGradingPoint);
+		return dependentPoints;
 	}
 
 	internal List<ITableItemGradingPointViewModel> GetAllDependentGradingPointsWithGrouping(ITableItemGradingPointViewModel sourceGradingPoint, bool isHorizontal)
 	{
-		List<ITableItemGradingPointViewModel> list = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
-		List<ITableItemGradingPointViewModel> list2 = new List<ITableItemGradingPointViewModel>();
+		List<ITableItemGradingPointViewModel> dependentPoints = new List<ITableItemGradingPointViewModel> { sourceGradingPoint };
+		List<ITableItemGradingPointViewModel> expandedPoints = new List<ITableItemGradingPointViewModel>();
 		Dictionary<ushort, bool> internalGroupingDependency = new Dictionary<ushort, bool>();
 		Dictionary<ushort, List<ushort>> groupToGroupCallHistory = new Dictionary<ushort, List<ushort>>();
-		int num = 0;
+		int nextIndex = 0;
 		// The same breadth-first closure as GetAllDependentGradingPoints. The two dictionaries are
 		// shared across all steps, so the group caching and the ping-pong guard cover the whole
 		// walk.
-		while (list2.Count < list.Count)
+		while (expandedPoints.Count < dependentPoints.Count)
 		{
-			if (num + 1 > list.Count)
+			if (nextIndex + 1 > dependentPoints.Count)
 			{
 				break;
 			}
-			ITableItemGradingPointViewModel tableItemGradingPointViewModel = list[num];
-			list2.Add(tableItemGradingPointViewModel);
-			foreach (ITableItemGradingPointViewModel newDependentPointsWithGrouping in GetNewDependentPointsWithGrouping(tableItemGradingPointViewModel, isHorizontal, internalGroupingDependency, groupToGroupCallHistory))
+			ITableItemGradingPointViewModel currentPoint = dependentPoints[nextIndex];
+			expandedPoints.Add(currentPoint);
+			foreach (ITableItemGradingPointViewModel newDependentPointsWithGrouping in GetNewDependentPointsWithGrouping(currentPoint, isHorizontal, internalGroupingDependency, groupToGroupCallHistory))
 			{
-				if (!list.Contains(newDependentPointsWithGrouping))
+				if (!dependentPoints.Contains(newDependentPointsWithGrouping))
 				{
-					list.Add(newDependentPointsWithGrouping);
+					dependentPoints.Add(newDependentPointsWithGrouping);
 				}
 			}
-			num++;
+			nextIndex++;
 		}
-		list.Remove(sourceGradingPoint);
-		return list;
+		dependentPoints.Remove(sourceGradingPoint);
+		return dependentPoints;
 	}
 
 	private HashSet<ITableItemGradingPointViewModel> GetNewDependentPointsWithGrouping(ITableItemGradingPointViewModel singleSourceGradingPoint, bool isHorizontal, Dictionary<ushort, bool> internalGroupingDependency, Dictionary<ushort, List<ushort>> groupToGroupCallHistory)
 	{
 		// The source itself is part of the result set, and the caller's Contains check keeps it
 		// from being queued twice.
-		HashSet<ITableItemGradingPointViewModel> hashSet = new HashSet<ITableItemGradingPointViewModel> { singleSourceGradingPoint };
+		HashSet<ITableItemGradingPointViewModel> dependentPoints = new HashSet<ITableItemGradingPointViewModel> { singleSourceGradingPoint };
 		ITableItemGradingPointGroupingViewModel gradingPointGroup = singleSourceGradingPoint.GetGradingPointGroupingViewModel();
 		// A whole group is searched only when its members already depend on each other along this
 		// axis. Otherwise only the point itself is followed.
-		List<ITableItemGradingPointViewModel> list = ((gradingPointGroup == null || !HasGroupInternalDependency(gradingPointGroup, isHorizontal)) ? new List<ITableItemGradingPointViewModel> { singleSourceGradingPoint } : gradingPointGroup.GradingPointCollection.ToList());
-		foreach (ITableItemGradingPointViewModel item in list)
+		List<ITableItemGradingPointViewModel> pointsToFollow = ((gradingPointGroup == null || !HasGroupInternalDependency(gradingPointGroup, isHorizontal)) ? new List<ITableItemGradingPointViewModel> { singleSourceGradingPoint } : gradingPointGroup.GradingPointCollection.ToList());
+		foreach (ITableItemGradingPointViewModel point in pointsToFollow)
 		{
-			foreach (ITableItemDimensioningViewModel item2 in (from d in GetDimensionings(item)
+			foreach (ITableItemDimensioningViewModel dimensioning in (from d in GetDimensionings(point)
 				where d.IsHorizontal == isHorizontal
 				select d).ToList())
 			{
-				foreach (IConcreteDimensioningViewModel concreteDimensioningViewModel in item2.ConcreteDimensioningCollection)
+				foreach (IConcreteDimensioningViewModel concreteDimensioningViewModel in dimensioning.ConcreteDimensioningCollection)
 				{
-					if (concreteDimensioningViewModel.StartGradingPointKey.Key == item.Key.Key || concreteDimensioningViewModel.EndGradingPointKey.Key == item.Key.Key)
+					if (concreteDimensioningViewModel.StartGradingPointKey.Key == point.Key.Key || concreteDimensioningViewModel.EndGradingPointKey.Key == point.Key.Key)
 					{
-						ITableItemGradingPointViewModel tableItemGradingPointViewModel = ((concreteDimensioningViewModel.StartGradingPointKey.Key == item.Key.Key) ? concreteDimensioningViewModel.EndGradingPointViewModel : concreteDimensioningViewModel.StartGradingPointViewModel);
-						ITableItemGradingPointGroupingViewModel gradingPointGroupingViewModel = tableItemGradingPointViewModel.GetGradingPointGroupingViewModel();
-						if (gradingPointGroup != null && gradingPointGroupingViewModel != null)
+						ITableItemGradingPointViewModel otherEndPoint = ((concreteDimensioningViewModel.StartGradingPointKey.Key == point.Key.Key) ? concreteDimensioningViewModel.EndGradingPointViewModel : concreteDimensioningViewModel.StartGradingPointViewModel);
+						ITableItemGradingPointGroupingViewModel otherGroup = otherEndPoint.GetGradingPointGroupingViewModel();
+						if (gradingPointGroup != null && otherGroup != null)
 						{
 							// The pair is stored reversed: reaching group T from group S records S
 							// under T. When the walk later tries to go from T back to S, it finds
 							// S in T's list and does not add S's members again. This stops two
 							// linked groups from re-adding each other forever.
-							if (!groupToGroupCallHistory.ContainsKey(gradingPointGroup.Key.Key) || !groupToGroupCallHistory[gradingPointGroup.Key.Key].Contains(gradingPointGroupingViewModel.Key.Key))
+							if (!groupToGroupCallHistory.ContainsKey(gradingPointGroup.Key.Key) || !groupToGroupCallHistory[gradingPointGroup.Key.Key].Contains(otherGroup.Key.Key))
 							{
-								if (groupToGroupCallHistory.ContainsKey(gradingPointGroupingViewModel.Key.Key))
+								if (groupToGroupCallHistory.ContainsKey(otherGroup.Key.Key))
 								{
-									groupToGroupCallHistory[gradingPointGroupingViewModel.Key.Key].Add(gradingPointGroup.Key.Key);
+									groupToGroupCallHistory[otherGroup.Key.Key].Add(gradingPointGroup.Key.Key);
 								}
 								else
 								{
-									groupToGroupCallHistory.Add(gradingPointGroupingViewModel.Key.Key, new List<ushort> { gradingPointGroup.Key.Key });
+									groupToGroupCallHistory.Add(otherGroup.Key.Key, new List<ushort> { gradingPointGroup.Key.Key });
 								}
-								foreach (ITableItemGradingPointViewModel item3 in gradingPointGroupingViewModel.GradingPointCollection)
+								foreach (ITableItemGradingPointViewModel groupMember in otherGroup.GradingPointCollection)
 								{
-									hashSet.Add(item3);
+									dependentPoints.Add(groupMember);
 								}
 							}
 						}
 						else
 						{
-							hashSet.Add(tableItemGradingPointViewModel);
+							dependentPoints.Add(otherEndPoint);
 						}
 					}
 				}
 			}
-			foreach (IGradingPointDependencyViewModel gradingPointDependencies in item.GradingPointDependenciesCollection)
+			foreach (IGradingPointDependencyViewModel dependency in point.GradingPointDependenciesCollection)
 			{
-				if (gradingPointDependencies.Kind == GradingPointDependendyKind.Position && (gradingPointDependencies.Orientation != GradingPointDependencyOrientation.OnHorizontalAxis) == isHorizontal)
+				if (dependency.Kind == GradingPointDependendyKind.Position && (dependency.Orientation != GradingPointDependencyOrientation.OnHorizontalAxis) == isHorizontal)
 				{
-					ITableItemGradingPointViewModel kindPositionGradingPointViewModel = gradingPointDependencies.KindPositionGradingPointViewModel;
+					ITableItemGradingPointViewModel kindPositionGradingPointViewModel = dependency.KindPositionGradingPointViewModel;
 					if (kindPositionGradingPointViewModel != null)
 					{
-						ITableItemGradingPointGroupingViewModel gradingPointGroupingViewModel2 = kindPositionGradingPointViewModel.GetGradingPointGroupingViewModel();
-						if (gradingPointGroup != null && gradingPointGroupingViewModel2 != null)
+						ITableItemGradingPointGroupingViewModel otherGroup = kindPositionGradingPointViewModel.GetGradingPointGroupingViewModel();
+						if (gradingPointGroup != null && otherGroup != null)
 						{
 							// The same group-to-group guard as for dimensionings, applied to
 							// position dependencies.
-							if (!groupToGroupCallHistory.ContainsKey(gradingPointGroup.Key.Key) || !groupToGroupCallHistory[gradingPointGroup.Key.Key].Contains(gradingPointGroupingViewModel2.Key.Key))
+							if (!groupToGroupCallHistory.ContainsKey(gradingPointGroup.Key.Key) || !groupToGroupCallHistory[gradingPointGroup.Key.Key].Contains(otherGroup.Key.Key))
 							{
-								if (groupToGroupCallHistory.ContainsKey(gradingPointGroupingViewModel2.Key.Key))
+								if (groupToGroupCallHistory.ContainsKey(otherGroup.Key.Key))
 								{
-									groupToGroupCallHistory[gradingPointGroupingViewModel2.Key.Key].Add(gradingPointGroup.Key.Key);
+									groupToGroupCallHistory[otherGroup.Key.Key].Add(gradingPointGroup.Key.Key);
 								}
 								else
 								{
-									groupToGroupCallHistory.Add(gradingPointGroupingViewModel2.Key.Key, new List<ushort> { gradingPointGroup.Key.Key });
+									groupToGroupCallHistory.Add(otherGroup.Key.Key, new List<ushort> { gradingPointGroup.Key.Key });
 								}
-								foreach (ITableItemGradingPointViewModel item4 in gradingPointGroupingViewModel2.GradingPointCollection)
+								foreach (ITableItemGradingPointViewModel groupMember in otherGroup.GradingPointCollection)
 								{
-									hashSet.Add(item4);
+									dependentPoints.Add(groupMember);
 								}
 							}
 						}
 						else
 						{
-							hashSet.Add(kindPositionGradingPointViewModel);
+							dependentPoints.Add(kindPositionGradingPointViewModel);
 						}
 					}
 				}
@@ -1235,12 +1235,12 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		}
 		// Mirror partners are taken from the single source point only, not from the other group
 		// members.
-		foreach (IGradingPointDependencyViewModel gradingPointDependencies2 in singleSourceGradingPoint.GradingPointDependenciesCollection)
+		foreach (IGradingPointDependencyViewModel dependency in singleSourceGradingPoint.GradingPointDependenciesCollection)
 		{
-			if (gradingPointDependencies2.Kind == GradingPointDependendyKind.Mirror && ((gradingPointDependencies2.Orientation != GradingPointDependencyOrientation.OnVerticalAxis) ? true : false) == isHorizontal)
+			if (dependency.Kind == GradingPointDependendyKind.Mirror && ((dependency.Orientation != GradingPointDependencyOrientation.OnVerticalAxis) ? true : false) == isHorizontal)
 			{
-				ITableItemGradingPointViewModel kindMirrorGradingPointMirroredViewModel = gradingPointDependencies2.KindMirrorGradingPointMirroredViewModel;
-				hashSet.Add(kindMirrorGradingPointMirroredViewModel);
+				ITableItemGradingPointViewModel kindMirrorGradingPointMirroredViewModel = dependency.KindMirrorGradingPointMirroredViewModel;
+				dependentPoints.Add(kindMirrorGradingPointMirroredViewModel);
 			}
 		}
 		IShapeSizeDataViewModel selectedShapeSizeDataViewModel = singleSourceGradingPoint.ShapeCollectionViewModel.GradingDataViewModel.SelectedShapeSizeDataViewModel;
@@ -1248,90 +1248,90 @@ internal class GradingPointBusinessForGrading : GradingPointBusinessBase, IGradi
 		{
 			if (singleSourceGradingPoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionXFixedAllSizes)
 			{
-				foreach (ITableItemGradingPointViewModel item5 in from gp in singleSourceGradingPoint.FabricPieceViewModel.GetGradingPoints()
+				foreach (ITableItemGradingPointViewModel fixedPoint in from gp in singleSourceGradingPoint.FabricPieceViewModel.GetGradingPoints()
 					where gp != singleSourceGradingPoint && gp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionXFixedAllSizes
 					select gp)
 				{
-					hashSet.Add(item5);
+					dependentPoints.Add(fixedPoint);
 				}
 			}
 		}
 		else if (singleSourceGradingPoint.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionYFixedAllSizes)
 		{
-			foreach (ITableItemGradingPointViewModel item6 in from gp in singleSourceGradingPoint.FabricPieceViewModel.GetGradingPoints()
+			foreach (ITableItemGradingPointViewModel fixedPoint in from gp in singleSourceGradingPoint.FabricPieceViewModel.GetGradingPoints()
 				where gp != singleSourceGradingPoint && gp.GetRefPositionInfoBaseVm(selectedShapeSizeDataViewModel).IsAbsolutePositionYFixedAllSizes
 				select gp)
 			{
-				hashSet.Add(item6);
+				dependentPoints.Add(fixedPoint);
 			}
 		}
-		FixedDirectionType fixedDirectionInCurrentSize = GetFixedDirectionInCurrentSize(singleSourceGradingPoint);
+		FixedDirectionType sourceFixedDirection = GetFixedDirectionInCurrentSize(singleSourceGradingPoint);
 		// Points whose fixed direction covers this axis all move together. If the source is fixed
 		// on this axis, every point fixed on the same axis (or on both) is added.
-		if (fixedDirectionInCurrentSize == FixedDirectionType.Both || fixedDirectionInCurrentSize == (isHorizontal ? FixedDirectionType.Horizontal : FixedDirectionType.Vertical))
+		if (sourceFixedDirection == FixedDirectionType.Both || sourceFixedDirection == (isHorizontal ? FixedDirectionType.Horizontal : FixedDirectionType.Vertical))
 		{
 			foreach (ITableItemGradingPointViewModel gradingPoint in singleSourceGradingPoint.FabricPieceViewModel.GetGradingPoints())
 			{
-				FixedDirectionType fixedDirectionInCurrentSize2 = GetFixedDirectionInCurrentSize(gradingPoint);
-				if (fixedDirectionInCurrentSize2 == FixedDirectionType.Both || fixedDirectionInCurrentSize2 == (isHorizontal ? FixedDirectionType.Horizontal : FixedDirectionType.Vertical))
+				FixedDirectionType pointFixedDirection = GetFixedDirectionInCurrentSize(gradingPoint);
+				if (pointFixedDirection == FixedDirectionType.Both || pointFixedDirection == (isHorizontal ? FixedDirectionType.Horizontal : FixedDirectionType.Vertical))
 				{
-					hashSet.Add(gradingPoint);
+					dependentPoints.Add(gradingPoint);
 				}
 			}
 		}
 		if (gradingPointGroup != null)
 		{
-			bool value;
+			bool hasInternalDependency;
 			// The internal-dependency result is cached per group key for this walk, because
 			// HasGroupInternalDependency runs a full closure for each member.
 			if (internalGroupingDependency.ContainsKey(gradingPointGroup.Key.Key))
 			{
-				value = internalGroupingDependency[gradingPointGroup.Key.Key];
+				hasInternalDependency = internalGroupingDependency[gradingPointGroup.Key.Key];
 			}
 			else
 			{
-				value = HasGroupInternalDependency(gradingPointGroup, isHorizontal);
-				internalGroupingDependency.Add(gradingPointGroup.Key.Key, value);
+				hasInternalDependency = HasGroupInternalDependency(gradingPointGroup, isHorizontal);
+				internalGroupingDependency.Add(gradingPointGroup.Key.Key, hasInternalDependency);
 			}
-			if (value)
+			if (hasInternalDependency)
 			{
-				foreach (ITableItemGradingPointViewModel gradingPointViewModel in gradingPointGroup.GradingPointCollection)
+				foreach (ITableItemGradingPointViewModel groupMember in gradingPointGroup.GradingPointCollection)
 				{
-					hashSet.Add(gradingPointViewModel);
+					dependentPoints.Add(groupMember);
 				}
 			}
 		}
 		// This is a snapshot. Points added below must not change the set being enumerated.
-		IEnumerable<ITableItemGradingPointViewModel> enumerable = from gp in hashSet.ToList()
+		IEnumerable<ITableItemGradingPointViewModel> groupedPoints = from gp in dependentPoints.ToList()
 			where gp.IsGrouped
 			select gp;
-		foreach (ITableItemGradingPointViewModel item7 in enumerable)
+		foreach (ITableItemGradingPointViewModel groupedPoint in groupedPoints)
 		{
-			ITableItemGradingPointGroupingViewModel gradingPointGroupingViewModel2 = item7.GetGradingPointGroupingViewModel();
-			if (gradingPointGroupingViewModel2 == null)
+			ITableItemGradingPointGroupingViewModel pointGroup = groupedPoint.GetGradingPointGroupingViewModel();
+			if (pointGroup == null)
 			{
 				continue;
 			}
 			// A group member is pulled in when its relative group position on this axis equals
 			// that of a dependent member in any size, within 1e-7. Example: two members at 0.25 of
 			// the group width in some size are kept together.
-			foreach (IShapeSizeDataViewModel shapeSizeCollection in item7.ShapeCollectionViewModel.ShapeSizeCollection)
+			foreach (IShapeSizeDataViewModel shapeSize in groupedPoint.ShapeCollectionViewModel.ShapeSizeCollection)
 			{
-				double val = (isHorizontal ? item7.GetRefPositionInfoBaseVm(shapeSizeCollection).GroupPositionInPercentage.X : item7.GetRefPositionInfoBaseVm(shapeSizeCollection).GroupPositionInPercentage.Y);
-				foreach (ITableItemGradingPointViewModel gradingPointViewModel2 in gradingPointGroupingViewModel2.GradingPointCollection)
+				double groupPosition = (isHorizontal ? groupedPoint.GetRefPositionInfoBaseVm(shapeSize).GroupPositionInPercentage.X : groupedPoint.GetRefPositionInfoBaseVm(shapeSize).GroupPositionInPercentage.Y);
+				foreach (ITableItemGradingPointViewModel otherMember in pointGroup.GradingPointCollection)
 				{
-					if (gradingPointViewModel2 != item7 && !hashSet.Contains(gradingPointViewModel2))
+					if (otherMember != groupedPoint && !dependentPoints.Contains(otherMember))
 					{
-						double val2 = (isHorizontal ? gradingPointViewModel2.GetRefPositionInfoBaseVm(shapeSizeCollection).GroupPositionInPercentage.X : gradingPointViewModel2.GetRefPositionInfoBaseVm(shapeSizeCollection).GroupPositionInPercentage.Y);
-						if (Math.Abs(val - val2) < 1E-07)
+						double memberGroupPosition = (isHorizontal ? otherMember.GetRefPositionInfoBaseVm(shapeSize).GroupPositionInPercentage.X : otherMember.GetRefPositionInfoBaseVm(shapeSize).GroupPositionInPercentage.Y);
+						if (Math.Abs(groupPosition - memberGroupPosition) < 1E-07)
 						{
-							hashSet.Add(gradingPointViewModel2);
+							dependentPoints.Add(otherMember);
 						}
 					}
 				}
 			}
 		}
-		return hashSet;
+		return dependentPoints;
 	}
 
 	/// <summary>
