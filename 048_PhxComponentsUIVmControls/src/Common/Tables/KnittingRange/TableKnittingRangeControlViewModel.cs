@@ -1835,14 +1835,14 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             return list.OfType<TableItemKnittingRangeWrapperViewModel>().All(itm => itm.ItemViewModel.IsSubItem);
         }
 
-        private static bool OnAddSubItemCommandCanExecute(IEnumerable obj)
+        private static bool OnAddSubItemCommandCanExecute(IEnumerable selectedItems)
         {
-            return GetContextMenuItem(obj) != null;
+            return GetContextMenuItem(selectedItems) != null;
         }
 
-        private void OnAddSubItemCommandExecute(IEnumerable obj)
+        private void OnAddSubItemCommandExecute(IEnumerable selectedItems)
         {
-            TableItemKnittingRangeWrapperViewModel theRow = GetContextMenuItem(obj);
+            TableItemKnittingRangeWrapperViewModel theRow = GetContextMenuItem(selectedItems);
             if (theRow != null)
             {
                 if (theRow.ItemViewModel.IsSubItem)
@@ -1861,15 +1861,15 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             }
         }
 
-        private static bool OnCombineKnittingRangesCommandCanExecute(IList obj)
+        private static bool OnCombineKnittingRangesCommandCanExecute(IList selectedItems)
         {
-            List<TableItemKnittingRangeWrapperViewModel> items = obj.OfType<TableItemKnittingRangeWrapperViewModel>().ToList();
+            List<TableItemKnittingRangeWrapperViewModel> items = selectedItems.OfType<TableItemKnittingRangeWrapperViewModel>().ToList();
             return items.Count > 1;
         }
 
-        private void OnCombineKnittingRangesCommandExecute(IList obj)
+        private void OnCombineKnittingRangesCommandExecute(IList selectedItems)
         {
-            List<TableItemKnittingRangeWrapperViewModel> items = obj.OfType<TableItemKnittingRangeWrapperViewModel>().ToList();
+            List<TableItemKnittingRangeWrapperViewModel> items = selectedItems.OfType<TableItemKnittingRangeWrapperViewModel>().ToList();
             // Combining needs at least two rows. This repeats the CanExecute rule for callers that
             // execute directly.
             if (items.Count < 2)
@@ -2584,44 +2584,44 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
         /// elsewhere. Colours and knitting elements use the helper checks; table items react only
         /// to a TableItem pick.
         /// </summary>
-        private static void PickAdditionalYarnColor1(PickUpType pickUpType, object obj)
+        private static void PickAdditionalYarnColor1(PickUpType pickUpType, object row)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType))
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     GlobalStatusHelper.SetColorToGlobalStatus(kr.ItemViewModel.AdditionalYarnColor1ViewModel?.DataItem);
                 }
             }
         }
 
-        private static void PickAdditionalYarnColor2(PickUpType pickUpType, object obj)
+        private static void PickAdditionalYarnColor2(PickUpType pickUpType, object row)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType))
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     GlobalStatusHelper.SetColorToGlobalStatus(kr.ItemViewModel.AdditionalYarnColor2ViewModel?.DataItem);
                 }
             }
         }
 
-        private static void PickAdditionalYarnColor3(PickUpType pickUpType, object obj)
+        private static void PickAdditionalYarnColor3(PickUpType pickUpType, object row)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType))
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     GlobalStatusHelper.SetColorToGlobalStatus(kr.ItemViewModel.AdditionalYarnColor3ViewModel?.DataItem);
                 }
             }
         }
 
-        private static void PickCarriageSpeed(PickUpType pickUpType, object obj)
+        private static void PickCarriageSpeed(PickUpType pickUpType, object row)
         {
             if (pickUpType == PickUpType.TableItem)
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     GlobalStatusHelper.SetTableItemToGlobalStatus(kr.ItemViewModel.CarriageSpeedItemViewModel?.DataItem,
                         null);
@@ -2629,16 +2629,16 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             }
         }
 
-        private static void PickMachineSlow(PickUpType pickUpType, object obj)
+        private static void PickMachineSlow(PickUpType pickUpType, object row)
         {
             // Not used
         }
 
-        private static void PickColorArrangement(PickUpType pickUpType, object obj)
+        private static void PickColorArrangement(PickUpType pickUpType, object row)
         {
             if (GlobalStatusHelper.CanPickKnittingElement(pickUpType))
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     // This assumes the row always has a colour arrangement identifier; there is no
                     // null check as in the colour picks.
@@ -2649,11 +2649,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             }
         }
 
-        private static void PickFillingElement(PickUpType pickUpType, object obj)
+        private static void PickFillingElement(PickUpType pickUpType, object row)
         {
             if (GlobalStatusHelper.CanPickKnittingElement(pickUpType))
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     GlobalStatusHelper.SetKnittingActionToGlobalStatus(
                         kr.ItemViewModel.FillingKnittingActionIdentifierViewModel.KnittingActionViewModel,
@@ -2662,11 +2662,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             }
         }
 
-        private static void PickStitchLengthFront(PickUpType pickUpType, object obj)
+        private static void PickStitchLengthFront(PickUpType pickUpType, object row)
         {
             if (pickUpType == PickUpType.TableItem)
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     GlobalStatusHelper.SetTableItemToGlobalStatus(kr.ItemViewModel.StitchLengthFrontViewModel?.DataItem,
                         null);
@@ -2674,11 +2674,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             }
         }
 
-        private static void PickStitchLengthRear(PickUpType pickUpType, object obj)
+        private static void PickStitchLengthRear(PickUpType pickUpType, object row)
         {
             if (pickUpType == PickUpType.TableItem)
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     GlobalStatusHelper.SetTableItemToGlobalStatus(kr.ItemViewModel.StitchLengthRearViewModel?.DataItem,
                         null);
@@ -2686,11 +2686,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             }
         }
 
-        private static void PickTakeDownAuxiliary(PickUpType pickUpType, object obj)
+        private static void PickTakeDownAuxiliary(PickUpType pickUpType, object row)
         {
             if (pickUpType == PickUpType.TableItem)
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     GlobalStatusHelper.SetTableItemToGlobalStatus(kr.ItemViewModel.TakeDownAuxiliaryViewModel?.DataItem,
                         null);
@@ -2698,11 +2698,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
             }
         }
 
-        private static void PickTakeDownMain(PickUpType pickUpType, object obj)
+        private static void PickTakeDownMain(PickUpType pickUpType, object row)
         {
             if (pickUpType == PickUpType.TableItem)
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     GlobalStatusHelper.SetTableItemToGlobalStatus(kr.ItemViewModel.TakeDownMainViewModel?.DataItem,
                         null);
@@ -2711,11 +2711,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.KnittingRange
         }
 
         // ReSharper disable once UnusedParameter.Local
-        private static void PickYarnColor(PickUpType pickUpType, object obj)
+        private static void PickYarnColor(PickUpType pickUpType, object row)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType))
             {
-                if (obj is TableItemKnittingRangeWrapperViewModel kr)
+                if (row is TableItemKnittingRangeWrapperViewModel kr)
                 {
                     GlobalStatusHelper.SetColorToGlobalStatus(kr.ItemViewModel.YarnColorViewModel?.DataItem);
                 }
