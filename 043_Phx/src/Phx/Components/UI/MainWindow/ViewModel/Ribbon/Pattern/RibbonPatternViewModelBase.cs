@@ -1918,9 +1918,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.Ribbon.Pattern
            
         }
 
-        private bool OnCreateSintralFromTechnicAndSetModeCommandCanExecute(CreateSintralMode obj)
+        private bool OnCreateSintralFromTechnicAndSetModeCommandCanExecute(CreateSintralMode mode)
         {
-            return OnCreateSintralFromTechnicCommandCanExecute(obj);
+            return OnCreateSintralFromTechnicCommandCanExecute(mode);
         }
 
         private void OnCreateSintralFromTechnicAndSetModeCommandExecute(CreateSintralMode newCreateSintralMode)
