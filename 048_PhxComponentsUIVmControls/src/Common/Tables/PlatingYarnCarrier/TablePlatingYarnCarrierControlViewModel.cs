@@ -638,50 +638,50 @@ public class TablePlatingYarnCarrierControlViewModel : TableBaseControlViewModel
         }
     }
     
-    private static void PickYarnCarrierColor1(PickUpType pickUpType, object obj) {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingYarnCarrierWrapperViewModel item) {
+    private static void PickYarnCarrierColor1(PickUpType pickUpType, object row) {
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemPlatingYarnCarrierWrapperViewModel item) {
             PickYarnCarrierColor(item, item.PlatingColorItemViewModel.Color1ViewModel, item.TableItemPlatingYarnCarrierViewModel?.YarnCarrierColor1ViewModel);
         }
     }
     
-    private static void PickYarnCarrierColor2(PickUpType pickUpType, object obj) {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingYarnCarrierWrapperViewModel item) {
+    private static void PickYarnCarrierColor2(PickUpType pickUpType, object row) {
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemPlatingYarnCarrierWrapperViewModel item) {
             PickYarnCarrierColor(item, item.PlatingColorItemViewModel.Color2ViewModel, item.TableItemPlatingYarnCarrierViewModel?.YarnCarrierColor2ViewModel);
         }
     }
     
-    private static void PickYarnCarrierColor3(PickUpType pickUpType, object obj) {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingYarnCarrierWrapperViewModel item) {
+    private static void PickYarnCarrierColor3(PickUpType pickUpType, object row) {
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemPlatingYarnCarrierWrapperViewModel item) {
             PickYarnCarrierColor(item, item.PlatingColorItemViewModel.Color3ViewModel, item.TableItemPlatingYarnCarrierViewModel?.YarnCarrierColor3ViewModel);
         }
     }
 
-    private static void PickYarnCarrierColor4(PickUpType pickUpType, object obj) {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingYarnCarrierWrapperViewModel item) {
+    private static void PickYarnCarrierColor4(PickUpType pickUpType, object row) {
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemPlatingYarnCarrierWrapperViewModel item) {
             PickYarnCarrierColor(item, item.PlatingColorItemViewModel.Color4ViewModel, item.TableItemPlatingYarnCarrierViewModel?.YarnCarrierColor4ViewModel);
         }
     }
 
-    private static void PickYarnCarrierColor5(PickUpType pickUpType, object obj) {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingYarnCarrierWrapperViewModel item) {
+    private static void PickYarnCarrierColor5(PickUpType pickUpType, object row) {
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemPlatingYarnCarrierWrapperViewModel item) {
             PickYarnCarrierColor(item, item.PlatingColorItemViewModel.Color5ViewModel, item.TableItemPlatingYarnCarrierViewModel?.YarnCarrierColor5ViewModel);
         }
     }
 
-    private static void PickYarnCarrierColor6(PickUpType pickUpType, object obj) {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingYarnCarrierWrapperViewModel item) {
+    private static void PickYarnCarrierColor6(PickUpType pickUpType, object row) {
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemPlatingYarnCarrierWrapperViewModel item) {
             PickYarnCarrierColor(item, item.PlatingColorItemViewModel.Color6ViewModel, item.TableItemPlatingYarnCarrierViewModel?.YarnCarrierColor6ViewModel);
         }
     }
 
-    private static void PickYarnCarrierColor7(PickUpType pickUpType, object obj) {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingYarnCarrierWrapperViewModel item) {
+    private static void PickYarnCarrierColor7(PickUpType pickUpType, object row) {
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemPlatingYarnCarrierWrapperViewModel item) {
             PickYarnCarrierColor(item, item.PlatingColorItemViewModel.Color7ViewModel, item.TableItemPlatingYarnCarrierViewModel?.YarnCarrierColor7ViewModel);
         }
     }
 
-    private static void PickYarnCarrierColor8(PickUpType pickUpType, object obj) {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingYarnCarrierWrapperViewModel item) {
+    private static void PickYarnCarrierColor8(PickUpType pickUpType, object row) {
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemPlatingYarnCarrierWrapperViewModel item) {
             PickYarnCarrierColor(item, item.PlatingColorItemViewModel.Color8ViewModel, item.TableItemPlatingYarnCarrierViewModel?.YarnCarrierColor8ViewModel);
         }
     }
@@ -690,8 +690,8 @@ public class TablePlatingYarnCarrierControlViewModel : TableBaseControlViewModel
     /// A plating-colour row picks its plating colour. A yarn-carrier row picks the colour held by
     /// its carrier item.
     /// </summary>
-    private static void PickPlatingColor(PickUpType pickUpType, object obj) {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemPlatingYarnCarrierWrapperViewModel item) {
+    private static void PickPlatingColor(PickUpType pickUpType, object row) {
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemPlatingYarnCarrierWrapperViewModel item) {
             if (item.IsPlatingColorItem) {
                 GlobalStatusHelper.SetColorToGlobalStatus(item.PlatingColorItemViewModel.TableItemColorViewModel.DataItem);
             } else if(item.TableItemPlatingYarnCarrierViewModel != null){
