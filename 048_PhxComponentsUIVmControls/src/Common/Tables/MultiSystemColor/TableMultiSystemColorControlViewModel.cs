@@ -626,7 +626,7 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
 
         // Nothing is drawn unless the global status holds a color item under Color.
         // The selected-row update below still runs.
-        if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.Color, out object obj) && (obj is ITableItemRefColor globalStatusItem))
+        if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.Color, out object colorAttribute) && (colorAttribute is ITableItemRefColor globalStatusItem))
         {
             foreach (DataGridCellInfo cellInfo in SelectedDataGridCells)
             {
@@ -1012,12 +1012,12 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// Picks the color1 to global status
     /// </summary>
     /// <param name="pickUpType">Type of the pick up.</param>
-    /// <param name="obj">parameter from datagrid binding</param>
-    private void PickColor1(PickUpType pickUpType, object? obj)
+    /// <param name="row">parameter from datagrid binding</param>
+    private void PickColor1(PickUpType pickUpType, object? row)
     {
         // A slot is only picked if it has a color view model. The table-specific tag is set first
         // so DrawInTable in this table accepts the picked color.
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color1ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color1ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color1ViewModel.DataItem);
@@ -1028,10 +1028,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// Picks the color2 to global status
     /// </summary>
     /// <param name="pickUpType">Type of the pick up.</param>
-    /// <param name="obj">parameter from datagrid binding</param>
-    private void PickColor2(PickUpType pickUpType, object? obj)
+    /// <param name="row">parameter from datagrid binding</param>
+    private void PickColor2(PickUpType pickUpType, object? row)
     {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color2ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color2ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color2ViewModel.DataItem);
@@ -1042,10 +1042,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// Picks the color3 to global status
     /// </summary>
     /// <param name="pickUpType">Type of the pick up.</param>
-    /// <param name="obj">parameter from datagrid binding</param>
-    private void PickColor3(PickUpType pickUpType, object? obj)
+    /// <param name="row">parameter from datagrid binding</param>
+    private void PickColor3(PickUpType pickUpType, object? row)
     {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color3ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color3ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color3ViewModel.DataItem);
@@ -1056,10 +1056,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// Picks the color4 to global status
     /// </summary>
     /// <param name="pickUpType">Type of the pick up.</param>
-    /// <param name="obj">parameter from datagrid binding</param>
-    private void PickColor4(PickUpType pickUpType, object? obj)
+    /// <param name="row">parameter from datagrid binding</param>
+    private void PickColor4(PickUpType pickUpType, object? row)
     {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color4ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color4ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color4ViewModel.DataItem);
@@ -1070,10 +1070,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// Picks the color5 to global status
     /// </summary>
     /// <param name="pickUpType">Type of the pick up.</param>
-    /// <param name="obj">parameter from datagrid binding</param>
-    private void PickColor5(PickUpType pickUpType, object? obj)
+    /// <param name="row">parameter from datagrid binding</param>
+    private void PickColor5(PickUpType pickUpType, object? row)
     {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color5ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color5ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color5ViewModel.DataItem);
@@ -1084,10 +1084,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// Picks the color6 to global status
     /// </summary>
     /// <param name="pickUpType">Type of the pick up.</param>
-    /// <param name="obj">parameter from datagrid binding</param>
-    private void PickColor6(PickUpType pickUpType, object? obj)
+    /// <param name="row">parameter from datagrid binding</param>
+    private void PickColor6(PickUpType pickUpType, object? row)
     {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color6ViewModel: not null } item })
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemMultiSystemColorWrapperViewModel { ItemViewModel: { Color6ViewModel: not null } item })
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.Color6ViewModel.DataItem);
@@ -1098,10 +1098,10 @@ public class TableMultiSystemColorControlViewModel : TableBaseControlViewModel<I
     /// Picks the color item to global status
     /// </summary>
     /// <param name="pickUpType">Type of the pick up.</param>
-    /// <param name="obj">parameter from datagrid binding</param>
-    private void PickMultiSystemColor(PickUpType pickUpType, object? obj)
+    /// <param name="row">parameter from datagrid binding</param>
+    private void PickMultiSystemColor(PickUpType pickUpType, object? row)
     {
-        if (GlobalStatusHelper.CanPickColor(pickUpType) && obj is TableItemMultiSystemColorWrapperViewModel item)
+        if (GlobalStatusHelper.CanPickColor(pickUpType) && row is TableItemMultiSystemColorWrapperViewModel item)
         {
             GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.TableMultiSystemColors;
             GlobalStatusHelper.SetColorToGlobalStatus(item.ItemViewModel.TableItemColorViewModel.DataItem);
