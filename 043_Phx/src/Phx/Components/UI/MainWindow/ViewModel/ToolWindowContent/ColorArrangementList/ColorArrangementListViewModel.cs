@@ -520,24 +520,24 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangem
         /// <summary>
         /// Marks the menu item as checked when the current sort uses the name property.
         /// </summary>
-        private bool CanExecuteOnOrderByNameCommand(object obj) {
-            if (obj is ICheckableCommandParameter cmd) {
+        private bool CanExecuteOnOrderByNameCommand(object commandParameter) {
+            if (commandParameter is ICheckableCommandParameter cmd) {
                 cmd.IsChecked = KnittingElementListCollectionView.SortDescriptions.Any(itm => itm.PropertyName == (Property.NameOf(() => selectedKnittingElement.ColorArrangementViewModelBase.Name)));
                 cmd.Handled = true;
             }
             return true;
         }
 
-        private bool CanExecuteOnOrderByEditTimeCommand(object obj) {
-            if (obj is ICheckableCommandParameter cmd) {
+        private bool CanExecuteOnOrderByEditTimeCommand(object commandParameter) {
+            if (commandParameter is ICheckableCommandParameter cmd) {
                 cmd.IsChecked = KnittingElementListCollectionView.SortDescriptions.Any(itm => itm.PropertyName == (Property.NameOf(() => selectedKnittingElement.LastModifyDateTime)));
                 cmd.Handled = true;
             }
             return true;
         }
 
-        private bool CanExecuteOnOrderByUserDefinedCommand(object obj) {
-            if (obj is ICheckableCommandParameter cmd) {
+        private bool CanExecuteOnOrderByUserDefinedCommand(object commandParameter) {
+            if (commandParameter is ICheckableCommandParameter cmd) {
                 cmd.IsChecked = KnittingElementListCollectionView.SortDescriptions.Any(itm => itm.PropertyName == (Property.NameOf(() => selectedKnittingElement.ColorArrangementLocalViewModel.MetaDataViewModel.SortIndexForToolWindowsInProject)));
                 cmd.Handled = true;
             }
@@ -1042,9 +1042,9 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ColorArrangem
             ShowNameInToolTip = !ShowNameInToolTip;
         }
 
-        private bool OnShowUsagesCommandCanExecute(ColorArrangementItemWrapperViewModel obj) {
+        private bool OnShowUsagesCommandCanExecute(ColorArrangementItemWrapperViewModel colorArrangementItem) {
             // Only entries that are referenced somewhere have usages to list.
-            return obj != null && obj.ColorArrangementViewModelBase.IsReferenced;
+            return colorArrangementItem != null && colorArrangementItem.ColorArrangementViewModelBase.IsReferenced;
         }
 
         private void OnShowUsagesCommandExecute(ColorArrangementItemWrapperViewModel parameter) {
