@@ -772,11 +772,11 @@ namespace Phx.Components.Business
                 int maxLength = Math.Max(source.Length, transformed.Length);
                 for (int r = maxLength - 1; r >= 0; r--)
                 {
-                    BitArray array1 = source.Length > r ? source[r] : null;
-                    int count1 = array1?.Count ?? 0;
-                    BitArray array2 = transformed.Length > r ? transformed[r] : null;
-                    int count2 = array2?.Count ?? 0;
-                    int count = Math.Max(count1, count2);
+                    BitArray sourceRow = source.Length > r ? source[r] : null;
+                    int sourceCount = sourceRow?.Count ?? 0;
+                    BitArray transformedRow = transformed.Length > r ? transformed[r] : null;
+                    int transformedCount = transformedRow?.Count ?? 0;
+                    int count = Math.Max(sourceCount, transformedCount);
                     if (r == maxLength - 1)
                     {
                         sb.Append("   ");
@@ -800,17 +800,17 @@ namespace Phx.Components.Business
                     sb.Append($"{r,2}:");
                     for (int c = 0; c < count; c++)
                     {
-                        if (c < count1 && c < count2)
+                        if (c < sourceCount && c < transformedCount)
                         {
-                            if (array1 != null && array1[c] && array2 != null && array2[c])
+                            if (sourceRow != null && sourceRow[c] && transformedRow != null && transformedRow[c])
                             {
                                 sb.Append("+");
                             }
-                            else if (array1 != null && array1[c])
+                            else if (sourceRow != null && sourceRow[c])
                             {
                                 sb.Append("-");
                             }
-                            else if (array2 != null && array2[c])
+                            else if (transformedRow != null && transformedRow[c])
                             {
                                 sb.Append("|");
                             }
@@ -821,8 +821,8 @@ namespace Phx.Components.Business
                         }
                         else
                         {
-                            if (c < count1) sb.Append("-");
-                            else if (c < count2) sb.Append("|");
+                            if (c < sourceCount) sb.Append("-");
+                            else if (c < transformedCount) sb.Append("|");
                         }
                     }
                     sb.AppendLine();
