@@ -507,12 +507,12 @@ namespace Phx.Components.Native.Drawing
         }
 
         [SpecialName]
-        protected virtual void raise_PropertyChanged(object value0, PropertyChangedEventArgs value1)
+        protected virtual void raise_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Copying to a local keeps a concurrent unsubscribe from nulling the handler between
             // the check and the call.
             PropertyChangedEventHandler handler = onPropertyChanged;
-            handler?.Invoke(value0, value1);
+            handler?.Invoke(sender, e);
         }
         #endregion
 
@@ -539,11 +539,11 @@ namespace Phx.Components.Native.Drawing
 
         [SpecialName]
         protected virtual void raise_CloudOfPointsChanged(
-            object value0,
-            EventArgs value1)
+            object sender,
+            EventArgs e)
         {
             EventHandler handler = onCloudOfPointsChanged;
-            handler?.Invoke(value0, value1);
+            handler?.Invoke(sender, e);
         }
 
         #endregion Event CloudOfPointsChanged
@@ -573,10 +573,10 @@ namespace Phx.Components.Native.Drawing
         }
 
         [SpecialName]
-        protected virtual void raise_DrawingPropertyChanged(object value0, Drawing2PropertyKind value1)
+        protected virtual void raise_DrawingPropertyChanged(object sender, Drawing2PropertyKind propertyKind)
         {
             EventHandler<Drawing2PropertyKind> handler = onDrawingPropertyChanged;
-            handler?.Invoke(value0, value1);
+            handler?.Invoke(sender, propertyKind);
         }
 
         #endregion Event DrawingParameterChanged
