@@ -195,7 +195,7 @@ namespace Cps.Scripting
       IKnittingActionFolderViewModel actionFolderViewModel = parentViewModel.RepositoryCollectionViewModel.Folders.FirstOrDefault(e => e.Id == ConstantId.StartVisibleRootFolderId);
       if (actionFolderViewModel == null)
         return false;
-      bool flag1 = false;
+      bool startKeFound = false;
       UnionKeKeyOrId keyOrId = new UnionKeKeyOrId();
       // Only elements in the direct subfolders of the start root folder are searched. The loop
       // does not stop at a match, so when several elements share the name, the last one wins.
@@ -205,12 +205,12 @@ namespace Cps.Scripting
         {
           if (elementViewModel.Name.Equals(startKeName))
           {
-            flag1 = true;
+            startKeFound = true;
             keyOrId = elementViewModel.KeyOrId;
           }
         }
       }
-      if (!flag1)
+      if (!startKeFound)
       {
         Console.WriteLine("Possible Start-KEs:");
         foreach (IKnittingActionFolderViewModel actionFolderViewModel2 in actionFolderViewModel.SubFolders)
@@ -294,11 +294,11 @@ namespace Cps.Scripting
       // The palette is capped at 32 colors. If userColorsCount is 0, the distinct image color
       // count is used; otherwise the smaller of the two. Example: 50 distinct colors with 0 gives
       // 32, with 10 gives 10; 5 distinct colors with 10 gives 5.
-      int num1 = Math.Min(colorSet.Count, 32);
-      int num2 = userColorsCount == 0 ? num1 : Math.Min(userColorsCount, num1);
+      int paletteLimit = Math.Min(colorSet.Count, 32);
+      int colorCount = userColorsCount == 0 ? paletteLimit : Math.Min(userColorsCount, paletteLimit);
       itm1.MarkContentKind = MarkContentKind.PatternElement;
-      // The import reduces the picture to num2 colors using standard reduction.
-      IPatternElementData element = DependencyInjectionFactory.GetInstance<IImageImport>().GetAutoCreatePatternElementFromFile(imageFilename, num2, Phx.Components.Business.Type.ReductionTechnique.StandardReduction, false, refColor);
+      // The import reduces the picture to colorCount colors using standard reduction.
+      IPatternElementData element = DependencyInjectionFactory.GetInstance<IImageImport>().GetAutoCreatePatternElementFromFile(imageFilename, colorCount, Phx.Components.Business.Type.ReductionTechnique.StandardReduction, false, refColor);
       IPatternElementData del;
       // Localizing adds the element to the project's pattern element collection. The key of the
       // localized element (del), not the imported one, is what the marking must reference.
@@ -350,9 +350,9 @@ namespace Cps.Scripting
         return (IShapeElementAutomation) null;
       }
       // With more than one size, only a warning is printed; the lookup itself still proceeds.
-      int num = this.ShapeCollectionViewModel.ShapeSizeCollection.Count<IShapeSizeDataViewModel>();
-      if (num > 1)
-        Console.WriteLine($"The GradingShape contains {num} sizes. Not all API-Functions support this");
+      int sizeCount = this.ShapeCollectionViewModel.ShapeSizeCollection.Count<IShapeSizeDataViewModel>();
+      if (sizeCount > 1)
+        Console.WriteLine($"The GradingShape contains {sizeCount} sizes. Not all API-Functions support this");
       IShapeElementDataViewModel itm3 = null;
       foreach (ISingleShapeDataViewModel dataViewModel in itm1.GetSingleShapeViewModels())
       {
