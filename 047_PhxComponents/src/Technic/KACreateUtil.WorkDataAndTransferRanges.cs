@@ -193,8 +193,8 @@ public partial class KACreateUtil : IKACreateUtil
         int index = (int)visualRow;
         if ((int)visualRow >= this.aTransferkey.Count)
         {
-            int num = index - this.aTransferkey.Count + 1;
-            for (int index1 = 0; index1 < num; ++index1)
+            int missingCount = index - this.aTransferkey.Count + 1;
+            for (int index1 = 0; index1 < missingCount; ++index1)
                 this.aTransferkey.Add((IRowData)null);
         }
         if (this.aTransferkey[index] == null && hasInsertIfNotPresent)
@@ -235,8 +235,8 @@ public partial class KACreateUtil : IKACreateUtil
                 return false;
 
             // wenn die Keyform nicht aber der Transfer in der LUT innerhalb der Form war, dann können wir den Transfer aus ihrer Spalte kriegen
-            if (idRow?.VisualRowNumber is int num)
-                iRowDataStructT = this.GetLastVisualRowTransferKey((uint)num, false);
+            if (idRow?.VisualRowNumber is int visualRowNumber)
+                iRowDataStructT = this.GetLastVisualRowTransferKey((uint)visualRowNumber, false);
 
             if (iRowDataStructT == null)
                 return false;
@@ -248,9 +248,9 @@ public partial class KACreateUtil : IKACreateUtil
                 return false;
             }
         }
-        uint num1 = uint.MaxValue;
+        uint borderRowIndex = uint.MaxValue;
         if (iRowDataSearchBorder != null)
-            num1 = (uint)iRowDataSearchBorder.RowIndex;
+            borderRowIndex = (uint)iRowDataSearchBorder.RowIndex;
 
         var presetUidrow = searchSettings.PresetUidRows.First();
         iRowDataStructT = presetUidrow.Item1;
@@ -258,9 +258,9 @@ public partial class KACreateUtil : IKACreateUtil
         this.CheckKeyForMaIntersection(iRowDataStructT.RowId, ka, this.dictTransferRanges, out value);
         if (value != null)
         {
-            if (num1 != uint.MaxValue)
+            if (borderRowIndex != uint.MaxValue)
             {
-                if ((long)num1 < presetUidrow.Item1.RowIndex)
+                if ((long)borderRowIndex < presetUidrow.Item1.RowIndex)
                     return true;
             }
             else
