@@ -556,14 +556,14 @@ namespace Phx.Components.Technic
             if (this.VisualRowsVisualRowNumber == null)
                 return false;
             // Stored visual row numbers are 1-based, while vRow is 0-based.
-            int num = vRow + 1;
+            int storedRowNumber = vRow + 1;
             int tileNumberlocal = -1;
             int vRowIndexlocal = -1;
             // Tiles are searched in parallel and the first hit stops the loop; if several tiles
             // hold the number, which tile wins is not fixed.
             Parallel.For(0, this.NumberTiles, (i, state) =>
             {
-                var index = Array.FindIndex(this.VisualRowsVisualRowNumber[i], (k) => k == num);
+                var index = Array.FindIndex(this.VisualRowsVisualRowNumber[i], (k) => k == storedRowNumber);
                 if (-1 != index)
                 {
                     tileNumberlocal = i;
@@ -622,8 +622,8 @@ namespace Phx.Components.Technic
                 if (this.VisualRowsVisualRowNumber == null)
                     return false;
                 // Stored visual row numbers are 1-based, so vRowIndex 0 looks for number 1.
-                int num = vRowIndex + 1;
-                int index = Array.FindIndex(this.VisualRowsVisualRowNumber[tileNumber], (k) => k == num);
+                int storedRowNumber = vRowIndex + 1;
+                int index = Array.FindIndex(this.VisualRowsVisualRowNumber[tileNumber], (k) => k == storedRowNumber);
                 if (-1 != index)
                 {
                     vRowIndexOut = index;
@@ -789,14 +789,14 @@ namespace Phx.Components.Technic
             nRowCount = (-1 == nRowCount)? this.NumberVisualRows : nRowCount;
             for (int visRow = 0; visRow < nRowCount; visRow++)
             {
-                int num = this.VisualRowRowsCount[firstDesignTileTileNumber][visRow];
+                int technicRowCount = this.VisualRowRowsCount[firstDesignTileTileNumber][visRow];
 
-                if (num > 0)
+                if (technicRowCount > 0)
                 {
                     var techRowId = 0;
                     var restoreOutcomment = true;
                     Dictionary<int, PhxSpan<int>> dictConnection = new Dictionary<int, PhxSpan<int>>();
-                    this._keVisualRowState[firstDesignTileTileNumber][visRow] = new byte[num];
+                    this._keVisualRowState[firstDesignTileTileNumber][visRow] = new byte[technicRowCount];
 
                     techRowId = this._visualRowTechnicRowId[firstDesignTileTileNumber][visRow];
                     int executeIndex = -1;
@@ -807,11 +807,11 @@ namespace Phx.Components.Technic
                     if (-1 != firstRowIndex && -1 != lastRowIndex && null != rowList)
                         eIndex = Array.FindIndex(rowList, j => j.RowIndex == techRowId);
                     int j = 0;
-                    // j counts the accepted rows of this visual row and stops at num; tile rows
+                    // j counts the accepted rows of this visual row and stops at technicRowCount; tile rows
                     // that do not match the next expected row index are skipped without moving j.
                     for (int i = techRowId; i - firstDesignTilePlaceInTile < technicElementRows.Length; i++)
                     {
-                        if (j >= num)
+                        if (j >= technicRowCount)
                             break;
                         else
                         if (-1 != firstRowIndex && -1 != lastRowIndex && null != rowList)
