@@ -179,15 +179,15 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 						if (drawingBusinessMultiCopyViewModel2.NumberOfCopies > 2)
 						{
 							IDrawingNdAreaMultiCopyViewModel drawingBusinessMultiCopyViewModel3 = this.DrawingBusinessMultiCopyViewModel;
-							int num2 = drawingBusinessMultiCopyViewModel3.NumberOfCopies;
-							drawingBusinessMultiCopyViewModel3.NumberOfCopies = num2 - 1;
+							int copyCount = drawingBusinessMultiCopyViewModel3.NumberOfCopies;
+							drawingBusinessMultiCopyViewModel3.NumberOfCopies = copyCount - 1;
 						}
 					}
 					else
 					{
 						IDrawingNdAreaMultiCopyViewModel drawingBusinessMultiCopyViewModel = this.DrawingBusinessMultiCopyViewModel;
-						int num2 = drawingBusinessMultiCopyViewModel.NumberOfCopies;
-						drawingBusinessMultiCopyViewModel.NumberOfCopies = num2 + 1;
+						int copyCount = drawingBusinessMultiCopyViewModel.NumberOfCopies;
+						drawingBusinessMultiCopyViewModel.NumberOfCopies = copyCount + 1;
 					}
 					// Tab is always marked handled, so keyboard focus does not move away while the
 					// tool is active.
@@ -270,11 +270,11 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 			{
 				return true;
 			}
-			bool flag;
+			bool isDesignFilterStateActive;
 			// In a design view the preview also follows when the design filter state is the active
 			// state data.
-			flag = (this.DrawingViewViewModelBase is DesignViewViewModel designViewViewModel) && designViewViewModel.DesignStateData.DesignFilterState == this.DrawingBusinessViewModel.CurrentActiveStateData;
-			if (this.WorkingMode == WorkingModeKind.Finalized && (this.DrawingViewViewModelBase.StateData == this.DrawingBusinessViewModel.CurrentActiveStateData || flag))
+			isDesignFilterStateActive = (this.DrawingViewViewModelBase is DesignViewViewModel designViewViewModel) && designViewViewModel.DesignStateData.DesignFilterState == this.DrawingBusinessViewModel.CurrentActiveStateData;
+			if (this.WorkingMode == WorkingModeKind.Finalized && (this.DrawingViewViewModelBase.StateData == this.DrawingBusinessViewModel.CurrentActiveStateData || isDesignFilterStateActive))
 			{
 				Position<int> rowColumnIndex = this.GetActionedRowColumnIndexWithoutHotspot();
 				this.DrawingBusinessNdAreaViewModel.AddTemporaryGrasper(ref rowColumnIndex);
@@ -380,8 +380,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 			{
 				// When the element comes from a selection, the height is taken from the element. A
 				// zero width becomes 1 so the copies still step sideways.
-				int num = ((this.DrawingBusinessMultiCopyViewModel.Offset.Width == 0) ? 1 : this.DrawingBusinessMultiCopyViewModel.Offset.Width);
-				this.DrawingBusinessMultiCopyViewModel.Offset = new Dimension<int>(num, this.DrawingBusinessMultiCopyViewModel.SizeOfDrawingElement.Height);
+				int offsetWidth = ((this.DrawingBusinessMultiCopyViewModel.Offset.Width == 0) ? 1 : this.DrawingBusinessMultiCopyViewModel.Offset.Width);
+				this.DrawingBusinessMultiCopyViewModel.Offset = new Dimension<int>(offsetWidth, this.DrawingBusinessMultiCopyViewModel.SizeOfDrawingElement.Height);
 			}
 			else if (this.LastSizeOfDrawingElement != this.DrawingBusinessMultiCopyViewModel.SizeOfDrawingElement)
 			{
