@@ -331,27 +331,27 @@ namespace Phx.Components.Native.Drawing
 				// With no graspers a 1-by-1 placeholder matrix is built natively; if construction
 				// throws, the finally frees the raw allocation, and if allocation fails the matrix
 				// is null.
-				CHitPointMatrix* ptr = (CHitPointMatrix*)Module1.@new(48uL);
+				CHitPointMatrix* matrixMemory = (CHitPointMatrix*)Module1.@new(48uL);
 				CHitPointMatrix* hitPoints;
-				bool flag = false;
+				bool isConstructed = false;
 				try
 				{
-					if (ptr != null)
+					if (matrixMemory != null)
 					{
-						hitPoints = Module1.wh(ptr, 1, 1, HitPointMatrixProvider.HPMP_CLOUD_OF_POINTS_ELEMENT);
-						flag = true;
+						hitPoints = Module1.wh(matrixMemory, 1, 1, HitPointMatrixProvider.HPMP_CLOUD_OF_POINTS_ELEMENT);
+						isConstructed = true;
 					}
 					else
 					{
 						hitPoints = null;
-						flag = true;
+						isConstructed = true;
 					}
 				}
 				finally
 				{
-					if (!flag)
+					if (!isConstructed)
 					{
-						Module1.delete(ptr, 48uL);
+						Module1.delete(matrixMemory, 48uL);
 					}
 				}
 				InitKwLayerInMatrix(hitPoints);
