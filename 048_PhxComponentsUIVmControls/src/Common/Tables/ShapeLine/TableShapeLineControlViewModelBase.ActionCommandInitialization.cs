@@ -232,7 +232,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 doc.Save(s);
 
                 // ToArray copies only the bytes written to the stream.
-                var array = s.ToArray();
+                var xmlBytes = s.ToArray();
 
                 // clear clipboard
                 Clipboard.Clear();
@@ -242,7 +242,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
                 {
                     // The data is stored under the custom format name, which the paste side must
                     // use to find it.
-                    Clipboard.SetData(CopyPasteFormatString, array);
+                    Clipboard.SetData(CopyPasteFormatString, xmlBytes);
                 }
                 catch
                 {
