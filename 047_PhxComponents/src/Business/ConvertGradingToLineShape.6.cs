@@ -554,13 +554,13 @@ namespace Phx.Components.Business {
                 // Control dimensions that ended on an original main-line grading point are moved
                 // to its start-line duplicate.
                 foreach (var item in duplicatedGradingPoints) {
-                    foreach (var item2 in shapeCollection.Grading.TableControlDimensioning) {
-                        if (item2.StartGradingPointKey.Key == item.Key.Key) {
-                            item2.StartGradingPointKey = duplicatedGradingPoints[item2.StartGradingPointKey];
+                    foreach (var controlDimension in shapeCollection.Grading.TableControlDimensioning) {
+                        if (controlDimension.StartGradingPointKey.Key == item.Key.Key) {
+                            controlDimension.StartGradingPointKey = duplicatedGradingPoints[controlDimension.StartGradingPointKey];
                         }
 
-                        if (item2.EndGradingPointKey.Key == item.Key.Key) {
-                            item2.EndGradingPointKey = duplicatedGradingPoints[item2.EndGradingPointKey];
+                        if (controlDimension.EndGradingPointKey.Key == item.Key.Key) {
+                            controlDimension.EndGradingPointKey = duplicatedGradingPoints[controlDimension.EndGradingPointKey];
                         }
                     }
                 }
