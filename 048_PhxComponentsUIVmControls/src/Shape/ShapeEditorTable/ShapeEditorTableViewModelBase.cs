@@ -298,9 +298,9 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeEditorTable
             }
         }
 
-        private Boolean OnOpenShapeElementPropertiesCommandCanExecute(ShapeElementWrapperViewModel obj)
+        private Boolean OnOpenShapeElementPropertiesCommandCanExecute(ShapeElementWrapperViewModel shapeElementWrapperViewModel)
         {
-            return (obj?.ShapeElementDataViewModel != null) && (obj.ShapeElementDataViewModel.ShapeElementType != ShapeElementType.Base);
+            return (shapeElementWrapperViewModel?.ShapeElementDataViewModel != null) && (shapeElementWrapperViewModel.ShapeElementDataViewModel.ShapeElementType != ShapeElementType.Base);
         }
 
         private void OnOpenShapeElementPropertiesCommandExecute(ShapeElementWrapperViewModel shapeElementWrapperViewModel)
@@ -310,9 +310,9 @@ namespace Phx.Components.UI.VmControls.Shape.ShapeEditorTable
             DependencyInjectionFactory.GetInstance<IApplicationService>().ToolWindowManagerService.ToolWindowShapeElementPropertyViewModel.Show();
         }
 
-        private Boolean OnRenameShapeElementCommandCanExecute(ShapeElementWrapperViewModel obj)
+        private Boolean OnRenameShapeElementCommandCanExecute(ShapeElementWrapperViewModel shapeElementWrapperViewModel)
         {
-            return (obj?.ShapeElementDataViewModel != null) && (obj.ShapeElementDataViewModel.ShapeElementType != ShapeElementType.Base);
+            return (shapeElementWrapperViewModel?.ShapeElementDataViewModel != null) && (shapeElementWrapperViewModel.ShapeElementDataViewModel.ShapeElementType != ShapeElementType.Base);
         }
 
         private void OnRenameShapeElementCommandExecute(ShapeElementWrapperViewModel shapeElementWrapperViewModel)
