@@ -96,8 +96,8 @@ internal partial class ProcessingOfOneRow
                     // Holds the ErrorParam text for the one-time warning below. It is set only
                     // when the preferred side lacks the type that the direction needs, so an empty
                     // text never reaches the message.
-                    string text = "";
-                    bool flag = false;
+                    string missingTypeText = "";
+                    bool isSidePreferenceDropped = false;
                     if (rEasonFordetemineSide == ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorFront)
                     {
                         // On the front side, direction 1 needs type 4 and any other direction
@@ -108,16 +108,16 @@ internal partial class ProcessingOfOneRow
                         {
                             if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[4])
                             {
-                                text = "3B v";
+                                missingTypeText = "3B v";
                                 rEasonFordetemineSide = ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorBothSidePossible;
-                                flag = true;
+                                isSidePreferenceDropped = true;
                             }
                         }
                         else if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableFront[3])
                         {
-                            text = "3A v";
+                            missingTypeText = "3A v";
                             rEasonFordetemineSide = ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorBothSidePossible;
-                            flag = true;
+                            isSidePreferenceDropped = true;
                         }
                     }
                     else if (rEasonFordetemineSide == ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorRear)
@@ -129,21 +129,21 @@ internal partial class ProcessingOfOneRow
                         {
                             if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[3])
                             {
-                                text = "3A ^";
+                                missingTypeText = "3A ^";
                                 rEasonFordetemineSide = ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorBothSidePossible;
-                                flag = true;
+                                isSidePreferenceDropped = true;
                             }
                         }
                         else if (!globAccessor.PuStrokeGeneration.PresserFootCarriageConfiguration.PresserFootTypeAvailableRear[4])
                         {
-                            text = "3B ^";
+                            missingTypeText = "3B ^";
                             rEasonFordetemineSide = ProcessingOfOneRow.SystemSideForPresserfootTypeDeflector.SystemSideDeflectorBothSidePossible;
-                            flag = true;
+                            isSidePreferenceDropped = true;
                         }
                     }
                     // This warning is also shown once per run, under the same shared lock, and
                     // carries the side text set above as its parameter.
-                    if (flag)
+                    if (isSidePreferenceDropped)
                     {
                         lock (globAccessor.PuStrokeGeneration.AlreadyDisplayedWarnings)
                         {
@@ -152,7 +152,7 @@ internal partial class ProcessingOfOneRow
                                 ProcessingAndErrorState processingAndErrorState = new ProcessingAndErrorState();
                                 processingAndErrorState.ErrorNumber = ProcessUnitStrokeGenerationMessageKind.STG_PresserfootTypeOnSideNotAvailable;
                                 processingAndErrorState.RowId = request.RowId;
-                                processingAndErrorState.ErrorParam = text;
+                                processingAndErrorState.ErrorParam = missingTypeText;
                                 EvidenceMessage evidenceMessage = globAccessor.PuStrokeGeneration.BuildErrorMessage(globAccessor.State, processingAndErrorState);
                                 if (evidenceMessage != null)
                                     globAccessor.PuStrokeGeneration.AddMessage(evidenceMessage);
