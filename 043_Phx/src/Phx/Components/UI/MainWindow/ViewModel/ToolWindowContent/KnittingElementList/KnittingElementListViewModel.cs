@@ -1817,10 +1817,10 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.KnittingEleme
             GeneralOptionViewModel.ShowKnittingElementFabricThumbnail = !GeneralOptionViewModel.ShowKnittingElementFabricThumbnail;
         }
 
-        private bool OnShowUsagesCommandCanExecute(KnittingElementItemWrapperViewModel obj)
+        private bool OnShowUsagesCommandCanExecute(KnittingElementItemWrapperViewModel knittingElementItem)
         {
             // Usages can be shown only for an item that is referenced.
-            return obj != null && obj.ModuleViewModelBase.IsReferenced;
+            return knittingElementItem != null && knittingElementItem.ModuleViewModelBase.IsReferenced;
         }
 
         private void OnShowUsagesCommandExecute(KnittingElementItemWrapperViewModel parameter)
