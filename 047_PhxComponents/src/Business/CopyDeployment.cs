@@ -53,10 +53,10 @@ namespace Phx.Components.Business
         private bool InstallSettingsOfPreviousVersion([CanBeNull] CopyDeploymentForm form)
         {
             string registryCurrentVersionPath = GetRegistryPath(false);
-            RegistryKey key1 = Registry.CurrentUser.OpenSubKey(registryCurrentVersionPath);
-            if (key1 != null)
+            RegistryKey currentVersionKey = Registry.CurrentUser.OpenSubKey(registryCurrentVersionPath);
+            if (currentVersionKey != null)
             {
-                key1.Close();
+                currentVersionKey.Close();
                 return true;
             }
 
@@ -77,16 +77,16 @@ namespace Phx.Components.Business
 
             // previous version
             string registryPreviousPath = GetRegistryPath(true) + "\\" + previousVersion;
-            RegistryKey key2 = Registry.CurrentUser.OpenSubKey(registryPreviousPath);
-            if (key2 != null)
+            RegistryKey previousVersionKey = Registry.CurrentUser.OpenSubKey(registryPreviousPath);
+            if (previousVersionKey != null)
             {
                 RegistryKey key = Registry.CurrentUser.CreateSubKey(GetRegistryPath(false));
                 if (key != null)
                 {
-                    foreach (string name in key2.GetValueNames())
+                    foreach (string name in previousVersionKey.GetValueNames())
                     {
-                        RegistryValueKind valueKind = key2.GetValueKind(name);
-                        object value = key2.GetValue(name);
+                        RegistryValueKind valueKind = previousVersionKey.GetValueKind(name);
+                        object value = previousVersionKey.GetValue(name);
                         if (value != null)
                         {
                             key.SetValue(name, value, valueKind);
@@ -96,7 +96,7 @@ namespace Phx.Components.Business
                     key.Close();
                 }
 
-                key2.Close();
+                previousVersionKey.Close();
             }
 
             return true;
@@ -328,19 +328,19 @@ namespace Phx.Components.Business
                         logContext.AppendLine(ex.ToString());
                     }
 
-                    RegistryKey key1 = Registry.LocalMachine.CreateSubKey($"SOFTWARE\\WOW6432Node\\Dalranix\\M1plus\\CREATEPLUS_{version[0]}.{version[1]}\\Locale");
-                    if (key1 != null)
+                    RegistryKey localeKey = Registry.LocalMachine.CreateSubKey($"SOFTWARE\\WOW6432Node\\Dalranix\\M1plus\\CREATEPLUS_{version[0]}.{version[1]}\\Locale");
+                    if (localeKey != null)
                     {
                         try
                         {
-                            key1.SetValue("UserDefinedLanguage", 9);
+                            localeKey.SetValue("UserDefinedLanguage", 9);
                         }
                         catch (Exception ex)
                         {
                             logContext.AppendLine($"SOFTWARE\\WOW6432Node\\Dalranix\\M1plus\\CREATEPLUS_{version[0]}.{version[1]}\\Locale failed to write");
                             logContext.AppendLine(ex.ToString());
                         }
-                        key1.Close();
+                        localeKey.Close();
                     }
                 }
 
@@ -648,11 +648,11 @@ namespace Phx.Components.Business
         private int VerifyShellExtensionVersions(string newProductVersion, out string codeBase)
         {
             // assuming like Software\Classes\CLSID\{41961D8B-6F46-4CDC-905A-7DC6B417B4E7}\InprocServer32
-            RegistryKey key1 = Registry.ClassesRoot.OpenSubKey("CLSID\\{41961D8B-6F46-4CDC-905A-7DC6B417B4E7}\\InprocServer32");
-            if (key1 != null)
+            RegistryKey shellExtensionKey = Registry.ClassesRoot.OpenSubKey("CLSID\\{41961D8B-6F46-4CDC-905A-7DC6B417B4E7}\\InprocServer32");
+            if (shellExtensionKey != null)
             {
-                codeBase = (string) key1.GetValue("CodeBase", string.Empty);
-                key1.Close();
+                codeBase = (string) shellExtensionKey.GetValue("CodeBase", string.Empty);
+                shellExtensionKey.Close();
 
                 // check existens of dll
                 string filename = codeBase.Substring(8).Replace("/", "\\");
@@ -736,11 +736,11 @@ namespace Phx.Components.Business
 
                 try
                 {
-                    RegistryKey key1 = Registry.LocalMachine.CreateSubKey($"SOFTWARE\\WOW6432Node\\Dalranix\\M1plus\\CREATEPLUS_{version[0]}.{version[1]}\\Locale");
-                    if (key1 != null)
+                    RegistryKey localeKey = Registry.LocalMachine.CreateSubKey($"SOFTWARE\\WOW6432Node\\Dalranix\\M1plus\\CREATEPLUS_{version[0]}.{version[1]}\\Locale");
+                    if (localeKey != null)
                     {
-                        key1.SetValue("UserDefinedLanguage", 9);
-                        key1.Close();
+                        localeKey.SetValue("UserDefinedLanguage", 9);
+                        localeKey.Close();
                     }
                 }
                 catch
@@ -1755,15 +1755,15 @@ namespace Phx.Components.Business
             key.Close();
 
             WshShell shell = new WshShell();
-            var shortcut2 = shell.CreateShortcut(Environment.GetFolderPath(Environment.SpecialFolder.SendTo) + "\\Extract (spf).lnk") as IWshShortcut;
-            if (shortcut2 != null)
+            var extractShortcut = shell.CreateShortcut(Environment.GetFolderPath(Environment.SpecialFolder.SendTo) + "\\Extract (spf).lnk") as IWshShortcut;
+            if (extractShortcut != null)
             {
-                shortcut2.Arguments = string.Empty;
-                shortcut2.TargetPath = ApplicationSettings.Directories.ExtractFromSpfFilename;
-                shortcut2.Description = TranslationManager.Translation["ExtractToolTitle"].ToString();
-                shortcut2.WorkingDirectory = ApplicationSettings.Directories.ApplicationDirectory;
-                shortcut2.IconLocation = ApplicationSettings.Directories.ExtractFromSpfFilename;
-                shortcut2.Save();
+                extractShortcut.Arguments = string.Empty;
+                extractShortcut.TargetPath = ApplicationSettings.Directories.ExtractFromSpfFilename;
+                extractShortcut.Description = TranslationManager.Translation["ExtractToolTitle"].ToString();
+                extractShortcut.WorkingDirectory = ApplicationSettings.Directories.ApplicationDirectory;
+                extractShortcut.IconLocation = ApplicationSettings.Directories.ExtractFromSpfFilename;
+                extractShortcut.Save();
             }
 
             var process = Process.Start($"{Environment.SystemDirectory}\\ie4uinit.exe", "-ClearIconCache");
@@ -1799,9 +1799,9 @@ namespace Phx.Components.Business
         {
             string caption = "Create required directory structures: ";
 
-            bool CreateUserDirectory(int num, string name)
+            bool CreateUserDirectory(int directoryNumber, string name)
             {
-                form?.SetMessage($"{num}/{DIRECTORIES}");
+                form?.SetMessage($"{directoryNumber}/{DIRECTORIES}");
                 if (name.EndsWith("\\"))
                 {
                     name = name.Substring(0, name.Length - 1);
@@ -1824,9 +1824,9 @@ namespace Phx.Components.Business
                 return true;
             }
 
-            bool CreateProgramDataDirectory(int num, string name, bool isFullAccess)
+            bool CreateProgramDataDirectory(int directoryNumber, string name, bool isFullAccess)
             {
-                form?.SetMessage(caption + $"{num}/{DIRECTORIES}");
+                form?.SetMessage(caption + $"{directoryNumber}/{DIRECTORIES}");
                 if (name.EndsWith("\\"))
                 {
                     name = name.Substring(0, name.Length - 1);
@@ -1872,119 +1872,119 @@ namespace Phx.Components.Business
 
             logContext.AppendLine("Create required directory structures:");
 
-            int num = 1;
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.LocalUserStorageIndepended))
+            int nextDirectoryNumber = 1;
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.LocalUserStorageIndepended))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.UserCommonDirectory))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.UserCommonDirectory))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.LocalUserStorage))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.LocalUserStorage))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.TempStorage))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.TempStorage))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.TempDirectory))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.TempDirectory))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.LogDirectory))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.LogDirectory))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.ReportDirectory))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.ReportDirectory))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.SubReportDirectory))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.SubReportDirectory))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.UserTemplateDirectory))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.UserTemplateDirectory))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.UserBackupDirectory))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.UserBackupDirectory))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.ShareRepositoryDirectory))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.ShareRepositoryDirectory))
             {
                 return false;
             }
 
-            if (!CreateUserDirectory(num++, ApplicationSettings.Directories.DocumentLayoutDirectory))
+            if (!CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.DocumentLayoutDirectory))
             {
                 return false;
             }
 
             if (!CreateProgramDataDirectory(
-                    num++, ApplicationSettings.Directories.ShareRepositoryDirectory + "changelog",
+                    nextDirectoryNumber++, ApplicationSettings.Directories.ShareRepositoryDirectory + "changelog",
                     false))
             {
                 return false;
             }
 
             // not important at the moment
-            CreateUserDirectory(num++, ApplicationSettings.Directories.MyGradingShapesDirectory);
-            CreateUserDirectory(num++, ApplicationSettings.Directories.MyDesignPatternsDirectory);
-            CreateUserDirectory(num++, ApplicationSettings.Directories.MyDesignsDirectory);
-            CreateUserDirectory(num++, ApplicationSettings.Directories.MyPatternsDirectory);
-            CreateUserDirectory(num++, ApplicationSettings.Directories.MyMachineProgramsDirectory);
-            CreateUserDirectory(num++, ApplicationSettings.Directories.MyKnittingElementsDirectory);
-            CreateUserDirectory(num++, ApplicationSettings.Directories.MyPatternElementsDirectory);
-            CreateUserDirectory(num++, ApplicationSettings.Directories.MyShapesDirectory);
-            CreateUserDirectory(num++, ApplicationSettings.Directories.MachineDirectory);
+            CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.MyGradingShapesDirectory);
+            CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.MyDesignPatternsDirectory);
+            CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.MyDesignsDirectory);
+            CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.MyPatternsDirectory);
+            CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.MyMachineProgramsDirectory);
+            CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.MyKnittingElementsDirectory);
+            CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.MyPatternElementsDirectory);
+            CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.MyShapesDirectory);
+            CreateUserDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.MachineDirectory);
 
-            if (!CreateProgramDataDirectory(num++, ApplicationSettings.Directories.RootDataDirectory, true))
+            if (!CreateProgramDataDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.RootDataDirectory, true))
             {
                 return false;
             }
 
-            if (!CreateProgramDataDirectory(num++, ApplicationSettings.Directories.ApplicationHelpDirectory, false))
+            if (!CreateProgramDataDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.ApplicationHelpDirectory, false))
             {
                 return false;
             }
 
             if (!CreateProgramDataDirectory(
-                num++, ApplicationSettings.Directories.DalranixRepositoryDirectory + "changelog", false))
+                nextDirectoryNumber++, ApplicationSettings.Directories.DalranixRepositoryDirectory + "changelog", false))
             {
                 return false;
             }
 
-            if (!CreateProgramDataDirectory(num++, ApplicationSettings.Directories.CustomerRepositoryDirectory,
+            if (!CreateProgramDataDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.CustomerRepositoryDirectory,
                                             false)) // Not needed in future
             {
                 return false;
             }
 
             if (!CreateProgramDataDirectory(
-                    num++, ApplicationSettings.Directories.CustomerRepositoryDirectory + "changelog", false))
+                    nextDirectoryNumber++, ApplicationSettings.Directories.CustomerRepositoryDirectory + "changelog", false))
             {
                 return false;
             }
 
-            if (!CreateProgramDataDirectory(num++, ApplicationSettings.Directories.PrintLayoutDirectory, false))
+            if (!CreateProgramDataDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.PrintLayoutDirectory, false))
             {
                 return false;
             }
 
-            if (!CreateProgramDataDirectory(num++, ApplicationSettings.Directories.CtDirectory, true))
+            if (!CreateProgramDataDirectory(nextDirectoryNumber++, ApplicationSettings.Directories.CtDirectory, true))
             {
                 return false;
             }
@@ -2308,13 +2308,13 @@ namespace Phx.Components.Business
                             var document = System.Xml.Linq.XDocument.Load(destFilename);
                             if (document.Root != null)
                             {
-                                var attribute0 = document.Root.Attribute("FileSchema");
-                                var attribute1 = document.Root.Attribute("AppVersion");
-                                if (attribute0 == null)
+                                var fileSchemaAttribute = document.Root.Attribute("FileSchema");
+                                var appVersionAttribute = document.Root.Attribute("AppVersion");
+                                if (fileSchemaAttribute == null)
                                 {
-                                    if (!string.IsNullOrEmpty(attribute1?.Value))
+                                    if (!string.IsNullOrEmpty(appVersionAttribute?.Value))
                                     {
-                                        string[] parsedVersion = attribute1.Value.Split(".".ToCharArray());
+                                        string[] parsedVersion = appVersionAttribute.Value.Split(".".ToCharArray());
                                         if (parsedVersion[0] == "0")
                                         {
                                             int minor = int.Parse(parsedVersion[1]);
@@ -2442,19 +2442,19 @@ namespace Phx.Components.Business
         {
             bool installCt = false;
 
-            RegistryKey key1 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Dalranix\\Common Settings\\ct");
-            if (key1 == null)
+            RegistryKey ctKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Dalranix\\Common Settings\\ct");
+            if (ctKey == null)
             {
                 installCt = true;
             }
             else
             {
-                string ctPath = (string)key1.GetValue("ctPath", string.Empty);
+                string ctPath = (string)ctKey.GetValue("ctPath", string.Empty);
                 if (!Directory.Exists(ctPath) || ctPath.Contains("\\AppData\\", StringComparison.OrdinalIgnoreCase) || ctPath.EndsWith("\\"))
                 {
                     installCt = true;
                 }
-                key1.Close();
+                ctKey.Close();
             }
 
             return installCt;
@@ -2472,26 +2472,26 @@ namespace Phx.Components.Business
 
             bool installCt = false;
 
-            RegistryKey key1 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Dalranix\\Common Settings\\ct");
+            RegistryKey ctKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Dalranix\\Common Settings\\ct");
             string ctPath = string.Empty;
-            if (key1 == null)
+            if (ctKey == null)
             {
                 installCt = true;
             }
             else
             {
-                ctPath = (string)key1.GetValue("ctPath", string.Empty);
+                ctPath = (string)ctKey.GetValue("ctPath", string.Empty);
                 if (!Directory.Exists(ctPath) || ctPath.Contains("\\AppData\\", StringComparison.OrdinalIgnoreCase) || ctPath.EndsWith("\\"))
                 {
                     installCt = true;
                 }
-                key1.Close();
+                ctKey.Close();
             }
 
             if (installCt)
             {
-                key1 = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Dalranix\\Common Settings\\ct", RegistryKeyPermissionCheck.ReadWriteSubTree);
-                if (key1 == null)
+                ctKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Dalranix\\Common Settings\\ct", RegistryKeyPermissionCheck.ReadWriteSubTree);
+                if (ctKey == null)
                 {
                     logContext.AppendLine("failed to create ct registry key -> exit");
                     return false;
@@ -2499,16 +2499,16 @@ namespace Phx.Components.Business
 
                 ctPath = ApplicationSettings.Directories.CtDirectory;
 
-                key1.SetValue("ctPath", ctPath);
-                key1.Close();
+                ctKey.SetValue("ctPath", ctPath);
+                ctKey.Close();
             }
 
             // workaround as cps is not allowed to write /modify
             if (IsAdministrator)
             {
-                foreach (string filename1 in Directory.GetFiles(ctPath, "*.ct"))
+                foreach (string ctFilename in Directory.GetFiles(ctPath, "*.ct"))
                 {
-                    FileInfo fileInfo = new FileInfo(filename1);
+                    FileInfo fileInfo = new FileInfo(ctFilename);
 
                     var accessControl = fileInfo.GetAccessControl();
                     accessControl.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
