@@ -53,9 +53,9 @@ internal partial class CreateSintral : ICreateSintral
         // Example: knitting on needles 10 to 25 gives Start=10, Num=16; with a variable stitch
         // length the window becomes Start=0, Num=sli.Length, while StartKnit/NumKnit still give 10
         // and 16.
-        int num = end - start + 1;
+        int needleCount = end - start + 1;
         xmlNeedleBed.Add(new XAttribute("Start", start));
-        xmlNeedleBed.Add(new XAttribute("Num", num));
+        xmlNeedleBed.Add(new XAttribute("Num", needleCount));
 
         // StartKnit/NumKnit always describe the knitting needles only, even when Start/Num are
         // widened to the full row.
@@ -76,17 +76,17 @@ internal partial class CreateSintral : ICreateSintral
 
         if (notSunken)
         {
-            byte[] notSunkenArr = new byte[num];
+            byte[] notSunkenArr = new byte[needleCount];
             // Copies the same window [start, start+num) as the action array, so NotSunken and
             // Action line up needle by needle; with a variable stitch length that window is the
             // whole row.
-            Array.Copy(smn.ToStream(CompressionKind.None), start, notSunkenArr, 0, num);
+            Array.Copy(smn.ToStream(CompressionKind.None), start, notSunkenArr, 0, needleCount);
             xmlNeedleBed.Add(new XAttribute("NotSunken", ConvertArrayToRLE(notSunkenArr)));
         }
 
         // Action.
-        byte[] actionArr = new byte[num];
-        Array.Copy(na.ToStream(CompressionKind.None), start, actionArr, 0, num);
+        byte[] actionArr = new byte[needleCount];
+        Array.Copy(na.ToStream(CompressionKind.None), start, actionArr, 0, needleCount);
 
         // modify the stitch action to OPR where the ridge cast off starts
         // (other version: SystemFunctionKind holds no ridge cast off functions, SystemModificationKind no
@@ -160,9 +160,9 @@ internal partial class CreateSintral : ICreateSintral
         // for VariableStitchLength create n-Values list
         if (sli.Occurrences.Count() > 1)
         {
-            ushort[] npValueArr = new ushort[num];
-            ushort[] mmValueArr = new ushort[num];
-            byte[] ptsValueArr = new byte[num];
+            ushort[] npValueArr = new ushort[needleCount];
+            ushort[] mmValueArr = new ushort[needleCount];
+            byte[] ptsValueArr = new byte[needleCount];
             ushort startUnitNeedle = 0;
             ushort index = 0;
 
@@ -228,11 +228,11 @@ internal partial class CreateSintral : ICreateSintral
             {
                 // A single value for all needles, written as one run: mmValue 12 with num 16 gives
                 // "[12=A]16A".
-                xmlNeedleBed.Add(new XAttribute("ML", $"[{mmValue}=A]{num}A"), new XAttribute("PTS", $"[{(byte)ptsValue}=A]{num}A"));
+                xmlNeedleBed.Add(new XAttribute("ML", $"[{mmValue}=A]{needleCount}A"), new XAttribute("PTS", $"[{(byte)ptsValue}=A]{needleCount}A"));
             }
             else
             {
-                xmlNeedleBed.Add(new XAttribute("NP", $"[{npValue}=A]{num}A"), new XAttribute("PTS", $"[{(byte)ptsValue}=A]{num}A"));
+                xmlNeedleBed.Add(new XAttribute("NP", $"[{npValue}=A]{needleCount}A"), new XAttribute("PTS", $"[{(byte)ptsValue}=A]{needleCount}A"));
             }
         }
 
@@ -278,9 +278,9 @@ internal partial class CreateSintral : ICreateSintral
 
         // Example: knitting on needles 10 to 25 gives Start=10, Num=16; with a variable stitch
         // length the window becomes Start=0, Num=sli.Length.
-        int num = end - start + 1;
+        int needleCount = end - start + 1;
         xmlNeedleBed.Add(new XAttribute("Start", start));
-        xmlNeedleBed.Add(new XAttribute("Num", num));
+        xmlNeedleBed.Add(new XAttribute("Num", needleCount));
 
         int numKnit = endKnit - startKnit + 1;
         xmlNeedleBed.Add(new XAttribute("StartKnit", startKnit));
@@ -300,16 +300,16 @@ internal partial class CreateSintral : ICreateSintral
 
         if (notSunken)
         {
-            byte[] notSunkenArr = new byte[num];
+            byte[] notSunkenArr = new byte[needleCount];
             // Copies the same window as the action array, so NotSunken and Action line up needle
             // by needle.
-            Array.Copy(smn.ToStream(CompressionKind.None), start, notSunkenArr, 0, num);
+            Array.Copy(smn.ToStream(CompressionKind.None), start, notSunkenArr, 0, needleCount);
             xmlNeedleBed.Add(new XAttribute("NotSunken", ConvertArrayToRLE(notSunkenArr)));
         }
 
         // Action.
-        byte[] actionArr = new byte[num];
-        Array.Copy(na.ToStream(CompressionKind.None), start, actionArr, 0, num);
+        byte[] actionArr = new byte[needleCount];
+        Array.Copy(na.ToStream(CompressionKind.None), start, actionArr, 0, needleCount);
 
         // modify the stitch action to OPR where the ridge cast off starts
         // (other version: SystemFunctionKind holds no ridge cast off functions, SystemModificationKind no
@@ -380,9 +380,9 @@ internal partial class CreateSintral : ICreateSintral
         // for VariableStitchLength create n-Values list
         if (sli.Occurrences.Count() > 1)
         {
-            ushort[] npValueArr = new ushort[num];
-            ushort[] mmValueArr = new ushort[num];
-            byte[] ptsValueArr = new byte[num];
+            ushort[] npValueArr = new ushort[needleCount];
+            ushort[] mmValueArr = new ushort[needleCount];
+            byte[] ptsValueArr = new byte[needleCount];
             ushort startUnitNeedle = 0;
             ushort index = 0;
 
@@ -442,11 +442,11 @@ internal partial class CreateSintral : ICreateSintral
         {
             if (containsDirectValue)
             {
-                xmlNeedleBed.Add(new XAttribute("ML", $"[{mmValue}=A]{num}A"), new XAttribute("PTS", $"[{(byte)ptsValue}=A]{num}A"));
+                xmlNeedleBed.Add(new XAttribute("ML", $"[{mmValue}=A]{needleCount}A"), new XAttribute("PTS", $"[{(byte)ptsValue}=A]{needleCount}A"));
             }
             else
             {
-                xmlNeedleBed.Add(new XAttribute("NP", $"[{npValue}=A]{num}A"), new XAttribute("PTS", $"[{(byte)ptsValue}=A]{num}A"));
+                xmlNeedleBed.Add(new XAttribute("NP", $"[{npValue}=A]{needleCount}A"), new XAttribute("PTS", $"[{(byte)ptsValue}=A]{needleCount}A"));
             }
         }
 
