@@ -234,15 +234,15 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
     {
       get
       {
-        int num = 0;
+        int selectedCount = 0;
         foreach (GroupWrapperViewModel groupItem in this.GroupItems)
         {
           foreach (SinglePatternGroupWrapperViewModel managementItem in groupItem.SinglePatternManagementItems)
           {
             if (managementItem.IsSelected)
-              ++num;
+              ++selectedCount;
             // The count stops at the second selected pattern; the rest are not visited.
-            if (num > 1)
+            if (selectedCount > 1)
               return true;
           }
         }
@@ -312,18 +312,18 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
           }
           else
           {
-            List<SinglePatternGroupWrapperViewModel> list = this.GetAllSinglePatternItems().Where<SinglePatternGroupWrapperViewModel>((Func<SinglePatternGroupWrapperViewModel, bool>) (itm => itm.IsSelected)).ToList<SinglePatternGroupWrapperViewModel>();
+            List<SinglePatternGroupWrapperViewModel> selectedPatterns = this.GetAllSinglePatternItems().Where<SinglePatternGroupWrapperViewModel>((Func<SinglePatternGroupWrapperViewModel, bool>) (itm => itm.IsSelected)).ToList<SinglePatternGroupWrapperViewModel>();
             // Exactly one selected pattern goes through that pattern's own remove command. Two or
             // more go through the multi-remove command with one shared confirmation.
-            if (list.Any<SinglePatternGroupWrapperViewModel>() && list.Count == 1)
+            if (selectedPatterns.Any<SinglePatternGroupWrapperViewModel>() && selectedPatterns.Count == 1)
             {
-              if (list.First<SinglePatternGroupWrapperViewModel>().SinglePatternDataViewModel.RemoveSinglePatternCommand.CanExecute())
+              if (selectedPatterns.First<SinglePatternGroupWrapperViewModel>().SinglePatternDataViewModel.RemoveSinglePatternCommand.CanExecute())
               {
-                list.First<SinglePatternGroupWrapperViewModel>().SinglePatternDataViewModel.RemoveSinglePatternCommand.Execute();
+                selectedPatterns.First<SinglePatternGroupWrapperViewModel>().SinglePatternDataViewModel.RemoveSinglePatternCommand.Execute();
                 return true;
               }
             }
-            else if (list.Any<SinglePatternGroupWrapperViewModel>() && list.Count > 1)
+            else if (selectedPatterns.Any<SinglePatternGroupWrapperViewModel>() && selectedPatterns.Count > 1)
             {
               this.RemoveMultipleSinglePatternCommand.Execute();
             }
@@ -432,11 +432,11 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
       {
         // Sort indexes are rewritten from 1 in the current list order. For example, three groups
         // dropped into the order B, A, C get 1, 2 and 3. All the writes share one transaction.
-        ushort num = 1;
+        ushort nextSortIndex = 1;
         foreach (GroupWrapperViewModel groupItem in this.GroupItems)
         {
-          groupItem.TableItemSinglePatternGroupViewModel.SortIndex = (int) num;
-          ++num;
+          groupItem.TableItemSinglePatternGroupViewModel.SortIndex = (int) nextSortIndex;
+          ++nextSortIndex;
         }
       }
     }
@@ -543,15 +543,15 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
     /// </summary>
     private static string CreateUniqueName(string originalName, List<string> nameList)
     {
-      int num = 0;
-      string str;
+      int suffixNumber = 0;
+      string candidateName;
       do
       {
-        ++num;
-        str = originalName + " " + num.ToString();
+        ++suffixNumber;
+        candidateName = originalName + " " + suffixNumber.ToString();
       }
-      while (nameList.Contains(str));
-      return str;
+      while (nameList.Contains(candidateName));
+      return candidateName;
     }
 
     private void InitializeOrderCommands()
@@ -607,18 +607,18 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
       this.IsDuplicatingGroup = true;
       // The suggested name and the names the dialog rejects both come from every group name in the
       // table. A cancelled dialog leaves the table unchanged.
-      List<string> list = this.PatternCollectionViewModel.PatternProjectDataViewModel.TableSinglePatternGroupViewModel.Items.Select<ITableItemSinglePatternGroupViewModel, string>((Func<ITableItemSinglePatternGroupViewModel, string>) (itm => itm.Name)).ToList<string>();
-      string name = SinglePatternGroupManagementViewModel.CreateUniqueName(groupWrapperViewModel.TableItemSinglePatternGroupViewModel.Name, list);
-      IChangeNameBeforeCreationDialog instance = DependencyInjectionFactory.GetInstance<IChangeNameBeforeCreationDialog>();
-      instance.DialogHeader = this.Translation["SinglePatternGroupManagementDialog_ContextMenu_DuplicateGroup"].ToString();
-      instance.NameForCreation = name;
-      instance.AlreadyUsedNames = (IEnumerable<string>) list;
-      (instance as IDialogBase).Topmost = true;
-      (instance as IDialogBase).DoModal((Window) null, true);
-      if ((instance as IDialogBase).ExitState != DialogExitState.OK)
+      List<string> groupNames = this.PatternCollectionViewModel.PatternProjectDataViewModel.TableSinglePatternGroupViewModel.Items.Select<ITableItemSinglePatternGroupViewModel, string>((Func<ITableItemSinglePatternGroupViewModel, string>) (itm => itm.Name)).ToList<string>();
+      string name = SinglePatternGroupManagementViewModel.CreateUniqueName(groupWrapperViewModel.TableItemSinglePatternGroupViewModel.Name, groupNames);
+      IChangeNameBeforeCreationDialog dialog = DependencyInjectionFactory.GetInstance<IChangeNameBeforeCreationDialog>();
+      dialog.DialogHeader = this.Translation["SinglePatternGroupManagementDialog_ContextMenu_DuplicateGroup"].ToString();
+      dialog.NameForCreation = name;
+      dialog.AlreadyUsedNames = (IEnumerable<string>) groupNames;
+      (dialog as IDialogBase).Topmost = true;
+      (dialog as IDialogBase).DoModal((Window) null, true);
+      if ((dialog as IDialogBase).ExitState != DialogExitState.OK)
         return;
       ITableItemRefSinglePatternGroup duplicateGroup = DependencyInjectionFactory.GetInstance<IOrderManagement>().DuplicateGroup(this.PatternCollectionViewModel.PatternCollection, groupWrapperViewModel.TableItemSinglePatternGroupViewModel.Key);
-      duplicateGroup.Name = instance.NameForCreation;
+      duplicateGroup.Name = dialog.NameForCreation;
       // The copy is placed after all existing groups. With 5 wrappers present, it gets SortIndex
       // 5.
       duplicateGroup.SortIndex = this.GroupItems.Count;
@@ -734,12 +734,12 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
 
     private void OnCreateNewSinglePatternCommandExecute(GroupWrapperViewModel parentOrderWrapperViewModel)
     {
-      bool flag = false;
+      bool isNewOrderCreated = false;
       // Without orders, or with orders but none existing, a fresh order is created to hold the new
       // pattern, and the flag remembers that this happened.
       if (!this.IsWorkingWithOrders || !this.PatternCollectionViewModel.OrderCollection.Any<IOrderDataViewModel>())
       {
-        flag = true;
+        isNewOrderCreated = true;
         SinglePatternGroupManagementViewModel.ApplicationService.OrderService.CreateNewOrder(this.PatternCollectionViewModel);
       }
       // The target order is the last one, which is the freshly created order when the flag is set.
@@ -748,54 +748,54 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
       // wrapper must exist, or the key lookup below throws.
       if (parentOrderWrapperViewModel == null)
         parentOrderWrapperViewModel = ((IEnumerable<GroupWrapperViewModel>) this.GroupItems).FirstOrDefault<GroupWrapperViewModel>((Func<GroupWrapperViewModel, bool>) (x => x.TableItemSinglePatternGroupViewModel.Key.Key == Key16.Empty.Key));
-      INewSinglePatternDialog instance = DependencyInjectionFactory.GetInstance<INewSinglePatternDialog>();
-      instance.Init(orderDataViewModel, parentOrderWrapperViewModel.TableItemSinglePatternGroupViewModel.Key);
-      instance.DoModal(Application.Current.MainWindow);
+      INewSinglePatternDialog dialog = DependencyInjectionFactory.GetInstance<INewSinglePatternDialog>();
+      dialog.Init(orderDataViewModel, parentOrderWrapperViewModel.TableItemSinglePatternGroupViewModel.Key);
+      dialog.DoModal(Application.Current.MainWindow);
       // The order created here is removed again only if the dialog was cancelled. An order that
       // already existed is kept.
-      if (instance.ExitState == DialogExitState.Canceled & flag)
+      if (dialog.ExitState == DialogExitState.Canceled & isNewOrderCreated)
         this.ParentViewModel.PatternCollectionViewModel.PatternCollection.RemoveOrder(orderDataViewModel.OrderData);
-      instance.Cleanup();
+      dialog.Cleanup();
     }
 
     private void OnCreateNewDesignSinglePatternCommandExecute(GroupWrapperViewModel parentOrderWrapperViewModel)
     {
       // Same order and group rules as for a new single pattern, using the design dialog.
-      bool flag = false;
+      bool isNewOrderCreated = false;
       if (!this.IsWorkingWithOrders || !this.PatternCollectionViewModel.OrderCollection.Any<IOrderDataViewModel>())
       {
-        flag = true;
+        isNewOrderCreated = true;
         SinglePatternGroupManagementViewModel.ApplicationService.OrderService.CreateNewOrder(this.PatternCollectionViewModel);
       }
       IOrderDataViewModel orderDataViewModel = this.PatternCollectionViewModel.OrderCollection.Last<IOrderDataViewModel>();
       if (parentOrderWrapperViewModel == null)
         parentOrderWrapperViewModel = ((IEnumerable<GroupWrapperViewModel>) this.GroupItems).FirstOrDefault<GroupWrapperViewModel>((Func<GroupWrapperViewModel, bool>) (x => x.TableItemSinglePatternGroupViewModel.Key.Key == Key16.Empty.Key));
-      INewDesignSinglePatternDialog instance = DependencyInjectionFactory.GetInstance<INewDesignSinglePatternDialog>();
-      instance.Init(orderDataViewModel, parentOrderWrapperViewModel.TableItemSinglePatternGroupViewModel.Key);
-      instance.DoModal(Application.Current.MainWindow);
-      if (instance.ExitState == DialogExitState.Canceled & flag)
+      INewDesignSinglePatternDialog dialog = DependencyInjectionFactory.GetInstance<INewDesignSinglePatternDialog>();
+      dialog.Init(orderDataViewModel, parentOrderWrapperViewModel.TableItemSinglePatternGroupViewModel.Key);
+      dialog.DoModal(Application.Current.MainWindow);
+      if (dialog.ExitState == DialogExitState.Canceled & isNewOrderCreated)
         this.ParentViewModel.PatternCollectionViewModel.PatternCollection.RemoveOrder(orderDataViewModel.OrderData);
-      instance.Cleanup();
+      dialog.Cleanup();
     }
 
     private void OnCreateNewKwSinglePatternCommandExecute(GroupWrapperViewModel parentOrderWrapperViewModel)
     {
       // Same order and group rules as for a new single pattern, using the Kw dialog.
-      bool flag = false;
+      bool isNewOrderCreated = false;
       if (!this.IsWorkingWithOrders || !this.PatternCollectionViewModel.OrderCollection.Any<IOrderDataViewModel>())
       {
-        flag = true;
+        isNewOrderCreated = true;
         SinglePatternGroupManagementViewModel.ApplicationService.OrderService.CreateNewOrder(this.PatternCollectionViewModel);
       }
       IOrderDataViewModel orderDataViewModel = this.PatternCollectionViewModel.OrderCollection.Last<IOrderDataViewModel>();
       if (parentOrderWrapperViewModel == null)
         parentOrderWrapperViewModel = ((IEnumerable<GroupWrapperViewModel>) this.GroupItems).FirstOrDefault<GroupWrapperViewModel>((Func<GroupWrapperViewModel, bool>) (x => x.TableItemSinglePatternGroupViewModel.Key.Key == Key16.Empty.Key));
-      INewSingleKwPatternDialog instance = DependencyInjectionFactory.GetInstance<INewSingleKwPatternDialog>();
-      instance.Init(orderDataViewModel, parentOrderWrapperViewModel.TableItemSinglePatternGroupViewModel.Key);
-      instance.DoModal(Application.Current.MainWindow);
-      if (instance.ExitState == DialogExitState.Canceled & flag)
+      INewSingleKwPatternDialog dialog = DependencyInjectionFactory.GetInstance<INewSingleKwPatternDialog>();
+      dialog.Init(orderDataViewModel, parentOrderWrapperViewModel.TableItemSinglePatternGroupViewModel.Key);
+      dialog.DoModal(Application.Current.MainWindow);
+      if (dialog.ExitState == DialogExitState.Canceled & isNewOrderCreated)
         this.ParentViewModel.PatternCollectionViewModel.PatternCollection.RemoveOrder(orderDataViewModel.OrderData);
-      instance.Cleanup();
+      dialog.Cleanup();
     }
 
     private void OnCreateNewSinglePatternWithOrderCommandExecute(
@@ -804,20 +804,20 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
       // The pattern is placed in the first selected group, or in the group with the empty key when
       // no group is selected.
       GroupWrapperViewModel wrapperViewModel = ((IEnumerable<GroupWrapperViewModel>) this.GroupItems).FirstOrDefault<GroupWrapperViewModel>((Func<GroupWrapperViewModel, bool>) (x => x.IsSelected));
-      INewSinglePatternDialog instance = DependencyInjectionFactory.GetInstance<INewSinglePatternDialog>();
-      instance.Init(orderDataViewModel, wrapperViewModel?.TableItemSinglePatternGroupViewModel.Key ?? Key16.Empty);
-      instance.DoModal(Application.Current.MainWindow);
-      instance.Cleanup();
+      INewSinglePatternDialog dialog = DependencyInjectionFactory.GetInstance<INewSinglePatternDialog>();
+      dialog.Init(orderDataViewModel, wrapperViewModel?.TableItemSinglePatternGroupViewModel.Key ?? Key16.Empty);
+      dialog.DoModal(Application.Current.MainWindow);
+      dialog.Cleanup();
     }
 
     private void OnCreateNewSingleKwPatternWithOrderCommandExecute(
       IOrderDataViewModel orderDataViewModel)
     {
       GroupWrapperViewModel wrapperViewModel = ((IEnumerable<GroupWrapperViewModel>) this.GroupItems).FirstOrDefault<GroupWrapperViewModel>((Func<GroupWrapperViewModel, bool>) (x => x.IsSelected));
-      INewSingleKwPatternDialog instance = DependencyInjectionFactory.GetInstance<INewSingleKwPatternDialog>();
-      instance.Init(orderDataViewModel, wrapperViewModel?.TableItemSinglePatternGroupViewModel.Key ?? Key16.Empty);
-      instance.DoModal(Application.Current.MainWindow);
-      instance.Cleanup();
+      INewSingleKwPatternDialog dialog = DependencyInjectionFactory.GetInstance<INewSingleKwPatternDialog>();
+      dialog.Init(orderDataViewModel, wrapperViewModel?.TableItemSinglePatternGroupViewModel.Key ?? Key16.Empty);
+      dialog.DoModal(Application.Current.MainWindow);
+      dialog.Cleanup();
     }
 
     private void OnRenameSinglePatternCommandExecute(
@@ -871,9 +871,9 @@ namespace Phx.Components.UI.VmControls.Pattern.SinglePatternGroupManagement
     private void InitializeTechnicCommands() => this.OpenQuickSinglePatternActionPopupCommand = new ActionCommand<SinglePatternGroupWrapperViewModel>(new Action<SinglePatternGroupWrapperViewModel>(this.OnOpenQuickSinglePatternActionPopupCommandExecute));
 
     private void OnOpenQuickSinglePatternActionPopupCommandExecute(
-      SinglePatternGroupWrapperViewModel obj)
+      SinglePatternGroupWrapperViewModel singlePatternWrapperViewModel)
     {
-      SinglePatternGroupManagementViewModel.ApplicationService.DialogContainerService.QuickSinglePatternActionDialogService.OpenDialog(obj.SinglePatternDataViewModel);
+      SinglePatternGroupManagementViewModel.ApplicationService.DialogContainerService.QuickSinglePatternActionDialogService.OpenDialog(singlePatternWrapperViewModel.SinglePatternDataViewModel);
     }
   }
 }
