@@ -22,18 +22,18 @@ namespace Phx.Components.Technic
                 return;
             // Takes a snapshot of the row list so the indices stay fixed while the nested loops
             // run.
-            List<List<KAFormModAttrib>>[] array = kaFormModulRowList.ToArray();
-            for (int row = 0; row < array.Length; row++)
+            List<List<KAFormModAttrib>>[] rowSnapshot = kaFormModulRowList.ToArray();
+            for (int row = 0; row < rowSnapshot.Length; row++)
             {
-                if (array[row] == null)
+                if (rowSnapshot[row] == null)
                     continue;
-                List<List<KAFormModAttrib>> row1 = array[row];
-                for (int col = 0; col < row1.Count; col++)
+                List<List<KAFormModAttrib>> rowColumns = rowSnapshot[row];
+                for (int col = 0; col < rowColumns.Count; col++)
                 {
-                    List<KAFormModAttrib> col1 = row1.ElementAt(col);
-                    if (col1 == null)
+                    List<KAFormModAttrib> columnModules = rowColumns.ElementAt(col);
+                    if (columnModules == null)
                         continue;
-                    foreach (KAFormModAttrib formModAttrib in col1)
+                    foreach (KAFormModAttrib formModAttrib in columnModules)
                     {
                         // Modules that already have a partner are skipped. Pairs are linked in
                         // both directions, so each pair is formed once.
@@ -45,18 +45,18 @@ namespace Phx.Components.Technic
                             // The search starts at the current row and runs forward only. The
                             // partner of a module therefore always lies in the same row or a later
                             // one.
-                            for (int r = row; r < array.Length; r++)
+                            for (int r = row; r < rowSnapshot.Length; r++)
                             {
-                                if (array[r] != null)
+                                if (rowSnapshot[r] != null)
                                 {
-                                    List<List<KAFormModAttrib>> rows = array[r];
-                                    for (int c = 0; c < rows.Count; c++)
+                                    List<List<KAFormModAttrib>> candidateRowColumns = rowSnapshot[r];
+                                    for (int c = 0; c < candidateRowColumns.Count; c++)
                                     {
                                         // Skips the module's own column. Other modules in the same
                                         // column list are never candidates.
                                         if (row != r || col != c)
                                         {
-                                            List<KAFormModAttrib> lstfma = rows.ElementAt(c);
+                                            List<KAFormModAttrib> lstfma = candidateRowColumns.ElementAt(c);
                                             if (lstfma != null)
                                             {
                                                 foreach (KAFormModAttrib fma in lstfma)
@@ -269,13 +269,13 @@ namespace Phx.Components.Technic
             // at any depth are skipped.
             if (kaFormModulRowList == null) return;
 
-            foreach (var list1 in kaFormModulRowList)
+            foreach (var rowColumns in kaFormModulRowList)
             {
-                if (list1 == null) continue;
-                foreach (var list2 in list1)
+                if (rowColumns == null) continue;
+                foreach (var columnModules in rowColumns)
                 {
-                    if (list2 == null) continue;
-                    foreach (var fma in list2)
+                    if (columnModules == null) continue;
+                    foreach (var fma in columnModules)
                     {
                         if (fma != null) fma.EntryDone = false;
                     }
@@ -340,10 +340,10 @@ namespace Phx.Components.Technic
             // Delegates to the parameterless overload once the append counts are stored, then
             // shifts the positions.
             this.CheckDimensions();
-            int num = appendLeft;
+            int leftWidening = appendLeft;
             // Only widening on the left moves the needle positions. Widening on the right leaves
             // all indices in place.
-            if (num <= 0)
+            if (leftWidening <= 0)
                 return;
             foreach (List<List<KAFormModAttrib>> kaFormModAttribListList in this.kaFormModulRowList)
             {
@@ -364,10 +364,10 @@ namespace Phx.Components.Technic
                                             // Insert position, border, border offset and column
                                             // mark all move by the left widening, so that their
                                             // positions relative to one another stay the same.
-                                            modSubAttrib.XInsertPos += num;
-                                            modSubAttrib.BorderPosition += num;
-                                            modSubAttrib.BorderPositionOffset += num;
-                                            modSubAttrib.ColumnMark += num;
+                                            modSubAttrib.XInsertPos += leftWidening;
+                                            modSubAttrib.BorderPosition += leftWidening;
+                                            modSubAttrib.BorderPositionOffset += leftWidening;
+                                            modSubAttrib.ColumnMark += leftWidening;
                                         }
                                     }
                                 }
