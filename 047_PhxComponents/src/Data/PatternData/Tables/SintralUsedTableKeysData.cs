@@ -298,41 +298,41 @@ namespace Phx.Components.Data.PatternData.Tables
                     }
                 case 1: // StorageDataVersion.version1Int1 (other version's holder)
                     {
-                        for (XmlKind xmlKind1 = node.ElementIteratorXmlKindFirst(out YElement elementRef), xmlKind2 = xmlKind1; xmlKind2 != XmlKind.Unknown; xmlKind2 = node.ElementIteratorXmlKindNext(elementRef))
+                        for (XmlKind firstElementKind = node.ElementIteratorXmlKindFirst(out YElement elementRef), elementKind = firstElementKind; elementKind != XmlKind.Unknown; elementKind = node.ElementIteratorXmlKindNext(elementRef))
                         {
-                            if (xmlKind2 == XmlKind.Node_n0)
+                            if (elementKind == XmlKind.Node_n0)
                             {
                                 // Reset per n0 element; t1 is read only after a valid t0 in the
                                 // same element, so attribute order matters.
                                 TableKind tableKind = 0;
-                                for (XmlKind xmlKind3 = elementRef.AttribIteratorXmlKindFirst(); xmlKind3 != XmlKind.Unknown; xmlKind3 = elementRef.AttribIteratorXmlKindNext())
+                                for (XmlKind attribKind = elementRef.AttribIteratorXmlKindFirst(); attribKind != XmlKind.Unknown; attribKind = elementRef.AttribIteratorXmlKindNext())
                                 {
-                                    switch (xmlKind3)
+                                    switch (attribKind)
                                     {
                                         case XmlKind.Attrib_t0:
-                                            if (!elementRef.AttribIteratorValue(out string text1) || !Enum.TryParse<TableKind>(text1, out tableKind))
+                                            if (!elementRef.AttribIteratorValue(out string tableKindText) || !Enum.TryParse<TableKind>(tableKindText, out tableKind))
                                             {
-                                                FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                                FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                                             }
                                             break;
                                         case XmlKind.Attrib_t1:
                                             if (tableKind != 0)
                                             {
-                                                Key16[] obj;
-                                                if (elementRef.AttribIteratorValue(out string text2) && ArrayExtension.TryParse<Key16>(text2, ',', out obj))
+                                                Key16[] keys;
+                                                if (elementRef.AttribIteratorValue(out string keysText) && ArrayExtension.TryParse<Key16>(keysText, ',', out keys))
                                                 {
                                                     // A repeated kind overwrites the earlier set instead
                                                     // of merging with it.
-                                                    values[tableKind] = new HashSet<Key16>(obj);
+                                                    values[tableKind] = new HashSet<Key16>(keys);
                                                 }
                                                 else
                                                 {
-                                                    FileReportWriter.AddError(node.Name.LocalName, xmlKind3, FileReport.ErrorType.InvalidValue);
+                                                    FileReportWriter.AddError(node.Name.LocalName, attribKind, FileReport.ErrorType.InvalidValue);
                                                 }
                                             }
                                             break;
                                         default:
-                                            FileReportWriter.AddWarning(node.Name.LocalName, xmlKind3, FileReport.WarningType.ValueIgnored);
+                                            FileReportWriter.AddWarning(node.Name.LocalName, attribKind, FileReport.WarningType.ValueIgnored);
                                             break;
                                     }
                                 }
