@@ -605,11 +605,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
             // step, repetition and move-offset columns, a ushort fills count columns, and a short
             // fills knot offsets. A value of any other type, such as an int, matches none of the
             // branches and changes nothing.
-            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.TableNumberValues, out var valueByte))
+            if (GlobalStatus.TableDrawingAttributes.TryGetValue(DrawingAttributeKind.TableNumberValues, out var numberValue))
             {
                 // A pattern match on a boxed value needs the exact type, so a byte boxed as some
                 // other integer type will not match here.
-                if (valueByte is byte value)
+                if (numberValue is byte byteValue)
                 {
                     foreach (var dataGridCellInfo in SelectedDataGridCells)
                     {
@@ -618,28 +618,28 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.BorderProcessingViewModel.StepLeft = value;
+                                viewModel.ItemViewModel.BorderProcessingViewModel.StepLeft = byteValue;
                             }
                         }
                         else if ((ColorParameterColumns)columnPropertyWrapper.ColumnIdentification == ColorParameterColumns.BorderProcessingStepRight)
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.BorderProcessingViewModel.StepRight = value;
+                                viewModel.ItemViewModel.BorderProcessingViewModel.StepRight = byteValue;
                             }
                         }
                         else if ((ColorParameterColumns)columnPropertyWrapper.ColumnIdentification == ColorParameterColumns.BorderProcessingStepMultiGauge)
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.BorderProcessingViewModel.StepMultiGauge = value;
+                                viewModel.ItemViewModel.BorderProcessingViewModel.StepMultiGauge = byteValue;
                             }
                         }
                         else if ((ColorParameterColumns)columnPropertyWrapper.ColumnIdentification == ColorParameterColumns.KnitInRepetitionWidth)
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.KnitInViewModel.RepetitionWidth = value;
+                                viewModel.ItemViewModel.KnitInViewModel.RepetitionWidth = byteValue;
                                 
                                 this.StartKnitInOutCalculation();
                             }
@@ -648,7 +648,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.KnitInViewModel.MoveRowOffset = value;
+                                viewModel.ItemViewModel.KnitInViewModel.MoveRowOffset = byteValue;
                                 
                                 this.StartKnitInOutCalculation();
                             }
@@ -657,7 +657,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.KnitOutViewModel.RepetitionWidth = value;
+                                viewModel.ItemViewModel.KnitOutViewModel.RepetitionWidth = byteValue;
                                 
                                 this.StartKnitInOutCalculation();
                             }
@@ -666,14 +666,14 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.KnitOutViewModel.MoveRowOffset = value;
+                                viewModel.ItemViewModel.KnitOutViewModel.MoveRowOffset = byteValue;
                                 
                                 this.StartKnitInOutCalculation();
                             }
                         }
                     }
                 }
-                else if (valueByte is ushort value3)
+                else if (numberValue is ushort ushortValue)
                 {
                     foreach (var dataGridCellInfo in SelectedDataGridCells)
                     {
@@ -682,7 +682,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.KnitInViewModel.CountMinColumns = value3;
+                                viewModel.ItemViewModel.KnitInViewModel.CountMinColumns = ushortValue;
                                 
                                 this.StartKnitInOutCalculation();
                             }
@@ -691,14 +691,14 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.KnitOutViewModel.CountRowsNotUsed = value3;
+                                viewModel.ItemViewModel.KnitOutViewModel.CountRowsNotUsed = ushortValue;
                                 
                                 this.StartKnitInOutCalculation();
                             }
                         }
                     }
                 }
-                else if (valueByte is short value4)
+                else if (numberValue is short shortValue)
                 {
                     foreach (var dataGridCellInfo in SelectedDataGridCells)
                     {
@@ -707,7 +707,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.KnitInViewModel.KnotColumnOffset = value4;
+                                viewModel.ItemViewModel.KnitInViewModel.KnotColumnOffset = shortValue;
                                 
                                 this.StartKnitInOutCalculation();
                             }
@@ -716,7 +716,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ColorParameter
                         {
                             if (dataGridCellInfo.Item is TableItemColorParameterWrapperViewModel viewModel)
                             {
-                                viewModel.ItemViewModel.KnitOutViewModel.KnotColumnOffset = value4;
+                                viewModel.ItemViewModel.KnitOutViewModel.KnotColumnOffset = shortValue;
                                 
                                 this.StartKnitInOutCalculation();
                             }
