@@ -93,10 +93,10 @@ public partial class TablePaletteMapper : IDisposable
 	[SpecialName]
 	protected void raise_UpdateRequired(object value0, ushort value1)
 	{
-		EventHandler<ushort>? obj = updateRequired;
-		if (obj != null)
+		EventHandler<ushort>? handler = updateRequired;
+		if (handler != null)
 		{
-			obj.Invoke(value0, value1);
+			handler.Invoke(value0, value1);
 		}
 	}
 
@@ -107,11 +107,11 @@ public partial class TablePaletteMapper : IDisposable
 	{
 		if (isChangeDetectedInTransaction)
 		{
-			EventHandler<ushort>? obj = updateRequired;
-			if (obj != null)
+			EventHandler<ushort>? handler = updateRequired;
+			if (handler != null)
 			{
 				// The argument is always zero here, not a key of a changed item.
-				obj.Invoke(this, (ushort)0);
+				handler.Invoke(this, (ushort)0);
 			}
 			// Reset after raising, so a handler that throws leaves the flag set and the next
 			// transaction close raises again.
