@@ -114,10 +114,10 @@ public partial class ModuleArrangementPaletteMapper : IDisposable
 	{
 		// Reading the field once keeps a concurrent unsubscribe from turning the invoked delegate
 		// null after the check.
-		EventHandler<ValueTuple<ushort, ModuleArrangementChangeIdentity>>? obj = updateRequired;
-		if (obj != null)
+		EventHandler<ValueTuple<ushort, ModuleArrangementChangeIdentity>>? handler = updateRequired;
+		if (handler != null)
 		{
-			obj.Invoke(value0, value1);
+			handler.Invoke(value0, value1);
 		}
 	}
 
