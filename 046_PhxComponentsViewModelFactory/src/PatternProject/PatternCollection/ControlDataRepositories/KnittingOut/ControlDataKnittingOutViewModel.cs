@@ -26,17 +26,17 @@ public class ControlDataKnittingOutViewModel
     public override IEnumerable<IControlDataItemKnittingOutViewModel> CreateNewEditableItems()
     {
         // One instance per choice, because each item wraps its own control data.
-        var item1 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingOutRw>();
-        var item2 = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingOutRw>();
+        var knittingOutData = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingOutRw>();
+        var noKnittingOutData = Phx.DependencyInjectionFactory.GetInstance<IControlDataKnittingOutRw>();
 
-        item1.SetIsKnittingOut(true);
-        item2.SetIsKnittingOut(false);
+        knittingOutData.SetIsKnittingOut(true);
+        noKnittingOutData.SetIsKnittingOut(false);
 
         // Knitting out comes first in the list, suppress second.
         return 
         [
-            this.CreateNewItem(item1),
-            this.CreateNewItem(item2)
+            this.CreateNewItem(knittingOutData),
+            this.CreateNewItem(noKnittingOutData)
         ];
     }
     #endregion
