@@ -492,7 +492,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
 
         #region OnPasteCellWrapperCommand
 
-        private bool OnPasteCellWrapperCommandCanExecute(object o1)
+        private bool OnPasteCellWrapperCommandCanExecute(object parameter)
         {
             return this.PasteCellCommand != null && this.PasteCellCommand.CanExecute();
         }
@@ -1533,11 +1533,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
             }
         }
 
-        private static void PickKnittingElement(PickUpType pickUpType, object obj)
+        private static void PickKnittingElement(PickUpType pickUpType, object pickedItem)
         {
             if (pickUpType == PickUpType.Click)
             {
-                TableItemJacquardWrapperViewModel tableItemJacquardWrapperViewModel = obj as TableItemJacquardWrapperViewModel;
+                TableItemJacquardWrapperViewModel tableItemJacquardWrapperViewModel = pickedItem as TableItemJacquardWrapperViewModel;
 
                 if (tableItemJacquardWrapperViewModel != null)
                 {
@@ -1546,11 +1546,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
             }
         }
 
-        private static void PickNetPickupBlockColorKey(PickUpType pickUpType, object obj)
+        private static void PickNetPickupBlockColorKey(PickUpType pickUpType, object pickedItem)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType))
             {
-                TableItemJacquardWrapperViewModel tableItemJacquardWrapperViewModel = obj as TableItemJacquardWrapperViewModel;
+                TableItemJacquardWrapperViewModel tableItemJacquardWrapperViewModel = pickedItem as TableItemJacquardWrapperViewModel;
 
                 if (tableItemJacquardWrapperViewModel != null)
                 {
@@ -1561,11 +1561,11 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Jacquard
                 }
             }
         }
-        private static void PickNetEndBlockColorKey(PickUpType pickUpType, object obj)
+        private static void PickNetEndBlockColorKey(PickUpType pickUpType, object pickedItem)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType))
             {
-                TableItemJacquardWrapperViewModel tableItemJacquardWrapperViewModel = obj as TableItemJacquardWrapperViewModel;
+                TableItemJacquardWrapperViewModel tableItemJacquardWrapperViewModel = pickedItem as TableItemJacquardWrapperViewModel;
 
                 if (tableItemJacquardWrapperViewModel != null)
                 {
