@@ -1114,9 +1114,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             }
         }
 
-        private void PickJacquardKnittingElement(PickUpType pickUpType, object obj)
+        private void PickJacquardKnittingElement(PickUpType pickUpType, object pickedItem)
         {
-            if (obj is TableItemFormBorderColorWrapperViewModel wrapper)
+            if (pickedItem is TableItemFormBorderColorWrapperViewModel wrapper)
             {
                 // Delete all other pick changes.
                 GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.KnittingElement);
@@ -1127,9 +1127,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             }
         }
 
-        private void PickKnittingElement(PickUpType pickUpType, object obj)
+        private void PickKnittingElement(PickUpType pickUpType, object pickedItem)
         {
-            if (obj is TableItemFormBorderColorWrapperViewModel wrapper)
+            if (pickedItem is TableItemFormBorderColorWrapperViewModel wrapper)
             {
                 // Delete all other pick changes.
                 GlobalStatus.TableDrawingAttributes.Remove(DrawingAttributeKind.KnittingElement);
@@ -1140,9 +1140,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             }
         }
 
-        private void PickDirection(PickUpType pickUpType, object obj)
+        private void PickDirection(PickUpType pickUpType, object pickedItem)
         {
-            if (obj is TableItemFormBorderColorWrapperViewModel wrapper)
+            if (pickedItem is TableItemFormBorderColorWrapperViewModel wrapper)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.None;
                 // other version: no FormBorderDirection drawing attribute here
@@ -1150,9 +1150,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             }
         }
 
-        private void PickFadeoutJacquardWidth(PickUpType pickUpType, object obj)
+        private void PickFadeoutJacquardWidth(PickUpType pickUpType, object pickedItem)
         {
-            if (obj is TableItemFormBorderColorWrapperViewModel wrapper)
+            if (pickedItem is TableItemFormBorderColorWrapperViewModel wrapper)
             {
                 GlobalStatus.TableDrawingAttributes.TableSpecificDrawingAttribute = IDrawingAttribute.TableSpecificDrawingAttribute.None;
                 // other version: no JacquardFadeOutWidth drawing attribute here
@@ -1164,10 +1164,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
         /// The pick and set stitch length front.
         /// </summary>
         /// <param name="pickUpType"><see cref="PickUpType"/>enum.</param>
-        /// <param name="obj">The korresponding <see cref="TableItemFormBorderColorWrapperViewModel"/>object.</param>
-        private void PickStitchLengthFront(PickUpType pickUpType, object obj)
+        /// <param name="pickedItem">The korresponding <see cref="TableItemFormBorderColorWrapperViewModel"/>object.</param>
+        private void PickStitchLengthFront(PickUpType pickUpType, object pickedItem)
         {
-            if (obj is TableItemFormBorderColorWrapperViewModel tableItemFormBorderColorWrapper && tableItemFormBorderColorWrapper.ItemViewModel.StitchLengthKeyFront.Key != Key16.Empty.Key)
+            if (pickedItem is TableItemFormBorderColorWrapperViewModel tableItemFormBorderColorWrapper && tableItemFormBorderColorWrapper.ItemViewModel.StitchLengthKeyFront.Key != Key16.Empty.Key)
             {
                 // First throws if the key is missing from the stitch length table. This relies on
                 // every non-empty key in the row existing there.
@@ -1177,9 +1177,9 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
             }
         }
 
-        private void PickStitchLengthRear(PickUpType pickUpType, object obj)
+        private void PickStitchLengthRear(PickUpType pickUpType, object pickedItem)
         {
-            if (obj is TableItemFormBorderColorWrapperViewModel tableItemFormBorderColorWrapper && tableItemFormBorderColorWrapper.ItemViewModel.StitchLengthKeyRear.Key != Key16.Empty.Key)
+            if (pickedItem is TableItemFormBorderColorWrapperViewModel tableItemFormBorderColorWrapper && tableItemFormBorderColorWrapper.ItemViewModel.StitchLengthKeyRear.Key != Key16.Empty.Key)
             {
                 var tableItemStitchLength = PatternProjectDataViewModel.TableStitchLengthViewModel.Items.First(x => x.Key.Key == tableItemFormBorderColorWrapper.ItemViewModel.StitchLengthKeyRear.Key);
                 // The front entry is removed from DrawingAttributes, where the front pick stores
@@ -1501,7 +1501,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.FormBorderColor
 
         private bool ItemsFilterFormPiece(object o)
         {
-            return o is TableItemFormBorderColorWrapperViewModel wapper && wapper.ItemViewModel.FormPieceKey.Key == SelectedFormPieceViewModel.Key.Key;
+            return o is TableItemFormBorderColorWrapperViewModel wrapper && wrapper.ItemViewModel.FormPieceKey.Key == SelectedFormPieceViewModel.Key.Key;
         }
 
         /// <summary>
