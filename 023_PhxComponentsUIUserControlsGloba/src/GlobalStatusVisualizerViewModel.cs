@@ -574,12 +574,12 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
     }
 
     [SuppressMessage("Style", "IDE0010:Add missing cases", Justification = "default missing")]
-    private void OnCloseCommandExecute(DrawingAttributeItemViewModel obj)
+    private void OnCloseCommandExecute(DrawingAttributeItemViewModel drawingAttributeItem)
     {
       // Closing an item removes its attribute from the global status; the global status Changed
       // event then rebuilds or drops the matching item, so this method never touches
       // DrawingAttributeItems itself.
-      switch (obj.DrawingAttributeKind)
+      switch (drawingAttributeItem.DrawingAttributeKind)
       {
         // other version: case DrawingAttributeKind.NeedleFlagNr: (no such kind here)
         // {
@@ -641,9 +641,9 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
         case DrawingAttributeKind.SystemModification:
         {
           // POST-BUOS Neue SytemModifications und die bisher vorhandenen kombinieren
-          if (this.GlobalStatus.DrawingAttributes.TryGetValue(obj.DrawingAttributeKind, out IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData sysModAttribute))
+          if (this.GlobalStatus.DrawingAttributes.TryGetValue(drawingAttributeItem.DrawingAttributeKind, out IDrawingAttribute.IDrawingAttributeSystemModificationNeedleData sysModAttribute))
           {
-            if (obj.ItemDetails is ISystemModificationItemViewModel systemModKindItem)
+            if (drawingAttributeItem.ItemDetails is ISystemModificationItemViewModel systemModKindItem)
             {
               // A single item carries either a rear or a front modification. The bits are cleared
               // only on the side that is set; an item with both sides set, or neither, changes
@@ -663,18 +663,18 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
               // alle Flags zurücksetzen --> Attribut löschen
               if (sysModAttribute.Front is SystemModificationKind.Empty && sysModAttribute.Rear is SystemModificationKind.Empty)
               {
-                this.GlobalStatus.DrawingAttributes.Remove(obj.DrawingAttributeKind);
+                this.GlobalStatus.DrawingAttributes.Remove(drawingAttributeItem.DrawingAttributeKind);
               }
               else
               {
                 // This follows the same merge-or-replace rule as the NeedleFlagNr case above.
-                if (this.GlobalStatus.DrawingAttributes.Any(p => p.Key != obj.DrawingAttributeKind))
+                if (this.GlobalStatus.DrawingAttributes.Any(p => p.Key != drawingAttributeItem.DrawingAttributeKind))
                 {
-                  this.GlobalStatus.DrawingAttributes.AddAdditive(obj.DrawingAttributeKind, sysModAttribute);
+                  this.GlobalStatus.DrawingAttributes.AddAdditive(drawingAttributeItem.DrawingAttributeKind, sysModAttribute);
                 }
                 else
                 {
-                  this.GlobalStatus.DrawingAttributes.Add(obj.DrawingAttributeKind, sysModAttribute);
+                  this.GlobalStatus.DrawingAttributes.Add(drawingAttributeItem.DrawingAttributeKind, sysModAttribute);
                 }
               }
             }
@@ -693,7 +693,7 @@ namespace Phx.Components.UI.UserControls.GlobalStatusVisualizer
         // }
         default:
         {
-          this.GlobalStatus.DrawingAttributes.Remove(obj.DrawingAttributeKind);
+          this.GlobalStatus.DrawingAttributes.Remove(drawingAttributeItem.DrawingAttributeKind);
 
           break;
         }
