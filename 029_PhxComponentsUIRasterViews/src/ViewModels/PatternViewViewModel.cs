@@ -74,7 +74,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         /// </summary>
         public ActionRibbonCommand<ushort> CreateStitchLengthGroupFromSelectionCommand
             => new((npgkIndex) => OnCreateStitchLengthGroupFromSelectionCommandExecute(npgkIndex),
-                obj => OnCreateStitchLengthGroupFromSelectionCommandCanExecute(obj));
+                npgkIndex => OnCreateStitchLengthGroupFromSelectionCommandCanExecute(npgkIndex));
 
         /// <summary>
         /// Is the mouse over the control data/needle data area
@@ -691,15 +691,15 @@ namespace Phx.Components.UI.RasterViews.ViewModels
         }
 
         // Can execute 
-        private bool OnCreateStitchLengthGroupFromSelectionCommandCanExecute(ushort obj)
+        private bool OnCreateStitchLengthGroupFromSelectionCommandCanExecute(ushort npgkIndex)
         {
             return StateData?.IsSelected ?? false;
         }
 
         // Execute
-        private void OnCreateStitchLengthGroupFromSelectionCommandExecute(ushort obj)
+        private void OnCreateStitchLengthGroupFromSelectionCommandExecute(ushort npgkIndex)
         {
-            AssignStitchLengthInSelectionToStitchLengthGroup(obj, true);
+            AssignStitchLengthInSelectionToStitchLengthGroup(npgkIndex, true);
         }
 
         // Remove stitchlengths in selection from NPGK
