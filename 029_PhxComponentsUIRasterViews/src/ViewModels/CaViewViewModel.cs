@@ -207,8 +207,7 @@ public class CaViewViewModel : CaMaViewViewModel
     /// </summary>
     internal static Rect ConvertRasterPosToUiSegmentRect(int columnStart, int columnCount, Size cellSize, Size panelSize)
     {
-        var result = new Rect(columnStart * cellSize.Width, 0, columnCount * cellSize.Width, panelSize.Height);
-        return result;
+        return new Rect(columnStart * cellSize.Width, 0, columnCount * cellSize.Width, panelSize.Height);
     }
 
     private IReadOnlyCollection<CaSegmentModel> CreateCaSegmentModels(IReadOnlyCollection<ICASegment> caSegments)
@@ -254,22 +253,22 @@ public class CaViewViewModel : CaMaViewViewModel
     {
         get
         {
-            var instance = new ActionRibbonCommand(OnAddAlternativeExcessWidthRowInSearchAreaExecute, OnAddAlternativeExcessWidthRowInSearchAreaCanExecute)
+            var command = new ActionRibbonCommand(OnAddAlternativeExcessWidthRowInSearchAreaExecute, OnAddAlternativeExcessWidthRowInSearchAreaCanExecute)
                                {
                                    LabelTranslationKey = "RasterView_ContextMenu_AddAlternativeExcessWitdhRowInSearchArea"
                                };
-            return instance;
+            return command;
         }
     }
     public ActionRibbonCommand<ushort> CreateNewSegmentOnLeftSideCommand
     {
         get
         {
-            var instance = new ActionRibbonCommand<ushort>(OnCreateNewSegmentOnLeftSideExecuted, OnCreateNewSegmentOnLeftSideCanExecuted)
+            var command = new ActionRibbonCommand<ushort>(OnCreateNewSegmentOnLeftSideExecuted, OnCreateNewSegmentOnLeftSideCanExecuted)
                                {
                                    LabelTranslationKey = "RasterView_ContextMenu_CreateNewSegmentOnLeft"
                                };
-            return instance;
+            return command;
         }
     }
 
@@ -277,11 +276,11 @@ public class CaViewViewModel : CaMaViewViewModel
     {
         get
         {
-            var instance = new ActionRibbonCommand<ushort>(OnCreateNewSegmentOnRightSideExecuted, OnCreateNewSegmentOnRightSideCanExecuted)
+            var command = new ActionRibbonCommand<ushort>(OnCreateNewSegmentOnRightSideExecuted, OnCreateNewSegmentOnRightSideCanExecuted)
                                {
                                    LabelTranslationKey = "RasterView_ContextMenu_CreateNewSegmentOnRight"
                                };
-            return instance;
+            return command;
         }
     }
 
@@ -289,13 +288,13 @@ public class CaViewViewModel : CaMaViewViewModel
     {
         get
         {
-            var instance = new ActionRibbonCommand(OnDeleteSegmentExecute, OnDeleteSegmentCanExecute)
+            var command = new ActionRibbonCommand(OnDeleteSegmentExecute, OnDeleteSegmentCanExecute)
                                {
                                    LabelTranslationKey = "RasterView_ContextMenu_DeleteSegment",
                                    ImageSourceSmallKey = "Delete16",
                                    ImageSourceLargeKey = "Delete16"
                                };
-            return instance;
+            return command;
         }
     }
 
@@ -303,11 +302,11 @@ public class CaViewViewModel : CaMaViewViewModel
     {
         get
         {
-            var instance = new ActionRibbonCommand(OnDuplicateSegmentExecute, OnDuplicateSegmentCanExecute)
+            var command = new ActionRibbonCommand(OnDuplicateSegmentExecute, OnDuplicateSegmentCanExecute)
                                {
                                    LabelTranslationKey = "RasterView_ContextMenu_DuplicateSegment"
                                };
-            return instance;
+            return command;
         }
     }
 
@@ -319,11 +318,11 @@ public class CaViewViewModel : CaMaViewViewModel
     {
         get
         {
-            var instance = new ActionRibbonCommand(OnRemoveAlternativeExcessWitdhRowInSearchAreaExecute, OnRemoveAlternativeExcessWitdhRowInSearchAreaCanExecute)
+            var command = new ActionRibbonCommand(OnRemoveAlternativeExcessWitdhRowInSearchAreaExecute, OnRemoveAlternativeExcessWitdhRowInSearchAreaCanExecute)
                                {
                                    LabelTranslationKey = "RasterView_ContextMenu_RemoveAlternativeExcessWitdhRowInSearchArea"
                                };
-            return instance;
+            return command;
         }
     }
 
@@ -348,11 +347,11 @@ public class CaViewViewModel : CaMaViewViewModel
     {
         get
         {
-            var instance = new ActionRibbonCommand(OnSelectJacquardInPatternExecute, OnSelectJacquardInPatternCanExecute)
+            var command = new ActionRibbonCommand(OnSelectJacquardInPatternExecute, OnSelectJacquardInPatternCanExecute)
                                {
                                    LabelTranslationKey = "SymbolView_ContextMenu_SelectJacquardInPattern"
                                };
-            return instance;
+            return command;
         }
     }
 
@@ -360,11 +359,11 @@ public class CaViewViewModel : CaMaViewViewModel
     {
         get
         {
-            var instance = new ActionRibbonCommand(OnSelectSegmentExecute, OnSelectSegmentCanExecute)
+            var command = new ActionRibbonCommand(OnSelectSegmentExecute, OnSelectSegmentCanExecute)
                            { 
                                LabelTranslationKey = "RasterView_ContextMenu_SelectSegment" 
                            };
-             return instance;
+             return command;
         }
     }
     
