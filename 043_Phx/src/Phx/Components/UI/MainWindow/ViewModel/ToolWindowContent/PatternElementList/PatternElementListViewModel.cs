@@ -507,9 +507,9 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 	/// </summary>
 	public override bool HandleHotKey(KeyEventArgs e)
 	{
-		var ea = HotkeyConfiguration.GetHotKeyAction(this, e);
+		var hotkeyAction = HotkeyConfiguration.GetHotKeyAction(this, e);
 
-		switch (ea)
+		switch (hotkeyAction)
 		{
 			case HotkeyActions.Copy when CopyCommand.CanExecute():
 				CopyCommand.Execute();
@@ -1369,15 +1369,15 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 		// version. The combo index maps straight back into this list.
 		var installedVersions = DependencyInjectionFactory.GetInstance<IStorageSchema>().GetPossibleSchemas().OrderBy(itm => itm.SchemaVersionNumeric).Reverse().ToList();
 		var grp = new CommonFileDialogGroupBox("grp", Translation[TranslationKeys.CommonDialogs_FileVersion].ToString());
-		var combo1 = new CommonFileDialogComboBox("cb1");
+		var schemaVersionComboBox = new CommonFileDialogComboBox("cb1");
 		foreach (var itm in installedVersions)
 		{
-			combo1.Items.Add(string.IsNullOrEmpty(itm.SchemaTitle) ? new CommonFileDialogComboBoxItem(itm.SchemaVersion) : new CommonFileDialogComboBoxItem(itm.SchemaVersion + " (" + itm.SchemaTitle + ")"));
+			schemaVersionComboBox.Items.Add(string.IsNullOrEmpty(itm.SchemaTitle) ? new CommonFileDialogComboBoxItem(itm.SchemaVersion) : new CommonFileDialogComboBoxItem(itm.SchemaVersion + " (" + itm.SchemaTitle + ")"));
 		}
 
-		combo1.SelectedIndex = 0;
+		schemaVersionComboBox.SelectedIndex = 0;
 
-		grp.Items.Add(combo1);
+		grp.Items.Add(schemaVersionComboBox);
 		dlg.Controls.Add(grp);
 
 		var result = dlg.ShowDialog();
@@ -1434,7 +1434,7 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 		// matches the file.
 		copyOfPatternElement.MetaData.Name = Path.GetFileNameWithoutExtension(filename);
 
-		var schema = installedVersions[combo1.SelectedIndex];
+		var schema = installedVersions[schemaVersionComboBox.SelectedIndex];
 		copyOfPatternElement.SaveFile(filename, schema, true);
 		((ICleanup)copyOfPatternElement).Cleanup();
 	}
@@ -1540,7 +1540,7 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 							continue;
 						}
 
-						var wr = new PatternElementItemWrapperViewModel(this, newItem);
+						var wrapper = new PatternElementItemWrapperViewModel(this, newItem);
 						// An element arriving with sort index 0 is appended after the current
 						// maximum. For example, with indices 1, 2 and 5 present, the new element
 						// gets 6. The index is a ushort, so incrementing past 65535 wraps to 0.
@@ -1555,7 +1555,7 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 							newItem.MetaDataViewModel.SortIndexForToolWindowsInProject = 1;
 						}
 
-						observableCollection.Add(wr);
+						observableCollection.Add(wrapper);
 					}
 				}
 
