@@ -104,9 +104,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
     /// marks the checked state as supplied. When the parameter is not checkable, the button stays
     /// enabled.
     /// </summary>
-    private bool WideningAutoCommand_CanExecute(object? obj)
+    private bool WideningAutoCommand_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -151,9 +151,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool WideningLeftCommand_CanExecute(object? obj)
+    private bool WideningLeftCommand_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -176,9 +176,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool WideningRightCommand_CanExecute(object? obj)
+    private bool WideningRightCommand_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -201,9 +201,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool WideningCoverWidth1Command_CanExecute(object? obj)
+    private bool WideningCoverWidth1Command_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -227,9 +227,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool WideningCoverWidth2Command_CanExecute(object? obj)
+    private bool WideningCoverWidth2Command_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -251,9 +251,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool WideningCoverWidthAutoCommand_CanExecute(object? obj)
+    private bool WideningCoverWidthAutoCommand_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetWideningOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -314,9 +314,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         isChecked = canExecute && GsDrawingAttributeJacquard.PictureSide == pictureSide;
     }
 
-    private bool OnJacquardFrontAndRearCommandCanExecute(object? obj)
+    private bool OnJacquardFrontAndRearCommandCanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             // The same helper serves all three picture side buttons; only the side argument
             // differs.
@@ -343,9 +343,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, GsDrawingAttributeJacquard!);
     }
 
-    private bool OnJacquardFrontCommandCanExecute(object? obj)
+    private bool OnJacquardFrontCommandCanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             CheckPictureSide(JacquardPictureSide.Front, out var isChecked, out var canExecute);
             parameter.IsChecked = isChecked;
@@ -369,9 +369,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.Jacquard, GsDrawingAttributeJacquard!);
     }
 
-    private bool OnJacquardRearCommandCanExecute(object? obj)
+    private bool OnJacquardRearCommandCanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             CheckPictureSide(JacquardPictureSide.Back, out var isChecked, out var canExecute);
             parameter.IsChecked = isChecked;
@@ -403,9 +403,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
     /// The narrowing buttons combine a stepping direction with a look. A button is checked only
     /// when both fields match, so Auto with Above and Auto with Underneath are separate buttons.
     /// </summary>
-    private bool OnNarrowingAboveAutoCommandCanExecute(object? obj)
+    private bool OnNarrowingAboveAutoCommandCanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -436,9 +436,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingAboveLeftCommand_CanExecute(object? obj)
+    private bool NarrowingAboveLeftCommand_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -465,9 +465,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingAboveRightCommand_CanExecute(object? obj)
+    private bool NarrowingAboveRightCommand_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -494,9 +494,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingCoverWidth1Command_CanExecute(object? obj)
+    private bool NarrowingCoverWidth1Command_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -521,9 +521,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingCoverWidth2Command_CanExecute(object? obj)
+    private bool NarrowingCoverWidth2Command_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -545,9 +545,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingCoverWidth3Command_CanExecute(object? obj)
+    private bool NarrowingCoverWidth3Command_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -569,9 +569,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingCoverWidth4Command_CanExecute(object? obj)
+    private bool NarrowingCoverWidth4Command_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -593,9 +593,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingCoverWidth5Command_CanExecute(object? obj)
+    private bool NarrowingCoverWidth5Command_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -617,9 +617,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingCoverWidth6Command_CanExecute(object? obj)
+    private bool NarrowingCoverWidth6Command_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -642,9 +642,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingCoverWidthAutoCommand_CanExecute(object? obj)
+    private bool NarrowingCoverWidthAutoCommand_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingOverlapWidth(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -668,9 +668,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingUnderneathAutoCommand_CanExecute(object? obj)
+    private bool NarrowingUnderneathAutoCommand_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -699,9 +699,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingUnderneathLeftCommand_CanExecute(object? obj)
+    private bool NarrowingUnderneathLeftCommand_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
@@ -728,9 +728,9 @@ public class KnittingElementGlobalStateViewModel : ViewModelBase
         globalStatus.DrawingAttributes.Add(DrawingAttributeKind.ShapeAttribute, drawingAttributeFormNeedleData);
     }
 
-    private bool NarrowingUnderneathRightCommand_CanExecute(object? obj)
+    private bool NarrowingUnderneathRightCommand_CanExecute(object? commandParameter)
     {
-        if (obj is ICheckableCommandParameter parameter)
+        if (commandParameter is ICheckableCommandParameter parameter)
         {
             parameter.IsChecked = GsDrawingAttributeFormNeedleData != null &&
                                   FormFlagsEncoder.GetNarrowingSteppingDirection(GsDrawingAttributeFormNeedleData.FormFlags) ==
