@@ -973,14 +973,14 @@ namespace Phx.Components.UI.GksViews.Common.DrawingTools
         /// Always returns true, so every tool command stays enabled. The real job is to set
         /// IsChecked on a checkable ribbon parameter so that only the active kind shows as checked.
         /// </summary>
-        private bool CanExecuteHandler(object obj, DrawingToolKind drawingToolKind)
+        private bool CanExecuteHandler(object commandParameter, DrawingToolKind drawingToolKind)
         {
-            if (obj is ICheckableCommandParameter icommandParameter)
+            if (commandParameter is ICheckableCommandParameter checkableCommandParameter)
             {
-                icommandParameter.IsChecked = CurrentActiveDrawingToolKind == drawingToolKind;
+                checkableCommandParameter.IsChecked = CurrentActiveDrawingToolKind == drawingToolKind;
                 // Marks the parameter as handled so the check state set here is the one the ribbon
                 // uses.
-                icommandParameter.Handled = true;
+                checkableCommandParameter.Handled = true;
             }
 
             return true;
