@@ -270,11 +270,11 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             newShapeSizesDialog.Cleanup();
         }
 
-        private bool IsDebugMoveShapeLinePointsViaCursorKeys_CanExecute(object obj)
+        private bool IsDebugMoveShapeLinePointsViaCursorKeys_CanExecute(object commandParameter)
         {
             // Checkable ribbon parameters get the current state on every can-execute query, so the
             // toggle always mirrors the property; the command itself is always enabled.
-            if (obj is ICheckableCommandParameter checkableCommandParameter)
+            if (commandParameter is ICheckableCommandParameter checkableCommandParameter)
             {
                 checkableCommandParameter.IsChecked = IsMoveShapeLinePointsViaCursorKeys;
                 // Handled marks the check state as set here.
@@ -283,9 +283,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             return true;
         }
 
-        private bool IsDebugShowDebugOutput_CanExecute(object obj)
+        private bool IsDebugShowDebugOutput_CanExecute(object commandParameter)
         {
-            if (obj is ICheckableCommandParameter checkableCommandParameter)
+            if (commandParameter is ICheckableCommandParameter checkableCommandParameter)
             {
                 checkableCommandParameter.IsChecked = IsDebugShowDebugOutput;
                 checkableCommandParameter.Handled = true;
@@ -293,9 +293,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             return true;
         }
 
-        private bool IsDebugShowGradingPointInfo_CanExecute(object obj)
+        private bool IsDebugShowGradingPointInfo_CanExecute(object commandParameter)
         {
-            if (obj is ICheckableCommandParameter checkableCommandParameter)
+            if (commandParameter is ICheckableCommandParameter checkableCommandParameter)
             {
                 checkableCommandParameter.IsChecked = IsDebugShowGradingPointInfo;
                 checkableCommandParameter.Handled = true;
@@ -303,9 +303,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             return true;
         }
 
-        private bool IsDebugShowLineInfo_CanExecute(object obj)
+        private bool IsDebugShowLineInfo_CanExecute(object commandParameter)
         {
-            if (obj is ICheckableCommandParameter checkableCommandParameter)
+            if (commandParameter is ICheckableCommandParameter checkableCommandParameter)
             {
                 checkableCommandParameter.IsChecked = IsDebugShowLineInfo;
                 checkableCommandParameter.Handled = true;
@@ -313,9 +313,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             return true;
         }
 
-        private bool IsDebugShowLineSteppingInfo_CanExecute(object obj)
+        private bool IsDebugShowLineSteppingInfo_CanExecute(object commandParameter)
         {
-            if (obj is ICheckableCommandParameter checkableCommandParameter)
+            if (commandParameter is ICheckableCommandParameter checkableCommandParameter)
             {
                 checkableCommandParameter.IsChecked = IsDebugShowLineSteppingInfo;
                 checkableCommandParameter.Handled = true;
@@ -323,9 +323,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             return true;
         }
 
-        private bool IsDebugShowPatternElementRasterImage_CanExecute(object obj)
+        private bool IsDebugShowPatternElementRasterImage_CanExecute(object commandParameter)
         {
-            if (obj is ICheckableCommandParameter checkableCommandParameter)
+            if (commandParameter is ICheckableCommandParameter checkableCommandParameter)
             {
                 checkableCommandParameter.IsChecked = IsDebugShowPatternElementRasterImage;
                 checkableCommandParameter.Handled = true;
@@ -333,9 +333,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             return true;
         }
 
-        private bool IsDebugShowZInfo_CanExecute(object obj)
+        private bool IsDebugShowZInfo_CanExecute(object commandParameter)
         {
-            if (obj is ICheckableCommandParameter checkableCommandParameter)
+            if (commandParameter is ICheckableCommandParameter checkableCommandParameter)
             {
                 // This toggle shows the Z layer state, despite the shorter command name.
                 checkableCommandParameter.IsChecked = IsDebugShowZLayerInfo;
@@ -361,9 +361,9 @@ namespace Phx.Components.UI.GksViews.Common.ViewModels
             IsStitchRasterVisible = !IsStitchRasterVisible;
         }
 
-        private bool IsViewInStitchUnit_CanExecute(object obj)
+        private bool IsViewInStitchUnit_CanExecute(object commandParameter)
         {
-            if (obj is ICheckableCommandParameter checkableCommandParameter)
+            if (commandParameter is ICheckableCommandParameter checkableCommandParameter)
             {
                 checkableCommandParameter.IsChecked = IsViewInStitchUnit;
                 checkableCommandParameter.Handled = true;
