@@ -880,9 +880,9 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 	/// <summary>
 	/// Checks whether the sort by edit time command can be executed.
 	/// </summary>
-	private bool CanExecuteOnOrderByEditTimeCommand(object obj)
+	private bool CanExecuteOnOrderByEditTimeCommand(object commandParameter)
 	{
-		if (obj is ICheckableCommandParameter parameter)
+		if (commandParameter is ICheckableCommandParameter parameter)
 		{
 			// Reports the checked state to the ribbon according to which sort description is
 			// currently active.
@@ -897,9 +897,9 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 	/// <summary>
 	/// Checks whether the sort by name command can be executed.
 	/// </summary>
-	private bool CanExecuteOnOrderByNameCommand(object obj)
+	private bool CanExecuteOnOrderByNameCommand(object commandParameter)
 	{
-		if (obj is ICheckableCommandParameter parameter)
+		if (commandParameter is ICheckableCommandParameter parameter)
 		{
 			parameter.IsChecked = KnittingElementListCollectionView.SortDescriptions.Any(itm => itm.PropertyName == Property.NameOf(() => selectedPatternElement.PatternElementLocalViewModel.MetaDataViewModel.Name));
 
@@ -909,9 +909,9 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 		return true;
 	}
 
-	private bool CanExecuteOnOrderByUserDefinedCommand(object obj)
+	private bool CanExecuteOnOrderByUserDefinedCommand(object commandParameter)
 	{
-		if (obj is ICheckableCommandParameter parameter)
+		if (commandParameter is ICheckableCommandParameter parameter)
 		{
 			parameter.IsChecked = KnittingElementListCollectionView.SortDescriptions.Any(itm => itm.PropertyName == Property.NameOf(() => selectedPatternElement.PatternElementLocalViewModel.MetaDataViewModel.SortIndexForToolWindowsInProject));
 
@@ -924,9 +924,9 @@ public class PatternElementListViewModel : KnittingElementListViewModelBase
 	/// <summary>
 	/// Checks whether the execute on show tooltip preview command can be executed.
 	/// </summary>
-	private bool CanExecuteOnShowTooltipPreviewCommand(object obj)
+	private bool CanExecuteOnShowTooltipPreviewCommand(object commandParameter)
 	{
-		if (obj is ICheckableCommandParameter parameter)
+		if (commandParameter is ICheckableCommandParameter parameter)
 		{
 			parameter.IsChecked = ShowTooltipPreview;
 			parameter.Handled = true;
