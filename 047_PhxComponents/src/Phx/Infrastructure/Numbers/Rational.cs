@@ -352,15 +352,15 @@ namespace Phx.Infrastructure.Numbers
                             // The signs already matched, so the 128-bit products compare the
                             // magnitudes |r1.num| * r2.den against |r2.num| * r1.den; for two
                             // negative values the larger magnitude is the smaller value.
-                            long lhsDen = Math.Abs(r1.num);
-                            ulong lhsNum = (ulong)Math.Abs(r2.num);
-                            ulong rhsDen = (ulong)r1.den;
-                            ulong rhsNum = (ulong)r2.den;
+                            long r1NumAbs = Math.Abs(r1.num);
+                            ulong r2NumAbs = (ulong)Math.Abs(r2.num);
+                            ulong r1Den = (ulong)r1.den;
+                            ulong r2Den = (ulong)r2.den;
 
                             // Each operand fits in 64 bits, so the full product needs 128 bits,
                             // returned as four 32-bit words, most significant first.
-                            uint[] lhsProduct = UMult128((ulong)lhsDen, rhsNum);
-                            uint[] rhsProduct = UMult128(lhsNum, rhsDen);
+                            uint[] lhsProduct = UMult128((ulong)r1NumAbs, r2Den);
+                            uint[] rhsProduct = UMult128(r2NumAbs, r1Den);
 
                             return sign1 * Cmp128(lhsProduct, rhsProduct);
                         }
