@@ -104,12 +104,12 @@ namespace Phx.Components.Technic
             // Consumes the count that prefixes each section. Its value is discarded, and the loop
             // length comes from the array sized in InitArrays.
             r.ReadCount();
-            foreach (FormSpan obj in formSpans)
+            foreach (FormSpan element in formSpans)
             {
                 // Each element is passed this instance so it can resolve references into any of
                 // the arrays. They already exist, but elements after the current section are not
                 // yet filled.
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             // The same marker ends every section. A failure shows that the preceding section's
@@ -117,150 +117,150 @@ namespace Phx.Components.Technic
             // at the first section that went out of step.
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (FormSpanRow obj in formSpanRows)
+            foreach (FormSpanRow element in formSpanRows)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (LinkedYarnSegmentSpanRow obj in linkedYarnSegmentRows)
+            foreach (LinkedYarnSegmentSpanRow element in linkedYarnSegmentRows)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (LinkedYarnSegmentSpan obj in LinkedYarnSegmentSpans)
+            foreach (LinkedYarnSegmentSpan element in LinkedYarnSegmentSpans)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (PartSeparation obj in partSeparations)
+            foreach (PartSeparation element in partSeparations)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (PartSeparationRow obj in PartSeparationRows)
+            foreach (PartSeparationRow element in PartSeparationRows)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (YarnSegmentSpan obj in yarnSegmentSpans)
+            foreach (YarnSegmentSpan element in yarnSegmentSpans)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (YarnSegmentSpanRow obj in yarnSegmentSpanRows)
+            foreach (YarnSegmentSpanRow element in yarnSegmentSpanRows)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (SpansOfOrder obj in spansOfOrders)
+            foreach (SpansOfOrder element in spansOfOrders)
             {
                 // The only element kind whose Read also takes the orders argument.
-                obj.Read(r, this, orders);
+                element.Read(r, this, orders);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (SpansOfSinglePattern obj in spansOfSinglePatterns)
+            foreach (SpansOfSinglePattern element in spansOfSinglePatterns)
             {
-                // obj.Read(r, this); (declared nowhere; no code shows the stream layout of a single pattern's spans)
+                // element.Read(r, this); (declared nowhere; no code shows the stream layout of a single pattern's spans)
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (ColorEntry obj in colorEntrys)
+            foreach (ColorEntry element in colorEntrys)
             {
-                // obj.Read(r, this); (declared nowhere; no code shows the stream layout of a colour entry)
+                // element.Read(r, this); (declared nowhere; no code shows the stream layout of a colour entry)
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (LinkedYarnSegmentSpan.PerColorData obj in perColorData)
+            foreach (LinkedYarnSegmentSpan.PerColorData element in perColorData)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (ColorFactory obj in colorFactorys)
+            foreach (ColorFactory element in colorFactorys)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (SpanLink obj in spanLinks)
+            foreach (SpanLink element in spanLinks)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (LinkedYarnSegmentSpan.ConnectionModuleParameters obj in connectionModuleParameters)
+            foreach (LinkedYarnSegmentSpan.ConnectionModuleParameters element in connectionModuleParameters)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (LinkedYarnSegmentSpan.YarnAreaCalculationParameters obj in yarnAreaCalculationParameters)
+            foreach (LinkedYarnSegmentSpan.YarnAreaCalculationParameters element in yarnAreaCalculationParameters)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (LinkedYarnSegmentSpan.DisplayParameters obj in displayParameters)
+            foreach (LinkedYarnSegmentSpan.DisplayParameters element in displayParameters)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (LinkedYarnSegmentSpan.DesignNotChangedSinceLastRecolor obj in designNotChangedSinceLastRecolor)
+            foreach (LinkedYarnSegmentSpan.DesignNotChangedSinceLastRecolor element in designNotChangedSinceLastRecolor)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (ConnectionModuleInstance obj in connectionModuleInstance)
+            foreach (ConnectionModuleInstance element in connectionModuleInstance)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (ConnectionModuleData obj in connectionModuleData)
+            foreach (ConnectionModuleData element in connectionModuleData)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (ConnectionModuleData.ConnectionData obj in connectionData)
+            foreach (ConnectionModuleData.ConnectionData element in connectionData)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             r.ChkMagicValue(0x76543210);
             r.ReadCount();
-            foreach (KnitOut obj in knitOut)
+            foreach (KnitOut element in knitOut)
             {
-                obj.Read(r, this);
+                element.Read(r, this);
             }
 
             // The final marker confirms the last section was read to its exact end.
