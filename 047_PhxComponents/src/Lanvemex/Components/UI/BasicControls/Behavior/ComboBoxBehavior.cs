@@ -91,26 +91,26 @@ namespace Phx.Components.UI.BasicControls.Behavior
         /// <param name="e"> Eigenschaft die sich ändert aber auch, bei Bedarf, exakt den vorherigen sowie aktuellen Wert für diese Änderung enthält</param>
         private static void OnDirectCloseChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is not ComboBox obj) return;
+            if (d is not ComboBox combo) return;
             // Removing before adding keeps a single subscription however often the property
             // changes.
-            obj.DropDownClosed -= OnDropDownClosed;
-            if ((bool) e.NewValue) obj.DropDownClosed += OnDropDownClosed;
-            obj.Loaded -= OnLoaded;
-            obj.Loaded += OnLoaded;
-            obj.Unloaded -= OnUnloaded;
-            obj.Unloaded += OnUnloaded;
+            combo.DropDownClosed -= OnDropDownClosed;
+            if ((bool) e.NewValue) combo.DropDownClosed += OnDropDownClosed;
+            combo.Loaded -= OnLoaded;
+            combo.Loaded += OnLoaded;
+            combo.Unloaded -= OnUnloaded;
+            combo.Unloaded += OnUnloaded;
         }
 
         private static void OnDirectOpenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is not FrameworkElement obj) return;
-            obj.PreviewMouseLeftButtonDown -= OnDirectOpenMouseLeftButtonDown;
-            obj.PreviewMouseLeftButtonDown += OnDirectOpenMouseLeftButtonDown;
-            obj.Loaded -= OnLoaded;
-            obj.Loaded += OnLoaded;
-            obj.Unloaded -= OnUnloaded;
-            obj.Unloaded += OnUnloaded;
+            if (d is not FrameworkElement element) return;
+            element.PreviewMouseLeftButtonDown -= OnDirectOpenMouseLeftButtonDown;
+            element.PreviewMouseLeftButtonDown += OnDirectOpenMouseLeftButtonDown;
+            element.Loaded -= OnLoaded;
+            element.Loaded += OnLoaded;
+            element.Unloaded -= OnUnloaded;
+            element.Unloaded += OnUnloaded;
         }
 
         private static void OnDirectOpenMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -142,13 +142,13 @@ namespace Phx.Components.UI.BasicControls.Behavior
 
         private static void OnIgnoreSelectionChangedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is not ComboBox obj) return;
-            obj.SelectionChanged -= OnSelectionChanged;
-            if ((bool) e.NewValue) obj.SelectionChanged += OnSelectionChanged;
-            obj.Loaded -= OnLoaded;
-            obj.Loaded += OnLoaded;
-            obj.Unloaded -= OnUnloaded;
-            obj.Unloaded += OnUnloaded;
+            if (d is not ComboBox combo) return;
+            combo.SelectionChanged -= OnSelectionChanged;
+            if ((bool) e.NewValue) combo.SelectionChanged += OnSelectionChanged;
+            combo.Loaded -= OnLoaded;
+            combo.Loaded += OnLoaded;
+            combo.Unloaded -= OnUnloaded;
+            combo.Unloaded += OnUnloaded;
         }
 
         private static void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
