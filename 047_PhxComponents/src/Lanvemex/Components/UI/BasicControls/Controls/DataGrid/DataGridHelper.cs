@@ -50,12 +50,12 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
     {
       if (element == null || cell == null)
         return;
-      object obj = element.ReadLocalValue(FrameworkElement.FlowDirectionProperty);
+      object localFlowDirection = element.ReadLocalValue(FrameworkElement.FlowDirectionProperty);
       // Only a locally set value is cached. Inherited or default values are left alone so that
       // restoring never pins them as local values.
-      if (obj == DependencyProperty.UnsetValue)
+      if (localFlowDirection == DependencyProperty.UnsetValue)
         return;
-      cell.SetValue(DataGridHelper.FlowDirectionCacheProperty, obj);
+      cell.SetValue(DataGridHelper.FlowDirectionCacheProperty, localFlowDirection);
     }
 
     public static bool CanResetValue(this DataGridCellInfo cellInfo)
@@ -71,33 +71,33 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
     {
       DataGridBase parent = cellInfo.Column.GetDataGridParent();
       ColumnPropertyWrapper property = DataGridHelper.GetColumnPropertyWrapper(cellInfo.Column, parent);
-      object obj = property.ResetValue;
+      object resetValue = property.ResetValue;
       if (property.ResetValueBinding != null)
       {
         string path = property.ResetValueBinding.Path.Path;
-        obj = ReflectionHelper.GetProperty(cellInfo.Item, path);
+        resetValue = ReflectionHelper.GetProperty(cellInfo.Item, path);
       }
-      return obj;
+      return resetValue;
     }
 
     public static bool CanBeNull(this DataGridCellInfo cellInfo)
     {
       DataGridBase parent = cellInfo.Column.GetDataGridParent();
       ColumnPropertyWrapper property = cellInfo.Column.GetColumnPropertyWrapper(parent);
-      bool condition = property.CanBeNull;
+      bool canBeNull = property.CanBeNull;
       // The new-item placeholder row never accepts null, whatever the column settings say.
       if (parent.IsNewItemPlaceholder(cellInfo.Item))
         return false;
       if (property.CanBeNullBinding != null)
-        condition = (bool) ReflectionHelper.GetProperty(cellInfo.Item, ((Binding)property.CanBeNullBinding).Path.Path);
+        canBeNull = (bool) ReflectionHelper.GetProperty(cellInfo.Item, ((Binding)property.CanBeNullBinding).Path.Path);
       // A nullable cell still counts as not nullable when its validator rejects empty text.
-      if (condition)
+      if (canBeNull)
       {
         Validator validation = GetValidation(property, cellInfo.Item);
         if (validation != null)
-          condition = validation.Validate(string.Empty) == ErrorState.NoError;
+          canBeNull = validation.Validate(string.Empty) == ErrorState.NoError;
       }
-      return condition;
+      return canBeNull;
     }
 
     public static bool CanEdit(this DataGridCellInfo cellInfo)
@@ -105,14 +105,14 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
       ColumnPropertyWrapper property = cellInfo.Column.GetColumnPropertyWrapper();
       // The placeholder row is never editable. Otherwise CanUserEdit must hold, and the optional
       // IsEnabled binding must also return true.
-      bool flag = cellInfo.Item != CollectionView.NewItemPlaceholder;
-      if (flag)
+      bool canEdit = cellInfo.Item != CollectionView.NewItemPlaceholder;
+      if (canEdit)
       {
-        flag = property.CellProperties.CanUserEdit;
-        if (flag && !string.IsNullOrEmpty(property.CellProperties.IsEnabledBindingPath))
-          flag = (bool) ReflectionHelper.GetProperty(cellInfo.Item, property.CellProperties.IsEnabledBindingPath);
+        canEdit = property.CellProperties.CanUserEdit;
+        if (canEdit && !string.IsNullOrEmpty(property.CellProperties.IsEnabledBindingPath))
+          canEdit = (bool) ReflectionHelper.GetProperty(cellInfo.Item, property.CellProperties.IsEnabledBindingPath);
       }
-      return flag;
+      return canEdit;
     }
 
     public static bool CanReset(this DataGridCellInfo cellInfo)
@@ -212,7 +212,7 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
     /// <param name="element"></param>
     internal static bool ValidateWithoutUpdate(FrameworkElement element)
     {
-      bool flag = true;
+      bool isValid = true;
       BindingGroup bindingGroup = element.BindingGroup;
       if (bindingGroup != null)
       {
@@ -228,11 +228,11 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
           {
             BindingExpressionBase beb = bindingExpressionArray[localIndex];
             if (DataGridHelper.BindingExpressionBelongsToElement(beb, dataGridOwner))
-              flag = beb.ValidateWithoutUpdate() & flag;
+              isValid = beb.ValidateWithoutUpdate() & isValid;
           }
         }
       }
-      return flag;
+      return isValid;
     }
 
     public static DependencyObject GetTargetElement(this BindingExpressionBase beb)
@@ -392,10 +392,10 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
       if (textArgs != null)
       {
         string text = textArgs.Text;
-        int num = 0;
-        for (int index = text.Length; num < index; ++num)
+        int i = 0;
+        for (int length = text.Length; i < length; ++i)
         {
-          if ((int) text[num] != 27)
+          if ((int) text[i] != 27)
             return true;
         }
       }
@@ -421,8 +421,8 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
           return multiBinding.Mode == BindingMode.OneWay;
         case PriorityBinding priorityBinding:
           Collection<BindingBase> bindings = priorityBinding.Bindings;
-          int num1 = bindings.Count;
-          for (int index = 0; index < num1; ++index)
+          int bindingCount = bindings.Count;
+          for (int index = 0; index < bindingCount; ++index)
           {
             if (DataGridHelper.IsOneWay(bindings[index]))
               return true;
@@ -436,10 +436,10 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
     {
       if (element == null || cell == null)
         return;
-      object obj = cell.ReadLocalValue(DataGridHelper.FlowDirectionCacheProperty);
-      if (obj == DependencyProperty.UnsetValue)
+      object cachedFlowDirection = cell.ReadLocalValue(DataGridHelper.FlowDirectionCacheProperty);
+      if (cachedFlowDirection == DependencyProperty.UnsetValue)
         return;
-      element.SetValue(FrameworkElement.FlowDirectionProperty, obj);
+      element.SetValue(FrameworkElement.FlowDirectionProperty, cachedFlowDirection);
     }
 
     public static void SyncColumnProperty(DependencyObject column, DependencyObject content, DependencyProperty contentProperty, DependencyProperty columnProperty)
@@ -454,12 +454,12 @@ namespace Phx.Components.UI.BasicControls.Controls.DataGrid
 
     private static string GetBindingPropertyNameFromColumn(ColumnPropertyWrapper columnPropertyWrapper)
     {
-      string item;
+      string bindingPath;
       if (!string.IsNullOrEmpty(columnPropertyWrapper.ColumnProperties.CopyPasteBindingPath))
-        item = columnPropertyWrapper.ColumnProperties.CopyPasteBindingPath;
+        bindingPath = columnPropertyWrapper.ColumnProperties.CopyPasteBindingPath;
       else
-        item = columnPropertyWrapper.Binding;
-      return item;
+        bindingPath = columnPropertyWrapper.Binding;
+      return bindingPath;
     }
 
     private static PropertyInfo GetPropertyInfo(IReflect type, string propertyName)
