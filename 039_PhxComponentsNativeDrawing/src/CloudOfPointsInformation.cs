@@ -19,13 +19,13 @@ public partial class CloudOfPointsInformation : ICloudOfPointsInformation, IDisp
 
 	private unsafe void DeleteHitPoints()
 	{
-		CHitPointMatrix* ptr = hitPoints;
-		if (ptr != null)
+		CHitPointMatrix* matrix = hitPoints;
+		if (matrix != null)
 		{
-			CHitPointMatrix* obj = ptr;
+			CHitPointMatrix* matrixToFree = matrix;
 			// Module1.wi runs on the matrix before Module1.delete frees it.
-			Module1.wi(obj);
-			Module1.delete(obj);
+			Module1.wi(matrixToFree);
+			Module1.delete(matrixToFree);
 			// Nulling the field makes a second call, such as a repeated Dispose, do nothing.
 			hitPoints = null;
 		}
@@ -58,18 +58,18 @@ public partial class CloudOfPointsInformation : ICloudOfPointsInformation, IDisp
 		[return: MarshalAs(UnmanagedType.U1)]
 		get
 		{
-			int num;
+			int isEmpty;
 			// Counts only regular points, so a matrix holding only other kinds still reports
 			// empty.
 			if (hitPoints != null && GetCount(HitPointKind.Regular) != 0)
 			{
-				num = 0;
+				isEmpty = 0;
 			}
 			else
 			{
-				num = 1;
+				isEmpty = 1;
 			}
-			return (byte)num != 0;
+			return (byte)isEmpty != 0;
 		}
 	}
 
@@ -86,14 +86,14 @@ public partial class CloudOfPointsInformation : ICloudOfPointsInformation, IDisp
 		}
 		set
 		{
-			CHitPointMatrix* hitPoints = this.hitPoints;
+			CHitPointMatrix* oldMatrix = this.hitPoints;
 			// Only frees the old matrix when a different pointer is assigned; re-assigning the
 			// same pointer keeps it alive, and the class then owns the new value.
-			if ((nint)hitPoints != (nint)value && hitPoints != null)
+			if ((nint)oldMatrix != (nint)value && oldMatrix != null)
 			{
-				CHitPointMatrix* obj = hitPoints;
-				Module1.wi(obj);
-				Module1.delete(obj);
+				CHitPointMatrix* matrixToFree = oldMatrix;
+				Module1.wi(matrixToFree);
+				Module1.delete(matrixToFree);
 			}
 			this.hitPoints = value;
 		}
