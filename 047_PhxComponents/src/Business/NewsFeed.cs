@@ -16,22 +16,22 @@ internal class NewsFeed : INewsFeed
     {
         if (!StartupArguments.IsOption(StartOptions.AnonymAccount) && NetworkInterface.GetIsNetworkAvailable())
         {
-            string text = Path.GetTempFileName() + ".zip";
-            string text3 = TranslationManager.CurrentLanguage.Substring(0, 2);
-            if (text3.ToLower() != "de")
+            string zipPath = Path.GetTempFileName() + ".zip";
+            string languageCode = TranslationManager.CurrentLanguage.Substring(0, 2);
+            if (languageCode.ToLower() != "de")
             {
-                text3 = "en";
+                languageCode = "en";
             }
 
-            string[] obj = Phx.Version.VersionString.Split(".");
-            if (!(obj.Length == 0) && (obj[0] == "0"))
+            string[] versionParts = Phx.Version.VersionString.Split(".");
+            if (!(versionParts.Length == 0) && (versionParts[0] == "0"))
             {
                 // A version starting with 0 is split from its second part: "0.25.3" becomes major
                 // "2", minor "5".
-                obj = new string[2] { obj[1][0].ToString(), obj[1][1..] };
+                versionParts = new string[2] { versionParts[1][0].ToString(), versionParts[1][1..] };
             }
 
-            string text2 = $"{URL}{obj[0]}.{obj[1]}.0.0/newsfeed2_";
+            string feedUrlPrefix = $"{URL}{versionParts[0]}.{versionParts[1]}.0.0/newsfeed2_";
 
             var httpClient = new HttpClient();
             string url;
@@ -40,12 +40,12 @@ internal class NewsFeed : INewsFeed
                 // Each request may take up to 15 seconds, so the worst case is about 30 seconds
                 // blocked.
                 httpClient.Timeout = new TimeSpan(0, 0, 0, 15);
-                url = text2 + text3 + ".zip";
+                url = feedUrlPrefix + languageCode + ".zip";
                 var task = httpClient.GetByteArrayAsync(url);
                 task.Wait();
                 var result = task.Result;
-                File.WriteAllBytes(text, result);
-                return text;
+                File.WriteAllBytes(zipPath, result);
+                return zipPath;
             }
             catch { }
 
@@ -53,12 +53,12 @@ internal class NewsFeed : INewsFeed
             // already tried.
             try
             {
-                url = text2 + "en.zip";
+                url = feedUrlPrefix + "en.zip";
                 var task = httpClient.GetByteArrayAsync(url);
                 task.Wait();
                 var result = task.Result;
-                File.WriteAllBytes(text, result);
-                return text;
+                File.WriteAllBytes(zipPath, result);
+                return zipPath;
             }
             catch
             {
