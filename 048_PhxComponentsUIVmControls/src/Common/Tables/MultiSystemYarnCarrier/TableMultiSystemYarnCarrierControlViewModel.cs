@@ -787,10 +787,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.MultiSystemYarnCarrier
         }
 
         #region Pick colors
-        private static void PickYarnCarrierColor1(PickUpType pickUpType, object obj)
+        private static void PickYarnCarrierColor1(PickUpType pickUpType, object pickedItem)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType)
-                && obj is TableItemMultiSystemYarnCarrierWrapperViewModel item)
+                && pickedItem is TableItemMultiSystemYarnCarrierWrapperViewModel item)
             {
                 // The null-conditional is needed because a color row has no carrier item, which
                 // makes the third argument null there.
@@ -798,46 +798,46 @@ namespace Phx.Components.UI.VmControls.Common.Tables.MultiSystemYarnCarrier
             }
         }
 
-        private static void PickYarnCarrierColor2(PickUpType pickUpType, object obj)
+        private static void PickYarnCarrierColor2(PickUpType pickUpType, object pickedItem)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType)
-                && obj is TableItemMultiSystemYarnCarrierWrapperViewModel item)
+                && pickedItem is TableItemMultiSystemYarnCarrierWrapperViewModel item)
             {
                 PickYarnCarrierColor(item, item.MultiSystemColorItemViewModel.Color2ViewModel, item.TableItemMultiSystemYarnCarrierViewModel?.YarnCarrierColor2ViewModel);
             }
         }
 
-        private static void PickYarnCarrierColor3(PickUpType pickUpType, object obj)
+        private static void PickYarnCarrierColor3(PickUpType pickUpType, object pickedItem)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType)
-                && obj is TableItemMultiSystemYarnCarrierWrapperViewModel item)
+                && pickedItem is TableItemMultiSystemYarnCarrierWrapperViewModel item)
             {
                 PickYarnCarrierColor(item, item.MultiSystemColorItemViewModel.Color3ViewModel, item.TableItemMultiSystemYarnCarrierViewModel?.YarnCarrierColor3ViewModel);
             }
         }
 
-        private static void PickYarnCarrierColor4(PickUpType pickUpType, object obj)
+        private static void PickYarnCarrierColor4(PickUpType pickUpType, object pickedItem)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType)
-                && obj is TableItemMultiSystemYarnCarrierWrapperViewModel item)
+                && pickedItem is TableItemMultiSystemYarnCarrierWrapperViewModel item)
             {
                 PickYarnCarrierColor(item, item.MultiSystemColorItemViewModel.Color4ViewModel, item.TableItemMultiSystemYarnCarrierViewModel?.YarnCarrierColor4ViewModel);
             }
         }
 
-        private static void PickYarnCarrierColor5(PickUpType pickUpType, object obj)
+        private static void PickYarnCarrierColor5(PickUpType pickUpType, object pickedItem)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType)
-                && obj is TableItemMultiSystemYarnCarrierWrapperViewModel item)
+                && pickedItem is TableItemMultiSystemYarnCarrierWrapperViewModel item)
             {
                 PickYarnCarrierColor(item, item.MultiSystemColorItemViewModel.Color5ViewModel, item.TableItemMultiSystemYarnCarrierViewModel?.YarnCarrierColor5ViewModel);
             }
         }
 
-        private static void PickYarnCarrierColor6(PickUpType pickUpType, object obj)
+        private static void PickYarnCarrierColor6(PickUpType pickUpType, object pickedItem)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType)
-                && obj is TableItemMultiSystemYarnCarrierWrapperViewModel item)
+                && pickedItem is TableItemMultiSystemYarnCarrierWrapperViewModel item)
             {
                 PickYarnCarrierColor(item, item.MultiSystemColorItemViewModel.Color6ViewModel, item.TableItemMultiSystemYarnCarrierViewModel?.YarnCarrierColor6ViewModel);
             }
@@ -846,10 +846,10 @@ namespace Phx.Components.UI.VmControls.Common.Tables.MultiSystemYarnCarrier
         /// <summary>
         /// A carrier row without a carrier item leaves the global status unchanged.
         /// </summary>
-        private static void PickMultiSystemColor(PickUpType pickUpType, object obj)
+        private static void PickMultiSystemColor(PickUpType pickUpType, object pickedItem)
         {
             if (GlobalStatusHelper.CanPickColor(pickUpType)
-                && obj is TableItemMultiSystemYarnCarrierWrapperViewModel item)
+                && pickedItem is TableItemMultiSystemYarnCarrierWrapperViewModel item)
             {
                 if (item.IsMultiSystemColorItem)
                 {
