@@ -22,8 +22,8 @@ internal static partial class PhxDX9ComInterface
         {
             // The first pointer in a COM object is its vtable; slot 23 on 64-bit reads byte offset
             // 23 * 8 = 184.
-            var a0 = Marshal.ReadIntPtr(Marshal.ReadIntPtr(comObject, 0), slot * IntPtr.Size);
-            method = (U)(object)Marshal.GetDelegateForFunctionPointer(a0, typeof(U));
+            var methodPointer = Marshal.ReadIntPtr(Marshal.ReadIntPtr(comObject, 0), slot * IntPtr.Size);
+            method = (U)(object)Marshal.GetDelegateForFunctionPointer(methodPointer, typeof(U));
             return true;
         }
         finally
@@ -115,9 +115,9 @@ internal sealed class PhxDX9Direct3DDevice9Ex : IDisposable
     private PhxDX9ComInterface.IDirect3DDevice9Ex comObject;
     private PhxDX9ComInterface.CreateTexture createTexture;
 
-    internal PhxDX9Direct3DDevice9Ex(PhxDX9ComInterface.IDirect3DDevice9Ex obj)
+    internal PhxDX9Direct3DDevice9Ex(PhxDX9ComInterface.IDirect3DDevice9Ex device)
     {
-        comObject = obj;
+        comObject = device;
         // Vtable slot 23 of the device interface is used as CreateTexture.
         PhxDX9ComInterface.GetComMethod(comObject, 23, out createTexture);
     }
@@ -143,13 +143,13 @@ internal sealed class PhxDX9Direct3DDevice9Ex : IDisposable
         ref nint pSharedHandle
     )
     {
-        PhxDX9ComInterface.IDirect3DTexture9 obj = null;
+        PhxDX9ComInterface.IDirect3DTexture9 texture = null;
         // A failing HRESULT throws here, so a wrapper is only built around a texture that was
         // created.
         Marshal.ThrowExceptionForHR(
-            createTexture(comObject, width, height, levels, usage, format, pool, out obj,
+            createTexture(comObject, width, height, levels, usage, format, pool, out texture,
                 ref pSharedHandle));
-        return new PhxDX9Direct3DTexture9(obj);
+        return new PhxDX9Direct3DTexture9(texture);
     }
 
     /// <summary>
@@ -172,9 +172,9 @@ internal sealed class PhxDX9Direct3DSurface : IDisposable
     private PhxDX9ComInterface.IDirect3DSurface9 comObject;
     private nint native;
 
-    internal PhxDX9Direct3DSurface(PhxDX9ComInterface.IDirect3DSurface9 obj)
+    internal PhxDX9Direct3DSurface(PhxDX9ComInterface.IDirect3DSurface9 surface)
     {
-        comObject = obj;
+        comObject = surface;
         // GetIUnknownForObject adds a reference that Release balances; NativeInterface is valid
         // only until then.
         native = Marshal.GetIUnknownForObject(comObject);
@@ -211,9 +211,9 @@ internal sealed class PhxDX9Direct3DTexture9 : IDisposable
     private PhxDX9ComInterface.IDirect3DTexture9 comObject;
     private PhxDX9ComInterface.GetSurfaceLevel getSurfaceLevel;
 
-    internal PhxDX9Direct3DTexture9(PhxDX9ComInterface.IDirect3DTexture9 obj)
+    internal PhxDX9Direct3DTexture9(PhxDX9ComInterface.IDirect3DTexture9 texture)
     {
-        comObject = obj;
+        comObject = texture;
         // Vtable slot 18 of the texture interface is used as GetSurfaceLevel.
         PhxDX9ComInterface.GetComMethod(comObject, 18, out getSurfaceLevel);
     }
@@ -233,9 +233,9 @@ internal sealed class PhxDX9Direct3DTexture9 : IDisposable
         UInt32 level
     )
     {
-        PhxDX9ComInterface.IDirect3DSurface9 obj = null;
-        Marshal.ThrowExceptionForHR(getSurfaceLevel(comObject, level, out obj));
-        return new PhxDX9Direct3DSurface(obj);
+        PhxDX9ComInterface.IDirect3DSurface9 surface = null;
+        Marshal.ThrowExceptionForHR(getSurfaceLevel(comObject, level, out surface));
+        return new PhxDX9Direct3DSurface(surface);
     }
 
     private void Release()
