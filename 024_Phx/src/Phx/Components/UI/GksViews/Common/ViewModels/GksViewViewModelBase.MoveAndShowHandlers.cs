@@ -270,7 +270,7 @@ public abstract partial class GksViewViewModelBase : ViewModelBase, IEventAggreg
 
     private void RefreshCommand_Executed() => UpdateMixedItems();
 
-    private bool RemoveGradingPointsFromGroupsDrawingToolCommand_CanExecute(object obj)
+    private bool RemoveGradingPointsFromGroupsDrawingToolCommand_CanExecute(object commandParameter)
     {
         var slsvms = GetSelectedShapeElementViewModels().ToList();
         var gpvms = GetSelectedGradingPointViewModels();
@@ -376,63 +376,63 @@ public abstract partial class GksViewViewModelBase : ViewModelBase, IEventAggreg
             gvm.ActiveGksSingleShapeViewModel.SingleShapeDataViewModel, singlePatternDataViewModel, false);
     }
 
-    private bool ShowFabricPieceHeaderCommand_CanExecute(object obj)
+    private bool ShowFabricPieceHeaderCommand_CanExecute(object commandParameter)
     {
         // Checkable ribbon buttons pass a parameter here, which is used to show the current toggle
         // state. Other callers get true without any state sync.
-        var ccp = obj as ICheckableCommandParameter;
-        if (ccp != null)
+        var checkableParameter = commandParameter as ICheckableCommandParameter;
+        if (checkableParameter != null)
         {
-            ccp.IsChecked = IsMixedItemHeaderAlwaysVisible;
-            ccp.Handled = true;
+            checkableParameter.IsChecked = IsMixedItemHeaderAlwaysVisible;
+            checkableParameter.Handled = true;
         }
 
         return true;
     }
 
-    private bool ShowMainLinesInSubLineColors_CanExecute(object obj)
+    private bool ShowMainLinesInSubLineColors_CanExecute(object commandParameter)
     {
-        var ccp = obj as ICheckableCommandParameter;
-        if (ccp != null)
+        var checkableParameter = commandParameter as ICheckableCommandParameter;
+        if (checkableParameter != null)
         {
-            ccp.IsChecked = IsMainLinesInSubColorsVisible;
-            ccp.Handled = true;
+            checkableParameter.IsChecked = IsMainLinesInSubColorsVisible;
+            checkableParameter.Handled = true;
         }
 
         return true;
     }
 
-    private bool ShowMarkPointImages_CanExecute(object obj)
+    private bool ShowMarkPointImages_CanExecute(object commandParameter)
     {
-        var ccp = obj as ICheckableCommandParameter;
-        if (ccp != null)
+        var checkableParameter = commandParameter as ICheckableCommandParameter;
+        if (checkableParameter != null)
         {
-            ccp.IsChecked = IsMarkPointImagesVisible;
-            ccp.Handled = true;
+            checkableParameter.IsChecked = IsMarkPointImagesVisible;
+            checkableParameter.Handled = true;
         }
 
         return true;
     }
 
-    private bool ShowMixedItemBorderCommand_CanExecute(object obj)
+    private bool ShowMixedItemBorderCommand_CanExecute(object commandParameter)
     {
-        var ccp = obj as ICheckableCommandParameter;
-        if (ccp != null)
+        var checkableParameter = commandParameter as ICheckableCommandParameter;
+        if (checkableParameter != null)
         {
-            ccp.IsChecked = IsMixedItemBorderAlwaysVisible;
-            ccp.Handled = true;
+            checkableParameter.IsChecked = IsMixedItemBorderAlwaysVisible;
+            checkableParameter.Handled = true;
         }
 
         return true;
     }
 
-    private bool ShowPictureMode_CanExecute(object obj)
+    private bool ShowPictureMode_CanExecute(object commandParameter)
     {
-        var ccp = obj as ICheckableCommandParameter;
-        if (ccp != null)
+        var checkableParameter = commandParameter as ICheckableCommandParameter;
+        if (checkableParameter != null)
         {
-            ccp.IsChecked = IsBackgroundImageVisible;
-            ccp.Handled = true;
+            checkableParameter.IsChecked = IsBackgroundImageVisible;
+            checkableParameter.Handled = true;
         }
 
         return true;
