@@ -100,7 +100,7 @@ public static class SysInfo
                 // Capacity is read from each memory module and summed, for example two 8 GiB
                 // modules give 17,179,869,184 bytes; any WMI or cast error yields 0 instead of an
                 // exception.
-                return searchManager.Get().Cast<ManagementObject>().Aggregate(0ul, (current, obj) => current + (ulong)obj["Capacity"]);
+                return searchManager.Get().Cast<ManagementObject>().Aggregate(0ul, (current, memoryModule) => current + (ulong)memoryModule["Capacity"]);
             }
             catch (System.Exception)
             {
@@ -122,37 +122,37 @@ public static class SysInfo
                 // line.
                 var processorDetails = "ProcessorDetails";
                 var myProcessorSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_Processor");
-                foreach (var obj in myProcessorSearcher.Get())
+                foreach (var processor in myProcessorSearcher.Get())
                 {
-                    string vidDetails;
+                    string processorBlock;
                     try
                     {
                         // Name is used as the first line of the block; if it cannot be read, the
                         // object's own ToString is used instead.
-                        vidDetails = obj["Name"].ToString();
+                        processorBlock = processor["Name"].ToString();
                     }
                     catch
                     {
-                        vidDetails = obj.ToString();
+                        processorBlock = processor.ToString();
                     }
 
-                    var objProperties = obj.Properties;
-                    foreach (var operatingsystemProperty in objProperties)
+                    var processorProperties = processor.Properties;
+                    foreach (var wmiProperty in processorProperties)
                     {
                         // Names are padded to 35 chars so the values line up in a column in the
                         // text report.
-                        var value = operatingsystemProperty.Name.PadRight(35) + ": ";
+                        var value = wmiProperty.Name.PadRight(35) + ": ";
 
                         // Null or empty properties are skipped, so only filled-in values appear.
-                        if (operatingsystemProperty.Value != null && operatingsystemProperty.Value.ToString() != "")
+                        if (wmiProperty.Value != null && wmiProperty.Value.ToString() != "")
                         {
-                            var t = operatingsystemProperty.Value.GetType().ToString();
-                            switch (t)
+                            var typeName = wmiProperty.Value.GetType().ToString();
+                            switch (typeName)
                             {
                                 // Arrays are written as space-separated items followed by a comma,
                                 // for example a ushort[] of {1, 3} becomes "1 3 ,".
                                 case "System.String[]":
-                                    var properties = (string[])operatingsystemProperty.Value;
+                                    var properties = (string[])wmiProperty.Value;
                                     var sb = string.Empty;
                                     foreach (var s in properties)
                                     {
@@ -162,7 +162,7 @@ public static class SysInfo
                                     value += sb + ",";
                                     break;
                                 case "System.UInt16[]":
-                                    var ui16Properties = (ushort[])operatingsystemProperty.Value;
+                                    var ui16Properties = (ushort[])wmiProperty.Value;
                                     var ui16Sb = string.Empty;
                                     foreach (var s in ui16Properties)
                                     {
@@ -172,15 +172,15 @@ public static class SysInfo
                                     value += ui16Sb + ",";
                                     break;
                                 default:
-                                    value += operatingsystemProperty.Value;
+                                    value += wmiProperty.Value;
                                     break;
                             }
 
-                            vidDetails += System.Environment.NewLine + value;
+                            processorBlock += System.Environment.NewLine + value;
                         }
                     }
 
-                    processorDetails += System.Environment.NewLine + vidDetails;
+                    processorDetails += System.Environment.NewLine + processorBlock;
                 }
 
                 return processorDetails;
@@ -207,30 +207,30 @@ public static class SysInfo
                 // heading.
                 var vidDetails = "VideoDetails";
                 var myVideoSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_VideoController");
-                foreach (var obj in myVideoSearcher.Get())
+                foreach (var videoController in myVideoSearcher.Get())
                 {
                     string vidDetail;
                     try
                     {
-                        vidDetail = obj["Name"].ToString();
+                        vidDetail = videoController["Name"].ToString();
                     }
                     catch
                     {
-                        vidDetail = obj.ToString();
+                        vidDetail = videoController.ToString();
                     }
 
-                    var objProperties = obj.Properties;
-                    foreach (var operatingsystemProperty in objProperties)
+                    var controllerProperties = videoController.Properties;
+                    foreach (var wmiProperty in controllerProperties)
                     {
-                        var value = operatingsystemProperty.Name.PadRight(35) + ": ";
+                        var value = wmiProperty.Name.PadRight(35) + ": ";
 
-                        if (operatingsystemProperty.Value != null && operatingsystemProperty.Value.ToString() != "")
+                        if (wmiProperty.Value != null && wmiProperty.Value.ToString() != "")
                         {
-                            var t = operatingsystemProperty.Value.GetType().ToString();
-                            switch (t)
+                            var typeName = wmiProperty.Value.GetType().ToString();
+                            switch (typeName)
                             {
                                 case "System.String[]":
-                                    var properties = (string[])operatingsystemProperty.Value;
+                                    var properties = (string[])wmiProperty.Value;
                                     var sb = string.Empty;
                                     foreach (var s in properties)
                                     {
@@ -240,7 +240,7 @@ public static class SysInfo
                                     value += sb + ",";
                                     break;
                                 case "System.UInt16[]":
-                                    var ui16Properties = (ushort[])operatingsystemProperty.Value;
+                                    var ui16Properties = (ushort[])wmiProperty.Value;
                                     var ui16Sb = string.Empty;
                                     foreach (var s in ui16Properties)
                                     {
@@ -250,7 +250,7 @@ public static class SysInfo
                                     value += ui16Sb + ",";
                                     break;
                                 default:
-                                    value += operatingsystemProperty.Value;
+                                    value += wmiProperty.Value;
                                     break;
                             }
 
