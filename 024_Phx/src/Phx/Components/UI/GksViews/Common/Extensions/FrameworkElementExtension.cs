@@ -47,10 +47,10 @@ public static class FrameworkElementExtension
 	/// </summary>
 	public static Rect GetRectangle(this FrameworkElement frameworkElement)
 	{
-		double num = Canvas.GetLeft(frameworkElement);
-		double num2 = Canvas.GetTop(frameworkElement);
-		num = (num.Equals(double.NaN) ? 0.0 : num);
-		num2 = (num2.Equals(double.NaN) ? 0.0 : num2);
-		return new Rect(num, num2, frameworkElement.ActualWidth, frameworkElement.ActualHeight);
+		double left = Canvas.GetLeft(frameworkElement);
+		double top = Canvas.GetTop(frameworkElement);
+		left = (left.Equals(double.NaN) ? 0.0 : left);
+		top = (top.Equals(double.NaN) ? 0.0 : top);
+		return new Rect(left, top, frameworkElement.ActualWidth, frameworkElement.ActualHeight);
 	}
 }
