@@ -106,19 +106,19 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef, IModifyEnqueue
             return;
         }
         // The target list is copied first because each delete changes the list being iterated.
-        foreach (IMultiStepNarrowingItemRef obj in target.MultiStepNarrowingItems.ToList())
+        foreach (IMultiStepNarrowingItemRef step in target.MultiStepNarrowingItems.ToList())
         {
             // Passing false keeps these internal replacements from flagging the pattern modified.
             // Each delete still records an undo task when a transaction is open.
-            target.DeleteMultiStepNarrowingItem(obj, false);
+            target.DeleteMultiStepNarrowingItem(step, false);
         }
-        foreach (IMultiStepNarrowingItemRef obj in MultiStepNarrowingItems)
+        foreach (IMultiStepNarrowingItemRef step in MultiStepNarrowingItems)
         {
             // A fresh step is created and filled before being added, so the target never shares
             // step instances with this source.
-            IMultiStepNarrowingItemRef newObj = target.CreateMultiStepNarrowingItem();
-            obj.CopyTo(newObj);
-            target.AddMultiStepNarrowingItem(newObj, false);
+            IMultiStepNarrowingItemRef newStep = target.CreateMultiStepNarrowingItem();
+            step.CopyTo(newStep);
+            target.AddMultiStepNarrowingItem(newStep, false);
         }
     }
     #endregion
@@ -457,12 +457,12 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef, IModifyEnqueue
         // The current steps are dropped without undo tasks or a modified flag. This swap is not
         // recorded as a user edit.
         multiStepNarrowingItems.Clear();
-        foreach (MultiStepNarrowingItemRef obj in multiStepNarrowingForCalculation.multiStepNarrowingItems)
+        foreach (MultiStepNarrowingItemRef step in multiStepNarrowingForCalculation.multiStepNarrowingItems)
         {
             // Each moved step is re-parented so it reports to this shape line instead of the
             // calculation copy.
-            obj.Relocate(this);
-            multiStepNarrowingItems.Add(obj);
+            step.Relocate(this);
+            multiStepNarrowingItems.Add(step);
         }
         multiStepNarrowingForCalculation.multiStepNarrowingItems.Clear();
         // Listeners receive a single take-over notification with a null item instead of one event
@@ -722,9 +722,9 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef, IModifyEnqueue
                         #region <<ResourcesFw.CsCodeManager>> code <<MultiStepNarrowingRef-OnceSaveCollections5(3033113039)>>
                         // Steps are saved in list order as child elements. Load appends them in
                         // document order, which keeps the sequence across a round trip.
-                        foreach (MultiStepNarrowingItemRef obj in multiStepNarrowingItems)
+                        foreach (MultiStepNarrowingItemRef step in multiStepNarrowingItems)
                         {
-                            targetNode.Add(obj.Save(schema, new YElement("n0")));
+                            targetNode.Add(step.Save(schema, new YElement("n0")));
                         }
                         #endregion
                         // The version is stamped only on a node that received content, so an empty
