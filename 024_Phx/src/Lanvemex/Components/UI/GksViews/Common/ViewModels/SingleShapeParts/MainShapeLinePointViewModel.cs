@@ -190,7 +190,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
     /// <summary>
     /// Disabled when no shaping business is available; the null result maps to false.
     /// </summary>
-    private bool DeleteCommand_CanExecute(object obj)
+    private bool DeleteCommand_CanExecute(object commandParameter)
     {
         var isRemovable = GksSingleShapeViewModel.GksViewViewModelBase.ShapingBusiness?.GradingPointBusiness.IsRemovable(TableItemGradingPointViewModel);
         return isRemovable ?? false;
@@ -209,7 +209,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
     /// <summary>
     /// With no shaping business, CanBeMirrored is not called and the command stays disabled.
     /// </summary>
-    private bool MakeSymmetricalCommand_CanExecute(object obj)
+    private bool MakeSymmetricalCommand_CanExecute(object commandParameter)
     {
         var canBeMirrored = GksSingleShapeViewModel.GksViewViewModelBase
             .ShapingBusiness?.GradingPointBusiness
@@ -226,7 +226,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
     /// <summary>
     /// A point already mirrored on the vertical origin axis cannot be paired again.
     /// </summary>
-    private bool MakeTwoPointsSymmetricalCommand_CanExecute(object obj) => !TableItemGradingPointViewModel.IsMirroredOnVerticalOriginAxis;
+    private bool MakeTwoPointsSymmetricalCommand_CanExecute(object commandParameter) => !TableItemGradingPointViewModel.IsMirroredOnVerticalOriginAxis;
 
     private void MakeTwoPointsSymmetricalCommand_Executed()
     {
@@ -235,7 +235,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
         ViewModelCommandHelper.MakeTwoPointSymmetricalCommandHandler(GksSingleShapeViewModel.GksViewViewModelBase.DrawingToolsController, this);
     }
 
-    private bool NewHorizontalControlDimension_CanExecute(object obj) => true;
+    private bool NewHorizontalControlDimension_CanExecute(object commandParameter) => true;
 
     private void NewHorizontalControlDimension_Executed()
     {
@@ -277,9 +277,9 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
             DrawingToolKind.JoinPointsVertical_NLS);
     }
 
-    private bool NewtHorizontalDimension_CanExecute(object obj) => true;
+    private bool NewtHorizontalDimension_CanExecute(object commandParameter) => true;
 
-    private bool NewVerticalControlDimension_CanExecute(object obj) => true;
+    private bool NewVerticalControlDimension_CanExecute(object commandParameter) => true;
 
     private void NewVerticalControlDimension_Executed()
     {
@@ -297,7 +297,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
             DrawingToolKind.NewVerticalControlDimension_NLS);
     }
 
-    private bool NewVerticalDimension_CanExecute(object obj) => true;
+    private bool NewVerticalDimension_CanExecute(object commandParameter) => true;
 
     private void NewVerticalDimension_Executed()
     {
@@ -311,7 +311,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
     /// With zero or one selected point, only this point's own dependency decides. With several, one
     /// dependent point among them is enough to enable the command.
     /// </summary>
-    private bool RemoveJoinOfPointsCommand_CanExecute(object obj)
+    private bool RemoveJoinOfPointsCommand_CanExecute(object commandParameter)
     {
         var selectedGradingPointViewModels = ViewModelCommandHelper.GetSelectedGradingPointsOfSingleShape(GksSingleShapeViewModel).ToList();
 
@@ -340,7 +340,7 @@ public sealed class MainShapeLinePointViewModel : GksGradingPointViewModel
     /// Only the selection decides, not this point. An empty selection disables the command, and
     /// otherwise at least one selected point must be mirrored on either axis.
     /// </summary>
-    private bool RemoveSymmetryCommand_CanExecute(object obj)
+    private bool RemoveSymmetryCommand_CanExecute(object commandParameter)
     {
         var selectedGradingPointViewModels = ViewModelCommandHelper.GetSelectedGradingPointsOfSingleShape(GksSingleShapeViewModel).ToList();
         if (!selectedGradingPointViewModels.Any())
