@@ -185,7 +185,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Imperial)
         {
           // we need to convert "mm" to "inches" or "in"
-          string temp = Translation[@"InchesImageImportDialogUnitItem"].ToString();
+          string inchUnitText = Translation[@"InchesImageImportDialogUnitItem"].ToString();
           if (ToolTipConfigurationItemViewModel.Category == ToolTipConfigurationCategory.Drawing)
           {
             switch ((ToolTipConfigurationDrawingType)ToolTipConfigurationItemViewModel.Type)
@@ -197,7 +197,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
               // case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionActualValue: (other version)
               // case ToolTipConfigurationDrawingType.NumberOfNumerics: (other version)
                 // // Replace is case-sensitive and acts on every "mm" in the text.
-                // return ToolTipConfigurationItemViewModel.TypeViewModel.IndicatorText.Replace(@"mm", temp);
+                // return ToolTipConfigurationItemViewModel.TypeViewModel.IndicatorText.Replace(@"mm", inchUnitText);
             }
           }
         }
@@ -223,7 +223,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         if (ToolTipConfigurationViewModel.Unit == ToolTipConfigurationUnit.Imperial)
         {
           // we need to convert "mm" to "inches" or "in"
-          string temp = Translation[@"InchesImageImportDialogUnitItem"].ToString();
+          string inchUnitText = Translation[@"InchesImageImportDialogUnitItem"].ToString();
           if (ToolTipConfigurationItemViewModel.Category == ToolTipConfigurationCategory.Drawing)
           {
             switch ((ToolTipConfigurationDrawingType)ToolTipConfigurationItemViewModel.Type)
@@ -235,7 +235,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
               // case ToolTipConfigurationDrawingType.DrawPolygonLength: (other version)
               // case ToolTipConfigurationDrawingType.NeedleActualPositionFormatDimensionActualValue: (other version)
               // case ToolTipConfigurationDrawingType.NumberOfNumerics: (other version)
-                // return ToolTipConfigurationItemViewModel.TypeViewModel.ShortDisplayText.Replace(@"mm", temp);
+                // return ToolTipConfigurationItemViewModel.TypeViewModel.ShortDisplayText.Replace(@"mm", inchUnitText);
             }
           }
         }
@@ -329,11 +329,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
 
       // The density is scaled before the division, so the two branches differ only in the factor
       // applied to the divisor.
-      double z0 = positionX / stitchDensityNeedles * 10.0 * 10.0;
-      double num = positionY / stitchDensityRows * 10.0 * 10.0;
-      double a = Math.Round(z0, 2, MidpointRounding.AwayFromZero);
-      num = Math.Round(num, 2, MidpointRounding.AwayFromZero);
-      return new Position<double>(a, num);
+      double lengthX = positionX / stitchDensityNeedles * 10.0 * 10.0;
+      double lengthY = positionY / stitchDensityRows * 10.0 * 10.0;
+      double roundedLengthX = Math.Round(lengthX, 2, MidpointRounding.AwayFromZero);
+      lengthY = Math.Round(lengthY, 2, MidpointRounding.AwayFromZero);
+      return new Position<double>(roundedLengthX, lengthY);
     }
 
     /// <summary>
@@ -453,11 +453,11 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
         stitchDensityRows /= 4.0;
       }
 
-      double z0 = (positionX / stitchDensityNeedles);
-      double num = (positionY / stitchDensityRows);
-      double a = Math.Round(z0, 2, MidpointRounding.AwayFromZero);
-      num = Math.Round(num, 2, MidpointRounding.AwayFromZero);
-      return new Position<double>(a, num);
+      double lengthX = (positionX / stitchDensityNeedles);
+      double lengthY = (positionY / stitchDensityRows);
+      double roundedLengthX = Math.Round(lengthX, 2, MidpointRounding.AwayFromZero);
+      lengthY = Math.Round(lengthY, 2, MidpointRounding.AwayFromZero);
+      return new Position<double>(roundedLengthX, lengthY);
     }
 
     /// <summary>
@@ -1919,12 +1919,12 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             // trailing break trimmed. DisplayData and TableItemNodeViewModel end up holding the
             // last cycle. An empty list gives an empty text and an empty container list.
             List<NeedleDataToolTipContainer> tempCollection = new List<NeedleDataToolTipContainer>();
-            string text = string.Empty;
+            string displayText = string.Empty;
             if (MouseOverStateDataViewModel.TableItemCycleViewModels.Any())
             {
               foreach (ITableItemCycleViewModel tableItemCycleViewModel in MouseOverStateDataViewModel.TableItemCycleViewModels)
               {
-                text = text + tableItemCycleViewModel.IndicatorText + Environment.NewLine;
+                displayText = displayText + tableItemCycleViewModel.IndicatorText + Environment.NewLine;
                 DisplayData = tableItemCycleViewModel;
 
                 if (SinglePatternDataViewModel != null)
@@ -1952,8 +1952,8 @@ namespace Phx.Components.UI.RasterViews.ViewModels.ToolTips
             }
 
             CheckAndUpdateContainerCollection(tempCollection);
-            text = text.TrimEnd(Environment.NewLine.ToCharArray());
-            DisplayString = text;
+            displayText = displayText.TrimEnd(Environment.NewLine.ToCharArray());
+            DisplayString = displayText;
           }
 
           break;
