@@ -327,22 +327,22 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
         /// <summary>
         /// Only the TableItem pick type is handled; other picks and non-row objects are ignored.
         /// </summary>
-        internal void PickItem(PickUpType pickUpType, object obj)
+        internal void PickItem(PickUpType pickUpType, object pickedItem)
         {
             if (pickUpType == PickUpType.TableItem)
             {
-                if (obj is TWrapperItem wrapperItem)
+                if (pickedItem is TWrapperItem wrapperItem)
                 {
                     SetItemToGlobalStatus(wrapperItem);
                 }
             }
         }
 
-        internal void PickItemRear(PickUpType pickUpType, object obj)
+        internal void PickItemRear(PickUpType pickUpType, object pickedItem)
         {
             if (pickUpType == PickUpType.TableItem)
             {
-                if (obj is TWrapperItem wrapperItem)
+                if (pickedItem is TWrapperItem wrapperItem)
                 {
                     SetItemToGlobalStatusRear(wrapperItem);
                 }
@@ -586,7 +586,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
             return kindRear;
         }
 
-        private static bool OnAddItemCommandCanExecute(object obj)
+        private static bool OnAddItemCommandCanExecute(object parameter)
         {
             return true;
         }
@@ -686,7 +686,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
             UpdateColumnVisibility();
         }
 
-        private bool OnPasteAsNewItemCommandCanExecute(object obj)
+        private bool OnPasteAsNewItemCommandCanExecute(object parameter)
         {
             return Clipboard.ContainsData(GetCopyPasteFormat());
         }
@@ -791,7 +791,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.Base
             }
         }
 
-        private bool OnRemoveUnusedEntriesCommandCanExecute(object obj)
+        private bool OnRemoveUnusedEntriesCommandCanExecute(object parameter)
         {
             return InternalItems.FirstOrDefault(itm => itm.CanBeRemovedFromDataTable) != null;
         }
