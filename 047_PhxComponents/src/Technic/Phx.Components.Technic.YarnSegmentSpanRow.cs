@@ -46,26 +46,26 @@ namespace Phx.Components.Technic
             // Only version 1 is read. For any other version the instance is left as preallocated,
             // with no spans.
             r.ReadVersionHeader(511234, out version, out headerSize);
-            YarnSegmentSpanRow i = a.yarnSegmentSpanRows[headerSize];
+            YarnSegmentSpanRow row = a.yarnSegmentSpanRows[headerSize];
             if (version == 1)
             {
-                int tmp;
-                r.Read(out tmp);
-                i.ypiFlags = (ColorEntry.WeftFalgs)tmp;
-                r.Read(out i.isFullWidthRow);
+                int storedYpiFlags;
+                r.Read(out storedYpiFlags);
+                row.ypiFlags = (ColorEntry.WeftFalgs)storedYpiFlags;
+                r.Read(out row.isFullWidthRow);
 
-                i.spansOfRow = new List<YarnSegmentSpan>();
-                i.isFullWidthRow = true;
-                i.knitOut = new LinkedList<KnitOut>();
-                i.ypiFlags = 0;
+                row.spansOfRow = new List<YarnSegmentSpan>();
+                row.isFullWidthRow = true;
+                row.knitOut = new LinkedList<KnitOut>();
+                row.ypiFlags = 0;
 
-                long kount = r.ReadLinkCount();
-                for (long t = 0; t < kount; ++t)
+                long linkCount = r.ReadLinkCount();
+                for (long t = 0; t < linkCount; ++t)
                 {
                     // Each link is assumed non-null. A negative index in the stream would add a
                     // null span to the row.
                     YarnSegmentSpan yss = YarnSegmentSpan.ReadLink(r, a)!;
-                    i.spansOfRow.Add(yss);
+                    row.spansOfRow.Add(yss);
                 }
             }
         }
@@ -186,17 +186,17 @@ namespace Phx.Components.Technic
                     }
                 }
             }
-            int num = 0;
+            int maxPartNumber = 0;
             foreach (PartSeparation f in partRow)
             {
-                num = Math.Max(num, f.SeparationPartNumber);
+                maxPartNumber = Math.Max(maxPartNumber, f.SeparationPartNumber);
             }
             // Sized by the highest part number, so separation part numbers are assumed to be 0 or
             // more.
-            int[] minArray = new int[num + 1];
-            int[] maxArray = new int[num + 1];
+            int[] minArray = new int[maxPartNumber + 1];
+            int[] maxArray = new int[maxPartNumber + 1];
 
-            for (int p = 0; p < num + 1; ++p)
+            for (int p = 0; p < maxPartNumber + 1; ++p)
             {
                 // A part with no form span keeps MaxValue and MinValue, so no span can match its
                 // borders.
@@ -222,7 +222,7 @@ namespace Phx.Components.Technic
                 span.Flags &= ~YarnSegmentSpan.SpanFlags.IsFullPartSpan;
                 span.Flags &= ~YarnSegmentSpan.SpanFlags.EndsOnLeftBorderOfPart;
                 span.Flags &= ~YarnSegmentSpan.SpanFlags.EndsOnRightBorderOfPart;
-                for (int p = 0; p < num + 1; ++p)
+                for (int p = 0; p < maxPartNumber + 1; ++p)
                 {
                     if (span.LeftColSpickel == minArray[p] && span.RightColSpickel == maxArray[p])
                     {
