@@ -164,12 +164,12 @@ public partial class ModulePaletteMapper : IDisposable
 	}
 
 	[SpecialName]
-	protected void raise_UpdateRequired(object value0, ValueTuple<ushort, ModuleChangeIdentity> value1)
+	protected void raise_UpdateRequired(object sender, ValueTuple<ushort, ModuleChangeIdentity> change)
 	{
-		EventHandler<ValueTuple<ushort, ModuleChangeIdentity>>? obj = updateRequired;
-		if (obj != null)
+		EventHandler<ValueTuple<ushort, ModuleChangeIdentity>>? handler = updateRequired;
+		if (handler != null)
 		{
-			obj.Invoke(value0, value1);
+			handler.Invoke(sender, change);
 		}
 	}
 
