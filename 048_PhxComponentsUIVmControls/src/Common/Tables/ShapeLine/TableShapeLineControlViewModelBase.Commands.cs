@@ -25,13 +25,13 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 	/// <summary>Base class for <see cref="TableShapeLineCollectionControlViewModel"/> and <see cref="TableShapeLineCollectionPopupControlViewModel"/>.</summary>
 	public partial class TableShapeLineControlViewModelBase
 		{
-		/// <summary>Returns true if [on insert item after command can execute] [the specified obj].</summary>
-		/// <param name="obj">The used parameter.</param>
+		/// <summary>Returns true if [on insert item after command can execute] [the specified parameter].</summary>
+		/// <param name="parameter">The used parameter.</param>
 		/// <returns>
 		/// <c>true</c> if this instance [on insert item after command can execute] the specified
 		/// object; otherwise, <c>false</c>.
 		/// </returns>
-		private Boolean OnInsertItemAfterCommandCanExecute(Object obj)
+		private Boolean OnInsertItemAfterCommandCanExecute(Object parameter)
 			{
 			if (this.IsGks)
 				{
@@ -142,12 +142,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 			}
 
 		/// <summary>Returns true if [on paste item table can execute] [the specified object].</summary>
-		/// <param name="obj">Can be <see langword="null"/>.</param>
+		/// <param name="parameter">Can be <see langword="null"/>.</param>
 		/// <returns>
 		/// <c>true</c> if [on paste item table can execute] the specified object; otherwise,
 		/// <c>false</c>.
 		/// </returns>
-		private Boolean OnPasteItemTableCanExecute(Object obj)
+		private Boolean OnPasteItemTableCanExecute(Object parameter)
 			{
 			// Only the table's own clipboard format enables paste. Plain text on the clipboard
 			// does not.
@@ -219,12 +219,12 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 			}
 
 		/// <summary>Executes the OnRemoveShapeLinesCommand.</summary>
-		/// <param name="obj">The used parameter.</param>
-		private void OnRemoveShapeLinesCommandExecute(IList obj)
+		/// <param name="selectedItems">The used parameter.</param>
+		private void OnRemoveShapeLinesCommandExecute(IList selectedItems)
 			{
             // Checks the can-execute rule again, because the command can be invoked directly
             // without going through the binding's check.
-            if (!this.OnRemoveShapeLinesCommandCanExecute(obj))
+            if (!this.OnRemoveShapeLinesCommandCanExecute(selectedItems))
 				{
 				return;
 				}
@@ -234,7 +234,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 				return;
 				}
 
-			List<ITableItemShapeLineViewModel> viewModels = obj.OfType<TableItemShapeLineWrapperViewModel>().Select(item => item.ItemViewModel).ToList();
+			List<ITableItemShapeLineViewModel> viewModels = selectedItems.OfType<TableItemShapeLineWrapperViewModel>().Select(item => item.ItemViewModel).ToList();
 
 			if (this.IsGks)
 				{
@@ -455,7 +455,7 @@ namespace Phx.Components.UI.VmControls.Common.Tables.ShapeLine
 
 		/// <summary>Validate if Command should be executable.</summary>
 		/// <returns>True if element is selected and this element holds a knitting action otherwise false.</returns>
-		private Boolean OnOpenKnittingElementCommandCanExecute(Object obj)
+		private Boolean OnOpenKnittingElementCommandCanExecute(Object parameter)
 			{
 			var dataGridCellInfo = this.SelectedDataGridCells.FirstOrDefault();
 			// An empty selection yields a default cell info with no column, which disables the
