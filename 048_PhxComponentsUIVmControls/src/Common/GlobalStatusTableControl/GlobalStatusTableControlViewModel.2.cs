@@ -707,16 +707,16 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                         }
                         else
                         {
-                            if (dataValue is IControlDataTakeDownMain value2)
+                            if (dataValue is IControlDataTakeDownMain gsTakeDownMain)
                             {
-                                var myViewModel2 = PatternProjectDataViewModel!.ControlDataTakeDownMainAdditionalViewModel;
+                                var additionalViewModel = PatternProjectDataViewModel!.ControlDataTakeDownMainAdditionalViewModel;
                                 // The shared take-down writer is set to the opening instruction
                                 // before the additional item is built from the current value.
                                 // DependencyInjectionFactory.GetInstance<IControlDataTakeDownMainRw>().SetTakeDownMainInstruction(IControlDataEnums.TakeDownMain.Opening); (other version: TakeDownMain holds Index and W0 only)
                                 // The details item comes from the additional take-down repository,
                                 // not from the main take-down table used for the header.
-                                var item2 = myViewModel2.CreateNewItem(value2.GetWriteable());
-                                item.ItemDetails = item2;
+                                var additionalItem = additionalViewModel.CreateNewItem(gsTakeDownMain.GetWriteable());
+                                item.ItemDetails = additionalItem;
                             }
                         }
 
@@ -894,9 +894,9 @@ namespace Phx.Components.UI.VmControls.Common.GlobalStatusTableControl
                             }
                             else
                             {
-                                if (dataValue is IControlDataYpi value3)
+                                if (dataValue is IControlDataYpi gsYpi)
                                 {
-                                    var gsIn = PatternProjectDataViewModel!.ControlDataYpiAdditionalViewModel.CreateNewItem(value3.GetWriteable());
+                                    var gsIn = PatternProjectDataViewModel!.ControlDataYpiAdditionalViewModel.CreateNewItem(gsYpi.GetWriteable());
                                     item.ItemDetails = gsIn;
                                 }
                             }
