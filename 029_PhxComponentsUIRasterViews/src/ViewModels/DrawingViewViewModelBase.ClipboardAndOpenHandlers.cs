@@ -125,7 +125,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
             return (anythingLoadedSelected, stateDataAreSelections, anythingLoadedSelection, completelySelectedColumns);
         }
 
-        private bool OnCopyCommandCanExecute(object obj)
+        private bool OnCopyCommandCanExecute(object parameter)
         {
             var drawingNdAreaViewModel = this.GlobalStatus.CurrentActiveDrawingNdAreaViewModel;
 
@@ -222,7 +222,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
         #region Command CanCutSelection
 
-        private bool OnCutCommandCanExecute(object obj)
+        private bool OnCutCommandCanExecute(object parameter)
         {
             return this.CanCutSelectionInStateData;
         }
@@ -296,7 +296,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
         #region Command - OpenLocalColorArrangement
 
-        private bool OnOpenLocalColorArrangementCanExecute(object obj)
+        private bool OnOpenLocalColorArrangementCanExecute(object parameter)
         {
             if (this.VisualWorkingState == null)
             {
@@ -351,7 +351,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
         #region Command - OpenLocalFormModule
 
-        private bool OnOpenLocalFormModuleCanExecute(object obj)
+        private bool OnOpenLocalFormModuleCanExecute(object parameter)
         {
             if (StateData == null)
             {
@@ -424,7 +424,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
         #region Command - OpenLocalModuleArrangement
 
-        private bool OnOpenLocalModuleArrangementCanExecute(object obj)
+        private bool OnOpenLocalModuleArrangementCanExecute(object parameter)
         {
             if (StateData == null)
             {
@@ -473,7 +473,7 @@ namespace Phx.Components.UI.RasterViews.ViewModels
 
         #region Command - Paste
 
-        private bool OnPasteCommandCanExecute(object obj)
+        private bool OnPasteCommandCanExecute(object parameter)
         {
             // The paste helper is resolved on every call rather than cached.
             IClipboardPasteToGlobalStatus pasteHelper = DependencyInjectionFactory.GetInstance<IClipboardPasteToGlobalStatus>();
