@@ -664,8 +664,8 @@ internal class FileRepositorySerializer : RepositorySerializerBase
             {
                 var info = new System.IO.FileInfo(filename);
                 var isec = info.GetAccessControl();
-                isec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
-                isec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
+                // A new item file takes the access rules of the repository folder.
+                isec.SetAccessRuleProtection(false, false);
                 info.SetAccessControl(isec);
             }
             catch
