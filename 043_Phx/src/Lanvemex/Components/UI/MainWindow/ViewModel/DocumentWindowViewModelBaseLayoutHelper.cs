@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -261,7 +262,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel
             // offset Y, secondary dock side. Orientation is fixed to Horizontal and the side to
             // Left, so the record says only "docked, no split". For example, a 600 by 900
             // container at the origin yields "600,900,Horizontal,Left,0,0,None".
-            return $"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{Orientation.Horizontal},{System.Windows.Forms.DockStyle.Left},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}";
+            return FormattableString.Invariant($"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{Orientation.Horizontal},{System.Windows.Forms.DockStyle.Left},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}");
         }
 
         private bool IsDocumentMoving(ActiproSoftware.Windows.Controls.Docking.DocumentWindow document)
@@ -332,7 +333,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel
             }
             else if (orientation == System.Windows.Forms.DockStyle.Right.ToString())
             {
-                lastDisplayString = $"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{Orientation.Horizontal},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}";
+                lastDisplayString = FormattableString.Invariant($"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{Orientation.Horizontal},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}");
                 if (tabbedMdiContainer.SelectedWindow != null)
                 {
                     // When a container docks to the right, the offsets are also pushed into the
@@ -344,11 +345,11 @@ namespace Phx.Components.UI.MainWindow.ViewModel
             }
             else if (canMoveToPrevious && canMoveToNext == false)
             {
-                lastDisplayString = $"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{Orientation.Horizontal},{System.Windows.Forms.DockStyle.Right},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}";
+                lastDisplayString = FormattableString.Invariant($"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{Orientation.Horizontal},{System.Windows.Forms.DockStyle.Right},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}");
             }
             else
             {
-                lastDisplayString = $"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}";
+                lastDisplayString = FormattableString.Invariant($"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}");
             }
 
             return lastDisplayString;
@@ -366,12 +367,12 @@ namespace Phx.Components.UI.MainWindow.ViewModel
             if (tabbedMdiContainer.ActualHeight / screenHeight < 0.7)
             {
                 lastDisplayString = canMoveToPrevious
-                    ? $"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.Right}"
-                    : $"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.Left}";
+                    ? FormattableString.Invariant($"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.Right}")
+                    : FormattableString.Invariant($"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.Left}");
             }
             else
             {
-                lastDisplayString = $"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}";
+                lastDisplayString = FormattableString.Invariant($"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}");
             }
             return lastDisplayString;
         }
@@ -386,8 +387,8 @@ namespace Phx.Components.UI.MainWindow.ViewModel
             if (splitContainerPanel.ActualWidth / screenWidth < 0.7)
             {
                 lastDisplayString = canMoveToNext
-                    ? $"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.Left}"
-                    : $"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.Right}";
+                    ? FormattableString.Invariant($"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.Left}")
+                    : FormattableString.Invariant($"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.Right}");
                 if (tabbedMdiContainer.SelectedWindow != null)
                 {
                     // As in the Right case, the selected window of a narrow bottom container gets
@@ -398,7 +399,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel
             }
             else
             {
-                lastDisplayString = $"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}";
+                lastDisplayString = FormattableString.Invariant($"{tabbedMdiContainer.ActualHeight},{tabbedMdiContainer.ActualWidth},{splitContainerPanel.Orientation},{orientation},{offset.X},{offset.Y},{System.Windows.Forms.DockStyle.None}");
             }
 
             return lastDisplayString;
@@ -452,12 +453,11 @@ namespace Phx.Components.UI.MainWindow.ViewModel
             {
                 return;
             }
-            // The offsets are written with the current culture, while the height and width in the
-            // other fields come from string interpolation, which also uses the current culture. A
-            // culture whose decimal separator is a comma would add extra fields, and the length
-            // check above would then reject the record.
-            settings[4] = offsetX.ToString();
-            settings[5] = offsetY.ToString();
+            // The offsets are written with the invariant culture, as are the height and width in
+            // the records built above, so a culture whose decimal separator is a comma adds no
+            // fields to the record.
+            settings[4] = offsetX.ToString(CultureInfo.InvariantCulture);
+            settings[5] = offsetY.ToString(CultureInfo.InvariantCulture);
 
             var result = string.Join(",", settings);
 
