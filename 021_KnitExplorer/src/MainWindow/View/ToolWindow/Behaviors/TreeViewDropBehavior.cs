@@ -61,6 +61,14 @@ public class TreeViewDropBehavior : Behavior<TreeView>
                 foreach (var f in files.Where(s => s.EndsWith(".spef"))) {
                     directoryViewModel.ImportPatternElement(f);
                 }
+
+                foreach (var f in files.Where(s => s.EndsWith(".slsf"))) {
+                    directoryViewModel.ImportLineShape(f, out _);
+                }
+
+                foreach (var f in files.Where(s => s.EndsWith(".sgsf"))) {
+                    directoryViewModel.ImportGradingShape(f, out _);
+                }
             }
         }
         else if (formats.Any(
