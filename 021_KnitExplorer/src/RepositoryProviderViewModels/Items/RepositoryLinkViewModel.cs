@@ -265,10 +265,11 @@ namespace KnitExplorer.RepositoryProviderViewModels.Items {
       if (LinkTargetViewModel == null || parentViewModel.UiDirectoryKind == ExplorerDirectoryKind.RecycleBin) {
         return;
       }
-      // In design mode a message is shown for every non-folder target. The switch below still runs
-      // afterwards.
+      // In design mode a message is shown for every non-folder target, and the target is not
+      // opened.
       if (MainWindowKnitExplorerViewModel.IsDesign && LinkTargetViewModel.RepositoryItemType != RepositoryItemType.Directory) {
         PhxMessageBox.Show(Translation["KnitExplorer_Label_OpenOnlyPatternElements"].ToString());
+        return;
       }
       switch (LinkTargetViewModel.RepositoryItemType) {
         case RepositoryItemType.Directory:
