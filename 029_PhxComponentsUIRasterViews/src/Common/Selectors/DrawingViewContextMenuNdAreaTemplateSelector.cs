@@ -26,7 +26,7 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors
             // not listed below, falls through to the base selector.
             if (item is DrawingViewViewModelBase drawingViewViewModelBase)
             {
-                // Pattern element state is tested first so it wins over the design and technic
+                // Pattern element state is tested first so it wins over the expanded and technic
                 // checks that follow.
                 if (drawingViewViewModelBase.StateData.StateKind == State.StateKind.PatternElement)
                 {
@@ -34,9 +34,9 @@ namespace Phx.Components.UI.RasterViews.Common.Selectors
                 }
 
                 var stateKind = drawingViewViewModelBase.StateData.StateKind;
-                // Design and DesignReact share the expanded view menu; there is no separate design
-                // view template here.
-                if (stateKind == State.StateKind.Design || false /* stateKind == State.StateKind.DesignReact (other version) */)
+                // The expanded and partial expanded states share the expanded view menu; the design
+                // view takes its nd-area menu from DesignViewContextMenuDataTemplateSelector.
+                if (stateKind == State.StateKind.Expanded || stateKind == State.StateKind.PartialExpanded)
                 {
                     return ExpandedViewNdAreaContextMenuTemplate;
                 }
