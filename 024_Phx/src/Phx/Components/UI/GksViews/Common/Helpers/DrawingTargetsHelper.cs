@@ -288,9 +288,8 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
 
             // The source graphical item should not be target for applying the properties
             var sourceShapeMarkViewModel = targetShapeMarkViewModels.FirstOrDefault(x => x.TableItemGradingPointViewModel.Key.Equals(sourceFreeShapeMarkViewModel.TableItemGradingPointViewModel.Key));
-            // SingleShapePartDrawingTargets is only replaced inside this branch. When the source
-            // mark is not among the filtered marks, the previous step's targets stay active and
-            // only the prompt text changes.
+            // Only when the source mark is among the kept targets are it and its mirror partner
+            // removed. If the source was not an old target, the filtered list is stored unchanged.
             if (sourceShapeMarkViewModel is not null)
             {
                 targetShapeMarkViewModels.Remove(sourceShapeMarkViewModel);
@@ -308,9 +307,9 @@ namespace Phx.Components.UI.GksViews.Common.Helpers
                         targetShapeMarkViewModels.Remove(correspondingShapeMarkToWeirdMirroredGradingPoint);
                     }
                 }
-
-                gksViewViewModelBase.SingleShapePartDrawingTargets = targetShapeMarkViewModels;
             }
+
+            gksViewViewModelBase.SingleShapePartDrawingTargets = targetShapeMarkViewModels;
 
             gksViewViewModelBase.NotificationHeaderMessage = TranslationManager.Translation["GksDrawingToolInfoNotificationHeader_Step2of2"].ToString();
             gksViewViewModelBase.NotificationDescriptionMessage = TranslationManager.Translation["GksDrawingToolInfoNotificationDescription_IdentifyTargetsForCopyPropertiesStep2"].ToString();
