@@ -102,11 +102,9 @@ namespace Phx.Components.UI.Views
                 {
                     foreach (float x in xLinesList)
                     {
-                        // Pre-dividing by scaleX makes the screen offset x*scaleY, the same as the
-                        // horizontal line at x. Panel 323x301, path right 200, bottom 100: scaleX
-                        // 1.615, scaleY 3.01; x = 10 draws both lines at 30.1 px, so the guides
-                        // form a square grid.
-                        float vx = x * scaleY / scaleX;
+                        // The vertical guide stands at path x, scaled by the same transform as the
+                        // path and the reference line.
+                        float vx = x;
                         points[0].X = vx;
                         points[0].Y = 0;
                         points[1].X = vx;
@@ -132,8 +130,8 @@ namespace Phx.Components.UI.Views
                 {
                     foreach (float y in yLinesList)
                     {
-                        // Mirror of the x case: the screen offset becomes y*scaleX.
-                        float vy = y * scaleX / scaleY;
+                        // Mirror of the x case: the horizontal guide stands at path y.
+                        float vy = y;
                         points[0].X = 0;
                         points[0].Y = vy;
                         points[1].X = pathWidth;
