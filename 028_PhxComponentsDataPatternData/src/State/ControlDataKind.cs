@@ -1,7 +1,7 @@
 namespace Phx.Components.Data.PatternData.State;
 
 /// <summary>
-/// Starts at 1; the members run to ColumnKwLayer = 68, which matches NumControlDataKinds.
+/// Starts at 1; the members run to ColumnKwLayer = 67, which matches NumControlDataKinds.
 /// </summary>
 [EnumNativeExport]
 public enum ControlDataKind

@@ -71,5 +71,15 @@ namespace Phx.Tests.Data.State
       Assert.Equal((ushort)12, data.Key!.Value.Key);
       Assert.False(data.Parse("twelve"));
     }
+
+    [Fact]
+    public void KindCount_CountsEveryKindFromOne()
+    {
+      for (int kind = 1; kind <= ControlDataKindCount.NumControlDataKinds; kind++)
+      {
+        Assert.True(System.Enum.IsDefined((ControlDataKind)kind), $"no kind {kind}");
+      }
+      Assert.Equal(System.Enum.GetValues<ControlDataKind>().Length, ControlDataKindCount.NumControlDataKinds);
+    }
   }
 }
