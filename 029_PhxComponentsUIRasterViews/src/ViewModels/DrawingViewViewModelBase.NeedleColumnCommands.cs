@@ -131,10 +131,9 @@ public abstract partial class DrawingViewViewModelBase : RasterViewViewModel, IM
 		{
 			var attributeFormNeedleData = DependencyInjectionFactory.GetInstance<IDrawingAttributeFormNeedleData>();
 			attributeFormNeedleData.ModuleRegionHost = moduleLocalViewModel.ModuleRegionHost;
-			// Shape flags are checked against the union of the module's active form flags and the
-			// attribute's own flags, read through the region host before its Module is replaced on
-			// the next line.
-			attributeFormNeedleData.CheckAndSetShapeFlags(attributeFormNeedleData.ModuleRegionHost.Module.MetaData.ActiveFormFlags | attributeFormNeedleData.FormFlags, moduleLocalViewModel.ModuleType);
+			// Shape flags are checked against the union of the opened module's active form flags and
+			// the attribute's own flags.
+			attributeFormNeedleData.CheckAndSetShapeFlags(moduleLocalViewModel.ModuleData.MetaData.ActiveFormFlags | attributeFormNeedleData.FormFlags, moduleLocalViewModel.ModuleType);
 			// The region host's module is set before CheckAndSetActiveRegion so the active region
 			// is chosen for the module being opened.
 			attributeFormNeedleData.ModuleRegionHost.Module = moduleLocalViewModel.ModuleData;
