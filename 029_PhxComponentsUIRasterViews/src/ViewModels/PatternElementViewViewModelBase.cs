@@ -116,12 +116,11 @@ public class PatternElementViewViewModelBase : PatternElementViewViewModelBasest
                 // select complete row
                 if (rowData.IsRowSelected)
                 {
-                    // Loop bound is the transparency length, but writes use index plus racking
-                    // offset, so the index and the slot it writes differ whenever the offset is
-                    // non-zero.
+                    // Every slot of the row becomes transparent, so the racking offset does not
+                    // apply here.
                     for (ushort i = 0; i < transparencyData.Length; i++)
                     {
-                        transparencyData[i + rackingOffset] = NeedleTransparency.Transparent;
+                        transparencyData[i] = NeedleTransparency.Transparent;
                         // Other needle data at the unshifted index is reset together with the
                         // transparency write.
                         rowData.ResetNeedleDataAt(i, false);
