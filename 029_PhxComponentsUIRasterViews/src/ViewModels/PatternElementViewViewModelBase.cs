@@ -136,7 +136,10 @@ public class PatternElementViewViewModelBase : PatternElementViewViewModelBasest
                         // value do not affect the result.
                         if ((selectionData[i] & SelectionKind.Selection) == SelectionKind.Selection)
                         {
-                            transparencyData[i + rackingOffset] = NeedleTransparency.Transparent;
+                            // A slot that the racking offset moves past either end of the row is
+                            // skipped.
+                            if (i + rackingOffset >= 0 && i + rackingOffset < transparencyData.Length)
+                                transparencyData[i + rackingOffset] = NeedleTransparency.Transparent;
                             rowData.ResetNeedleDataAt(i, false);
                         }
                     }
