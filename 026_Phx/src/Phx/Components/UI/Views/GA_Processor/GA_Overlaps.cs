@@ -2237,11 +2237,11 @@ namespace Phx.Components.UI.Views.GA_Processor
                 {
                     if (isRightLoop)
                     {
-                        seg.Relation = OverlapRelationDescriptor.RelationKind.Range2IsBaseOfRange1Right;
+                        seg.Relation = OverlapRelationDescriptor.RelationKind.Range1IsBaseOfRange2Right;
                     }
                     else
                     {
-                        seg.Relation = OverlapRelationDescriptor.RelationKind.Range2IsBaseOfRange1Left;
+                        seg.Relation = OverlapRelationDescriptor.RelationKind.Range1IsBaseOfRange2Left;
                     }
                     continue;
                 }
@@ -2249,11 +2249,11 @@ namespace Phx.Components.UI.Views.GA_Processor
                 {
                     if (isRightLoop)
                     {
-                        seg.Relation = OverlapRelationDescriptor.RelationKind.Range1IsBaseOfRange2Right;
+                        seg.Relation = OverlapRelationDescriptor.RelationKind.Range2IsBaseOfRange1Right;
                     }
                     else
                     {
-                        seg.Relation = OverlapRelationDescriptor.RelationKind.Range1IsBaseOfRange2Left;
+                        seg.Relation = OverlapRelationDescriptor.RelationKind.Range2IsBaseOfRange1Left;
                     }
                     continue;
                 }
