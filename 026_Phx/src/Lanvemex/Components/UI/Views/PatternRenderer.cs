@@ -21,8 +21,8 @@ namespace Phx.Components.UI.Views
 	/// <summary>
 	/// Builds and owns the Direct3D buffers for one fabric view. Buffers are filled into the
 	/// pending lists (allBuffers, gridBuffers, crossHairBuffer) and only become visible when
-	/// SwapRenderingBuffers moves them into the active lists. Rendering and swapping lock on the
-	/// active stitch list.
+	/// SwapRenderingBuffers moves them into the active lists. Rendering and swapping lock on
+	/// buffersLock, which stays the same object while the active lists are replaced.
 	/// </summary>
 	public class PatternRenderer : ICleanup
 	{
@@ -60,6 +60,7 @@ namespace Phx.Components.UI.Views
 		private PhxDX11RenderingBuffer<Direct3dInterfaceTypes.BezeirsControlPointInfo>	currentBuffer = null;
 		private List<IPhxDX11RenderingBuffer>	allBuffers	= null;
 		private List<IPhxDX11RenderingBuffer>	activeBuffers	= null;
+		private readonly object	buffersLock	= new object();
 		private List<IPhxDX11RenderingBuffer>   gridBuffers = null;
 		private List<IPhxDX11RenderingBuffer>   activeGridBuffers = null;
 		private IPhxDX11RenderingBuffer   crossHairBuffer = null;
@@ -120,7 +121,7 @@ namespace Phx.Components.UI.Views
 				return;
 			}
 
-			lock(activeBuffers)
+			lock(buffersLock)
 			{
 				foreach (IPhxDX11RenderingBuffer buffer in activeBuffers)
 				{
@@ -151,7 +152,7 @@ namespace Phx.Components.UI.Views
                 return;
             }
 
-            lock (activeBuffers)
+            lock (buffersLock)
             {
                 List<IPhxDX11RenderingBuffer> tmp = new List<IPhxDX11RenderingBuffer>();
                 foreach (int i in buffersToRender)
@@ -197,7 +198,7 @@ namespace Phx.Components.UI.Views
             float zoomRectYmin = Math.Min(pWorld1.Y, pWorld2.Y);
             float zoomRectYmax = Math.Max(pWorld1.Y, pWorld2.Y);
 
-            lock (activeBuffers)
+            lock (buffersLock)
 			{
                 Stopwatch sw = new Stopwatch();
                 sw.Start();
@@ -366,7 +367,7 @@ namespace Phx.Components.UI.Views
 		{
 			if (activeBuffers != null)
 			{
-				lock(activeBuffers)
+				lock(buffersLock)
 				{
 					activeBuffers		    = allBuffers;
 					allBuffers			    = new List<IPhxDX11RenderingBuffer>();
