@@ -403,10 +403,9 @@ namespace Phx.Components.UI.RasterViews.Common.Resources.Controls.ResizeRotateCo
                     {
                         this.fixPoint = this.resizeRotateControl.TranslatePoint(new Point(parentResizeRotateControlsWidth / 2, parentResizeRotateControlsHeight / 2), this.mousePositionDeltaMeasuringCanvas);
 
-                        // These centre values add origin and size before halving, so they average
-                        // the origin with the size, not with the far edge.
-                        var sourceCenterPosition = new Position<double>((bounds.X + bounds.Width) / 2.0, (bounds.Y + bounds.Height) / 2.0);
-                        var scaledCenterPosition = new Position<double>((sourcePosition.X + sizeOfDrawingElement.Width) / 2.0, (sourcePosition.Y + sizeOfDrawingElement.Height) / 2.0);
+                        // Each centre lies half the size past its origin.
+                        var sourceCenterPosition = new Position<double>(bounds.X + bounds.Width / 2.0, bounds.Y + bounds.Height / 2.0);
+                        var scaledCenterPosition = new Position<double>(sourcePosition.X + sizeOfDrawingElement.Width / 2.0, sourcePosition.Y + sizeOfDrawingElement.Height / 2.0);
 
                         deltaX = sourceCenterPosition.X - scaledCenterPosition.X;
                         deltaY = sourceCenterPosition.Y - scaledCenterPosition.Y;
