@@ -151,10 +151,10 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                         out IDrawingAttributePatternElement patternElement))
                 {
                     int numberOfNeedles = patternElement.ActivePatternElementData.StateData.NrOfNeedles;
-                    // First() throws on an element without columns. It runs before the zero-width
-                    // check, so even a width of 0 needs at least one column.
-                    var firstColumnKnittingLayer = patternElement.ActivePatternElementData.StateData.Columns.First()
-                        .GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer)
+                    // An element without columns gives no layer; the zero-width check below then
+                    // skips the layer test.
+                    var firstColumnKnittingLayer = patternElement.ActivePatternElementData.StateData.Columns.FirstOrDefault()
+                        ?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer)
                         .KnittingLayer;
                     var firstColumnIsL1 = firstColumnKnittingLayer == KwLayer.L1;
                     // Zero width skips both checks. Otherwise the width must be even and the first
@@ -187,10 +187,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 {
                     int numberOfNeedles = knittingElement.ActiveRegionizedDesignModuleData.StateData.NrOfNeedles;
 
-                    // First() has the same rule here: at least one column is required even when
-                    // the width is 0.
-                    var firstColumnKnittingLayer = knittingElement.ActiveRegionizedDesignModuleData.StateData.Columns.First()
-                        .GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer)
+                    // The same holds here: a module without columns gives no layer.
+                    var firstColumnKnittingLayer = knittingElement.ActiveRegionizedDesignModuleData.StateData.Columns.FirstOrDefault()
+                        ?.GetOrDefault<IControlDataColumnKwLayer>(ControlDataKind.ColumnKwLayer)
                         .KnittingLayer;
                     var firstColumnIsL1 = firstColumnKnittingLayer == KwLayer.L1;
 
