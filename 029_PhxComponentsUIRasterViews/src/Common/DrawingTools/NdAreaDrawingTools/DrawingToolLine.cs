@@ -12,7 +12,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
 {
     /// <summary>
     /// Line tool that switches to 45-degree steps while Shift is held and restores the earlier line
-    /// type when Shift is released during drawing or handle moves.
+    /// type when Shift is released.
     /// </summary>
     public class DrawingToolLine : TwoPointsTemporaryGrasperDrawingToolBase
     {
@@ -67,9 +67,9 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             if (DrawingBusinessLineViewModel is not null)
             {
-                // Outside drawing or handle moving, the release is ignored and the 45-degree type
-                // stays set.
-                if (WorkingMode == WorkingModeKind.Active || IsMovingGrasperActive)
+                // Outside drawing or handle moving, the release still restores the line type that
+                // a press in any mode switched.
+                if (WorkingMode == WorkingModeKind.Active || IsMovingGrasperActive || isShiftKeyModeDuringDrawing)
                 {
                     switch (keyEventArgs.Key)
                     {

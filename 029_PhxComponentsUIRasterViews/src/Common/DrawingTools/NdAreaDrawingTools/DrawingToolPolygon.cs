@@ -47,8 +47,8 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
                 // Without "StateIsWaitingForStartAction" CloningForm will fail.
                 switch (keyEventArgs.Key)
                 {
-                    // Key down works in every working mode, but key up only restores while drawing
-                    // or moving a grasper, so a release in another mode leaves 45-degree mode on.
+                    // Key down works in every working mode, and key up restores the line type in
+                    // any mode once a press has switched it.
                     case Key.LeftShift:
                     case Key.RightShift:
                     {
@@ -76,7 +76,7 @@ namespace Phx.Components.UI.RasterViews.Common.DrawingTools.NdAreaDrawingTools
         {
             if (this.DrawingBusinessPolygonViewModel != null)
             {
-                if (this.WorkingMode == WorkingModeKind.Active || this.IsMovingGrasperActive == true)
+                if (this.WorkingMode == WorkingModeKind.Active || this.IsMovingGrasperActive == true || this.isShiftKeyModeDuringDrawing == true)
                 {
                     switch (keyEventArgs.Key)
                     {
