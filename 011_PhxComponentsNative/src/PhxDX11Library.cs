@@ -110,6 +110,8 @@ namespace Phx.Components.Native
         public D3DBuffer vb;
         public D3DBuffer ib;
         public uint IndexCount;
+        // Position in the appended data of the chunk's first vertex.
+        public int FirstVertex;
     }
 
     public class PhxDX11VertexShader : IDisposable

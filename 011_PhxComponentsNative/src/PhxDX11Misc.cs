@@ -278,6 +278,8 @@ namespace Phx.Components.Native
         private ushort numVerticesInBuffer;
         private List<PhxDX11RenderingBufferPair> buffers;
         private int totalCountOfData;
+        // Position in the appended data of the pending chunk's first vertex.
+        private int chunkFirstVertex;
         private HashSet<int> tags;
         private bool disposed = false;
         private uint sizeOfVertex;
@@ -495,6 +497,9 @@ namespace Phx.Components.Native
                 if (this.numVerticesInBuffer + 1 >= MaxNumVertices || this.numIndicesInBuffer + 4 >= MaxNumIndices)
                 {
                     this.FlushBuffer();
+                    // A following segment copies the points from start + 1 to previousStop again,
+                    // so the new chunk then begins that many points back.
+                    chunkFirstVertex -= i < count - 2 ? previousStop - start : 0;
                     startVertex = int.MaxValue;
                     previousStop = start;
                     startBase = 0;
@@ -530,17 +535,11 @@ namespace Phx.Components.Native
                 }
             }
 
-            var baseIndex = 0;
-            var bufferIndex = 0;
-            // Walks v in slices of MaxNumVertices, one slice per stored vertex buffer, in the
-            // order the buffers were created.
-            while (count > 0)
+            // Walks the stored vertex buffers in the order they were created; each takes the
+            // slice of v that starts at the first vertex its chunk was filled from.
+            for (var bufferIndex = 0; bufferIndex < buffers.Count; bufferIndex += 1)
             {
-                var cnt = Math.Min(count, MaxNumVertices);
-                UpdateVertexBuffer(bufferIndex, v, baseIndex, cnt);
-                count -= cnt;
-                baseIndex += cnt;
-                bufferIndex += 1;
+                UpdateVertexBuffer(bufferIndex, v, buffers[bufferIndex].FirstVertex, count - buffers[bufferIndex].FirstVertex);
             }
             return true;
         }
@@ -638,6 +637,7 @@ namespace Phx.Components.Native
             subResData.SystemMemorySlicePitch = 1;
             pair.ib = dev.CreateBuffer(bufDesc, new[] { subResData });
             pair.IndexCount = numIndicesInBuffer;
+            pair.FirstVertex = chunkFirstVertex;
             handleIndex.Free();
 
             PhxDX11UtlSetDebugName.Set(pair.ib, "IB " + primitiveTopology.ToString());
@@ -645,6 +645,7 @@ namespace Phx.Components.Native
 
             buffers.Add(pair);
             // Resetting the counters lets the staging arrays be reused for the next chunk.
+            chunkFirstVertex += numVerticesInBuffer;
             numIndicesInBuffer = 0;
             numVerticesInBuffer = 0;
         }

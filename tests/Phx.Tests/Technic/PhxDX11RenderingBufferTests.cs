@@ -17,6 +17,8 @@ namespace Phx.Tests.Technic
 
         private static ushort[] Indices(PhxDX11RenderingBufferPair pair) => MemoryMarshal.Cast<byte, ushort>(pair.ib.Memory).ToArray();
 
+        private static FloatVector3d[] Vertices(PhxDX11RenderingBufferPair pair) => MemoryMarshal.Cast<byte, FloatVector3d>(pair.vb.Memory).ToArray();
+
         [Fact]
         public void Curves_go_to_the_device_in_order_with_their_tags_and_box()
         {
@@ -82,6 +84,24 @@ namespace Phx.Tests.Technic
             Assert.Equal(new FloatVector3d(-5, 0, 5000), min);
             Assert.Equal(new FloatVector3d(-5, 0, 5000), max);
             Assert.Equal(new FloatVector3d(-5, 0, 5000), MemoryMarshal.Cast<byte, FloatVector3d>(buffer.GetBuffer(0).vb.Memory)[0]);
+        }
+
+        [Fact]
+        public void Vertex_data_replaced_over_several_chunks_keeps_each_chunk_on_its_own_points()
+        {
+            var buffer = NewBuffer(PhxDX11PrimitiveTopologyKind.PrimitiveTopologyBezier3);
+            buffer.AppendData1(Points(40000), 40000);
+            buffer.AppendDataSpline(Points(20000), 20000, new[] { 1 });
+            buffer.SealBuffer();
+            var filled = Enumerable.Range(0, buffer.GetNumBuffers()).Select(b => Vertices(buffer.GetBuffer(b))).ToArray();
+            var lifted = Points(40000).Concat(Points(20000)).Select(p => new FloatVector3d(p.X, p.Y, p.Z + 10)).ToArray();
+
+            Assert.True(buffer.UpdateVertexData(lifted, 60000));
+
+            for (var b = 0; b < filled.Length; b++)
+            {
+                Assert.Equal(filled[b].Select(p => new FloatVector3d(p.X, p.Y, p.Z + 10)), Vertices(buffer.GetBuffer(b)));
+            }
         }
     }
 }
