@@ -175,6 +175,8 @@ namespace Phx.Components.Native.Drawing
                         value = newValue;
                     }
                     scaleXY = value;
+                    // The factor signs decide where the non-centre fix points place the element.
+                    CalculateAndSetPositionOfScaledElement();
                     OnPropertyChanged(nameof(ScaleXY));
                     FireDrawingPropertyChanged(Drawing2PropertyKind.Scale_ScaleXY);
                 }
