@@ -585,11 +585,11 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
 
         if (!toolWindowFormBorderColorViewModel.IsOpen /* other version: State is not ToolItemState.Shown; a shown tool window is open here */)
         {
-            toolWindowFormBorderColorViewModel.Hide();
+            toolWindowFormBorderColorViewModel.Show();
         }
         else
         {
-            toolWindowFormBorderColorViewModel.Show();
+            toolWindowFormBorderColorViewModel.Hide();
         }
 
         // Raised after the state change so that ribbon toggle buttons bound to
@@ -693,11 +693,11 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
 
         if (!toolWindowFormMarksViewModel.IsOpen /* other version: State is not ToolItemState.Shown */)
         {
-            toolWindowFormMarksViewModel.Hide();
+            toolWindowFormMarksViewModel.Show();
         }
         else
         {
-            toolWindowFormMarksViewModel.Show();
+            toolWindowFormMarksViewModel.Hide();
         }
 
         // Raised after the state change so the ribbon button bound to IsToolWindowFormMarksOpen
@@ -723,11 +723,11 @@ public abstract partial class RibbonViewModelBase : ViewModelBase
         if (toolWindowSingleShapeShapeTableViewModels.Count(x => !x.IsOpen /* other version: x.State != ToolItemState.Shown */) ==
             toolWindowSingleShapeShapeTableViewModels.Count)
         {
-            toolWindowSingleShapeShapeTableViewModels.ForEach(x => x.Hide());
+            toolWindowSingleShapeShapeTableViewModels.ForEach(x => x.Show());
         }
         else
         {
-            toolWindowSingleShapeShapeTableViewModels.ForEach(x => x.Show());
+            toolWindowSingleShapeShapeTableViewModels.ForEach(x => x.Hide());
         }
 
         // Raised once after the whole list is processed, not once per window.
