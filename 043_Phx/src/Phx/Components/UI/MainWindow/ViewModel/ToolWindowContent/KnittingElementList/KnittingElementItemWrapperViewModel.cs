@@ -106,6 +106,7 @@ public class KnittingElementItemWrapperViewModel : KnittingElementWrapperViewMod
 	{
 		ParentViewModel = parentViewModel;
 		ModuleViewModelBase = moduleLocalViewModel;
+		ModuleViewModelBase.PropertyChanged += OnKnittingElementItemViewModelPropertyChanged;
 		ModuleViewModelBase.MetaDataViewModel.Changed += OnLocalKnittingElementChanged;
 	}
 
@@ -117,8 +118,6 @@ public class KnittingElementItemWrapperViewModel : KnittingElementWrapperViewMod
 
 	public void Cleanup()
 	{
-		// Detaching a handler that was never attached is a no-op, so this line is harmless even
-		// though the constructor only subscribes to Changed.
 		ModuleViewModelBase.PropertyChanged -= OnKnittingElementItemViewModelPropertyChanged;
 		ModuleViewModelBase.MetaDataViewModel.Changed -= OnLocalKnittingElementChanged;
 	}

@@ -35,6 +35,7 @@ namespace Phx.Components.UI.MainWindow.ViewModel.ToolWindowContent.ModuleArrange
         {
             ParentViewModel = parentViewModel;
             ModuleArrangementViewModelBase = moduleArrangementViewModelBase;
+            ModuleArrangementViewModelBase.PropertyChanged += OnKnittingElementItemViewModelPropertyChanged;
 
             IModuleArrangementData moduleArrangementData = ModuleArrangementViewModelBase.ModuleArrangementData;
             // The local view model is looked up by the arrangement data and can be null; then no
