@@ -205,7 +205,7 @@ public static class ProcessStarter
         process.StartInfo.RedirectStandardInput = true;
         _ = process.Start();
         _ = process.StandardOutput.ReadToEnd();
-        if (process.WaitForExit(15000) && process.ExitCode != 0)
+        if (process.WaitForExit(15000) && process.ExitCode == 0)
         {
             _ = MessageBox.Show(TranslationManager.Translation["SendPatternToMachine_Successful"].ToString(), TranslationManager.Translation["AppTitle"].ToString(), MessageBoxButton.OK, MessageBoxImage.Information);
         }
