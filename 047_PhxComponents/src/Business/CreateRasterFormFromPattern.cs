@@ -322,7 +322,7 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
          foreach (Key16 borderKey in borderColorKeys.Occurrences)
          {
             // Key 0 is skipped, so no table entry is added for it.
-            if (borderKey.Key != 0 && !newFormState.PatternElement.TableFormBorderColor.TryGetValue(borderKey, out ITableItemRefFormBorderColor borderColorItem))
+            if (borderKey.Key != 0 && !newFormState.PatternElement.TableFormBorderColor.ContainsKey(borderKey) && designState.SinglePattern.TableFormBorderColor.TryGetValue(borderKey, out ITableItemRefFormBorderColor borderColorItem))
             {
                newFormState.PatternElement.TableFormBorderColor.Add(borderColorItem.PhxClone());
             }
@@ -332,7 +332,7 @@ internal class CreateRasterFormFromPattern : ICreateRasterFormFromPattern
 
          foreach (Key16 markKey in markColorKeys.Occurrences)
          {
-            if (markKey.Key != 0 && !newFormState.PatternElement.TableFormMarks.TryGetValue(markKey, out ITableItemRefFormMarks markItem))
+            if (markKey.Key != 0 && !newFormState.PatternElement.TableFormMarks.ContainsKey(markKey) && designState.SinglePattern.TableFormMarks.TryGetValue(markKey, out ITableItemRefFormMarks markItem))
             {
                newFormState.PatternElement.TableFormMarks.Add(markItem.PhxClone());
             }
