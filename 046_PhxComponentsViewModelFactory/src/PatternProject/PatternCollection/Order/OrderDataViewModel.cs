@@ -47,8 +47,8 @@ public class OrderDataViewModel : RepositoryBindingBase, IOrderDataViewModel, ID
 
     #region Constructor
     /// <summary>
-    /// The order of steps matters: the recolor view model is built before the yarn-feeding table
-    /// exists, so the yarn-feeding table only receives it on a later recolor change. Patterns
+    /// The order of steps matters: the recolor view model is built after the pattern collection and
+    /// the yarn-feeding table exist, as it reads the one and is handed to the other. Patterns
     /// present at construction are replayed as Added events before the live event is attached, and
     /// each one is also registered with the parent collection.
     /// </summary>
@@ -57,11 +57,6 @@ public class OrderDataViewModel : RepositoryBindingBase, IOrderDataViewModel, ID
         ParentViewModel = parentViewModel;
         OrderData = orderData;
         OrderData.Changed += OnDataChanged;
-
-        // Runs the handler once by hand so the current recolor state gets a view model before any
-        // change arrives.
-        OnRecolorSlimChanged(OrderData, new EventArgs<IRecolorSlimStateData>(RecolorSlimState));
-        OrderData.RecolorSlimChanged += OnRecolorSlimChanged;
 
         SinglePatternItems = new AsyncObservableCollection<ISinglePatternDataViewModel>();
         foreach (var i in OrderData.SinglePatterns)
@@ -81,6 +76,11 @@ public class OrderDataViewModel : RepositoryBindingBase, IOrderDataViewModel, ID
         TablePlatingYarnCarrierViewModel = new TablePlatingYarnCarrierViewModel(this, TablePlatingYarnCarrier);
         TableMultiSystemYarnCarrierViewModel = new TableMultiSystemYarnCarrierViewModel(this, TableMultiSystemYarnCarrier);
         TableYarnFeedingViewModel = new TableYarnFeedingViewModel(this, TableYarnFeeding);
+
+        // Runs the handler once by hand so the current recolor state gets a view model before any
+        // change arrives.
+        OnRecolorSlimChanged(OrderData, new EventArgs<IRecolorSlimStateData>(RecolorSlimState));
+        OrderData.RecolorSlimChanged += OnRecolorSlimChanged;
     }
 
     public bool HasDocumentFocus
