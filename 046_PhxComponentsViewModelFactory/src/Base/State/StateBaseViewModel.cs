@@ -193,7 +193,8 @@ namespace Phx.Components.ViewModelFactory.Base.State
 					var min = int.MaxValue;
 					var max = int.MinValue;
 					// Walks every row index from the first row's index to the last row's index and
-					// keeps the smallest first and largest last front needle that is not Not (no needle action).
+					// keeps the smallest first and largest last front needle that is not Not (no needle action);
+					// a row without such a needle adds nothing.
 					// For example, if one row's front needles run from 3 to 10 and another's from
 					// 5 to 12, the result is 12 - 3 + 1 = 10 needles.
 					for (var rowIndex = rowIndexFirst; rowIndex <= rowIndexLast; rowIndex++)
@@ -202,13 +203,16 @@ namespace Phx.Components.ViewModelFactory.Base.State
 						var front = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront);
 						var first = front.IndexOf(needle => needle != NeedleActionId.Not);
 						var last = front.LastIndexOf(needle => needle != NeedleActionId.Not);
-						min = Math.Min(min, first);
-						max = Math.Max(max, last);
+						if (first >= 0)
+						{
+							min = Math.Min(min, first);
+							max = Math.Max(max, last);
+						}
 					}
 
 					// The width is the span from the leftmost to the rightmost used needle across
-					// all rows, counting both ends.
-					return max - min + 1;
+					// all rows, counting both ends; with no used needle it is zero.
+					return max >= min ? max - min + 1 : 0;
 				}
 				else
 				{
