@@ -345,11 +345,11 @@ namespace Phx.Components.ViewModelFactory.Option
         // differ only in which file list is read.
         case OptionType.KnittingElement:
         case OptionType.KnittingElementRepository:
-          LayoutOptionViewModel.LoadConfiguration(MainWindowType.PatternElement);
+          LayoutOptionViewModel.LoadConfiguration(MainWindowType.KnittingElement);
           break;
         case OptionType.PatternElement:
         case OptionType.PatternElementRepository:
-          LayoutOptionViewModel.LoadConfiguration(MainWindowType.KnittingElement);
+          LayoutOptionViewModel.LoadConfiguration(MainWindowType.PatternElement);
           break;
         case OptionType.ColorArrangeElement:
         case OptionType.ColorArrangeElementRepository:
