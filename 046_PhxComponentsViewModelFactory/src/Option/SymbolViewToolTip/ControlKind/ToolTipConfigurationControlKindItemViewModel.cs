@@ -170,11 +170,11 @@ namespace Phx.Components.ViewModelFactory.Option.SymbolViewToolTip.ControlKind
                     break;
                 case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingCorrectionAdditionalFront:
                     resourceName = "VZVKTooltipTables";
-                    shortResourceName = "VZRearPlusMinusHeaderTables";
+                    shortResourceName = "VZVPlusMinusHeaderTables";
                     break;
                 case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingCorrectionAdditionalRear:
                     resourceName = "VZRearKTooltipTables";
-                    shortResourceName = "VZVPlusMinusHeaderTables";
+                    shortResourceName = "VZRearPlusMinusHeaderTables";
                     break;
                 case SymbolViewToolTip.ToolTipConfigurationControlKind.RackingAdditionalFrontValue:
                     resourceName = "ShowRackingAdditionalFrontValueCdSubContextRowBar";
