@@ -2235,6 +2235,9 @@ public class ConfigurationDataViewModel
             case ConfigurationProperties.EqualizeRackingOnStroke:
                 this.OnPropertyChanged(() => this.DoEqualizeRackingOnStroke);
                 break;
+            case ConfigurationProperties.EqualizeRackingOnStrokeInSingleBedKnitting:
+                this.OnPropertyChanged(() => this.EqualizeRackingOnStrokeInSingleBedKnitting);
+                break;
             case ConfigurationProperties.UseMiddleRacking:
                 this.OnPropertyChanged(() => this.UseMiddleRacking);
                 break;
