@@ -213,10 +213,10 @@ internal static class RepositorySortHelper
 			}
 			case SortPropertyType.ObjectSize:
 			{
-				// The right item must be a pattern element. Pairs whose right item is a module
-				// keep SortIndex order.
+				// Modules and pattern elements compare by size on either side; other kinds keep
+				// SortIndex order.
 				if ((leftItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || leftItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
-					&& rightItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement)
+					&& (rightItem.KnittingActionKind == KnittingActionKind.RepositoryKnittingElement || rightItem.KnittingActionKind == KnittingActionKind.RepositoryPatternElement))
 				{
 					int? leftHeight = null;
 					int? leftWidth = null;
