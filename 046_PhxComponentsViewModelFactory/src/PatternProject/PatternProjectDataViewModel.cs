@@ -614,12 +614,12 @@ public class PatternProjectDataViewModel : RepositoryBindingBase, IPatternProjec
         this.TableTakeDownAuxiliaryViewModel.Cleanup();
         this.TableCarriageSpeedViewModel.Cleanup();
         this.TableStitchLengthViewModel.Cleanup();
-        this.TableSintralPrintViewModel.Cleanup();
+        this.TableSintralPrintViewModel?.Cleanup();
         this.TableNeedleBedDistanceViewModel.Cleanup();
         this.TableYarnMeasureWheelViewModel.Cleanup();
-        this.TableJacquardViewModel.Cleanup();
-        this.TableGlobalSintralFunctionCallViewModel.Cleanup();
-        this.TableRowSintralFunctionCallViewModel.Cleanup();
+        this.TableJacquardViewModel?.Cleanup();
+        this.TableGlobalSintralFunctionCallViewModel?.Cleanup();
+        this.TableRowSintralFunctionCallViewModel?.Cleanup();
         this.TableRackingCorrectionViewModel.Cleanup();
         this.TablePresserFootCorrectionViewModel.Cleanup();
         this.TableStitchLengthSecondViewModel.Cleanup();
@@ -631,26 +631,26 @@ public class PatternProjectDataViewModel : RepositoryBindingBase, IPatternProjec
         this.TableSfoViewModel.Cleanup();
         this.TableSfoInitViewModel.Cleanup();
         this.TableStitchLengthGroupViewModel.Cleanup();
-        this.TableYarnToColorAssignmentViewModel.Cleanup();
-        this.TableSinglePatternGroupViewModel.Cleanup();
+        this.TableYarnToColorAssignmentViewModel?.Cleanup();
+        this.TableSinglePatternGroupViewModel?.Cleanup();
         this.TableYarnMeasureNpViewModel.Cleanup();
         this.TableYarnViewModel.Cleanup();
-        this.TableColorViewModel.Cleanup();
-        this.TableMultiSystemColorViewModel.Cleanup();
-        this.TablePlatingColorViewModel.Cleanup();
-        this.TableColorParameterViewModel.Cleanup();
+        this.TableColorViewModel?.Cleanup();
+        this.TableMultiSystemColorViewModel?.Cleanup();
+        this.TablePlatingColorViewModel?.Cleanup();
+        this.TableColorParameterViewModel?.Cleanup();
 
         this.ShapeCollectionViewModel?.Cleanup();
-        this.ModuleCollectionViewModel.Cleanup();
-        this.ColorArrangementCollectionViewModel.Cleanup();
-        this.ModuleArrangementCollectionViewModel.Cleanup();
-        this.YarnElementCollectionViewModel.Cleanup();
-        this.PatternElementCollectionViewModel.Cleanup();
+        this.ModuleCollectionViewModel?.Cleanup();
+        this.ColorArrangementCollectionViewModel?.Cleanup();
+        this.ModuleArrangementCollectionViewModel?.Cleanup();
+        this.YarnElementCollectionViewModel?.Cleanup();
+        this.PatternElementCollectionViewModel?.Cleanup();
 
 
         // The repository collection is cleaned up only by its owner. A temporary project that
         // borrowed the primary's collection must leave it intact.
-        if (this.RepositoryCollectionViewModel.PatternProjectDataViewModel == this)
+        if (this.RepositoryCollectionViewModel?.PatternProjectDataViewModel == this)
         {
             this.RepositoryCollectionViewModel.Cleanup();
         }
@@ -679,12 +679,12 @@ public class PatternProjectDataViewModel : RepositoryBindingBase, IPatternProjec
         this.TableTakeDownAuxiliaryViewModel.ChangeLanguage();
         this.TableCarriageSpeedViewModel.ChangeLanguage();
         this.TableStitchLengthViewModel.ChangeLanguage();
-        this.TableSintralPrintViewModel.ChangeLanguage();
+        this.TableSintralPrintViewModel?.ChangeLanguage();
         this.TableYarnViewModel.ChangeLanguage();
         this.TableYarnMeasureWheelViewModel.ChangeLanguage();
-        this.TableJacquardViewModel.ChangeLanguage();
-        this.TableGlobalSintralFunctionCallViewModel.ChangeLanguage();
-        this.TableRowSintralFunctionCallViewModel.ChangeLanguage();
+        this.TableJacquardViewModel?.ChangeLanguage();
+        this.TableGlobalSintralFunctionCallViewModel?.ChangeLanguage();
+        this.TableRowSintralFunctionCallViewModel?.ChangeLanguage();
         this.TableRackingCorrectionViewModel.ChangeLanguage();
         this.TablePresserFootCorrectionViewModel.ChangeLanguage();
         this.TableStitchLengthSecondViewModel.ChangeLanguage();
@@ -696,12 +696,12 @@ public class PatternProjectDataViewModel : RepositoryBindingBase, IPatternProjec
         this.TableSfoViewModel.ChangeLanguage();
         this.TableSfoInitViewModel.ChangeLanguage();
         this.TableStitchLengthGroupViewModel.ChangeLanguage();
-        this.TableYarnToColorAssignmentViewModel.ChangeLanguage();
-        this.TableColorViewModel.ChangeLanguage();
-        this.TableMultiSystemColorViewModel.ChangeLanguage();
-        this.TablePlatingColorViewModel.ChangeLanguage();
-        this.TableColorParameterViewModel.ChangeLanguage();
-        this.TableSinglePatternGroupViewModel.ChangeLanguage();
+        this.TableYarnToColorAssignmentViewModel?.ChangeLanguage();
+        this.TableColorViewModel?.ChangeLanguage();
+        this.TableMultiSystemColorViewModel?.ChangeLanguage();
+        this.TablePlatingColorViewModel?.ChangeLanguage();
+        this.TableColorParameterViewModel?.ChangeLanguage();
+        this.TableSinglePatternGroupViewModel?.ChangeLanguage();
         this.TableNeedleBedDistanceViewModel.ChangeLanguage();
 
         this.ShapeCollectionViewModel?.ChangeLanguage();
