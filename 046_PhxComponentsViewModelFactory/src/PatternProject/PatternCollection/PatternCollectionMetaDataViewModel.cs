@@ -850,6 +850,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection
                     OnPropertyChanged(() => Customer);
                     break;
 
+                case PatternCollectionMetaDataProperties.ArticleDescription:
+                    OnPropertyChanged(() => ArticleDescription);
+                    break;
+
                 case PatternCollectionMetaDataProperties.Retailer:
                     OnPropertyChanged(() => Retailer);
                     break;
