@@ -67,6 +67,15 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 			this.UpdateUsedKnittingElements();
 			this.UpdateUsedModuleArrangements();
 			this.UpdateUsedColorArrangements();
+
+			// Usage changes of the initial form refresh the lists; Cleanup detaches the handlers.
+			if (RasteredForm != null)
+			{
+				this.attachedForm = RasteredForm;
+				this.attachedForm.UsedInformation.ModuleChanged += OnUsedInformationModuleChanged;
+				this.attachedForm.UsedInformation.ModuleArrangementChanged += OnUsedInformationModuleArrangementChanged;
+				this.attachedForm.UsedInformation.ColorArrangementChanged += OnUsedInformationColorArrangementChanged;
+			}
 		}
 
 		/// <inheritdoc />
@@ -146,6 +155,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.PatternCollection.Order
 		public override void Cleanup()
 		{
 			PendingFormData.Changed -= this.OnItemChanged;
+			if (attachedForm != null)
+			{
+				this.attachedForm.UsedInformation.ModuleChanged -= OnUsedInformationModuleChanged;
+				this.attachedForm.UsedInformation.ModuleArrangementChanged -= OnUsedInformationModuleArrangementChanged;
+				this.attachedForm.UsedInformation.ColorArrangementChanged -= OnUsedInformationColorArrangementChanged;
+			}
 		}
 
 		private void OnItemChanged(object sender, EventArgs<PendingFormDataProperties> e)
