@@ -209,7 +209,8 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
 
         /// <summary>
         /// Fired for this line's own bind-off changes. Only its own value and resolved action
-        /// change, so the default cache is kept.
+        /// change, so the default cache is kept; the identifier view model takes the default
+        /// again, since a default change while this line had its own value did not reach it.
         /// </summary>
         private void OnParentViewModelChanged(object sender, EventArgs<TableItemShapeLineViewModelProperties> e)
         {
@@ -218,6 +219,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                 if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
                 {
                     fillingKnittingActionIdentifierWithInheritanceViewModel.UnionKeKeyOrId = FillingUnionKeyOrId;
+                    fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId = DefaultFillingUnionKeyOrId;
                 }
                 OnPropertyChanged(() => FillingUnionKeyOrId);
                 knittingActionViewModelBase = null;

@@ -456,9 +456,15 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     break;
 
                 case FadeOutRefProperties.JacquardFillingKnittingElementKeyOrId:
+                    // The identifier view model takes the default again too, since a default
+                    // change while the own key was set did not reach it.
                     if (jacquardFillingKnittingActionIdentifierWithInheritanceViewModel != null)
+                    {
                         jacquardFillingKnittingActionIdentifierWithInheritanceViewModel.UnionKeKeyOrId =
                             JacquardFillingUnionKeyOrId;
+                        jacquardFillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId =
+                            DefaultJacquardFillingUnionKeyOrId;
+                    }
                     // Both cached action view models are dropped so the getters resolve them again
                     // from the new key. Without this the lazy ??= fields would keep returning the
                     // action for the previous key.
@@ -477,7 +483,11 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
 
                 case FadeOutRefProperties.FillingKnittingElementKeyOrId:
                     if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
+                    {
                         fillingKnittingActionIdentifierWithInheritanceViewModel.UnionKeKeyOrId = FillingUnionKeyOrId;
+                        fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId =
+                            DefaultFillingUnionKeyOrId;
+                    }
                     // The default action cache is cleared as well, because
                     // DefaultFillingUnionKeyOrId can depend on the same data and the ??= field
                     // would otherwise keep a stale action.
@@ -497,8 +507,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     // The null-forgiving operator only silences the compiler;
                     // FillingPatternElementKeyOrId can still be null here.
                     if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
+                    {
                         fillingKnittingActionIdentifierWithInheritanceViewModel.PatternElementKeyOrId =
                             FillingPatternElementKeyOrId!;
+                        fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultPatternElementKeyOrId =
+                            DefaultPatternElementKeyOrId;
+                    }
                     // A pattern element change also drops the filling action caches and notifies
                     // the filling key properties, because both feed the same combined identifier.
                     knittingActionViewModelBase = null;

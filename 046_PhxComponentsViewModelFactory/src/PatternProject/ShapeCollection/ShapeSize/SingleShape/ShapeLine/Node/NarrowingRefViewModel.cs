@@ -359,10 +359,12 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
             case NarrowingRefProperties.FillingUnionKeyOrId:
                // The defaults are raised too because DefaultIncrease and DefaultWidth return the
                // own value when it is set, and the default filling item cache is rebuilt from the
-               // key.
+               // key. The identifier view model takes the default again as well, since a default
+               // change while the own key was set did not reach it.
                if(fillingKnittingActionIdentifierWithInheritanceViewModel != null)
                {
                   fillingKnittingActionIdentifierWithInheritanceViewModel.UnionKeKeyOrId = FillingUnionKeyOrId;
+                  fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId = DefaultFillingUnionKeyOrId;
                }
                knittingActionViewModelBase                                           = null;
                defaultFillingKnittingActionViewModel                                 = null;
