@@ -171,7 +171,10 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         internal override void OnDefaultValuesChanged(object sender, EventArgs<DefaultShapeLineValueProperties> e)
         {
             // Reacts only when neither this line nor, for a sub line, its main line sets a value.
-            // Otherwise the change in the defaults is hidden.
+            // Otherwise the change in the defaults is hidden, but the default cache is dropped
+            // anyway, as it is read while this line sets its own value too.
+            if (e.Argument == DefaultShapeLineValueProperties.BindOffKnittingElement)
+                defaultFillingKnittingActionViewModel = null;
             if (e.Argument == DefaultShapeLineValueProperties.BindOffKnittingElement &&
                 ShouldPropertyChangedByDefaultChanged(m => m.BindOffViewModel.FillingUnionKeyOrId, () => OnPropertyChanged(() => FillingUnionKeyOrId)))
             {
@@ -192,7 +195,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
         private void OnMainLineChanged(object sender, EventArgs<TableItemShapeLineViewModelProperties> e)
         {
             // Reacts only when this line has no value of its own, since only then does it inherit
-            // from the main line.
+            // from the main line. The default cache is dropped in either case.
+            if (e.Argument == TableItemShapeLineViewModelProperties.BindOffKnittingElement)
+                defaultFillingKnittingActionViewModel = null;
             if (e.Argument == TableItemShapeLineViewModelProperties.BindOffKnittingElement && ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId)))
             {
                 if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)

@@ -311,6 +311,9 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                break;
 
             case DefaultShapeLineValueProperties.NarrowingFillingUnionKeyOrId:
+               // The default cache is dropped even when this line sets its own key, as it is read
+               // then too.
+               defaultFillingKnittingActionViewModel = null;
                if(this.ShouldPropertyChangedByDefaultChanged(m => m.FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId), () =>
                   {
                      // The cached default action belongs to the old default key and must be
@@ -412,6 +415,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                break;
 
             case NarrowingRefProperties.FillingUnionKeyOrId:
+               defaultFillingKnittingActionViewModel = null;
                if(this.ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId), () =>
                   {
                      defaultFillingKnittingActionViewModel = null;
