@@ -528,22 +528,22 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.TakeD
 
         public ushort ValueRangeMaximumBeltValue_Wb
         {
-            get { return ValueRanges.Table_TakeDownMain_BeltValue_Wb_MinValue; }
+            get { return ValueRanges.Table_TakeDownMain_BeltValue_Wb_MaxValue; }
         }
 
         public ushort ValueRangeMinimumBeltValue_Wb
         {
-            get { return ValueRanges.Table_TakeDownMain_BeltValue_Wb_MaxValue; }
+            get { return ValueRanges.Table_TakeDownMain_BeltValue_Wb_MinValue; }
         }
 
         public ushort ValueRangeMaximumBeltValue_WbRelieve
         {
-            get { return ValueRanges.Table_TakeDownMain_BeltValue_WbRelieve_MinValue; }
+            get { return ValueRanges.Table_TakeDownMain_BeltValue_WbRelieve_MaxValue; }
         }
 
         public ushort ValueRangeMinimumBeltValue_WbRelieve
         {
-            get { return ValueRanges.Table_TakeDownMain_BeltValue_WbRelieve_MaxValue; }
+            get { return ValueRanges.Table_TakeDownMain_BeltValue_WbRelieve_MinValue; }
         }
 
         #endregion
