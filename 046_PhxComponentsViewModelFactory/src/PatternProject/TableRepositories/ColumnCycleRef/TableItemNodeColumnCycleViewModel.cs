@@ -94,7 +94,7 @@ public class TableItemNodeColumnCycleViewModel : TableItemNodeBaseViewModel<Tabl
     public ushort ValueRangeMaximumValue => ValueRanges.Table_Cycle_Max_MaxValue;
     public ushort ValueRangeMinimumValue => ValueRanges.Table_Cycle_Max_MinValue;
 
-    public new event EventHandler<EventArgs<TableItemRefNodeCycleProperties>> NodeChanged
+    public new event EventHandler<EventArgs<TableItemRefNodeColumnCycleProperties>> NodeChanged
     {
         add => itemChangedUiWeakEvent.Add(value);
         remove => itemChangedUiWeakEvent.Remove(value);

@@ -79,7 +79,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Colum
 		/// Will be risen, when any relevant property in the wrapped data object changes through an internal
 		/// or an external change.
 		/// </summary>
-		event EventHandler<EventArgs<TableItemRefNodeCycleProperties>> NodeChanged;
+		event EventHandler<EventArgs<TableItemRefNodeColumnCycleProperties>> NodeChanged;
 
 	}
 
