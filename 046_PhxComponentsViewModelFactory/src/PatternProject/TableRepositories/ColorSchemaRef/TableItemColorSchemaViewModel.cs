@@ -243,11 +243,17 @@ public class TableItemColorSchemaViewModel :
 
             foreach (var notCombinableItem in NotCombinableItems)
             {
-                if (!SchemaItemKeysNotCombinable.Contains(notCombinableItem.Key))
+                if (notCombinableItem != null && !SchemaItemKeysNotCombinable.Contains(notCombinableItem.Key))
                 {
                     list.Remove(notCombinableItem);
                     break;
                 }
+            }
+
+            // No resolved item is stale, so the removed key was one that matched no item.
+            if (list.Count == NotCombinableItems.Count())
+            {
+                list.Remove(null);
             }
 
             notCombinableItems = list;
