@@ -98,7 +98,7 @@ namespace Phx.Components.ViewModelFactory.PatternProject.TableRepositories.Stitc
 
         protected override void SetBaseInformation()
         {
-            DisplayName = Translation["SetupData_TakeDownContainer_Correction"].ToString();
+            DisplayName = Translation["SetupData_StitchLengthContainer_Npgk"].ToString();
             BackgroundColor = ApplicationSettings.DefaultColors.ColorGroupStitchLength;
             IconWhiteResource = IconResource + "_White";
         }
