@@ -429,8 +429,13 @@ public class MultiStepNarrowingRefViewModel : BaseNodeViewModel, IMultiStepNarro
         switch (e.Argument)
         {
             case MultiStepNarrowingRefProperties.FillingUnionKeyOrId:
+                // The identifier view model takes the default again too, since a default change
+                // while the own key was set did not reach it.
                 if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
+                {
                     fillingKnittingActionIdentifierWithInheritanceViewModel.UnionKeKeyOrId = FillingUnionKeyOrId;
+                    fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId = DefaultFillingUnionKeyOrId;
+                }
                 // Both cached knitting action view models are dropped so the next read resolves
                 // them again from the repository for the new key.
                 knittingActionViewModelBase = default;

@@ -316,8 +316,14 @@ public class MultiStepWideningRefViewModel : BaseNodeViewModel, IMultiStepWideni
         switch (e.Argument)
         {
             case MultiStepWideningRefProperties.FillingUnionKeyOrId:
+                // The identifier view model takes the default again too, since a default change
+                // while the own key was set did not reach it.
                 if (_fillingKnittingActionIdentifierWithInheritanceViewModel is not null)
+                {
                     _fillingKnittingActionIdentifierWithInheritanceViewModel.UnionKeKeyOrId = FillingUnionKeyOrId;
+                    _fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId =
+                        DefaultFillingUnionKeyOrId;
+                }
 
                 // Both caches are dropped so the next read resolves them against the new key.
                 _knittingActionViewModelBase = null;

@@ -345,8 +345,10 @@ public class WideningRefViewModel : BaseNodeViewModel, IWideningRefViewModel, IF
                 if (fillingKnittingActionIdentifierWithInheritanceViewModel != null)
                 {
                     // This keeps an already created identifier view model in step with the new own
-                    // value.
+                    // value and with the default, which a default change while the own value was set
+                    // did not reach.
                     fillingKnittingActionIdentifierWithInheritanceViewModel.UnionKeKeyOrId = FillingUnionKeyOrId;
+                    fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId = DefaultFillingUnionKeyOrId;
                 }
                 // Both cached actions are reset because either may depend on the changed key. The
                 // getters reload them on the next read.
