@@ -185,7 +185,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId = DefaultFillingUnionKeyOrId;
                 }
                 knittingActionViewModelBase = null;
-                defaultFillingKnittingActionViewModel = null;
                 OnPropertyChanged(() => FillingKnittingActionViewModel);
                 OnPropertyChanged(() => DefaultFillingKnittingActionViewModel);
                 itemChangedUiWeakEvent.FireEvent(this, new EventArgs<BindOffRefProperties>(BindOffRefProperties.FillingUnionKeyOrId));
@@ -205,7 +204,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                     fillingKnittingActionIdentifierWithInheritanceViewModel.DefaultUnionKeKeyOrId = DefaultFillingUnionKeyOrId;
                 }
                 knittingActionViewModelBase = null;
-                defaultFillingKnittingActionViewModel = null;
                 OnPropertyChanged(() => FillingKnittingActionViewModel);
                 OnPropertyChanged(() => DefaultFillingKnittingActionViewModel);
                 itemChangedUiWeakEvent.FireEvent(this, new EventArgs<BindOffRefProperties>(BindOffRefProperties.FillingUnionKeyOrId));

@@ -316,9 +316,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                defaultFillingKnittingActionViewModel = null;
                if(this.ShouldPropertyChangedByDefaultChanged(m => m.FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId), () =>
                   {
-                     // The cached default action belongs to the old default key and must be
-                     // rebuilt on the next read.
-                     defaultFillingKnittingActionViewModel = null;
                      OnPropertyChanged(() => DefaultFillingKnittingActionViewModel);
                   }))
                {
@@ -418,7 +415,6 @@ namespace Phx.Components.ViewModelFactory.PatternProject.ShapeCollection.ShapeSi
                defaultFillingKnittingActionViewModel = null;
                if(this.ShouldPropertyChangedByMainLineChanged(FillingUnionKeyOrId, () => OnPropertyChanged(() => DefaultFillingUnionKeyOrId), () =>
                   {
-                     defaultFillingKnittingActionViewModel = null;
                      OnPropertyChanged(() => DefaultFillingKnittingActionViewModel);
                   }))
                {
