@@ -20,9 +20,13 @@ namespace Phx.Components.Business.Importers.M1Import
             ITableRefJacquard table = null;
 
             // new pattern project or pattern project element
-            if (this.currentSection == Section.Pattern || this.currentSection == Section.PatternElement)
+            if (this.currentSection == Section.Pattern)
             {
                 table = this.patternCollection.PatternProject.TableJacquard;
+            }
+            else if (this.currentSection == Section.PatternElement)
+            {
+                table = this.currentPatternElementData.PatternProject.TableJacquard;
             }
 
             if (table == null) return;
