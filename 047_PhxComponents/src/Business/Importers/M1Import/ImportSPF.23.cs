@@ -136,33 +136,36 @@ namespace Phx.Components.Business.Importers.M1Import
                         r.Set(NeedleDataKind.StitchLengthIndexFront, slFrontRw);
                         r.Set(NeedleDataKind.StitchLengthIndexRear, slRearRw);
 
-                        // The control stitch-length keys, auto and transparent flags are swapped
-                        // on every non-design row, even when neither mirroring nor 1x1 is
-                        // requested; callers only clone when at least one flag is set.
-                        var ccslFrontRw = r.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).GetWriteable();
-                        var ccslRearRw = r.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).GetWriteable();
+                        // The control stitch-length keys, auto and transparent flags follow the
+                        // needle stitch lengths: they are swapped only when the picture side
+                        // changes, not when the clone is only widened to 1x1.
+                        if (bChangePictureSide)
+                        {
+                            var ccslFrontRw = r.GetOrDefault<IControlDataStitchLengthFront>(ControlDataKind.StitchLengthFront).GetWriteable();
+                            var ccslRearRw = r.GetOrDefault<IControlDataStitchLengthRear>(ControlDataKind.StitchLengthRear).GetWriteable();
 
-                        var keyslFront = ccslFrontRw.Key;
-                        var isautoFront = ccslFrontRw.IsAuto;
-                        var istransparentFront = ccslFrontRw.IsTransparent;
+                            var keyslFront = ccslFrontRw.Key;
+                            var isautoFront = ccslFrontRw.IsAuto;
+                            var istransparentFront = ccslFrontRw.IsTransparent;
 
-                        var keyslRear = ccslRearRw.Key;
-                        var isautoRear = ccslRearRw.IsAuto;
-                        var istransparentRear = ccslRearRw.IsTransparent;
+                            var keyslRear = ccslRearRw.Key;
+                            var isautoRear = ccslRearRw.IsAuto;
+                            var istransparentRear = ccslRearRw.IsTransparent;
 
-                        // A missing key on one side becomes an empty Key16 on the other side
-                        // rather than staying unset.
-                        ccslFrontRw.SetKey(keyslRear.HasValue ? keyslRear.Value : new Key16());
-                        ccslRearRw.SetKey(keyslFront.HasValue ? keyslFront.Value : new Key16());
+                            // A missing key on one side becomes an empty Key16 on the other side
+                            // rather than staying unset.
+                            ccslFrontRw.SetKey(keyslRear.HasValue ? keyslRear.Value : new Key16());
+                            ccslRearRw.SetKey(keyslFront.HasValue ? keyslFront.Value : new Key16());
 
-                        ccslFrontRw.IsAuto = isautoRear;
-                        ccslFrontRw.IsTransparent = istransparentRear;
+                            ccslFrontRw.IsAuto = isautoRear;
+                            ccslFrontRw.IsTransparent = istransparentRear;
 
-                        ccslRearRw.IsAuto = isautoFront;
-                        ccslRearRw.IsTransparent = istransparentFront;
+                            ccslRearRw.IsAuto = isautoFront;
+                            ccslRearRw.IsTransparent = istransparentFront;
 
-                        r.Set(ControlDataKind.StitchLengthFront, ccslFrontRw);
-                        r.Set(ControlDataKind.StitchLengthRear, ccslRearRw);
+                            r.Set(ControlDataKind.StitchLengthFront, ccslFrontRw);
+                            r.Set(ControlDataKind.StitchLengthRear, ccslRearRw);
+                        }
                     }
                     else // design row
                     {
