@@ -363,8 +363,9 @@ namespace Phx.Components.Business
             // is released again at once; it only tests whether the order is free at this moment.
             if (!singlePattern.Order.LockForExpandedStates.TryEnterReadLock(0))
             {
-                // Returns while the update event is still reset. Later calls to Handle see
-                // WaitOne(0) as false and do not start another run.
+                // The update event is set again before returning, so the pattern waits in the set
+                // and a later Handle starts the run.
+                updateFree.Set();
                 return;
             }
 
