@@ -170,12 +170,8 @@ namespace Phx.Components.Business
             if (!this.cache.ContainsKey(optionsCaching))
             {
                 var mergedState = this.stateLayerMerger.CreateMergedState(this.designState.SinglePattern, designViewMode, showFormSymbols);
-
-                // Here the event fires before the entry is stored, unlike the other getters. A
-                // handler that reads the cache at that point will not yet see the new view.
-                this.cacheChanged.FireEvent(this, EventArgs.Empty);
-
                 this.cache[optionsCaching] = mergedState;
+                this.cacheChanged.FireEvent(this, EventArgs.Empty);
             }
 
             return this.cache[optionsCaching];
