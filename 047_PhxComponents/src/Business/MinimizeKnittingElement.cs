@@ -213,9 +213,11 @@ class MinimizeKnittingElement : IMinimizeKnittingElement
         {
             // move original transferpoints into large backup
             moduleCollection.PatternProject.ModuleCollectionForLargeBackup.AddModule(startModuleData);
-            // The result of MinimizeStart is not checked; if it returns false, minimizedModuleData
-            // is null and the next line throws.
-            MinimizeStart(moduleCollection.PatternProject, startModuleData, newStartData.StartRowRangeMarkKeys!, out var minimizedModuleData);
+            // Without a minimized copy the start data keeps the original start and its keys.
+            if (!MinimizeStart(moduleCollection.PatternProject, startModuleData, newStartData.StartRowRangeMarkKeys!, out var minimizedModuleData))
+            {
+                return;
+            }
             newStartData.StartElementKeyOrId = new UnionKeKeyOrId(minimizedModuleData.Key.UnFlaggedKey,
                 newStartData.StartElementKeyOrId.KnittingTechnology, newStartData.StartElementKeyOrId.MirrorKind);
             // Keys are cleared because the minimized element already contains only the selected
