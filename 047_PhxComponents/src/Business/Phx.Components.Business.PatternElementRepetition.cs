@@ -567,11 +567,14 @@ namespace Phx.Components.Business
 
         /// <summary>
         /// Clearing both sources makes the next Init with either object run in full. The type is
-        /// set to Invalid so nothing is built before a new check.
+        /// set to Invalid so nothing is built before a new check, and the messages of the last
+        /// check are dropped.
         /// </summary>
         public void Reset()
         {
             cacheRepetitionElements.Clear();
+
+            messages.Clear();
 
             RepetitionType = RepetitionType.Invalid;
 
