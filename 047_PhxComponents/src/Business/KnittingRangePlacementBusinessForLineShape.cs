@@ -69,10 +69,10 @@ internal class KnittingRangePlacementBusinessForLineShape : KnittingRangePlaceme
             var heights = knittingRangePlacementDataViewModel.IsInside ? knittingRangePlacementDataViewModel.SubKnittingRangeTypeHeightsNew.Reverse() : knittingRangePlacementDataViewModel.SubKnittingRangeTypeHeightsNew;
             var subHeight = new KnittingHeight { Key = knittingRangePlacementDataViewModel.KnittingRangeTableItemKey };
 
-            // Only when the target stitch height is unset or an exact multiple of one iteration's
-            // stitches is the height a plain multiple; a modulo by zero happens when every sub
-            // height has zero stitches.
-            if (tableItemKnittingRangeViewModel.HeightInStitches == null || tableItemKnittingRangeViewModel.HeightInStitches % perIterationHeightInStitches == 0)
+            // Only when the target stitch height is unset, one iteration has no stitches (every
+            // sub height has zero stitches) or the target is an exact multiple of one iteration's
+            // stitches is the height a plain multiple.
+            if (tableItemKnittingRangeViewModel.HeightInStitches == null || perIterationHeightInStitches == 0 || tableItemKnittingRangeViewModel.HeightInStitches % perIterationHeightInStitches == 0)
             {
                 // With a factor of zero the placement gets a fixed height of 2 rows, converted
                 // with the row density of the last sub range in knitting order, falling back to
