@@ -637,7 +637,7 @@ namespace Phx.Components.Business
 
                 // For 1x1 technology the offset is counted in needles, so the stitch offset is
                 // doubled.
-                if (designStateData.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne)
+                if (singlePatternState.SinglePattern.KnittingTechnology == KnittingTechnology.OneXOne)
                 {
                     moveData1X5Start *= 2;
                 }
@@ -692,7 +692,7 @@ namespace Phx.Components.Business
 
             // The last row of the start just written is the row from which narrowing and widening
             // are set.
-            GetFirstAndLastRowOfInsertedStart(newStart.StartElementKeyOrId, designStateData, out _, out IRowData lastRowOfStart);
+            GetFirstAndLastRowOfInsertedStart(newStart.StartElementKeyOrId, singlePatternState, out _, out IRowData lastRowOfStart);
 
             // Multi narrowing is set only when doubling has a width on at least one side, and
             // never in a direction design.
