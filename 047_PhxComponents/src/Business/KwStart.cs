@@ -233,6 +233,7 @@ internal class KwStart : IKwStart
 				}
 
 				waistbandRows.Add(rowData);
+				moduleRows.Add(rowData);
 			}
 			else
 			{
