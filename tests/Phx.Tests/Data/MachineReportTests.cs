@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Phx.Components.Data.MachineReport;
 using Phx.Components.Data.PatternData.Machine;
 using Phx.Components.Data.PatternData.State;
@@ -68,6 +69,15 @@ namespace Phx.Tests.Data
         File.Delete(source);
         File.Delete(written);
       }
+    }
+
+    [Fact]
+    public void KnittingTechniqueTable_WritesEveryUsedTechnique()
+    {
+      var table = new KnittingTechniqueTable { UsedKnittingTechniquePattern = KnittingTechniquePatternEnum.Jacquard | KnittingTechniquePatternEnum.Structure };
+      var pattern = new XElement("pattern");
+      table.WriteXml(pattern);
+      Assert.Equal(new[] { "Jacquard", "Structure" }, pattern.Element("knittingTechnique").Elements("knittingTechniqueItem").Select(e => e.Value));
     }
   }
 }

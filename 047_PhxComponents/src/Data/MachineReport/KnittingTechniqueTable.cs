@@ -45,6 +45,7 @@ namespace Phx.Components.Data.MachineReport
                 (KnittingTechniquePatternEnum.Split, "Split"),
                 (KnittingTechniquePatternEnum.Intarsia, "Intarsia"),
                 (KnittingTechniquePatternEnum.Jacquard, "Jacquard"),
+                (KnittingTechniquePatternEnum.Structure, "Structure"),
                 (KnittingTechniquePatternEnum.MultiGauge, "MultiGauge"),
                 (KnittingTechniquePatternEnum.KnitAndWear, "KnitAndWear"),
                 (KnittingTechniquePatternEnum.Technique_1x1, "1x1"),
