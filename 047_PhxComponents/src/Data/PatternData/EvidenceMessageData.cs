@@ -411,6 +411,8 @@ namespace Phx.Components.Data.PatternData
                     targetNode.Add(this.backReferenceTable.Save(schema, new YElement("n2")));
 
                    targetNode.Add(this.backReferencePins.Save(schema, new YElement("n3")));
+
+                   targetNode.Add(this.backReferenceRectangles.Save(schema, new YElement("n4")));
                    break;
 
                 default:
@@ -524,7 +526,7 @@ namespace Phx.Components.Data.PatternData
                     {
                         switch (subNode.XmlKind)
                         {
-                        case XmlKind.Unknown:
+                        case XmlKind.n0:
                             // A parameter without a name attribute gets a name made from its
                             // position, starting at #0 in this version.
                             string name = subNode.Attribute("s6")?.Value ?? $"#{nth}";
@@ -626,7 +628,7 @@ namespace Phx.Components.Data.PatternData
                     {
                         switch (subNode.XmlKind)
                         {
-                            case XmlKind.Unknown:
+                            case XmlKind.n0:
                                 string name = subNode.Attribute("s6")?.Value ?? $"#{nth}";
                                 this.AddParameter(name, subNode.Value);
                                 ++nth;
@@ -646,6 +648,12 @@ namespace Phx.Components.Data.PatternData
 
                             case XmlKind.Evidence_Back_Reference_Pins:
                                 if (this.backReferencePins.Load(subNode))
+                                    continue;
+
+                                return false;
+
+                            case XmlKind.Evidence_Back_Reference_Rectangles:
+                                if (this.backReferenceRectangles.Load(subNode))
                                     continue;
 
                                 return false;

@@ -1029,6 +1029,7 @@ namespace System.Xml.Linq
         Evidence_Back_Reference_Pins = n3,
         K006 = n3,
         WideningShapeOverlapWidthWidening = n3,
+        Evidence_Back_Reference_Rectangles = n4,
         FadeOutWidth = n4,
         NarrowingWidth = n5,
         NarrowingIncrease = n6,
