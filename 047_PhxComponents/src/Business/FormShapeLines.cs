@@ -157,8 +157,7 @@ namespace Phx.Components.Business
         /// </summary>
         protected void ExpandGroupingLines(bool onlySubLines)
         {
-            // The first search accepts GroupFactorId 1, but later searches only accept ids above
-            // 1.
+            // Every search accepts any GroupFactorId from 1 up; expanded lines carry id 0.
             int index = formShapeLines.FindIndex(x => (!onlySubLines || x.TableItemShapeLine.IsSubItem) && x.GroupFactorId >= 1);
             if (index >= 0)
             {
@@ -202,7 +201,7 @@ namespace Phx.Components.Business
                     }
                     // The search restarts after the inserted copies, so copied lines are never
                     // expanded again.
-                    index = formShapeLines.FindIndex(insertPos, x => (!onlySubLines || x.TableItemShapeLine.IsSubItem) && x.GroupFactorId > 1);
+                    index = formShapeLines.FindIndex(insertPos, x => (!onlySubLines || x.TableItemShapeLine.IsSubItem) && x.GroupFactorId >= 1);
                     if (index >= 0)
                     {
                         groupFactorId = formShapeLines[index].GroupFactorId;
