@@ -36,12 +36,10 @@ namespace Phx.Components.Business
             int needleFactorX = -1;
             int needleFactorY = -1;
             // Outside the Specific mode, the anchor is the first front needle action found in the
-            // form. On each row, once an anchor has been found, the scan stops at the first empty
-            // cell. Otherwise it stops after taking the row's first action. So later rows keep
-            // moving the anchor down to their own first action.
+            // form: the row scan stops at the first row that has one, on that row's first action.
             if (true /* other version: fillOptions.FillReferenceStartPosition != ShapeElementReferencePosition.Specific */)
             {
-                for (int y = 0; y < dataReferences.TargetHeight; ++y)
+                for (int y = 0; y < dataReferences.TargetHeight && needleFactorX == -1; ++y)
                 {
                     var rowFrontActions = form.NeedleActionFront(y);
                     for (int i = 0; i < dataReferences.TargetWidth; ++i)
