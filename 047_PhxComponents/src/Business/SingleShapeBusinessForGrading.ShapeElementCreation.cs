@@ -57,9 +57,9 @@ namespace Phx.Components.Business
                     item.IsStartGeometry = false;
                 }
 
-                // Concat([0]) makes Max return 0 instead of throwing when no line is flagged. Any
-                // start height of 0 or less therefore flags nothing.
-                var startHeight = SingleShapeDataViewModel.TableShapeLineViewModel.Items.Where(x => x.IsStartGeometry).Select(x => x.AbsolutePositionYInStitches).Concat([0]).Max();
+                // The start height is that of the highest start line. Concat([0]) keeps Max at 0
+                // or above, and a start height of 0 or less flags nothing.
+                var startHeight = shapeLinesStart.Select(x => x.AbsolutePositionYInStitches).Concat([0]).Max();
                 if (startHeight > 0)
                 {
                     // Only base element lines strictly below the start height become start
