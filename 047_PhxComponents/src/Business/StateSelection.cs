@@ -361,7 +361,7 @@ namespace Phx.Components.Business
                 }
                 
                 // Assure that there are no long knots left
-                jacKeysToCheck = stateData.Rows.SelectMany(row => row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Select(jacKey => jacKey.UnFlaggedKey)).ToHashSet();
+                jacKeysToCheck.UnionWith(stateData.Rows.SelectMany(row => row.GetOrDefault<INeedleDataJacquardKey>(NeedleDataKind.JacquardKey).Occurrences.Select(jacKey => jacKey.UnFlaggedKey)));
             }
 
             if (removeKind.HasFlag(RemoveSelectionRangeKind.Cells))
