@@ -48,11 +48,11 @@ namespace Phx.Components.Business
           deleteFormNeedleData = this.ReplaceNeedleDataHandler.DrawingAttributeDeleteFormFlags as IDrawingAttribute.IDrawingAttributeFormNeedleData;
         if (deleteFormNeedleData != null)
         {
-          // Shape parts of all search modules are OR-ed together, so a shape is deleted if any
-          // searched module carries it.
+          // Shape parts of all search modules with a set front value are OR-ed together, so a
+          // shape is deleted if any searched module carries it.
           foreach (SearchConstraintNeedleData searchNeedleData in CurrentStatus.SearchConstraintsNeedleData)
           {
-            if (NeedleDataKind.FormFlags == searchNeedleData.Kind)
+            if (NeedleDataKind.FormFlags == searchNeedleData.Kind && -1 != searchNeedleData.ValueFront)
               formFlags |= (FormFlags) (searchNeedleData.ValueFront & ~65024);
           }
           deleteFormNeedleData.CheckAndSetShapeFlags(formFlags);
