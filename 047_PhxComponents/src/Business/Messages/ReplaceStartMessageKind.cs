@@ -2,7 +2,7 @@ using Phx.Components.Data.PatternData;
 
 namespace Phx.Components.Business.Messages;
 /// <summary>
-/// Values are RST_BaseId plus an offset. Offsets start at 1, and offset 11 has no member.
+/// Values are RST_BaseId plus an offset. Offsets start at 1.
 /// </summary>
 public enum ReplaceStartMessageKind
 {
@@ -30,7 +30,7 @@ public enum ReplaceStartMessageKind
 
     RST_KeDoublingWrongKnittingTechnology = ActionMessage.RST_BaseId + 13,
 
-    RST_KeInversDoublingWrongKnittingTechnology = ActionMessage.RST_BaseId + 13,
+    RST_KeInversDoublingWrongKnittingTechnology = ActionMessage.RST_BaseId + 11,
 
     RST_DoublingNotCheckedOrInvalid = ActionMessage.RST_BaseId + 14,
 
