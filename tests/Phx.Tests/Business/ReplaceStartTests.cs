@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using Phx.Components.Business;
+using Phx.Components.Business.Messages;
 using Phx.Components.Data;
 using Xunit;
 
@@ -67,6 +68,16 @@ namespace Phx.Tests.Business
                 .ToArray();
 
             Assert.Equal(new[] { "20,1,3,4" }, ranges);
+        }
+
+        [Fact]
+        public void InversDoublingWrongTechnique_IsReportedUnderItsOwnKind()
+        {
+            // The inverse doubling check has a number of its own, which names it and not the doubling check.
+            var message = new RST_KeInversDoublingWrongKnittingTechnologyMessage(new Position<uint>(3, 7));
+
+            Assert.NotEqual((int)ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, message.MessageCode);
+            Assert.Equal("RST_KeInversDoublingWrongKnittingTechnology", ((ReplaceStartMessageKind)message.MessageCode).ToString());
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Phx.Components.Business.Messages
         /// consumers cannot tell from the kind alone which overload built it.
         /// </summary>
         public RST_KeInversDoublingWrongKnittingTechnologyMessage(Position<uint> pinPosition)
-            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeInversDoublingWrongKnittingTechnology, false)
         {
             // A single position becomes a tuple whose X is widened to a nullable uint and whose
             // control data kind is null. For example, (3, 7) is stored as (3, 7, null).
@@ -33,7 +33,7 @@ namespace Phx.Components.Business.Messages
         }
 
         public RST_KeInversDoublingWrongKnittingTechnologyMessage(IEnumerable<(uint? X, uint Y, ControlDataKind? ControlDataKind)> pinPositions)
-            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeDoublingWrongKnittingTechnology, false)
+            : base(EvidenceMessageKind.RST, ReplaceStartMessageKind.RST_KeInversDoublingWrongKnittingTechnology, false)
         {
             // A null sequence is accepted and leaves the pin list empty. Duplicate positions in
             // the sequence are added as given, with no filtering.
