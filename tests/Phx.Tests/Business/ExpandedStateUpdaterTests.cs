@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using Phx.Components.Business;
@@ -17,20 +16,10 @@ namespace Phx.Tests.Business
   [Collection(nameof(ExpandedStateUpdaterTests))]
   public class ExpandedStateUpdaterTests
   {
-    // Answers the named members with the given values and any other with its default.
-    public class Answers : DispatchProxy
-    {
-      public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
-
-      protected override object Invoke(MethodInfo targetMethod, object[] args)
-        => Values.TryGetValue(targetMethod.Name, out var value) ? value
-           : targetMethod.ReturnType.IsValueType && targetMethod.ReturnType != typeof(void) ? Activator.CreateInstance(targetMethod.ReturnType) : null;
-    }
-
     private static T Create<T>(string member, object value)
     {
-      var proxy = DispatchProxy.Create<T, Answers>();
-      ((Answers)(object)proxy).Values[member] = value;
+      var proxy = DispatchProxy.Create<T, FormModuleTests.FakeProxy>();
+      ((FormModuleTests.FakeProxy)(object)proxy).Members[member] = value;
       return proxy;
     }
 
@@ -38,7 +27,7 @@ namespace Phx.Tests.Business
     public void UpdateWhileAWriterHoldsTheOrderLock_LeavesTheUpdateEventFree()
     {
       using var expandedStateLock = new ReaderWriterLockSlim();
-      var pattern = Create<ISinglePatternData>("get_Order", Create<IOrderData>("get_LockForExpandedStates", expandedStateLock));
+      var pattern = Create<ISinglePatternData>("Order", Create<IOrderData>("LockForExpandedStates", expandedStateLock));
       var assembly = typeof(IStateLayerMerger).Assembly;
       var updaterType = assembly.GetType("Phx.Components.Business.ExpandedStateUpdater", true)!;
       var messageType = assembly.GetType("Phx.Components.Business.ExecuteInitialUpdateMessage", true)!;
