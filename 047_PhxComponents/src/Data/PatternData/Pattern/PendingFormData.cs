@@ -1082,15 +1082,15 @@ namespace Phx.Components.Data.PatternData.Pattern
             {
                 if (!row.IsDefault(NeedleDataKind.KeKey))
                 {
-                    // Unused symbol ids are the non-default keys; every needle holding one gets
-                    // both front and rear action reset, so a row without any such key keeps its
-                    // actions and is not rewritten.
+                    // Unused symbol ids are 38 and 39; every needle holding one gets both front
+                    // and rear action reset, so a row without any such id keeps its actions and
+                    // is not rewritten.
                     row.GetOrDefault<INeedleDataKeKey>(NeedleDataKind.KeKey).TryGetInternalBuffer(out var symbolIds);
                     var needleActionFront = row.GetOrDefault<INeedleDataNeedleActionFront>(NeedleDataKind.NeedleActionFront).GetWriteable();
                     var needleActionRear = row.GetOrDefault<INeedleDataNeedleActionRear>(NeedleDataKind.NeedleActionRear).GetWriteable();
                     for (int nIndex = 0; nIndex < symbolIds.Length; ++nIndex)
                     {
-                        if (symbolIds[nIndex].Key != default)
+                        if (symbolIds[nIndex].Key == 38 || symbolIds[nIndex].Key == 39)
                         {
                             // unused symbols become patternedNot
                             needleActionFront[nIndex] = NeedleActionId.Not;
