@@ -145,9 +145,9 @@ internal partial class SinglePatternData : ISinglePatternData, IDataContractRef,
             IRowData? finishingRow = null;
             INeedleDataNeedleActionFrontRw? natfwForm = null;
             INeedleDataNeedleActionRearRw? narwForm = null;
-            // A row is only scanned when both front and rear use action _4 somewhere; a row with
-            // _4 on one bed only is left unchanged.
-            if (false /* needleActionFront.Occurrences.Contains(NeedleActionId._4): other version, no such member here */ && false /* needleActionRear.Occurrences.Contains(NeedleActionId._4): other version, no such member here */)
+            // A row is scanned when front or rear uses action _4 somewhere, so _4 on one bed only
+            // is converted as well.
+            if (false /* needleActionFront.Occurrences.Contains(NeedleActionId._4): other version, no such member here */ || false /* needleActionRear.Occurrences.Contains(NeedleActionId._4): other version, no such member here */)
             {
                 for (int i = 0; i < needleActionFront.Length; ++i)
                 {
