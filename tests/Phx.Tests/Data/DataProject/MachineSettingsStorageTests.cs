@@ -20,11 +20,13 @@ namespace Phx.Tests.Data.DataProject
   {
     private sealed class FirstVersionSchema : IStorageSchema
     {
+      private readonly int version;
+      public FirstVersionSchema(int version = 1) { this.version = version; }
       public string SchemaVersion => "1";
       public double SchemaVersionNumeric => 1;
       public string SchemaTitle => "test";
-      public int this[Enum id] => 1;
-      public int GetVersion(Enum id) => 1;
+      public int this[Enum id] => version;
+      public int GetVersion(Enum id) => version;
       public bool LoadSchema(string version) => true;
       public bool LoadLatestSchema() => true;
       public string LatestSchemaVersion => "1";
@@ -93,6 +95,24 @@ namespace Phx.Tests.Data.DataProject
       Assert.True(comb.Load(YElement.Parse("<Comb v=\"1\" />")));
       Assert.False(comb.IsEnabled);
       Assert.NotNull(comb.Save(schema, new YElement("Comb")));
+    }
+
+    [Fact]
+    public void YarnMeasuringListeners_ReadTheValueJustSet()
+    {
+      var measuring = new McAttribYarnMeasuring();
+      var seen = new List<FournisseurType>();
+      EventHandler<EventArgs<YarnMeasuringProperties>> handler = (sender, e) =>
+      {
+        if (e.Argument == YarnMeasuringProperties.FournisseurTypeId)
+          seen.Add(measuring.FournisseurTypeId);
+      };
+      measuring.DataChanged += handler;
+
+      measuring.FournisseurTypeId = FournisseurType.Storage;
+
+      Assert.Equal(new[] { FournisseurType.Storage }, seen);
+      GC.KeepAlive(handler);
     }
 
     [Fact]

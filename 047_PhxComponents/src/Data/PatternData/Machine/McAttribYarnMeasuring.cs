@@ -67,12 +67,12 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
             if (HasClientData && clientData.stixxOption == value)
                 return;
             // The undo task takes the old value, so it must be added before the field is
-            // overwritten. Listeners are notified before the new value is stored, so a handler
-            // that reads the property still sees the old value.
+            // overwritten. Listeners are notified after the new value is stored, so a handler
+            // that reads the property sees the new value.
             HasClientData = true;
             AddTransactionTask(clientData.stixxOption, value, YarnMeasuringProperties.StixxOption);
-            dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.StixxOption));
             clientData.stixxOption = value;
+            dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.StixxOption));
         }
     }
 
@@ -90,8 +90,8 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
                 return;
             HasClientData = true;
             AddTransactionTask(clientData.stixxTypeId, value, YarnMeasuringProperties.StixxTypeId);
-            dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.StixxTypeId));
             clientData.stixxTypeId = value;
+            dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.StixxTypeId));
         }
     }
 
@@ -104,8 +104,8 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
                 return;
             HasClientData = true;
             AddTransactionTask(clientData.fournisseurTypeId, value, YarnMeasuringProperties.FournisseurTypeId);
-            dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.FournisseurTypeId));
             clientData.fournisseurTypeId = value;
+            dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.FournisseurTypeId));
         }
     }
 
@@ -118,8 +118,8 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
                 return;
             HasClientData = true;
             AddTransactionTask(clientData.yarnMeasuringMountingTypeId, value, YarnMeasuringProperties.YarnMeasuringMountingTypeId);
-            dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.YarnMeasuringMountingTypeId));
             clientData.yarnMeasuringMountingTypeId = value;
+            dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.YarnMeasuringMountingTypeId));
         }
     }
 
@@ -136,8 +136,8 @@ internal class McAttribYarnMeasuring : IMcAttribYarnMeasuring
             if (hasClientData == value)
                 return;
             AddTransactionTask(hasClientData, value, YarnMeasuringProperties.HasClientData);
-            dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.HasClientData));
             hasClientData = value;
+            dataChangedEvent.FireEvent(this, new EventArgs<YarnMeasuringProperties>(YarnMeasuringProperties.HasClientData));
         }
     }
 
