@@ -116,6 +116,21 @@ namespace Phx.Tests.Data.DataProject
     }
 
     [Fact]
+    public void CopiedPresserFoot_KeepsItsMountedTypesForSaving()
+    {
+      var presserFoot = new McAttribPresserFoot();
+      presserFoot.MountedTypesFront = new[] { PresserFootTypeId.Type_S, PresserFootTypeId.NoPresserFoot, PresserFootTypeId.NoPresserFoot,
+                                              PresserFootTypeId.NoPresserFoot, PresserFootTypeId.NoPresserFoot, PresserFootTypeId.NoPresserFoot };
+
+      var copy = new McAttribPresserFoot();
+      presserFoot.CopyTo(copy);
+
+      YElement saved = copy.Save(new FirstVersionSchema(3), new YElement("PresserFoot"));
+      Assert.NotNull(saved);
+      Assert.StartsWith("Type_S,", saved.Attribute("a0").Value);
+    }
+
+    [Fact]
     public void MachineBaseSteps_AreReplayedByUndoAndRedo()
     {
       var attrib = (McAttribBase)new McAttrib(null).BaseData;

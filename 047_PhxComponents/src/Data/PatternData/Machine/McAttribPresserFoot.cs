@@ -293,6 +293,7 @@ namespace Phx.Components.Data.PatternData.Machine
       // The cast throws if the destination is another IMcAttribPresserFoot implementation.
       var target = (McAttribPresserFoot)destination;
 
+      target.HasClientData = HasClientData;
       dalranixData.CopyTo( target.dalranixData );
       clientData.CopyTo( target.clientData );
     }
