@@ -458,6 +458,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 if ( Enum.TryParse( i.ToString(), out IControlDataEnums.KnittingSystem ks ) )
                   clientData.mountedTypesFront[i - 1] = typesFrontList[i - 1];
               }
+              HasClientData = true;
             }
 
             if ( typesRearList.Any() )
@@ -467,6 +468,7 @@ namespace Phx.Components.Data.PatternData.Machine
                 if ( Enum.TryParse( i.ToString(), out IControlDataEnums.KnittingSystem ks ) )
                   clientData.mountedTypesRear[i - 1] = typesRearList[i - 1];
               }
+              HasClientData = true;
             }
           }
           break;
