@@ -107,14 +107,14 @@ internal class SingleShapeData : ISingleShapeData, IModifyEnqueue
         destination.key = Key16.Empty;
 
         // These calls go through this shape, not the clone, and name the clone as the source. Each
-        // range attribute's color, fill element and fill pattern element is passed as the old
-        // value and an empty key as the new one. They only take effect while this shape's own used
-        // flag is active.
+        // range attribute's color, fill element and fill pattern element is registered as used by
+        // the clone, with an empty key as the old value. They only take effect while this shape's
+        // own used flag is active.
         foreach (var item in destination.RangeAttributeItems)
         {
-            UpdateTableUsed(item.ColorKey, Key16.Empty, TableKind.Color, destination);
-            UpdateModuleUsed(item.FillElement, KeKey16.Empty, destination);
-            UpdatePatternElementUsed(item.FillPatternElement, Key16.Empty, destination);
+            UpdateTableUsed(Key16.Empty, item.ColorKey, TableKind.Color, destination);
+            UpdateModuleUsed(KeKey16.Empty, item.FillElement, destination);
+            UpdatePatternElementUsed(Key16.Empty, item.FillPatternElement, destination);
         }
 
         // Rasterize data is taken from the source line with the same key, not from what Load
