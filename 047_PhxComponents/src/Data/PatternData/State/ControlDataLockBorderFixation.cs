@@ -72,16 +72,15 @@ namespace Phx.Components.Data.PatternData.State
 
 
         /// <summary>
-        /// The value argument is never read. A call always ends with LockedAboveFixation and both
-        /// flags cleared, even for false.
+        /// True locks and false unlocks; either way both flags end cleared.
         /// </summary>
         public void SetLocked(bool value)
         {
-            // The state changes only when unlocked or inherited, so an already locked kind is
-            // never overwritten.
-            if (lockKind == LockBorderFixationKind.NotLocked || isAuto || isTransparent)
+            // The state changes only when the lock differs from value or is inherited, so an
+            // already locked kind is not overwritten by true.
+            if ((lockKind == LockBorderFixationKind.NotLocked) == value || isAuto || isTransparent)
             {
-                lockKind = LockBorderFixationKind.Locked;
+                lockKind = value ? LockBorderFixationKind.Locked : LockBorderFixationKind.NotLocked;
                 isAuto = false;
                 isTransparent = false;
             }
@@ -343,11 +342,18 @@ namespace Phx.Components.Data.PatternData.State
         }
 
         /// <summary>
-        /// Parses only an enum name into the kind. The auto and transparent flags are not touched.
+        /// Parses only an enum name into the kind; text that is refused leaves the kind as it was.
+        /// The auto and transparent flags are not touched.
         /// </summary>
         public override bool Parse(string text)
         {
-            return Enum.TryParse(text, out lockKind);
+            if (!Enum.TryParse(text, out LockBorderFixationKind kind))
+            {
+                return false;
+            }
+
+            lockKind = kind;
+            return true;
         }
 
         /// <summary>
