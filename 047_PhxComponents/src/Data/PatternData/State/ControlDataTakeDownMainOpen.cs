@@ -188,14 +188,16 @@ namespace Phx.Components.Data.PatternData.State
             // The format is "instruction[,delay]". For example, "Open,20" sets a delay of 20,
             // while "Open" keeps the previous delay.
             string[] splittedValue = text.Split(",".ToCharArray());
-            if (!Enum.TryParse<IControlDataEnums.TakeDownMainOpen>(splittedValue[0], out this.takeDownMainOpenInstruction))
+            if (!Enum.TryParse<IControlDataEnums.TakeDownMainOpen>(splittedValue[0], out var instruction))
                 return false;
 
-            // A delay outside 0 to 255 fails the parse, but the instruction has already been
-            // changed.
-            if (splittedValue.Length > 1 && !byte.TryParse(splittedValue[1], out this.closingDelayTime))
+            // A delay outside 0 to 255 fails the parse; a failed parse changes neither field.
+            byte delay = this.closingDelayTime;
+            if (splittedValue.Length > 1 && !byte.TryParse(splittedValue[1], out delay))
                 return false;
 
+            this.takeDownMainOpenInstruction = instruction;
+            this.closingDelayTime = delay;
             return true;
         }
         #endregion
