@@ -73,6 +73,36 @@ namespace Phx.Tests.Data.State
     }
 
     [Fact]
+    public void RefusedParse_KeepsTheValue()
+    {
+      var open = new ControlDataTakeDownMainOpen(IControlDataEnums.TakeDownMainOpen.Open);
+      open.SetClosingDelayTime(20);
+      Assert.False(open.Parse("Shut,30"));
+      Assert.False(open.Parse("OpenCloseDelayed,300"));
+      Assert.Equal(IControlDataEnums.TakeDownMainOpen.Open, open.TakeDownMainOpenInstruction);
+      Assert.Equal((byte)20, open.ClosingDelayTime);
+
+      var lockData = new ControlDataLockBorderFixation(LockBorderFixationKind.LockedLeft);
+      Assert.False(lockData.Parse("Loose"));
+      Assert.Equal(LockBorderFixationKind.LockedLeft, lockData.Lock);
+    }
+
+    [Fact]
+    public void SetLocked_LocksAndUnlocks()
+    {
+      var data = new ControlDataLockBorderFixation(LockBorderFixationKind.LockedLeft);
+      data.SetLocked(true);
+      Assert.Equal(LockBorderFixationKind.LockedLeft, data.Lock);
+      data.SetLocked(false);
+      Assert.False(data.IsLocked);
+      data.IsAuto = true;
+      data.SetLocked(false);
+      Assert.Equal(LockBorderFixationKind.NotLocked, data.Lock);
+      data.SetLocked(true);
+      Assert.True(data.IsLocked);
+    }
+
+    [Fact]
     public void KindCount_CountsEveryKindFromOne()
     {
       for (int kind = 1; kind <= ControlDataKindCount.NumControlDataKinds; kind++)
