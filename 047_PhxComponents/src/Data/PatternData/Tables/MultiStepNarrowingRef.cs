@@ -666,8 +666,9 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef, IModifyEnqueue
                         #region <<ResourcesFw.CsCodeManager>> code <<MultiStepNarrowingRef-OnceSaveAttributes5(2436768405)>>
                         // Attributes whose value equals the type default (null, zero, false) are
                         // omitted to keep the file small. Load then leaves such fields at their
-                        // initial values. That is why pleat width and dart count are always
-                        // written, and the automatic flag only when it is false.
+                        // initial values. That is why the jag distance and needles, pleat width, pleat
+                        // count and dart count are always written, and the automatic flag only when
+                        // it is false.
                         if (fillingUnionKeyOrId is not null)
                         {
                             targetNode.SetAttributeValue("t0", fillingUnionKeyOrId.Value);
@@ -676,16 +677,10 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef, IModifyEnqueue
                         {
                             targetNode.SetAttributeValue("t2", jagType);
                         }
-                        if (jagDistanceToCenter != default(ushort))
-                        {
-                            targetNode.SetAttributeValue("t5", jagDistanceToCenter);
-                        }
-                        if (jagNeedlesWithoutSlope != default(ushort))
-                        {
-                            targetNode.SetAttributeValue("t6", jagNeedlesWithoutSlope);
-                        }
-                        // Pleat width and dart count are written unconditionally, so a saved node
-                        // in this version always has attributes.
+                        // The jag distance and needles, pleat width and dart count are written
+                        // unconditionally, so a saved node in this version always has attributes.
+                        targetNode.SetAttributeValue("t5", jagDistanceToCenter);
+                        targetNode.SetAttributeValue("t6", jagNeedlesWithoutSlope);
                         targetNode.SetAttributeValue("t7", pleatWidth);
                         targetNode.SetAttributeValue("t8", dartCount);
                         if (shapeNarrowingLook is not null)
@@ -714,10 +709,7 @@ internal class MultiStepNarrowingRef : IMultiStepNarrowingRef, IModifyEnqueue
                         {
                             targetNode.SetAttributeValue("u4", isAutomatic);
                         }
-                        if (pleatCount != default(ushort))
-                        {
-                            targetNode.SetAttributeValue("u5", pleatCount);
-                        }
+                        targetNode.SetAttributeValue("u5", pleatCount);
                         #endregion
                         #region <<ResourcesFw.CsCodeManager>> code <<MultiStepNarrowingRef-OnceSaveCollections5(3033113039)>>
                         // Steps are saved in list order as child elements. Load appends them in
