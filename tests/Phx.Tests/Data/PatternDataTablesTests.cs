@@ -62,5 +62,17 @@ namespace Phx.Tests.Data
       Assert.Equal(0, loaded.JagDistanceToCenter);
       Assert.Equal(0, loaded.JagNeedlesWithoutSlope);
     }
+
+    [Fact]
+    public void SizeSpecificLength_LoadsBackWhatWasSaved()
+    {
+      var entry = new SizeSpecificMeasurementOrFormulaData(null);
+      Assert.True(entry.Load(YElement.Parse("<s v=\"1\" t1=\"12.5\" />")));
+
+      var loaded = new SizeSpecificMeasurementOrFormulaData(null);
+      Assert.True(loaded.Load(entry.Save(new Schema(), new YElement("s"))));
+
+      Assert.Equal(12.5, loaded.LengthInCm);
+    }
   }
 }

@@ -141,7 +141,7 @@ internal class SizeSpecificMeasurementOrFormulaData : ISizeSpecificMeasurementOr
         if (shapeSizeId != Guid.Empty)
           targetNode.SetAttributeValue(XmlKind.t0, shapeSizeId);
         if (!lengthInCm.Equals(0.0))
-          targetNode.SetAttributeValue(XmlKind.t1.ToString(), lengthInCm);
+          targetNode.SetAttributeValue(XmlKind.t1, lengthInCm);
         // The version is written only when something else was written, which keeps an all-default
         // entry out of the file.
         if (targetNode.HasAttributes || targetNode.HasElements)
