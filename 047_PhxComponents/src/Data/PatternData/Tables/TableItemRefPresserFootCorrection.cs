@@ -764,7 +764,7 @@ namespace Phx.Components.Data.PatternData.Tables
             {
                 case 1:
                     // Attributes
-                    if (this.itemType != TableItemPresserFootCorrectionType.Direct)
+                    if (this.itemType != default(TableItemPresserFootCorrectionType))
                     {
                         targetNode.SetAttributeValue("t0", this.itemType);
                     }
@@ -915,7 +915,7 @@ namespace Phx.Components.Data.PatternData.Tables
                         }
 
                         // handle defaults
-                        if (itemType == TableItemPresserFootCorrectionType.Direct)
+                        if (itemType == default(TableItemPresserFootCorrectionType))
                         {
                             ItemType = TableItemPresserFootCorrectionType.Index;
                         }

@@ -467,10 +467,9 @@ namespace Phx.Components.Data.PatternData.Tables
             switch (version)
             {
                 case 3:
-                    // Direct is the default and is not written, so a saved file without "t0" means
-                    // Direct; together with the fix-up at the end of Load, such an item comes back
-                    // as Index.
-                    if (itemType != TableItemStitchLengthSecondType.Direct)
+                    // An item type that was never set is not written, so a saved file without "t0"
+                    // means no type; the fix-up at the end of Load turns such an item into Index.
+                    if (itemType != default(TableItemStitchLengthSecondType))
                         targetNode.SetAttributeValue("t0", itemType);
                     if (npsIndex.HasValue)
                         targetNode.SetAttributeValue("t1", npsIndex);
@@ -592,11 +591,10 @@ namespace Phx.Components.Data.PatternData.Tables
                                 break;
                         }
                     }
-                    // After loading, a Direct type (including the default when no "t0" attribute
-                    // was present) is switched to Index through the property, so this step records
-                    // an undo entry, marks the table modified and raises change events, unlike the
-                    // field writes above.
-                    if (itemType == TableItemStitchLengthSecondType.Direct)
+                    // After loading, an unset type (no "t0" attribute was present) is switched to
+                    // Index through the property, so this step records an undo entry, marks the
+                    // table modified and raises change events, unlike the field writes above.
+                    if (itemType == default(TableItemStitchLengthSecondType))
                         ItemType = TableItemStitchLengthSecondType.Index;
                     break;
                 case -1:
