@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Xml.Linq;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.Tables;
@@ -12,24 +10,11 @@ namespace Phx.Tests.Data
   /// </summary>
   public class PatternDataTablesTests
   {
-    /// <summary>
-    /// The current versions: 3 for multi-step narrowings, else 1.
-    /// </summary>
-    private sealed class Schema : IStorageSchema
+    private static StorageSchema LatestSchema()
     {
-      public string SchemaVersion => "1";
-      public double SchemaVersionNumeric => 1;
-      public string SchemaTitle => "test";
-      public int this[Enum id] => GetVersion(id);
-      public int GetVersion(Enum id) => id is StorageDataIdentifier.dataset194 ? 3 : 1;
-      public bool LoadSchema(string version) => true;
-      public bool LoadLatestSchema() => true;
-      public string LatestSchemaVersion => "1";
-      public string MinimalSupportedSoftwareVersion => "1";
-      public bool IsShortName { get; set; }
-      public bool IsTargetNative { get; set; }
-      public int CompareToCurrent(string schemaVersion) => 0;
-      public IEnumerable<IStorageSchema> GetPossibleSchemas() => new[] { this };
+      var schema = new StorageSchema();
+      Assert.True(schema.LoadLatestSchema());
+      return schema;
     }
 
     [Fact]
@@ -56,7 +41,7 @@ namespace Phx.Tests.Data
       Assert.True(narrowing.Load(YElement.Parse("<m v=\"3\" t5=\"0\" t6=\"0\" u5=\"0\" />")));
 
       var loaded = new MultiStepNarrowingRef(null);
-      Assert.True(loaded.Load(narrowing.Save(new Schema(), new YElement("m"))));
+      Assert.True(loaded.Load(narrowing.Save(LatestSchema(), new YElement("m"))));
 
       Assert.Equal(0, loaded.PleatCount);
       Assert.Equal(0, loaded.JagDistanceToCenter);
@@ -70,7 +55,7 @@ namespace Phx.Tests.Data
       Assert.True(entry.Load(YElement.Parse("<s v=\"1\" t1=\"12.5\" />")));
 
       var loaded = new SizeSpecificMeasurementOrFormulaData(null);
-      Assert.True(loaded.Load(entry.Save(new Schema(), new YElement("s"))));
+      Assert.True(loaded.Load(entry.Save(LatestSchema(), new YElement("s"))));
 
       Assert.Equal(12.5, loaded.LengthInCm);
     }
