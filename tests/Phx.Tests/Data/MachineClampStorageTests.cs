@@ -15,27 +15,10 @@ namespace Phx.Tests.Data
   /// </summary>
   public class MachineClampStorageTests
   {
-    private sealed class FirstVersionSchema : IStorageSchema
-    {
-      public string SchemaVersion => "1";
-      public double SchemaVersionNumeric => 1;
-      public string SchemaTitle => "test";
-      public int this[Enum id] => 1;
-      public int GetVersion(Enum id) => 1;
-      public bool LoadSchema(string version) => true;
-      public bool LoadLatestSchema() => true;
-      public string LatestSchemaVersion => "1";
-      public string MinimalSupportedSoftwareVersion => "1";
-      public bool IsShortName { get; set; }
-      public bool IsTargetNative { get; set; }
-      public int CompareToCurrent(string schemaVersion) => 0;
-      public IEnumerable<IStorageSchema> GetPossibleSchemas() => new[] { this };
-    }
-
     [Fact]
     public void WithoutAChoice_NothingIsSaved_ALoadedChoiceSavesBack()
     {
-      var schema = new FirstVersionSchema();
+      var schema = new FixedVersionSchema();
       var clamp = new McAttribClamp();
 
       Assert.Null(clamp.Save(schema, new YElement("Clamp")));
@@ -55,11 +38,11 @@ namespace Phx.Tests.Data
 
       Assert.False(clamp.Load(YElement.Parse("<ClampNoVersion a0=\"3\" />")));
       Assert.False(clamp.Load(YElement.Parse("<ClampBroken v=\"1\" a0=\"x\" />")));
-      Assert.Null(clamp.Save(new FirstVersionSchema(), new YElement("Clamp")));
+      Assert.Null(clamp.Save(new FixedVersionSchema(), new YElement("Clamp")));
 
       // A newer version is reported but does not fail the load, and nothing is taken from it.
       Assert.True(clamp.Load(YElement.Parse("<ClampNewer v=\"9\" a0=\"4\" />")));
-      Assert.Null(clamp.Save(new FirstVersionSchema(), new YElement("Clamp")));
+      Assert.Null(clamp.Save(new FixedVersionSchema(), new YElement("Clamp")));
     }
   }
 }

@@ -9,6 +9,7 @@ using Phx.Components.Data;
 using Phx.Components.Data.PatternData;
 using Phx.Components.Data.PatternData.State;
 
+using Phx.Tests.Data;
 using Xunit;
 
 namespace Phx.Tests.YElementTests
@@ -19,26 +20,6 @@ namespace Phx.Tests.YElementTests
         {
             Left,
             Right,
-        }
-
-        /// <summary>
-        /// A schema that gives every data set version 1.
-        /// </summary>
-        private sealed class FirstVersionSchema : IStorageSchema
-        {
-            public string SchemaVersion => "1";
-            public double SchemaVersionNumeric => 1;
-            public string SchemaTitle => "test";
-            public int this[Enum id] => 1;
-            public int GetVersion(Enum id) => 1;
-            public bool LoadSchema(string version) => true;
-            public bool LoadLatestSchema() => true;
-            public string LatestSchemaVersion => "1";
-            public string MinimalSupportedSoftwareVersion => "1";
-            public bool IsShortName { get; set; }
-            public bool IsTargetNative { get; set; }
-            public int CompareToCurrent(string schemaVersion) => 0;
-            public IEnumerable<IStorageSchema> GetPossibleSchemas() => new[] { this };
         }
 
         private static YElement SaveAndLoad(YDocument document)
@@ -103,7 +84,7 @@ namespace Phx.Tests.YElementTests
         {
             var document = new YDocument();
             var state = new ControlDataSintralFunction(new Key16(42));
-            document.Root.Add(state.Save(new FirstVersionSchema(), new YElement("n0")));
+            document.Root.Add(state.Save(new FixedVersionSchema(), new YElement("n0")));
 
             var loaded = new ControlDataSintralFunction();
             Assert.True(loaded.Load(SaveAndLoad(document)));

@@ -18,30 +18,11 @@ namespace Phx.Tests.Data.DataProject
   /// </summary>
   public class MachineSettingsStorageTests
   {
-    private sealed class FirstVersionSchema : IStorageSchema
-    {
-      private readonly int version;
-      public FirstVersionSchema(int version = 1) { this.version = version; }
-      public string SchemaVersion => "1";
-      public double SchemaVersionNumeric => 1;
-      public string SchemaTitle => "test";
-      public int this[Enum id] => version;
-      public int GetVersion(Enum id) => version;
-      public bool LoadSchema(string version) => true;
-      public bool LoadLatestSchema() => true;
-      public string LatestSchemaVersion => "1";
-      public string MinimalSupportedSoftwareVersion => "1";
-      public bool IsShortName { get; set; }
-      public bool IsTargetNative { get; set; }
-      public int CompareToCurrent(string schemaVersion) => 0;
-      public IEnumerable<IStorageSchema> GetPossibleSchemas() => new[] { this };
-    }
-
     [Fact]
     public void YarnCarrierSetting_ComesBackFromItsSavedNode()
     {
       var written = new McAttribYcSettingItem { YcType = YcType.Intarsia1, YarnID = 7, YcID = 12, YcGroundPositionID = 2 };
-      YElement node = written.Save(new FirstVersionSchema(), new YElement("YcSetting"));
+      YElement node = written.Save(new FixedVersionSchema(), new YElement("YcSetting"));
 
       var read = new McAttribYcSettingItem();
       Assert.True(read.Load(YElement.Parse(node.ToString())));
@@ -55,7 +36,7 @@ namespace Phx.Tests.Data.DataProject
     public void YarnCarrierStagger_ComesBackFromItsSavedNode_AndANodeWithoutVersionIsRefused()
     {
       var written = new McAttribYcStaggerItem { TrackNumber = 3, NormalLeft = 10, NormalRight = 11, ClampLeft = 20, ClampRight = 21, KawLeft = 30, KawRight = 31 };
-      YElement node = written.Save(new FirstVersionSchema(), new YElement("YcStagger"));
+      YElement node = written.Save(new FixedVersionSchema(), new YElement("YcStagger"));
 
       var read = new McAttribYcStaggerItem();
       Assert.True(read.Load(YElement.Parse(node.ToString())));
@@ -67,7 +48,7 @@ namespace Phx.Tests.Data.DataProject
     [Fact]
     public void AuxiliaryTakeDownChoice_IsSavedOnlyOnceMade_AndAMachineWithoutOneKeepsItOff()
     {
-      var schema = new FirstVersionSchema();
+      var schema = new FixedVersionSchema();
       var takeDown = new McAttribAuxTakeDown();
       Assert.Null(takeDown.Save(schema, new YElement("AuxTakeDown")));
 
@@ -82,7 +63,7 @@ namespace Phx.Tests.Data.DataProject
     [Fact]
     public void IntarsiaDriveTypeAndAnOffComb_ComeBackFromTheirSavedNodes()
     {
-      var schema = new FirstVersionSchema();
+      var schema = new FixedVersionSchema();
       var written = new McAttribSupportedYc { IntarsiaYarnCarrierDriveType = IntarsiaYarnCarrierDriveType.IntarsiaYarnCarrierDriveType2 };
       YElement node = written.Save(schema, new YElement("SupportedYc"));
 
@@ -125,7 +106,7 @@ namespace Phx.Tests.Data.DataProject
       var copy = new McAttribPresserFoot();
       presserFoot.CopyTo(copy);
 
-      YElement saved = copy.Save(new FirstVersionSchema(3), new YElement("PresserFoot"));
+      YElement saved = copy.Save(new FixedVersionSchema(3), new YElement("PresserFoot"));
       Assert.NotNull(saved);
       Assert.StartsWith("Type_S,", saved.Attribute("a0").Value);
     }

@@ -18,25 +18,6 @@ namespace Phx.Tests.Data.State
   /// </summary>
   public class DefaultNeedleDataStorageTests
   {
-    private sealed class Schema : IStorageSchema
-    {
-      private readonly int version;
-      public Schema(int version) { this.version = version; }
-      public string SchemaVersion => "1";
-      public double SchemaVersionNumeric => 1;
-      public string SchemaTitle => "test";
-      public int this[Enum id] => version;
-      public int GetVersion(Enum id) => version;
-      public bool LoadSchema(string version) => true;
-      public bool LoadLatestSchema() => true;
-      public string LatestSchemaVersion => "1";
-      public string MinimalSupportedSoftwareVersion => "1";
-      public bool IsShortName { get; set; }
-      public bool IsTargetNative { get; set; }
-      public int CompareToCurrent(string schemaVersion) => 0;
-      public IEnumerable<IStorageSchema> GetPossibleSchemas() => new[] { this };
-    }
-
     private static Dictionary<string, string> Attributes(YElement node)
       => node.Attributes().ToDictionary(a => a.Name.LocalName, a => a.Value);
 
@@ -52,7 +33,7 @@ namespace Phx.Tests.Data.State
       data.DefaultKeOffsetXValue = 7;
       data.DefaultRowLayerValue = KwLayer.L1;
 
-      YElement saved = data.Save(new Schema(version), new YElement("DefaultNeedleData"));
+      YElement saved = data.Save(new FixedVersionSchema(version), new YElement("DefaultNeedleData"));
       var attributes = Attributes(saved);
       Assert.Equal("12", attributes["n0"]);
       Assert.Equal("7", attributes["n8"]);
@@ -66,7 +47,7 @@ namespace Phx.Tests.Data.State
       Assert.Equal((ushort)4, loaded.DefaultColorIndexRearValue.Key);
       Assert.Equal((ushort)7, loaded.DefaultKeOffsetXValue);
       Assert.Equal(KwLayer.L1, loaded.DefaultRowLayerValue);
-      Assert.Equal(attributes, Attributes(loaded.Save(new Schema(version), new YElement("DefaultNeedleData"))));
+      Assert.Equal(attributes, Attributes(loaded.Save(new FixedVersionSchema(version), new YElement("DefaultNeedleData"))));
     }
 
     [Fact]
@@ -74,7 +55,7 @@ namespace Phx.Tests.Data.State
     {
       var data = new DefaultNeedleData(4);
       data.DefaultColorIndexRearValue = new Key16(4);
-      var attributes = Attributes(data.Save(new Schema(11), new YElement("DefaultNeedleData")));
+      var attributes = Attributes(data.Save(new FixedVersionSchema(11), new YElement("DefaultNeedleData")));
       Assert.False(attributes.ContainsKey("n5"));
       Assert.False(attributes.ContainsKey("n6"));
     }

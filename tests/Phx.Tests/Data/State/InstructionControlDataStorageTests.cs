@@ -17,30 +17,11 @@ namespace Phx.Tests.Data.State
   /// </summary>
   public class InstructionControlDataStorageTests
   {
-    private sealed class Schema : IStorageSchema
-    {
-      private readonly int version;
-      public Schema(int version = 1) { this.version = version; }
-      public string SchemaVersion => "1";
-      public double SchemaVersionNumeric => 1;
-      public string SchemaTitle => "test";
-      public int this[Enum id] => version;
-      public int GetVersion(Enum id) => version;
-      public bool LoadSchema(string version) => true;
-      public bool LoadLatestSchema() => true;
-      public string LatestSchemaVersion => "1";
-      public string MinimalSupportedSoftwareVersion => "1";
-      public bool IsShortName { get; set; }
-      public bool IsTargetNative { get; set; }
-      public int CompareToCurrent(string schemaVersion) => 0;
-      public IEnumerable<IStorageSchema> GetPossibleSchemas() => new[] { this };
-    }
-
     [Fact]
     public void Instruction_SavedUnderC0_LoadsBack()
     {
       var data = new ControlDataCollectionChamberMonitoring(CollectionChamberMonitoring.BMSOn);
-      YElement saved = data.Save(new Schema(), new YElement("d0"));
+      YElement saved = data.Save(new FixedVersionSchema(), new YElement("d0"));
       Assert.Equal("BMSOn", saved.Attribute("c0").Value);
 
       var loaded = new ControlDataCollectionChamberMonitoring();
@@ -50,7 +31,7 @@ namespace Phx.Tests.Data.State
 
       var transparent = new ControlDataCollectionChamberMonitoring(CollectionChamberMonitoring.On) { IsTransparent = true };
       var loadedTransparent = new ControlDataCollectionChamberMonitoring();
-      Assert.True(loadedTransparent.Load(transparent.Save(new Schema(), new YElement("d0"))));
+      Assert.True(loadedTransparent.Load(transparent.Save(new FixedVersionSchema(), new YElement("d0"))));
       Assert.True(loadedTransparent.IsTransparent);
       Assert.Null(loadedTransparent.CollectionChamberMonitoringInstruction);
     }
@@ -59,7 +40,7 @@ namespace Phx.Tests.Data.State
     public void YarnCarrierCall_KeyAndKind_LoadBack()
     {
       var data = new ControlDataYpi(new Key16(5));
-      YElement saved = data.Save(new Schema(3), new YElement("d0"));
+      YElement saved = data.Save(new FixedVersionSchema(3), new YElement("d0"));
       Assert.Equal("5", saved.Attribute("Key").Value);
       Assert.Equal("Key", saved.Attribute("Type").Value);
 
@@ -86,12 +67,12 @@ namespace Phx.Tests.Data.State
         ControlDataBase data = create();
         ControlDataBase loaded = create();
         loaded.IsAuto = true;
-        Assert.True(loaded.Load(data.Save(new Schema(), new YElement("d0"))));
+        Assert.True(loaded.Load(data.Save(new FixedVersionSchema(), new YElement("d0"))));
         Assert.False(loaded.IsAuto, data.GetType().Name);
 
         data.IsTransparent = true;
         loaded = create();
-        Assert.True(loaded.Load(data.Save(new Schema(), new YElement("d0"))));
+        Assert.True(loaded.Load(data.Save(new FixedVersionSchema(), new YElement("d0"))));
         Assert.True(loaded.IsTransparent, data.GetType().Name);
       }
     }

@@ -16,35 +16,16 @@ namespace Phx.Tests.Data.State
   /// </summary>
   public class KeyListControlDataStorageTests
   {
-    private sealed class Schema : IStorageSchema
-    {
-      private readonly int version;
-      public Schema(int version) { this.version = version; }
-      public string SchemaVersion => "1";
-      public double SchemaVersionNumeric => 1;
-      public string SchemaTitle => "test";
-      public int this[Enum id] => version;
-      public int GetVersion(Enum id) => version;
-      public bool LoadSchema(string version) => true;
-      public bool LoadLatestSchema() => true;
-      public string LatestSchemaVersion => "1";
-      public string MinimalSupportedSoftwareVersion => "1";
-      public bool IsShortName { get; set; }
-      public bool IsTargetNative { get; set; }
-      public int CompareToCurrent(string schemaVersion) => 0;
-      public IEnumerable<IStorageSchema> GetPossibleSchemas() => new[] { this };
-    }
-
     [Fact]
     public void RowRangeMarks_SaveTheKeysSorted_AndLoadThemBack()
     {
       var marks = new ControlDataRowRangeMarks();
-      Assert.Null(marks.Save(new Schema(2), new YElement("d0")));
+      Assert.Null(marks.Save(new FixedVersionSchema(2), new YElement("d0")));
 
       marks.Add(new Key16(7));
       marks.Add(new Key16(3));
       marks.Add(new Key16(7));
-      YElement saved = marks.Save(new Schema(2), new YElement("d0"));
+      YElement saved = marks.Save(new FixedVersionSchema(2), new YElement("d0"));
       Assert.Equal("3,7", saved.Attribute("c0").Value);
 
       var loaded = new ControlDataRowRangeMarks();
@@ -60,7 +41,7 @@ namespace Phx.Tests.Data.State
       var print = new ControlDataSintralPrint();
       print.Add(new Key16(12));
       print.Add(new Key16(4));
-      YElement saved = print.Save(new Schema(3), new YElement("d1"));
+      YElement saved = print.Save(new FixedVersionSchema(3), new YElement("d1"));
       Assert.Equal("4,12", saved.Attribute("c0").Value);
 
       var loaded = new ControlDataSintralPrint();
@@ -68,7 +49,7 @@ namespace Phx.Tests.Data.State
       Assert.Equal(new[] { new Key16(4), new Key16(12) }, loaded.Keys);
 
       print.IsTransparent = true;
-      YElement transparent = print.Save(new Schema(3), new YElement("d1"));
+      YElement transparent = print.Save(new FixedVersionSchema(3), new YElement("d1"));
       Assert.Null(transparent.Attribute("c0"));
     }
   }
